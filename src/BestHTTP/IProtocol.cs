@@ -1,0 +1,12 @@
+namespace BestHTTP
+{
+	/// <summary>
+	/// IsClosed lets a caller tell when to stop calling HandleEvents.
+	/// </summary>
+	public interface IProtocol
+	{
+		bool IsClosed { get; }
+
+		void HandleEvents();
+	}
+}

@@ -1,0 +1,12 @@
+namespace Pelteto.Detail
+{
+    internal class CooldownTimeUpDownByPercentScript : EffectScript
+    {
+        protected override void apply(EffectStats effectStats)
+        {
+            float value = getEffectValue(0);
+            // Adds to the existing rate, so several such effects stack additively.
+            effectStats.cooldownTimeRate += value;
+        }
+    }
+}

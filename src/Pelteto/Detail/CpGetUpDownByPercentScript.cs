@@ -1,0 +1,12 @@
+namespace Pelteto.Detail
+{
+    internal class CpGetUpDownByPercentScript : EffectScript
+    {
+        protected override void apply(EffectStats effectStats)
+        {
+            float value = getEffectValue(0);
+            // Adds to the existing rate, so several such effects stack additively.
+            effectStats.cpGetRate += value;
+        }
+    }
+}

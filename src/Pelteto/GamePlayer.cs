@@ -1,0 +1,34 @@
+using UnityEngine;
+
+namespace Pelteto
+{
+    [System.Serializable]
+    public class GamePlayer
+    {
+        
+        public string name { get; private set; }
+        
+        public Player player { get; private set; }
+        
+        public TeamType teamType { get; private set; }
+
+        
+        public int killCount { get; set; }
+        
+        public int deathCount { get; set; }
+        
+        public int gainedGold { get; set; }
+
+        /// <summary>
+        /// Adds to the running total; only the local player's HUD shows the new total.
+        /// </summary>
+        public void increaseGold(int n)
+        {
+            this.gainedGold += n;
+            if (this.player.isLocalPlayer())
+            {
+                MonoSingleton<HudController>.instance.updateGold(this.gainedGold);
+            }
+        }
+    }
+}

@@ -1,0 +1,177 @@
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+
+namespace Pelteto
+{
+	/// <summary>
+	/// Pool of prefab instances; each item is tracked in exactly one of _acquired or _stock.
+	/// </summary>
+	public class ObjectPool
+	{
+		private GameObject _prefab;
+
+		private int _chunkSize;
+
+		private Transform _parent;
+
+		private bool _isCleared;
+
+		private List<GameObject> _acquired;
+
+		private List<GameObject> _stock;
+
+		public int stockCount
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return _stock.Count;
+			}
+		}
+
+		public int acquiredCount
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return _acquired.Count;
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public T acquire<T>() where T : Component
+		{
+			GameObject gameObject = null;
+			if (stockCount <= 0)
+			{
+				// Grows by _chunkSize only when stock is empty; a chunk size of 0 makes acquire
+				// return null.
+				populate(_chunkSize);
+			}
+			if (stockCount <= 0)
+			{
+				return null;
+			}
+			gameObject = _stock[0];
+			_stock.RemoveAt(0);
+			_acquired.Add(gameObject);
+			gameObject.SetActive(true);
+			Transform transform = _prefab.transform;
+			Transform transform2 = gameObject.transform;
+			// Resets position and rotation to the prefab's, so reused items do not keep their last
+			// placement.
+			transform2.position = transform.position;
+			transform2.rotation = transform.rotation;
+			return gameObject.GetComponent<T>();
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void release(GameObject item)
+		{
+			if (null == item)
+			{
+				return;
+			}
+			int num = _acquired.IndexOf(item);
+			if (num >= 0)
+			{
+				// Only active items go back to stock; an acquired item already inactive in the
+				// hierarchy is destroyed instead.
+				if (item.activeInHierarchy)
+				{
+					item.SetActive(false);
+					_acquired.RemoveAt(num);
+					_stock.Add(item);
+				}
+				else
+				{
+					_acquired.RemoveAt(num);
+					Object.Destroy(item);
+				}
+			}
+			else if (_stock.IndexOf(item) < 0)
+			{
+				Object.Destroy(item);
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void releaseAll()
+		{
+			// release always removes index 0 from _acquired, so this loop ends.
+			while (_acquired.Count > 0)
+			{
+				release(_acquired[0]);
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void clear()
+		{
+			_isCleared = true;
+			int count = _acquired.Count;
+			for (int i = 0; i < count; i++)
+			{
+				GameObject gameObject = _acquired[i];
+				Object.Destroy(gameObject);
+			}
+			_acquired.Clear();
+			int count2 = _stock.Count;
+			for (int j = 0; j < count2; j++)
+			{
+				GameObject gameObject2 = _stock[j];
+				Object.Destroy(gameObject2);
+			}
+			_stock.Clear();
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void collect()
+		{
+			// Destroys only idle stock; acquired items stay tracked.
+			int count = _stock.Count;
+			for (int i = 0; i < count; i++)
+			{
+				GameObject gameObject = _stock[i];
+				Object.Destroy(gameObject);
+			}
+			_stock.Clear();
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public bool isManaged(GameObject item)
+		{
+			return isAcquired(item) || isInStock(item);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public bool isAcquired(GameObject item)
+		{
+			return _acquired.Contains(item);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public bool isInStock(GameObject item)
+		{
+			return _stock.Contains(item);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void populate(int count)
+		{
+			for (int i = 0; i < count; i++)
+			{
+				GameObject gameObject = Object.Instantiate(_prefab);
+				gameObject.SetActive(false);
+				gameObject.name = _prefab.name;
+				_stock.Add(gameObject);
+				PoolableObject poolableObject = gameObject.GetComponent<PoolableObject>();
+				if (null != poolableObject)
+				{
+					poolableObject.initialize(this);
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,27 @@
+using UnityEngine;
+using Beebyte.Obfuscator;
+
+namespace Pelteto
+{
+    [Skip]
+	public class PetSkillLvUpTable : BaseDataTable<PetSkillLvUpTable, PetSkillLvUpTemplate, string>
+	{
+		/// <summary>
+		/// Linear scan; the first row matching both grade and level wins, so duplicate rows after
+		/// it are ignored.
+		/// </summary>
+		public float getLevelUpProbability(uint petGrade, uint skillLevel)
+		{
+			foreach (var template in templates)
+			{
+                if (( template.petGrade == petGrade ) && (template.fromLevel == skillLevel))
+                {
+                    return template.probability;
+                }
+			}
+            // No matching row (including an empty table) yields 0, the same as a row whose chance
+            // is zero.
+            return 0;
+		}
+	}
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+using DataCode;
+using Beebyte.Obfuscator;
+
+namespace Pelteto 
+{
+    [Skip]
+	public class PetTable : DataTableByDataCode<PetTable, PetTemplate>
+	{
+        /// <summary>
+        /// Linear scan over every pet; returns the first pet whose npcCode matches.
+        /// </summary>
+        public PetTemplate getTemplateByNpcCode( DataCode.Value npcCode)
+        {
+            foreach( var pet in templates)
+            {
+                if (pet.npcCode == npcCode)
+                {
+                    return pet;
+                }
+            }
+            // Null when no pet uses this NPC code; callers must check for it.
+            return null;
+        }
+	}
+}

@@ -1,0 +1,17 @@
+#region
+
+using Beebyte.Obfuscator;
+using UnityEngine;
+
+#endregion
+
+namespace Pelteto
+{
+    /// <summary>
+    /// Lookup by achievement code comes from the base table; this class adds nothing.
+    /// </summary>
+    [Skip]
+    public class PlatformAchievementTable : DataTableByDataCode<PlatformAchievementTable, PlatformAchievementTemplate>
+    {
+    }
+}

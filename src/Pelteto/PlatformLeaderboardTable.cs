@@ -1,0 +1,18 @@
+#region
+
+using Beebyte.Obfuscator;
+using UnityEngine;
+
+#endregion
+
+namespace Pelteto
+{
+    /// <summary>
+    /// Lookup by leaderboard code comes from the base table; this class adds nothing.
+    /// </summary>
+    [Skip]
+    public class PlatformLeaderboardTable :
+        DataTableByDataCode<PlatformLeaderboardTable, PlatformLeaderboardTemplate>
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace PlatformSupport.Collections.Specialized
+{
+	/// <summary>
+	/// Raised whenever the collection's contents change.
+	/// </summary>
+	public interface INotifyCollectionChanged
+	{
+		event NotifyCollectionChangedEventHandler CollectionChanged;
+	}
+}

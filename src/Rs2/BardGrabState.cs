@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace Rs2
+{
+    /// <summary>
+    /// Uses the magician's charge and transform behaviour with no changes.
+    /// </summary>
+    public class BardGrabState : MagicianGrabState
+    {
+        public BardGrabState()
+            : base()
+        { }
+    }
+}

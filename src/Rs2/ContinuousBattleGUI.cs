@@ -1,0 +1,62 @@
+namespace Rs2
+{
+	using System;
+	using UnityEngine;
+
+	[Serializable]
+	public class ContinuousBattleGUI
+	{
+		public GameObject continuousBattleButton;
+		public GameObject buttonStatus;
+		public UILabel lblCount;
+		public GameObject hiddenStageFlag;
+
+		/// <summary>
+		/// Sets the inner status object and the button together so both match.
+		/// </summary>
+		public void setActive(bool value)
+		{
+			this.setButtonState(value);
+			this.continuousBattleButton.SetActive(value);
+		}
+
+		public void setButtonState(bool value)
+		{
+			this.buttonStatus.SetActive(value);
+		}
+
+		public void setCount(int currCount, int maxCount)
+		{
+			if (null != this.lblCount)
+			{
+				this.lblCount.text = string.Format("{0} / {1}", currCount, maxCount);
+			}
+
+			// The null check above covers only the text; this line still dereferences lblCount, so
+			// a missing label throws here.
+			if (MonoSingleton<SceneManager>.instance.currentStageType != StageType.Value.MultiPlayRaid)
+			{
+				this.lblCount.gameObject.SetActive(true);
+			}
+			else
+			{
+				this.lblCount.gameObject.SetActive(false);
+			}
+		}
+
+		public void setHiddenStageFlag(bool value)
+		{
+			// A hidden button keeps its flag unchanged, so hiding the button never clears a flag
+			// already shown.
+			if (!this.continuousBattleButton.activeSelf)
+			{
+				return;
+			}
+			if (null == this.hiddenStageFlag)
+			{
+				return;
+			}
+			this.hiddenStageFlag.SetActive(value);
+		}
+	}
+}

@@ -1,0 +1,51 @@
+using System.Collections.Generic;
+using Beebyte.Obfuscator;
+using System.Runtime.CompilerServices;
+
+namespace Rs2
+{
+	[SkipAttribute()]
+	public class DailyDungeonTable : DataTableByDataCode<DailyDungeonTable, DailyDungeonTemplate>
+	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public List<DailyDungeonTemplate> getTemplateListByElementType(int elementType)
+		{
+			// Indexes the element-keyed multi-map directly, so an element type with no entry goes
+			// to whatever that map's indexer does for a missing key.
+			return dailyDungeons[elementType];
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public DataCode.Value getDailyDungeonCode(DataCode.Value sceneCode)
+		{
+			// Linear scan over all templates; the first match wins, so two dungeons sharing a
+			// scene give whichever one the dictionary yields first.
+			foreach(var dungeon in templates)
+			{
+				if (dungeon.sceneCode == sceneCode)
+				{
+					return dungeon.dailyDungeonCode;
+				}
+			}
+
+			// Invalid is the not-found result, so callers must test for it before use.
+			return DataCode.Value.Invalid;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public DataCode.Value getSceneCode(DataCode.Value dailyDungeonCode)
+		{
+			foreach(var dungeon in templates)
+			{
+				if (dungeon.dailyDungeonCode == dailyDungeonCode)
+				{
+					return dungeon.sceneCode;
+				}
+			}
+
+			return DataCode.Value.Invalid;
+		}
+
+		private MultiSortedDictionary<int, DailyDungeonTemplate> dailyDungeons;
+	}
+}

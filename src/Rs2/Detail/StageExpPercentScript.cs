@@ -1,0 +1,19 @@
+using UnityEngine;
+using CodeStage.AntiCheat.ObscuredTypes;
+using Rs2;
+
+namespace Rs2.Detail
+{
+    /// <summary>
+    /// Adds the first configured effect value to the stage completion experience rate additively.
+    /// </summary>
+    class StageExpPercentScript : EffectScript
+    {
+        protected override void apply(EffectStats effectStats)
+        {
+            var stage = effectStats as StageResultEffectStats;
+            var v0 = getEffectValue(0);
+            stage.completeExpRate += v0;
+        }
+    }
+}

@@ -1,0 +1,23 @@
+namespace Rs2 {
+	using Schemas;
+	using Rs2;
+
+	public class MythOptionEnhanceTemplate : BaseDataTemplate<myth_option_enhance_t> {
+		public MythOptionEnhanceTemplate( myth_option_enhance_t entry )
+			: base( entry ) {
+		}
+
+		/// <summary>
+		/// Plain read-only view over one enhance row; the table is keyed by data code, not by
+		/// enhanceLv.
+		/// </summary>
+		public uint enhanceLv { get { return entry.info_enhance_lv; } }
+		public uint enhanceAddRate { get { return entry.info_added_rate; } }
+		public uint enhanceRate { get { return entry.info_enhance_rate; } }
+		
+	} // end of class MythOptionEnhanceTemplate
+
+	[Beebyte.Obfuscator.Skip]
+	public class MythOptionEnhanceTable : DataTableByDataCode<MythOptionEnhanceTable, MythOptionEnhanceTemplate> {
+	} // end of class MythOptionEnhanceTable
+}

@@ -1,0 +1,419 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using DG.Tweening;
+using Rs2.Client.Message;
+using Rs2.Detail;
+using Rs2.Multi;
+using Rs2.Protocol;
+using UnityEngine;
+using Avatar = Rs2.Detail.Avatar;
+
+namespace Rs2 {
+    public partial class PlayManager : MonoSingleton<PlayManager>, IEntitySpawnerEvents {
+        /// <summary>
+        /// Routes a retire request to the exit path for the stage type. Multiplayer modes log out
+        /// of the multiplayer session before quitting. Total-war modes report a result to the
+        /// server instead of calling quit here.
+        /// </summary>
+        private void sendRetireMessage(StageType.Value type) {
+            var baseScene = currentGameMode.getBaseScene();
+            switch (type) {
+                case StageType.Value.MultiPlayDual:
+                    MonoSingleton<MultiPlayManager>.instance.logout();
+                    quit(baseScene, sceneSubType:SceneSubType.PvPMenu);
+                    break;
+                case StageType.Value.MultiPlayRaid:
+                    MonoSingleton<MultiPlayManager>.instance.logout();
+                    quit(baseScene, sceneSubType:SceneSubType.RaidMenu);
+                    break;
+                case StageType.Value.EventDungeon:
+                {
+                    quit(baseScene, sceneSubType: SceneSubType.EventDungeon);
+                }
+                    break;
+                case StageType.Value.DailyDungeon:
+                {
+                    quit(baseScene, sceneSubType: SceneSubType.DailyWorldMapMenu);
+                }
+                    break;
+                case StageType.Value.Dual:
+                    quit(baseScene, sceneSubType:SceneSubType.PvPMenu);
+                    break;
+                case StageType.Value.TotalWar:
+                {
+                    // Appends "Q" to the round-result string as the marker for a quit round, then
+                    // reports the war as lost.
+                    _roundResult += "Q";
+                    clearTotalWar(false, _roundResult);
+                }
+                    break;
+                case StageType.Value.GuildTotalWar:
+                {
+                    // The cast yields null if the current mode is not a GuildTotalWarGameMode, and
+                    // reading totalDamage would then throw.
+                    var gameMode = currentGameMode as GuildTotalWarGameMode;
+                    clearGuildTotalWar(gameMode.totalDamage);
+                    break;
+                }
+                case StageType.Value.MultiPlayFriendly:
+                    MonoSingleton<MultiPlayManager>.instance.logout();
+                    quit(baseScene, sceneSubType: SceneSubType.None);
+                    break;
+                default:
+                {
+                    // Offline play has no session to notify, so it leaves at once without a server
+                    // call.
+                    if (!MonoSingleton<GameManager>.instance.isOnline) {
+                        quit(baseScene, sceneSubType: SceneSubType.None);
+                        break;
+                    }
+
+                    var account = Account.instance;
+                    var avatar = account.activeAvatar;
+                    switch (type) {
+                        case StageType.Value.ExpeditionBattle: {
+                            // Hidden stages notify the server through retireHidden and only quit
+                            // once its callback runs. Other expedition stages quit at once.
+                            if (MonoSingleton<GameManager>.instance.isHiddenStage) {
+                                MonoSingleton<SessionManager>.instance.retireHidden(account.id, avatar.id, MonoSingleton<SceneManager>.instance.currentSceneCode, (code, then) => {
+                                    quit(baseScene, sceneSubType:SceneSubType.ExpeditionMenu);
+                                });
+                            } else {
+                                quit(baseScene, sceneSubType:SceneSubType.ExpeditionMenu);
+                            }
+                        }
+                            break;
+                        case StageType.Value.Tower: {
+                            const String contentType = "PL5T002";
+                            // The scene changes only inside the server callback, so the retire
+                            // record is logged before leaving the tower.
+                            MonoSingleton<SessionManager>.instance.retireTowerScene(account.id, avatar.id, MonoSingleton<GameManager>.instance.currentTowerCode, (code, result, then) => {
+                                Log.logMessage(MessageModel.RecordRetire(contentType, result.changedBalls));
+                                quit(baseScene, sceneSubType:SceneSubType.None);
+                            });
+                        }
+
+                            break;
+                        case StageType.Value.Tutorial: {
+                            MonoSingleton<SessionManager>.instance.skipTutorial(account.id, account.activeAvatar.id,
+                                (code, result, then) => {
+                                    // Skipping the tutorial returns to the title by default. The
+                                    // lobby is used only when the current phase says to stay in
+                                    // the chapter.
+                                    SceneType sceneType = SceneType.Title;
+                                    SceneSubType sceneSubType = SceneSubType.None;
+                                    if (TutorialPhase.shouldStayChapter(MonoSingleton<TutorialManager>.instance.phase)) {
+                                        sceneType = SceneType.Lobby;
+                                    }
+
+                                    quit(sceneType: sceneType, sceneSubType: sceneSubType);
+                                });
+                        }
+                            break;
+                        // Raid has no branch here, so retiring from it neither contacts the server
+                        // nor quits.
+                        case StageType.Value.Raid:
+                            break;
+                        default:
+                            quit(baseScene, sceneSubType: SceneSubType.WorldMapMenu);
+                            break;
+                    }
+                }
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// With team play, the next spawn point for the team is used. The default spawn point is
+        /// the fallback when team play is off or no team point is returned.
+        /// </summary>
+        private SpawnPoint getPlayerSpawnPoint(TeamType teamType) {
+            SpawnPoint spawnPoint = null;
+            if (currentGameMode.isNeedTeam) {
+                spawnPoint = MonoSingleton<PlayerSpawnPoints>.instance.getNextTeamSpawnPoint(teamType);
+            }
+
+            return spawnPoint != null ? spawnPoint : MonoSingleton<PlayerSpawnPoints>.instance.defaultSpawnPoint;
+        }
+
+        /// <summary>
+        /// In multiplayer, entities are added locally only in loopback mode. Otherwise the entity
+        /// is not added here.
+        /// </summary>
+        public virtual void entitySpawned(BaseEntity entity) {
+            if (isMultiPlaying) {
+                if (MonoSingleton<MultiPlayManager>.instance.isLoopback) {
+                    addEntity(entity, EntityId.Invalid);
+                }
+            } else {
+                addEntity(entity, EntityId.Invalid);
+            }
+        }
+
+        /// <summary>
+        /// The local player always gets layer 9. Other players get layer 10 only in dual stage
+        /// types, and layer 9 in every other stage type.
+        /// </summary>
+        public virtual int getPlayerLayer(Player player, bool isLocalPlayer) {
+            if (isLocalPlayer) {
+                return 9;
+            }
+            StageType.Value type = currentGameMode.getType();
+            if (StageType.isDuals(type)) {
+                return 10;
+            }
+            return 9;
+        }
+
+        private IEnumerator doPlayBulletTimeCutScene(Action callback) {
+            // Half-second pause before bullet time starts. The callback runs only when
+            // enterBulletTime calls it back.
+            yield return new WaitForSeconds(0.5f);
+
+            yield return MonoSingleton<BattleManager>.instance.enterBulletTime(
+                HudController.instance.animSpeedButton, () => {
+                    callback();
+                });
+        }
+
+        /// <summary>
+        /// Timed clear sequence: 0.5 s, clear motion, 1 s, stand-by, exit bullet time, 1 s, clear,
+        /// 3.5 s, clear cutscene, 0.5 s, then the clear message. That is 6.5 s of waits before the
+        /// message is sent.
+        /// </summary>
+        private IEnumerator doPlayClearCutScene() {
+            yield return new WaitForSeconds(0.5f);
+
+            playClearMotion();
+            yield return new WaitForSeconds(1);
+
+            // In multiplayer the HUD stands by on this manager's object. In single play it uses
+            // the local entity, which must exist in entities.
+            if (isMultiPlaying) {
+                HudController.instance.standBy(gameObject);
+            } else {
+                HudController.instance.standBy(entities[localEntityId].gameObject, true);
+            }
+
+            MonoSingleton<BattleManager>.instance.exitBulletTime();
+            yield return new WaitForSeconds(1f);
+
+            MonoSingleton<BattleManager>.instance.clear();
+            yield return new WaitForSeconds(3.5f);
+
+            MonoSingleton<BattleManager>.instance.enterClearCutscene(true, _playResult);
+            yield return new WaitForSeconds(0.5f);
+
+            // playClearMotion already calls sendClearMessage from its own paths, so this call
+            // sends the clear message a second time.
+            sendClearMessage(currentGameMode.getType(), delegate {
+                MonoSingleton<BattleManager>.instance.showBattleResult();
+                MonoSingleton<ResultViewManager>.instance.onShow();
+            });
+        }
+
+        private IEnumerator doPlayTotalWarRoundClearCutScene(PlayResult playResult) {
+            yield return new WaitForSeconds(0.5f);
+
+            // A lost round plays the lose animation directly. Any other result goes through
+            // playClearMotion, which also sends its own clear message.
+            if (playResult == PlayResult.lose) {
+                localPlayer.cachedCharacterAnimation.lose();
+            } else {
+                playClearMotion();
+            }
+
+            yield return new WaitForSeconds(1);
+
+            MonoSingleton<BattleManager>.instance.enterClearCutscene(true, playResult);
+            yield return new WaitForSeconds(0.5f);
+
+            sendClearMessage(currentGameMode.getType(), delegate {
+                MonoSingleton<BattleManager>.instance.showBattleResult();
+                MonoSingleton<ResultViewManager>.instance.reset();
+
+                // After each round, play returns to the total-war scene without the restart popup.
+                quit(SceneType.TotalWar, SceneSubType.TotalWar, showRestartPopup: false);
+            });
+        }
+
+        /// <summary>
+        /// Reports the total-war outcome with a win count of 1 or 0. The continuation then() runs
+        /// only on a win, so a loss stops after the report.
+        /// </summary>
+        private void clearTotalWar(bool isWin, String rountResult) {
+            SupporterManager sm = SupporterManager.instance;
+            var winCount = (isWin) ? 1 : 0;
+            MonoSingleton<SessionManager>.instance.endTotalwar(Account.instance.id, sm.targetTotalWarInfo.accountId, winCount, rountResult, sm.targetTotalWarInfo.difficulty, delegate(RequestResultCode code, EndTotalwarResult result, Action then) {
+                if (!isWin) {
+                    return;
+                }
+
+                then();
+            });
+        }
+
+        public void clearGuildTotalWar(long totalDamage) {
+            var account = Account.instance;
+            var clearTime = getPlayTime();
+            // The guild's total play time is refreshed from the server result before the
+            // continuation runs. result and currentGuildInfo must be non-null for this to work.
+            MonoSingleton<SessionManager>.instance.clearGuildTotalWar(account.id, account.activeAvatar.id, MonoSingleton<GameManager>.instance.currentGuildTotalWarCode, clearTime, totalDamage, delegate(RequestResultCode code, GuildTotalWarClearResult result, Action then) {
+                account.guild.refreshTotalPlayTime(result.currentGuildInfo.totalPlayTime);
+
+                then();
+            });
+        }
+
+        private void playClearMotion() {
+            StageType.Value stageType = currentGameMode.getType();
+            // On a win, the result is shown only after the win animation finishes. Lose, draw and
+            // other results show it without waiting.
+            if (_playResult == PlayResult.win) {
+                MonoSingleton<ResourceManager>.instance.loadSfxForVictory(_localAvatar.playerTemplate);
+                clearResultAnalysis.checkClearResult();
+                localPlayer.cachedCharacterAnimation.win(delegate {
+                    sendClearMessage(stageType, delegate {
+                        MonoSingleton<BattleManager>.instance.showBattleResult();
+                    });
+                });
+            } else {
+                // Results other than win, lose and draw play no local animation but still send the
+                // clear message.
+                if (_playResult == PlayResult.lose || _playResult == PlayResult.draw) {
+                    localPlayer.cachedCharacterAnimation.lose();
+                }
+
+                sendClearMessage(stageType, delegate {
+                    MonoSingleton<BattleManager>.instance.showBattleResult();
+                });
+            }
+
+            playClearMotionOtherPlayers(_playResult);
+        }
+
+        private void playClearMotionOtherPlayers(PlayResult result) {
+            // Only hostile players react, and with the opposite motion: they lose when the local
+            // player wins and win when the local player loses or draws. Any other result
+            // interrupts their animation.
+            foreach (KeyValuePair<EntityId, Player> e in _players) {
+                Player player = e.Value;
+                if (player == localPlayer) {
+                    continue;
+                }
+
+                if (!localPlayer.isHostileTo(player)) {
+                    continue;
+                }
+
+                if (result == PlayResult.win) {
+                    player.cachedCharacterAnimation.lose();
+                } else if (result == PlayResult.lose || result == PlayResult.draw) {
+                    // The victory sound is loaded from the local avatar's template, even though it
+                    // is another player who plays the win motion.
+                    MonoSingleton<ResourceManager>.instance.loadSfxForVictory(_localAvatar.playerTemplate);
+                    clearResultAnalysis.checkClearResult();
+                    player.cachedCharacterAnimation.win(null);
+                } else {
+                    player.cachedCharacterAnimation.interrupt(false);
+                }
+            }
+        }
+
+        private void playIntroCutScene() {
+            DataCode.Value sceneCode;
+            StageType.Value type;
+            bool shouldPlayCutScene;
+            CinemaManager cinemaManager;
+
+            SceneManager sceneManager = MonoSingleton<SceneManager>.instance;
+            // Job preview skips every cutscene check and starts play at once.
+            if (sceneManager.isJobPreview) {
+                playStarted();
+                return;
+            }
+
+            sceneCode = sceneManager.currentSceneCode;
+            type = currentGameMode.getType();
+            // Normal stages show the intro only while a dialog event is pending for the scene.
+            // Event dungeons always show it, and the tutorial forces it below.
+            if (Account.instance.shouldShowDialogEvent(sceneCode)) {
+                shouldPlayCutScene = type == StageType.Value.Normal || type == StageType.Value.EventDungeon;
+            } else {
+                shouldPlayCutScene = type == StageType.Value.EventDungeon;
+            }
+
+            if (type == StageType.Value.Tutorial) {
+                shouldPlayCutScene = true;
+            }
+
+            // The cutscene also needs a CinemaManager instance. Without one, play starts directly.
+            // Play starts from onIntroCutSceneFinished only when the cutscene plays.
+            if (shouldPlayCutScene && MonoSingleton<CinemaManager>.hasInstance()) {
+                cinemaManager = MonoSingleton<CinemaManager>.instance;
+                cinemaManager.Initialize(localPlayer.gameObject);
+                cinemaManager.playCutScene(onIntroCutSceneFinished);
+                LoadingSceneController.hide(null);
+            } else {
+                // Clear-analysis flags are reset only on the no-cutscene path.
+                clearResultAnalysis.resetFlags();
+                playStarted();
+            }
+        }
+
+        private void playClearSequence() {
+            // Total war puts every entity in stand-by and runs the per-round sequence. Other modes
+            // let the local player prepare before the clear cutscene starts.
+            if (MonoSingleton<SceneManager>.instance.isTotalWar) {
+                standByAll(true);
+                base.StartCoroutine(doPlayTotalWarRoundClearCutScene(_playResult));
+            } else {
+                localPlayer.prepareCutScene(startClearCutScene);
+            }
+        }
+
+        private void onPvPResultMessageBox(MessageBoxAction actionType) {
+            // Only an OK press leaves the result box. Any other action keeps the player in place.
+            if (actionType != MessageBoxAction.Ok) {
+                return;
+            }
+
+            if (MonoSingleton<SceneManager>.instance.isFriendlyDual) {
+                quit(sceneType: SceneType.Lobby, sceneSubType: SceneSubType.None);
+            } else {
+                // The PvP rank is requested before leaving, with quitToPvPMenu as the callback, so
+                // the scene change waits for the reply.
+                Account.instance.reqMyPvPRank(quitToPvPMenu, true, false);
+            }
+        }
+
+        private void startHudAndBgm() {
+            // Multiplayer stages skip the scene background music and still start the HUD.
+            if (!MonoSingleton<SceneManager>.instance.isMultiPlay) {
+                MonoSingleton<SceneManager>.instance.playSceneBgm();
+            }
+
+            MonoSingleton<HudController>.instance.playStarted(iof);
+        }
+
+        private static void onQuitToDailyMenuMessageBox(MessageBoxAction actionType) {
+            if (actionType == MessageBoxAction.Ok) {
+                MonoSingleton<PlayManager>.instance.quit(sceneType: SceneType.Lobby,
+                    sceneSubType: SceneSubType.DailyWorldMapMenu);
+            }
+        }
+
+        private void onIntroCutSceneFinished(object sender, CinemaDirector.CutsceneEventArgs e) {
+            playStarted();
+        }
+
+        private void startClearCutScene() {
+            base.StartCoroutine(doPlayClearCutScene());
+        }
+
+        private void quitToPvPMenu() {
+            quit(sceneType: SceneType.Lobby, sceneSubType: SceneSubType.PvPMenu);
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Rs2;
+using Rs2.Protocol;
+using Rs2.Util;
+using AllianceExtentions;
+using MobaEntities;
+using MobaEntities.Characters;
+
+namespace Rs2
+{
+    public partial class PlayManager : MonoSingleton<PlayManager>, IEntitySpawnerEvents
+    {
+        /// <summary>
+        /// Match states; each value is one state a match can be in.
+        /// </summary>
+        public enum PlayState
+        {
+            Waiting,
+            Playing,
+            Stopped,
+            Finished
+        }
+    }
+}

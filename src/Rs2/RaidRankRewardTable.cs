@@ -1,0 +1,10 @@
+namespace Rs2
+{
+    /// <summary>
+    /// Keyed lookup inherited from the base table; no extra queries.
+    /// </summary>
+    [Beebyte.Obfuscator.Skip]
+    public class RaidRankRewardTable : DataTableByDataCode<RaidRankRewardTable, RaidRankRewardTemplate>
+    {
+    }
+}

@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+
+namespace Rs2
+{
+    /// <summary>
+    /// Keyed lookup from the base table plus a listing helper.
+    /// </summary>
+    [Beebyte.Obfuscator.Skip]
+    public class RaidTable : DataTableByDataCode<RaidTable, RaidTemplate>
+    {
+        /// <summary>
+        /// Returns a new list on every call, so callers may modify it without touching the table.
+        /// </summary>
+        public List<RaidTemplate> getAll()
+        {
+            List<RaidTemplate> raidTemplates = new List<RaidTemplate>();
+            raidTemplates.AddRange(this.templates);
+            return raidTemplates;
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using System;
+using System.Collections.Generic;
+
+namespace Rs2
+{
+    /// <summary>
+    /// Table of companion relationships keyed by relationship code.
+    /// </summary>
+    public class RelationshipTable : DataTableByDataCode<RelationshipTable, RelationshipTemplate>
+    {
+        /// <summary>
+        /// Adds one RelationshipInfo per table row, marked active when its code is in
+        /// activatedList. outList must not already hold any of these codes, since Dictionary.Add
+        /// throws on a duplicate key.
+        /// </summary>
+        public void getList(HashSet<DataCode.Value> activatedList, Dictionary<DataCode.Value, RelationshipInfo> outList)
+        {
+            using (Dictionary<DataCode.Value, RelationshipTemplate>.Enumerator enu = _map.GetEnumerator())
+            {
+                while(enu.MoveNext())
+                {
+                    var pair = enu.Current;
+                    bool activated = activatedList.Contains(pair.Key);
+
+                    RelationshipInfo info = new RelationshipInfo(pair.Value.entry, activated);
+                    outList.Add(pair.Key, info);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,72 @@
+namespace Rs2
+{
+	/// <summary>
+	/// No explicit values, so each member's number is its position; inserting mid-list renumbers
+	/// all later members, while appending does not.
+	/// </summary>
+	public enum SceneSubType
+	{
+		None,
+		CharacterSelectMenu,
+		InventoryMenu,
+		JobChangeMenu,
+		SkillEditMenu,
+		SupporterMenu,
+		GuildMenu,
+		FriendsMenu,
+		AchievementMenu,
+		CatalogMenu,
+		SupporterCatalog,
+		SupporterCatalogView,
+		EquipmentCatalog,
+		PrefixCatalog,
+		CostumeMenu,
+		FishingMenu,
+		SummonShopMenu,
+		PetMenu,
+		PetGrowthMenu,
+		EventDungeon,
+        BattleMenu,
+        RaidMenu,
+        RaidPartyMatchingMenu,
+        PvPMenu,
+        ExpeditionMenu,
+        ExpeditionRegister,
+        RaidShop,
+        EventShop,
+        PostMenu,
+        RouletteMenu,
+        AttendanceMenu,
+        StallMenu,
+        ShopMenu,
+        CashFieldMenu,
+        UserInfoMenu,
+        FiveTowerMenu,
+        TowerMenu,
+        QuestPopup,
+        /// <summary>
+        /// Still holds its position, so removing it would renumber every later member.
+        /// </summary>
+        NotUse_QuestRewardPopup,
+        CarrotPointMenu,
+        DailyDungeonsMenu,
+        WorldMapMenu,
+        DailyWorldMapMenu,
+        ExpeditionBattleInfo,
+        SalesPopupMenu,
+        FishShopMenu,
+        FishingNetPopup,
+		GuildEstablish,
+        GuildMain,
+		GuildTotalWarLobby,
+		GuildTotalWarEditParty,
+		TotalWarLobby,
+		TotalWarEditParty,
+		RelationShip,
+		compose,
+		SupporterExpChange,
+		EventdungeonBattleInfo,
+        Impregnability,
+        ReviewSurvey,
+	}
+}

@@ -1,0 +1,74 @@
+using UnityEngine;
+using System.Runtime.CompilerServices;
+
+using Schemas;
+
+namespace Rs2
+{
+	/// <summary>
+	/// Visual data for a stall: model, texture, atlas, icon and placement offset.
+	/// </summary>
+	public class StallTemplate : BaseDataTemplate<stall_t>
+	{
+		public DataCode.Value stallCode
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get { return (DataCode.Value)entry.stall_code; }
+		}
+
+		public Vector3 offsetPosition
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				// An empty or malformed offset falls back to zero instead of failing. "1/0/2.5"
+				// gives (1, 0, 2.5).
+				if(string.IsNullOrEmpty(entry.position_offset))
+					return Vector.zero3;
+
+				var values = entry.position_offset.Split('/');
+				if(values.Length != 3)
+					return Vector.zero3;
+
+				// Convert.ToSingle uses the current culture, so a non-numeric part throws
+				// FormatException.
+				return new Vector3(System.Convert.ToSingle(values[0]), System.Convert.ToSingle(values[1]), System.Convert.ToSingle(values[2]));
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		void initialize()
+		{
+		}
+
+		public string assetName
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return entry.asset_name;
+			}
+		}
+
+		public string textureName
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get { return entry.texture_name; }
+		}
+
+		public string atlasName
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get { return entry.atlas_name; }
+		}
+
+		public string iconName
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get { return entry.icon_name; }
+		}
+	}
+
+	[Beebyte.Obfuscator.Skip]
+	public class StallTable : DataTableByDataCode<StallTable, StallTemplate> {}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using Rs2;
+using Beebyte.Obfuscator;
+
+namespace Rs2 {
+    [SkipAttribute]
+    public class TotalwarShopTable : DataTableByDataCode<TotalwarShopTable, TotalwarShopTemplate>
+    {
+    }
+}

@@ -1,0 +1,16 @@
+namespace Schemas {
+    using System.Xml.Serialization;
+    
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="", IsNullable=false)]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    public class consumable_item_table {
+        
+        [System.Xml.Serialization.XmlElementAttribute("consumable_item_template", Form=System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public consumable_item_t[] consumable_item_template;
+    }
+}

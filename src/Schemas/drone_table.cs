@@ -1,0 +1,16 @@
+namespace Schemas {
+    using System.Xml.Serialization;
+    
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="", IsNullable=false)]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    public class drone_table {
+        
+        [System.Xml.Serialization.XmlElementAttribute("drone_template", Form=System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public drone_t[] drone_template;
+    }
+}

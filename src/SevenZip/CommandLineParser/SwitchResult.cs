@@ -1,0 +1,18 @@
+using System.Collections;
+
+namespace SevenZip.CommandLineParser
+{
+	/// <summary>
+	/// Outcome of matching one switch; PostStrings starts empty, never null.
+	/// </summary>
+	public class SwitchResult
+	{
+		public bool ThereIs;
+
+		public bool WithMinus;
+
+		public ArrayList PostStrings = new ArrayList();
+
+		public int PostCharIndex;
+	}
+}
