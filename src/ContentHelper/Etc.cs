@@ -4,10 +4,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Rs2;
-using Rs2.DataCode;
 using Rs2.Protocol;
-using Rs2.Stat;
-using Rs2.Odin;
 using System.Runtime.CompilerServices;
 
 namespace ContentHelper

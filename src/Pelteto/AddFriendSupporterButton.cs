@@ -3,7 +3,7 @@ using System.Collections;
 using System.Runtime.CompilerServices;
 using System;
 
-namespace Pelteto
+namespace Rs2
 {
 /// <summary>
 /// Shows the add or edit state for the friend helper, its card, and a cooldown countdown while one

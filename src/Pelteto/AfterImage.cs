@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace Pelteto
+namespace Rs2
 {
 	public class AfterImage : Projectile
 	{

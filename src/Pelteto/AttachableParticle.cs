@@ -1,7 +1,7 @@
 using System.Runtime.CompilerServices;
 using UnityEngine;
 
-namespace Pelteto
+namespace Rs2
 {
 	public class AttachableParticle : Particle
 	{

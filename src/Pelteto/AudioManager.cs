@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using DarkTonic.MasterAudio;
 using System;
 
-namespace Pelteto
+namespace Rs2
 {
     public class AudioManager : MonoSingleton<AudioManager>
     {

@@ -2,9 +2,9 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using Pelteto;
+using Rs2;
 
-namespace Pelteto {
+namespace Rs2 {
     [Serializable]
     public class PetPortrait {
         public PetSkillButton skillButton;

@@ -7,7 +7,7 @@ using Lanroto;
 using BestHTTP;
 using System.IO;
 
-namespace Pelteto
+namespace Rs2
 {
 	/// <summary>
 	/// Both methods are coroutines and report the result only through the callbacks, one of cbError

@@ -3,7 +3,7 @@ using System.Collections;
 using HedgehogTeam.EasyTouch;
 using UnityEngine;
 
-namespace Pelteto
+namespace Rs2
 {
   public class CameraPitchZoom : MonoBehaviour
   {

@@ -3,7 +3,7 @@ using UnityEngine.AI;
 
 using System.Runtime.CompilerServices;
 
-namespace Pelteto
+namespace Rs2
 {
     /* 캐릭터의 움직임을 제어하는 모듈입니다. */
     public abstract class CharacterMovement : MonoBehaviour, ITickable

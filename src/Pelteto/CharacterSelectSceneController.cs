@@ -3,11 +3,11 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-using Pelteto;
-using Pelteto.Protocol;
+using Rs2;
+using Rs2.Protocol;
 using DarkTonic.MasterAudio;
 
-namespace Pelteto
+namespace Rs2
 {
 
     public class CharacterSelectSceneController : MonoBehaviour
@@ -31,7 +31,7 @@ namespace Pelteto
         [SerializeField] Vector3 closeUpPlayerRatioGalaxy8;
 
         Player _selectedPlayer;
-        Pelteto.Protocol.AccountInfo saveAccountInfoTemp;
+        Rs2.Protocol.AccountInfo saveAccountInfoTemp;
 
         GuiWaiting _guiWaiting;
         Coroutine _setAvatarSlotsCoroutine = null;
@@ -156,7 +156,7 @@ namespace Pelteto
             }
         }
 
-        void ackAccountInfo(Pelteto.Protocol.AccountInfo result)
+        void ackAccountInfo(Rs2.Protocol.AccountInfo result)
         {
             Account account = Singleton<Account>.instance;
 
@@ -421,12 +421,12 @@ namespace Pelteto
             updateButtonState();
         }
 
-        IEnumerator applyAvatarInfo(Pelteto.Protocol.AccountInfo result)
+        IEnumerator applyAvatarInfo(Rs2.Protocol.AccountInfo result)
         {
             // Waits one frame before the avatars are added and the slots are built.
             yield return null;
 
-            List<Pelteto.Protocol.AvatarInfo> charList = result.charList;
+            List<Rs2.Protocol.AvatarInfo> charList = result.charList;
             if (charList != null)
             {
                 Account account = Singleton<Account>.instance;
@@ -570,7 +570,7 @@ namespace Pelteto
             MonoSingleton<AudioManager>.instance.playAndRemoveGroups(trackName, _removeAudioGroup, "sfx_start", "sfx_players/");
         }
 
-        void startGame(Pelteto.Protocol.AvatarInfo info)
+        void startGame(Rs2.Protocol.AvatarInfo info)
         {
             Account account = Singleton<Account>.instance;
             Avatar avatar = account.findAvatarFromID(info.asAvatarId);
@@ -636,7 +636,7 @@ namespace Pelteto
         {
             Account account = Singleton<Account>.instance;
             MonoSingleton<SessionManager>.instance.beginTutorial(account.id, account.activeAvatar.id
-                , (RequestResultCode requestResultCode, Pelteto.Protocol.PublicResult value, System.Action retryCallback) =>
+                , (RequestResultCode requestResultCode, Rs2.Protocol.PublicResult value, System.Action retryCallback) =>
                 {
                     if (false == SessionManager.isOK(requestResultCode))
                         MonoSingleton<SessionManager>.instance.requestErrorAction(requestResultCode, retryCallback);
@@ -854,7 +854,7 @@ namespace Pelteto
             playStartVoice(activeAvatarInfo.jobType);
 
             MonoSingleton<SessionManager>.instance.selectAvatar(Singleton<Account>.instance.id, activeAvatarInfo.id
-                , (RequestResultCode requestResultCode, Pelteto.Protocol.AvatarInfo value, System.Action retryCallback) =>
+                , (RequestResultCode requestResultCode, Rs2.Protocol.AvatarInfo value, System.Action retryCallback) =>
                 {
                     if (false == SessionManager.isOK(requestResultCode))
                         MonoSingleton<SessionManager>.instance.requestErrorAction(requestResultCode, retryCallback);
@@ -992,7 +992,7 @@ namespace Pelteto
             _requestBaseInfosCoroutine = StartCoroutine(requestBaseInfos());
         }
 
-        void onAccountInfoReceived(RequestResultCode requestResultCode, Pelteto.Protocol.AccountInfo result, System.Action retryCallback)
+        void onAccountInfoReceived(RequestResultCode requestResultCode, Rs2.Protocol.AccountInfo result, System.Action retryCallback)
         {
             if (false == SessionManager.isOK(requestResultCode))
                 MonoSingleton<SessionManager>.instance.requestErrorAction(requestResultCode, retryCallback);
@@ -1027,7 +1027,7 @@ namespace Pelteto
                 return;
 
             MonoSingleton<SessionManager>.instance.getAvatarPassiveSkills(Singleton<Account>.instance.id, avatarId
-            , (RequestResultCode requestResultCode, Pelteto.Protocol.PassiveSkillList value, System.Action retryCallback) =>
+            , (RequestResultCode requestResultCode, Rs2.Protocol.PassiveSkillList value, System.Action retryCallback) =>
                 {
                     if (false == SessionManager.isOK(requestResultCode))
                         MonoSingleton<SessionManager>.instance.requestErrorAction(requestResultCode, retryCallback);
@@ -1055,7 +1055,7 @@ namespace Pelteto
                 return;
 
             MonoSingleton<SessionManager>.instance.getBattlePower(account.id, avatarId
-                , (RequestResultCode requestResultCode, Pelteto.Protocol.PublicResult value, System.Action retryCallback) =>
+                , (RequestResultCode requestResultCode, Rs2.Protocol.PublicResult value, System.Action retryCallback) =>
                 {
                     if (false == SessionManager.isOK(requestResultCode))
                         MonoSingleton<SessionManager>.instance.requestErrorAction(requestResultCode, retryCallback);

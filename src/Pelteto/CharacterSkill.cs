@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-namespace Pelteto
+namespace Rs2
 {
     public partial class CharacterSkill : EntitySkill, ITickable
     {

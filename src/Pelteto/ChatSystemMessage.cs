@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace Pelteto
+namespace Rs2
 {
     /// <summary>
     /// Shows one system chat line inside a UITable; the parent must carry a UITable when

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace Pelteto
+namespace Rs2
 {
     /// <summary>
     /// 클리어 결과에서 랭크업을 보여줍니다.

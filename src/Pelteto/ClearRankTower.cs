@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace Pelteto
+namespace Rs2
 {
     /// <summary>
     /// 스페셜 타워 연전을 클리어한 경우 보여준다.

@@ -1,8 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Pelteto.Protocol;
+using Rs2.Protocol;
 
-namespace Pelteto
+namespace Rs2
 {
     /// <summary>
     /// 길드 레이드 클리어 결과

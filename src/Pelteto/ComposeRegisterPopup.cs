@@ -1,10 +1,10 @@
 using UnityEngine;
 using System;
 
-using Pelteto;
-using Pelteto.Protocol;
+using Rs2;
+using Rs2.Protocol;
 
-namespace Pelteto
+namespace Rs2
 {
     /// <summary>
     ///  서포터 강화/진화 선택 팝업 컨트롤러
@@ -318,7 +318,7 @@ namespace Pelteto
 
             // The rebuilt info adds the refunded cards to the current count. When there is no
             // active skill, the skill level defaults to 1.
-            var afterSupporter = new Pelteto.Protocol.SupporterInfo
+            var afterSupporter = new Rs2.Protocol.SupporterInfo
                 (
                     _currentSupporter,
                     (uint)afterSupporterCode,

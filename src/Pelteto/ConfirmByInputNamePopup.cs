@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-namespace Pelteto
+namespace Rs2
 {
     /// <summary>
     /// A popup that asks the player for text and returns it to the caller. Empty input is rejected.

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-namespace Pelteto
+namespace Rs2
 {
     /// <summary>
     ///  길드 마크 변경 확정 팝업 컨트롤러

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-namespace Pelteto
+namespace Rs2
 {
     public class CooldownTimeController
     {

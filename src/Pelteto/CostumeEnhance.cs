@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace Pelteto
+namespace Rs2
 {
     [System.Serializable]
     public class GUIEnhanceCostumeIcon
@@ -233,7 +233,7 @@ namespace Pelteto
             gameObject.SetActive(false);
         }
 
-        private void onResponseUpgradeCostume(RequestResultCode requestResultCode, Pelteto.Protocol.PublicResult value, System.Action retryCallback)
+        private void onResponseUpgradeCostume(RequestResultCode requestResultCode, Rs2.Protocol.PublicResult value, System.Action retryCallback)
         {
             if (SessionManager.isOK(requestResultCode) == true)
             {

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace Pelteto
+namespace Rs2
 {
 	/// <summary>
 	/// Prepares the target cutscene's options each time this object becomes active; the cutscene

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace Pelteto
+namespace Rs2
 {
     /// <summary>
     /// Holds two independent three-level maps, one for skills and one for movement: account, then

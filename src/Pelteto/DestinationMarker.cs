@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace Pelteto
+namespace Rs2
 {
     /// <summary>
     /// Single scene marker for a move destination; the renderer stays hidden until showMark is

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace Pelteto {
+namespace Rs2 {
     /// <summary>
     /// Shows two ranked columns for the selected DamageMeterState; the left column is filled by the
     /// ally getter and the right by the enemy getter, except in AllyStatus where both columns come

@@ -4,9 +4,9 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using Pelteto.Protocol;
+using Rs2.Protocol;
 
-namespace Pelteto {
+namespace Rs2 {
 	public class DialogFishing : DialogBase {
 		[SerializeField]
 		private GUIDialogFishing guiLinker = null;

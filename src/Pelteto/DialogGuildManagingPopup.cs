@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Pelteto.Protocol;
+using Rs2.Protocol;
 using UnityEngine;
 
-namespace Pelteto    {
+namespace Rs2    {
   /// <summary>
   /// 길드 관리 팝업
   /// </summary>

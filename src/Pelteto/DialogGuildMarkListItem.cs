@@ -2,7 +2,7 @@ using System;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 
-namespace Pelteto
+namespace Rs2
 {
 	public class DialogGuildMarkListItem : MonoBehaviour
 	{

@@ -1,9 +1,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Pelteto;
+using Rs2;
 
-namespace Pelteto
+namespace Rs2
 {
 	/// <summary>
 	/// The dialog shop.
@@ -31,7 +31,7 @@ namespace Pelteto
 		private List<ShopItemIcon> _freeItems = null;
 		private List<ShopItemIcon> _timelimitedItems = null;
 		private List<int> _timeLimitedItemIndicesToRemove = null;
-		private List<Pelteto.Protocol.ShopItemInfo> _preparedItems = null;
+		private List<Rs2.Protocol.ShopItemInfo> _preparedItems = null;
 		private UnityEngine.Camera _uiCamera = null;
 		// Coroutine variable
 		private UnityEngine.Coroutine _updateTimeLimitedItemsCoroutine = null;
@@ -257,11 +257,11 @@ namespace Pelteto
 			this._preparedItems.Clear ();
 			yield return null;
 
-			List <Pelteto.Protocol.ShopItemInfo> shopItemList = this.getSortedShopItemList ();
+			List <Rs2.Protocol.ShopItemInfo> shopItemList = this.getSortedShopItemList ();
 			DateTime utcNow = TimeManager.serverTimeUTC;
 			int count = 0;
 			int gridItemCount = this.itemGridController.getItemCount ();
-			Pelteto.Protocol.ShopItemInfo shopItemInfo;
+			Rs2.Protocol.ShopItemInfo shopItemInfo;
 			System.TimeSpan remainingTime;
 			ShopItemTemplate shopItemTemplate;
 			for (int i = 0, maxCount = shopItemList.Count; i < maxCount; ++i) {
@@ -324,13 +324,13 @@ namespace Pelteto
 		/// Sorts the shop item list.
 		/// </summary>
 		/// <returns>sorted shopItemList.</returns>
-		private List<Pelteto.Protocol.ShopItemInfo> getSortedShopItemList(){
+		private List<Rs2.Protocol.ShopItemInfo> getSortedShopItemList(){
 			// Items whose buy limit is reached are dropped when the limit is 1 or their display
 			// order is 1; otherwise they stay but get an offset of maxCount so they sort after
 			// every unsold item. The offset is cast to byte, so with more than 255 items it wraps
 			// around (e.g. 300 becomes 44).
-			List <Pelteto.Protocol.ShopItemInfo> shopItemList = Singleton<Account>.instance.shopItemList[this._shopCategory];
-			List <Pelteto.Protocol.ShopItemInfo> sortedShopItemList = new List<Pelteto.Protocol.ShopItemInfo>();
+			List <Rs2.Protocol.ShopItemInfo> shopItemList = Singleton<Account>.instance.shopItemList[this._shopCategory];
+			List <Rs2.Protocol.ShopItemInfo> sortedShopItemList = new List<Rs2.Protocol.ShopItemInfo>();
 			int maxCount = shopItemList.Count;
 			for (int i = 0; i < maxCount; ++i) {
 				if (shopItemList [i].buylimit > 0
@@ -368,7 +368,7 @@ namespace Pelteto
 		/// <returns>The items.</returns>
 		/// <param name="lhs">Lhs.</param>
 		/// <param name="rhs">Rhs.</param>
-		private int sortItems(Pelteto.Protocol.ShopItemInfo lhs, Pelteto.Protocol.ShopItemInfo rhs)
+		private int sortItems(Rs2.Protocol.ShopItemInfo lhs, Rs2.Protocol.ShopItemInfo rhs)
 		{
 			// Items sort by display_order plus offset, and ties break by shop item code. Example:
 			// a sold-out item with order 2 in a list of 10 sorts as 12, after an unsold item with
@@ -537,7 +537,7 @@ namespace Pelteto
 		/// <param name="itemResult">Item result.</param>
 		/// <param name="isPremium">If set to <c>true</c> is premium.</param>
 		/// <param name="roleTypeGatcha">If set to <c>true</c> gatcha type.</param>
-		public void showSummonSupporter(Pelteto.Protocol.ShopItemResult itemResult, bool isPremium, bool roleTypeGatcha, DataCode.Value shopcode, bool consecutionSummon){
+		public void showSummonSupporter(Rs2.Protocol.ShopItemResult itemResult, bool isPremium, bool roleTypeGatcha, DataCode.Value shopcode, bool consecutionSummon){
 			this._dialogSummonSupporter = GUIObject.activate<DialogSummonSupporter>(ref this._summonSupporterObject, "SummonSupporter", this.transform);
 
 			this._dialogSummonSupporter.setShopcode (shopcode);
@@ -561,7 +561,7 @@ namespace Pelteto
 		/// Shows the summon supporter x 10.
 		/// </summary>
 		/// <param name="result">Result.</param>
-		public void showSummonSupporterX10(Pelteto.Protocol.Shop10CardResult result, bool consecutionSummon){
+		public void showSummonSupporterX10(Rs2.Protocol.Shop10CardResult result, bool consecutionSummon){
 			this._dialogSummonSupporterX10 = GUIObject.activate<DialogSummonSupporterX10>(ref this._summonSupporterX10Object, "SummonSupporterX10", this.transform);
 
 			this._dialogSummonSupporterX10.setBuyCoupon(this.reqBuy10Coupon);
@@ -600,7 +600,7 @@ namespace Pelteto
 		/// Shows the itembox gotcha.
 		/// </summary>
 		/// <param name="itemInfo">Item info.</param>
-		public void showItemboxGotcha(Pelteto.Protocol.ItemInfo itemInfo){
+		public void showItemboxGotcha(Rs2.Protocol.ItemInfo itemInfo){
 			this._dialogItemboxGotcha = GUIObject.activate<DialogItemboxGotcha>(ref this._itemboxGotchaObject, "ItemBoxGotcha_N", this.transform);
 
 			this._dialogItemboxGotcha.gameInfoUI = this.getDialogUI();
@@ -615,7 +615,7 @@ namespace Pelteto
 		/// <param name="utcNow">UTC time now.</param>
 		/// <param name="hasCooltime">If set to <c>true</c> has cooltime.</param>
 		/// <param name="gridItemCount">Grid item count is value of grid item count.</param>
-		private void addShopItem(int index, Pelteto.Protocol.ShopItemInfo shopItemInfo, DateTime utcNow, bool hasCooltime, int gridItemCount){
+		private void addShopItem(int index, Rs2.Protocol.ShopItemInfo shopItemInfo, DateTime utcNow, bool hasCooltime, int gridItemCount){
 			UnityEngine.GameObject itemObject = null;
 			ShopItemIcon shopItemIcon;
 			if (index >= gridItemCount) {
@@ -818,7 +818,7 @@ namespace Pelteto
 				this._salesPopup.gevClose ();
 			}
 
-			List <Pelteto.Protocol.ShopItemInfo> shopItemList = Singleton<Account>.instance.shopItemList[this._shopCategory];
+			List <Rs2.Protocol.ShopItemInfo> shopItemList = Singleton<Account>.instance.shopItemList[this._shopCategory];
 			for (int i = 0, maxCount = shopItemList.Count; i < maxCount; ++i)
 			{
 				// One server refresh is enough, so the method returns at the first limited item.
@@ -839,7 +839,7 @@ namespace Pelteto
 		/// <param name="itemCode">Item code.</param>
 		private void checkItemisFreeAndRefreshShopMenu(DataCode.Value itemCode)
 		{
-			List <Pelteto.Protocol.ShopItemInfo> shopItemList = Singleton<Account>.instance.shopItemList[this._shopCategory];
+			List <Rs2.Protocol.ShopItemInfo> shopItemList = Singleton<Account>.instance.shopItemList[this._shopCategory];
 			int maxCount = shopItemList.Count;
 			for (int i = 0; i < maxCount; i++)
 			{

@@ -1,4 +1,4 @@
-namespace Pelteto
+namespace Rs2
 {
     public class DialogSupporterEvolutionResult : UnityEngine.MonoBehaviour
     {
@@ -101,7 +101,7 @@ namespace Pelteto
             }
             // The tutorial moves forward only while the supporter_evolve category is playing, and
             // only after a 0.8 second wait.
-            if (MonoSingleton<TutorialManager>.instance.isPlaying(Pelteto.Protocol.TutorialCategory.supporter_evolve))
+            if (MonoSingleton<TutorialManager>.instance.isPlaying(Rs2.Protocol.TutorialCategory.supporter_evolve))
             {
                 yield return new UnityEngine.WaitForSeconds(0.8f);
                 MonoSingleton<TutorialManager>.instance.tryNextStep();

@@ -1,13 +1,12 @@
 using System;
 using System.Collections;
 
-using Pelteto.Protocol;
+using Rs2.Protocol;
 
-using Stores;
 
 using UnityEngine;
 
-namespace Pelteto
+namespace Rs2
 {
     public class DialogTotalWarLobby : DialogBase
     {

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace Pelteto {
+namespace Rs2 {
 	public class DigitCounter : MonoBehaviour
 	{
 		public UISprite                     bigNumber1;		// full number 1..9

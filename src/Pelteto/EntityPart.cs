@@ -1,7 +1,7 @@
 using System.Runtime.CompilerServices;
-using static Pelteto.EntityPart.Value;
+using static Rs2.EntityPart.Value;
 
-namespace Pelteto {
+namespace Rs2 {
     public static class EntityPart {
 
         /// <summary>

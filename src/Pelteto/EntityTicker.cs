@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
-namespace Pelteto
+namespace Rs2
 {
     /// <summary>
     /// Keeps the characters that get a tick each frame.

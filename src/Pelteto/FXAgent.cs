@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace Pelteto
+namespace Rs2
 {
 	[RequireComponent(typeof(PointOption))]//PointOption is been used to define the particle spawn place...
 	public class FXAgent : MonoBehaviour {

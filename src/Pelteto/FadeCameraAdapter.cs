@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Runtime.CompilerServices;
 
-namespace Pelteto
+namespace Rs2
 {
 	/// <summary>
 	/// Fades the screen in when the watched object turns on and out when it turns off; a switch

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Runtime.CompilerServices;
 
-namespace Pelteto
+namespace Rs2
 {
 	[System.Serializable]
 	public class FadeData

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace Pelteto {
+namespace Rs2 {
 	public class FishingArea : MonoBehaviour {
 		private Transform	_transform;
 		private AreaTrigger	_areaTrigger;

@@ -2,9 +2,9 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Pelteto.Protocol;
+using Rs2.Protocol;
 
-namespace Pelteto
+namespace Rs2
 {
     public class FishingController : MonoSingleton<FishingController>
     {
@@ -534,7 +534,7 @@ namespace Pelteto
 
             // Fills the dialog with the catch: its payment type and the count sent back by the
             // server for this cast.
-            _dialogFishing.setFish(new Pelteto.Protocol.Fish() { type = (int)ContentHelper.Fish.getPaymentMethod((DataCode.Value)curResult), value = fishingInfos[currentCount].count });
+            _dialogFishing.setFish(new Rs2.Protocol.Fish() { type = (int)ContentHelper.Fish.getPaymentMethod((DataCode.Value)curResult), value = fishingInfos[currentCount].count });
 
             player.cachedFishingFXCtrl.fishingFx.deactiveFx();
 

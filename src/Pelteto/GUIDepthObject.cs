@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-namespace Pelteto
+namespace Rs2
 {
 	/// <summary>
 	/// Popup that registers itself with the dialog order controller when enabled and unregisters

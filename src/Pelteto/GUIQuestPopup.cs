@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-namespace Pelteto
+namespace Rs2
 {
 	/// <summary>
 	/// Serializable so Unity shows these references in the Inspector of the owning component and

@@ -1,4 +1,4 @@
-namespace Pelteto
+namespace Rs2
 {
 	/// <summary>
 	/// Serializable so Unity can show and assign these fields in the inspector.

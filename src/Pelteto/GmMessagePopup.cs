@@ -1,9 +1,9 @@
 using UnityEngine;
 using System;
-using Pelteto;
-using Pelteto.Protocol;
+using Rs2;
+using Rs2.Protocol;
 
-namespace Pelteto
+namespace Rs2
 {
     /// <summary>
     /// Shows one game master message; fields are filled from GmMessageData and closing only

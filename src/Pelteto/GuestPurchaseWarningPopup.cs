@@ -1,8 +1,8 @@
 using UnityEngine;
 using System;
-using Pelteto;
+using Rs2;
 
-namespace Pelteto
+namespace Rs2
 {
     public class GuestPurchaseWarningPopup : MonoBehaviour
     {

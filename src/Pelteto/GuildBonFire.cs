@@ -2,9 +2,9 @@ using System.Collections;
 
 using UnityEngine;
 
-using Pelteto.Protocol;
+using Rs2.Protocol;
 
-namespace Pelteto
+namespace Rs2
 {
     /// <summary>
     /// Shows a campfire that burns until a server-given end time and lets players standing in its

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 // 길드 홀에 배치될 아이템들 제어
 
-namespace Pelteto {
+namespace Rs2 {
 
     /// <summary>
     /// Places the guild hall's buildings and objects from the guild's object info and opens the

@@ -1,9 +1,9 @@
 using UnityEngine;
-using Pelteto;
-using Pelteto.Protocol;
+using Rs2;
+using Rs2.Protocol;
 using System;
 
-namespace Pelteto
+namespace Rs2
 {
     public class GuildShopItem : MonoBehaviour
     {

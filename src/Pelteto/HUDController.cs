@@ -1,7 +1,6 @@
-using Network;
 using UnityEngine;
 
-namespace Pelteto
+namespace Rs2
 {
 	public partial class HudController : MonoSingleton<HudController>
 	{

@@ -1,10 +1,10 @@
 using UnityEngine;
 using System.Collections;
-using Pelteto;
-using Pelteto.Protocol;
+using Rs2;
+using Rs2.Protocol;
 using System;
 
-namespace Pelteto
+namespace Rs2
 {
 public class HiddenStageListItem : MonoBehaviour
 {
@@ -12,7 +12,7 @@ public class HiddenStageListItem : MonoBehaviour
 
     [SerializeField] GUIHiddenStageListItem guiLinker;
 
-    Pelteto.Protocol.HiddenStageInfo hiddenStageInfo;
+    Rs2.Protocol.HiddenStageInfo hiddenStageInfo;
 
     bool isNew;
 
@@ -69,7 +69,7 @@ public class HiddenStageListItem : MonoBehaviour
         }
     }
 
-    public void setItem(Pelteto.Protocol.HiddenStageInfo info, bool isNew)
+    public void setItem(Rs2.Protocol.HiddenStageInfo info, bool isNew)
     {
         hiddenStageInfo = info;
         this.isNew = isNew;

@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.Purchasing;
 
-namespace Pelteto
+namespace Rs2
 {
     public class InAppPurchaseManager : Singleton<InAppPurchaseManager>, IStoreListener
     {

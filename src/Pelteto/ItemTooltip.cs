@@ -3,9 +3,8 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using Pelteto.Extensions;
 
-namespace Pelteto
+namespace Rs2
 {
 public partial class ItemTooltip : MonoBehaviour
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Threading;
 using UnityEngine;
 
-namespace Pelteto
+namespace Rs2
 {
 	/// <summary>
 	/// Queues actions from any thread and runs them on the main thread in Update.

@@ -1,9 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using Pelteto.Protocol;
+using Rs2.Protocol;
 
-namespace Pelteto
+namespace Rs2
 {
 /// <summary>
 /// Invite popup for one raid slot; rows are filtered by the raid's minimum level (guild and square

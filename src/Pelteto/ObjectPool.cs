@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 
-namespace Pelteto
+namespace Rs2
 {
 	/// <summary>
 	/// Pool of prefab instances; each item is tracked in exactly one of _acquired or _stock.

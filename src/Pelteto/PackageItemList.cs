@@ -1,10 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using Data;
-using PackageInfo;
 
-namespace Pelteto
+namespace Rs2
 {
 	public class PackageItemList : MonoBehaviour
 	{

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-namespace Pelteto
+namespace Rs2
 {
     public class PetCardGridItem : MonoBehaviour
     {

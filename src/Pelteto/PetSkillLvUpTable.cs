@@ -1,7 +1,7 @@
 using UnityEngine;
 using Beebyte.Obfuscator;
 
-namespace Pelteto
+namespace Rs2
 {
     [Skip]
 	public class PetSkillLvUpTable : BaseDataTable<PetSkillLvUpTable, PetSkillLvUpTemplate, string>

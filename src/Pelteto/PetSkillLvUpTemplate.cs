@@ -1,7 +1,7 @@
 using UnityEngine;
 using msg = msg_common;
 
-namespace Pelteto
+namespace Rs2
 {
 	/// <summary>
 	/// Wraps one pet_skill_lvup_t row, keyed by pet grade and the skill level the upgrade starts

@@ -1,7 +1,7 @@
 using System.Collections;
 using UnityEngine;
 
-namespace Pelteto{
+namespace Rs2{
     public class PetStand : MonoBehaviour {
         Transform   _transform;
         Player      _owner;

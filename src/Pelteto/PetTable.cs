@@ -1,8 +1,7 @@
 using UnityEngine;
-using DataCode;
 using Beebyte.Obfuscator;
 
-namespace Pelteto 
+namespace Rs2 
 {
     [Skip]
 	public class PetTable : DataTableByDataCode<PetTable, PetTemplate>

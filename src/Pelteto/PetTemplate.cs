@@ -1,7 +1,6 @@
 using UnityEngine;
-using DataCode;
 
-namespace Pelteto
+namespace Rs2
 {
 	public class PetTemplate : BaseDataTemplate<Schemas.pet_t>
 	{

@@ -1,11 +1,10 @@
-using PROTOCOL;
-using Pelteto;
-using Pelteto.Protocol;
+using Rs2;
+using Rs2.Protocol;
 using System;
 using System.Collections;
 using UnityEngine;
 
-namespace Pelteto
+namespace Rs2
 {
     public class PetToolTip : MonoBehaviour
     {

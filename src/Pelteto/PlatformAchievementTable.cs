@@ -5,7 +5,7 @@ using UnityEngine;
 
 #endregion
 
-namespace Pelteto
+namespace Rs2
 {
     /// <summary>
     /// Lookup by achievement code comes from the base table; this class adds nothing.

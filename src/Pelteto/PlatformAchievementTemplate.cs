@@ -4,7 +4,7 @@ using UnityEngine;
 
 #endregion
 
-namespace Pelteto
+namespace Rs2
 {
     /// <summary>
     /// One achievement row with a store-specific id for each mobile platform.

@@ -5,7 +5,7 @@ using Schemas;
 
 #endregion
 
-namespace Pelteto
+namespace Rs2
 {
     /// <summary>
     /// One leaderboard row with a store-specific id for each mobile platform.

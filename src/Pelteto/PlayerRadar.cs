@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
 
-namespace Pelteto
+namespace Rs2
 {
     /// <summary>
     /// Per-player targeting component: keeps the current attack target, the grab candidate list and

@@ -1,7 +1,7 @@
 using System.Collections;
 using UnityEngine;
 
-namespace Pelteto
+namespace Rs2
 {
     /// <summary>
     /// Hands out team spawn points in turn and finds a player default spawn point when none is set.

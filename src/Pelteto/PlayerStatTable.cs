@@ -7,7 +7,7 @@ using Beebyte.Obfuscator;
 
 #endregion
 
-namespace Pelteto
+namespace Rs2
 {
     [Skip]
     public class PlayerStatTable : BaseDataTable<PlayerStatTable, PlayerStatTemplate, int>

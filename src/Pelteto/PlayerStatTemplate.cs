@@ -1,14 +1,13 @@
 #region
 
 using Beebyte.Obfuscator;
-using Pelteto;
+using Rs2;
 using Schemas;
 using UnityEngine;
-using FlowCanvas;
 
 #endregion
 
-namespace Pelteto
+namespace Rs2
 {
 	/// <summary>
 	/// Stats are empty until initialize runs; a new template reads zero for every value.

@@ -1,4 +1,4 @@
-namespace Pelteto
+namespace Rs2
 {
     /// <summary>
     /// Read-only wrapper over one property_t row, exposing a setting entry by key and value.

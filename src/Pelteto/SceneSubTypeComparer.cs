@@ -1,4 +1,4 @@
-namespace Pelteto
+namespace Rs2
 {
 	/// <summary>
 	/// Compares scene subtypes by value with ==, so dictionary keys match without boxing through

@@ -1,7 +1,7 @@
-using Pelteto.Protocol;
+using Rs2.Protocol;
 using System;
 
-namespace Pelteto
+namespace Rs2
 {
     public partial class SessionManager : MonoSingleton<SessionManager>
     {
@@ -111,20 +111,20 @@ namespace Pelteto
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public void getCarrotFarm(ulong accountId, Action<RequestResultCode, Pelteto.Protocol.CarrotFarmInfo, Action> callback)
+        public void getCarrotFarm(ulong accountId, Action<RequestResultCode, Rs2.Protocol.CarrotFarmInfo, Action> callback)
         {
             string url = string.Format("{0}/game/accounts/{1}/carrot_farm", Url.getGameServerUrl(), accountId);
-            RequestGet<Pelteto.Protocol.CarrotFarmInfo>(url, callback, true, 0f);
+            RequestGet<Rs2.Protocol.CarrotFarmInfo>(url, callback, true, 0f);
             return;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public void harvestCarrot(ulong accountId, byte fieldNum, Action<RequestResultCode, Pelteto.Protocol.CarrotHarvestInfo, Action> callback)
+        public void harvestCarrot(ulong accountId, byte fieldNum, Action<RequestResultCode, Rs2.Protocol.CarrotHarvestInfo, Action> callback)
         {
             _formFields.Clear();
             _formFields.Add(new KeyValue("field_num", fieldNum.ToString()));
             string url = string.Format("{0}/game/accounts/{1}/carrot_farm/harvest", Url.getGameServerUrl(), accountId);
-            RequestPut<Pelteto.Protocol.CarrotHarvestInfo>(url, _formFields, callback, true, false, 0f);
+            RequestPut<Rs2.Protocol.CarrotHarvestInfo>(url, _formFields, callback, true, false, 0f);
             return;
         }
 

@@ -2,10 +2,10 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Collections;
-using Pelteto.Protocol;
+using Rs2.Protocol;
 using Facebook.Unity;
 
-namespace Pelteto
+namespace Rs2
 {
 	public class ShopConsumableItemsPopup : MonoBehaviour
 	{

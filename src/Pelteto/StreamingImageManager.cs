@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
-namespace Pelteto
+namespace Rs2
 {
 	public class StreamingImageManager : MonoSingleton<StreamingImageManager>
 	{

@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.AI;
 
-namespace Pelteto
+namespace Rs2
 {
     public class TargetIndicator : MonoSingleton<TargetIndicator>
     {

@@ -1,12 +1,11 @@
-using Pelteto;
+using Rs2;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Pelteto.Protocol;
-using DataCode;
+using Rs2.Protocol;
 
-namespace Pelteto
+namespace Rs2
 {
     /// <summary>
     /// Singleton that drives one tutorial run: it loads the steps for an order and category,

@@ -1,10 +1,8 @@
 using System;
 using UnityEngine;
 
-using DataCode;
-using DataCodeType;
 
-namespace Pelteto
+namespace Rs2
 {
 	public class TutorialInput : TutorialBase
 	{

@@ -1,4 +1,4 @@
-namespace Pelteto {
+namespace Rs2 {
 #region Using
 
 using UnityEngine;

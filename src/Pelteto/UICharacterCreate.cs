@@ -1,11 +1,5 @@
-namespace Pelteto {
-	using Pelteto.Asset;
-	using Pelteto.Billing;
-	using Pelteto.Control;
-	using Pelteto.Notice;
-	using Pelteto.Option;
-	using Pelteto.Protocol;
-	using Pelteto.Share;
+namespace Rs2 {
+	using Rs2.Protocol;
 
 	using System;
 	using System.Collections;
@@ -829,7 +823,7 @@ namespace Pelteto {
 			DataCode.Value targetCode = PlayerCode.make(_selectedJobType, JobStepType.Value.None);
 			MonoSingleton<GameManager>.instance.previewPlayerCode = targetCode;
 
-			MonoSingleton<SceneManager>.instance.ChangeScene(SceneType.gymnasium_1, Pelteto.SceneSubType.None, null, true);
+			MonoSingleton<SceneManager>.instance.ChangeScene(SceneType.gymnasium_1, Rs2.SceneSubType.None, null, true);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

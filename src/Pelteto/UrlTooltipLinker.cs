@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 
-namespace Pelteto
+namespace Rs2
 {
 	public class UrlTooltipLinker : MonoBehaviour
 	{

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 
-namespace Pelteto
+namespace Rs2
 {
 	/// <summary>
 	/// Shows an embedded web page laid over this sprite's on-screen rectangle.

@@ -1,4 +1,4 @@
-namespace Pelteto {
+namespace Rs2 {
     public class QuestInfo : QuestTemplate {
         public byte questType;
 

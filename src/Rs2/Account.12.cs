@@ -1,6 +1,3 @@
-using MonoBit.DB;
-using MonoBit.Utils;
-using Rs2.Common;
 using Rs2.Protocol;
 using System;
 using System.Collections.Generic;

@@ -1,10 +1,7 @@
-using Rs;
-using Rs.Protocol;
 using Rs2.Protocol;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine.Purchasing.Security;
 
 namespace Rs2
 {

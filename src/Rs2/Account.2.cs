@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Rs2.Util;
 using Facebook.Unity;
 using Ionic.Zlib;
 using Rs2;
-using Rs2.Relationship;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 

@@ -5,7 +5,7 @@ using Rs2.Protocol;
 
 namespace Rs2
 {
-	public class Account : Singleton<Account>
+	public partial class Account : Singleton<Account>
 	{
 		public ulong id;
 		public string accountNick;

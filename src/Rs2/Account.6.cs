@@ -6,8 +6,6 @@ using System.Linq;
 using Rs2;
 using Rs2.Protocol;
 
-using SW;
-using Stores;
 
 namespace Rs2
 {

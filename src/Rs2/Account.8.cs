@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 namespace Rs2
 {
-	using Protocol;
 
 	public partial class Account : Singleton<Account>
 	{

@@ -1,17 +1,13 @@
 using System.Collections.Generic;
 using System;
-using DataCode;
 using static DataCode.Util;
 using Rs2.Protocol;
 using UnityEngine;
 using ShopTab = DataCode.DefaultData.ShopTab;
-using DialogPost;
-using Loader;
 using static Rs2.Protocol.CostumeAddType.Type;
 using static Rs2.Protocol.ShopNoticeData.EventType;
 using EventAttendanceTemplate = DataCode.EventAttendanceTemplate;
 using Rs2;
-using RoutineControllerLib;
 
 namespace Rs2
 {

@@ -1,7 +1,6 @@
 namespace Rs2
 {
 	using UnityEngine;
-	using DataTable;
 	using mytimer = Rs2.Util.mytimer;
 
 	/// <summary>

@@ -2,7 +2,6 @@ namespace Rs2
 {
     using System;
     using UnityEngine;
-    using DataTable;
     using Mathf = UnityEngine.Mathf;
     using Debug = UnityEngine.Debug;
     public class AchievementItem : MonoBehaviour

@@ -1,4 +1,3 @@
-using DataCode;
 using System.Collections.Generic;
 
 namespace Rs2

@@ -2,7 +2,6 @@ namespace Rs2
 {
 	using System;
 	using UnityEngine;
-	using DataTable;
 
 	public class AttainmentPackagePopup : MonoBehaviour
 	{

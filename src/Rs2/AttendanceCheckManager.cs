@@ -1,9 +1,5 @@
-using EnumLibrary;
-using PathologicalGames;
 using Random = System.Random;
 using Rs2;
-using Rs2.Playback;
-using Rs2.Playback.Mock;
 using Rs2.Protocol;
 using System;
 using System.Collections;

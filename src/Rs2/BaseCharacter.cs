@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using Lanroto.Fsm;
-using Rs2.UI;
 using UnityEngine;
 using UnityEngine.AI;
 

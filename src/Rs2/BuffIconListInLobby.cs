@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Rs2;
 using Rs2.Protocol;
-using DataCode;
 
 namespace Rs2
 {

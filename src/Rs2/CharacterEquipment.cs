@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using DataCode;
 using UnityEngine;
 
 namespace Rs2

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using Rs;
 using Rs2;
 
 namespace Rs2

@@ -3,10 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Rs2;
-using Rs2.Actions;
-using UniExtensions;
 using UnityEngine;
-using UnityEngine.Profiling;
 
 namespace Rs2 {
 

@@ -1,5 +1,3 @@
-using Dormenia.Native;
-using Stores;
 using UnityEngine;
 
 namespace Rs2

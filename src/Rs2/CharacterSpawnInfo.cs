@@ -1,5 +1,3 @@
-using Server;
-using UI;
 using UnityEngine;
 
 namespace Rs2

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Threading;
 using UnityEngine;
 
-using Rs;
 using Rs2.Protocol;
 using Rs2.Multi;
 

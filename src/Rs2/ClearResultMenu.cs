@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Rs2.Protocol;
-using Rs2.Multi.RaidReward;
 
 namespace Rs2
 {

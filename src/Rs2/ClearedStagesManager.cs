@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Rs2.Protocol;
-using DataTableContainers;
 
 namespace Rs2
 {

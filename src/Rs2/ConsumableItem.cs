@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DataCode;
 
 namespace Rs2 {
 	public class ConsumableItem : InventoryItem {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Facebook.Unity;
 using Rs2.Protocol;
-using UI.Common;
 using UnityEngine;
 using UnityEngine.UI;
 

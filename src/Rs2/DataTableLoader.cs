@@ -7,7 +7,6 @@ using System.Reflection;
 using System.Threading;
 using System.Xml.Serialization;
 using Beebyte.Obfuscator;
-using Rs2.AssetBundle;
 using Schemas;
 using UnityEngine;
 

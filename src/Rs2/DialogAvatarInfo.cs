@@ -1,5 +1,4 @@
 using CodeStage.AntiCheat.ObscuredTypes;
-using DataCode;
 using HedgehogTeam.EasyTouch;
 using Rs2.Protocol;
 using System;

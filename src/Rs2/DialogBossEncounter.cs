@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Base;
 using Rs2.Protocol;
 using UnityEngine;
 

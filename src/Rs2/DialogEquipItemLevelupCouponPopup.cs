@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using Rs2;
 using Rs2.Protocol;
-using Rs2.Util.UI;
 
 namespace Rs2 {
 

@@ -1,6 +1,4 @@
 using UnityEngine;
-using DataCode;
-using DataCodeExtension;
 using Rs2;
 using Schemas;
 using Rs2.Protocol;

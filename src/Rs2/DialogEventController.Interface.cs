@@ -2,9 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Rs2;
-using Rs2.Util;
-using DataCode;
-using DataCodeExtension;
 using Schemas;
 using Rs2.Protocol;
 

@@ -1,10 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using DataCode;
-using DataCodeExtension;
 using Rs2;
-using Rs2.Util;
 using Schemas;
 using Rs2.Protocol;
 

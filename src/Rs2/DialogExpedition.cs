@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using DataCode;
-using Goldbox;
 using Rs2.Protocol;
 
 namespace Rs2 {

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Rs2.Control;
 using Rs2.Protocol;
 using Rs2;
 

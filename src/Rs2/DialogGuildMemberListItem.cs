@@ -1,9 +1,7 @@
-using CustomLitJson;
 using Rs2;
 using Rs2.Protocol;
 using System;
 using UnityEngine;
-using UnityExtension;
 
 namespace Rs2 {
     public class DialogGuildMemberListItem : MonoBehaviour {

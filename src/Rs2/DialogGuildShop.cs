@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Rs2.Protocol;
-using Rs2.Unity;
 
 namespace Rs2
 {

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using DataController;
-using DataCode;
 using UnityEngine;
 
 namespace Rs2

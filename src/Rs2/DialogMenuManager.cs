@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using IXNOLIN.UI.Common.Facebook;
-using Lorrorix;
 using Rs2.Protocol;
 
 namespace Rs2

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Rs2;
-using Rs2.Chat;
 using Rs2.Protocol;
 using UnityEngine;
 using JetBrains.Annotations;

@@ -1,4 +1,3 @@
-using DataCode;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

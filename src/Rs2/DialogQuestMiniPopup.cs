@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using DataCode.Local;
 using Rs2.Protocol;
 
 

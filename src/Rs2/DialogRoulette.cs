@@ -4,9 +4,7 @@ using System;
 
 using UnityEngine;
 
-using Rs2.TableData;
 using Rs2.Protocol;
-using Rs2.AccountData;
 
 
 namespace Rs2

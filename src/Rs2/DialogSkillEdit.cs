@@ -2,7 +2,6 @@ namespace Rs2
 {
 	using System.Collections.Generic;
 	using UnityEngine;
-	using Protocol;
 
 
 	/// <summary>

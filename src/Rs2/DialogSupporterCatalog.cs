@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Rs2.Util;
 using Rs2.Protocol;
 
 namespace Rs2  {

@@ -1,6 +1,5 @@
 using System;
 using Rs2.Protocol;
-using Rs2.View.Dialogs;
 using UnityEngine;
 using UnityEngine.UI;
 

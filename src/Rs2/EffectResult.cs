@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
-using UnityOptimization;
 using UnityEngine;
 
 namespace Rs2

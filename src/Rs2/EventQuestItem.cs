@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using Rs2.Protocol;
 using System.Collections.Generic;
-using DataCode;
 
 namespace Rs2
 {

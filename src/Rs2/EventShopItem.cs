@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using DataCode;
 using Rs2.Protocol;
 using System.Collections.Generic;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Rs2;
-using Rs2.Condition;
 using Rs2.Protocol;
 using System;
 

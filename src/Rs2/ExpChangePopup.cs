@@ -3,7 +3,6 @@ namespace Rs2
 	using System;
 	using System.Collections;
 	using UnityEngine;
-	using Rs2.Table;
 	using Rs2.Protocol;
 
 	public class ExpChangePopup : MonoBehaviour

@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using Rs2;
 using Rs2.Protocol;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Rs2

@@ -1,9 +1,4 @@
-using GLib.Protocol;
-using GLib.Script;
 using Rs2;
-using Rs2.Buffer;
-using Rs2.Control;
-using Rs2.Manager;
 using Rs2.Protocol;
 using System;
 using System.Collections;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DarkKnightUtil;
 
 namespace Rs2
 {

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Rs;
 using Rs2.Protocol;
 
 namespace Rs2

@@ -1,5 +1,4 @@
 namespace Rs2 {
-  using Blur;
   using System;
   using System.Runtime.CompilerServices;
   using UnityEngine;

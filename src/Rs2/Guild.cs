@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using ServerShared;
 
 using Rs2;
 using Rs2.Protocol;

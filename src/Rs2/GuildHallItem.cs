@@ -1,6 +1,4 @@
 using UnityEngine;
-using Rs2.Logic;
-using uFrame.IOC;
 using Rs2;
 using System;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using Rs2;
 using System.Collections;
 using System.Collections.Generic;
-using Rs2.UpgradeInfo;
 using Rs2.Protocol;
 
 namespace Rs2

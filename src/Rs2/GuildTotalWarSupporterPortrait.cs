@@ -1,9 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using RS.Pvp;
-using RS.UI;
-using RS.Utils;
 using System;
 
 namespace Rs2

@@ -1,6 +1,4 @@
 using UnityEngine;
-using RS.GuildRaid;
-using RS.Localization;
 using UnityEngine.UI;
 
 namespace Rs2

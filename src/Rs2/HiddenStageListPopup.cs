@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Rs2.Protocol;
-using DataCode;
 
 namespace Rs2
 {

@@ -1,14 +1,6 @@
 using UnityEngine;
 
-using Rs.Core;
-using Rs.Dual;
-using Rs.Dung;
-using Rs.Guild;
-using Rs.Model;
-using Rs.Net;
-using Rs.Game;
 
-using I2.Loc;
 
 
 namespace Rs2

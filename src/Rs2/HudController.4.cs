@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using ClientDataTable;
 using Facebook.Unity;
 using Rs2;
 using Rs2.Multi;

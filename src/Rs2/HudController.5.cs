@@ -1,6 +1,5 @@
 namespace Rs2 {
     using UnityEngine;
-    using Rs2.Pet;
     using Rs2.Protocol;
     using System;
 

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Rs2;
 using Rs2.Protocol;
-using BrameNixApi;
-using BrameNixApi.Data;
 
 namespace Rs2
 {

@@ -1,22 +1,6 @@
 using System.Collections;
 using UnityEngine;
-using RS.Area;
-using RS.Chat;
-using RS.DungeonBattle;
-using RS.GuildRaid;
-using RS.Localization;
-using RS.MultiMarker;
-using RS.Scene;
-using RS.UI;
-using RS.Utils;
-using Skills;
-using Dungeon;
-using Packet;
-using Pvp;
-using RS.DeckDuals;
-using RS.TraitUi;
 using Rs2.Multi;
-using twoDminigame;
 
 namespace Rs2
 {

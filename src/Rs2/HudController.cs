@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Rs2.Protocol;
 using Rs2.Detail;
-using Rs2.UI;
 
 namespace Rs2
 {

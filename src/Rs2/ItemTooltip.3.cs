@@ -1,8 +1,5 @@
 using UnityEngine;
 
-using Jboy;
-using Nettention.Proud;
-using Jx9.PlayerInfo;
 
 namespace Rs2
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Rs2.UI;
 
 namespace Rs2
 {

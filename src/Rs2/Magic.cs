@@ -1,4 +1,3 @@
-using Language;
 using Stat = AvatarStats;
 
 namespace Rs2 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Rs2.Util;
 
 namespace Rs2
 {

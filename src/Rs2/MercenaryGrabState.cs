@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using Proto;
 
 namespace Rs2
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DataCode;
 
 namespace Rs2
 {

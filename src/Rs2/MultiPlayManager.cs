@@ -4,8 +4,6 @@ using System.Runtime.CompilerServices;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using SNetwork;
-using Rs2.User;
 using Rs2.Protocol;
 using sne;
 

@@ -1,6 +1,5 @@
 using Rs2;
 using Rs2.Protocol;
-using Rs2.Util;
 using UnityEngine;
 
 namespace Rs2

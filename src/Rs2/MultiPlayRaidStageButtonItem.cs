@@ -4,7 +4,6 @@ namespace Rs2
 
     using UnityEngine;
 
-    using DataCode;
 
     /// <summary>
     /// One button in the multiplayer raid stage list, locked while the active avatar is below the

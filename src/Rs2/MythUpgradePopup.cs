@@ -2,7 +2,6 @@ namespace Rs2
 {
     using System;
 
-    using DataCode;
     using UnityEngine;
 
     /// <summary>

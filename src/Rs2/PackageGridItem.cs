@@ -2,7 +2,6 @@ using System;
 
 using UnityEngine;
 
-using DataCode;
 using Rs2.Protocol;
 
 namespace Rs2

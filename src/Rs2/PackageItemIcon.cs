@@ -1,4 +1,3 @@
-using DataCode;
 
 using UnityEngine;
 

@@ -1,10 +1,6 @@
 using UnityEngine;
 
 
-using Torvabex;
-using Mod;
-using Mod.RuleManagement;
-using Rs;
 
 
 namespace Rs2

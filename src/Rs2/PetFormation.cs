@@ -1,11 +1,6 @@
 using UnityEngine;
 
 
-using Torvabex;
-using Mod;
-using Mod.Collections;
-using Mod.RuleManagement;
-using Slash.Unity.DataBind.Core.Data;
 
 
 namespace Rs2

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 
-using Torvabex;
-using Mod.RuleManagement;
 
 
 namespace Rs2

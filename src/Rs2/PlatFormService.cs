@@ -2,10 +2,8 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using Rs2.Net;
 using Rs2.Protocol;
 using Facebook.Unity;
-using RS2L;
 
 namespace Rs2
 {

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Ionic.Zlib;
 using Rs2.Protocol;
-using Rs2.Util;
-using Rs2.Utill;
 using UnityEngine;
 
 namespace Rs2

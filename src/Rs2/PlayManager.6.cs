@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DG.Tweening;
-using Rs2.Client.Message;
 using Rs2.Detail;
 using Rs2.Multi;
 using Rs2.Protocol;

@@ -2,10 +2,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Rs2;
 using Rs2.Protocol;
-using Rs2.Util;
-using AllianceExtentions;
-using MobaEntities;
-using MobaEntities.Characters;
 
 namespace Rs2
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Rs2.Multi;
-using Rs2.Game;
 
 namespace Rs2
 {

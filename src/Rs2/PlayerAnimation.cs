@@ -1,6 +1,4 @@
 using UnityEngine;
-using Torvabex;
-using Mod;
 
 namespace Rs2
 {

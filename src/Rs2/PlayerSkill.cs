@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Schemas;
-using UniExtensions;
 using UnityEngine;
 
 namespace Rs2

@@ -1,7 +1,4 @@
 using UnityEngine;
-using Serialization;
-using Tooltip;
-using TutorialAll;
 using Rs2;
 
 namespace Rs2

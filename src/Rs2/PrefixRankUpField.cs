@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Rs2.Network;
 using Rs2.Protocol;
 using UnityEngine;
 

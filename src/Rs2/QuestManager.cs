@@ -543,7 +543,7 @@ namespace Rs2
 
             var account = Singleton<Account>.instance;
 
-            MonoSingleton<SessionManager>.inst​ance.getEventQuest( account.id, ( requestResultCode, value, retryCallback ) =>
+            MonoSingleton<SessionManager>.instance.getEventQuest( account.id, ( requestResultCode, value, retryCallback ) =>
             {
                 if ( !SessionManager.isOK( requestResultCode ) )
                 {

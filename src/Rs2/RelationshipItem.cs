@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using DataCode;
 
 namespace Rs2
 {

@@ -1,4 +1,3 @@
-using GameDB;
 using Rs2;
 using UnityEngine;
 

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using GameDB;
 using Rs2;
-using Rs2.Util;
 using Schemas;
 using UnityEngine;
 

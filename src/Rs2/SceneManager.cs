@@ -3,10 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using System.Collections.Generic;
 
-using Cymetia.Unity;
-using Cymetia.Utility;
 
-using Cys;
 
 namespace Rs2
 {

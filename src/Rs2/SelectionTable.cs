@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Schemas;
 using Rs2;
-using LitJson;
 using Beebyte.Obfuscator;
 
 namespace Rs2

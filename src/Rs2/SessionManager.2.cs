@@ -2,14 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using DataCode;
 using Rs2.Protocol;
-using UnityDataTableArg;
 using UnityEngine;
 using UnityEngine.Purchasing;
-using Com.Rennezo.Common;
-using VALBEBEX_Graphics.Control;
-using VALBEBEX_Graphics.Utility;
 
 namespace Rs2
 {
@@ -18,7 +13,7 @@ namespace Rs2
 	/// server; each method builds a path under the game server URL and hands the typed result to
 	/// the callback.
 	/// </summary>
-	public class SessionManager : MonoSingleton<SessionManager>
+	public partial class SessionManager : MonoSingleton<SessionManager>
 	{
 		/// <summary>
 		/// Shared form buffer reused by every request method. Each method that sends fields clears

@@ -1,7 +1,6 @@
 using BestHTTP;
 using Newtonsoft.Json;
 using UnityEngine;
-using UnityEngine.Analytics;
 
 namespace Rs2
 {

@@ -1,4 +1,3 @@
-using SpineData;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

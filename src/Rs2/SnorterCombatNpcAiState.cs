@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using KW;
 
 namespace Rs2 {
 	/// <summary>

@@ -3,7 +3,6 @@ using UnityEngine;
 
 namespace Rs2
 {
-    using Protocol;
 
     /// <summary>
     /// Spawns one character when enabled, but only while a PlayManager exists. Which kind it spawns

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using DataCode;
 using Rs2;
 
 namespace Rs2

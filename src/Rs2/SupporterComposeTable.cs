@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Runtime.CompilerServices;
 
-using Protocols;
 using Schemas;
 
 namespace Rs2

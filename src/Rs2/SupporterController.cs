@@ -1,4 +1,3 @@
-using up2date;
 using System;
 using System.Collections;
 using System.Collections.Generic;

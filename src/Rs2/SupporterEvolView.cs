@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Rs2.Protocol;
-using Network;
 
 
 namespace Rs2

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Rs2;
-using Rs2.UI;
 
 namespace Rs2
 {

@@ -1,4 +1,3 @@
-using Com.Welvenia.Rs2;
 using UnityEngine;
 
 namespace Rs2

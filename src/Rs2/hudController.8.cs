@@ -5,8 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Rs2;
 using Rs2.Protocol;
-using Rs2.Stage;
-using PelsaZa.Utils;
 
 namespace Rs2
 {

@@ -1,4 +1,4 @@
-namespace Pelteto.Detail
+namespace Rs2.Detail
 {
 class DefUpDownByPercentScript : EffectScript
 {
@@ -25,4 +25,4 @@ class DefUpDownByNScript : EffectScript
 	}
 }
 
-} // namespace Pelteto.Detail
+} // namespace Rs2.Detail

@@ -1,4 +1,4 @@
-namespace Pelteto.Detail
+namespace Rs2.Detail
 {
 class DodgeUpDownByPercentScript : EffectScript
 {
@@ -12,4 +12,4 @@ class DodgeUpDownByPercentScript : EffectScript
 	}
 }
 
-} // namespace Pelteto.Detail
+} // namespace Rs2.Detail

@@ -1,4 +1,4 @@
-namespace Pelteto.Detail
+namespace Rs2.Detail
 {
 class HealByPercentScript : EffectScript
 {
@@ -13,4 +13,4 @@ class HealByPercentScript : EffectScript
 	}
 }
 
-} // namespace Pelteto.Detail
+} // namespace Rs2.Detail

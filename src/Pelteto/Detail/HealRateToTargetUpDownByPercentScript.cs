@@ -1,4 +1,4 @@
-namespace Pelteto.Detail
+namespace Rs2.Detail
 {
     internal class HealRateToTargetUpDownByPercentScript : EffectScript
     {

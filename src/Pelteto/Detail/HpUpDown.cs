@@ -1,4 +1,4 @@
-namespace Pelteto.Detail
+namespace Rs2.Detail
 {
 class HpUpDownByPercentScript : EffectScript
 {
@@ -38,4 +38,4 @@ class CpUpDownByPercentScript : EffectScript
 	}
 }
 
-} // namespace Pelteto.Detail
+} // namespace Rs2.Detail

@@ -1,4 +1,4 @@
-namespace Pelteto.Detail
+namespace Rs2.Detail
 {
 class MapUpDownByPercentScript : EffectScript
 {
@@ -26,4 +26,4 @@ class MapUpDownByNScript : EffectScript
 	}
 }
 
-} // namespace Pelteto.Detail
+} // namespace Rs2.Detail

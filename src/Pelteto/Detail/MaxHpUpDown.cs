@@ -1,4 +1,4 @@
-namespace Pelteto.Detail
+namespace Rs2.Detail
 {
 class MaxHpUpDownByPercentScript : EffectScript
 {
@@ -49,4 +49,4 @@ class MaxCpUpDownByNScript : EffectScript
 	}
 }
 
-} // namespace Pelteto.Detail
+} // namespace Rs2.Detail

@@ -1,4 +1,4 @@
-namespace Pelteto.Detail
+namespace Rs2.Detail
 {
 class MezResistUpDownByPercentScript : EffectScript
 {
@@ -38,4 +38,4 @@ class BlockUpDownByPercentScript : EffectScript
 	}
 }
 
-} // namespace Pelteto.Detail
+} // namespace Rs2.Detail

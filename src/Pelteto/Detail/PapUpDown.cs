@@ -1,4 +1,4 @@
-namespace Pelteto.Detail
+namespace Rs2.Detail
 {
 class PapUpDownByPercentScript : EffectScript
 {
@@ -26,4 +26,4 @@ class PapUpDownByNScript : EffectScript
 	}
 }
 
-} // namespace Pelteto.Detail
+} // namespace Rs2.Detail

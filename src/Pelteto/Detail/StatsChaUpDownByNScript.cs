@@ -1,6 +1,6 @@
 using CodeStage.AntiCheat.ObscuredTypes;
 
-namespace Pelteto.Detail
+namespace Rs2.Detail
 {
     internal class StatsChaUpDownByNScript : EffectScript
     {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Pelteto.Detail
+namespace Rs2.Detail
 {
     internal class SummonDroneScript : EffectScript
     {

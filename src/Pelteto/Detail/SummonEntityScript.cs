@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace Pelteto.Detail
+namespace Rs2.Detail
 {
     internal class SummonEntityScript : EffectScript
     {

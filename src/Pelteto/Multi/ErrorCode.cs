@@ -1,6 +1,6 @@
 using System.Runtime.CompilerServices;
 
-namespace Pelteto.Multi
+namespace Rs2.Multi
 {
   /// <summary>
   /// Checks on server result codes. Only ecOk counts as success.

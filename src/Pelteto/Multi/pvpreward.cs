@@ -1,6 +1,6 @@
 using System.Runtime.CompilerServices;
 
-namespace Pelteto.Multi
+namespace Rs2.Multi
 {
   /// <summary>
   /// Reward record for a two-player match, read from the stream in a fixed order.

@@ -1,9 +1,9 @@
-using Pelteto.Multi;
+using Rs2.Multi;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
-namespace Pelteto.Protocol
+namespace Rs2.Protocol
 {
   /// <summary>
   /// Guild variant of the team snapshot. It carries only the three teams, with no account or

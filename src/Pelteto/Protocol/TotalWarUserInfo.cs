@@ -1,9 +1,9 @@
-using Pelteto.Multi;
+using Rs2.Multi;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
-namespace Pelteto.Protocol
+namespace Rs2.Protocol
 {
   /// <summary>
   /// Snapshot of one side in a team battle: an account, its nickname, the bot difficulty and three

@@ -1,4 +1,4 @@
-namespace Pelteto.Protocol {
+namespace Rs2.Protocol {
 using System;
 using System.Collections.Generic;
 /// <summary>

@@ -1,6 +1,5 @@
 namespace Rs2.Detail
 {
-    using Protocol;
     using System.Collections;
     using System.Collections.Generic;
     using UnityEngine;

@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using UnityEngine;
 using Newtonsoft.Json;
 
-using sneClient;
 using Rs2;
 using Rs2.Multi;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 #if CLIENT
-using Rs2.Util;
 #endif
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using sne;
 
-using Rs2.Supporter;
 
 namespace Rs2.Protocol
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using System;
-using Rs2.Serializer;
 
 namespace Rs2.Protocol
 {
