@@ -2,6 +2,7 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using Rs2;
 using UnityEngine;
+using Protocol = Rs2.Protocol;
 
 namespace ContentHelper
 {

@@ -6,6 +6,7 @@ using UnityEngine;
 using Rs2;
 using Rs2.Protocol;
 using System.Runtime.CompilerServices;
+using Value = Rs2.DataCode.Value;
 
 namespace ContentHelper
 {

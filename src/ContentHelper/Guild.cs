@@ -14,7 +14,7 @@ namespace ContentHelper
         /// When the guild is not known locally, guild info is fetched first so the attendance
         /// request runs only after it has loaded.
         /// </summary>
-        public static void reqGetMyGuildInfoAndSetAttendance(Action callback, bool shouldLockUI)
+        public static void reqGetMyGuildInfoAndSetAttendance(Action callback, bool shouldLockUI = false)
         {
             var account = Singleton<Account>.instance;
             if (false == account.isGuildJoined())

@@ -3,6 +3,7 @@ namespace ContentHelper
     using System.Collections.Generic;
     using UnityEngine;
     using Rs2;
+    using Protocol = Rs2.Protocol;
     public static class Item
     {
         /// <summary>

@@ -50,7 +50,7 @@ namespace ContentHelper
           return L10n.getText("txt_ui_subrole_desc_summoner");
         // None is a real case, not a fallback: it maps to the "all" description, so a character
         // without a sub-role reads as covering all of them.
-        case SubRoleType.Value.None:
+        case SubRoleType.Value.All:
           return L10n.getText("txt_ui_subrole_desc_all");
       }
 

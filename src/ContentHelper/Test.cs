@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Rs2;
+using Protocol = Rs2.Protocol;
 
 namespace ContentHelper
 {
@@ -409,7 +410,58 @@ namespace Rs2
 			EffectScript                    = 100,
             EffectGroup                     = 111,
 			Word							= 126,
-			Boundary                        = 127
+			Boundary                        = 127,
+
+			/// <summary>
+			/// Keys of the avatar battle power table: the code type each row scores. Myth options
+			/// are equip option codes too, so Mythoption takes a number of its own (23) that no
+			/// code type uses.
+			/// </summary>
+			Prefix							= PrefixItem,
+			Option							= EquipOption,
+			Mythoption						= 23,
+
+			/// <summary>
+			/// Each l10n table is registered under the code type of the codes it names, because
+			/// L10n looks a code's text up by DataCode.getCodeType(code).
+			/// </summary>
+			LangSkillGroupTable				= SkillGroup,
+			LangPlayerTable					= Player,
+			LangEquipmentItemTable			= Equipment,
+			LangNpcTable					= Npc,
+			LangConsumableItemTable			= ConsumableItem,
+			LangPrefixTable					= PrefixItem,
+			LangExpeditionTable				= Expedition,
+			LangBuffTable					= Buff,
+			LangRelationshipTable			= ReelationShip,
+			LangAchievementTable			= Achievement,
+			LangErrorTable					= Error,
+			LangCostumeTable				= Costume,
+			LangStallTable					= Stall,
+			LangFishTable					= Fish,
+			LangAttendanceRewardGroupTable	= AttendanceReward,
+			LangPvPTable					= PvPreward,
+			LangQuestTable					= Quest,
+			LangQuestDialogTable			= QuestDialog,
+			LangEquipSelectionTable			= EquipSelection,
+			LangPostMessageTable			= PostMessage,
+			LangHiddenStageTable			= HiddenStage,
+			LangSceneTable					= Scene,
+			LangRaidTable					= Raid,
+			LangTowerTable					= Tower,
+			LangTutorialTable				= Tutorial,
+			LangRaidRankRewardTable			= RaidRankReward,
+			LangMessageTable				= StageEventWords,
+			LangShopItemTable				= ShopItem,
+			LangSeasonbundleTable			= SeasonBundle,
+			LangTotalWarBotGroupTable		= TotalwarBotGroup,
+			LangLoadingTipTable				= LoadingTip,
+			LangGuildTotalwarCoopRewardTable	= GuildTotalWarCoopReward,
+			LangGuildhallTable				= GuildHall,
+			LangEventDungeonTable			= EventDungeon,
+			LangEventGroupTable				= EventGroup,
+			LangAttainmentTable				= AttainmentPackage,
+			LangWordTable					= Word,
         }
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -430,8 +482,48 @@ namespace Rs2
 			/// isValid.
 			/// </summary>
 			Invalid							= 0,
-			Any								= 0
+			Any								= 0,
+			/// <summary>
+			/// None, NONE, none, Null, null_ and invaid are further names of Invalid: no code.
+			/// </summary>
+			None							= Invalid,
+			NONE							= Invalid,
+			none							= Invalid,
+			Null							= Invalid,
+			null_							= Invalid,
+			invaid							= Invalid,
+
+			// Fixed codes the game names, each type << 24 | index.
+			/// <summary>
+			/// The player type's first code (CodeType Player = 1): the player himself, no
+			/// supporter.
+			/// </summary>
+			Player							= 0x01000000,
+			/// <summary>
+			/// Buff (16) group 1 index 1: the buff of the mercenary's fury transform skill.
+			/// </summary>
+			MERCENARY_FURY_TRANSFORM		= 0x10000101,
+			/// <summary>
+			/// PvPreward (34) index 1: the normal PvP mode.
+			/// </summary>
+			PvP_Normal						= 0x22000001,
+			/// <summary>
+			/// Scene (50) nation 1 region 1 stage 2, normal difficulty: stage 1-2, as
+			/// SceneCode.makeSceneCode(StageNation.First, 1, 2) makes it.
+			/// </summary>
+			SceneCode_1_2					= 0x32010112,
+			/// <summary>
+			/// ShopItem (70) in the Supporter category (11), index 1: ten supporter summons in a
+			/// row for cash.
+			/// </summary>
+			SHOP_SUPPORTER_GACHACONSECUTIONION_SUMMONx10	= 0x460B0001,
 		}
+
+		/// <summary>
+		/// No code; the same value as Value.Invalid.
+		/// </summary>
+		public const DataCode.Value NONE = DataCode.Value.Invalid;
+		public const DataCode.Value InvalidValue = DataCode.Value.Invalid;
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public static bool isValid(DataCode.Value value)

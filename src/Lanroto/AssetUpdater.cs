@@ -49,8 +49,8 @@ namespace Lanroto
         private float _queryRetryTimeout;
 
 		private Dictionary<string, BundleInfo> _bundleMap;
-        private Dictionary<string, HashSet<string>> _dependencies;
-        private Dictionary<string, LoadedAssetBundle> _cachedAssetBundles;
+        private Dictionary<string, HashSet<string>> _dependencies = new Dictionary<string, HashSet<string>>();
+        private Dictionary<string, LoadedAssetBundle> _cachedAssetBundles = new Dictionary<string, LoadedAssetBundle>();
 
         public static bool hasInstance()
 		{

@@ -14,6 +14,25 @@ namespace Lanroto
 		private string _bundleRootPath;
 
 		/// <summary>
+		/// Used by JsonUtility when a version file is read.
+		/// </summary>
+		public VersionConfig()
+		{
+		}
+
+		/// <summary>
+		/// The local version when no version file exists yet: no version, no bundles, under the
+		/// config's bundle path, so every remote bundle counts as missing.
+		/// </summary>
+		public VersionConfig(AssetUpdaterConfig config)
+		{
+			version = string.Empty;
+			bundleRelativePath = config.bundleRelativePath;
+			packages = new List<PackageInfo>();
+			bundles = new List<BundleInfo>();
+		}
+
+		/// <summary>
 		/// Only the version string is copied; packages and bundles stay as they were.
 		/// </summary>
 		public void updateWith(VersionConfig remoteVersionConfig)

@@ -245,9 +245,9 @@ namespace Rs2
             supporterMgr.setParties(result.partyInfoList.list);
             // Party numbers from the server are 1-based: number 1 maps to NORMAL_1, number 2 to
             // the PartyType value after it.
-            supporterMgr.selectNormalParty((PartyType)(result.currentPartyNumber + PartyType.NORMAL_1 - 1), null, "ackaccount");
+            supporterMgr.selectNormalParty((PartyType)(result.currentPartyNumber + PartyType.NormalParty1 - 1), null, "ackaccount");
             // Same 1-based mapping, starting from RAID_1.
-            supporterMgr.selectRaidParty((PartyType)(result.currentRaidPartyNumber + PartyType.RAID_1 - 1), null, "ackaccount");
+            supporterMgr.selectRaidParty((PartyType)(result.currentRaidPartyNumber + PartyType.RaidParty1 - 1), null, "ackaccount");
             account.setStall((DataCode.Value)436207617);
 
             // The base-info requests start only after the account settings have loaded, through

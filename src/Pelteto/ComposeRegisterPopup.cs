@@ -156,7 +156,7 @@ namespace Rs2
                 targetStackRate = (float)virtualStack / maxStack;
             guiLinker.stackProgress.value = targetStackRate;
 
-            var essenceCode = ConsumableItemCode.getDataCode(ConsumableItemType.Value.ConsumeEssence,
+            var essenceCode = ConsumableItemCode.getDataCode((int)ConsumableItemType.Value.ElementEssence,
                 (int)_currentSupporter.npcTemplate.elementType);
             guiLinker.essenceName.text = L10n.getDataCodeName(essenceCode);
             guiLinker.essenceSprite.spriteName = ContentHelper.Essence.getEssenceIconName(_currentSupporter.npcTemplate.elementType);
@@ -288,7 +288,7 @@ namespace Rs2
                    ),
                     (PaymentMessageBoxAction actionType) => 
                 {
-                    if(actionType == PaymentMessageBoxAction.Ok)
+                    if(actionType == PaymentMessageBoxAction.PurchaseOk)
                     {
                         reqInitializeSupporterGrade();
                     }

@@ -46,6 +46,11 @@ namespace Rs2
 
         private BaseEntity _owner;
 
+        public CooldownTimeController(BaseEntity owner)
+        {
+            _owner = owner;
+        }
+
         public void set(SkillTemplate skillTemplate, int fixedCooldownTime = 0)
         {
             var skillCode = skillTemplate.skillCode;

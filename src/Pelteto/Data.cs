@@ -36,7 +36,7 @@ namespace Rs2
            /// </summary>
            public static AutoValueType getAutoValueType(StageType.Value stageType)
         {
-            if (stageType == StageType.Value.Scenario)
+            if (stageType == StageType.Value.Mission)
             {
                 return AutoValueType.Scenario;
             }

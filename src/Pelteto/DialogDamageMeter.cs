@@ -74,7 +74,7 @@ namespace Rs2 {
         public void updateContent() {
             // Relies on Deal being the first state and None the last, with each state's integer
             // value matching its index in _damageMeterToggle.
-            for (DamageMeterState eachState = DamageMeterState.Deal; eachState < DamageMeterState.None; eachState++) {
+            for (DamageMeterState eachState = DamageMeterState.Deal; eachState < DamageMeterState.Boundary; eachState++) {
                 _damageMeterToggle[(int)eachState].Set(_state == eachState);
             }
 

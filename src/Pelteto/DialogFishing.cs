@@ -9,7 +9,7 @@ using Rs2.Protocol;
 namespace Rs2 {
 	public class DialogFishing : DialogBase {
 		[SerializeField]
-		private GUIDialogFishing guiLinker = null;
+		private GUIDialogFishing guiLinker;
 
 		private DateTime _fishUpTime, _chanceTime, _startTime;
 		private Coroutine _uiUpdateCoroutune;

@@ -1200,7 +1200,7 @@ namespace Rs2    {
 
         MonoSingleton<CommonPayBox>.instance.purchaseTextOnly(payment, cost, titleText, bodyStr, clickType =>
         {
-          if (clickType == PaymentMessageBoxAction.Accept)
+          if (clickType == PaymentMessageBoxAction.PurchaseOk)
           {
             // delegationTarget is read when the user accepts, not when the box opens. This relies
             // on it staying unchanged while the pay box is shown.

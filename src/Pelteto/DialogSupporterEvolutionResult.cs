@@ -101,7 +101,7 @@ namespace Rs2
             }
             // The tutorial moves forward only while the supporter_evolve category is playing, and
             // only after a 0.8 second wait.
-            if (MonoSingleton<TutorialManager>.instance.isPlaying(Rs2.Protocol.TutorialCategory.supporter_evolve))
+            if (MonoSingleton<TutorialManager>.instance.isPlaying(Rs2.Protocol.TutorialCategory.supporterEvolve))
             {
                 yield return new UnityEngine.WaitForSeconds(0.8f);
                 MonoSingleton<TutorialManager>.instance.tryNextStep();

@@ -319,7 +319,7 @@ namespace Rs2
                 {
                     // Only an accepted payment sends the refresh request. The gold is deducted
                     // locally from the cost that the server returns.
-                    if (actionType == PaymentMessageBoxAction.Accept)
+                    if (actionType == PaymentMessageBoxAction.PurchaseOk)
                         reqRefreshTargetList();
                 }, null);
         }

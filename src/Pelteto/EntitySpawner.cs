@@ -17,6 +17,13 @@ namespace Rs2
         private BaseEntity _localPlayer;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
+        public EntitySpawner(IEntitySpawnerEvents events, Transform entitiesParent)
+        {
+            _events = events;
+            _entitiesParent = entitiesParent;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public Player spawnPlayer(Avatar avatar, Vector3 position, Quaternion rotation, bool isLocalPlayer, Action<Player> callback)
         {
             Player player = loadPlayer(avatar);

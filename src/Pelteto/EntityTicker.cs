@@ -8,7 +8,7 @@ namespace Rs2
     /// </summary>
     public class EntityTicker
     {
-        private HashSet<BaseEntity> _entities;
+        private HashSet<BaseEntity> _entities = new HashSet<BaseEntity>();
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void tick()

@@ -723,7 +723,7 @@ namespace Rs2
 
             MonoSingleton<CommonPayBox>.instance.purchaseTextOnly(PaymentMethod.Gold, cost, L10n.getText("txt_ui_fishing"), string.Format(L10n.getText("txt_msg_fishing_bait"), PropertyTable.getUint32("count.fish.bait")), (result) =>
             {
-                if (result != PaymentMessageBoxAction.Success)
+                if (result != PaymentMessageBoxAction.PurchaseOk)
                 {
                     fishingInputContorol(true);
 

@@ -12,6 +12,16 @@ namespace Rs2
         
         public TeamType teamType { get; private set; }
 
+        /// <summary>
+        /// Registered under the player's object name, which the match keys its players by.
+        /// </summary>
+        public GamePlayer(Player player, TeamType teamType)
+        {
+            this.name = player.name;
+            this.player = player;
+            this.teamType = teamType;
+        }
+
         
         public int killCount { get; set; }
         

@@ -12,7 +12,7 @@ namespace Rs2
 
         IStoreController _storeController;
         IAppleExtensions _appleExtensions;
-        HashSet<string> _pendingProducts;
+        HashSet<string> _pendingProducts = new HashSet<string>();
         bool _isPurchasing;
 
 

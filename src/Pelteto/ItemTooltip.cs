@@ -440,7 +440,7 @@ public partial class ItemTooltip : MonoBehaviour
                 // The supporter list is offered only for uncompared items opened from a list;
                 // compared or equipped items always show their full details and hide the icon
                 // list.
-                if (type == CompareType.None && source == TooltipSource.List)
+                if (type == CompareType.None && source == TooltipSource.Inventory)
                 {
                     if (checkEquipableSupporters(equipItem) == false)
                     {

@@ -233,31 +233,31 @@ namespace Rs2 {
 
 			// Supporter 스킬을 추가한다.
 			if (_npc.isSupporter) {
-				addSupporterActiveSkill(npcEntry.active_1);
-				addSupporterActiveSkill(npcEntry.active_2);
-				addSupporterActiveSkill(npcEntry.active_3);
-				addSupporterActiveSkill(npcEntry.active_4);
-				addSupporterActiveSkill(npcEntry.active_5);
+				addSupporterActiveSkill((DataCode.Value)npcEntry.active_1);
+				addSupporterActiveSkill((DataCode.Value)npcEntry.active_2);
+				addSupporterActiveSkill((DataCode.Value)npcEntry.active_3);
+				addSupporterActiveSkill((DataCode.Value)npcEntry.active_4);
+				addSupporterActiveSkill((DataCode.Value)npcEntry.active_5);
 
 			// Active 스킬 1~5
 			} else {
-				addActiveSkill(npcEntry.active_1, skillIndex);
-				addActiveSkill(npcEntry.active_2, skillIndex);
-				addActiveSkill(npcEntry.active_3, skillIndex);
-				addActiveSkill(npcEntry.active_4, skillIndex);
-				addActiveSkill(npcEntry.active_5, skillIndex);
+				addActiveSkill((DataCode.Value)npcEntry.active_1, skillIndex);
+				addActiveSkill((DataCode.Value)npcEntry.active_2, skillIndex);
+				addActiveSkill((DataCode.Value)npcEntry.active_3, skillIndex);
+				addActiveSkill((DataCode.Value)npcEntry.active_4, skillIndex);
+				addActiveSkill((DataCode.Value)npcEntry.active_5, skillIndex);
 			}
 
 			// Active 패시브 1~5
-			addPassiveSkill(npcEntry.passive_1, skillLevel);
-			addPassiveSkill(npcEntry.passive_2, skillLevel);
-			addPassiveSkill(npcEntry.passive_3, skillLevel);
-			addPassiveSkill(npcEntry.passive_4, skillLevel);
-			addPassiveSkill(npcEntry.passive_5, skillLevel);
+			addPassiveSkill((DataCode.Value)npcEntry.passive_1, skillLevel);
+			addPassiveSkill((DataCode.Value)npcEntry.passive_2, skillLevel);
+			addPassiveSkill((DataCode.Value)npcEntry.passive_3, skillLevel);
+			addPassiveSkill((DataCode.Value)npcEntry.passive_4, skillLevel);
+			addPassiveSkill((DataCode.Value)npcEntry.passive_5, skillLevel);
 
 			// Combo 스킬을 추가한다.
 			for (int i = 0; i < npcEntry.combo_count; ++i) {
-				skillCode = SkillCode.make(npcEntry.combo_skill_group, i + 1);
+				skillCode = SkillCode.make((DataCode.Value)npcEntry.combo_skill_group, i + 1);
 				skillTemplate = SkillTable.instance.getTemplate(skillCode);
 				this.comboSkills.Add(skillTemplate);
 			}
@@ -284,7 +284,7 @@ namespace Rs2 {
 			Schemas.npc_t npcEntry = _npc.npcTemplate.entry;
 
 			// Combo
-			DataCode.Value comboGroupCode = npcEntry.combo_skill_group;
+			DataCode.Value comboGroupCode = (DataCode.Value)npcEntry.combo_skill_group;
 			DataCode.Value comboCode;
 			SkillTemplate comboTemplate;
 

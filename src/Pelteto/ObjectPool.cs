@@ -17,9 +17,21 @@ namespace Rs2
 
 		private bool _isCleared;
 
-		private List<GameObject> _acquired;
+		private List<GameObject> _acquired = new List<GameObject>();
 
-		private List<GameObject> _stock;
+		private List<GameObject> _stock = new List<GameObject>();
+
+		/// <summary>
+		/// Instantiates preloadAmount items into stock at once; later growth goes by chunkSize.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public ObjectPool(GameObject prefab, int preloadAmount, int chunkSize, Transform parent)
+		{
+			_prefab = prefab;
+			_chunkSize = chunkSize;
+			_parent = parent;
+			populate(preloadAmount);
+		}
 
 		public int stockCount
 		{

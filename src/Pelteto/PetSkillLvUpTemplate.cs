@@ -1,5 +1,4 @@
 using UnityEngine;
-using msg = msg_common;
 
 namespace Rs2
 {

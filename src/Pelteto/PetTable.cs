@@ -6,6 +6,18 @@ namespace Rs2
     [Skip]
 	public class PetTable : DataTableByDataCode<PetTable, PetTemplate>
 	{
+		public PetTable(Schemas.pet_table table)
+			: base(table.pet_template?.Length ?? 0)
+		{
+			if (table.pet_template == null)
+				return;
+
+			foreach (var entry in table.pet_template)
+			{
+				add(entry.pet_code, new PetTemplate(entry));
+			}
+		}
+
         /// <summary>
         /// Linear scan over every pet; returns the first pet whose npcCode matches.
         /// </summary>

@@ -4,6 +4,11 @@ namespace Rs2
 {
 	public class PetTemplate : BaseDataTemplate<Schemas.pet_t>
 	{
+		public PetTemplate(Schemas.pet_t entry) : base(entry)
+		{
+			checkInvariant();
+		}
+
 		/// <summary>
 		/// The row's code is cast through int, so it must fit in int to map onto DataCode.Value.
 		/// </summary>

@@ -121,7 +121,7 @@ namespace Rs2
         {
             DataCode.Value activeSkillCode = (DataCode.Value)_petData.petTemplate.activeSkillGroup;
             petInfo.skillName.text = L10n.getDataCodeName(activeSkillCode);
-            petInfo.skillInfo.text = L10n.parseSubDescText(activeSkillCode, (int)_petData.skillLevel);
+            petInfo.skillInfo.text = L10n.parseSubDescText(activeSkillCode, (int)_petData.skillLevel, Colors.normalColor, 1, 4);
         }
 
         void setPetOption()
@@ -504,7 +504,7 @@ namespace Rs2
                 return;
             }
 
-            var item = Singleton<Account>.instance.inventory.getItem(ConsumableItemCode.getDataCode(ConsumableItemType.Value.Shoes, 101));
+            var item = Singleton<Account>.instance.inventory.getItem(ConsumableItemCode.getDataCode((int)ConsumableItemType.Value.Shoes, 101));
 
             if (null == item)
             {

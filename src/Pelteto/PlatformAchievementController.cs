@@ -13,7 +13,7 @@ namespace Rs2
         /// Holds platform achievement codes already unlocked in this session, so the same code is
         /// never sent twice; nothing in this class assigns it before use.
         /// </summary>
-        private HashSet<string> _completedAchievements;
+        private HashSet<string> _completedAchievements = new HashSet<string>();
         
         /// <summary>
         /// 해당 타입에 맞는 업적을 업데이트

@@ -13,5 +13,16 @@ namespace Rs2
     [Skip]
     public class PlatformAchievementTable : DataTableByDataCode<PlatformAchievementTable, PlatformAchievementTemplate>
     {
+        public PlatformAchievementTable(Schemas.platform_achievement_table table)
+            : base(table.platform_achievement_template?.Length ?? 0)
+        {
+            if (table.platform_achievement_template == null)
+                return;
+
+            foreach (var entry in table.platform_achievement_template)
+            {
+                add(entry.achievement_code, new PlatformAchievementTemplate(entry));
+            }
+        }
     }
 }

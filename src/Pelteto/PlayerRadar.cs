@@ -22,7 +22,7 @@ namespace Rs2
         private CharacterComparer        _grabbeeComparer;
 
         private NavMeshPath              _navMeshPath;
-        private TargetComparer           _targetComparer;
+        private TargetComparer           _targetComparer = new TargetComparer();
 
         public bool hasTarget
         {
@@ -40,8 +40,6 @@ namespace Rs2
         private void Awake()
         {
             _player = GetComponent<Player>();
-            // Called on a field that is never assigned in this class, so TargetComparer must be a
-            // value type for this not to throw.
             _targetComparer.setSource(_player.cachedTransform);
 
             resetTarget();

@@ -204,6 +204,20 @@ namespace Rs2
 		public const string COUNT_PET_EVOLVE_MATERIAL = "count.pet.evolve.material";
 		public const string TIME_PET_ACTIVEPOINT_CHARGETERM = "time.pet.activepoint.chargeterm";
 
+		public PropertyTable(Schemas.property_table table)
+			: base(table.property_template?.Length ?? 0)
+		{
+			if (table.property_template == null)
+				return;
+
+			foreach (var entry in table.property_template)
+			{
+				add(entry.key, new PropertyTemplate(entry));
+			}
+
+			initialize();
+		}
+
 		/// <summary>
 		/// Properties with a getter body reparse the table text on every read. They therefore
 		/// reflect the current template at any time, but they cost a lookup and a conversion each
@@ -621,7 +635,7 @@ namespace Rs2
 			// Grades at or below None, and at or above the Count sentinel, need no stones and
 			// return 0 instead of indexing the array. This relies on None and Count bracketing the
 			// real grades in ItemGrade.Value.
-			if (ItemGrade.Value.None >= currGrade || ItemGrade.Value.Count <= currGrade)
+			if (ItemGrade.Value.Invalid >= currGrade || ItemGrade.Value.Boundary <= currGrade)
 			{
 				return 0;
 			}

@@ -22,11 +22,11 @@ namespace Rs2
 		private ConsumableItemType.Value _targetType;
 		private int _targetIndex;
 		private Action _callback;
-		private List<ShopItemIcon> _freeItems;
-		private List<ShopItemIcon> _timelimitedItems;
+		private List<ShopItemIcon> _freeItems = new List<ShopItemIcon>();
+		private List<ShopItemIcon> _timelimitedItems = new List<ShopItemIcon>();
 
-		private List<int> _timeLimitedItemIndicesToRemove;
-		private List<ShopItemInfo> _preparedItems;
+		private List<int> _timeLimitedItemIndicesToRemove = new List<int>();
+		private List<ShopItemInfo> _preparedItems = new List<ShopItemInfo>();
 
 		private Coroutine _updateTimeLimitedItemsCoroutine;
 		private Coroutine _updatePreparedItemsCoroutine;
@@ -241,7 +241,7 @@ namespace Rs2
 
 				Action<PaymentMessageBoxAction> messageAction = clickedType =>
 				{ 
-					if (clickedType == PaymentMessageBoxAction.Yes)
+					if (clickedType == PaymentMessageBoxAction.PurchaseOk)
 					{
 						purchaseItem(shopItemCode, shopItemTemplate.paymentMethod, changedCost);
 					}
@@ -411,8 +411,7 @@ namespace Rs2
 			case PaymentMethod.SubCash:
 				pushGameConfigToUse(ConsumableItemType.Value.SubCash, amount);
 				break;
-			// Real-money and Count spend nothing here; real-money purchases never reach this path.
-			case PaymentMethod.Count:
+			// Real money spends nothing here; real-money purchases never reach this path.
 			case PaymentMethod.RealMoney:
 			default:
 				break;
@@ -449,7 +448,7 @@ namespace Rs2
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public void update(ConsumableItemType.Value targetType, int targetIndex, Action callback)
+		public void update(ConsumableItemType.Value targetType, int targetIndex, Action callback = null)
 		{
 			_targetType = targetType;
 			_targetIndex = targetIndex;

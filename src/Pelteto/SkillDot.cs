@@ -25,6 +25,17 @@ namespace Rs2
 		public Transform target { [MethodImpl(MethodImplOptions.NoInlining)] get { return _target; } }
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
+		public SkillDot(BaseCharacter owner, SkillTemplate skillTemplate, SkillStepTemplate skillStepTemplate, Transform target, Vector3 targetPosition, IDotCallback callback)
+		{
+			_owner = owner;
+			this.skillTemplate = skillTemplate;
+			this.skillStepTemplate = skillStepTemplate;
+			_target = target;
+			_targetPosition = targetPosition;
+			_callback = callback;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void start()
 		{
 			_coroutine = _owner.StartCoroutine(processDot());

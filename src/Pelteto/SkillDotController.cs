@@ -8,7 +8,13 @@ namespace Rs2
 	public class SkillDotController : IDotCallback
 	{
 		private BaseCharacter _owner;
-		private List<SkillDot> _dots;
+		private List<SkillDot> _dots = new List<SkillDot>();
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public SkillDotController(BaseCharacter owner)
+		{
+			_owner = owner;
+		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void startSkillDot(SkillTemplate skillTemplate, SkillStepTemplate skillStepTemplate, Transform target, Vector3 targetPosition)

@@ -8,7 +8,7 @@ namespace Rs2
 {
 	public class StreamingImageManager : MonoSingleton<StreamingImageManager>
 	{
-		private Dictionary<string, Texture2D> _bannerImage;
+		private Dictionary<string, Texture2D> _bannerImage = new Dictionary<string, Texture2D>();
 		private Coroutine _loadCoroutine;
 
 		#region publicMethod

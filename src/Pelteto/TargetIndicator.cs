@@ -16,9 +16,9 @@ namespace Rs2
         public Vector2 arrowSize;
         public float screenOffset;
 
-        Dictionary<BaseEntity, UITargetArrow> _arrows;
+        Dictionary<BaseEntity, UITargetArrow> _arrows = new Dictionary<BaseEntity, UITargetArrow>();
         int _arrowCount;
-        List<UITargetArrow> _unusedArrows;
+        List<UITargetArrow> _unusedArrows = new List<UITargetArrow>();
         Camera _guiCamera;
         Camera _mainCamera;
         Transform _transform;
@@ -331,7 +331,7 @@ namespace Rs2
             {
                 return TargetType.Enemy;
             }
-            return TargetType.None;
+            return TargetType.Monster;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Rs2.Protocol;
+using Value = Rs2.DataCode.Value;
 
 namespace Rs2
 {

@@ -644,7 +644,7 @@ namespace Rs2 {
 
 				// The slot number shown is the new count, because it is read after the increment.
 				MonoSingleton<CommonMessageBox>.instance.showOk(string.Format(L10n.getText("txt_msg_created_avatar"), account._slotCount.ToString()), (clicked) => {
-					if(clicked == MessageBoxAction.OK)
+					if(clicked == MessageBoxAction.Ok)
 						nickNamePopup.SetActive(true);
 				});
 			});

@@ -10,6 +10,15 @@ namespace Rs2 {
 
         public System.DateTime endTime;
 
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public QuestInfo(Schemas.quest_t entry, byte questType, uint currentCount, bool isAccepted, bool isCleared, System.DateTime endTime) : base(entry) {
+            this.questType = questType;
+            this.currentCount = currentCount;
+            this.isAccepted = isAccepted;
+            this.isCleared = isCleared;
+            this.endTime = endTime;
+        }
+
         public bool isRewardable {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get {

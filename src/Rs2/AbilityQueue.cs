@@ -38,6 +38,16 @@ namespace Rs2
 
 		private AbilityQueue.Ability _ability;
 
+		/// <summary>
+		/// The queue starts empty, holding no ability.
+		/// </summary>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public AbilityQueue(Player player)
+		{
+			this._owner = player;
+			this._ability = new AbilityQueue.Ability();
+		}
+
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public void pushActiveSkill(int skillNumber)
 		{

@@ -220,6 +220,11 @@ namespace Rs2
             });
         }
 
+        /// <summary>
+        /// Set once the daily dungeon data has been received from the server.
+        /// </summary>
+        bool dailyDungeonInfoUpdated;
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void reqDailyDungeonData(Action callback)
         {

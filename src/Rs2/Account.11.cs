@@ -286,6 +286,40 @@ namespace Rs2
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
+        public void reqUpdateGmMsgList()
+        {
+            MonoSingleton<SessionManager>.instance.getGmMessage(id, callbackGmMessageList);
+        }
+
+        /// <summary>
+        /// True while an operator message is unread and not yet expired, the same test the post
+        /// dialog uses for its GmMsg tab.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool hasNewGmMsg()
+        {
+            if (gmMessageList == null)
+                return false;
+
+            for (int i = 0; i < gmMessageList.Count; i++)
+            {
+                if (DateTimeUtil.isExpired(gmMessageList[i].expireDateTime))
+                    continue;
+
+                if (gmMessageList[i].isRead == 0)
+                    return true;
+            }
+
+            return false;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void reqTowerClearLlist()
+        {
+            MonoSingleton<SessionManager>.instance.getTowerClearList(id, activeAvatar.id, callbackTowerClearList);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
         private void callbackGmMessageList(RequestResultCode requestResultCode, GmMessageDataList value, Action retryCallback)
         {
             if (SessionManager.isOK(requestResultCode))

@@ -13,10 +13,7 @@ namespace Rs2
 		public string serverUrl { get { return PlayerDataCache.serverUrl; } }
 		public bool hasGameMoneyAvailable { get { return muGameMoney >= 0; } }
 		public Dictionary<string, ShopItemTemplate> shopitemData { get; private set; }
-		public Dictionary<int, ShopBuyItemInfo> shopbuyItemList { get; private set; }
 		public Dictionary<long, Rs2.Protocol.Item> items { get; private set; }
-		public CostumeInventory costumeInventory { get; private set; }
-		public DailyDungeonData dailyDungeonData { get; private set; }
 
 		public bool fetchedSaveCode { get; set; }
 		public string saveAccessCode { get; set; }
@@ -37,92 +34,6 @@ namespace Rs2
 		#region Methods
 
 		#region Game
-
-		public void addItem(ItemInfo item)
-		{
-			int count = item.amount;
-
-			ItemTableItem tableItem = (ItemTableItem)ItemTableData.getItem(item.id);
-			if (tableItem is AppearanceTicketTableItem)
-			{
-				DialogAppearanceTicket dialog = Singleton<DialogManager>.instance.openDialog<DialogAppearanceTicket>(AssetPath.pathDialogAppearanceTicket);
-				dialog.refreshAppearanceDetail(count);
-				// Appearance tickets are shown in their own dialog and never enter _addItemList.
-				// Setting count to 0 skips the loop and the reward tip.
-				count = 0;
-			}
-
-			DialogTipMessageReward tipDialog = null;
-
-			// Reused buffer, so the tip dialog receives a list that the next addItem call clears.
-			_addItemTempVariable.Clear();
-			long metaId = 1;
-
-			// Splits the granted amount into _addItemList entries. Stackable items take up to
-			// tableItem.stack per pass, e.g. amount 250 with stack 99 gives 99, 99, 52, all merged
-			// under one metaId. Non-stackable items take 1 per pass, and each gets its own metaId
-			// starting at 2.
-			while (count > 0)
-			{
-				Protocol.Item updateItem = null;
-
-				if (tableItem != null)
-				{
-					int tempAmount = 1;
-					if (tableItem.stack > 1)
-					{
-						tempAmount = count;
-						if (tableItem.stack < count)
-							tempAmount = tableItem.stack;
-					}
-					else
-					{
-						++metaId;
-					}
-
-					updateItem = new Item(item.id, tempAmount);
-				}
-				else
-				{
-					// With no table entry the whole ItemInfo becomes one item. If its amount is 0
-					// or less than the remaining count, the loop may not finish.
-					updateItem = item.GetItem();
-				}
-
-				if (_addItemList.ContainsKey(item.id))
-				{
-					if (_addItemList[item.id].ContainsKey(metaId))
-					{
-						// An existing entry for this id/metaId only has its amount raised.
-						// updateItem is still added to the tip list, so the tip shows the newly
-						// granted parts.
-						_addItemList[item.id][metaId].amount += updateItem.amount;
-					}
-					else
-					{
-						_addItemList[item.id].Add(metaId, updateItem);
-					}
-				}
-				else
-				{
-					// Keyed by updateItem.id but read back by item.id. Both come from the same
-					// item.id only when the table entry exists.
-					_addItemList.Add(updateItem.id, new Dictionary<long, Item>());
-					_addItemList[item.id].Add(metaId, updateItem);
-				}
-
-				count -= updateItem.amount;
-
-				if (!_addItemTempVariable.Contains(updateItem))
-					_addItemTempVariable.Add(updateItem);
-			}
-
-			if (_addItemTempVariable.Count > 0)
-				tipDialog = Singleton<DialogManager>.instance.openDialogToAlert<DialogTipMessageReward>(AssetPath.pathDialogTipMessageReward);
-
-			if (tipDialog != null)
-				tipDialog.setData(_addItemTempVariable, true);
-		}
 
 		public void updatePvPInfo(System.Action callback)
 		{
@@ -319,53 +230,6 @@ namespace Rs2
 			return new PopupIsPossibleChangeAppearance(0);
 		}
 
-		public void updateShopInfo(int version, List<Rs2.Protocol.ShopInfo.ItemInfo> infos)
-		{
-			shopitemData.Clear();
-
-			var e = ShopItemTableData.GetEnumerator();
-			while (e.MoveNext())
-			{
-				ShopItemTableItem bi = e.Current.Value;
-				// Skips visit and mileage rewards. Other items stay only when they have no in-app
-				// code ("none" or empty) or when checkPlatformCode accepts their Android/iOS flags
-				// for this build.
-				if (!(!(bi is ShopVisitReward || bi is ShopMileageReward) && (bi.inAppCode == "none" || bi.inAppCode == "" || this.checkPlatformCode(bi.isAndroid, bi.isIos))))
-					continue;
-
-				ShopItemTemplate t = new ShopItemTemplate(bi.itemCode, 0, bi.discountRate);
-				t.updateStates();
-				shopitemData.Add(bi.itemCode, t);
-			}
-
-			// Server entries only patch templates built above. Codes the filter dropped are
-			// ignored, so the server cannot bring back an item hidden for this platform.
-			for (int i = 0, size = infos.Count; i < size; ++i)
-			{
-				ShopItemTemplate w = null;
-				if (shopitemData.ContainsKey(infos[i].shopItemCode))
-				{
-					// This null check runs after infos[i].shopItemCode is already read, so a null
-					// entry throws before reaching it.
-					if (infos[i] != null)
-					{
-						w = shopitemData[infos[i].shopItemCode];
-						w.disable = infos[i].disable;
-						w.startDate = (infos[i].startDate);
-						w.endDate = (infos[i].endDate);
-						// A null discount rate from the server keeps the table's rate that the
-						// template was built with.
-						if (infos[i].discountRate != null)
-						{
-							w.discountRate = (infos[i].discountRate);
-						}
-
-						w.updateStates();
-					}
-				}
-			}
-		}
-
 		public void checkShopInfo(System.Action callback)
 		{
 			MonoSingleton<SessionManager>.instance.reqShopData((requestResultCode, value, retryCallback) =>
@@ -516,31 +380,6 @@ namespace Rs2
 			});
 		}
 
-		public void reqUpdateMailList(System.Action callback)
-		{
-			// Mail arrives in the PvP info response. The callback runs after both success and
-			// error.
-			MonoSingleton<SessionManager>.instance.reqPvpMyInfo(this.uid, (requestResultCode, result, retryCallback) =>
-			{
-				switch (requestResultCode)
-				{
-					case RequestResultCode.OK:
-						{
-							mailList.mails = result.mails;
-							mailList.refreshData();
-						} break;
-
-					default:
-						MonoSingleton<SessionManager>.instance.requestErrorAction(requestResultCode, retryCallback);
-						break;
-				}
-
-				if (null == callback)
-					return;
-				callback.Invoke();
-			});
-		}
-
 		public void reqPostRewardNoticeAction(int noticeType, string codeId, System.Action rewardCallback, int amount=1)
 		{
 			var actionType = PostRewardNoticeAction.TakeReward;
@@ -597,42 +436,6 @@ namespace Rs2
 				}
 
 				if (null != callback) callback.Invoke();
-			});
-		}
-
-		public void reqGetShopBuyInfos(System.Action callback)
-		{
-			MonoSingleton<SessionManager>.instance.reqGetShopBuyInfos((requestResultCode, value, retryCallback) =>
-			{
-				if (SessionManager.isOK(requestResultCode))
-				{
-					shopbuyItemList.Clear();
-
-					if (null != value.list)
-					{
-						List<ShopBuyItemInfo> shopBuyItem = value.list;
-
-						for (int i = 0, count = shopBuyItem.Count; i < count; i++)
-						{
-							// When the server repeats a shop code, the first entry is kept.
-							if (shopbuyItemList.ContainsKey(shopBuyItem[i].shopItemDataCode))
-							{
-								continue;
-							}
-							else
-							{
-								shopbuyItemList.Add(shopBuyItem[i].shopItemDataCode, shopBuyItem[i]);
-							}
-						}
-					}
-
-					if (null == callback) return;
-					callback.Invoke();
-				}
-				else
-				{
-					MonoSingleton<SessionManager>.instance.requestErrorAction(requestResultCode, retryCallback);
-				}
 			});
 		}
 

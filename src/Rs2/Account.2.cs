@@ -135,7 +135,7 @@ namespace Rs2
             this.normalMileagePoint = 0;
             this._latestShopBonusReceivedTimes.Clear();
             MonoSingleton<SessionManager>.instance.getShopBonusInfo(
-                Rs2.Singleton<Rs2.Account>.instance.id,
+                Singleton<Rs2.Account>.instance.id,
                 (result, resInfo, action) =>
                 {
                     this.premiumMileageMax = resInfo.premiumMileageMax;
@@ -231,7 +231,7 @@ namespace Rs2
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void reqRouletteUseInfo(Action callback = null)
         {
-            MonoSingleton<SessionManager>.instance.getRouletteUseInfo(Rs2.Singleton<Rs2.Account>.instance.id, (result, rouletteInfo, action) =>
+            MonoSingleton<SessionManager>.instance.getRouletteUseInfo(Singleton<Rs2.Account>.instance.id, (result, rouletteInfo, action) =>
             {
                 // setRouletteCount creates _rouletteInfo if it is missing, so it must run before
                 // the two connect fields below are written.
@@ -264,7 +264,7 @@ namespace Rs2
                     return;
             }
 
-            MonoSingleton<SessionManager>.instance.refreshRouletteConnectTime(Rs2.Singleton<Rs2.Account>.instance.id, (result, connectTime, action) =>
+            MonoSingleton<SessionManager>.instance.refreshRouletteConnectTime(Singleton<Rs2.Account>.instance.id, (result, connectTime, action) =>
             {
                 _rouletteInfo.connectTime = connectTime.connectTime;
                 _rouletteInfo.connectMinute = connectTime.connectMinute;
@@ -468,6 +468,36 @@ namespace Rs2
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             private set;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void setTowerChargedKeyCount(int count)
+        {
+            towerChargedKeyCount = count;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void increaseTowerChargedKeyCount(uint count)
+        {
+            towerChargedKeyCount += (int)count;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void setTowerFreeKeyCount(short count)
+        {
+            towerFreeKeyCount = count;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void setTowerMaxFreeKeyCount(short count)
+        {
+            towerMaxFreeKeyCount = count;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void setTowerFreeKeyUpdateTime(DateTime updateTimeUTC)
+        {
+            towerFreeKeyUpdateTimeUTC = updateTimeUTC;
         }
 
         public ulong selectedAvatarId

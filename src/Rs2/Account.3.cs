@@ -7,36 +7,14 @@ namespace Rs2
 {
 	public partial class Account : Singleton<Account>
 	{
-		public ulong id;
-		public string accountNick;
-		public int _clearedRegion;
-		private List<Avatar> _avatars;
-
-		private TimeSpan _friendUpdateTerm;
-		private Dictionary<ulong, FriendAccountInfo> _friends;
-
-		private DailyDungeonData _dailyDungeonData;
-
 		/// <summary>
 		/// 로컬에 저장하지 않고, 항상 신규 친구에 대하여 최초 1 회만 팝업을 띄운다
 		/// </summary>
 		[System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
 		private bool _newFriend;
-		private Dictionary<ulong, FriendAccountInfo> _requestedFriends;
-		private Dictionary<ulong, FriendAccountInfo> _requestFriendsByMe;
-		private long _tutorial;
 
 		[System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
 		private bool _skipTutorialSave;
-
-		public Avatar activeAvatar { get { return findAvatarFromID(selectedAvatarId); } }
-
-		public Supporter mainSupporter { get { return MonoSingleton<GameManager>.instance.mainSupporter; } }
-		public Supporter subSupporter { get { return MonoSingleton<GameManager>.instance.subSupporter; } }
-		public Supporter representativeSupporter { get { return MonoSingleton<GameManager>.instance.representativeSupporter; } }
-
-		public PetData ingameMainPet { get { return activeAvatar.getPetData(PetOption.Value.MainInGame); } }
-		public PetData ingameSubPet { get { return activeAvatar.getPetData(PetOption.Value.SubInGame); } }
 
 		public int clearedRegion
 		{
@@ -120,7 +98,7 @@ namespace Rs2
 		{
 			if (TutorialCategory.Basic != category)
 			{
-				if (TutorialCategory.Max > category)
+				if (TutorialCategory.Boundary > category)
 				{
 					if (!isPlayedTutorial((TutorialCategory)((Byte)category - (Byte)1)))
 					{

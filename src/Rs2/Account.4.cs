@@ -78,6 +78,22 @@ namespace Rs2 {
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void reqSupporters(bool shouldLockUI, Action callback) {
+			MonoSingleton<SessionManager>.instance.getSupporters(id, (requestResultCode, value, retryCallback) => {
+				// On failure the held companions stay as they were and the callback is not called.
+				if (!SessionManager.isOK(requestResultCode)) {
+					MonoSingleton<SessionManager>.instance.requestErrorAction(requestResultCode, retryCallback);
+					return;
+				}
+
+				setSupporters(value.list);
+				if (callback != null) {
+					callback();
+				}
+			}, shouldLockUI);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void setSupporters(List<Protocol.SupporterInfo> supporterInfo) {
 			_supporters.Clear();
 			for (int i = 0; i != supporterInfo.Count; ++i) {
@@ -231,6 +247,8 @@ namespace Rs2 {
 			}
 		}
 
+		private DataCode.Value gyb;
+
 		public DataCode.Value representativeSupporterCode {
 			[MethodImpl(MethodImplOptions.NoInlining)] get { return gyb; }
 			[MethodImpl(MethodImplOptions.NoInlining)] private set { gyb = value; }
@@ -360,6 +378,8 @@ namespace Rs2 {
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get { return _friendSupporterData; }
 		}
+
+		private Supporter gyc;
 
 		public Supporter friendSupporter {
 			[MethodImpl(MethodImplOptions.NoInlining)] get { return gyc; }

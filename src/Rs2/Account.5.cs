@@ -160,6 +160,8 @@ namespace Rs2 {
 			_friendSupporterList.Sort(FriendSupporterData.sortSupporters);
 		}
 		
+		private int gyd;
+		
 		public int myGuildId {
 			[MethodImplAttribute(MethodImplOptions.NoInlining)]
 			get {
@@ -177,6 +179,8 @@ namespace Rs2 {
 			myGuildId = guildID;
 		}
 		
+		private bool gye;
+		
 		public bool isInGuildHall {
 			[MethodImplAttribute(MethodImplOptions.NoInlining)]
 			get {
@@ -190,9 +194,17 @@ namespace Rs2 {
 		}
 		
 		[MethodImplAttribute(MethodImplOptions.NoInlining)]
+		public bool isInAnyChannel() {
+			// Channel ids start at 1; a chat session that is not connected reports channel 0.
+			return MonoSingleton<ChatManager>.hasInstance() && MonoSingleton<ChatManager>.instance.currentChannelId > 0;
+		}
+		
+		[MethodImplAttribute(MethodImplOptions.NoInlining)]
 		public void setLobbyType(bool isGuildHall) {
 			isInGuildHall = isGuildHall;
 		}
+		
+		private uint gyf;
 		
 		public uint guildCoin {
 			[MethodImplAttribute(MethodImplOptions.NoInlining)]
@@ -206,6 +218,8 @@ namespace Rs2 {
 			}
 		}
 		
+		private DateTime gyg;
+		
 		public DateTime guildTotalWarCompeteRewardDate {
 			[MethodImplAttribute(MethodImplOptions.NoInlining)]
 			get {
@@ -218,6 +232,8 @@ namespace Rs2 {
 			}
 		}
 		
+		private Guild gyh;
+		
 		public Guild guild {
 			[MethodImplAttribute(MethodImplOptions.NoInlining)]
 			get {
@@ -229,6 +245,8 @@ namespace Rs2 {
 				gyh = value;
 			}
 		}
+		
+		private DateTime gyi;
 		
 		public DateTime guildUpdateTime {
 			[MethodImplAttribute(MethodImplOptions.NoInlining)]
@@ -260,6 +278,8 @@ namespace Rs2 {
 			return false;
 		}
 		
+		private List<GuildSimpleInfo> gyj;
+		
 		public List<GuildSimpleInfo> joinRequestedGuildList {
 			[MethodImplAttribute(MethodImplOptions.NoInlining)]
 			get {
@@ -271,6 +291,8 @@ namespace Rs2 {
 				gyj = value;
 			}
 		}
+		
+		private List<GuildMemberInfo> gyk;
 		
 		public List<GuildMemberInfo> joinRequestUserList {
 			[MethodImplAttribute(MethodImplOptions.NoInlining)]
@@ -339,6 +361,8 @@ namespace Rs2 {
 			guild.resetGuild();
 			guild = null;
 		}
+		
+		private static Action gzb;
 		
 		[MethodImplAttribute(MethodImplOptions.NoInlining)]
 		public void setMyGuildInfo(MyGuildInfoResult result) {

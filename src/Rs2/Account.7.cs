@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using PostTabType = Rs2.DialogPost.PostTabType;
 
 namespace Rs2
 {
@@ -627,6 +628,97 @@ namespace Rs2
             posts.Clear();
 
             AddPosts(newPosts);
+        }
+
+        /// <summary>
+        /// Appends the posts and counts each one as new on the post tab it is listed under.
+        /// </summary>
+        private void AddPosts(List<Protocol.PostData> addedPosts)
+        {
+            for (int i = 0; i < addedPosts.Count; i++)
+            {
+                posts.Add(addedPosts[i]);
+
+                PostTabType tabType = getPostTabType(addedPosts[i]);
+                int count;
+                newPosts.TryGetValue(tabType, out count);
+                newPosts[tabType] = count + 1;
+            }
+        }
+
+        /// <summary>
+        /// The tab a post is listed under, by the same currency codes as the post dialog: shoes
+        /// and raid tickets, gold, the three cash codes, and every other item under Summon.
+        /// </summary>
+        private PostTabType getPostTabType(Protocol.PostData post)
+        {
+            if (post.itemCode == PropertyTable.fatigueCode || post.itemCode == PropertyTable.raidTicketCode)
+                return PostTabType.Shoes;
+
+            if (post.itemCode == PropertyTable.goldCode)
+                return PostTabType.Gold;
+
+            if (post.itemCode == PropertyTable.cashCode || post.itemCode == PropertyTable.subCashCode || post.itemCode == PropertyTable.cashPointCode)
+                return PostTabType.Carrot;
+
+            return PostTabType.Summon;
+        }
+
+        /// <summary>
+        /// With no mail held the whole mailbox is fetched; otherwise only the posts after the
+        /// newest one held are fetched and appended.
+        /// </summary>
+        public void reqUpdateMailList(Action callback)
+        {
+            if (posts.Count == 0)
+            {
+                MonoSingleton<SessionManager>.instance.getPostAll(id, (requestResultCode, value, retryCallback) => onPostList(requestResultCode, value, retryCallback, callback));
+                return;
+            }
+
+            PostId lastId = PostId.invalid;
+            for (int i = 0; i < posts.Count; i++)
+            {
+                if (posts[i].postId > lastId)
+                    lastId = posts[i].postId;
+            }
+
+            MonoSingleton<SessionManager>.instance.getPostAfter(id, lastId, (requestResultCode, value, retryCallback) => onNextPostList(requestResultCode, value, retryCallback, callback));
+        }
+
+        public bool hasNewPosts()
+        {
+            foreach (var count in newPosts.Values)
+            {
+                if (count > 0)
+                    return true;
+            }
+
+            return false;
+        }
+
+        public bool hasNewPosts(PostTabType tabType)
+        {
+            int count;
+            return newPosts.TryGetValue(tabType, out count) && count > 0;
+        }
+
+        public void resetNewPostsCount()
+        {
+            newPosts.Clear();
+        }
+
+        public void resetNewPostsCount(PostTabType tabType)
+        {
+            newPosts.Remove(tabType);
+        }
+
+        /// <summary>
+        /// Drops a post whose reward was received from the held mail.
+        /// </summary>
+        public void removeRewardedPostItem(PostId postId)
+        {
+            posts.RemoveAll(post => post.postId == postId);
         }
     }
 }

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 
 namespace Rs2
 {
+	using Protocol;
 
 	public partial class Account : Singleton<Account>
 	{
@@ -106,6 +107,8 @@ namespace Rs2
 		{
 			return prefixInventory.isFull();
 		}
+
+		private PvPMyInfo gyn;
 
 		// Pvp순위 정보
 		public PvPMyInfo pvpRankInfo

@@ -211,22 +211,38 @@ public partial class Account : Singleton<Account>
         }
     }
 
-    public void reqGetShopBuyInfos(Action callback = null)
+    public void reqGetShopBuyInfos(System.Action callback)
     {
-        // On failure the callback is never called. Callers must not rely on it to close a waiting
-        // state.
-        MonoSingleton<SessionManager>.instance.getShopBuyInfo(id, delegate(RequestResultCode result, Rs2.Protocol.ShopBuyInfo buyInfo, Action ticketBuyAction) {
-            if(result != RequestResultCode.Success)
+        MonoSingleton<SessionManager>.instance.reqGetShopBuyInfos((requestResultCode, value, retryCallback) =>
+        {
+            if (SessionManager.isOK(requestResultCode))
             {
-                return;
+                shopbuyItemList.Clear();
+
+                if (null != value.list)
+                {
+                    List<Protocol.ShopBuyItemInfo> shopBuyItem = value.list;
+
+                    for (int i = 0, count = shopBuyItem.Count; i < count; i++)
+                    {
+                        // When the server repeats a shop code, the first entry is kept.
+                        if (shopbuyItemList.ContainsKey(shopBuyItem[i].shopItemDataCode))
+                        {
+                            continue;
+                        }
+                        else
+                        {
+                            shopbuyItemList.Add(shopBuyItem[i].shopItemDataCode, shopBuyItem[i]);
+                        }
+                    }
+                }
+
+                if (null == callback) return;
+                callback.Invoke();
             }
-
-            record.buyInfoList.refreshInfoList(buyInfo);
-            record.enableList = buyInfo.enableList;
-
-            if(callback != null)
+            else
             {
-                callback();
+                MonoSingleton<SessionManager>.instance.requestErrorAction(requestResultCode, retryCallback);
             }
         });
     }

@@ -1,13 +1,10 @@
 using System.Collections.Generic;
 using System;
-using static DataCode.Util;
 using Rs2.Protocol;
 using UnityEngine;
-using ShopTab = DataCode.DefaultData.ShopTab;
-using static Rs2.Protocol.CostumeAddType.Type;
-using static Rs2.Protocol.ShopNoticeData.EventType;
-using EventAttendanceTemplate = DataCode.EventAttendanceTemplate;
 using Rs2;
+using Value = Rs2.DataCode.Value;
+using PostTabType = Rs2.DialogPost.PostTabType;
 
 namespace Rs2
 {
@@ -18,16 +15,16 @@ namespace Rs2
         public int _clearedRegion;
         public ulong createdAvatarId;
         public string statusMessage;
-        public Inventory inventory;
-        public CostumeInventory costumeInventory;
-        public PrefixInventory prefixInventory;
-        public PetInventory petInventory;
-        public List<ExpeditionInfo> expeditions;
-        public List<PostData> posts;
-        public Dictionary<PostTabType, int> newPosts;
-        public List<GmMessageData> gmMessageList;
+        public Inventory inventory = new Inventory();
+        public CostumeInventory costumeInventory = new CostumeInventory();
+        public PrefixInventory prefixInventory = new PrefixInventory();
+        public PetInventory petInventory = new PetInventory();
+        public List<ExpeditionInfo> expeditions = new List<ExpeditionInfo>();
+        public List<PostData> posts = new List<PostData>();
+        public Dictionary<PostTabType, int> newPosts = new Dictionary<PostTabType, int>();
+        public List<GmMessageData> gmMessageList = new List<GmMessageData>();
         public System.DateTime gmMessageUpdateTime;
-        public List<Value> sortedPartyMembers;
+        public List<Value> sortedPartyMembers = new List<Value>();
         public uint _slotCount;
         /// <summary>
         /// Set only by setLastAttendanceRecord and cleared only by attendanceMenuChecked.
@@ -90,9 +87,9 @@ namespace Rs2
             return _lastAttendanceRecord;
         }
         public charSelectState curCharSelectState;
-        List<Avatar> _avatars;
+        List<Avatar> _avatars = new List<Avatar>();
         Avatar _selectedAvatar;
-        Dictionary<Value, Supporter> _supporters;
+        Dictionary<Value, Supporter> _supporters = new Dictionary<Value, Supporter>(new DataCodeComparer());
         /// <summary>
         /// Returns the backing dictionary itself, so callers can modify it.
         /// </summary>
@@ -103,7 +100,7 @@ namespace Rs2
                 return _supporterCatalogs;
             }
         }
-        Dictionary<int, CatalogData> _supporterCatalogs;
+        Dictionary<int, CatalogData> _supporterCatalogs = new Dictionary<int, CatalogData>();
         /// <summary>
         /// Returns the backing dictionary itself, so callers can modify it.
         /// </summary>
@@ -114,7 +111,7 @@ namespace Rs2
                 return _equipCatalogs;
             }
         }
-        Dictionary<Value, CatalogData> _equipCatalogs;
+        Dictionary<Value, CatalogData> _equipCatalogs = new Dictionary<Value, CatalogData>();
         AchievementManager _achievementManager;
         RelationshipManager _relationshipManager;
         QuestManager _questManager;
@@ -141,17 +138,17 @@ namespace Rs2
         /// update time.
         /// </summary>
         TimeSpan _friendUpdateTerm = TimeSpan.FromSeconds(3);
-        Dictionary<ulong, FriendAccountInfo> _friends;
+        Dictionary<ulong, FriendAccountInfo> _friends = new Dictionary<ulong, FriendAccountInfo>();
         System.DateTime friendUpdateTime;
-        Dictionary<ulong, FriendAccountInfo> _requestedFriends;
+        Dictionary<ulong, FriendAccountInfo> _requestedFriends = new Dictionary<ulong, FriendAccountInfo>();
         System.DateTime requestedFriendUpdateTime;
-        Dictionary<ulong, FriendAccountInfo> _requestFriendsByMe;
+        Dictionary<ulong, FriendAccountInfo> _requestFriendsByMe = new Dictionary<ulong, FriendAccountInfo>();
         System.DateTime requestFriendByMeUpdateTime;
 
-        Dictionary<Value, bool> _newSupporters;
-        AutoValues autoSkills;
+        Dictionary<Value, bool> _newSupporters = new Dictionary<Value, bool>();
+        AutoValues autoSkills = new AutoValues();
         public bool expeditionFlag = false;
-        List<Fish> _fishList;
+        List<Fish> _fishList = new List<Fish>();
         public bool alreadyHasAccountInfo = false;
         public bool hasEventAttendance
         {
@@ -227,16 +224,16 @@ namespace Rs2
             hasEventAttendance = false;
         }
 
-        Dictionary<Value, System.DateTime> _latestShopBonusReceivedTimes;
+        Dictionary<Value, System.DateTime> _latestShopBonusReceivedTimes = new Dictionary<Value, System.DateTime>();
 
         public int shopVersion;
-        public MultiSortedDictionary<ShopCategory, ShopItemInfo> shopItemList;
-        public List<ShopItemInfo> costumeList;
-        public MultiSortedDictionary<EquipShopCategory, ShopItemInfo> normalEquipmentList;
-        public MultiSortedDictionary<EquipShopCategory, ShopItemInfo> legendaryEquipmentList;
-        public List<ShopItemInfo> petItemList;
-        public MultiSortedDictionary<EquipShopCategory, ShopItemInfo> raidEquipmentList;
-        public List<ShopItemInfo> supporterList;
+        public MultiSortedDictionary<ShopCategory, ShopItemInfo> shopItemList = new MultiSortedDictionary<ShopCategory, ShopItemInfo>(System.Collections.Generic.Comparer<ShopCategory>.Default);
+        public List<ShopItemInfo> costumeList = new List<ShopItemInfo>();
+        public MultiSortedDictionary<EquipShopCategory, ShopItemInfo> normalEquipmentList = new MultiSortedDictionary<EquipShopCategory, ShopItemInfo>(System.Collections.Generic.Comparer<EquipShopCategory>.Default);
+        public MultiSortedDictionary<EquipShopCategory, ShopItemInfo> legendaryEquipmentList = new MultiSortedDictionary<EquipShopCategory, ShopItemInfo>(System.Collections.Generic.Comparer<EquipShopCategory>.Default);
+        public List<ShopItemInfo> petItemList = new List<ShopItemInfo>();
+        public MultiSortedDictionary<EquipShopCategory, ShopItemInfo> raidEquipmentList = new MultiSortedDictionary<EquipShopCategory, ShopItemInfo>(System.Collections.Generic.Comparer<EquipShopCategory>.Default);
+        public List<ShopItemInfo> supporterList = new List<ShopItemInfo>();
         /// <summary>
         /// Each mileage value has a private setter and its own public set method. No check ties a
         /// point value to its max.
@@ -289,7 +286,7 @@ namespace Rs2
             private set;
         }
         
-        public Dictionary<Value, ShopBuyItemInfo> shopbuyItemList;
+        public Dictionary<Value, ShopBuyItemInfo> shopbuyItemList = new Dictionary<Value, ShopBuyItemInfo>();
         System.DateTime _shopItemUpdated;
         System.DateTime _inventoryUpdated;
         public List<Value> attainmentList;
@@ -312,7 +309,7 @@ namespace Rs2
         List<chatNoticeData> _chatNoticeDataList;
         List<BuffTemplate> _extraBuffs;
 
-        List<ShopCategory> _shopMenuList;
+        List<ShopCategory> _shopMenuList = new List<ShopCategory>();
 
         public uint totalwarTicket;
         System.DateTime totalwarTicketUseTimeUTC;
@@ -322,7 +319,7 @@ namespace Rs2
         public short totalwarShopRefreshCount;
         System.DateTime totalwarShopRefreshTimeUTC;
 
-        public Dictionary<Value, SalesPopupTemplate> salesPopups;
+        public Dictionary<Value, SalesPopupTemplate> salesPopups = new Dictionary<Value, SalesPopupTemplate>();
         int _totalWeight;
         public bool wasContinuousBattleActivated;
 
@@ -332,7 +329,7 @@ namespace Rs2
 
         public PetData mainPet;
         public PetData subPet;
-        private PetData[] _ingamePetData;
+        private PetData[] _ingamePetData = new PetData[2];
         public byte petSlot;
         public byte petExpandCount;
 

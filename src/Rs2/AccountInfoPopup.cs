@@ -1,7 +1,6 @@
 namespace Rs2
 {
 	using UnityEngine;
-	using mytimer = Rs2.Util.mytimer;
 
 	/// <summary>
 	/// Popup showing the active avatar and the representative supporter on two tabs; opening it

@@ -63,7 +63,7 @@ namespace Rs2
 		/// shouldLockUI is only passed through to saveSetting. A failed save is logged and not
 		/// retried here.
 		/// </summary>
-		public void save(bool shouldLockUI)
+		public void save(bool shouldLockUI = false)
 		{
 			if (this.setting == null)
 			{

@@ -7,6 +7,106 @@ namespace Rs2
 {
     public partial class Account : Singleton<Account>
     {
+        // 전체 친구 리스트
+        public void reqFriendList(System.Action callback = null)
+        {
+            // A full fetch runs when the list is empty or the refresh term has passed since the
+            // last full fetch; otherwise only friends new since then are fetched and appended.
+            if (0 >= _friends.Count || DateTimeUtil.isPassedMoreTime(friendUpdateTime, friendUpdateTerm))
+                MonoSingleton<SessionManager>.instance.getFriendList(id, (requestResultCode, value, retryCallback) => onFriendList(requestResultCode, value, retryCallback, callback));
+            else
+                MonoSingleton<SessionManager>.instance.getNewFriendList(id, (requestResultCode, value, retryCallback) => onNextFriendList(requestResultCode, value, retryCallback, callback));
+        }
+
+        /// <summary>
+        /// Fetches the whole friend list again, whatever the refresh term says.
+        /// </summary>
+        public void reqRefreshFriendList(System.Action callback = null)
+        {
+            MonoSingleton<SessionManager>.instance.getFriendList(id, (requestResultCode, value, retryCallback) => onFriendListReloaded(requestResultCode, value, retryCallback, callback));
+        }
+
+        /// <summary>
+        /// With replace the list holds only the given friends; otherwise they are added, an entry
+        /// of an account already held replacing the old one.
+        /// </summary>
+        private void setFriends(System.Collections.Generic.List<Protocol.FriendAccountInfo> list, bool replace)
+        {
+            if (replace)
+                _friends.Clear();
+
+            foreach (var friend in list)
+                _friends[friend.accountId] = friend;
+        }
+
+        private void setRequestedFriendList(System.Collections.Generic.List<Protocol.FriendAccountInfo> list, bool replace)
+        {
+            if (replace)
+                _requestedFriends.Clear();
+
+            foreach (var friend in list)
+                _requestedFriends[friend.accountId] = friend;
+        }
+
+        private void setFriendRequestListByMe(System.Collections.Generic.List<Protocol.FriendAccountInfo> list)
+        {
+            _requestFriendsByMe.Clear();
+
+            foreach (var friend in list)
+                _requestFriendsByMe[friend.accountId] = friend;
+        }
+
+        public bool isFriend(ulong accountId)
+        {
+            return _friends.ContainsKey(accountId);
+        }
+
+        /// <summary>
+        /// Null when no request from this account is held.
+        /// </summary>
+        public Protocol.FriendAccountInfo getRequestedFriend(ulong accountId)
+        {
+            Protocol.FriendAccountInfo info;
+            _requestedFriends.TryGetValue(accountId, out info);
+            return info;
+        }
+
+        /// <summary>
+        /// An accepted request: the friend joins the friend list and leaves the requested list.
+        /// A null info adds nothing.
+        /// </summary>
+        public void addFriend(Protocol.FriendAccountInfo info)
+        {
+            if (info == null)
+                return;
+
+            _friends[info.accountId] = info;
+            _requestedFriends.Remove(info.accountId);
+        }
+
+        public void removeFriend(ulong accountId)
+        {
+            _friends.Remove(accountId);
+        }
+
+        public void removeRequestedFriend(ulong accountId)
+        {
+            _requestedFriends.Remove(accountId);
+        }
+
+        public void addFriendRequestListByMe(Protocol.FriendAccountInfo info)
+        {
+            if (info == null)
+                return;
+
+            _requestFriendsByMe[info.accountId] = info;
+        }
+
+        public void removeFriendRequestByMe(ulong accountId)
+        {
+            _requestFriendsByMe.Remove(accountId);
+        }
+
         private void onFriendList(RequestResultCode requestResultCode, Protocol.FriendListInfo value, System.Action retryCallback, System.Action callback)
         {
             if (!SessionManager.isOK(requestResultCode))

@@ -138,6 +138,35 @@ namespace Rs2
             }
         }
 
+        public void reqExpeditionInfo(System.Action callback = null)
+        {
+            MonoSingleton<SessionManager>.instance.getExpeditions(id, (requestResultCode, value, retryCallback) => onExpeditionList(requestResultCode, value, retryCallback, callback));
+        }
+
+        /// <summary>
+        /// A reply without a list leaves no expedition running.
+        /// </summary>
+        private void setExpeditions(Protocol.ExpeditionList value)
+        {
+            expeditions = (value.expeditions != null) ? value.expeditions : new System.Collections.Generic.List<ExpeditionInfo>();
+        }
+
+        /// <summary>
+        /// Raises expeditionFlag when an expedition has reached its end time and waits to be
+        /// completed. The flag is cleared only when the expedition dialog opens.
+        /// </summary>
+        private void checkCompletedExpeditions()
+        {
+            for (int i = 0; i < expeditions.Count; i++)
+            {
+                if (expeditions[i].endTimeUTC <= TimeManager.serverTimeUTC)
+                {
+                    expeditionFlag = true;
+                    return;
+                }
+            }
+        }
+
         private void onExpeditionList(RequestResultCode requestResultCode, Protocol.ExpeditionList value, System.Action retryCallback, System.Action callback)
         {
             if (SessionManager.isOK(requestResultCode))

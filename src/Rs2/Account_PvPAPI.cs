@@ -44,5 +44,20 @@ namespace Rs2
                 callback();
             }
         }
+
+        /// <summary>
+        /// Confirming the win bonus notice refreshes the mail list, which holds the delivered
+        /// reward, and then an open PvP dialog.
+        /// </summary>
+        private void onPvpMaxWinBonusNoticeClosed(PostRewardNoticeAction action)
+        {
+            if (action == PostRewardNoticeAction.Ok)
+            {
+                reqUpdateMailList(delegate
+                {
+                    DialogPVP.refresh(true);
+                });
+            }
+        }
     }
 }

@@ -456,7 +456,7 @@ namespace Rs2
             {
                 MonoSingleton<CommonMessageBox>.instance.showOk(L10n.getText("txt_msg_shop_purchase_succeed"), null);
 
-                MonoSingleton<ContentManager>.instance.pushGameConfig(ConsumableItemType.Value.Chain, pItem.itemCount);
+                MonoSingleton<ContentManager>.instance.pushGameConfig(ConsumableItemType.Value.Cash, pItem.itemCount);
 
                 reqShopBonusInfo(null);
 
@@ -481,7 +481,7 @@ namespace Rs2
                         DialogMenuManager menuManager = MonoSingleton<DialogMenuManager>.instance;
                         if (menuManager.currnetMenu == SceneSubType.SalesPopupMenu)
                         {
-                            Dialog salesPopupDial = menuManager.dialogSalesPopup;
+                            DialogSalesPopup salesPopupDial = menuManager.dialogSalesPopup;
                             if(salesPopupDial != null)
                             {
                                 salesPopupDial.closeDialogMenu();
@@ -496,7 +496,7 @@ namespace Rs2
                                 dialog.refreshBuyItemCountAfterPurchasePackage();
                             }
                         }
-                        else if (menuManager.currnetMenu == SceneSubType.GameInfo)
+                        else if (menuManager.currnetMenu == SceneSubType.PostMenu)
                         {
                             menuManager.gameInfoUI.updatePost();
                         }

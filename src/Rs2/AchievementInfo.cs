@@ -8,6 +8,15 @@ namespace Rs2
 	/// </summary>
 	public class AchievementInfo : AchievementTemplate
 	{
+		/// <summary>
+		/// A cleared achievement has been completed and its reward received.
+		/// </summary>
+		public AchievementInfo(Schemas.achievement_t entry, bool isClear) : base(entry)
+		{
+			isCompleted = isClear;
+			isRewarded = isClear;
+		}
+
 		public bool isCompleted
 		{
 			get;

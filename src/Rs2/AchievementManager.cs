@@ -1,10 +1,11 @@
 using System.Collections.Generic;
+using Value = Rs2.DataCode.Value;
 
 namespace Rs2
 {
 	public class AchievementManager
 	{
-		public Dictionary<Value, AchievementInfo> achievementList;
+		public Dictionary<Value, AchievementInfo> achievementList = new Dictionary<Value, AchievementInfo>();
 
 		public Rs2.Protocol.AccountAchievementRecord achievementRecord
 		{

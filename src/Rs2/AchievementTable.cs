@@ -6,6 +6,18 @@ namespace Rs2
 {
     public class AchievementTable : DataTableByDataCode<AchievementTable, AchievementTemplate>
     {
+        public AchievementTable(Schemas.achievement_table table)
+            : base(table.achievement_template?.Length ?? 0)
+        {
+            if (table.achievement_template == null)
+                return;
+
+            foreach (var entry in table.achievement_template)
+            {
+                add(entry.achievement_code, new AchievementTemplate(entry));
+            }
+        }
+
         /// <summary>
         /// Adds every achievement, cleared or not, to outList; Dictionary.Add throws if outList
         /// already holds one of these codes, so pass an empty dictionary.

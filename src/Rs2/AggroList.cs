@@ -10,6 +10,12 @@ namespace Rs2
 	public class AggroList
 	{
 		[MethodImpl(MethodImplOptions.NoInlining)]
+		public AggroList(BaseEntity owner)
+		{
+			this._owner = owner;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void clear()
 		{
 			// Each target is told it lost the owner's aggro before the list is emptied.
@@ -180,7 +186,7 @@ namespace Rs2
 
 		private BaseEntity _owner;
 
-		private List<AggroList.AggroInfo> _aggros;
+		private List<AggroList.AggroInfo> _aggros = new List<AggroList.AggroInfo>();
 
 		private bool _shouldIgnoreThreat;
 

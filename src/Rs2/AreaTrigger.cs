@@ -9,7 +9,7 @@ namespace Rs2
         public delegate void EventDelegate(BaseCharacter target, AreaTrigger trigger);
 
         [HideInInspector]
-        public TriggerAreaType type = TriggerAreaType.Player;
+        public TriggerAreaType type = TriggerAreaType.Spawn;
 
         public enum AreaShape
         {

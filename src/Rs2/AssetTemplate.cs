@@ -46,5 +46,16 @@ namespace Rs2
     [Beebyte.Obfuscator.Skip]
     public class AssetTable : BaseDataTable<AssetTable, AssetTemplate, string>
     {
+        public AssetTable(Schemas.asset_table table)
+            : base(table.asset_template?.Length ?? 0)
+        {
+            if (table.asset_template == null)
+                return;
+
+            foreach (var entry in table.asset_template)
+            {
+                _map.Add(entry.asset_name, new AssetTemplate(entry));
+            }
+        }
     }
 }

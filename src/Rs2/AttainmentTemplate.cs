@@ -71,6 +71,33 @@ namespace Rs2
     [Beebyte.Obfuscator.Skip]
     public class AttainmentTable : DataTableByDataCode<AttainmentTable, AttainmentTemplate>
     {
+        public List<AttainmentTemplate> levelupList
+        {
+            get
+            {
+                return getPackageType(AttainmentPackage.LevelUp);
+            }
+        }
+        public List<AttainmentTemplate> adventureList
+        {
+            get
+            {
+                return getPackageType(AttainmentPackage.Adventure);
+            }
+        }
+
+        public AttainmentTable(Schemas.attainment_table table)
+            : base(table.attainment_template?.Length ?? 0)
+        {
+            if (table.attainment_template == null)
+                return;
+
+            foreach (var entry in table.attainment_template)
+            {
+                add(entry.package_code, new AttainmentTemplate(entry));
+            }
+        }
+
         /// <summary>
         /// Scans every row, so the cost grows with the table size; returns an empty list when no
         /// row has this package type.

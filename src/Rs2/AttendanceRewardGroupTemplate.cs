@@ -56,5 +56,16 @@ namespace Rs2
     [Beebyte.Obfuscator.Skip]
     public class AttendanceRewardGroupTable : DataTableByDataCode<AttendanceRewardGroupTable, AttendanceRewardGroupTemplate>
     {
+        public AttendanceRewardGroupTable(Schemas.attendance_reward_group_table table)
+            : base(table.attendance_reward_group_template?.Length ?? 0)
+        {
+            if (table.attendance_reward_group_template == null)
+                return;
+
+            foreach (var entry in table.attendance_reward_group_template)
+            {
+                add(entry.attendance_reward_group_code, new AttendanceRewardGroupTemplate(entry));
+            }
+        }
     }
 }

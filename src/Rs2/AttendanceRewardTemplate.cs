@@ -56,6 +56,22 @@ namespace Rs2
         //Key가 groupIndex, Value는 해당 그룹의 상품정보
         Dictionary<int, List<AttendanceRewardTemplate>> groups;
 
+        public AttendanceRewardTable(Schemas.attendance_reward_table table)
+            : base(table.attendance_reward_template?.Length ?? 0)
+        {
+            groups = new Dictionary<int, List<AttendanceRewardTemplate>>();
+
+            if (table.attendance_reward_template == null)
+                return;
+
+            foreach (var entry in table.attendance_reward_template)
+            {
+                var template = new AttendanceRewardTemplate(entry);
+                add(entry.attendance_reward_code, template);
+                addToGroup(template);
+            }
+        }
+
         /// <summary>
         /// 특정 그룹의 일일 상품정보들을 가져옵니다.
         /// </summary>

@@ -17,7 +17,7 @@ namespace Rs2
         {
             get
             {
-                if (_skillSetting._currentTab == DialogAutoSkillSetting.Tabstate.normal)
+                if (_skillSetting._currentTab == AutoSkillTab.Normal)
                 {
                     return _normalSkillInfo;
                 }
@@ -26,8 +26,8 @@ namespace Rs2
             }
         }
 
-        private List<AutoSkillinfo> _normalSkillInfo;
-        private List<AutoSkillinfo> _transformSkillInfo;
+        private List<AutoSkillinfo> _normalSkillInfo = new List<AutoSkillinfo>();
+        private List<AutoSkillinfo> _transformSkillInfo = new List<AutoSkillinfo>();
         private bool _isLoadSkillInfo;
 
 

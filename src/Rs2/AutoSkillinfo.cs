@@ -12,6 +12,10 @@ namespace Rs2 {
         public Skill skillInfo;
         public bool isLock;
 
+        public AutoSkillinfo(Skill skillInfo) {
+            this.skillInfo = skillInfo;
+        }
+
         /// <summary>
         /// A locked slot never counts as valid, even when the skill itself is.
         /// </summary>

@@ -130,7 +130,7 @@ namespace Rs2
             }
         }
 
-        public List<DataCode.Value> missions;
+        public List<DataCode.Value> missions = new List<DataCode.Value>();
 
         public DataCode.Value lastPlayScene;
 
@@ -546,6 +546,138 @@ namespace Rs2
 
         private DataCode.Value _representativeSupporterCode;
         private short _representativeSupporterLevel;
+        // Active and transform active skills use slots 0 to 5, passive skills slots 0 to 15.
+        private const int ActiveSkillSlotCount = 6;
+        private const int PassiveSkillSlotCount = 16;
+
+        /// <summary>
+        /// A level 1 avatar of playerCode with every skill of its template at level 1, for
+        /// character creation and job previews.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public Avatar( DataCode.Value playerCode )
+        {
+            createSkillSlots();
+            dataCode = playerCode;
+            jobType = PlayerCode.getJobType( dataCode );
+            name = L10n.getDataCodeName( playerCode );
+            setLevel( 1 );
+            renewSkills( true );
+        }
+
+        /// <summary>
+        /// An avatar of the account as the server describes it; achievementRecord gives the
+        /// achievement bonus stats and may be null.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public Avatar( AvatarInfo avatarInfo, AccountAchievementRecord achievementRecord )
+        {
+            createSkillSlots();
+            dataCode = avatarInfo.playerDataCode;
+            this.achievementRecord = achievementRecord;
+            renewSkills( true );
+            updateInfo( avatarInfo );
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public Avatar( AvatarInfo avatarInfo )
+            : this( avatarInfo, null )
+        {
+        }
+
+        /// <summary>
+        /// The avatar of another player in a multiplayer room, with the costume the room reports.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public Avatar( MultiPlayUserInfo userInfo )
+        {
+            createSkillSlots();
+            dataCode = userInfo.avatarInfo.playerDataCode;
+            achievementRecord = userInfo.achievementRecord;
+            renewSkills( true );
+            updateInfo( userInfo.avatarInfo );
+            setCostumeHide( !userInfo.isCostumeVisible );
+
+            if( userInfo.hasCostume() )
+            {
+                ItemInfo costumeInfo = userInfo.costumeInfo;
+                CostumeTemplate costumeTemplate = CostumeTable.instance.getTemplate( costumeInfo.itemDataCode );
+                if( null != costumeTemplate )
+                {
+                    CostumeItem costumeItem = new CostumeItem( costumeTemplate );
+                    if( 0 != costumeInfo.prefixCode1 )
+                    {
+                        costumeItem.prefixSlot.attachPrefix( 0, new Prefix( costumeInfo.prefixCode1, costumeInfo.blessed1 ) );
+                    }
+                    if( 0 != costumeInfo.prefixCode2 )
+                    {
+                        costumeItem.prefixSlot.attachPrefix( 1, new Prefix( costumeInfo.prefixCode2, costumeInfo.blessed2 ) );
+                    }
+                    setCurrentCostume( costumeItem );
+                }
+            }
+        }
+
+        /// <summary>
+        /// Another user's avatar as the user info popup shows it.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public Avatar( OtherUserInfo userInfo )
+            : this( userInfo.avatarInfo, userInfo.achievementRecord )
+        {
+            setCurrentCostumeByItemInfo( userInfo.costumeInfo );
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public Avatar( OtherUserInfo userInfo, DataCode.Value representativeSupporterCode, short representativeSupporterLevel )
+            : this( userInfo )
+        {
+            setRepresentativeSupporter( representativeSupporterCode, representativeSupporterLevel );
+        }
+
+        /// <summary>
+        /// A copy of avatar for battle power reckoning: the same job, level, experience, skills,
+        /// equipment, costume and bonuses. Skills and items are shared, not copied.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public Avatar( Avatar avatar )
+        {
+            createSkillSlots();
+            dataCode = avatar.dataCode;
+            jobType = avatar.jobType;
+            jobStep = avatar.jobStep;
+            id = avatar.id;
+            name = avatar.name;
+            achievementRecord = avatar.achievementRecord;
+            initExp( avatar.currentExperience );
+            syncPrevExp();
+            setLevel( avatar.currentLevel );
+            skillPoint = avatar.skillPoint;
+            transSkillPoint = avatar.transSkillPoint;
+
+            System.Array.Copy( avatar.activeSkills, activeSkills, ActiveSkillSlotCount );
+            System.Array.Copy( avatar.passiveSkills, passiveSkills, PassiveSkillSlotCount );
+            System.Array.Copy( avatar.transformActiveSkills, transformActiveSkills, ActiveSkillSlotCount );
+            transformSkill = avatar.transformSkill;
+
+            for( int i = 0; i < _equippedItems.Length; ++i )
+            {
+                _equippedItems[ i ] = avatar.getEquippedItem( (EquipSlot.Value)i );
+            }
+
+            setCostumeHide( avatar.isCostumeHide );
+            setCurrentCostume( avatar.currentCostumeItem );
+            setRepresentativeSupporter( avatar._representativeSupporterCode, avatar._representativeSupporterLevel );
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void createSkillSlots()
+        {
+            activeSkills = new Skill[ ActiveSkillSlotCount ];
+            passiveSkills = new Skill[ PassiveSkillSlotCount ];
+            transformActiveSkills = new Skill[ ActiveSkillSlotCount ];
+        }
+
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void setRepresentativeSupporter(DataCode.Value supporterCode, short supporterLevel)
         {

@@ -11,6 +11,15 @@ namespace Rs2 {
     /// </summary>
     public abstract class AvatarBase {
 
+        /// <summary>
+        /// The state values setState takes, as numbers of AvatarState.Value.
+        /// </summary>
+        public static class State {
+            public const int Normal = (int)AvatarState.Value.Normal;
+            public const int CONDITION_NORMAL = Normal;
+            public const int Expedition = (int)AvatarState.Value.Expedition;
+        }
+
         public ulong avatarId;
 
         public Skill[] activeSkills;
@@ -1046,7 +1055,7 @@ namespace Rs2 {
             if(buffTemplate.effectApplyType == EffectApplyType.Value.Dot) {
                 return;
             }
-            if(buffTemplate.buffActTarget != default(BuffTemplate.BuffActTarget)) {
+            if(buffTemplate.buffActTarget != default(BuffActTarget.Value)) {
                 return;
             }
             EffectScriptManager.instance.analyzeBuffEffects(effectStats, buffTemplate, buffLevel, false, character, character);

@@ -41,7 +41,7 @@ namespace Rs2
         public EquipmentItem currentEquipItem { get; private set; } = null;
 
         // 장착할 슬롯
-        private EquipSlot.Value _equipSlot = EquipSlot.Value.None;
+        private EquipSlot.Value _equipSlot = EquipSlot.Value.Invalid;
         
         // 장착 슬롯 접근 용
         public EquipSlot.Value equipSlot => _equipSlot;

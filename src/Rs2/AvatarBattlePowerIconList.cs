@@ -14,7 +14,7 @@ namespace Rs2
         [SerializeField]
         private ItemTooltip itemTooltip;
 
-        private List<AvatarBattlePowerIcon> _avatarIcons;
+        private List<AvatarBattlePowerIcon> _avatarIcons = new List<AvatarBattlePowerIcon>();
         private bool _isIconFocused = false;
 
         DataCode.Value _selectedAvatarCode;
@@ -31,8 +31,6 @@ namespace Rs2
 
         private void updateAvatarLsit(EquipmentItem item, List<AvatarBase> members, List<Supporter> supporters)
         {
-            // _avatarIcons has no initializer here, so it must be created before this runs or
-            // Clear throws.
             _avatarIcons.Clear();
 
             _partyGridController.removeAllItem();

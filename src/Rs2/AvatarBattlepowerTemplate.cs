@@ -33,5 +33,15 @@ namespace Rs2
     [Beebyte.Obfuscator.Skip]
     public class AvatarBattlepowerTable : DataTableByDataCode<AvatarBattlepowerTable, AvatarBattlepowerTemplate>
     {
+        public AvatarBattlepowerTable(Schemas.avatar_battlepower_table table)
+            : base(table.avatar_battlepower_template?.Length ?? 0)
+        {
+            // Rows have no code column: row n holds the multipliers of code n, the code type they score.
+            var entries = table.avatar_battlepower_template ?? new Schemas.avatar_battlepower_t[0];
+            for (int i = 0; i < entries.Length; i++)
+            {
+                add((uint)i, new AvatarBattlepowerTemplate(entries[i]));
+            }
+        }
     }
 }

@@ -655,7 +655,7 @@ namespace Rs2
                 template = equipmentItem.itemTemplate;
                 int enchant = equipmentItem.enchant;
                 int level = equipmentItem.level;
-                EquipGrade grade = equipmentItem.grade;
+                ItemGrade.Value grade = equipmentItem.grade;
 
                 _apByEquips += template.getAttackPoint(enchant, level, grade);
                 _defenseByEquips += template.getDefensePoint(enchant, level, grade);

@@ -28,6 +28,16 @@ namespace Rs2
 		}
 
 		private T _entry;
+
+		/// <summary>
+		/// Fills entry from one XML row element; a template that overrides this calls it first.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public virtual void loadCSV(System.Xml.XmlElement xe)
+		{
+			var serializer = new System.Xml.Serialization.XmlSerializer(typeof(T), new System.Xml.Serialization.XmlRootAttribute(xe.Name));
+			entry = (T)serializer.Deserialize(new System.Xml.XmlNodeReader(xe));
+		}
 	}
 
 	public class BaseDataTable<TableType, DataType, KeyType>
@@ -96,6 +106,12 @@ namespace Rs2
 	where TableType : class
 	where DataType : class
 	{
+		[MethodImpl( MethodImplOptions.NoInlining )]
+		public DataTableByDataCode( int capacity )
+		: base( capacity, new DataCodeComparer() )
+		{
+		}
+
 		[MethodImpl( MethodImplOptions.NoInlining )]
 		public void add( uint dataCode, DataType template )
 		{

@@ -39,6 +39,85 @@ public class BaseStats : Abilities
     private ObscuredFloat scrollRatio = 0.0f;
 
     public AbilityRates abilityRatesByLevel = new AbilityRates();
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public BaseStats() {
+    }
+
+    /// <summary>
+    /// Level-1 values and per-level rates of a monster or supporter row.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public BaseStats(NpcTemplate template) {
+        var e = template.entry;
+        maxHp = e.hp;
+        hpLevelRate = e.hp_rate;
+        maxCp = e.cp;
+        cpLevelRate = e.cp_rate;
+        setAttack((AttackPointType)e.attack_point_type, e.attack, e.attack_rate);
+        defense = e.defense;
+        defenseLevelRate = e.defense_rate;
+        setRates(e.block_rate, e.block_absorb_rate, e.dodge_rate, e.critical_rate, e.blow_rate, e.critical_resist_rate, e.mez_resist_rate);
+        setAbility(Ability.strength, e.strength, e.strength_rate);
+        setAbility(Ability.dexterity, e.dexterity, e.dexterity_rate);
+        setAbility(Ability.condition, e.condition, e.condition_rate);
+        setAbility(Ability.intelligence, e.intelligence, e.intelligence_rate);
+        setAbility(Ability.wisdom, e.wisdom, e.wisdom_rate);
+        setAbility(Ability.charisma, e.charisma, e.charisma_rate);
+        setAbility(Ability.lucky, e.lucky, e.lucky_rate);
+    }
+
+    /// <summary>
+    /// Level-1 values and per-level rates of a player job row.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public BaseStats(PlayerTemplate template) {
+        var e = template.entry;
+        maxHp = e.hp_base;
+        hpLevelRate = e.hp_rate;
+        maxCp = e.cp_base;
+        cpLevelRate = e.cp_rate;
+        setAttack((AttackPointType)e.attack_point_type, e.attack, e.attack_rate);
+        defense = e.defense;
+        defenseLevelRate = e.defense_rate;
+        setRates(e.block_rate, e.block_absorb_rate, e.dodge_rate, e.critical_rate, e.blow_rate, e.critical_resist_rate, e.mez_resist_rate);
+        setAbility(Ability.strength, e.strength, e.strength_rate);
+        setAbility(Ability.dexterity, e.dexterity, e.dexterity_rate);
+        setAbility(Ability.condition, e.condition, e.condition_rate);
+        setAbility(Ability.intelligence, e.intelligence, e.intelligence_rate);
+        setAbility(Ability.wisdom, e.wisdom, e.wisdom_rate);
+        setAbility(Ability.charisma, e.charisma, e.charisma_rate);
+        setAbility(Ability.lucky, e.lucky, e.lucky_rate);
+    }
+
+    /// <summary>
+    /// The row's attack goes to the AP of its attack point type; a common type feeds both.
+    /// </summary>
+    private void setAttack(AttackPointType type, int attack, float attackRate) {
+        if (type == AttackPointType.physicalAp || type == AttackPointType.common) {
+            physicalAp = attack;
+            physicalApLevelRate = attackRate;
+        }
+        if (type == AttackPointType.magicAp || type == AttackPointType.common) {
+            magicAp = attack;
+            magicApLevelRate = attackRate;
+        }
+    }
+
+    private void setRates(float block, float blockAbsorb, float dodge, float critical, float blow, float criticalResist, float mezResist) {
+        blockRate = block;
+        blockAbsorbRate = blockAbsorb;
+        dodgeRate = dodge;
+        criticalRate = critical;
+        blowRate = blow;
+        criticalResistRate = criticalResist;
+        mezResistRate = mezResist;
+    }
+
+    private void setAbility(Ability ability, float value, float levelRate) {
+        this[ability] = value;
+        abilityRatesByLevel[ability] = levelRate;
+    }
     /// <summary>
     /// Copies every public field, the per-level rates and the ability slots. The scroll count and
     /// ratio are not copied, so the copy keeps its own scroll effect.

@@ -100,11 +100,11 @@ namespace Rs2
 			breakableEntityCode = (int)_breakableEntityTemplate.breakableEntityCode;
 
 			//드랍에 관한 랜덤확률값 세팅 및 Pool 추가
-			dropItemInfo = new BreakableEntityDropInfo(breakableEntityTemplate, Rs2.MonoSingleton<SceneManager>.instance.currentSceneTemplate);
+			dropItemInfo = new BreakableEntityDropInfo(breakableEntityTemplate, MonoSingleton<SceneManager>.instance.currentSceneTemplate);
 
 			if (dropItemInfo.isValid())
 			{
-				Rs2.MonoSingleton<ObjectPoolManager>.instance.createEntityPool(EntityType.Value.DropItem, dropItemInfo.dropItemCode, 1, 1);
+				MonoSingleton<ObjectPoolManager>.instance.createEntityPool(EntityType.Value.DropItem, dropItemInfo.dropItemCode, 1, 1);
 			}			
 
 			setFx(_breakableEntityTemplate.entry.effect_name);		

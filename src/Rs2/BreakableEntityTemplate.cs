@@ -53,6 +53,18 @@ namespace Rs2
 
     public class BreakableEntityTable : DataTableByDataCode<BreakableEntityTable, BreakableEntityTemplate>
     {
+        public BreakableEntityTable(Schemas.breakable_entity_table table)
+            : base(table.breakable_entity_template?.Length ?? 0)
+        {
+            if (table.breakable_entity_template == null)
+                return;
+
+            foreach (var entry in table.breakable_entity_template)
+            {
+                add(entry.breakable_entity_code, new BreakableEntityTemplate(entry));
+            }
+        }
+
         /// <summary>
         /// 에셋이름으로 테이블 찾음
         /// </summary>

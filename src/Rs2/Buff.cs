@@ -45,6 +45,23 @@ namespace Rs2 {
 		////////////////////////
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
+		public Buff(BaseEntity owner, BaseEntity caster, BuffTemplate buffTemplate, int skillLevel, IBuffCallback callback) {
+			_owner = owner;
+			_ownerCharacter = _owner as BaseCharacter;
+			_caster = caster;
+			_casterCharacter = _caster as BaseCharacter;
+			this.buffTemplate = buffTemplate;
+			_skillLevel = skillLevel;
+			_callback = callback;
+			duration = buffTemplate.entry.duration;
+			_actRate = buffTemplate.getActRate(skillLevel);
+			_effectScripts = new List<BuffEffectScript>();
+			_effectScripts.Add(new BuffEffectScript(buffTemplate, skillLevel));
+			_effectResult = new EffectResult();
+			_reflectEffectResult = new EffectResult();
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void setScrollSkillEffect(ScrollSkillEffect scrollEffect) {
 			_scrollSkillEffect = scrollEffect;
 		}

@@ -9,11 +9,16 @@ namespace Rs2
     {
         private BaseEntity _owner;
 
-        private Dictionary<int, Buff> _activeBuffMap;
-        private List<Buff> _passiveBuffs;
+        private Dictionary<int, Buff> _activeBuffMap = new Dictionary<int, Buff>();
+        private List<Buff> _passiveBuffs = new List<Buff>();
 
         private List<Buff> _actBuffs;
         private List<Buff> _resetBuffs;
+
+        public BuffController(BaseEntity owner)
+        {
+            _owner = owner;
+        }
 
         public Dictionary<int, Buff>.Enumerator activeBuffs
         {
@@ -804,7 +809,7 @@ namespace Rs2
             // only when they act Always. Any other apply type always passes.
             switch (buffTemplate.effectApplyType)
             {
-                case EffectApplyType.Value.Active:
+                case EffectApplyType.Value.Once:
                     if (buffTemplate.buffActType == BuffActType.Value.Always)
                     {
                         return true;

@@ -38,8 +38,8 @@ namespace Rs2
         private UIGrid _grid;
         private UIWidget _widget;
 
-        private Dictionary<int, BuffIcon> _buffIcons;
-        private List<UI_HoldController> holdCtrls;
+        private Dictionary<int, BuffIcon> _buffIcons = new Dictionary<int, BuffIcon>();
+        private List<UI_HoldController> holdCtrls = new List<UI_HoldController>();
         private NameDescTooltip tooltip;
         #endregion
 

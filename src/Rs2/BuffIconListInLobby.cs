@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Rs2;
 using Rs2.Protocol;
+using Value = Rs2.DataCode.Value;
 
 namespace Rs2
 {
@@ -118,7 +119,7 @@ namespace Rs2
             if (MonoSingleton<SceneManager>.instance.currentSceneType == SceneType.ScenarioStage)
             {
                 StageType.Value stageType = MonoSingleton<SceneManager>.instance.currentSceneTemplate.stageType;
-                if (stageType == StageType.Value.Normal || stageType == StageType.Value.Raid)
+                if (stageType == StageType.Value.Mission || stageType == StageType.Value.Raid)
                     updateListInScenario();
             }
 

@@ -10,5 +10,12 @@ namespace Rs2
     {
         //战斗增加比例
         public float actLevelRate { [MethodImpl(MethodImplOptions.NoInlining)] get; [MethodImpl(MethodImplOptions.NoInlining)] private set; }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public BuffLevelRate(BuffTemplate template)
+            : base(template.entry.effect_code_1_rate, template.entry.effect_code_2_rate, template.entry.effect_code_3_rate)
+        {
+            actLevelRate = template.entry.act_level_rate;
+        }
     };
 }

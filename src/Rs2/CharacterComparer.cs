@@ -8,6 +8,11 @@ namespace Rs2 {
     /// </summary>
     internal class CharacterComparer : System.Collections.Generic.IComparer<Rs2.BaseCharacter> {
         private Transform _source;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public CharacterComparer(Transform source) {
+            this._source = source;
+        }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual int Compare(Rs2.BaseCharacter left, Rs2.BaseCharacter right) {

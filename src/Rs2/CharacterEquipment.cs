@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using UnityEngine;
+using Value = Rs2.DataCode.Value;
 
 namespace Rs2
 {
@@ -46,7 +47,7 @@ namespace Rs2
 		/// Particles are keyed by equip code, so two equipped items with the same code share one
 		/// list, and unequipping either releases the effects of both.
 		/// </summary>
-		private Dictionary<Value, List<Particle>> _attachedParticles;
+		private Dictionary<Value, List<Particle>> _attachedParticles = new Dictionary<Value, List<Particle>>();
 
 		private GrabTool _grabTool;
 
@@ -203,7 +204,7 @@ namespace Rs2
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void unequipAccessaries()
 		{
-			for (var equipPart = EquipPart.Value.Earring; equipPart <= EquipPart.Value.Ring; ++equipPart)
+			for (var equipPart = EquipPart.Value.Earring; equipPart <= EquipPart.Value.RightRing; ++equipPart)
 			{
 				unequipAccessary(equipPart);
 			}
@@ -536,7 +537,7 @@ namespace Rs2
 			}
 			else
 			{
-				return DataCode.Vector.zero3;	
+				return Vector.zero3;	
 			}
 			
 		}

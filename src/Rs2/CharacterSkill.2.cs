@@ -282,7 +282,7 @@ namespace Rs2 {
             }
         }
 
-        protected virtual void activeSkillCasted(SkillTemplate skillTemplate, int skillNumber, bool shouldIgnoreCooldown, int fixedCooldownTime = 0) {
+        protected virtual void activeSkillCasted(SkillTemplate skillTemplate, int skillNumber, bool shouldIgnoreCooldown = false, int fixedCooldownTime = 0) {
             // fixedCooldownTime 0 is the default; it is passed through to cooldownTime.set as is.
             if(shouldIgnoreCooldown == false) {
                 cooldownTime.set(skillTemplate, fixedCooldownTime);

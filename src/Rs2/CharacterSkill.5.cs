@@ -136,7 +136,7 @@ namespace Rs2 {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool doAttack(SkillTemplate skillTemplate, int comboStep, bool isCounterattack, bool canDash) {
+        private bool doAttack(SkillTemplate skillTemplate, int comboStep, bool isCounterattack, bool canDash = false) {
             if(_character.isDead()) {
                 return false;
             }
@@ -204,7 +204,7 @@ namespace Rs2 {
             _currentRangedSkillTarget = target;
             // An explicit target wins; the skill's target type only picks one when none is given.
             if(_currentRangedSkillTarget == null) {
-                if(targetType == ProjectileTargetType.Value.Target) {
+                if(targetType == ProjectileTargetType.Value.Fix) {
                     _currentRangedSkillTarget = selectAttacktableTarget(skillTemplate);
                 } else if(targetType == ProjectileTargetType.Value.Random) {
                     _currentRangedSkillTarget = queryRandomAttacktableTarget(skillTemplate, _currentRangedSkillTarget);
@@ -221,7 +221,7 @@ namespace Rs2 {
             // is clamped to zero so it never shortens the pre-action wait.
             var sec = skillPreActionTime + Mathf.Max(skillCastTime * 0.95f, 0);
             if(sec > 0) {
-                yield return new Delay(sec);
+                yield return new WaitForSeconds(sec);
             }
             // A character that died during the wait fires nothing and skips the post-action wait.
             if(!_character.isDead()) {
@@ -242,7 +242,7 @@ namespace Rs2 {
                     fireProjectile(skillTemplate, skillStepTemplate, firePosition, targetPosition);
                 }
                 if(skillPostActionTime > 0) {
-                    yield return new Delay(skillPostActionTime);
+                    yield return new WaitForSeconds(skillPostActionTime);
                 }
             }
         }

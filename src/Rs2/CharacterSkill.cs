@@ -29,7 +29,7 @@ namespace Rs2
         private bool _isNextComboReserved;
         private float _attackStartExpiredAt;
         private BaseEntity _counterattackTarget;
-        private List<Vector3> _aoePositions;
+        private List<Vector3> _aoePositions = new List<Vector3>();
         private BaseEntity _currentRangedSkillTarget;
         private Vector3 _currentRangedSkillTargetPosition;
         private BaseEntity _entityToDash;
@@ -37,7 +37,7 @@ namespace Rs2
         private float _minDashDistance;
         private float _dashStartTime;
         private Coroutine _noSkillCoroutine;
-        private HashSet<BaseEntity> _skillTargets;
+        private HashSet<BaseEntity> _skillTargets = new HashSet<BaseEntity>();
         private SkillDotController _dotController;
         private DamageByInterval _damageByInterval;
         private float _grabAoeRadiusRate;

@@ -37,6 +37,35 @@ namespace Rs2
             standBy,
         }
 
+        /// <summary>
+        /// Transition ids of the character state machine: each is the CharacterTriggerId that a
+        /// character fires to take that transition (BaseCharacter.trigger).
+        /// </summary>
+        public enum Id
+        {
+            Spawn = (int)CharacterTriggerId.spawn,
+            Revive = (int)CharacterTriggerId.revive,
+            Idle = (int)CharacterTriggerId.stop,
+            Run = (int)CharacterTriggerId.run,
+            Death = (int)CharacterTriggerId.die,
+            Evade = (int)CharacterTriggerId.evade,
+            Pause = (int)CharacterTriggerId.pause,
+            KnockBack = (int)CharacterTriggerId.knockBack,
+            KnockDown = (int)CharacterTriggerId.knockDown,
+            Recoil = (int)CharacterTriggerId.recoil,
+            Dash = (int)CharacterTriggerId.dash,
+            Attack = (int)CharacterTriggerId.attack,
+            Skill = (int)CharacterTriggerId.castSkill,
+            Grab = (int)CharacterTriggerId.grab,
+            Grabbed = (int)CharacterTriggerId.taken,
+            Dragged = (int)CharacterTriggerId.dragged,
+            Transform = (int)CharacterTriggerId.transform,
+            StandBy = (int)CharacterTriggerId.standBy,
+            Sit = (int)CharacterTriggerId.sit,
+            Sell = (int)CharacterTriggerId.sell,
+            Fishing = (int)CharacterTriggerId.fishing,
+        }
+
         public abstract Code getCode();
 
 

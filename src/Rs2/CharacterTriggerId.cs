@@ -1,10 +1,11 @@
 namespace Rs2
 {
 	/// <summary>
-	/// Values run from 0 to 22 with no gaps.
+	/// Values run from 0 to 22 with no gaps; none (-1) is no trigger and takes no transition.
 	/// </summary>
 	public enum CharacterTriggerId
 	{
+		none = -1,
 		spawn = 0,
 		revive = 1,
 		stop = 2,

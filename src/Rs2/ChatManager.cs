@@ -25,28 +25,28 @@ namespace Rs2
 
     DateTime _lastMessageTime;
 
-    Dictionary<ulong, Participant> _channelParticipants;
-    Dictionary<ulong, OtherUserInfo> _channelUserInfos;
-    Dictionary<ulong, ulong> _channelAvatars;
+    Dictionary<ulong, Participant> _channelParticipants = new Dictionary<ulong, Participant>();
+    Dictionary<ulong, OtherUserInfo> _channelUserInfos = new Dictionary<ulong, OtherUserInfo>();
+    Dictionary<ulong, ulong> _channelAvatars = new Dictionary<ulong, ulong>();
     bool _isSquareAppearing;
 
     // Guild
     bool _isGuildChannelEntered;
-    Dictionary<ulong, Participant> _guildMembers;
-    Dictionary<ulong, OtherUserInfo> _guildUserInfos;
-    Dictionary<ulong, ulong> _guildAvatars;
+    Dictionary<ulong, Participant> _guildMembers = new Dictionary<ulong, Participant>();
+    Dictionary<ulong, OtherUserInfo> _guildUserInfos = new Dictionary<ulong, OtherUserInfo>();
+    Dictionary<ulong, ulong> _guildAvatars = new Dictionary<ulong, ulong>();
     bool _isGuildAppearing;
 
     // back up chat
     List<ChatRecord> _chatRecordsBack;
 
-    List<string> _whisperTargets;
+    List<string> _whisperTargets = new List<string>();
 
     // Volatile datas.
     ChatSession _chatSession;
     Coroutine _watchConnection;
     IChatManagerCallback _callback;
-    List<Action> _pendingCallbacks;
+    List<Action> _pendingCallbacks = new List<Action>();
     Coroutine _callPendingCallbacks;
     object _lockObject;
 

@@ -21,6 +21,20 @@ namespace Rs2
         public int channelId;
 
         /// <summary>
+        /// A new record is stamped with the current server time and shows in the mini chat too;
+        /// callers change both where they need to, e.g. for history entries.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public ChatRecord(ChatMessageType chatMessageType, string message, UInt64 fromAccountId)
+        {
+            this.chatMessageType = chatMessageType;
+            this.message = message;
+            this.fromAccountId = fromAccountId;
+            this.at = TimeManager.serverTime;
+            this.shouldDisplyInMiniChat = true;
+        }
+
+        /// <summary>
         /// Day separators are the only records kept out of the lobby chat list; every other type is
         /// shown there.
         /// </summary>

@@ -47,6 +47,17 @@ namespace Rs2
         private IChatSessionCallback _callback;
 
         /// <summary>
+        /// The session starts idle; connect opens it for this account and every reply goes to
+        /// callback.
+        /// </summary>
+        public ChatSession(ulong accountId, IChatSessionCallback callback)
+        {
+            _accountId = accountId;
+            _callback = callback;
+            _currentState = State.none;
+        }
+
+        /// <summary>
         /// Ignored unless the session is idle; a second call while connecting or connected does
         /// nothing, so callers must disconnect first to reconnect.
         /// </summary>

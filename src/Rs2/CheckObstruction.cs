@@ -10,6 +10,11 @@ namespace Rs2
 
         private float _lastPositionCheckTime;
 
+        public CheckObstruction(BaseCharacter owner)
+        {
+            _owner = owner;
+        }
+
         public void init()
         {
             _prevPosition = _owner.cachedTransform.position;

@@ -44,8 +44,8 @@ namespace Rs2
 		}
 
 		private EntitySpawner _spawner;
-		private Dictionary<EntityId, BaseEntity> _entities;
-		private Dictionary<EntityId, BaseEntity> removeEndList;
+		private Dictionary<EntityId, BaseEntity> _entities = new Dictionary<EntityId, BaseEntity>();
+		private Dictionary<EntityId, BaseEntity> removeEndList = new Dictionary<EntityId, BaseEntity>();
 		
 		
 		private bool _effectuating;

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Rs2.Protocol;
+using static Rs2.Multi.RaidReward;
 
 namespace Rs2
 {
@@ -575,7 +576,7 @@ namespace Rs2
 
                     if (MonoSingleton<ContentManager>.hasInstance())
                     {
-                        MonoSingleton<ContentManager>.instance.pushGameConfig(ConsumableItemType.Value.RewardGold, (uint)itemInfo.itemCount);
+                        MonoSingleton<ContentManager>.instance.pushGameConfig(ConsumableItemType.Value.Gold, (uint)itemInfo.itemCount);
                     }
                 }
                 else
@@ -1359,7 +1360,7 @@ namespace Rs2
             switch (_resultType)
             {
                 case StageType.Value.Mission:
-                    MonoSingleton<PlayManager>.instance.quit(SceneType.Lobby, canWriteCBTSurvey() ? SceneSubType.CBTSurvey : SceneSubType.None, false, null);
+                    MonoSingleton<PlayManager>.instance.quit(SceneType.Lobby, canWriteCBTSurvey() ? SceneSubType.ReviewSurvey : SceneSubType.None, false, null);
                     break;
 
                 case StageType.Value.Raid:

@@ -1,9 +1,26 @@
 using UnityEngine;
 using System.Collections.Generic;
+using Value = Rs2.DataCode.Value;
 
 namespace Rs2 {
 	public class ConsumableItem : InventoryItem {
 		public ConsumableItemTemplate itemTemplate{get; private set;}
+
+		/// <summary>
+		/// amount items of itemTemplate owned under itemId.
+		/// </summary>
+		public ConsumableItem (ulong itemId, ConsumableItemTemplate itemTemplate, int amount) {
+			this.itemId = itemId;
+			this.itemTemplate = itemTemplate;
+			setAmount (amount);
+		}
+
+		/// <summary>
+		/// One item of code that is not owned, e.g. to show it in a tooltip.
+		/// </summary>
+		public ConsumableItem (Value code)
+			: this (0, ConsumableItemTable.instance.getTemplate (code), 1) {
+		}
 		#region Properties.
 		public override Value itemCode {
 			get {

@@ -1356,7 +1356,7 @@ namespace Rs2
             MonoSingleton<CommonPayBox>.instance.purchaseTextOnly(PaymentMethod.Gold, cost, L10n.getText("txt_ui_petinventoryexpand_title"), L10n.getText("txt_ui_petinventoryexpand_body"),
                 (action) =>
                 {
-                    if (action == PaymentMessageBoxAction.Yes)
+                    if (action == PaymentMessageBoxAction.PurchaseOk)
                     {
                         reqBuyPetSlot(PaymentMethod.Gold, cost, callback);
                     }

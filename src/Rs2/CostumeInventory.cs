@@ -11,8 +11,8 @@ namespace Rs2
     /// </summary>
     public class CostumeInventory
     {
-        private List<CostumeItem> _costumes;
-        private List<DataCode.Value> _newCostumeKeys;
+        private List<CostumeItem> _costumes = new List<CostumeItem>();
+        private List<DataCode.Value> _newCostumeKeys = new List<DataCode.Value>();
 
         public bool hasNewCostume
         {

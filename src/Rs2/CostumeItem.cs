@@ -8,6 +8,23 @@ namespace Rs2
         public bool isEquipNow;
         public ItemPrefixSlot prefixSlot;
 
+        public CostumeItem(CostumeTemplate costumeTemplate)
+            : this(costumeTemplate, null, false)
+        {
+        }
+
+        /// <summary>
+        /// A costume of costumeTemplate. A given prefixSlot is shared, not copied, so an upgraded
+        /// costume keeps its prefixes; null gives empty slots.
+        /// </summary>
+        public CostumeItem(CostumeTemplate costumeTemplate, ItemPrefixSlot prefixSlot, bool isEquipNow)
+        {
+            this.costumeTemplate = costumeTemplate;
+            this.prefixSlot = (prefixSlot != null) ? prefixSlot : new ItemPrefixSlot();
+            this.isEquipNow = isEquipNow;
+            setAmount(1);
+        }
+
         /// <summary>
         /// The item code is the template's costume code, so it changes with the grade.
         /// </summary>

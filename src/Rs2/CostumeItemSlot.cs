@@ -20,7 +20,7 @@ namespace Rs2
         /// </summary>
         public void lockItem(ItemState itemState)
         {
-            if (itemState == ItemState.Normal)
+            if (itemState == ItemState.Equipable)
             {
                 this.itemLock.gameObject.SetActive(false);
                 return;

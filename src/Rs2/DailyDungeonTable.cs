@@ -7,6 +7,22 @@ namespace Rs2
 	[SkipAttribute()]
 	public class DailyDungeonTable : DataTableByDataCode<DailyDungeonTable, DailyDungeonTemplate>
 	{
+		public DailyDungeonTable(Schemas.daily_dungeon_table table)
+			: base(table.daily_dungeon_template?.Length ?? 0)
+		{
+			dailyDungeons = new MultiSortedDictionary<int, DailyDungeonTemplate>(Comparer<int>.Default);
+
+			if (table.daily_dungeon_template == null)
+				return;
+
+			foreach (var entry in table.daily_dungeon_template)
+			{
+				var template = new DailyDungeonTemplate(entry);
+				add(entry.daily_dungeon_code, template);
+				dailyDungeons.Add((int)DailyDungeonCode.getType(template.dailyDungeonCode), template);
+			}
+		}
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public List<DailyDungeonTemplate> getTemplateListByElementType(int elementType)
 		{

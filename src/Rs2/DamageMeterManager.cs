@@ -9,12 +9,12 @@ namespace Rs2 {
 	/// </summary>
 	public class DamageMeterManager : Singleton<DamageMeterManager> {
 		
-		private Dictionary<EntityId, DamageMeterInfo> _dealMeterAlly  = null;
-		private Dictionary<EntityId, DamageMeterInfo> _dealMeterEnemy = null;
-		private Dictionary<EntityId, DamageMeterInfo> _healMeterAlly  = null;
-		private Dictionary<EntityId, DamageMeterInfo> _healMeterEnemy = null;
-		private Dictionary<EntityId, DamageMeterInfo> _allyDealtMeter  = null;
-		private Dictionary<EntityId, DamageMeterInfo> _allyHealedMeter = null;
+		private Dictionary<EntityId, DamageMeterInfo> _dealMeterAlly  = new Dictionary<EntityId, DamageMeterInfo>();
+		private Dictionary<EntityId, DamageMeterInfo> _dealMeterEnemy = new Dictionary<EntityId, DamageMeterInfo>();
+		private Dictionary<EntityId, DamageMeterInfo> _healMeterAlly  = new Dictionary<EntityId, DamageMeterInfo>();
+		private Dictionary<EntityId, DamageMeterInfo> _healMeterEnemy = new Dictionary<EntityId, DamageMeterInfo>();
+		private Dictionary<EntityId, DamageMeterInfo> _allyDealtMeter  = new Dictionary<EntityId, DamageMeterInfo>();
+		private Dictionary<EntityId, DamageMeterInfo> _allyHealedMeter = new Dictionary<EntityId, DamageMeterInfo>();
 		
 		private ulong _totalDealAlly          = 0;
 		private ulong _totlaDealEnemy         = 0;
@@ -62,8 +62,6 @@ namespace Rs2 {
 
 		public void resetMeters() {
 			
-			// The meters are only cleared, never created here, so they must already exist before
-			// the first reset or add call.
 			_dealMeterAlly.Clear();
 			_healMeterAlly.Clear();
 			_dealMeterEnemy.Clear();

@@ -9,6 +9,12 @@ namespace Rs2
 		protected BaseEntity _source;
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
+		public DauntingTargetComparer(BaseEntity source)
+		{
+			_source = source;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
         public virtual int Compare(BaseEntity left, BaseEntity right)
         {
             var leftEncounterThreat = NpcAiUtil.getEncounterThreat(left, _source);

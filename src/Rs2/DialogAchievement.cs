@@ -101,7 +101,7 @@ namespace Rs2
 					MonoSingleton<ChatManager>.instance.sendRespwanMessage();
 					MonoSingleton<CommonMessageBox>.instance.showOk(L10n.getText("txt_msg_complete_reward_achievement"), delegate(MessageBoxAction actionType)
 					{
-						if (actionType == MessageBoxAction.OK)
+						if (actionType == MessageBoxAction.Ok)
 						{
 							// The achievement alert shows only when the box is dismissed with OK.
 							AlertMessage.showCompleteAchievementMessage(achievementCode);

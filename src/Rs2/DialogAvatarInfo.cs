@@ -3,6 +3,7 @@ using HedgehogTeam.EasyTouch;
 using Rs2.Protocol;
 using System;
 using UnityEngine;
+using Value = Rs2.DataCode.Value;
 
 namespace Rs2
 {

@@ -13,7 +13,7 @@ namespace Rs2
 		[SerializeField]
 		private GUIHelpPage[] helpPages;
 
-		private GUIDepthController _guiDepthController;
+		private GUIDepthController _guiDepthController = new GUIDepthController();
 
 		[SerializeField]
 		private bool isFullScreenMenu;
@@ -24,7 +24,7 @@ namespace Rs2
 
 		private GuiWaiting _guiWaiting;
 
-		private Dictionary<Protocol.TutorialCategory, HelpPage> dicHelpPages;
+		private Dictionary<Protocol.TutorialCategory, HelpPage> dicHelpPages = new Dictionary<Protocol.TutorialCategory, HelpPage>();
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public bool pushGUIPopup(GUIDepthObject obj)

@@ -8,7 +8,7 @@ namespace Rs2
   /// </summary>
   public class DialogBaseOrderController : Singleton<DialogBaseOrderController>
   {
-    private List<DialogBase> _dialogObjects;
+    private List<DialogBase> _dialogObjects = new List<DialogBase>();
     
     /// <summary>
     /// Deactivates and drops the popups of every menu, skipping null entries, then empties the

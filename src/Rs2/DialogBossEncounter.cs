@@ -171,7 +171,7 @@ namespace Rs2
 			TimeManager.resume();
 
 			if(MonoSingleton<TutorialManager>.hasInstance() &&
-			   MonoSingleton<TutorialManager>.instance.isPlaying(TutorialCategory.Battle))
+			   MonoSingleton<TutorialManager>.instance.isPlaying(TutorialCategory.stageEnter))
 			{
 				MonoSingleton<TutorialManager>.instance.tryNextStep();
 			}

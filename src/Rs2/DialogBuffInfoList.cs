@@ -15,7 +15,7 @@ namespace Rs2
 		[SerializeField]
 		GridController				gridIconController;
 
-		List<BuffInfo>				_buffInfoList;
+		List<BuffInfo>				_buffInfoList = new List<BuffInfo>();
 
 		void OnEnable()
 		{
@@ -27,8 +27,6 @@ namespace Rs2
 			var avatar = default(Avatar);
 			var buffList = default(List<BuffInfo>);
 
-			// _buffInfoList is never created in this class, so it must already be assigned before
-			// the first enable.
 			_buffInfoList.Clear();
 			avatar		= Singleton<Account>.instance.activeAvatar;
 			buffList	= Singleton<Account>.instance.buffList;

@@ -271,7 +271,7 @@ namespace Rs2
 			{
 				if (SessionManager.isOK (requestResultCode)) 
 				{
-					MonoSingleton<ContentManager>.instance.pushGameConfig(ConsumableItemType.Value.Property_1, value.gold);
+					MonoSingleton<ContentManager>.instance.pushGameConfig(ConsumableItemType.Value.Gold, value.gold);
 
 					for (int i = 0; i < value.sellItemList.Count; i++) 
 					{
@@ -287,7 +287,7 @@ namespace Rs2
 					// credited without removing items or notifying the caller.
 					if (requestResultCode.errorCode == -309 && value.gradeList.Count > 0) 
 					{
-						MonoSingleton<ContentManager>.instance.pushGameConfig(ConsumableItemType.Value.Property_1, value.gold);
+						MonoSingleton<ContentManager>.instance.pushGameConfig(ConsumableItemType.Value.Gold, value.gold);
 					}
 					else
 						MonoSingleton<SessionManager>.instance.requestErrorAction (requestResultCode, retryCallback);

@@ -30,7 +30,7 @@ namespace Rs2 {
 			public string effectName;
 		}
 
-		private Dictionary<ElementType, GameObject> elementFxs;
+		private Dictionary<ElementType, GameObject> elementFxs = new Dictionary<ElementType, GameObject>();
 		private UIPanel gameInfoUIPanel;
 		private int defaultGameInfoSortOrder;
 		private int defaultStartingRenderQueue;

@@ -115,7 +115,7 @@ namespace Rs2
         private InventoryType _inventoryType;
         private int _selectedAvatarIndex;
         private bool _backFromSupporterMenu;
-        private List<Rs2.Protocol.SupporterInfo> _supporterList;
+        private List<Rs2.Protocol.SupporterInfo> _supporterList = new List<Rs2.Protocol.SupporterInfo>();
         private GuiWaiting _guiWaiting;
         private Coroutine _waitMenuCoroutine;
         private Account _account;

@@ -55,7 +55,7 @@ namespace Rs2
 		}
 
 		// Token: 0x06001A99 RID: 6809 RVA: 0x000A4AD0 File Offset: 0x000A2CD0
-		public bool runTalk(int groupId, DialogEventType type, Action callback, int rewardGroupId = 0, float duration = 0f)
+		public bool runTalk(int groupId, DialogEventType type, Action callback = null, int rewardGroupId = 0, float duration = 0f)
 		{
 			// Tutorials bypass the stage type check; other types need a stage that allows dialogs.
 			if (type != DialogEventType.Tutorial && !StageType.canPlayDialogEvent(MonoSingleton<SceneManager>.instance.currentStageType))

@@ -16,6 +16,18 @@ namespace Rs2
 	[SkipAttribute()]
 	public class DialogEventRewardTable : DataTableByDataCode<DialogEventRewardTable, DialogEventRewardTemplate>
 	{
+		public DialogEventRewardTable(Schemas.dialog_event_reward_table table)
+			: base(table.dialog_event_reward_template?.Length ?? 0)
+		{
+			if (table.dialog_event_reward_template == null)
+				return;
+
+			foreach (var entry in table.dialog_event_reward_template)
+			{
+				add(entry.dialog_event_reward_code, new DialogEventRewardTemplate(entry));
+			}
+		}
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public List<DialogEventRewardTemplate> getGroupList(int targetGroup)
 		{

@@ -305,7 +305,7 @@ namespace Rs2
                 {
                     // The server request is sent only on OK from the pay box; any other choice
                     // drops the purchase.
-                    if (PaymentMessageBoxAction.OK == clickedType)
+                    if (PaymentMessageBoxAction.PurchaseOk == clickedType)
                     {
                         reqBuyShopItem(template);
                     }

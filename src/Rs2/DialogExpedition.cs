@@ -15,7 +15,7 @@ public class DialogExpedition : DialogBase
 	public dClickRegisterExpedition eventClicked	= null;
 
 	public DialogExpeditionReward dialogExpeditionReward = null;
-	public GUIExpedition guiLinker = null;
+	public GUIExpedition guiLinker;
 
 	public GridController gridController = null;
 

@@ -911,7 +911,7 @@ namespace Rs2
 		//탐험 완료 알림을 예약합니다.
 		void setNotification(Rs2.Protocol.ExpeditionStartInfo value, AvatarBase avatarBase)
 		{
-			avatarBase.setState(CharacterState.Expedition);
+			avatarBase.setState(AvatarBase.State.Expedition);
 			// The notification service is given the region and character first, and the
 			// notification is scheduled afterward, keyed by the server's expedition key.
 			MonoSingleton<NotificationService>.instance.setExpeditionTemplate(_curSelectRegion);

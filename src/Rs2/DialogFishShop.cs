@@ -117,10 +117,10 @@ namespace Rs2
                 {
                     switch (clickedType)
                     {
-                        case PaymentMessageBoxAction.CANCEL:
+                        case PaymentMessageBoxAction.Exit:
                             return;
 
-                        case PaymentMessageBoxAction.OK:
+                        case PaymentMessageBoxAction.PurchaseOk:
                             var account = Singleton<Account>.instance;
                             // Item coupons are checked for inventory space only after the player
                             // confirms payment, and no request is sent when the bag is full.

@@ -33,7 +33,7 @@ namespace Rs2
         private Dictionary<FriendsSubTabType, UIScrollView> subScrollViews;
 
         private bool recievedFromServer;
-        private Dictionary<ulong, Protocol.FriendAccountInfo> recommendList;
+        private Dictionary<ulong, Protocol.FriendAccountInfo> recommendList = new Dictionary<ulong, Protocol.FriendAccountInfo>();
 
         private int maxProposeCount;
         private int maxProposedCount;
@@ -519,7 +519,7 @@ namespace Rs2
                 if (MessageBoxAction.Ok == clickedType)
                 {
                     account.questMgr.addCount(QuestTargetType.SendFriendGiftCount, (uint)result.point);
-                    MonoSingleton<ContentManager>.instance.pushGameConfig(ConsumableItemType.Value.CashPoints, (uint)result.point);
+                    MonoSingleton<ContentManager>.instance.pushGameConfig(ConsumableItemType.Value.CashPoint, (uint)result.point);
                 }
             });
         }
@@ -796,7 +796,7 @@ namespace Rs2
 
                     // send receipt count add
                     account.questMgr.addCount(QuestTargetType.SendFriendGiftCount, (uint)value.point);
-                    MonoSingleton<ContentManager>.instance.pushGameConfig(ConsumableItemType.Value.CashPoints, (uint)value.point);
+                    MonoSingleton<ContentManager>.instance.pushGameConfig(ConsumableItemType.Value.CashPoint, (uint)value.point);
 
                     // The callback receives the server send time and is optional.
                     if (null != callback)

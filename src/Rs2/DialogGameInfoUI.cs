@@ -9,8 +9,8 @@ namespace Rs2
 
         #region IN_MONOBEHAVIOUR
 
-        [SerializeField] private GUIGameInfo guiLinker = null;
-        [SerializeField] private GUIGameInfoButtons guiButtons = null;
+        [SerializeField] private GUIGameInfo guiLinker;
+        [SerializeField] private GUIGameInfoButtons guiButtons;
 
         [SerializeField] private GameObject arrowBtn = null;
         [SerializeField] private GameObject postNew = null;
@@ -433,19 +433,19 @@ namespace Rs2
         }
 
 	    /// <summary>
-	    /// New-post and whisper flags are only touched for scene types below NONE or after
-	    /// STORY_SCENE. This relies on the declared order of the SceneType enum.
+	    /// New-post and whisper flags are only touched for scene types below Tutorial or after
+	    /// ScenarioStage. This relies on the declared order of the SceneType enum.
 	    /// </summary>
 	    private bool isCheckableSceneType()
 	    {
 		    SceneType currentSceneType = MonoSingleton<SceneManager>.instance.currentSceneType;
 
-		    if(currentSceneType < SceneType.NONE)
+		    if(currentSceneType < SceneType.Tutorial)
 		    {
 			    return true;
 		    }
 
-		    if(SceneType.STORY_SCENE < currentSceneType)
+		    if(SceneType.ScenarioStage < currentSceneType)
 		    {
 			    return true;
 		    }

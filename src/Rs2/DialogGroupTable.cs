@@ -25,6 +25,22 @@ namespace Rs2
 	[SkipAttribute()]
 	public class DialogGroupTable : DataTableByDataCode<DialogGroupTable, DialogGroupTemplate>
 	{
+		public DialogGroupTable(Schemas.dialog_group_table table)
+			: base(table.dialog_group_template?.Length ?? 0)
+		{
+			_dialogGroup = new MultiSortedDictionary<int, DialogGroupTemplate>(Comparer<int>.Default);
+
+			if (table.dialog_group_template == null)
+				return;
+
+			foreach (var entry in table.dialog_group_template)
+			{
+				var template = new DialogGroupTemplate(entry);
+				add(entry.event_group_code, template);
+				_dialogGroup.Add((int)DialogEventCode.getGroupId(template.eventGroupCode), template);
+			}
+		}
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public List<DialogGroupTemplate> getTemplateListByGroupId(int groupId)
 		{

@@ -34,7 +34,7 @@ namespace Rs2
 		// -------------------------------------------------------------------------------------------- Editor Serializable
 		private DialogGuildEstablish.TabType _tabType;
 
-		private List<Protocol.GuildSimpleInfo> _recommendGuildList;
+		private List<Protocol.GuildSimpleInfo> _recommendGuildList = new List<Protocol.GuildSimpleInfo>();
 
 		private DialogGuildInfoPopup guildInfoPopup;
 
@@ -44,9 +44,9 @@ namespace Rs2
 		/// </summary>
 		private string passedDuplicatedName;
 
-		private List<DialogGuildListItem> joinRequestedGuildItemList;
+		private List<DialogGuildListItem> joinRequestedGuildItemList = new List<DialogGuildListItem>();
 
-		private List<DialogGuildListItem> recommendedGuildItemList;
+		private List<DialogGuildListItem> recommendedGuildItemList = new List<DialogGuildListItem>();
 
 		private enum TabType
 		{
@@ -579,7 +579,7 @@ namespace Rs2
 					// everything unchanged.
 					MonoSingleton<CommonPayBox>.instance.purchaseTextOnly(PaymentMethod.Gold, PropertyTable.getUint32("cost.guild.establish.gold"), L10n.getText("txt_ui_guild_establish"), string.Format(L10n.getText("txt_msg_guild_confirm_establish"), guildName), delegate(PaymentMessageBoxAction clickType)
 					{
-						if (clickType == PaymentMessageBoxAction.Yes)
+						if (clickType == PaymentMessageBoxAction.PurchaseOk)
 						{
 							this.reqEstablish(guildName, guildIntroduce, guildMarkName);
 						}

@@ -77,9 +77,9 @@ public class DialogGuildMain : DialogBase
 	private float updateDelayMin = 10.0f;
 
 	private TabType _tabType;
-	private List<GuildMemberInfo> myGuildMemberInfos;
+	private List<GuildMemberInfo> myGuildMemberInfos = new List<GuildMemberInfo>();
 	private List<GuildSimpleInfo> _recommendGuildList;
-	private List<DialogGuildListItem> recommendedGuildItemList;
+	private List<DialogGuildListItem> recommendedGuildItemList = new List<DialogGuildListItem>();
 	private DialogGuildInfoPopup guildInfoPopup;
 	private DialogGuildManagingPopup managingPopup;
 	private AttendanceAndPvPReward guildRewardPopup;
@@ -221,8 +221,7 @@ public class DialogGuildMain : DialogBase
 		List<GuildMemberInfo> guildMemberInfoList;
 		guildMemberInfoList = guild.guildMembers;
 		// Copies into the dialog's own list so the member panel is not handed the guild's list
-		// directly; myGuildMemberInfos is never created in the code shown, so it has to exist
-		// before this runs.
+		// directly.
 		myGuildMemberInfos.Clear(); myGuildMemberInfos.AddRange(guildMemberInfoList);
 
 		// The member cap depends on the guild hall level, not on a fixed count.

@@ -365,8 +365,8 @@ namespace Rs2
 			
 			var targetItem = shopItemTemp.targetItemCode;
 
-            MonoSingleton<CommonPayBox>.instance.purchaseItem(targetItem, PaymentMethod.Guild, consumeItemPrice, L10n.getDataCodeName(targetItem), L10n.getDataCodeDesc(targetItem), (clickedType) => {
-				if (clickedType == PaymentMessageBoxAction.Ok) {
+            MonoSingleton<CommonPayBox>.instance.purchaseItem(targetItem, PaymentMethod.GuildCoin, consumeItemPrice, L10n.getDataCodeName(targetItem), L10n.getDataCodeDesc(targetItem), (clickedType) => {
+				if (clickedType == PaymentMessageBoxAction.PurchaseOk) {
 					reqBuyShopItem(shopItemTemp);
 				}
 			}, action => { }, true, (int)shopItemTemp.shopItemAmount, L10n.getText("txt_ui_totalwar_shop_info"));

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Value = Rs2.DataCode.Value;
 
 namespace Rs2
 {

@@ -220,7 +220,7 @@ namespace Rs2
                     _isPlayingGotchaffect = false;
                     dimButton.enabled = true;
                     if (MonoSingleton<ContentManager>.hasInstance())
-                        MonoSingleton<ContentManager>.instance.pushGameConfig(ConsumableItemType.Value.HammerOfConstellation, (uint)itemInfo.itemCount);
+                        MonoSingleton<ContentManager>.instance.pushGameConfig(ConsumableItemType.Value.Gold, (uint)itemInfo.itemCount);
                     itemIcon.setItemInfo(itemInfo.itemDataCode);
                     return;
                 }

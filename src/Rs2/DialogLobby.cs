@@ -315,7 +315,7 @@ namespace Rs2
 
         public void openAvatarInfo()
         {
-            int partyType = Singleton<SupporterManager>.instance.selectedNormalPartyType;
+            PartyType partyType = Singleton<SupporterManager>.instance.selectedNormalPartyType;
             menuManager.openInventory(Singleton<Account>.instance.activeAvatar.dataCode, partyType, InfoTabType.InfoTab);
         }
 
@@ -354,7 +354,7 @@ namespace Rs2
             detailCameraDepth.close();
         }
 
-        public void closeupCameraMove(CloseupCameraType type, Action callback, bool force)
+        public void closeupCameraMove(CloseupCameraType type, Action callback = null, bool force = false)
         {
             lobbySceneController.cameraMove(type, callback, force);
         }

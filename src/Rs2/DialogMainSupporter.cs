@@ -8,9 +8,9 @@ namespace Rs2 {
         GameObject _avatarCardObject;
         AvatarCard _avatarCard;
 
-        public SupporterMain guiLinker = null;
+        public SupporterMain guiLinker;
 
-        NormalPartySlot slot = null;
+        NormalPartySlot slot;
 
         public DataCode.Value supporterCode;
 

@@ -24,7 +24,7 @@ namespace Rs2
 		public SceneSubType currnetMenu { get { return _currentMenu; } }
 		public SceneSubType prevMenu { get { return _prevMenu; } }
 
-		private Dictionary<SceneSubType, DialogBase> dicSubDialogs;
+		private Dictionary<SceneSubType, DialogBase> dicSubDialogs = new Dictionary<SceneSubType, DialogBase>();
 
 		public void openDialogMenuInGameScene(SceneSubType type)
 		{
@@ -411,13 +411,13 @@ namespace Rs2
 
 		public void openCarrotPoint()
 		{
-			ContentHelper.Item.checkMaxAmountProperty(ConsumableItemType.Value.CarrotPoint, openSubDialogByLambda: () =>
+			ContentHelper.Item.checkMaxAmountProperty(ConsumableItemType.Value.CashPoint, openSubDialogByLambda: () =>
 			{
 				openSubDialog(SceneSubType.CarrotPointMenu);
 			});
 		}
 
-		public void openWorldMap(StageType.Value stageType)
+		public void openWorldMap(StageType.Value stageType = StageType.Value.Mission)
 		{
 			// The stage type is stored before the dialog opens, because setCurrentMenu reads it to
 			// place the buff icons.
@@ -502,12 +502,12 @@ namespace Rs2
 		}
 
 		//	guild.
-		public void openGuildEstablish(bool isOverwritePrevMenu)
+		public void openGuildEstablish(bool isOverwritePrevMenu = false)
 		{
 			openSubDialog(SceneSubType.GuildEstablish, isOverwritePrevMenu);
 		}
 		
-		public void openGuildMain(bool isOverwritePrevMenu)
+		public void openGuildMain(bool isOverwritePrevMenu = false)
 		{
 			DialogGuildMain dialog = openSubDialog(SceneSubType.GuildMain, isOverwritePrevMenu) as DialogGuildMain;
 			dialog.initialize();

@@ -14,7 +14,7 @@ namespace Rs2
 	    [SerializeField] private MythOptionGUI guiLinker = null;
 	    [SerializeField] private GameObject materialTooltip = null;
 	    
-	    public GUIHelpPage guiHelpPage = null;
+	    public GUIHelpPage guiHelpPage;
 	    public GameObject additionObject = null;
 	    public GameObject optionChangeObject = null;
 	    public GameObject optioninfoObject = null;

@@ -34,7 +34,7 @@ namespace Rs2
         public Animation mythUpgradeAnimation = null;
         private Coroutine _upgradeCoroutine = null;
 
-        public GUIHelpPage guiHelpPage = null;
+        public GUIHelpPage guiHelpPage;
         private HelpPage helpPage = null;
 
 
@@ -200,13 +200,13 @@ namespace Rs2
 
             // The text reads owned/required, such as "3/10", and is shown in red when the material
             // is short.
-            guiLinker.materialAmount1.text = Rs2.ContentHelper.Etc.changeNormalColor(string.Format("{0}/{1}", ownaMana1, expTemplate.mythMaterialAmount1.ToString()), amountColor1);
+            guiLinker.materialAmount1.text = ContentHelper.Etc.changeNormalColor(string.Format("{0}/{1}", ownaMana1, expTemplate.mythMaterialAmount1.ToString()), amountColor1);
 
-            guiLinker.materialAmount2.text = Rs2.ContentHelper.Etc.changeNormalColor(string.Format("{0}/{1}", ownaMana2, expTemplate.mythMaterialAmount2.ToString()), amountColor2);
+            guiLinker.materialAmount2.text = ContentHelper.Etc.changeNormalColor(string.Format("{0}/{1}", ownaMana2, expTemplate.mythMaterialAmount2.ToString()), amountColor2);
 
             // The cost turns red under the same rule checkGold uses: the account holds less gold
             // than mythGoldCost.
-            guiLinker.cost.text = Rs2.ContentHelper.Etc.changeNormalColor(Rs2.L10n.toIntString(expTemplate.mythGoldCost), Singleton<Account>.instance.gold < expTemplate.mythGoldCost ? Color.red : Color.white);
+            guiLinker.cost.text = ContentHelper.Etc.changeNormalColor(Rs2.L10n.toIntString(expTemplate.mythGoldCost), Singleton<Account>.instance.gold < expTemplate.mythGoldCost ? Color.red : Color.white);
         }
 
         void setSelectEffect(uint code)
@@ -422,7 +422,7 @@ namespace Rs2
             DataCode.Value dataCode = (DataCode.Value)(int)_curOptionTemplate.additionMaterial1;
 
             ItemTooltip tooltip = materialTooltip.GetComponent<ItemTooltip>();
-            tooltip.display(new Rs2.ConsumableItem(dataCode), null, Rs2.Singleton<Rs2.Account>.instance.activeAvatar, Rs2.TooltipSource.CharacterSlot);
+            tooltip.display(new Rs2.ConsumableItem(dataCode), null, Singleton<Rs2.Account>.instance.activeAvatar, Rs2.TooltipSource.CharacterSlot);
         }
 
         public void gevMaterial2()
@@ -435,7 +435,7 @@ namespace Rs2
             DataCode.Value dataCode = (DataCode.Value)(int)_curOptionTemplate.additionMaterial2;
 
             ItemTooltip tooltip = materialTooltip.GetComponent<ItemTooltip>();
-            tooltip.display(new Rs2.ConsumableItem(dataCode), null, Rs2.Singleton<Rs2.Account>.instance.activeAvatar, Rs2.TooltipSource.CharacterSlot);
+            tooltip.display(new Rs2.ConsumableItem(dataCode), null, Singleton<Rs2.Account>.instance.activeAvatar, Rs2.TooltipSource.CharacterSlot);
         }
     }
 }

@@ -54,14 +54,14 @@ namespace Rs2
         private GridController _currentGridController;
         private UICenterOnChild _currentUICenter;
         private TeamInfoView _currentTeamInfoView;
-        private List<TeamInfoView> _teamInfoViewList;
+        private List<TeamInfoView> _teamInfoViewList = new List<TeamInfoView>();
 
         private PartyType _partyType;
         private int _currentPageIndex;
         private int _currentPageCount;
         private float _cardScale;
 
-        private List<UIToggle> _indexButtonList;
+        private List<UIToggle> _indexButtonList = new List<UIToggle>();
 
         private Account _account;
         private SupporterManager _supporterManager;

@@ -56,8 +56,8 @@ namespace Rs2
         private ulong mainPetId;
         private ulong subPetId;
 
-        private List<PetData> _petList;
-        private List<PetCardGridItem> _petCards;
+        private List<PetData> _petList = new List<PetData>();
+        private List<PetCardGridItem> _petCards = new List<PetCardGridItem>();
 
         private bool _ascendingGrade;
 

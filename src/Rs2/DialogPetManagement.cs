@@ -44,7 +44,7 @@ namespace Rs2
         private GameObject _petTooltipObject;
         private PetToolTip _petTooltip;
 
-        private List<PetDragDropItem> _petItem;
+        private List<PetDragDropItem> _petItem = new List<PetDragDropItem>();
 
         private PetData _curSelectPetData;
         public PetData getPetData { get { return _curSelectPetData; } }
@@ -544,7 +544,7 @@ namespace Rs2
 				L10n.getText("txt_ui_bag_petextension"),
                 (clickedType) =>
                 {
-                    if (clickedType == PaymentMessageBoxAction.RightButton)
+                    if (clickedType == PaymentMessageBoxAction.PurchaseOk)
                     {
 						MonoSingleton<SessionManager>.instance.expandPetInventory(Singleton<Account>.instance.id, (requestResultCode, value, retryCallback) =>
 						{

@@ -33,6 +33,11 @@ namespace Rs2
 			public Protocol.PostData postData;
 
 			public bool isReceived;
+
+			public PostDataEx(Protocol.PostData postData)
+			{
+				this.postData = postData;
+			}
 		}
 
 		private List<PostDataEx> postList = new List<PostDataEx>();

@@ -15,7 +15,7 @@ namespace Rs2 {
 		public GridController gridControll;
 		public UIScrollView scrollView;
 
-		private List<PostItem> _items;
+		private List<PostItem> _items = new List<PostItem>();
 		private List<ItemData> rewardItems;
 
 

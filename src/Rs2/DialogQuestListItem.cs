@@ -92,22 +92,22 @@ namespace Rs2
 		{
 			switch (questInfo.questType)
 			{
-				case Protocol.QuestType.Society:
+				case (byte)QuestType.TownQuest:
 					guiLinker.qusetEmblem.spriteName = "Q_Society";
 					break;
-				case Protocol.QuestType.Event:
+				case (byte)QuestType.EventQuest:
 					guiLinker.qusetEmblem.spriteName = "Q_Event";
 					break;
-				case Protocol.QuestType.JobChange:
+				case (byte)QuestType.JobQuest1:
 					guiLinker.qusetEmblem.spriteName = "Q_JobChange";
 					break;
-				case Protocol.QuestType.Raid:
+				case (byte)QuestType.JobQuest2:
 					guiLinker.qusetEmblem.spriteName = "Q_JobChange";
 					break;
-				case Protocol.QuestType.LeaksRaid:
+				case (byte)QuestType.JobQuest3:
 					guiLinker.qusetEmblem.spriteName = "Q_JobChange";
 					break;
-				case Protocol.QuestType.Challenge:
+				case (byte)QuestType.ChallengeQuest:
 					guiLinker.qusetEmblem.spriteName = "Q_Challenge";
 					break;
 				default:
@@ -200,7 +200,7 @@ namespace Rs2
 		{
 			QuestState state = questInfo.questState;
 			
-			if (state == QuestState.None)
+			if (state == QuestState.Default)
 				guiLinker.newQuest.SetActive(true);
 			else if (state == QuestState.HasReward)
 				guiLinker.completeLabel.SetActive(true);
@@ -282,7 +282,7 @@ namespace Rs2
 			UIButton button = guiLinker.buttonSprite.GetComponent<UIButton>();
 			button.isEnabled = true;
 			
-			if (state == QuestState.None)
+			if (state == QuestState.Default)
 			{
 				guiLinker.buttonTitle.text = L10n.getText("txt_ui_accept");
 				guiLinker.buttonSprite.spriteName = "REN_Main_BTN2";

@@ -159,7 +159,7 @@ namespace Rs2
             guiQuestList.stateButton.SetActive(true);
 
             // The shortcut is offered only for quests in progress that define a shortcut target.
-            if (state == QuestState.Accepted && ShortCutType.Invalid != qInfo.shortcutType)
+            if (state == QuestState.Accepted && ShortCutType.None != qInfo.shortcutType)
             {
                 guiQuestList.shortcutButton.SetActive(true);
             }
@@ -178,14 +178,14 @@ namespace Rs2
 
             switch (state)
             {
-                case QuestState.None:
+                case QuestState.Default:
                     bgSprite.spriteName = "REN_Main_BTN2";
                     labelButton.text = L10n.getText("txt_ui_accept");
                     break;
                 case QuestState.Accepted:
                     // Accepted daily quests cannot be given up here, so the button shows progress
                     // and is disabled.
-                    if ((int)QuestType.DailyQuest == qInfo.questType)
+                    if ((int)QuestType.TownQuest == qInfo.questType)
                     {
                         bgSprite.spriteName = "REN_Main_BTN4";
                         labelButton.text = L10n.getText("txt_ui_progress");

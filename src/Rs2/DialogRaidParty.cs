@@ -1,7 +1,5 @@
 namespace Rs2
 {
-	using DataCode = global::DataCode;
-	using DataBase = global::DataBase;
 	using UnityEngine;
 
 	// 레이드에 나갈수 있는 팀 구성 화면
@@ -83,7 +81,7 @@ namespace Rs2
 			// Loops over party members, not slots; a party longer than transformAvatarCard would
 			// index past the array.
 			for( int i = 0; i < partyMembers.Length; ++i ) {
-				Integration.Supporter member = partyMembers [ i ];
+				Supporter member = partyMembers [ i ];
 
 				// Empty member slots hide their card transform instead of clearing the card.
 				transformAvatarCard [ i ].gameObject.SetActive ( member != null );
@@ -98,8 +96,8 @@ namespace Rs2
 		// 같은 조력자가 이미 있는 자리가 아니면 추가 가능함
 		private bool isVaildPosition( PartyType party, int slotIndex, DataCode.Value value ) {
 			var currentParty = Singleton<SupporterManager>.instance.getRaidParty( party );
-			Integration.Supporter[] members = currentParty.getMembers ();
-			Integration.Supporter target = members [ slotIndex ];
+			Supporter[] members = currentParty.getMembers ();
+			Supporter target = members [ slotIndex ];
 
 			if( target == null )
 				return true;

@@ -753,7 +753,7 @@ namespace Rs2
                             L10n.getText("txt_ui_roulette_cashplaybody"), (clickedType) => {
                                 // Only an Ok press sends the paid spin request. Any other choice
                                 // leaves the state as Ready.
-                                if (clickedType == PaymentMessageBoxAction.Ok)
+                                if (clickedType == PaymentMessageBoxAction.PurchaseOk)
                                 {
                                     ContentManager.instance.reqPlayCashRoulette(this, () =>
                                     {

@@ -16,7 +16,7 @@ namespace Rs2
         private UIScrollView scrollRewards;
         [SerializeField]
         private GridController rewardGridController;
-        private List<DataCode.Value> rewardList;
+        private List<DataCode.Value> rewardList = new List<DataCode.Value>();
 
         private void addReward(DataCode.Value itemDataCode)
         {
@@ -55,7 +55,6 @@ namespace Rs2
 
         private void updateItems(List<ItemInfo> rewards)
         {
-            // rewardList is never assigned here, so it must exist before update is called.
             this.rewardList.Clear();
             int i = 0;
             int count = rewards.Count;

@@ -2,6 +2,7 @@ namespace Rs2
 {
 	using System.Collections.Generic;
 	using UnityEngine;
+	using Protocol;
 
 
 	/// <summary>

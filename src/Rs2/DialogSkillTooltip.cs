@@ -9,7 +9,7 @@ namespace Rs2
     /// </summary>
     public class DialogSkillTooltip : MonoBehaviour
     {
-        public SkillTooltipObject guiLinker = null;
+        public SkillTooltipObject guiLinker;
         private Skill _playerSkill = null;
         public Skill playerSkill
         {

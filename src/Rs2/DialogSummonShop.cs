@@ -469,7 +469,7 @@ namespace Rs2
                     dataCodeName, dataCodeDesc,
                     result =>
                     {
-                        if (result == PaymentMessageBoxAction.ButtonClicked)
+                        if (result == PaymentMessageBoxAction.PurchaseOk)
                         {
                             purchaseItem(shopItemCode, shopItemTemplate.paymentMethod, num);
                         }
@@ -531,7 +531,7 @@ namespace Rs2
             uint cost = getPrice();
 
             commonBox.purchaseItem(shopItemTemplate.targetItemCode, shopItemTemplate.paymentMethod, cost, dataCodeName, dataCodeDesc,
-                result => { if (result == PaymentMessageBoxAction.ButtonClicked) { purchaseItem(shopItemCode, shopItemTemplate.paymentMethod, cost); } },
+                result => { if (result == PaymentMessageBoxAction.PurchaseOk) { purchaseItem(shopItemCode, shopItemTemplate.paymentMethod, cost); } },
                 null, true, 0, string.Empty);
 
             if (_summonShopType == SummonShopType.Legendary)

@@ -143,7 +143,7 @@ namespace Rs2
         /// gevConsecutionSummon are ignored until then. setShopcode and setPremium must run before
         /// this, because the repeat cost and the gacha animation read those fields here.
         /// </summary>
-        public void update(DataCode.Value itemCode, bool roleTypeGatcha, bool consecution = false, bool isSummonShopItem = false)
+        public void update(DataCode.Value itemCode, bool roleTypeGatcha = false, bool consecution = false, bool isSummonShopItem = false)
         {
             if (isSummonShopItem)
             {

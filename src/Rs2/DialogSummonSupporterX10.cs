@@ -344,7 +344,7 @@ namespace Rs2 {
             CommonPayBox payBox = CommonPayBox.instance;
             payBox.purchaseItem(shopItem.targetItemCode, PaymentMethod.Cash, _cash, eventShopItemName, eventShopItemDescription,
                                         payment => {
-                                            if (payment == PaymentMessageBoxAction.Ok)
+                                            if (payment == PaymentMessageBoxAction.PurchaseOk)
                                             {
                                                 // eventBuyCoupon must be set through setBuyCoupon
                                                 // before a repeat purchase is confirmed.
@@ -352,7 +352,7 @@ namespace Rs2 {
                                             }
                                         },
                                         null);
-            payBox.showMileageMenu(PropertyTable.premiumMileageReward);
+            payBox.showMileageMenu(PropertyTable.premiumMileageReward, true);
         }
 
         public void gevClose()

@@ -43,7 +43,7 @@ namespace Rs2  {
             // 소유중인 슈포터 데이터 정리
             _possedNpcGroupCodes.Clear();
 
-            Dictionary<DataCode.Value, Supporter> sporters = Singleton<Account>.instance.supporters;
+            Dictionary<DataCode.Value, Supporter>.Enumerator sporters = Singleton<Account>.instance.supporters;
             foreach(KeyValuePair<DataCode.Value, Supporter> entry in sporters)
             {
                 DataCode.Value npcCode = entry.Key;

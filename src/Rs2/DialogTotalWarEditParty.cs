@@ -2,6 +2,7 @@ using System.Collections.Generic;
 
 
 using UnityEngine;
+using Value = Rs2.DataCode.Value;
 
 namespace Rs2
 {
@@ -26,7 +27,7 @@ namespace Rs2
 		[SerializeField]
 		private UIPanel					_scrollViewPanel;
 
-		private PartyType 				_partyType		= PartyType.Invalid;
+		private PartyType 				_partyType		= PartyType.None;
 		private SupporterManager 		_supporterManager;
 		private Queue<Value>			_healerQueue	= new Queue<Value>();
 		private Queue<Value>			_tankerQueue	= new Queue<Value>();

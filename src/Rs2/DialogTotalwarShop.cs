@@ -156,7 +156,7 @@ namespace Rs2
                 , L10n.getDataCodeDesc(value)
                 , clickedType =>
                 {
-                    if (clickedType == PaymentMessageBoxAction.Ok)
+                    if (clickedType == PaymentMessageBoxAction.PurchaseOk)
                     {
                         reqBuyShopItem(shopItemTemp);
                     }

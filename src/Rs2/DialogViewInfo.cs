@@ -90,11 +90,11 @@ namespace Rs2
 			{
 				if( userInfo.supporterList[0] != null )
 				{
-					dicSupporters.Add(NormalPartySlot.Slot_1, new Supporter(userInfo.supporterList[0]));
+					dicSupporters.Add(NormalPartySlot.Main, new Supporter(userInfo.supporterList[0]));
 				}
 				if( userInfo.supporterList[1] != null )
 				{
-					dicSupporters.Add(NormalPartySlot.Slot_2, new Supporter(userInfo.supporterList[1]));
+					dicSupporters.Add(NormalPartySlot.Sub, new Supporter(userInfo.supporterList[1]));
 				}
 			}
 

@@ -23,12 +23,12 @@ namespace Rs2
         private GUIWorldMap guiLinker;
         private MapConfig _mapConfig;
         private bool _isSelected;
-        private Dictionary<StageNation, WorldmapNationController> worldMapNations;
+        private Dictionary<StageNation, WorldmapNationController> worldMapNations = new Dictionary<StageNation, WorldmapNationController>();
         private DataCode.Value _nextStageCode;
         private List<ClearedStageInfo> _avatarClearedStageList;
-        private List<ClearedStageInfo> _clearedStageInfos;
-        private Dictionary<int, WorldMapStageButton> _stageButtons;
-        private Dictionary<int, WorldMapStageButton> _hiddenStageButtons;
+        private List<ClearedStageInfo> _clearedStageInfos = new List<ClearedStageInfo>();
+        private Dictionary<int, WorldMapStageButton> _stageButtons = new Dictionary<int, WorldMapStageButton>();
+        private Dictionary<int, WorldMapStageButton> _hiddenStageButtons = new Dictionary<int, WorldMapStageButton>();
         private WorldMapStageButton tutorialStageButton;
         private MonsterInfoTooltip monsterInfo;
         private StageType.Value currStageType;

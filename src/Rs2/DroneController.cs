@@ -9,8 +9,8 @@ namespace Rs2 {
     /// here gets its own stand, so the two lists grow together.
     /// </summary>
     public class DroneController : MonoBehaviour {
-        private System.Collections.Generic.List<Drone> _drones;
-        private System.Collections.Generic.List<DroneStand> _droneStands;       // for receiving spawn position instead of summoner
+        private System.Collections.Generic.List<Drone> _drones = new System.Collections.Generic.List<Drone>();
+        private System.Collections.Generic.List<DroneStand> _droneStands = new System.Collections.Generic.List<DroneStand>();       // for receiving spawn position instead of summoner
         private BaseEntity                  _owner;
         private DroneTemplate               _droneTemplate;
         private float                       _summonTimeOffset;
@@ -18,7 +18,7 @@ namespace Rs2 {
         private Coroutine                   _summonDronesCoroutine;
         private int                         _lastRemoteDroneIndex;                  // controller summons drone for remote summoner, it need to recover last drone's index for navigation
         private bool                        _lastDroneDirectionOrderCross;          // controller summons drone for remote summoner, it need to recover last drone's direction order for navigation
-        private System.Collections.Generic.List<Drone>    _removeList;
+        private System.Collections.Generic.List<Drone>    _removeList = new System.Collections.Generic.List<Drone>();
 
         public DroneType droneType {
             get;

@@ -91,7 +91,7 @@ namespace Rs2
 
             switch (template.waitingType)
             {
-                case DroneWaitingType.terrain:
+                case DroneWaitingType.floating:
                     _transform.position = summoner.getDroneSpawnPoint(summoner, template);
                     break;
 

@@ -5,6 +5,33 @@ namespace Rs2
 {
 	public class DroneTemplate : BaseDataTemplate<Schemas.drone_t>
 	{
+		/// <summary>
+		/// The angle, height and distance columns are "normal/transformed"; a single value serves
+		/// both forms.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public DroneTemplate(Schemas.drone_t entry)
+			: base(entry)
+		{
+			readPair(entry.rotation_z_angle, out normalZAngle, out transformedZAngle);
+			readPair(entry.spawn_height, out normalHeight, out transformedHeight);
+			readPair(entry.spawn_distance, out normalDistance, out transformedDistance);
+			checkInvariant();
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private static void readPair(string value, out float normal, out float transformed)
+		{
+			normal = 0f;
+			transformed = 0f;
+			if (string.IsNullOrEmpty(value))
+				return;
+
+			var values = value.Split('/');
+			normal = System.Convert.ToSingle(values[0]);
+			transformed = System.Convert.ToSingle(values[values.Length - 1]);
+		}
+
 		public DataCode.Value droneCode
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -228,5 +255,16 @@ namespace Rs2
 	[SkipAttribute()]
 	public class DroneTable : DataTableByDataCode<DroneTable, DroneTemplate>
 	{
+		public DroneTable(Schemas.drone_table table)
+			: base(table.drone_template?.Length ?? 0)
+		{
+			if (table.drone_template == null)
+				return;
+
+			foreach (var entry in table.drone_template)
+			{
+				add(entry.drone_code, new DroneTemplate(entry));
+			}
+		}
 	}
 }

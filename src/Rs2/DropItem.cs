@@ -10,6 +10,13 @@ namespace Rs2
         public int count;
         public int suffix;
 
+        public DropItemInfo(DataCode.Value dropItemCode, int count, int suffix)
+        {
+            this.dropItemCode = (int)dropItemCode;
+            this.count = count;
+            this.suffix = suffix;
+        }
+
         public bool isValid()
         {
             return DataCode.getCodeType((DataCode.Value)dropItemCode) == CodeType.Value.DropItem && count > 0;

@@ -11,7 +11,7 @@ namespace Rs2
 /// </summary>
 public class DropItemManager : MonoSingleton<DropItemManager>
 {
-    private Dictionary<string, DropItem> _spawnedDropItems;
+    private Dictionary<string, DropItem> _spawnedDropItems = new Dictionary<string, DropItem>();
 
     #region public interfaces
     [MethodImpl(MethodImplOptions.NoInlining)]

@@ -61,5 +61,16 @@ namespace Rs2
 	[SkipAttribute()]
 	public class DropItemTable : DataTableByDataCode<DropItemTable, DropItemTemplate>
 	{
+		public DropItemTable(Schemas.drop_item_table table)
+			: base(table.drop_item_template?.Length ?? 0)
+		{
+			if (table.drop_item_template == null)
+				return;
+
+			foreach (var entry in table.drop_item_template)
+			{
+				add(entry.drop_item_code, new DropItemTemplate(entry));
+			}
+		}
 	}
 }

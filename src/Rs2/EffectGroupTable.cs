@@ -8,6 +8,14 @@ namespace Rs2
 {
 	public class EffectGroupTemplate : BaseDataTemplate<Schemas.effect_group_t>
 	{
+		[MethodImpl( MethodImplOptions.NoInlining )]
+		public EffectGroupTemplate( Schemas.effect_group_t entry )
+		: base( entry )
+		{
+			_buffs = new List<BuffTemplate>();
+			initialize();
+		}
+
 		public DataCode.Value effectGroupCode
 		{
 			[MethodImpl( MethodImplOptions.NoInlining )]
@@ -54,5 +62,16 @@ namespace Rs2
 	[SkipAttribute()]
 	public class EffectGroupTable : DataTableByDataCode<EffectGroupTable, EffectGroupTemplate>
 	{
+		public EffectGroupTable(Schemas.effect_group_table table)
+			: base(table.effect_group_template?.Length ?? 0)
+		{
+			if (table.effect_group_template == null)
+				return;
+
+			foreach (var entry in table.effect_group_template)
+			{
+				add(entry.effect_group_code, new EffectGroupTemplate(entry));
+			}
+		}
 	}
 }

@@ -11,6 +11,32 @@ namespace Rs2
         //比率
         float[] _values;
 
+        //默认比率: 全部为0
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public EffectLevelRate()
+        {
+            _values = new float[valueCount];
+        }
+
+        /// <summary>
+        /// Reads up to valueCount rates joined with '/', e.g. "0.1/0.2/0.3/0.4". A null or empty
+        /// string, or a missing part, leaves that rate at 0.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public EffectLevelRate(string levelRate) : this()
+        {
+            if (string.IsNullOrEmpty(levelRate))
+            {
+                return;
+            }
+
+            string[] parts = levelRate.Split('/');
+            for (int i = 0; i < parts.Length && i < valueCount; i++)
+            {
+                float.TryParse(parts[i], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out _values[i]);
+            }
+        }
+
         //初始化
         [MethodImpl(MethodImplOptions.NoInlining)]
         static EffectLevelRate()

@@ -94,5 +94,16 @@ namespace Rs2
 	[SkipAttribute()]
 	public class EffectScriptTable : DataTableByString<EffectScriptTable, EffectScriptTemplate>
 	{
+		public EffectScriptTable(Schemas.effect_script_table table)
+			: base(table.effect_script_template?.Length ?? 0)
+		{
+			if (table.effect_script_template == null)
+				return;
+
+			foreach (var entry in table.effect_script_template)
+			{
+				add(entry.effect_script_code, new EffectScriptTemplate(entry));
+			}
+		}
 	}
 }

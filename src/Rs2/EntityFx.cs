@@ -192,7 +192,7 @@ namespace Rs2
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public virtual Particle playBuffActEffect(BuffTemplate buffTemplate)
 		{
-			BuffTemplateEntry entry = buffTemplate.entry;
+			Schemas.buff_t entry = buffTemplate.entry;
 			this.playSound(entry.act_sound);
 
 			return this.playEffectAt(entry.act_effect, this._entity.cachedTransform, 0.0f, 1.0f, true);

@@ -34,7 +34,7 @@ public class EquipController : Singleton<EquipController>
 
 					// Only the FirstEquipment tutorial advances here; hasInstance is checked first
 					// so no tutorial manager is created just to test it.
-					if ( MonoSingleton<TutorialManager>.hasInstance() && MonoSingleton<TutorialManager>.instance.isPlaying( TutorialCategory.FirstEquipment ) )
+					if ( MonoSingleton<TutorialManager>.hasInstance() && MonoSingleton<TutorialManager>.instance.isPlaying( TutorialCategory.equipEquipment ) )
 						MonoSingleton<TutorialManager>.instance.tryNextStep();
 
 					if ( doAfterEquip != null ) doAfterEquip();
@@ -140,7 +140,7 @@ public class EquipController : Singleton<EquipController>
 		var equipInfos = new List<EquipInfo>();
 		// Slots run from MainWeapon up to but not including End, so items must hold at least
 		// (int)End entries indexed by slot value; a shorter array throws.
-		for( var equipSlot = EquipSlot.Value.MainWeapon; equipSlot < EquipSlot.Value.End; ++equipSlot )
+		for( var equipSlot = EquipSlot.Value.MainWeapon; equipSlot < EquipSlot.Value.Boundary; ++equipSlot )
 		{
 			if ( items[(int)equipSlot] == null )
 				continue;
@@ -164,7 +164,7 @@ public class EquipController : Singleton<EquipController>
 					
 					// The message is sent only after the avatar has taken the server's equips.
 					sendEquipMessage(items);
-                    if (MonoSingleton<TutorialManager>.hasInstance() && MonoSingleton<TutorialManager>.instance.isPlaying(TutorialCategory.TrainFirstEquipment))
+                    if (MonoSingleton<TutorialManager>.hasInstance() && MonoSingleton<TutorialManager>.instance.isPlaying(TutorialCategory.equipEquipment))
 						MonoSingleton<TutorialManager>.instance.tryNextStep();
 				}
 			
@@ -181,7 +181,7 @@ public class EquipController : Singleton<EquipController>
 		{
 			// With nothing to equip, the training tutorial still advances so it cannot stall on an
 			// empty set; doAfterEquip is not called in this case.
-			if ( MonoSingleton<TutorialManager>.hasInstance() && MonoSingleton<TutorialManager>.instance.isPlaying( TutorialCategory.TrainFirstEquipment ) )
+			if ( MonoSingleton<TutorialManager>.hasInstance() && MonoSingleton<TutorialManager>.instance.isPlaying( TutorialCategory.equipEquipment ) )
 				MonoSingleton<TutorialManager>.instance.tryNextStep();
 		}
 
@@ -198,7 +198,7 @@ public class EquipController : Singleton<EquipController>
 	public void reqAutoEquipSupporter( InventoryController inventoryController, AvatarBase avatar, EquipmentItem[] items, System.Action doAfterEquip = null )
 	{
 		var equipInfos = new List<EquipInfo>();
-		for( var equipSlot = EquipSlot.Value.MainWeapon; equipSlot < EquipSlot.Value.End; ++equipSlot )
+		for( var equipSlot = EquipSlot.Value.MainWeapon; equipSlot < EquipSlot.Value.Boundary; ++equipSlot )
 		{
 			var item = items[(int)equipSlot];
 	
@@ -236,6 +236,12 @@ public class Prefix
 {
     public uint prefixCode;
     public byte blessedType;
+
+    public Prefix(uint prefixCode, byte blessedType)
+    {
+        this.prefixCode = prefixCode;
+        this.blessedType = blessedType;
+    }
 
     /// <summary>
     /// prefixCode is reinterpreted as a DataCode value with no range check.

@@ -49,5 +49,18 @@ namespace Rs2 {
     }
 
     [Beebyte.Obfuscator.Skip]
-    public class EquipEnhanceTable : DataTableByDataCode<EquipEnhanceTable, EquipEnhanceTemplate> { }
+    public class EquipEnhanceTable : DataTableByDataCode<EquipEnhanceTable, EquipEnhanceTemplate>
+    {
+        public EquipEnhanceTable(Schemas.equip_enhance_table table)
+            : base(table.equip_enhance_template?.Length ?? 0)
+        {
+            if (table.equip_enhance_template == null)
+                return;
+
+            foreach (var entry in table.equip_enhance_template)
+            {
+                add(entry.index, new EquipEnhanceTemplate(entry));
+            }
+        }
+    }
 }

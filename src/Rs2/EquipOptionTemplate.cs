@@ -21,6 +21,10 @@ namespace Rs2 {
 
         public BuffTemplate buff { get; private set; }
 
+        public EquipOptionTemplate(equip_option_t entry) : base(entry) {
+            initialize();
+        }
+
         /// <summary>
         /// Returns Invalid when the buff was not resolved, so callers need no null check.
         /// </summary>
@@ -36,5 +40,18 @@ namespace Rs2 {
     }
 
     [Beebyte.Obfuscator.Skip]
-    public class EquipOptionTable : DataTableByDataCode<EquipOptionTable, EquipOptionTemplate> { }
+    public class EquipOptionTable : DataTableByDataCode<EquipOptionTable, EquipOptionTemplate>
+    {
+        public EquipOptionTable(Schemas.equip_option_table table)
+            : base(table.equip_option_template?.Length ?? 0)
+        {
+            if (table.equip_option_template == null)
+                return;
+
+            foreach (var entry in table.equip_option_template)
+            {
+                add(entry.equip_option_code, new EquipOptionTemplate(entry));
+            }
+        }
+    }
 }

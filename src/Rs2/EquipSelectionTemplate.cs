@@ -24,6 +24,16 @@ namespace Rs2 {
 
     [Beebyte.Obfuscator.Skip]
     public class EquipSelectionTable : DataTableByDataCode<EquipSelectionTable, EquipSelectionTemplate> {
+        public EquipSelectionTable(Schemas.equip_selection_table table)
+            : base(table.equip_selection_template?.Length ?? 0) {
+            if (table.equip_selection_template == null)
+                return;
+
+            foreach (var entry in table.equip_selection_template) {
+                add(entry.equip_selection_code, new EquipSelectionTemplate(entry));
+            }
+        }
+
         /// <summary>
         /// Builds a new list on every call, in _map's enumeration order; it is empty when no entry
         /// has this group.

@@ -87,6 +87,16 @@ namespace Rs2 {
 
     [Beebyte.Obfuscator.Skip]
     public class EquipShopPriceTable : DataTableByDataCode<EquipShopPriceTable, EquipShopPriceTemplate> {
+        public EquipShopPriceTable(Schemas.equipshop_price_table table)
+            : base(table.equipshop_price_template?.Length ?? 0) {
+            if (table.equipshop_price_template == null)
+                return;
+
+            foreach (var entry in table.equipshop_price_template) {
+                add(entry.level, new EquipShopPriceTemplate(entry));
+            }
+        }
+
         /// <summary>
         /// Level numbers double as data codes, so an exact level is a direct key lookup.
         /// </summary>

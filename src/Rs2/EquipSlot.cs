@@ -21,6 +21,19 @@ namespace Rs2 {
 			Boundary,
 		}
 
+		/// <summary>
+		/// Every real slot from MainWeapon to RightRing, in index order.
+		/// </summary>
+		public static System.Collections.Generic.List<EquipSlot.Value> getEquipSlotListNotIncludingInvalid()
+		{
+			var list = new System.Collections.Generic.List<EquipSlot.Value>();
+			for (Value slot = Value.MainWeapon; slot < Value.Boundary; ++slot)
+			{
+				list.Add(slot);
+			}
+			return list;
+		}
+
 		public static bool isValid(EquipSlot.Value index)
 		{
 			return Value.Invalid < index && index < Value.Boundary;

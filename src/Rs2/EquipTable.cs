@@ -10,5 +10,16 @@ namespace Rs2
     [Skip]
     public class EquipTable : DataTableByDataCode<EquipTable, EquipTemplate>
     {
+        public EquipTable(Schemas.equip_table table)
+            : base(table.equip_template?.Length ?? 0)
+        {
+            if (table.equip_template == null)
+                return;
+
+            foreach (var entry in table.equip_template)
+            {
+                add(entry.equip_code, new EquipTemplate(entry));
+            }
+        }
     }
 }

@@ -11,6 +11,13 @@ namespace Rs2
     /// </summary>
     public class EquipTemplate : BaseDataTemplate<equip_t>
     {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public EquipTemplate(equip_t entry)
+            : base(entry)
+        {
+            initialize();
+        }
+
         #region I/O
         /// <summary>
         /// The base loader fills entry first, so initialize must stay after it if it ever reads

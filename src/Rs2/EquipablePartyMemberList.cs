@@ -14,7 +14,7 @@ namespace Rs2
         [SerializeField]
         private GridController partyGridController = null;
 
-        private List<AvatarBattlePowerIcon> _avatarIcons;
+        private List<AvatarBattlePowerIcon> _avatarIcons = new List<AvatarBattlePowerIcon>();
         private Coroutine _updateListCoroutine;
         private AvatarBase _targetAvatar;
         private EquipSlot.Value _targetEquipSlot;
@@ -143,7 +143,7 @@ namespace Rs2
         private void sendEquipMessage()
         {
             // Only weapon and sub-weapon changes send the respawn message here.
-            if (_targetEquipSlot != EquipSlot.Value.Weapon && _targetEquipSlot != EquipSlot.Value.SubWeapon)
+            if (_targetEquipSlot != EquipSlot.Value.MainWeapon && _targetEquipSlot != EquipSlot.Value.SubWeapon)
             {
                 return;
             }
@@ -163,7 +163,7 @@ namespace Rs2
                 return;
             }
 
-            if (_targetEquipSlot != EquipSlot.Value.Weapon && _targetEquipSlot != EquipSlot.Value.SubWeapon)
+            if (_targetEquipSlot != EquipSlot.Value.MainWeapon && _targetEquipSlot != EquipSlot.Value.SubWeapon)
             {
                 return;
             }

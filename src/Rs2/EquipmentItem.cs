@@ -22,6 +22,24 @@ namespace Rs2
         public byte revisionPoint;
         public ItemPrefixSlot prefixSlot;
 
+        /// <summary>
+        /// One piece of equipment of itemTemplate, with empty prefix and option slots.
+        /// isDefaultItem marks equipment that is not owned (a stand-in weapon or a bot's gear).
+        /// </summary>
+        public EquipmentItem(ulong itemId, EquipTemplate itemTemplate, int level, byte lockState, byte rarity, byte revisionPoint, bool isDefaultItem = false)
+        {
+            this.itemId = itemId;
+            this.itemTemplate = itemTemplate;
+            this.level = level;
+            this.lockState = lockState;
+            this.rarity = rarity;
+            this.revisionPoint = revisionPoint;
+            this.isDefaultItem = isDefaultItem;
+            setAmount(1);
+            this.options = new DataCode.Value[MaxOptionCount];
+            this.prefixSlot = new ItemPrefixSlot();
+        }
+
         public override DataCode.Value itemCode
         {
             get { return itemTemplate.equipCode; }

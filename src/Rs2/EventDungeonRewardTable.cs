@@ -15,6 +15,20 @@ namespace Rs2
     {
         private List<EventDungeonRewardTemplate> _eventRewardList;
 
+        public EventDungeonRewardTable(Schemas.event_dungeon_reward_group_table table)
+            : base(table.event_dungeon_reward_group_template?.Length ?? 0)
+        {
+            // A dungeon has several reward rows, so rows are keyed by their position.
+            _eventRewardList = new List<EventDungeonRewardTemplate>();
+            var entries = table.event_dungeon_reward_group_template ?? new event_dungeon_reward_group_t[0];
+            for (int i = 0; i < entries.Length; i++)
+            {
+                var template = new EventDungeonRewardTemplate(entries[i]);
+                _map.Add(i, template);
+                _eventRewardList.Add(template);
+            }
+        }
+
         #region Methods
         /// <summary>
         /// Linear scan in list order. Returns a new list on every call, empty when no row matches

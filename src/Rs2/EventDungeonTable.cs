@@ -14,6 +14,22 @@ namespace Rs2
     {
         private List<EventDungeonTemplate> _eventDungeonList;
 
+        public EventDungeonTable(Schemas.event_dungeon_table table)
+            : base(table.event_dungeon_template?.Length ?? 0)
+        {
+            _eventDungeonList = new List<EventDungeonTemplate>();
+
+            if (table.event_dungeon_template == null)
+                return;
+
+            foreach (var entry in table.event_dungeon_template)
+            {
+                var template = new EventDungeonTemplate(entry);
+                add(entry.event_dungeon_code, template);
+                _eventDungeonList.Add(template);
+            }
+        }
+
         #region Methods
 
         /// <summary>

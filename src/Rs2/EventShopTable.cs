@@ -8,6 +8,20 @@ namespace Rs2 {
         //이벤트타입별 템플릿 리스트
         private List<EventShopTemplate> eventShopTemplates = null;
 
+        public EventShopTable(Schemas.event_shop_table table)
+            : base(table.event_shop_template?.Length ?? 0) {
+            eventShopTemplates = new List<EventShopTemplate>();
+
+            if (table.event_shop_template == null)
+                return;
+
+            foreach (var entry in table.event_shop_template) {
+                var template = new EventShopTemplate(entry);
+                add(entry.event_shopitem_code, template);
+                eventShopTemplates.Add(template);
+            }
+        }
+
         //이벤트 상점의 그룹별 리스트 반환
         public List<EventShopTemplate> getEventGroupTemplate(DataCode.Value groupcode) {
             // A new list is built on each call, so callers may change it without touching the

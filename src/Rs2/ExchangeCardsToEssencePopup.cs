@@ -95,7 +95,7 @@ public class ExchangeCardsToEssencePopup : MonoBehaviour {
 		// Seven essence types are listed, indexed 0 to 6; the essenceNames and essenceAmounts
 		// arrays need at least seven entries.
 		for (var i = 0; i < 7; ++i) {
-			var itemcode = ConsumableItemCode.getDataCode(ConsumableItemCode.Type.Essence, i);
+			var itemcode = ConsumableItemCode.getDataCode((int)ConsumableItemType.Value.ElementEssence, i);
 			essenceNames[i].text = L10n.getDataCodeName(itemcode);
 			essenceAmounts[i].text = L10n.toIntString(account.inventory.getConsumeItemAmount(itemcode));
 		}
@@ -131,7 +131,7 @@ public class ExchangeCardsToEssencePopup : MonoBehaviour {
 		var npcTemplate = NpcTable.instance.getTemplate(gradeDataCode);
 		var elementType = _npcTemplate.elementType;
 
-		var DataCode = ConsumableItemCode.getDataCode(ConsumableItemCode.Type.Essence, (int)elementType);
+		var DataCode = ConsumableItemCode.getDataCode((int)ConsumableItemType.Value.ElementEssence, (int)elementType);
 
 		baseGradeName.text = string.Format(L10n.getText("txt_supporter_default_grade"), NpcCode.getGradeText(gradeDataCode));
 		essenceIcon.spriteName = ContentHelper.Essence.getEssenceIconName(elementType);
@@ -155,7 +155,7 @@ public class ExchangeCardsToEssencePopup : MonoBehaviour {
 	}
 
 	private void showResultMessage(ElementType elementType, int addCount) {
-		var itemcode = ConsumableItemCode.getDataCode(ConsumableItemCode.Type.Essence, (int)elementType);
+		var itemcode = ConsumableItemCode.getDataCode((int)ConsumableItemType.Value.ElementEssence, (int)elementType);
 		essenceIcon.spriteName = ContentHelper.Essence.getEssenceIconName(elementType);
 
 		var account = Singleton<Account>.instance;
@@ -299,7 +299,7 @@ public class ExchangeCardsToEssencePopup : MonoBehaviour {
 
 		var exchangeAmountCounts = ContentHelper.Essence.getEssenceExchangeAmount(NpcCode.getNpcGrade(npcTemplate.npcCode));
 		var elementType = _npcTemplate.elementType;
-		var dataCode = ConsumableItemCode.getDataCode(ConsumableItemCode.Type.Essence, (int)elementType);
+		var dataCode = ConsumableItemCode.getDataCode((int)ConsumableItemType.Value.ElementEssence, (int)elementType);
 		var itemAmount = Singleton<Account>.instance.inventory.getConsumeItemAmount(dataCode);
 		// The cap is checked before sending. Exchanging would bring the stock to the cap or past
 		// it, so the request is blocked; the cast to uint turns a negative sum into a large value

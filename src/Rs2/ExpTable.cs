@@ -3,6 +3,20 @@ namespace Rs2 {
     public class ExpTable : BaseDataTable<ExpTable, ExpTemplate, int> {
         private ExpTemplate[] _templatesByMaxExp;
 
+        public ExpTable(Schemas.exp_table table)
+            : base(table.exp_template?.Length ?? 0) {
+            var entries = table.exp_template ?? new Schemas.exp_t[0];
+            _templatesByMaxExp = new ExpTemplate[entries.Length];
+
+            for (int i = 0; i < entries.Length; i++) {
+                var template = new ExpTemplate(entries[i]);
+                _map.Add(template.level, template);
+                _templatesByMaxExp[i] = template;
+            }
+
+            System.Array.Sort(_templatesByMaxExp, (a, b) => a.maxExp.CompareTo(b.maxExp));
+        }
+
         /// <summary>
         /// Returns the first template whose maxExp is above exp, searching only up to the avatar
         /// level cap; exp beyond the cap returns the last allowed level.

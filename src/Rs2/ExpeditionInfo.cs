@@ -235,6 +235,25 @@ namespace Rs2
         public DateTime endTime;
 
         /// <summary>
+        /// Copies a protocol record; its three event slots become events[0] to events[2].
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public Expedition(Protocol.ExpeditionInfo data)
+        {
+            expeditionCode = data.expeditionCode;
+            expeditionKey = data.expeditionKey;
+            avatarId = data.avatarId;
+            npcCode = data.npcCode;
+            startTime = data.startTime;
+            endTime = data.endTime;
+
+            events = new ExpeditionEvent[3];
+            events[0] = new ExpeditionEvent { type = data.event1, eventTimeUTC = data.event1TimeUTC };
+            events[1] = new ExpeditionEvent { type = data.event2, eventTimeUTC = data.event2TimeUTC };
+            events[2] = new ExpeditionEvent { type = data.event3, eventTimeUTC = data.event3TimeUTC };
+        }
+
+        /// <summary>
         /// This implicit conversion lets a protocol record be assigned straight to an Expedition.
         /// Each conversion builds a new instance.
         /// </summary>

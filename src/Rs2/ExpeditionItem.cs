@@ -841,7 +841,7 @@ namespace Rs2
 
                                 if (supporter != null)
                                 {
-                                    supporter.setState(DataCode.Value.supporter_state_normal);
+                                    supporter.setState(AvatarBase.State.Normal);
                                 }
                             }
                             
@@ -909,7 +909,7 @@ namespace Rs2
                 L10n.getText("txt_ui_purchase_expedition_complete"), string.Format(L10n.getText("txt_msg_immediately_complete"), successRate),
                 clickedType =>
                 {
-                    if (clickedType == PaymentMessageBoxAction.Purchase)
+                    if (clickedType == PaymentMessageBoxAction.PurchaseOk)
                     {
                         MonoSingleton<SessionManager>.instance.expeditionImmediateCommit(Singleton<Account>.instance.id,
                             itemData.expeditionKey,

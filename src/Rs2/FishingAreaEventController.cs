@@ -11,7 +11,7 @@ namespace Rs2
 		//머리 위에 뜰 대화창 Prefab
 		[SerializeField] private GameObject fishingAreaHeadMessagePrefab;
 
-		private List<FishingArea> _fishingAreas;
+		private List<FishingArea> _fishingAreas = new List<FishingArea>();
 		
 		//낚시터의 이벤트 트리거를 만들고 필요한 정보를 셋팅한다.
 		public void createFishingAreas()

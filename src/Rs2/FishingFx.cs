@@ -32,9 +32,9 @@ namespace Rs2 {
 		*/
 		public void deactiveFx() {
 			FishingFxType type = FishingFxType.Wait;
-			// Walks every value from Wait through None inclusive, so the array must hold one slot
-			// per enum value up to None.
-			while (type <= FishingFxType.None) {
+			// Walks every value from Wait through GetLarge inclusive, so the array must hold one
+			// slot per effect.
+			while (type <= FishingFxType.GetLarge) {
 				deactiveFx (type);
 				type = type + 1;
 			}

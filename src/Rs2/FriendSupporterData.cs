@@ -14,6 +14,19 @@ namespace Rs2
         public DateTime releaseTimeUTC;
         public RepresentSupporterListInfo info;
 
+        /// <summary>
+        /// The friend must be in the friends map: the name and the 24-hour cooldown since the
+        /// friend's last use are taken from there.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public FriendSupporterData(RepresentSupporterListInfo info)
+        {
+            this.info = info;
+            FriendAccountInfo friendAccountInfo = Singleton<Account>.instance.friends[info.accountId];
+            this.accountName = friendAccountInfo.nickname;
+            this.releaseTimeUTC = friendAccountInfo.lastUseTimeUTC.Add(new TimeSpan(24, 0, 0));
+        }
+
         public Boolean hasCoolTime
         {
             [MethodImpl(MethodImplOptions.NoInlining)]

@@ -25,7 +25,7 @@ namespace Rs2
         [SerializeField]
         private UIToggle _autoUseToggle;
         private Account _account;
-        private List<FriendSupporterItem> _items;
+        private List<FriendSupporterItem> _items = new List<FriendSupporterItem>();
         private FriendSupporterData _selectedSupporterData;
         private Action _closeAction;
 

@@ -38,7 +38,7 @@ namespace Rs2
 		ulong _subMasterId = 0 ;
 		int _maxGuildUserCount;
 
-		List<DialogGuildMemberListItem> memberItemList;
+		List<DialogGuildMemberListItem> memberItemList = new List<DialogGuildMemberListItem>();
 
 		void OnEnable()
 		{

@@ -22,7 +22,7 @@ namespace Rs2
 		// Variables
 		//-----------------------------
 		public string selectedMarkName { get; private set; }
-		List<DialogGuildMarkListItem> markItems;
+		List<DialogGuildMarkListItem> markItems = new List<DialogGuildMarkListItem>();
 
 		public void initialize(string markName)
 		{

@@ -1229,13 +1229,13 @@ namespace Rs2
         public bool isLimitedContents(QuestTargetType targetType)
         {
             if (targetType == QuestTargetType.PvPCompleteCount || targetType == QuestTargetType.PvPWinPointCount) {
-                if (isLimitedContents(LimitedContentsType.pvp)) {
+                if (isLimitedContents(LimitedContentsType.PvP)) {
                     return true;
                 }
             }
 
             if (targetType == QuestTargetType.RaidWinCount) {
-                if (isLimitedContents(LimitedContentsType.raid)) {
+                if (isLimitedContents(LimitedContentsType.Raid)) {
                     return true;
                 }
             }
@@ -1246,19 +1246,19 @@ namespace Rs2
         public bool isLimitedContents(SceneSubType sceneSubType)
         {
             if (sceneSubType == SceneSubType.TotalWarLobby) {
-                if (isLimitedContents(LimitedContentsType.totalWar)) {
+                if (isLimitedContents(LimitedContentsType.TotalWar)) {
                     return true;
                 }
             }
 
             if (sceneSubType == SceneSubType.PvPMenu) {
-                if (isLimitedContents(LimitedContentsType.pvp)) {
+                if (isLimitedContents(LimitedContentsType.PvP)) {
                     return true;
                 }
             }
 
             if (sceneSubType == SceneSubType.RaidMenu) {
-                if (isLimitedContents(LimitedContentsType.raid)) {
+                if (isLimitedContents(LimitedContentsType.Raid)) {
                     return true;
                 }
             }

@@ -35,7 +35,7 @@ namespace Rs2
         {
             // Trigger-area names carry no ".png" extension, unlike the entity and weather names.
             // Any unlisted type falls back to "NoneIcon2".
-            if (TriggerAreaType.None == areaType)
+            if (TriggerAreaType.Spawn == areaType)
                 return "trigger_area";
             else if (TriggerAreaType.Weahter == areaType)
                 return "weather_clean";
@@ -48,8 +48,8 @@ namespace Rs2
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static String getWeatherIconName(WeatherType type)
         {
-            // WeatherType.None maps to the clear-weather icon, not to the "NoneIcon2" fallback.
-            if (type == WeatherType.None)
+            // Clean weather has the clear-weather icon, not the "NoneIcon2" fallback.
+            if (type == WeatherType.Clean)
                 return "weather_clean.png";
             else if (type == WeatherType.Rain)
                 return "weather_rain.png";

@@ -14,6 +14,12 @@ namespace Rs2
         public List<GuildHistory>		guildHistories;
         public List<GuildAttendanceInfo>	guildAttendanceList;
 
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public Guild(GuildInfo guildInfo)
+        {
+            _guildInfo = guildInfo;
+        }
+
         public int				guildId
         {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -238,7 +244,7 @@ namespace Rs2
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void delegateGuildManager(DialogGuildManagingPopup.DelegationType targetType, ulong id, string masterNickName = "")
         {
-            if(DialogGuildManagingPopup.DelegationType.Master == targetType)
+            if(DialogGuildManagingPopup.DelegationType.Manager == targetType)
             {
                 _guildInfo.master = id;
 
@@ -257,7 +263,7 @@ namespace Rs2
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void dismissalGuildManager(DialogGuildManagingPopup.DelegationType targetType)
         {
-            if (DialogGuildManagingPopup.DelegationType.Master == targetType)
+            if (DialogGuildManagingPopup.DelegationType.Manager == targetType)
             {
 				_guildInfo.master = 0;
             }

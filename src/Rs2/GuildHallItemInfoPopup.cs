@@ -156,7 +156,7 @@ namespace Rs2
 
 				MonoSingleton<CommonPayBox>.instance.purchaseTextOnly(PaymentMethod.Gold, cost, titleText, messageText, (action) =>
 				{
-					if (action == PaymentMessageBoxAction.OK)
+					if (action == PaymentMessageBoxAction.PurchaseOk)
 					{
 						reqMakeGuildCampFire(() =>
 						{

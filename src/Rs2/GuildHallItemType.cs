@@ -13,6 +13,10 @@ namespace Rs2
 		Flag,
 		WeaponHolder,
 		GuildShop,
+		/// <summary>
+		/// The hall manager that can be hired for the guild hall.
+		/// </summary>
+		GuildManager,
 		Boundary
 	}
 }

@@ -10,6 +10,20 @@ namespace Rs2 {
         /// </summary>
         private Dictionary<GuildHallItemType, List<GuildHallTemplate>> _groups;
 
+        public GuildHallTable(Schemas.guildhall_table table)
+            : base(table.guildhall_template?.Length ?? 0) {
+            _groups = new Dictionary<GuildHallItemType, List<GuildHallTemplate>>();
+
+            if (table.guildhall_template == null)
+                return;
+
+            foreach (var entry in table.guildhall_template) {
+                var template = new GuildHallTemplate(entry);
+                add(entry.guildhall_code, template);
+                addToGroup(template);
+            }
+        }
+
         [DebuggerHidden]
         public List<GuildHallTemplate> getGroup(GuildHallItemType itemType) {
             // Throws KeyNotFoundException for a type with no rows; getMaxLevel returns 0 in that

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Rs2.Protocol;
+using Value = Rs2.DataCode.Value;
 
 namespace Rs2
 {

@@ -370,7 +370,7 @@ namespace Rs2
 				{
 					// Drag attack is wired only for these stage types, and all other stages leave
 					// it unset.
-					if (value == StageType.Value.Normal
+					if (value == StageType.Value.Mission
 						|| value == StageType.Value.DailyDungeon
 						|| value == StageType.Value.Dual
 						|| value == StageType.Value.Tower

@@ -105,6 +105,24 @@ namespace Rs2 {
 			}
 		}
 
+		/// <summary>
+		/// Plays the stage-start animation that brings the play controls into place; called once
+		/// the other entities have spawned.
+		/// </summary>
+		public void startControllerPositionAnimation() {
+			if (startAnimation != null) {
+				startAnimation.Play();
+			}
+		}
+
+		/// <summary>
+		/// Shows a failed request the same way every other request error is shown; there is
+		/// nothing to retry.
+		/// </summary>
+		public void showApiErr(ApiErr apiErr) {
+			MonoSingleton<SessionManager>.instance.requestErrorAction(apiErr.result, null);
+		}
+
 		public void showTopCenterMessage(string text, Color color, float duration) {
 		}
 
@@ -122,7 +140,7 @@ namespace Rs2 {
 		}
 
 		public void showCompletion(StageType.Value stageType) {
-			if (StageType.Value.Quest == stageType || StageType.Value.EventDungeon == stageType) {
+			if (StageType.Value.Mission == stageType || StageType.Value.EventDungeon == stageType) {
 				_clearResultMenu.showDialogEvent();
 			} else if (StageType.Value.Tower == stageType || StageType.Value.ExpeditionBattle == stageType
 				|| StageType.Value.Raid == stageType || StageType.Value.DailyDungeon == stageType

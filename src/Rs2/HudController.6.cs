@@ -204,10 +204,10 @@ namespace Rs2
                 {
                     // Paying with cash sends the cash price, and the paid (sub-cash) choice sends
                     // the sub-cash price, each with the matching flag.
-                    case PaymentMessageBoxAction.cash:
+                    case PaymentMessageBoxAction.UsePaymentType2:
                         reqStageRevive(true, (byte)revival, revivalCost);
                         break;
-                    case PaymentMessageBoxAction.paid:
+                    case PaymentMessageBoxAction.UsePaymentType1:
                         reqStageRevive(false, (byte)revival, revivalsubCost);
                         break;
                 }
@@ -219,10 +219,10 @@ namespace Rs2
                 {
                     switch (innerAction)
                     {
-                        case MessageBoxAction.confirm:
+                        case MessageBoxAction.Yes:
                             MonoSingleton<PlayManager>.instance.giveUp();
                             break;
-                        case MessageBoxAction.cancel:
+                        case MessageBoxAction.No:
                             deathPopup.show(false);
                             break;
                     }
@@ -405,9 +405,9 @@ namespace Rs2
             if (currentSceneTemplate != null)
             {
                 ClearRank clearRank = currentSceneTemplate.getClearRank(playTime);
-                // Ranks up to D share the C colour and ranks up to B share the A/B colour, so this
+                // Rank C takes the C colour and ranks up to B share the A/B colour, so this
                 // relies on how the ClearRank enum is ordered.
-                if (clearRank <= ClearRank.D)
+                if (clearRank <= ClearRank.C)
                 {
                     return Colors.clearRankC;
                 }

@@ -132,18 +132,6 @@ namespace Rs2
             }
         }
 
-        IEnumerator updatePlayTime()
-        {
-            yield return null;
-
-            // Stops once isPlaying turns false; the label keeps its last value.
-            while (isPlaying)
-            {
-                yield return null;
-                playTimeStatusText.text = getPlayTimeString(this.playTime, Singleton<Localization>.instance.getString("C0329", new object[0]), true);
-            }
-        }
-
         IEnumerator doUpdateMultiRaidClearReward(Rs2.Multi.RaidReward.PersonalReward reward)
         {
             yield return null;

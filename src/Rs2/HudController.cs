@@ -117,8 +117,8 @@ namespace Rs2
 				return _localPlayerSkill;
 			}
 		}
-		private Dictionary< BaseEntity, SupporterPortrait> _supporterPortraitMap;
-		private Dictionary< PetEntity, PetPortrait > _petPortraitMap;
+		private Dictionary< BaseEntity, SupporterPortrait> _supporterPortraitMap = new Dictionary< BaseEntity, SupporterPortrait>();
+		private Dictionary< PetEntity, PetPortrait > _petPortraitMap = new Dictionary< PetEntity, PetPortrait >();
 		private bool _isPartyAvailable = false;
 		private StageType.Value currentStageType { get { return MonoSingleton<SceneManager>.instance.currentStageType; } }
 		private SkillButton _queueingButton = null;

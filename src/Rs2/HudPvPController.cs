@@ -439,7 +439,7 @@ namespace Rs2
                 string message = string.Format(L10n.getText("txt_ui_pvp_max_win_bonus"), maxWinRewardCount);
                 MonoSingleton<CommonPostRewardNoticeBox>.instance.showOk(message, L10n.getText("txt_msg_post_send_reward"), account.prevPvpRankRewardCode, delegate (PostRewardNoticeAction action)
                 {
-                    if (action == PostRewardNoticeAction.Yes)
+                    if (action == PostRewardNoticeAction.Ok)
                     {
                         // The mail list is refreshed before the PvP dialog, so the dialog redraws
                         // with the delivered reward present.

@@ -1,7 +1,7 @@
 namespace Rs2 {
   public class Inventory {
-    private System.Collections.Generic.List<InventoryItem> _items;
-    private System.Collections.Generic.List<ulong> _newItemKeys;
+    private System.Collections.Generic.List<InventoryItem> _items = new System.Collections.Generic.List<InventoryItem>();
+    private System.Collections.Generic.List<ulong> _newItemKeys = new System.Collections.Generic.List<ulong>();
     /// <summary>
     /// True while any id from addNewID is still waiting; keys stay until removeItem or
     /// removeNewItemKeys clears them.

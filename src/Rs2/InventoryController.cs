@@ -40,7 +40,7 @@ namespace Rs2
 
         private bool _isFilterType;
 
-        private MultiSortedDictionary<InventoryTabType, ItemSlot> _itemSlotList;
+        private MultiSortedDictionary<InventoryTabType, ItemSlot> _itemSlotList = new MultiSortedDictionary<InventoryTabType, ItemSlot>(System.Collections.Generic.Comparer<InventoryTabType>.Default);
 
         private int _beforeBattlePower;
 
@@ -54,7 +54,7 @@ namespace Rs2
         {
             get
             {
-                return MonoSingleton<TutorialManager>.hasInstance() && MonoSingleton<TutorialManager>.instance.isPlaying(Rs2.Protocol.TutorialCategory.equipment);
+                return MonoSingleton<TutorialManager>.hasInstance() && MonoSingleton<TutorialManager>.instance.isPlaying(Rs2.Protocol.TutorialCategory.equipEquipment);
             }
         }
 
@@ -1006,7 +1006,7 @@ namespace Rs2
 
             updateInventory(shouldUpdateAvatar: true);
 
-            if (MonoSingleton<TutorialManager>.hasInstance() && MonoSingleton<TutorialManager>.instance.isPlaying(Rs2.Protocol.TutorialCategory.autoEquipped))
+            if (MonoSingleton<TutorialManager>.hasInstance() && MonoSingleton<TutorialManager>.instance.isPlaying(Rs2.Protocol.TutorialCategory.equipEquipment))
             {
                 MonoSingleton<TutorialManager>.instance.tryNextStep();
             }
@@ -1026,7 +1026,7 @@ namespace Rs2
             uint expandCost = PropertyTable.costEquipExpandRatio * (instance.equipExpansionItemCount + 1u);
             MonoSingleton<CommonPayBox>.instance.purchaseTextOnly(PaymentMethod.Cash, expandCost, L10n.getText("txt_ui_purchase_bag_extention"), L10n.getText("txt_ui_bag_extension"), delegate(PaymentMessageBoxAction clickedType)
             {
-                if (clickedType == PaymentMessageBoxAction.Ok)
+                if (clickedType == PaymentMessageBoxAction.PurchaseOk)
                 {
                     MonoSingleton<ContentManager>.instance.expandEquipmentInvnetory(this, expandCost);
                 }

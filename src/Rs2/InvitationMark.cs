@@ -85,7 +85,7 @@ namespace Rs2
 			hideMark(true);
 			if (MonoSingleton<CommonMessageBox>.hasInstance())
 			{
-				MonoSingleton<CommonMessageBox>.instance.hide(MessageBoxAction.No);
+				MonoSingleton<CommonMessageBox>.instance.hide(MessageBoxType.Small);
 			}
 		}
 
@@ -133,7 +133,7 @@ namespace Rs2
 			hideMark(true);
 			if (MonoSingleton<CommonMessageBox>.hasInstance())
 			{
-				MonoSingleton<CommonMessageBox>.instance.hide(MessageBoxAction.No);
+				MonoSingleton<CommonMessageBox>.instance.hide(MessageBoxType.Small);
 			}
 		}
 

@@ -50,7 +50,7 @@ namespace Rs2
         {
             get
             {
-                return MonoSingleton<TutorialManager>.hasInstance() && MonoSingleton<TutorialManager>.instance.isPlaying(Protocol.TutorialCategory.EquipEnchant);
+                return MonoSingleton<TutorialManager>.hasInstance() && MonoSingleton<TutorialManager>.instance.isPlaying(Protocol.TutorialCategory.equipEnchant);
             }
         }
 

@@ -2,7 +2,7 @@ namespace Rs2 {
 	public class ItemPrefixSlot
 	{
 		public const int MaxPrefixCount = 2;
-		public Prefix[] prefix;
+		public Prefix[] prefix = new Prefix[MaxPrefixCount];
 	
 		/// <summary>
 		/// True only when the slot holds a prefix with a nonzero code, so a code of zero counts as

@@ -206,7 +206,7 @@ namespace Rs2
 
             switch (option)
             {
-                case ItemComposeOption.Registration:
+                case ItemComposeOption.Registeration:
                     info.composeButtonLabel.text = L10n.getText("txt_ui_registration");
                     break;
                 case ItemComposeOption.Release:

@@ -281,7 +281,7 @@ namespace Rs2
                 // `hasInstance` is checked first so that testing for the tutorial does not create
                 // a TutorialManager.
                 if (MonoSingleton<TutorialManager>.hasInstance() == true
-                    && MonoSingleton<TutorialManager>.instance.isPlaying(TutorialCategory.Equip) == true)
+                    && MonoSingleton<TutorialManager>.instance.isPlaying(TutorialCategory.equipEquipment) == true)
                 {
                     MonoSingleton<TutorialController>.instance.tryNextStep();
                 }
@@ -505,7 +505,7 @@ namespace Rs2
                 case TooltipSource.Inventory:
                 case TooltipSource.CharacterSlot:
                     // 조각 아이템 갯수 푸시
-                    MonoSingleton<ContentManager>.instance.pushGameConfig(ConsumableItemType.Value.WaxPiece, amount);
+                    MonoSingleton<ContentManager>.instance.pushGameConfig(ConsumableItemType.Value.ManaShard, amount);
                     break;
 
                 case TooltipSource.ItemBox:

@@ -270,12 +270,12 @@ namespace Rs2 {
 			MonoSingleton<CommonPayBox>.instance.multiplePurchaseTextOnly(PaymentMethod.SubCash, PropertyTable.getUint32("cost.prefix_detach_subcash_" + grade),
 				PaymentMethod.Cash, PropertyTable.getUint32("cost.prefix_detach_cash_" + grade), L10n.getText("txt_ui_purchase_prefix_detach"),
 				message, (action) => {
-					// Yes pays in Cash and Alt pays in SubCash; any other answer sends nothing.
+					// The second payment (Cash) or the first (SubCash); any other answer sends nothing.
 					switch(action) {
-						case PaymentMessageBoxAction.Yes:
+						case PaymentMessageBoxAction.UsePaymentType2:
 							reqDetachPrefix(slot, PaymentMethod.Cash);
 							break;
-						case PaymentMessageBoxAction.Alt:
+						case PaymentMessageBoxAction.UsePaymentType1:
 							reqDetachPrefix(slot, PaymentMethod.SubCash);
 							break;
 					}

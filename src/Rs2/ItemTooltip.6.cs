@@ -279,7 +279,7 @@ namespace Rs2
                     //환전소 오픈
                     MonoSingleton<DialogMenuManager>.instance.openSupporter(PartyType.SupporterExpChange);
                 }
-                else if (ConsumableItemType.ManaShardType.MileageShop < manaType)
+                else if (ConsumableItemType.ManaShardType.ExpMovement < manaType)
                 {
                     MonoSingleton<DialogMenuManager>.instance.openEventShop();
                 }
@@ -324,7 +324,7 @@ namespace Rs2
               string.Format("{0}\n{1} [{2}]\n{3} {4}", L10n.getText("txt_msg_item_levelup"), L10n.getText("txt_msg_maxLevel"), PropertyTable.maxAvatarLevel, L10n.getText("txt_msg_levelup_count"), item.levelup_count), // body
                 (action) =>
                 {
-                    if (action == PaymentMessageBoxAction.Yes)
+                    if (action == PaymentMessageBoxAction.PurchaseOk)
                     {
                         MonoSingleton<SessionManager>.instance.upgradeItem(Singleton<Account>.instance.id, item.itemId, 0,
                             (requestResultcode, value, retryCallback) =>
@@ -418,7 +418,7 @@ namespace Rs2
                         return;
                     }
                 }
-                else if (_composeOption == ItemComposeOption.Registration)
+                else if (_composeOption == ItemComposeOption.Registeration)
                 {
                     // Locked equipment is refused for combining before the registration callback
                     // is called.

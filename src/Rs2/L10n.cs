@@ -7,9 +7,30 @@ namespace Rs2
 {
 	public class L10n : Singleton<L10n>
 	{
-		private Dictionary<CodeType.Value, L10nTable>	_l10nTableMap;
+		private Dictionary<CodeType.Value, L10nTable>	_l10nTableMap = new Dictionary<CodeType.Value, L10nTable>(new CodeTypeComparer());
 		
 		private string _currentLanguageCode;
+
+		/// <summary>
+		/// UI text keys named in code, for getText.
+		/// </summary>
+		public static class Key
+		{
+			public const string txt_msg_waiting_expedition = "txt_msg_waiting_expedition";
+			public const string txt_ui_exp = "txt_ui_exp";
+			public const string txt_ui_exp_gain = "txt_ui_exp_gain";
+			public const string txt_ui_expedition_event_rate = "txt_ui_expedition_event_rate";
+			public const string txt_ui_expedition_expedition_time = "txt_ui_expedition_expedition_time";
+			public const string txt_ui_expedition_maxregist = "txt_ui_expedition_maxregist";
+			public const string txt_ui_expedition_success_rate = "txt_ui_expedition_success_rate";
+			public const string txt_ui_gold = "txt_ui_gold";
+			public const string txt_ui_gold_gain = "txt_ui_gold_gain";
+			public const string txt_ui_time_type_01 = "txt_ui_time_type_01";
+			public const string txt_ui_title_recommend_level = "txt_ui_title_recommend_level";
+			public const string txt_ui_title_reg_expedition = "txt_ui_title_reg_expedition";
+		}
+
+		public static SupportLanguages.Code defaultLanguage { [MethodImpl(MethodImplOptions.NoInlining)] get { return SupportLanguages.defaultLanguage; } }
 		public string currentLanguage { [MethodImpl(MethodImplOptions.NoInlining)] get { return Settings.currentLanguage; } }
 		public string currentLanguageCode { [MethodImpl(MethodImplOptions.NoInlining)] get
 		{

@@ -34,5 +34,15 @@ namespace Rs2 {
 
 	[Beebyte.Obfuscator.Skip]
 	public class L10nTable : DataTableByDataCode<L10nTable, L10nTemplate> {
+		public L10nTable(Schemas.l10n_table table)
+			: base(table.l10n_template?.Length ?? 0) {
+			if (table.l10n_template == null)
+				return;
+
+			foreach (var entry in table.l10n_template) {
+				add(entry.data_code, new L10nTemplate(entry));
+			}
+		}
+
 	} // end of class L10nTable
 }

@@ -20,6 +20,25 @@ namespace Rs2 {
     public class LoadingTipTable : DataTableByDataCode<LoadingTipTable, LoadingTipTemplate> {
         private Dictionary<StageType.Value, List<LoadingTipTemplate>> tipByStageTypeMap;
 
+        public LoadingTipTable(Schemas.loadingtip_table table)
+            : base(table.loadingtip_template?.Length ?? 0) {
+            tipByStageTypeMap = new Dictionary<StageType.Value, List<LoadingTipTemplate>>();
+
+            if (table.loadingtip_template == null)
+                return;
+
+            foreach (var entry in table.loadingtip_template) {
+                var template = new LoadingTipTemplate(entry);
+                add(entry.loadingtip_code, template);
+                List<LoadingTipTemplate> templateList;
+                if (tipByStageTypeMap.TryGetValue(template.stageType, out templateList) == false) {
+                    templateList = new List<LoadingTipTemplate>();
+                    tipByStageTypeMap.Add(template.stageType, templateList);
+                }
+                templateList.Add(template);
+            }
+        }
+
         public LoadingTipTemplate getTemplateByStageType(StageType.Value stageType) {
             List<LoadingTipTemplate> templateList;
             // Returns null when no tips are mapped for this stage type.

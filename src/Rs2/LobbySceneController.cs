@@ -485,7 +485,7 @@ namespace Rs2
 			setVisibleHudTexts(true);
 		}
 
-		CloseupCameraType _cameraType = CloseupCameraType.Lobby;
+		CloseupCameraType _cameraType = CloseupCameraType.none;
 
 		public void cameraMove(CloseupCameraType type, System.Action callback, bool force)
 		{
@@ -517,7 +517,7 @@ namespace Rs2
 				_cameraMoveCoroutine = null;
 			}
 
-			if (CloseupCameraType.Lobby == _cameraType)
+			if (CloseupCameraType.none == _cameraType)
 			{
 				return;
 			}

@@ -1,4 +1,4 @@
-using Stat = AvatarStats;
+using Stat = Rs2.AvatarStats;
 
 namespace Rs2 {
 namespace Detail {

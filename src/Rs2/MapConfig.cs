@@ -30,8 +30,15 @@ namespace Rs2
 		/// <summary>
 		/// Defaults to Lucavion, region 1, stage 1, Normal.
 		/// </summary>
-		public MapConfig() : this( StageNation.Lucavion ) {}
+		public MapConfig() : this( StageNation.First ) {}
 		public MapConfig( StageNation n ) : this( n, 1, 1, StageDifficulty.Normal ) {}
+		public MapConfig( StageNation n, byte r, byte s, StageDifficulty d )
+		{
+			nation		= n;
+			region		= r;
+			stage		= s;
+			difficulty	= d;
+		}
 
 		public DataCode.Value sceneCode
 		{
@@ -74,7 +81,7 @@ namespace Rs2
 
 		public bool prevNation()
 		{
-			if( nation <= StageNation.Lucavion )
+			if( nation <= StageNation.First )
 			{
 				return false;
 			}

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Value = Rs2.DataCode.Value;
 
 namespace Rs2
 {

@@ -26,6 +26,12 @@ namespace Rs2
             public int slotIndex;
             public bool isPlaying;
 
+            public MemberState (int slotIndex, bool isPlaying)
+            {
+                this.slotIndex = slotIndex;
+                this.isPlaying = isPlaying;
+            }
+
             /// <summary>
             /// A negative slot index means the member has no slot.
             /// </summary>
@@ -275,7 +281,7 @@ namespace Rs2
             return MonoSingleton<MultiPlayManager>.instance.isConnected;
         }
 
-        void onPlaySessionError(ErrorCode.Value errorCode)
+        void onPlaySessionError(Multi.ErrorCode.Value errorCode)
         {
         }
 

@@ -3,6 +3,7 @@ namespace Rs2
     using System;
 
     using UnityEngine;
+    using Value = Rs2.DataCode.Value;
 
 
     /// <summary>

@@ -19,5 +19,15 @@ namespace Rs2 {
 
 	[Beebyte.Obfuscator.Skip]
 	public class MythOptionEnhanceTable : DataTableByDataCode<MythOptionEnhanceTable, MythOptionEnhanceTemplate> {
+		public MythOptionEnhanceTable(Schemas.myth_option_enhance_table table)
+			: base(table.myth_option_enhance_template?.Length ?? 0) {
+			if (table.myth_option_enhance_template == null)
+				return;
+
+			foreach (var entry in table.myth_option_enhance_template) {
+				add(entry.info_id, new MythOptionEnhanceTemplate(entry));
+			}
+		}
+
 	} // end of class MythOptionEnhanceTable
 }

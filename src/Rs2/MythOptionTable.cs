@@ -23,6 +23,15 @@ namespace Rs2 {
 
 	[Beebyte.Obfuscator.Skip]
 	public class MythOptionTable : DataTableByDataCode<MythOptionTable, MythOptionTemplate> {
+		public MythOptionTable(Schemas.item_myth_option_table table)
+			: base(table.item_myth_option_template?.Length ?? 0) {
+			if (table.item_myth_option_template == null)
+				return;
+
+			foreach (var entry in table.item_myth_option_template) {
+				add(entry.info_equip_option_code, new MythOptionTemplate(entry));
+			}
+		}
 
         public List<MythOptionTemplate> getTemplateGroup(DataCode.Value optioncode)
         {

@@ -57,7 +57,7 @@ namespace Rs2
         protected BaseEntity _currentTarget;
 
         /// <summary> NPC가 볼 수 있는 거리 내에 있는 적들 (visitor pattern으로 안하면 계속 allocation 발생) </summary>
-        protected List<BaseEntity> _enemies;
+        protected List<BaseEntity> _enemies = new List<BaseEntity>();
         
         private NpcAiStateMachine _fsm;
         private Vector3 _homePosition;
@@ -580,31 +580,31 @@ namespace Rs2
             _fsm.configure(idle)
                 .transit((int)NpcAiTriggerId.threatened, threatened)
                 .transit((int)NpcAiTriggerId.angried, combat)
-                .transit((int)NpcAiTriggerId.returnToHome, returnToHome)
+                .transit((int)NpcAiTriggerId.returnTo, returnToHome)
                 .transit((int)NpcAiTriggerId.die, dead);
             
             _fsm.configure(threatened)
                 .transit((int)NpcAiTriggerId.angried, combat)
-                .transit((int)NpcAiTriggerId.returnToHome, returnToHome)
+                .transit((int)NpcAiTriggerId.returnTo, returnToHome)
                 .transit((int)NpcAiTriggerId.die, dead)
-                .transit((int)NpcAiTriggerId.calmed, idle);
+                .transit((int)NpcAiTriggerId.rest, idle);
             
             _fsm.configure(combat)
-                .transit((int)NpcAiTriggerId.calmed, idle)
-                .transit((int)NpcAiTriggerId.returnToHome, returnToHome)
+                .transit((int)NpcAiTriggerId.rest, idle)
+                .transit((int)NpcAiTriggerId.returnTo, returnToHome)
                 .transit((int)NpcAiTriggerId.retreat, retreat)
                 .transit((int)NpcAiTriggerId.die, dead);
             
             _fsm.configure(retreat)
                 .transit((int)NpcAiTriggerId.angried, combat)
-                .transit((int)NpcAiTriggerId.calmed, idle)
-                .transit((int)NpcAiTriggerId.returnToHome, returnToHome)
+                .transit((int)NpcAiTriggerId.rest, idle)
+                .transit((int)NpcAiTriggerId.returnTo, returnToHome)
                 .transit((int)NpcAiTriggerId.die, dead);
             
             _fsm.configure(returnToHome)
                 .transit((int)NpcAiTriggerId.threatened, threatened)
                 .transit((int)NpcAiTriggerId.angried, combat)
-                .transit((int)NpcAiTriggerId.calmed, idle)
+                .transit((int)NpcAiTriggerId.rest, idle)
                 .transit((int)NpcAiTriggerId.die, dead)
                 .transit((int)NpcAiTriggerId.revive, idle);
             

@@ -49,7 +49,7 @@ namespace Rs2
 			{
 				return result;
 			}
-			if (((BaseEntity)target).subRoleType == npc.targetSubRoleType || npc.targetSubRoleType == SubRoleType.Type.NONE)
+			if (((BaseEntity)target).subRoleType == npc.targetSubRoleType || npc.targetSubRoleType == SubRoleType.Value.All)
 			{
 				result = npc.targetBasedThroatPoint;
 			}

@@ -586,7 +586,7 @@ namespace Rs2
             return BaseDataTable<PrefixTable, PrefixTemplate, DataCode.Value>.instance.getTemplate(value).grade;
         }
 
-		public static string getPrefix(DataCode.Value value, bool hasNextSlot)
+		public static string getPrefix(DataCode.Value value, bool hasNextSlot = false)
 		{
 			string prefix = L10n.getDataCodeDesc( value );
 

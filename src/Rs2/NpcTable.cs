@@ -10,6 +10,18 @@ namespace Rs2
     [Skip]
     public class NpcTable : DataTableByDataCode<NpcTable, NpcTemplate>
     {
+        public NpcTable(Schemas.npc_table table)
+            : base(table.npc_template?.Length ?? 0)
+        {
+            if (table.npc_template == null)
+                return;
+
+            foreach (var entry in table.npc_template)
+            {
+                add(entry.npc_code, new NpcTemplate(entry));
+            }
+        }
+
         /// <summary>
         /// 그룹 코드에 해당하는 NPC 들 얻기 :
         /// </summary>

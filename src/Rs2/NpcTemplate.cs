@@ -14,6 +14,12 @@ namespace Rs2
         /// </summary>
         public BaseStats baseStats { get; private set; }
 
+        public NpcTemplate(Schemas.npc_t entry)
+            : base(entry)
+        {
+            initialize();
+        }
+
         /// <summary>
         /// NPC 코드 :
         /// </summary>

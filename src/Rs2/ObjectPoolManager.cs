@@ -13,7 +13,7 @@ using UnityEngine;
 public class ObjectPoolManager : MonoSingleton<ObjectPoolManager>
 {
     private Transform _transform;
-    private Dictionary<string, ObjectPool> _pools;
+    private Dictionary<string, ObjectPool> _pools = new Dictionary<string, ObjectPool>();
     private bool _assetPoolsCreated;
 
     /// <summary>

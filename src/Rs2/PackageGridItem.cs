@@ -3,6 +3,7 @@ using System;
 using UnityEngine;
 
 using Rs2.Protocol;
+using Value = Rs2.DataCode.Value;
 
 namespace Rs2
 {

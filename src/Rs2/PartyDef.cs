@@ -20,7 +20,7 @@ namespace Rs2
 			get
 			{
 				int normalPartyCount	= 0;
-				for ( PartyType i = PartyType.NormalParty1; i < PartyType.NormalParty10; ++i )
+				for ( PartyType i = PartyType.NormalParty1; i < PartyType.NormalBoundary; ++i )
 				{
 					++normalPartyCount;
 				}
@@ -47,7 +47,7 @@ namespace Rs2
 			get
 			{
 				int count	= 0;
-				for ( PartyType i = PartyType.RaidParty1; i < PartyType.RaidParty10; ++i )
+				for ( PartyType i = PartyType.RaidParty1; i < PartyType.RaidBoundary; ++i )
 				{
 					++count;
 				}
@@ -90,10 +90,10 @@ namespace Rs2
 		/// when that count's loop would visit it.
 		/// </summary>
 		[MethodImpl( MethodImplOptions.NoInlining )]
-		public static bool isNormalParty( PartyType partyType )	{ return ( PartyType.NormalParty1 <= partyType ) && ( partyType < PartyType.NormalParty10 ); }
+		public static bool isNormalParty( PartyType partyType )	{ return ( PartyType.NormalParty1 <= partyType ) && ( partyType < PartyType.NormalBoundary ); }
 
 		[MethodImpl( MethodImplOptions.NoInlining )]
-		public static bool isRaidParty( PartyType partyType ) { return ( PartyType.RaidParty1 <= partyType ) && ( partyType < PartyType.RaidParty10 ); }
+		public static bool isRaidParty( PartyType partyType ) { return ( PartyType.RaidParty1 <= partyType ) && ( partyType < PartyType.RaidBoundary ); }
 
 		[MethodImpl( MethodImplOptions.NoInlining )]
 		public static bool isTotalWarParty( PartyType partyType ) { return ( PartyType.TotalWarParty1 <= partyType ) && ( partyType <= PartyType.TotalWarParty3 ); }

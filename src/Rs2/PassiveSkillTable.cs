@@ -9,6 +9,17 @@ namespace Rs2
     [Skip]
     public class PassiveSkillTable : DataTableByDataCode<PassiveSkillTable, PassiveSkillTemplate>
     {
+        public PassiveSkillTable(Schemas.passive_skill_table table)
+            : base(table.passive_skill_template?.Length ?? 0)
+        {
+            if (table.passive_skill_template == null)
+                return;
+
+            foreach (var entry in table.passive_skill_template)
+            {
+                add(entry.skill_code, new PassiveSkillTemplate(entry));
+            }
+        }
 
     }
 

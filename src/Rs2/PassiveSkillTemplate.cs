@@ -8,6 +8,12 @@ namespace Rs2
     {
         #region Generated Template Impl...
 
+        public PassiveSkillTemplate(Schemas.passive_skill_t entry)
+            : base(entry)
+        {
+            initialize();
+        }
+
         /// <summary>
         /// 스킬 코드 : 
         /// </summary>

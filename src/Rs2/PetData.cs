@@ -42,6 +42,18 @@ namespace Rs2
 
         private PetMovementTemplate _petMovementTemplate;
 
+        /// <summary>
+        /// Five passive skill slots.
+        /// </summary>
+        private const int PassiveSkillCount = 5;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public PetData(Protocol.PetInfo petInfo)
+        {
+            this._passiveSkill = new Value[PassiveSkillCount];
+            initialize(petInfo);
+        }
+
         public ulong petId
         {
             [MethodImpl(MethodImplOptions.NoInlining)]

@@ -20,6 +20,15 @@ namespace Rs2
 
 		#endregion
 
+		#region 생성자
+
+		public PetFormation(Player owner)
+		{
+			_owner = owner;
+		}
+
+		#endregion
+
 		#region 인스턴스 프로퍼티
 
 		public PetEntity mainPetEntity

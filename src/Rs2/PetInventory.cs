@@ -10,11 +10,11 @@ namespace Rs2 {
 		/// <summary>
 		/// 펫 데이터 목록
 		/// </summary>
-		private List<PetData> _pets;
+		private List<PetData> _pets = new List<PetData>();
 		/// <summary>
 		/// 최근에 추가된 펫 아이디 목록
 		/// </summary>
-		private List<ulong> _newPetKeys;
+		private List<ulong> _newPetKeys = new List<ulong>();
 
 		/// <summary>
 		/// 새 펫 여부

@@ -9,6 +9,18 @@ namespace Rs2
     [Skip]
     public class PetSkillCombineTable : BaseDataTable<PetSkillCombineTable, PetSkillCombineTemplate, string>
     {
+        public PetSkillCombineTable(Schemas.pet_skill_combine_table table)
+            : base(table.pet_skill_combine_template?.Length ?? 0)
+        {
+            if (table.pet_skill_combine_template == null)
+                return;
+
+            foreach (var entry in table.pet_skill_combine_template)
+            {
+                _map.Add(entry.Index.ToString(), new PetSkillCombineTemplate(entry));
+            }
+        }
+
         /// <summary>
         /// 스킬 잠금 옵션 비용 얻기:
         /// </summary>

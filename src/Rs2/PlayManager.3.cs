@@ -7,6 +7,13 @@ using UnityEngine.UI;
 namespace Rs2 {
     public partial class PlayManager : MonoSingleton<PlayManager>, IEntitySpawnerEvents {
 
+        /// <summary>
+        /// After a cancelled match has been confirmed, play returns to the PvP menu in the lobby.
+        /// </summary>
+        private void onPvpCancelConfirmed(MessageBoxAction action) {
+            quit(SceneType.Lobby, SceneSubType.PvPMenu);
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool pvpRewarded(PlayResult playResult, Multi.PvpReward pvpReward) {
             // This is set before any branch, so a cancelled match also counts as rewarded.

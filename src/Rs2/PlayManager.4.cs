@@ -129,7 +129,7 @@ namespace Rs2 {
             StageType.Value type = this.currentGameMode.getType();
             // Normal and event dungeon stages always play the stage-begin dialog, while duel
             // stages run their ready sequence as a coroutine on this manager.
-            if (type == StageType.Value.Normal || type == StageType.Value.EventDungeon)
+            if (type == StageType.Value.Mission || type == StageType.Value.EventDungeon)
             {
                 DialogEventManager.playDialogEvent(DialogEventType.StageBegin, callback);
                 return;

@@ -7,12 +7,6 @@ namespace Rs2
 {
     public partial class PlayManager : MonoSingleton<PlayManager>, IEntitySpawnerEvents
     {
-        public Dictionary<EntityId, BaseEntity> entities
-        {
-            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            get { return _entities; }
-        }
-
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         void removeEntity(BaseEntity entity)
         {
@@ -78,7 +72,7 @@ namespace Rs2
 
             // Player, target and play GUI cleanup only run once play has moved past None. The HUD
             // teardown below runs in every case.
-            if (this._playState > PlayState.None)
+            if (this._playState > PlayState.Waiting)
             {
                 if (localPlayer != null)
                 {
@@ -292,7 +286,7 @@ namespace Rs2
 
             var scene = MonoSingleton<SceneManager>.instance.currentSceneTemplate;
 
-            if (type == StageType.Value.Normal)
+            if (type == StageType.Value.Mission)
             {
                 // Normal stages send localPlayer.avatar.id rather than the avatar chosen above.
                 MonoSingleton<SessionManager>.instance.clearStage(

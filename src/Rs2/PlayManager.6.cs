@@ -5,7 +5,6 @@ using Rs2.Detail;
 using Rs2.Multi;
 using Rs2.Protocol;
 using UnityEngine;
-using Avatar = Rs2.Detail.Avatar;
 
 namespace Rs2 {
     public partial class PlayManager : MonoSingleton<PlayManager>, IEntitySpawnerEvents {
@@ -232,7 +231,7 @@ namespace Rs2 {
                 MonoSingleton<ResultViewManager>.instance.reset();
 
                 // After each round, play returns to the total-war scene without the restart popup.
-                quit(SceneType.TotalWar, SceneSubType.TotalWar, showRestartPopup: false);
+                quit(SceneType.Lobby, SceneSubType.TotalWarLobby, showRestartPopup: false);
             });
         }
 
@@ -337,7 +336,7 @@ namespace Rs2 {
             // Normal stages show the intro only while a dialog event is pending for the scene.
             // Event dungeons always show it, and the tutorial forces it below.
             if (Account.instance.shouldShowDialogEvent(sceneCode)) {
-                shouldPlayCutScene = type == StageType.Value.Normal || type == StageType.Value.EventDungeon;
+                shouldPlayCutScene = type == StageType.Value.Mission || type == StageType.Value.EventDungeon;
             } else {
                 shouldPlayCutScene = type == StageType.Value.EventDungeon;
             }
@@ -358,6 +357,13 @@ namespace Rs2 {
                 clearResultAnalysis.resetFlags();
                 playStarted();
             }
+        }
+
+        /// <summary>
+        /// The bullet-time cut scene at the end of play hands over to the clear sequence.
+        /// </summary>
+        private void onBulletTimeCutSceneFinished() {
+            playClearSequence();
         }
 
         private void playClearSequence() {

@@ -59,40 +59,6 @@ namespace Rs2
 			callback();
 		}
 
-		private IEnumerator playClearSequence()
-		{
-			AudioManager.playBgm("BGMs_FinishBattle_001");
-			// Waits one frame after the finish music starts, so the camera and the player's finish
-			// motion begin on the next frame.
-			yield return null;
-			MainPlayCamera playCamera = MonoSingleton<MainPlayCamera>.instance;
-			playCamera.playFinish();
-			this.localPlayer.cachedCharacterMovement.lookAtNow(playCamera.transform.position);
-			this.localPlayer.playFinished();
-			if (MonoSingleton<TutorialManager>.hasInstance() && MonoSingleton<TutorialManager>.instance.isPlaying(TutorialCategory.firstBattle))
-			{
-				MonoSingleton<TutorialManager>.instance.playFinished();
-			}
-			// The clear time is captured here. requestStageClear reads _clearTime later, so this
-			// sequence has to run before the clear is reported.
-			this._clearTime = this.getPlayTime();
-			StageType.Value stageType = this.currentGameMode.getType();
-			if (StageType.shouldDisplayClearRank(stageType))
-			{
-				SceneTemplate template = MonoSingleton<SceneManager>.instance.currentSceneTemplate;
-				ClearRank clearRank = template.getClearRank(this._clearTime);
-				// Only ranks of A or better count as a high-rank clear.
-				this.clearResultAnalysis.clearHighRank(clearRank >= ClearRank.A);
-			}
-			this.playClearMotion();
-			// Screen dimming goes back to the user's setting unless a continuous battle is running
-			// and needs the screen to stay on.
-			if (!MonoSingleton<ContinuousBattleManager>.hasInstance() || !MonoSingleton<ContinuousBattleManager>.instance.isContinuousBattle())
-			{
-				Mobile.setScreenDimmingBySettings();
-			}
-		}
-
 		public void requestAPICharacterEntry3(bool isCurrentAccount, Avatar avatar, AccountCharacter accountCharacter, System.Action<bool> callbackFunction)
 		{
 			PlayDeviceInfo deviceInfo = new PlayDeviceInfo();

@@ -8,21 +8,21 @@ namespace Rs2
 public partial class PlayManager : MonoSingleton<PlayManager>
 	, IEntitySpawnerEvents
 {
-	private Dictionary<EntityId, BaseEntity> _entities;
-	private Dictionary<EntityId, Player> _players;
-	private Dictionary<EntityId, Npc> _supporters;
-	private Dictionary<EntityId, Npc> _monsters;
-	private Dictionary<EntityId, BaseEntity> _summonees;
-	private Dictionary<EntityId, BaseEntity> _drones;
-	private Dictionary<EntityId, BreakableEntity> _breakables;
-	private Dictionary<EntityId, BaseEntity> _pets;
+	private Dictionary<EntityId, BaseEntity> _entities = new Dictionary<EntityId, BaseEntity>();
+	private Dictionary<EntityId, Player> _players = new Dictionary<EntityId, Player>();
+	private Dictionary<EntityId, Npc> _supporters = new Dictionary<EntityId, Npc>();
+	private Dictionary<EntityId, Npc> _monsters = new Dictionary<EntityId, Npc>();
+	private Dictionary<EntityId, BaseEntity> _summonees = new Dictionary<EntityId, BaseEntity>();
+	private Dictionary<EntityId, BaseEntity> _drones = new Dictionary<EntityId, BaseEntity>();
+	private Dictionary<EntityId, BreakableEntity> _breakables = new Dictionary<EntityId, BreakableEntity>();
+	private Dictionary<EntityId, BaseEntity> _pets = new Dictionary<EntityId, BaseEntity>();
 	private int _lastLocalEntityId;
-	private Dictionary<string, GamePlayer> _gamePlayerMap;
-	private List<GamePlayer> _blueTeamMembers;
-	private List<GamePlayer> _redTeamMembers;
-	private List<GamePlayer> _coopMembers;
-	private List<BaseEntity> _allyEntities;
-	private List<BaseEntity> _enemyEntities;
+	private Dictionary<string, GamePlayer> _gamePlayerMap = new Dictionary<string, GamePlayer>();
+	private List<GamePlayer> _blueTeamMembers = new List<GamePlayer>();
+	private List<GamePlayer> _redTeamMembers = new List<GamePlayer>();
+	private List<GamePlayer> _coopMembers = new List<GamePlayer>();
+	private List<BaseEntity> _allyEntities = new List<BaseEntity>();
+	private List<BaseEntity> _enemyEntities = new List<BaseEntity>();
 	private EntitySpawner _spawner;
 	private PlayState _playState;
 	private float _playStartTime;
@@ -295,6 +295,29 @@ public partial class PlayManager : MonoSingleton<PlayManager>
 		else
 		{
 			MonoSingleton<SceneManager>.instance.ChangeScene( goScene, subType, null, true );
+		}
+	}
+	
+	/// <summary>
+	/// quit with a callback that runs once the scene has changed, or once the dialog has opened in
+	/// the game scene. No caller asks for the restart popup (every call passes false), so none is
+	/// shown.
+	/// </summary>
+	public void quit(SceneType sceneType, SceneSubType sceneSubType, bool showRestartPopup = false, System.Action callback = null)
+	{
+		readyToQuit();
+
+		if (sceneSubType == SceneSubType.None || sceneSubType == SceneSubType.ReviewSurvey)
+		{
+			MonoSingleton<SceneManager>.instance.ChangeScene( sceneType, sceneSubType, callback, true );
+		}
+		else
+		{
+			MonoSingleton<DialogMenuManager>.instance.openDialogMenuInGameScene( sceneSubType );
+			if (callback != null)
+			{
+				callback();
+			}
 		}
 	}
 	

@@ -906,7 +906,7 @@ namespace Rs2
                 avatar.updateStats(this, false, false);
             }
 
-            setAvatarStats(avatarStats: avatar.avatarStats);
+            setAvatarStats(avatar.avatarStats);
             _isMine = isLocalPlayer;
             currentLevel = avatar.currentLevel;
             if (!isDummy)

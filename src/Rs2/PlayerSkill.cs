@@ -12,7 +12,7 @@ namespace Rs2
 
 		private SkillTemplate[] _grabSkills;
 		private SkillTemplate _transformSkill;
-		private List<int> _currentSkillNumbers;
+		private List<int> _currentSkillNumbers = new List<int>();
 
 		private BaseEntity _synchedTarget;
 

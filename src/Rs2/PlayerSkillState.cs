@@ -8,8 +8,8 @@ namespace Rs2
 	public class PlayerSkillState : CharacterSkillState
 	{
 		private Player _player;
-		private List<DataCode.Value> _droneCodes1;
-		private List<DataCode.Value> _droneCodes2;
+		private List<DataCode.Value> _droneCodes1 = new List<DataCode.Value>();
+		private List<DataCode.Value> _droneCodes2 = new List<DataCode.Value>();
 
 		/// <summary>
 		/// 상태 진입

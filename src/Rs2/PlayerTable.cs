@@ -151,6 +151,12 @@ namespace Rs2 {
         #endregion
 
         //------------------------------------------------------------
+        public PlayerTemplate(Schemas.player_t entry)
+            : base(entry) {
+            initialize();
+        }
+
+        //------------------------------------------------------------
         void initialize() {
             // Runs before baseStats is built, because BaseStats is constructed from this template
             // and may read the values set here.
@@ -251,5 +257,14 @@ namespace Rs2 {
     //------------------------------------------------------------
     [Beebyte.Obfuscator.Skip]
     public class PlayerTable : DataTableByDataCode<PlayerTable, PlayerTemplate> {
+        public PlayerTable(Schemas.player_table table)
+            : base(table.player_template?.Length ?? 0) {
+            if (table.player_template == null)
+                return;
+
+            foreach (var entry in table.player_template) {
+                add(entry.player_code, new PlayerTemplate(entry));
+            }
+        }
     }
 }

@@ -239,7 +239,7 @@ namespace Rs2
 			// returns early and relies on getPrefixInventoryData above having redrawn the list.
 			gevFilterTotal();
 
-			if (tooltip.tooltipSource == TooltipSource.EquipmentSlot ||
+			if (tooltip.tooltipSource == TooltipSource.CostumeSlot ||
 				tooltip.tooltipSource == TooltipSource.CharacterSlot)
 			{
 				guiLinker.helpTooltipButton.SetActive(true);
@@ -322,7 +322,7 @@ namespace Rs2
 			PrefixData[] scrolls;
 
 			// Destroy GridSlots
-			UIDraggablePanelControl control = guiLinker.controllerTotalPrefixList;
+			GridController control = guiLinker.controllerTotalPrefixList;
 			control.removeAllItem();
 
 			if (_scrollList == null)

@@ -21,6 +21,13 @@ namespace Rs2 {
 		public bool isNew;
 		public bool isEquipped;
 		public byte blessedType;
+
+		public PrefixData( DataCode.Value prefixCode, ulong itemId, byte blessedType )
+		{
+			this.prefixCode = prefixCode;
+			this.itemId = itemId;
+			this.blessedType = blessedType;
+		}
 		
 		/// <summary>
 		/// Grade is derived from the prefix code each time it is read, so it is never stored.
@@ -128,7 +135,7 @@ namespace Rs2 {
 			if(string.IsNullOrEmpty(itemData.entry.buff_code))
 				return result;
 			var  buffData = BaseDataTable< BuffTable, BuffTemplate, DataCode.Value >.instance.getTemplateByLabel( itemData.entry.buff_code );
-			result += L10n.parseDescText( buffData.entry.code, 0, Colors.normalColor);
+			result += L10n.parseDescText( (DataCode.Value)buffData.entry.code, 0, Colors.normalColor);
 			return result;
 		}
 		
@@ -142,7 +149,7 @@ namespace Rs2 {
 			if(string.IsNullOrEmpty(itemData.entry.buff_code_ex))
 				return result;
 			var  buffData = BaseDataTable< BuffTable, BuffTemplate, DataCode.Value >.instance.getTemplateByLabel( itemData.entry.buff_code_ex );
-			result += L10n.parseDescText( buffData.entry.code, 0, Colors.normalColor);
+			result += L10n.parseDescText( (DataCode.Value)buffData.entry.code, 0, Colors.normalColor);
 			return result;
 		}
 		

@@ -6,7 +6,7 @@ using System.Linq;
 namespace Rs2 {
 	public class PrefixInventory 
 	{
-		List< PrefixData > _scrollList;
+		List< PrefixData > _scrollList = new List< PrefixData >();
 		List< ulong > _newItemKeys = new List<ulong>();
 		public bool isDirty { get; private set; }
 		

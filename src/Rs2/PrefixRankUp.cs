@@ -20,11 +20,11 @@ namespace Rs2
         [SerializeField] string       disableButtonSpirte;       // 비활성화 된 상태의 접두사 팝업 열기 버튼 스프라이트 이름
 
         PrefixData.Grade         _filterGrade               = PrefixData.Grade.Invalid;
-        List<ScrollSlot>        _scrollList;                    // 접두사 어빌리티 목록
+        List<ScrollSlot>        _scrollList = new List<ScrollSlot>();                    // 접두사 어빌리티 목록
         DialogEquipment         _dialogEquipment;               // 관리 UI (캐릭터 창, 교체, etc...)
         PrefixRankUpField       _prefixRankUpField;             // 접두사 랭크업 UI
         PrefixListSelectMode    _selectMode;                    // 어떠한 형식으로 접두사 리스트를 보여줄 지 설정 판매, 랭크업
-        List<int>               _selectedPrefixes;              // 현재 선택된 접두사 슬롯 인덱스
+        List<int>               _selectedPrefixes = new List<int>();              // 현재 선택된 접두사 슬롯 인덱스
         int                     tutorialCompositeIndex;         // 튜토리얼 진행 중 추가할 접두사 인덱스
         Coroutine               _updatePrefixListCoroutine;     // 실행중인 스크롤 리스트 코루틴
 
@@ -534,7 +534,7 @@ namespace Rs2
 
             MonoSingleton<CommonPayBox>.instance.purchaseTextOnly( PaymentMethod.Cash, expandCost, L10n.getText("txt_ui_purchase_prefix_extention"), L10n.getText("txt_ui_prefix case_extension"), (PaymentMessageBoxAction clickedType) =>
             {
-                if ( PaymentMessageBoxAction.Yes == clickedType )
+                if ( PaymentMessageBoxAction.PurchaseOk == clickedType )
                 {
                     MonoSingleton<ContentManager>.instance.expandPrefixInvnetory( this, expandCost );
                 }

@@ -37,7 +37,7 @@ namespace Rs2
 		private PrefixData _resultData;
 		private PrefixData.Grade _currentGrade;
 		[System.NonSerialized]
-		private List<ulong> _resourceIds;
+		private List<ulong> _resourceIds = new List<ulong>();
 
 		private bool menuBlocked;
 		#region tutorial
@@ -232,7 +232,7 @@ namespace Rs2
 			uint payment = PropertyTable.getUint32("cost.prefix_reroll_" + _resultData.grade.ToString());
 			MonoSingleton<CommonPayBox>.instance.purchaseTextOnly(PaymentMethod.Cash, payment, L10n.getText("txt_ui_purchase_reroll"), L10n.getText("txt_prefix_reroll_msg"), delegate(PaymentMessageBoxAction clickedType)
 			{
-				if (clickedType == PaymentMessageBoxAction.Yes)
+				if (clickedType == PaymentMessageBoxAction.PurchaseOk)
 				{
 					MonoSingleton<ContentManager>.instance.reqRerollPrefix(this, _resultData.itemId);
 				}

@@ -7,6 +7,10 @@ namespace Rs2 {
     /// split into normal and ex sets.
     /// </summary>
     public class PrefixTemplate : BaseDataTemplate<Schemas.prefix_t> {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public PrefixTemplate(Schemas.prefix_t entry) : base(entry) {
+        }
+
         //------------------------------------------------------------
         #region Property
         public DataCode.Value prefixCode {
@@ -50,12 +54,12 @@ namespace Rs2 {
         #endregion
         #region Buff Data
         /// <summary>
-        /// These stay null until something assigns them; the getters return null until then.
+        /// Created empty with the template; initialize fills them.
         /// </summary>
-        List<string> _effectScripts = null;
-        List<string> _exEffectScripts = null;
-        List<BuffTemplate> _buffs = null;
-        List<BuffTemplate> _exBuffs = null;
+        List<string> _effectScripts = new List<string>();
+        List<string> _exEffectScripts = new List<string>();
+        List<BuffTemplate> _buffs = new List<BuffTemplate>();
+        List<BuffTemplate> _exBuffs = new List<BuffTemplate>();
 
         public List<string> effectScripts {
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -113,5 +117,16 @@ namespace Rs2 {
     //------------------------------------------------------------
     [Beebyte.Obfuscator.Skip]
     public class PrefixTable : DataTableByDataCode<PrefixTable, PrefixTemplate> {
+        public PrefixTable(Schemas.prefix_table table)
+            : base(table.prefix_template?.Length ?? 0) {
+            if (table.prefix_template == null)
+                return;
+
+            foreach (var entry in table.prefix_template) {
+                var template = new PrefixTemplate(entry);
+                add(entry.prefix_code, template);
+                template.initialize();
+            }
+        }
     }
 }

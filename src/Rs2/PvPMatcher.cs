@@ -77,7 +77,7 @@ namespace Rs2
 		/// PvPMatcher를 표시합니다.
 		/// </summary>
 		/// <param name="uiRoot">표시에 사용할 UIRoot</param>
-		public static PvPMatcher show( Rs2.UIRoot uiRoot )
+		public static PvPMatcher show( UIRoot uiRoot )
 		{
 			var pvpMatcher = loadPrefab( uiRoot );
 			pvpMatcher.start();
@@ -91,7 +91,7 @@ namespace Rs2
 		private static PvPMatcher loadPrefab( object uiRoot )
 		{
 			GameObject prefab = MonoSingleton<ResourceManager>.instance.loadGuiPrefab( "progress_box" );
-			var newInstance = Rs2.NGUITools.AddChild( ((UnityEngine.Component)uiRoot).gameObject, prefab );
+			var newInstance = NGUITools.AddChild( ((UnityEngine.Component)uiRoot).gameObject, prefab );
 			// The instance must be active so that AddComponent runs Awake at once and _progressBox
 			// is set before start uses it.
 			newInstance.SetActive(true);

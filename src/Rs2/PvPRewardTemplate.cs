@@ -25,8 +25,8 @@ namespace Rs2
 
         // Inspectors
 
-        public int grade { get { return entry.league; } }
-        public int index { get { return entry.index; } }
+        public int grade { get { return (int)entry.league; } }
+        public int index { get { return (int)entry.index; } }
         public RewardType type { get { return (RewardType)entry.type; } }
         /// <summary>
         /// start_rank and end_rank bound the rank band this row rewards; whether end_rank is

@@ -5,12 +5,12 @@ namespace Rs2
 {
     public class QuestManager
     {
-        List<QuestInfo> _questList;
+        List<QuestInfo> _questList = new List<QuestInfo>();
         public List<QuestInfo> questList { get { return _questList; } }
 
-        private List<QuestInfo> newTownQuests;
-        private List<QuestInfo> newChallengeQuests;
-        private List<QuestInfo> newEventQuests;
+        private List<QuestInfo> newTownQuests = new List<QuestInfo>();
+        private List<QuestInfo> newChallengeQuests = new List<QuestInfo>();
+        private List<QuestInfo> newEventQuests = new List<QuestInfo>();
 
         private EventQuestList _eventQuestList;
         public EventQuestList eventQuest { get { return _eventQuestList; } }
@@ -879,8 +879,8 @@ namespace Rs2
                 {
                     qInfo.currentCount = (uint)account.clearedTowersManager.getMaxClearedFloor();
                 }
-                else if ( (QuestTargetType)qInfo.targetType == QuestTargetType.AcquireGold
-                    || (QuestTargetType)qInfo.targetType == QuestTargetType.JobChangeGold )
+                else if ( (QuestTargetType)qInfo.targetType == QuestTargetType.OwnGoldAmount
+                    || (QuestTargetType)qInfo.targetType == QuestTargetType.JobChange_OwnGoldAmount )
                 {
                     // Gold quests measure the gold held at acceptance, in the same way as
                     // getJobQuestInfo.
@@ -1052,7 +1052,7 @@ namespace Rs2
         /// add가 true이면 활성화 가능한 전직 퀘스트 하나를 추가하고,
         /// false이면 전직 퀘스트를 삭제합니다.
         /// </summary>
-        public void checkLocalAddableQuest( bool add )
+        public void checkLocalAddableQuest( bool add = true )
         {
             if ( !add )
             {

@@ -5,6 +5,17 @@ namespace Rs2
     [Beebyte.Obfuscator.Skip]
     public class QuestTable : DataTableByDataCode<QuestTable, QuestTemplate>
     {
+        public QuestTable(Schemas.quest_table table)
+            : base(table.quest_template?.Length ?? 0)
+        {
+            if (table.quest_template == null)
+                return;
+
+            foreach (var entry in table.quest_template)
+            {
+                add(entry.quest_code, new QuestTemplate(entry));
+            }
+        }
 
 
         /// <summary>

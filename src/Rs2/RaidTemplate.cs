@@ -28,5 +28,17 @@ namespace Rs2
         private string coin_max { get { return entry.coin_max; } }
 
         public List<DataCode.Value> sceneCodeList { get; private set; }
+
+        /// <summary>
+        /// scene_code lists the raid's scenes as "code/code/...".
+        /// </summary>
+        public RaidTemplate(Schemas.raid_t entry)
+            : base(entry)
+        {
+            var sceneCodes = entry.scene_code.Split('/');
+            sceneCodeList = new List<DataCode.Value>(sceneCodes.Length);
+            for (int i = 0; i < sceneCodes.Length; ++i)
+                sceneCodeList.Add((DataCode.Value)System.Convert.ToInt32(sceneCodes[i]));
+        }
     }
 }

@@ -8,6 +8,12 @@ namespace Rs2
 	/// </summary>
 	public class RelationshipInfo : RelationshipTemplate
 	{
+		public RelationshipInfo(Schemas.relationship_t entry, bool activated) : base(entry)
+		{
+			_isActivated = activated;
+			hasNpc = new bool[5];
+		}
+
 		[DebuggerBrowsable (DebuggerBrowsableState.Never)]
 		private bool _isActivatable;
 

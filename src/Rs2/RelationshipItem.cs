@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using Value = Rs2.DataCode.Value;
 
 namespace Rs2
 {
@@ -247,7 +248,7 @@ namespace Rs2
 
 					CommonMessageBox.instance.showOk(infoMessage, delegate(MessageBoxAction actionType)
 					{
-						if(actionType == MessageBoxAction.Apply)
+						if(actionType == MessageBoxAction.Ok)
 						{
 							AlertMessage.showCompleteRelationshipMessage(this._relationshipCode);
 						}

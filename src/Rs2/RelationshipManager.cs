@@ -8,7 +8,7 @@ namespace Rs2 {
 	/// </summary>
 	public class RelationshipManager {
 
-		public Dictionary<DataCode.Value, RelationshipInfo> relationships;
+		public Dictionary<DataCode.Value, RelationshipInfo> relationships = new Dictionary<DataCode.Value, RelationshipInfo>();
 
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

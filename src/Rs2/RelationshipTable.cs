@@ -8,6 +8,18 @@ namespace Rs2
     /// </summary>
     public class RelationshipTable : DataTableByDataCode<RelationshipTable, RelationshipTemplate>
     {
+        public RelationshipTable(Schemas.relationship_table table)
+            : base(table.relationship_template?.Length ?? 0)
+        {
+            if (table.relationship_template == null)
+                return;
+
+            foreach (var entry in table.relationship_template)
+            {
+                add(entry.relationship_code, new RelationshipTemplate(entry));
+            }
+        }
+
         /// <summary>
         /// Adds one RelationshipInfo per table row, marked active when its code is in
         /// activatedList. outList must not already hold any of these codes, since Dictionary.Add

@@ -16,6 +16,21 @@ namespace Rs2
 
         public string key;
 
+        // Result values of callers that compare a result with a value or switch on it; a result
+        // reads as the HTTP status of a reply without an error, or as its error code negated.
+        public const int None = 0;
+        public const int OK = (int)HttpStatus.Code.Ok;
+        public const int Success = OK;
+        public const int SUCCESS = OK;
+        public const int none_error = OK;
+        public const int SUCCESS_AND_PUBLIC_INFOS = (int)HttpStatus.Code.Created;
+        public const int not_found = 404;
+
+        public static implicit operator int(RequestResultCode code)
+        {
+            return code.errorCode == 0 ? code.statusCode : -code.errorCode;
+        }
+
         public RequestResultCode(int statusCode, int errorCode, HTTPRequestStates state, string key)
         {
             this.statusCode = statusCode;
@@ -29,6 +44,11 @@ namespace Rs2
             // Success needs both a passing HTTP status and a zero server error code; a 200
             // response carrying a nonzero errorCode still counts as failure.
             return HttpStatus.isSucceeded(statusCode) && errorCode == 0;
+        }
+
+        public bool isSuccess()
+        {
+            return isSucceeded();
         }
 
         public bool shouldLogout()

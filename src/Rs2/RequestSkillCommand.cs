@@ -8,6 +8,17 @@ namespace Rs2 {
 		private List<BuffTemplate> _casteeBuffs;
 		private string[] _casteeHitEffects;
 
+		public SkillStepTemplate(skill_step_t entry)
+			: base(entry)
+		{
+			this._casterEffectScripts = new List<string>();
+			this._casteeEffectScripts = new List<string>();
+			this._casterBuffs = new List<BuffTemplate>();
+			this._casteeBuffs = new List<BuffTemplate>();
+
+			this.initialize();
+		}
+
 		public DataCode.Value skillStepCode {
 			get { return (DataCode.Value)this.entry.skill_step_code; }
 		}
@@ -232,6 +243,15 @@ namespace Rs2 {
 
 	[Beebyte.Obfuscator.Skip]
 	public class SkillStepTable : DataTableByDataCode<SkillStepTable, SkillStepTemplate> {
+		public SkillStepTable(Schemas.skill_step_table table)
+			: base(table.skill_step_template?.Length ?? 0) {
+			if (table.skill_step_template == null)
+				return;
+
+			foreach (var entry in table.skill_step_template) {
+				add(entry.skill_step_code, new SkillStepTemplate(entry));
+			}
+		}
 	}
 
 	public class LimitedSkill {
@@ -240,6 +260,13 @@ namespace Rs2 {
 		public bool isAvailable;
 		public int skillIndex;
 		public SkillType.Value skillType;
+
+		public LimitedSkill(SkillLimitType limitType, float limitValue, SkillType.Value skillType)
+		{
+			this.limitType = limitType;
+			this.limitValue = limitValue;
+			this.skillType = skillType;
+		}
 	}
 
 	public class ScrollSkillEffect : sne.IStreamable {

@@ -14,6 +14,16 @@ namespace Rs2 {
 		private HashSet<string> _actBuffs;
 		private List<int> _actBuffGroupCodes;
 
+		// The effect codes may name other buffs by label, so the table calls initialize once every
+		// buff is in it.
+		public BuffTemplate(buff_t entry)
+			: base(entry) {
+			_effectScriptCodes = new List<string>();
+			_effectScriptElementTypes = new List<ElementType>();
+			_buffs = new List<BuffTemplate>();
+			buffGroupCode = BuffCode.getBuffGroup(buffCode);
+		}
+
 		//=======[ getters & setters ]=====================================================
 
 		public DataCode.Value buffCode { get { return (DataCode.Value)entry.code; } }
@@ -115,7 +125,7 @@ namespace Rs2 {
 		// 버프 발동 대상이 특정 직업을 가질 수 있는지 여부
 		public bool canActTo(RoleType.Value roleType) {
 			// Anyone matches every role, including roles with no branch below.
-			if(buffActTargetType == BuffActTargetType.Value.Anyone) {
+			if(buffActTargetType == BuffActTargetType.Value.All) {
 				return true;
 			}
 
@@ -138,7 +148,7 @@ namespace Rs2 {
 
 		//--------------------------------------------- canActTo --------
 		public bool canActTo(JobType.Value jobType) {
-			if(buffActTargetType == BuffActTargetType.Value.Anyone) {
+			if(buffActTargetType == BuffActTargetType.Value.All) {
 				return true;
 			}
 
@@ -190,6 +200,25 @@ namespace Rs2 {
 	[Beebyte.Obfuscator.Skip]
 	public class BuffTable : DataTableByDataCode<BuffTable, BuffTemplate> {
 		private Dictionary<string, BuffTemplate> _mapByLabel;
+
+		public BuffTable(Schemas.buff_table table)
+			: base(table.buff_template?.Length ?? 0) {
+			_mapByLabel = new Dictionary<string, BuffTemplate>();
+
+			if (table.buff_template == null)
+				return;
+
+			foreach (var entry in table.buff_template) {
+				var template = new BuffTemplate(entry);
+				add(entry.code, template);
+				_mapByLabel.Add(template.label, template);
+			}
+
+			// Buffs name other buffs by label, so they are initialized once all of them are in.
+			foreach(var template in _map.Values) {
+				template.initialize();
+			}
+		}
 
 		//=======[ public functions ]=====================================================
 

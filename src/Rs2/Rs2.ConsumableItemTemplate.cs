@@ -10,6 +10,14 @@ namespace Rs2 {
 		private List<BuffTemplate> _buffs;
 		public int groupIndex;   // 포션 그룹 인덱스
 
+		public ConsumableItemTemplate(consumable_item_t entry)
+			: base(entry) {
+			_effectScripts = new List<string>();
+			_buffs = new List<BuffTemplate>();
+
+			initialize();
+		}
+
 		//=======[ getters & setters ]=====================================================
 
 		public DataCode.Value consumableItemCode { get { return (DataCode.Value)entry.consumable_item_code; } }
@@ -74,7 +82,15 @@ namespace Rs2 {
 	//----------------------------------------------------
 	[Beebyte.Obfuscator.Skip]
 	public class ConsumableItemTable : DataTableByDataCode<ConsumableItemTable, ConsumableItemTemplate> {
+		public ConsumableItemTable(Schemas.consumable_item_table table)
+			: base(table.consumable_item_template?.Length ?? 0) {
+			if (table.consumable_item_template == null)
+				return;
 
+			foreach (var entry in table.consumable_item_template) {
+				add(entry.consumable_item_code, new ConsumableItemTemplate(entry));
+			}
+		}
 	}
 	//. class ConsumableItemTable
 }

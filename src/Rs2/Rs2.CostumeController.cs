@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Rs2;
 using Schemas;
 using UnityEngine;
+using GameDB = Rs2;
 
 namespace Rs2
 {

@@ -11,6 +11,14 @@ namespace Rs2 {
 		private List<string> _optionEffectScripts;
 		private List<BuffTemplate> _optionBuffs;
 
+		public CostumeTemplate(costume_t entry)
+			: base(entry) {
+			_optionEffectScripts = new List<string>();
+			_optionBuffs = new List<BuffTemplate>();
+
+			initialize();
+		}
+
 		//=======[ getters & setters ]=====================================================
 
 		public DataCode.Value costumeCode { get { return (DataCode.Value)entry.costume_code; } }
@@ -108,7 +116,15 @@ namespace Rs2 {
 	//----------------------------------------------------
 	[Beebyte.Obfuscator.Skip]
 	public class CostumeTable : DataTableByDataCode<CostumeTable, CostumeTemplate> {
+		public CostumeTable(Schemas.costume_table table)
+			: base(table.costume_template?.Length ?? 0) {
+			if (table.costume_template == null)
+				return;
 
+			foreach (var entry in table.costume_template) {
+				add(entry.costume_code, new CostumeTemplate(entry));
+			}
+		}
 	}
 	//. class CostumeTable
 }

@@ -6,7 +6,7 @@ namespace Rs2
 {
 	public class DamageByInterval
 	{
-		private Dictionary<BaseEntity, float> _damageTimeMap;
+		private Dictionary<BaseEntity, float> _damageTimeMap = new Dictionary<BaseEntity, float>();
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void reset()

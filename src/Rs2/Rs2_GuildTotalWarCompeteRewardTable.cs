@@ -53,6 +53,18 @@ namespace Rs2
 	[Beebyte.Obfuscator.Skip]
 	public class GuildTotalWarCompeteRewardTable : DataTableByDataCode<GuildTotalWarCompeteRewardTable, GuildTotalWarCompeteRewardTemplate>
 	{
+		public GuildTotalWarCompeteRewardTable(Schemas.guild_totalwar_compete_reward_table table)
+			: base(table.guild_totalwar_compete_reward_template?.Length ?? 0)
+		{
+			if (table.guild_totalwar_compete_reward_template == null)
+				return;
+
+			foreach (var entry in table.guild_totalwar_compete_reward_template)
+			{
+				add(entry.reward_code, new GuildTotalWarCompeteRewardTemplate(entry));
+			}
+		}
+
 		/// <summary>
 		/// Returns the first template, in map order, whose rankMin..rankMax range holds the rank.
 		/// Where ranges overlap, the earlier entry wins. Returns null if no range matches.

@@ -65,6 +65,18 @@ namespace Rs2
     [Beebyte.Obfuscator.Skip]
     public class GuildTotalWarCoopRewardTable : DataTableByDataCode<GuildTotalWarCoopRewardTable, GuildTotalWarCoopRewardTemplate>
     {
+        public GuildTotalWarCoopRewardTable(Schemas.guild_totalwar_coop_reward_table table)
+            : base(table.guild_totalwar_coop_reward_template?.Length ?? 0)
+        {
+            if (table.guild_totalwar_coop_reward_template == null)
+                return;
+
+            foreach (var entry in table.guild_totalwar_coop_reward_template)
+            {
+                add(entry.reward_code, new GuildTotalWarCoopRewardTemplate(entry));
+            }
+        }
+
 		/// <summary>
 		/// Returns the index of the last step whose damage threshold is reached, or -1 below the
 		/// first step and Count - 1 past every step. This relies on map order running by ascending

@@ -31,5 +31,16 @@ namespace Rs2
 	[Beebyte.Obfuscator.Skip]
 	public class GuildTotalWarTable : DataTableByDataCode<GuildTotalWarTable, GuildTotalWarTemplate>
 	{
+		public GuildTotalWarTable(Schemas.guild_totalwar_table table)
+			: base(table.guild_totalwar_template?.Length ?? 0)
+		{
+			if (table.guild_totalwar_template == null)
+				return;
+
+			foreach (var entry in table.guild_totalwar_template)
+			{
+				add(entry.guild_totalwar_code, new GuildTotalWarTemplate(entry));
+			}
+		}
 	}
 }

@@ -20,6 +20,18 @@ namespace Rs2 {
 	[Beebyte.Obfuscator.Skip]
     public class HiddenStageTable : DataTableByDataCode<HiddenStageTable, HiddenStageTemplate>
     {
+        public HiddenStageTable(Schemas.hidden_stage_table table)
+            : base(table.hidden_stage_template?.Length ?? 0)
+        {
+            if (table.hidden_stage_template == null)
+                return;
+
+            foreach (var entry in table.hidden_stage_template)
+            {
+                add(entry.hidden_stage_code, new HiddenStageTemplate(entry));
+            }
+        }
+
 		public HiddenStageTemplate getTemplateBySceneCode(DataCode.Value sceneCode)
 		{
 			foreach (var iter in templates)

@@ -23,5 +23,16 @@ namespace Rs2
 	[Beebyte.Obfuscator.Skip]
 	public class IapTable : DataTableByString<IapTable, IapTemplate>
 	{
+		public IapTable(Schemas.iap_table table)
+			: base(table.iap_template?.Length ?? 0)
+		{
+			if (table.iap_template == null)
+				return;
+
+			foreach (var entry in table.iap_template)
+			{
+				add(entry.product_id, new IapTemplate(entry));
+			}
+		}
 	}
 }

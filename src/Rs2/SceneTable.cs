@@ -16,6 +16,22 @@ namespace Rs2
         DataCode.Value _lastMissionScenecode = DataCode.Value.Invalid;
         Dictionary<StageNation, short> _regionCounts;
 
+        public SceneTable(Schemas.scene_table table)
+            : base(table.scene_template?.Length ?? 0)
+        {
+            _regionCounts = new Dictionary<StageNation, short>(new RegionComparer());
+
+            if (table.scene_template == null)
+                return;
+
+            foreach (var entry in table.scene_template)
+            {
+                var template = new SceneTemplate(entry);
+                add(entry.scene_code, template);
+                setLastMissionScene(template.sceneCode);
+            }
+        }
+
         public DataCode.Value lastMissionScenecode
         {
             get { return _lastMissionScenecode; }

@@ -15,6 +15,20 @@ namespace Rs2
         byte _minGainableEquip;
         byte _maxGainableEquip;
 
+        /// <summary>
+        /// gainable_equipment is "minGrade/maxGrade"; a single grade is both.
+        /// </summary>
+        public SceneTemplate(scene_t entry)
+            : base(entry)
+        {
+            if (!string.IsNullOrEmpty(entry.gainable_equipment))
+            {
+                var grades = entry.gainable_equipment.Split('/');
+                _minGainableEquip = Convert.ToByte(grades[0]);
+                _maxGainableEquip = Convert.ToByte(grades[grades.Length - 1]);
+            }
+        }
+
         public DataCode.Value sceneCode
         {
             get { return (DataCode.Value)entry.scene_code; }
@@ -123,8 +137,7 @@ namespace Rs2
         }
 
         /// <summary>
-        /// Backed by a private field, not by the row, so it reads as grade 0 unless something
-        /// assigns _minGainableEquip.
+        /// Backed by a private field that the constructor fills from the row's gainable_equipment.
         /// </summary>
         public ItemGrade.Value minGainableEquip
         {

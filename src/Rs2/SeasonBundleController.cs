@@ -27,7 +27,7 @@ namespace Rs2
         #region Private Variables
 
         //! 보급품 리스트
-        private List<SeasonBundleInfo> _seasonBundleList;
+        private List<SeasonBundleInfo> _seasonBundleList = new List<SeasonBundleInfo>();
         private DateTime _updateTime;
         private bool _loadDailyInfo = false;
         #endregion

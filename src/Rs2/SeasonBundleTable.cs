@@ -11,5 +11,16 @@ namespace Rs2
     [Skip]
     public class SeasonbundleTable : DataTableByDataCode<SeasonbundleTable, SeasonBundleTemplate>
     {
+        public SeasonbundleTable(Schemas.season_bundle_table table)
+            : base(table.season_bundle_template?.Length ?? 0)
+        {
+            if (table.season_bundle_template == null)
+                return;
+
+            foreach (var entry in table.season_bundle_template)
+            {
+                add(entry.season_bundle_code, new SeasonBundleTemplate(entry));
+            }
+        }
     }
 }

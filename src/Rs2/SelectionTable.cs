@@ -14,6 +14,22 @@ namespace Rs2
         private Dictionary<int, List<SelectionTemplate>> _groups;
         #endregion
 
+        public SelectionTable(Schemas.selection_table table)
+            : base(table.selection_template?.Length ?? 0)
+        {
+            this._groups = new Dictionary<int, List<SelectionTemplate>>();
+
+            if (table.selection_template == null)
+                return;
+
+            foreach (var entry in table.selection_template)
+            {
+                var template = new SelectionTemplate(entry);
+                add(entry.selection_code, template);
+                this.addToGroup(template);
+            }
+        }
+
         #region 그룹군 세팅
         /// <summary>
         /// An unknown group gives null, not an empty list, so callers must check. The returned list

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Rs2.Protocol;
+using Value = Rs2.DataCode.Value;
 using UnityEngine;
 using UnityEngine.Purchasing;
 
@@ -20,7 +21,7 @@ namespace Rs2
 		/// it first, so fields from an earlier call never leak into the next request; the buffer is
 		/// passed to the request helpers by reference, not copied here.
 		/// </summary>
-		private List<KeyValue> _formFields;
+		private List<KeyValue> _formFields = new List<KeyValue>();
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void detachPrefixCostume(

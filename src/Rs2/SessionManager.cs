@@ -556,5 +556,518 @@ namespace Rs2 {
         }
 
         #endregion
+
+        #region 서비스 정보
+
+        // 서버 목록과 서비스 상태
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void request433UDW(System.Action<RequestResultCode, UDWOutput, Action> callback)
+        {
+            RequestGet<UDWOutput>(Pelvedex.getUdwUrl(), callback, false);
+        }
+
+        // 공지사항
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void get433Notice(System.Action<RequestResultCode, NoticeOutput, Action> callback)
+        {
+            RequestGet<NoticeOutput>(Pelvedex.getNoticeUrl(), callback, false);
+        }
+
+        // 종료 안내
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void get433Quit(System.Action<RequestResultCode, QuitOutput, Action> callback)
+        {
+            RequestGet<QuitOutput>(Pelvedex.getQuitUrl(), callback, false);
+        }
+
+        // 서버 시간
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void getServerTime(System.Action<RequestResultCode, ServerTime, Action> callback)
+        {
+            // Like events and daily_dungeon_day, the time sits under the server root with no
+            // account segment. It is synced in the background, so the UI is not locked.
+            string url = string.Format("{0}/time", Url.getGameServerUrl());
+            RequestGet<ServerTime>(url, callback, false);
+        }
+
+        // 기간 한정 컨텐츠
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void getLimitedContents(System.Action<RequestResultCode, LimitedContentsList, Action> callback)
+        {
+            string url = string.Format("{0}/limited_contents", Url.getGameServerUrl());
+            RequestGet<LimitedContentsList>(url, callback, false);
+        }
+
+        // 채팅 공지
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void getChatNotice(System.Action<RequestResultCode, chatNoticeList, Action> callback)
+        {
+            string url = string.Format("{0}/chat_notices", Url.getGameServerUrl());
+            RequestGet<chatNoticeList>(url, callback, false);
+        }
+
+        // 출석 이벤트
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void getAttendanceEvent(System.Action<RequestResultCode, AttendanceEvent, Action> callback)
+        {
+            string url = string.Format("{0}/attendance_event", Url.getGameServerUrl());
+            RequestGet<AttendanceEvent>(url, callback, true);
+        }
+        #endregion
+
+        #region 계정
+
+        // 플랫폼 로그인
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void login_by_platform(string type, string token, Rs2AppInfo.PlatformCode platform, List<KeyValue> keyValues, System.Action<RequestResultCode, RS2M_LoginResult, Action> callback)
+        {
+            // The platform's own fields, if any, follow the three common ones. The session the
+            // server opens comes back as a cookie.
+            _formFields.Clear();
+            _formFields.Add(new KeyValue("type", type));
+            _formFields.Add(new KeyValue("token", token));
+            _formFields.Add(new KeyValue("platform", ((int)platform).ToString()));
+            if (keyValues != null)
+                _formFields.AddRange(keyValues);
+
+            string url = string.Format("{0}/game/login", Url.getGameServerUrl());
+            RequestPost<RS2M_LoginResult>(url, _formFields, callback, true);
+        }
+
+        // 플랫폼 연결
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void platform_link(ulong accountId, string type, string token, Rs2AppInfo.PlatformCode platform, List<KeyValue> keyValues, System.Action<RequestResultCode, RS2M_PlatformLinkResult, Action> callback)
+        {
+            _formFields.Clear();
+            _formFields.Add(new KeyValue("type", type));
+            _formFields.Add(new KeyValue("token", token));
+            _formFields.Add(new KeyValue("platform", ((int)platform).ToString()));
+            if (keyValues != null)
+                _formFields.AddRange(keyValues);
+
+            string url = string.Format("{0}/game/accounts/{1}/platforms", Url.getGameServerUrl(), accountId);
+            RequestPut<RS2M_PlatformLinkResult>(url, _formFields, callback, true);
+        }
+
+        // 로그아웃
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void logout(System.Action<RequestResultCode, Action> callback)
+        {
+            // The session is dropped at once, so isLoggedIn is false even before the reply.
+            _sessionId = null;
+
+            string url = string.Format("{0}/game/logout", Url.getGameServerUrl());
+            RequestPut(url, null, callback, false);
+        }
+
+        // 탈퇴한 계정 복원
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void restoreAccount(ulong accountId, System.Action<RequestResultCode, PublicResult, Action> callback)
+        {
+            string url = string.Format("{0}/game/accounts/{1}/restore", Url.getGameServerUrl(), accountId);
+            RequestPut<PublicResult>(url, null, callback, true);
+        }
+
+        // 탈퇴
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void withdrawAccount(ulong accountId, System.Action<RequestResultCode, PublicResult, Action> callback)
+        {
+            string url = string.Format("{0}/game/accounts/{1}", Url.getGameServerUrl(), accountId);
+            RequestDelete<PublicResult>(url, null, callback, true);
+        }
+
+        // 계정 정보
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void getAccountInfo(ulong accountId, string token, string token_secret, System.Action<RequestResultCode, AccountInfo, Action> callback)
+        {
+            _formFields.Clear();
+            _formFields.Add(new KeyValue("token", token));
+            _formFields.Add(new KeyValue("token_secret", token_secret));
+
+            string url = string.Format("{0}/game/accounts/{1}", Url.getGameServerUrl(), accountId);
+            RequestGet<AccountInfo>(url, _formFields, callback, true);
+        }
+
+        // 닉네임 변경
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void changeNickname(ulong accountId, string nickname, System.Action<RequestResultCode, NicknameInfo, Action> callback)
+        {
+            _formFields.Clear();
+            _formFields.Add(new KeyValue("nickname", nickname));
+
+            string url = string.Format("{0}/game/accounts/{1}/nickname", Url.getGameServerUrl(), accountId);
+            RequestPut<NicknameInfo>(url, _formFields, callback, true);
+        }
+
+        // 캐릭터 슬롯 구매
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void buySlot(ulong accountId, bool payCash, short slot, System.Action<RequestResultCode, PublicResult, Action> callback)
+        {
+            _formFields.Clear();
+            // Cash is sent as payment_type=1, the other currency as 0, as in initJob.
+            _formFields.Add(new KeyValue("payment_type", payCash ? "1" : "0"));
+            _formFields.Add(new KeyValue("slot", slot.ToString()));
+
+            string url = string.Format("{0}/game/accounts/{1}/slots", Url.getGameServerUrl(), accountId);
+            RequestPut<PublicResult>(url, _formFields, callback, true);
+        }
+
+        // 설정 불러오기
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void loadSetting(ulong accountId, System.Action<RequestResultCode, SettingResult, Action> callback)
+        {
+            string url = string.Format("{0}/game/accounts/{1}/settings", Url.getGameServerUrl(), accountId);
+            RequestGet<SettingResult>(url, callback, true);
+        }
+
+        // 설정 저장
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void saveSetting(ulong accountId, string values, System.Action<RequestResultCode, PublicResult, Action> callback, bool shouldLockUI)
+        {
+            // The settings travel as one JSON text, which loadSetting hands back as it is.
+            _formFields.Clear();
+            _formFields.Add(new KeyValue("values", values));
+
+            string url = string.Format("{0}/game/accounts/{1}/settings", Url.getGameServerUrl(), accountId);
+            RequestPut<PublicResult>(url, _formFields, callback, shouldLockUI);
+        }
+
+        // 푸시 알림 설정
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void changePushAlarmOption(ulong accountId, int optionValue, System.Action<RequestResultCode, PublicResult, Action> callback)
+        {
+            _formFields.Clear();
+            _formFields.Add(new KeyValue("push_option", optionValue.ToString()));
+
+            string url = string.Format("{0}/game/accounts/{1}/push_option", Url.getGameServerUrl(), accountId);
+            RequestPut<PublicResult>(url, _formFields, callback, true);
+        }
+
+        // 푸시 토큰 등록
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void send_push_token(ulong accountId, string token, System.Action<RequestResultCode, PublicResult, Action> callback)
+        {
+            _formFields.Clear();
+            _formFields.Add(new KeyValue("push_token", token));
+
+            string url = string.Format("{0}/game/accounts/{1}/push_token", Url.getGameServerUrl(), accountId);
+            RequestPut<PublicResult>(url, _formFields, callback, false);
+        }
+
+        // 광고 ID 등록
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void send_ad_id(ulong accountId, string adId, System.Action<RequestResultCode, PublicResult, Action> callback)
+        {
+            _formFields.Clear();
+            _formFields.Add(new KeyValue("ad_id", adId));
+
+            string url = string.Format("{0}/game/accounts/{1}/ad_id", Url.getGameServerUrl(), accountId);
+            RequestPut<PublicResult>(url, _formFields, callback, false);
+        }
+
+        // 쿠폰 사용
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void useServiceCoupon(ulong accountId, string couponCode, System.Action<RequestResultCode, PublicResult, Action> callback)
+        {
+            _formFields.Clear();
+            _formFields.Add(new KeyValue("coupon", couponCode));
+
+            string url = string.Format("{0}/game/accounts/{1}/coupons", Url.getGameServerUrl(), accountId);
+            RequestPut<PublicResult>(url, _formFields, callback, true);
+        }
+
+        // 클라이언트 오류 보고
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void sendError(ulong accountId, string log, string title, System.Action<RequestResultCode, PublicResult, Action> callback)
+        {
+            _formFields.Clear();
+            _formFields.Add(new KeyValue("title", title));
+            _formFields.Add(new KeyValue("log", log));
+
+            string url = string.Format("{0}/game/accounts/{1}/client_errors", Url.getGameServerUrl(), accountId);
+            RequestPost<PublicResult>(url, _formFields, callback, false);
+        }
+
+        // 계정 버프
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void getAccountBuffs(ulong accountId, System.Action<RequestResultCode, BuffList, Action> callback)
+        {
+            string url = string.Format("{0}/game/accounts/{1}/buffs", Url.getGameServerUrl(), accountId);
+            RequestGet<BuffList>(url, callback, false);
+        }
+
+        // 출석 보상
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void getAttendanceReward(ulong accountId, System.Action<RequestResultCode, AttendanceReward, Action> callback)
+        {
+            string url = string.Format("{0}/game/accounts/{1}/attendance", Url.getGameServerUrl(), accountId);
+            RequestPut<AttendanceReward>(url, null, callback, true);
+        }
+
+        // 출석 이벤트 보상
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void getAttendanceEventReward(ulong accountId, System.Action<RequestResultCode, AttendanceEventReward, Action> callback)
+        {
+            string url = string.Format("{0}/game/accounts/{1}/attendance_event", Url.getGameServerUrl(), accountId);
+            RequestPut<AttendanceEventReward>(url, null, callback, true);
+        }
+
+        // 설문 참여 여부
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void hasEnqueteDone(ulong accountId, int enqueteIndex, System.Action<RequestResultCode, EnqueteResult, Action> callback)
+        {
+            string url = string.Format("{0}/game/accounts/{1}/enquetes/{2}", Url.getGameServerUrl(), accountId, enqueteIndex);
+            RequestGet<EnqueteResult>(url, callback, false);
+        }
+
+        // 설문 참여 완료
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void setEnqueteDone(ulong accountId, int enqueteIndex, System.Action<RequestResultCode, EnqueteReward, Action> callback)
+        {
+            // The same path as hasEnqueteDone; the PUT marks the survey done and pays its reward.
+            string url = string.Format("{0}/game/accounts/{1}/enquetes/{2}", Url.getGameServerUrl(), accountId, enqueteIndex);
+            RequestPut<EnqueteReward>(url, null, callback, true);
+        }
+
+        // 업적 달성
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void clearAchievement(ulong accountId, DataCode.Value achievementCode, System.Action<RequestResultCode, AchievementClearResult, Action> callback)
+        {
+            string url = string.Format("{0}/game/accounts/{1}/achievements/{2}", Url.getGameServerUrl(), accountId, (uint)achievementCode);
+            RequestPut<AchievementClearResult>(url, null, callback, true);
+        }
+
+        // 달성 패키지 보상
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void getAttainmentReward(ulong accountId, DataCode.Value packageCode, DataCode.Value packageType, System.Action<RequestResultCode, AttainmentResultData, Action> callback)
+        {
+            _formFields.Clear();
+            _formFields.Add(new KeyValue("package_type", ((uint)packageType).ToString()));
+
+            string url = string.Format("{0}/game/accounts/{1}/attainments/{2}", Url.getGameServerUrl(), accountId, (uint)packageCode);
+            RequestPut<AttainmentResultData>(url, _formFields, callback, true);
+        }
+        #endregion
+
+        #region 아바타
+
+        // 캐릭터 생성
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void createAvatar(ulong accountId, string name, DataCode.Value playerCode, System.Action<RequestResultCode, AvatarCreateInfo, Action> callback)
+        {
+            _formFields.Clear();
+            _formFields.Add(new KeyValue("name", name));
+            _formFields.Add(new KeyValue("player_code", ((uint)playerCode).ToString()));
+
+            string url = string.Format("{0}/game/accounts/{1}/avatars", Url.getGameServerUrl(), accountId);
+            RequestPost<AvatarCreateInfo>(url, _formFields, callback, true);
+        }
+
+        // 캐릭터 선택
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void selectAvatar(ulong accountId, ulong avatarId, System.Action<RequestResultCode, AvatarInfo, Action> callback)
+        {
+            string url = string.Format("{0}/game/accounts/{1}/avatars/{2}/select", Url.getGameServerUrl(), accountId, avatarId);
+            RequestPut<AvatarInfo>(url, null, callback, true);
+        }
+
+        // 캐릭터 삭제
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void deleteAvatar(ulong accountId, ulong avatarId, System.Action<RequestResultCode, Action> callback)
+        {
+            string url = string.Format("{0}/game/accounts/{1}/avatars/{2}", Url.getGameServerUrl(), accountId, avatarId);
+            RequestDelete(url, null, callback, true);
+        }
+
+        // 전직
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void changeJob(ulong accountId, ulong avatarId, DataCode.Value playerCode, System.Action<RequestResultCode, JobChangeResult, Action> callback)
+        {
+            _formFields.Clear();
+            _formFields.Add(new KeyValue("player_code", ((uint)playerCode).ToString()));
+
+            // The same jobs path as initJob, which takes the avatar back to its first job.
+            string url = string.Format("{0}/game/accounts/{1}/avatars/{2}/jobs/change", Url.getGameServerUrl(), accountId, avatarId);
+            RequestPut<JobChangeResult>(url, _formFields, callback, true);
+        }
+
+        // 피로도 갱신
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void updateFatigue(ulong accountId, ulong avatarId, System.Action<RequestResultCode, FatiguInfo, Action> callback)
+        {
+            string url = string.Format("{0}/game/accounts/{1}/avatars/{2}/fatigue", Url.getGameServerUrl(), accountId, avatarId);
+            RequestGet<FatiguInfo>(url, callback, false);
+        }
+
+        // 이벤트 스테이지 완료
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void clearEventStage(ulong accountId, ulong avatarId, DataCode.Value sceneCode, int combo, int overkill, int playtime, int eventGroup, System.Action<RequestResultCode, StageClearResultEx, Action> callback)
+        {
+            // The path mirrors startEventStage, with clear in place of start.
+            _formFields.Clear();
+            _formFields.Add(new KeyValue("combo", combo.ToString()));
+            _formFields.Add(new KeyValue("overkill", overkill.ToString()));
+            _formFields.Add(new KeyValue("playtime", playtime.ToString()));
+            _formFields.Add(new KeyValue("event_group", eventGroup.ToString()));
+
+            string url = string.Format("{0}/game/accounts/{1}/avatars/{2}/event/{3}/clear", Url.getGameServerUrl(), accountId, avatarId, sceneCode);
+            RequestPut<StageClearResultEx>(url, _formFields, callback, true);
+        }
+
+        // 장비 레벨 업
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void upgradeItem(ulong accountId, ulong itemId, int useCoupon, System.Action<RequestResultCode, EquipmentLevelUpResult, Action> callback)
+        {
+            // The levelUp path of levelUpEquipment, without a coupon code.
+            _formFields.Clear();
+            _formFields.Add(new KeyValue("use_coupon", useCoupon.ToString()));
+
+            string url = string.Format("{0}/game/accounts/{1}/equipments/{2}/levelUp", Url.getGameServerUrl(), accountId, itemId);
+            RequestPut<EquipmentLevelUpResult>(url, _formFields, callback, true);
+        }
+        #endregion
+
+        #region 도감
+
+        // 도감 목록
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void getCatalogList(ulong accountId, System.Action<RequestResultCode, CatalogList, Action> callback)
+        {
+            string url = string.Format("{0}/game/accounts/{1}/catalogs", Url.getGameServerUrl(), accountId);
+            RequestGet<CatalogList>(url, callback, true);
+        }
+
+        // 장비 도감 보상
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void getEquipmentCatalogReward(ulong accountId, DataCode.Value itemCode, System.Action<RequestResultCode, CatalogReward, Action> callback)
+        {
+            // A catalog entry is named by catalog_idx, which holds an equipment code or a
+            // supporter id; both rewards use the same path.
+            string url = string.Format("{0}/game/accounts/{1}/catalogs/{2}/reward", Url.getGameServerUrl(), accountId, (uint)itemCode);
+            RequestPut<CatalogReward>(url, null, callback, true);
+        }
+
+        // 서포터 도감 보상
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void getSupporterCatalogReward(ulong accountId, int supporterId, System.Action<RequestResultCode, CatalogReward, Action> callback)
+        {
+            string url = string.Format("{0}/game/accounts/{1}/catalogs/{2}/reward", Url.getGameServerUrl(), accountId, supporterId);
+            RequestPut<CatalogReward>(url, null, callback, true);
+        }
+        #endregion
+
+        #region 대표 서포터
+
+        // 대표 서포터 조회
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void getRepresentSupporter(ulong accountId, ulong targetId, System.Action<RequestResultCode, RepresentSupporterInfo, Action> callback)
+        {
+            string url = string.Format("{0}/game/accounts/{1}/represent_supporter/{2}", Url.getGameServerUrl(), accountId, targetId);
+            RequestGet<RepresentSupporterInfo>(url, callback, true);
+        }
+
+        // 대표 서포터 목록 조회
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void getRepresentSupporterList(ulong accountId, List<ulong> targetIds, System.Action<RequestResultCode, RepresentSupporterList, Action> callback)
+        {
+            _formFields.Clear();
+            // One "targets" field per account, like the repeated keys of the equipment requests.
+            for (int i = 0, count = targetIds.Count; i < count; i++)
+            {
+                _formFields.Add(new KeyValue("targets", targetIds[i].ToString()));
+            }
+
+            string url = string.Format("{0}/game/accounts/{1}/represent_supporter", Url.getGameServerUrl(), accountId);
+            RequestGet<RepresentSupporterList>(url, _formFields, callback, false);
+        }
+
+        // 대표 서포터 지정
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void setRepresentSupporter(ulong accountId, DataCode.Value npcCode, int battlePower, System.Action<RequestResultCode, PublicResult, Action> callback)
+        {
+            _formFields.Clear();
+            _formFields.Add(new KeyValue("npc_code", ((uint)npcCode).ToString()));
+            _formFields.Add(new KeyValue("battle_power", battlePower.ToString()));
+
+            string url = string.Format("{0}/game/accounts/{1}/represent_supporter", Url.getGameServerUrl(), accountId);
+            RequestPut<PublicResult>(url, _formFields, callback, true);
+        }
+        #endregion
+
+        #region 다른 유저
+
+        // 다른 유저 정보
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void getOtherUserInfoByAvatarId(ulong avatarId, System.Action<RequestResultCode, OtherUserInfo, Action> callback)
+        {
+            // Another player's avatar is named by its own id, under no account of the caller.
+            string url = string.Format("{0}/game/avatars/{1}", Url.getGameServerUrl(), avatarId);
+            RequestGet<OtherUserInfo>(url, callback, true);
+        }
+
+        // 다른 유저 전투력
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void getOtherBattlePower(ulong avatarId, System.Action<RequestResultCode, PublicResult, Action> callback, bool shouldLockUI = true)
+        {
+            string url = string.Format("{0}/game/avatars/{1}/battle_power", Url.getGameServerUrl(), avatarId);
+            RequestGet<PublicResult>(url, callback, shouldLockUI);
+        }
+
+        // 다른 유저 캐릭터 목록
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void getOtherUserAvatarList(ulong accountId, System.Action<RequestResultCode, SimpleAvatarInfoList, Action> callback)
+        {
+            string url = string.Format("{0}/game/accounts/{1}/avatars", Url.getGameServerUrl(), accountId);
+            RequestGet<SimpleAvatarInfoList>(url, callback, true);
+        }
+
+        // 다른 유저 서포터 장비
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void getOtherUserSupporterEquips(ulong accountId, uint npcCode, System.Action<RequestResultCode, OtherUserSupporterEquips, Action> callback)
+        {
+            string url = string.Format("{0}/game/accounts/{1}/supporters/{2}/equipments", Url.getGameServerUrl(), accountId, npcCode);
+            RequestGet<OtherUserSupporterEquips>(url, callback, true);
+        }
+        #endregion
+            #region 로그인한 계정의 정보
+
+        // The requests below are those of the logged-in account, whose id they take from Account.
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void reqInventory(System.Action<RequestResultCode, InventoryInfo, Action> callback)
+        {
+            getInventory(Singleton<Account>.instance.id, callback);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void reqUpdateCostumeData(System.Action<RequestResultCode, costumeFromServer, Action> callback)
+        {
+            getCostumeList(Singleton<Account>.instance.id, callback);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void reqDailyDungeonData(System.Action<RequestResultCode, DailyDungeonInitData, Action> callback)
+        {
+            getDailyDungeonInitData(callback);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void reqShopData(System.Action<RequestResultCode, ShopInfo, Action> callback)
+        {
+            getShopInfo(Singleton<Account>.instance.id, Singleton<Account>.instance.shopVersion, callback);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void reqGetShopBuyInfos(System.Action<RequestResultCode, ShopBuyInfo, Action> callback)
+        {
+            getShopBuyInfo(Singleton<Account>.instance.id, callback);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void reqPvpMyInfo(ulong accountId, System.Action<RequestResultCode, PvPMyInfo, Action> callback)
+        {
+            getPvPInfo(accountId, Singleton<Account>.instance.activeAvatar.id, callback);
+        }
+        #endregion
     }
 }

@@ -24,6 +24,12 @@ public partial class Settings : MonoSingleton<Settings>
 		{
 		}
 
+		public NoticeEntry(string url, DateTime deadline)
+		{
+			this.url = url;
+			this.deadline = deadline;
+		}
+
 		public bool isExpired()
 		{
 			return TimeManager.serverTime > deadline;
@@ -34,7 +40,7 @@ public partial class Settings : MonoSingleton<Settings>
 	[Obfuscation(Exclude = true)]
 	public class SeenNotices
 	{
-		public List<NoticeEntry> entries;
+		public List<NoticeEntry> entries = new List<NoticeEntry>();
 
 		public void add(NoticeEntry entry)
 		{

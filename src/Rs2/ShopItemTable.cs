@@ -7,6 +7,18 @@ namespace Rs2
     [Beebyte.Obfuscator.SkipAttribute]
     public class ShopItemTable : DataTableByDataCode<ShopItemTable,ShopItemTemplate>
     {
+        public ShopItemTable(Schemas.shop_item_table table)
+            : base(table.shop_item_template?.Length ?? 0)
+        {
+            if (table.shop_item_template == null)
+                return;
+
+            foreach (var entry in table.shop_item_template)
+            {
+                add(entry.shop_item_code, new ShopItemTemplate(entry));
+            }
+        }
+
         /// <summary>
         /// Linear scan over every entry; when several templates share the target code, whichever
         /// the map yields first wins. Returns null when none match.

@@ -218,7 +218,7 @@ namespace Rs2
 			al.lookAt(entityCamera.transform);
 
 			// Only modes above horizontal rotation let the camera pitch and zoom toward the model.
-			if (allowEventType >  AllowEventType.JustHorizontalRotation)
+			if (allowEventType >  AllowEventType.JustVerticalRotation)
 			{
 				CameraPitchZoom per = entityCamera.gameObject.GetComponent<CameraPitchZoom>();
 				if (null != per)
@@ -317,7 +317,7 @@ namespace Rs2
 			if (null != fitUI)
 				fitUI.setEntityCamera(entityCamera);
 
-			if (allowEventType >  AllowEventType.JustHorizontalRotation)
+			if (allowEventType >  AllowEventType.JustVerticalRotation)
 			{
 				CameraPitchZoom per = entityCamera.gameObject.GetComponent<CameraPitchZoom>();
 				if (null != per)

@@ -35,6 +35,17 @@ namespace Rs2 {
         public bool isTransformActive => category == SkillCategory.Value.TransformActive;
         public bool isTransform => category == SkillCategory.Value.Transform;
 
+        /// <summary>
+        /// The skill of skillGroupCode in category at level, with its templates looked up.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public Skill(SkillCategory.Value category, DataCode.Value skillGroupCode, int level) {
+            this.category = category;
+            this.groupCode = (int)skillGroupCode;
+            skillGroupTemplate = BaseDataTable<SkillGroupTable, SkillGroupTemplate, DataCode.Value>.instance.getTemplate(skillGroupCode);
+            upgradeTo(level);
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void upgradeTo(int level) {
             this.level = level;

@@ -72,7 +72,7 @@ namespace Rs2 {
             this.gameObject.SetActive(true);
         }
 
-        public void setSkillButton(int index, Skill skill, DialogSkillEdit.dShowSkillTooltip showSkillTooltip, DialogSkillEdit.dGetRemainPoint getRemainPoint, int addedPoint) {
+        public void setSkillButton(int index, Skill skill, DialogSkillEdit.dShowSkillTooltip showSkillTooltip, DialogSkillEdit.dGetRemainPoint getRemainPoint, int addedPoint = 0) {
             this.slotIndex = index;
             this._skill = skill;
             this._isAliveSlot = true;
@@ -100,7 +100,7 @@ namespace Rs2 {
             this.gameObject.SetActive(false);
         }
 
-        public void resetPoint(int remainPoint, int addedPoint) {
+        public void resetPoint(int remainPoint, int addedPoint = 0) {
             // The points are stored even for a hidden slot, so they are kept if the slot is shown
             // again. The labels and buttons only update for a live slot.
             this._addedPoint = addedPoint;

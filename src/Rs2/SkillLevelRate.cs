@@ -18,6 +18,13 @@ namespace Rs2
             get { return _effectLevelRates; }
         }
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public SkillLevelRate(string levelRate1, string levelRate2, string levelRate3, string levelRate4 = null)
+        {
+            _effectLevelRates = new EffectLevelRate[effectLevelRateCount];
+            parse(levelRate1, levelRate2, levelRate3, levelRate4);
+        }
+
         //分析
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void parse(string levelRate1, string levelRate2, string levelRate3, string levelRate4 = null)

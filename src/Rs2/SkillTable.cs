@@ -17,6 +17,15 @@ namespace Rs2
 		List<SkillStepTemplate> _stepTemplates;
 		bool _isPiercingSkill = false;
 
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public SkillTemplate(skill_t entry)
+			: base(entry)
+		{
+			_stepTemplates = new List<SkillStepTemplate>();
+
+			initialize();
+		}
+
 		public DataCode.Value skillCode
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -87,7 +96,7 @@ namespace Rs2
 			get
 			{
 				// A limit type of None means no limit object, so callers must handle null.
-				if (entry.skill_limit_type == (int)SkillLimitType.None)
+				if (entry.skill_limit_type == (int)SkillLimitType.invalid)
 					return null;
 
 				// A new LimitedSkill is built on every read, so callers should cache it rather
@@ -333,6 +342,18 @@ namespace Rs2
 	[Beebyte.Obfuscator.Skip]
 	public class SkillTable : DataTableByDataCode<SkillTable, SkillTemplate>
 	{
+		public SkillTable(Schemas.skill_table table)
+			: base(table.skill_template?.Length ?? 0)
+		{
+			if (table.skill_template == null)
+				return;
+
+			foreach (var entry in table.skill_template)
+			{
+				add(entry.skill_code, new SkillTemplate(entry));
+			}
+		}
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public SkillTemplate updateSupporterTemplate(DataCode.Value sGroupCode, int level)
 		{

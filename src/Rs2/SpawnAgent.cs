@@ -3,6 +3,7 @@ using UnityEngine;
 
 namespace Rs2
 {
+    using Protocol;
 
     /// <summary>
     /// Spawns one character when enabled, but only while a PlayManager exists. Which kind it spawns
@@ -168,7 +169,7 @@ namespace Rs2
                 // Builds a skill code from the group code and the value 1.
                 DataCode.Value      skillCode = SkillCode.make(skillGroupCode, 1);   
                 SkillTemplate       template = BaseDataTable<SkillTable, SkillTemplate, DataCode.Value>.instance.getTemplate(skillCode);
-                SkillCategory.Value category = SkillCategory.Value.Active0;
+                SkillCategory.Value category = SkillCategory.Value.Active;
 
                 // Every skill added here gets category Active0 and the value 1, whichever group it
                 // came from.

@@ -13,6 +13,22 @@ namespace Rs2
         public int                  entityCode;
         public int                  entityCount;
         public int                  entityLevel;
+        /// <summary>
+        /// Set on a wave's entry that the wave manager leaves out when it sums up the monsters
+        /// the waves use.
+        /// </summary>
+        public bool                 isIgnoreUseCount;
+
+        public SpawnInfo(){
+        }
+
+        public SpawnInfo( SpawnInfo other ){
+            entityType = other.entityType;
+            entityCode = other.entityCode;
+            entityCount = other.entityCount;
+            entityLevel = other.entityLevel;
+            isIgnoreUseCount = other.isIgnoreUseCount;
+        }
         
         
         public DataCode.Value asDataCode{

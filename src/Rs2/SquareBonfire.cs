@@ -173,7 +173,7 @@ namespace Rs2
             this.enableTriggerCollider(false);
 			MonoSingleton<CommonPayBox>.instance.purchaseCampfire(delegate(PaymentMessageBoxAction clickedType)
             {
-                if (clickedType != PaymentMessageBoxAction.Ok)
+                if (clickedType != PaymentMessageBoxAction.PurchaseOk)
                 {
                     return;
                 }

@@ -19,7 +19,7 @@ namespace Rs2
         [SerializeField] private SquareMenuObjectGenInfo[] menuObjectGenInfos;
         [SerializeField] private GameObject menuHeadMessagePrefab;
 
-        private List<SquareMenuObject> _squareMenuObjects;
+        private List<SquareMenuObject> _squareMenuObjects = new List<SquareMenuObject>();
 
         public void createMenuIcons()
         {

@@ -45,7 +45,7 @@ namespace Rs2 {
 		// 메뉴 진입
 		public void enterMenu() {
 			switch (_menuState) {
-				case SquareMenuState.Carrot:
+				case SquareMenuState.CarrotFarm:
 					DialogMenuManager.instance.openCarrotPoint();
 					break;
 					
@@ -75,7 +75,7 @@ namespace Rs2 {
 			// Menu types other than Carrot and RouletteMachine get an empty sprite name.
 			string imageName = string.Empty;
 			SquareMenuState menuState = _menuState;
-			if (menuState == SquareMenuState.Carrot) {
+			if (menuState == SquareMenuState.CarrotFarm) {
 				imageName = "CarrotF";
 			} else if (menuState == SquareMenuState.RouletteMachine) {
 				imageName = "SlotM"; 

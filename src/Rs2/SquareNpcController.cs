@@ -21,7 +21,7 @@ namespace Rs2
         [SerializeField] private GameObject squareNpcHeadMessagePrefab;
         [SerializeField] private GameObject squareNpcHeadMessageAlwaysPopPrefab;
 
-        private Dictionary<SquareEventType, SquareNpc> squareEventNpcs;
+        private Dictionary<SquareEventType, SquareNpc> squareEventNpcs = new Dictionary<SquareEventType, SquareNpc>();
         private bool spawnedSquareNpcs;
 
         public void spawnSquareEventNpcs()
@@ -115,7 +115,7 @@ namespace Rs2
             // Only types inside the enum range are kept. Dictionary.Add throws on a duplicate key,
             // so two entries with the same event type stop the coroutine and spawnedSquareNpcs is
             // never set.
-            if (info.eventType >= 0 && info.eventType < SquareEventType.Max)
+            if (info.eventType >= 0 && info.eventType < SquareEventType.Boundary)
                 squareEventNpcs.Add(info.eventType, npc);
         }
 

@@ -10,6 +10,13 @@ namespace Rs2
 	/// </summary>
 	public class StallTemplate : BaseDataTemplate<stall_t>
 	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public StallTemplate(stall_t entry)
+			: base(entry)
+		{
+			initialize();
+		}
+
 		public DataCode.Value stallCode
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -70,5 +77,18 @@ namespace Rs2
 	}
 
 	[Beebyte.Obfuscator.Skip]
-	public class StallTable : DataTableByDataCode<StallTable, StallTemplate> {}
+	public class StallTable : DataTableByDataCode<StallTable, StallTemplate>
+	{
+		public StallTable(Schemas.stall_table table)
+			: base(table.stall_template?.Length ?? 0)
+		{
+			if (table.stall_template == null)
+				return;
+
+			foreach (var entry in table.stall_template)
+			{
+				add(entry.stall_code, new StallTemplate(entry));
+			}
+		}
+	}
 }

@@ -34,5 +34,18 @@ namespace Rs2
 	}
 
 	[Beebyte.Obfuscator.Skip]
-	public class SubcashRewardTable : DataTableByDataCode<SubcashRewardTable, SubcashRewardTemplate> {}
+	public class SubcashRewardTable : DataTableByDataCode<SubcashRewardTable, SubcashRewardTemplate>
+	{
+		public SubcashRewardTable(Schemas.subcash_reward_table table)
+			: base(table.subcash_reward_template?.Length ?? 0)
+		{
+			if (table.subcash_reward_template == null)
+				return;
+
+			foreach (var entry in table.subcash_reward_template)
+			{
+				add(entry.subcash_reward_code, new SubcashRewardTemplate(entry));
+			}
+		}
+	}
 }

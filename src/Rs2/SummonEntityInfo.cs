@@ -57,6 +57,19 @@ namespace Rs2
 		{
 		}
 
+		/// <summary>
+		/// The effect's third value is kept as duration and its formation count as the most
+		/// entities kept at once.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public SummonEntityInfo(DataCode.Value entityCode, int level, float duration, byte maxEntityCount)
+		{
+			this.entityCode = entityCode;
+			this.level = (ushort)level;
+			this.duration = duration;
+			this.maxEntityCount = maxEntityCount;
+		}
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void setFormationAngle(float angle)
 		{

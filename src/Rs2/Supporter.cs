@@ -28,6 +28,31 @@ namespace Rs2
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Supporter() { }
 
+        /// <summary>
+        /// A supporter as the server record describes it.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public Supporter(BaseSupporterInfo supporterInfo)
+        {
+            update(supporterInfo);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public Supporter(SupporterInfo supporterInfo)
+        {
+            update(supporterInfo);
+        }
+
+        /// <summary>
+        /// A copy of supporter: the same npc, equipment, experience, cards, state and skill.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public Supporter(Supporter supporter)
+        {
+            initialize(supporter.dataCode);
+            update(supporter);
+        }
+
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void initialize(DataCode.Value npcCode)

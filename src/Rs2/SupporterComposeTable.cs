@@ -43,5 +43,17 @@ namespace Rs2
 	}
 
 	[Beebyte.Obfuscator.Skip]
-	public class SupporterComposeTable : BaseDataTable<SupporterComposeTable, SupporterComposeTemplate, ItemGrade.Value> {}
+	public class SupporterComposeTable : BaseDataTable<SupporterComposeTable, SupporterComposeTemplate, ItemGrade.Value>
+	{
+		public SupporterComposeTable(Schemas.supporter_compose_table table)
+			: base(table.supporter_compose_template?.Length ?? 0)
+		{
+			// Rows have no grade column: they run from the Normal grade up.
+			var entries = table.supporter_compose_template ?? new supporter_compose_t[0];
+			for(int i = 0; i < entries.Length; i++)
+			{
+				_map.Add((ItemGrade.Value)(i + 1), new SupporterComposeTemplate(entries[i]));
+			}
+		}
+	}
 }

@@ -21,10 +21,10 @@ namespace Rs2
 
         public dSupporterControllerAction                       openUserInfo;
 
-        private List<Supporter>                                 _supporters;
-        private List<Supporter>                                 _filteredSupporters;
-        private List<SupporterDragDropItem>                     _supporterItems;
-        private List<SupporterCardItem>                         _supporterCardItems;
+        private List<Supporter>                                 _supporters = new List<Supporter>();
+        private List<Supporter>                                 _filteredSupporters = new List<Supporter>();
+        private List<SupporterDragDropItem>                     _supporterItems = new List<SupporterDragDropItem>();
+        private List<SupporterCardItem>                         _supporterCardItems = new List<SupporterCardItem>();
 
         private SortType                                        _sortType;
         private RoleType.Value                                  _filterRoleType;
@@ -271,8 +271,8 @@ namespace Rs2
             // sort controls are forced to grade, all roles and ascending. Because settings are
             // saved at the end of this method, these forced values are the ones written.
             bool isTutorial = MonoSingleton<TutorialManager>.hasInstance()
-                && (MonoSingleton<TutorialManager>.instance.isPlaying(Rs2.Protocol.TutorialCategory.TC_Basic)
-                    || MonoSingleton<TutorialManager>.instance.isPlaying(Rs2.Protocol.TutorialCategory.TC_Supporter));
+                && (MonoSingleton<TutorialManager>.instance.isPlaying(Rs2.Protocol.TutorialCategory.Basic)
+                    || MonoSingleton<TutorialManager>.instance.isPlaying(Rs2.Protocol.TutorialCategory.registerSupperters));
 
             if (isTutorial)
             {
@@ -306,7 +306,7 @@ namespace Rs2
             // During the basic tutorial no click handler is attached, so selecting an item does
             // nothing.
             bool isClickBlocked = MonoSingleton<TutorialManager>.hasInstance()
-                && MonoSingleton<TutorialManager>.instance.isPlaying(Rs2.Protocol.TutorialCategory.TC_Basic);
+                && MonoSingleton<TutorialManager>.instance.isPlaying(Rs2.Protocol.TutorialCategory.Basic);
 
             for (int i = 0, cnt = _supporters.Count; i < cnt; i++)
             {

@@ -36,8 +36,8 @@ namespace Rs2
 
 		private TutorialManager.BasicTutorialSupporterType	supporterType;
 
-		private Dictionary<NormalPartySlot, VitalPoints>	aliveNormalSupporters;
-		private Dictionary<DataCode.Value, VitalPoints>		aliveRaidSupporters;
+		private Dictionary<NormalPartySlot, VitalPoints>	aliveNormalSupporters = new Dictionary<NormalPartySlot, VitalPoints>();
+		private Dictionary<DataCode.Value, VitalPoints>		aliveRaidSupporters = new Dictionary<DataCode.Value, VitalPoints>();
 
 		/// <summary>
 		/// Records the living supporters before dismissing the formation. If there is no local
@@ -87,19 +87,19 @@ namespace Rs2
 				Npc mainSupporter = formation.mainSupporterNpc;
 				if (null != mainSupporter && !mainSupporter.isDead())
 				{
-					addAliveSupporter(NormalPartySlot.SLOT0, mainSupporter.avatarStats);
+					addAliveSupporter(NormalPartySlot.Main, mainSupporter.avatarStats);
 				}
 
 				Npc subSupporter = formation.subSupporterNpc;
 				if (null != subSupporter && !subSupporter.isDead())
 				{
-					addAliveSupporter(NormalPartySlot.SLOT1, subSupporter.avatarStats);
+					addAliveSupporter(NormalPartySlot.Sub, subSupporter.avatarStats);
 				}
 
 				Npc friendSupporter = formation.friendSupporterNpc;
 				if (null != friendSupporter && !friendSupporter.isDead())
 				{
-					addAliveSupporter(NormalPartySlot.SLOT2, friendSupporter.avatarStats);
+					addAliveSupporter(NormalPartySlot.Friend, friendSupporter.avatarStats);
 				}
 			}
 
@@ -157,31 +157,31 @@ namespace Rs2
 			{
 				// A null argument leaves that slot empty in formUp, which is how supporters dead
 				// at dismissal stay dismissed.
-				Supporter mainSupporter = aliveNormalSupporters.ContainsKey(NormalPartySlot.SLOT0) ? Singleton<Account>.instance.mainSupporter : null;
-				Supporter subSupporter = aliveNormalSupporters.ContainsKey(NormalPartySlot.SLOT1) ? Singleton<Account>.instance.subSupporter : null;
-				Supporter friendSupporter = aliveNormalSupporters.ContainsKey(NormalPartySlot.SLOT2) ? Singleton<Account>.instance.friendSupporter : null;
+				Supporter mainSupporter = aliveNormalSupporters.ContainsKey(NormalPartySlot.Main) ? Singleton<Account>.instance.mainSupporter : null;
+				Supporter subSupporter = aliveNormalSupporters.ContainsKey(NormalPartySlot.Sub) ? Singleton<Account>.instance.subSupporter : null;
+				Supporter friendSupporter = aliveNormalSupporters.ContainsKey(NormalPartySlot.Friend) ? Singleton<Account>.instance.friendSupporter : null;
 
 				formation.formUp(mainSupporter, subSupporter, friendSupporter);
 
-				if (aliveNormalSupporters.ContainsKey(NormalPartySlot.SLOT0))
+				if (aliveNormalSupporters.ContainsKey(NormalPartySlot.Main))
 				{
-					applySuppoterVital(NormalPartySlot.SLOT0, formation.mainSupporterNpc, aliveNormalSupporters[NormalPartySlot.SLOT0]);
+					applySuppoterVital(NormalPartySlot.Main, formation.mainSupporterNpc, aliveNormalSupporters[NormalPartySlot.Main]);
 					Npc npc = formation.mainSupporterNpc;
 					npc.isPacifist = false;
 					npc.cachedNpcAI.ignoreAggro(false);
 				}
 
-				if (aliveNormalSupporters.ContainsKey(NormalPartySlot.SLOT1))
+				if (aliveNormalSupporters.ContainsKey(NormalPartySlot.Sub))
 				{
-					applySuppoterVital(NormalPartySlot.SLOT1, formation.subSupporterNpc, aliveNormalSupporters[NormalPartySlot.SLOT1]);
+					applySuppoterVital(NormalPartySlot.Sub, formation.subSupporterNpc, aliveNormalSupporters[NormalPartySlot.Sub]);
 					Npc npc = formation.subSupporterNpc;
 					npc.isPacifist = false;
 					npc.cachedNpcAI.ignoreAggro(false);
 				}
 
-				if (aliveNormalSupporters.ContainsKey(NormalPartySlot.SLOT2))
+				if (aliveNormalSupporters.ContainsKey(NormalPartySlot.Friend))
 				{
-					applySuppoterVital(NormalPartySlot.SLOT2, formation.friendSupporterNpc, aliveNormalSupporters[NormalPartySlot.SLOT2]);
+					applySuppoterVital(NormalPartySlot.Friend, formation.friendSupporterNpc, aliveNormalSupporters[NormalPartySlot.Friend]);
 					Npc npc = formation.friendSupporterNpc;
 					npc.isPacifist = false;
 					npc.cachedNpcAI.ignoreAggro(false);

@@ -229,14 +229,14 @@ namespace Rs2
 				base.GetComponent<TweenScale>().enabled = false;
 				base.transform.localScale = Vector.one3 * this.appliedPressedScale;
 			}
-			if (MonoSingleton<TutorialManager>.hasInstance() && MonoSingleton<TutorialManager>.instance.isPlaying(TutorialCategory.SUPPORTER))
+			if (MonoSingleton<TutorialManager>.hasInstance() && MonoSingleton<TutorialManager>.instance.isPlaying(TutorialCategory.registerSupperters))
 			{
 				MonoSingleton<TutorialManager>.instance.setClonedSupporterCardForDrag(base.transform, true, false);
 			}
 		}
 		protected override void OnDragDropRelease(GameObject surface)
 		{
-			if (MonoSingleton<TutorialManager>.hasInstance() && MonoSingleton<TutorialManager>.instance.isPlaying(TutorialCategory.SUPPORTER))
+			if (MonoSingleton<TutorialManager>.hasInstance() && MonoSingleton<TutorialManager>.instance.isPlaying(TutorialCategory.registerSupperters))
 			{
 				bool isRegisted = this.registSupporter_Tutorial(surface);
 				// The third argument is true only when the drop failed.

@@ -108,7 +108,7 @@ namespace Rs2
                 // template uses it in two places.
                 int remainCount = (int)_supporter.npcTemplate.entry.supporter_up - _supporter.cardCount;
                 string gradeText = NpcCode.getGradeText(_supporter.npcTemplate.npcMinIndex);
-                DataCode.Value jokerCode = global::ConsumableItemCode.getJokerCardCode(supporterGrade, (byte)_supporter.npcTemplate.roleType);
+                DataCode.Value jokerCode = ConsumableItemCode.getJokerCardCode(supporterGrade, (byte)_supporter.npcTemplate.roleType);
                 int hasAmount = global::Singleton<Account>.instance.inventory.getConsumeItemAmount(jokerCode);
 
                 // The localized text is formatted twice: the inner call fills the arguments, and
@@ -229,7 +229,7 @@ namespace Rs2
             if (remainCount > 0)
             {
                 ItemGrade.Value supporterGrade = NpcCode.getNpcGrade(_supporter.npcTemplate.npcMinIndex);
-                DataCode.Value jokerCode = global::ConsumableItemCode.getJokerCardCode(supporterGrade, (byte)_supporter.npcTemplate.roleType);
+                DataCode.Value jokerCode = ConsumableItemCode.getJokerCardCode(supporterGrade, (byte)_supporter.npcTemplate.roleType);
                 global::Singleton<Account>.instance.inventory.decreaseAmount(jokerCode, remainCount);
             }
 
@@ -261,7 +261,7 @@ namespace Rs2
             if (remainCount > 0)
             {
                 ItemGrade.Value supporterGrade = NpcCode.getNpcGrade(_supporter.npcTemplate.npcMinIndex);
-                DataCode.Value jokerCode = global::ConsumableItemCode.getJokerCardCode(supporterGrade, (byte)_supporter.npcTemplate.roleType);
+                DataCode.Value jokerCode = ConsumableItemCode.getJokerCardCode(supporterGrade, (byte)_supporter.npcTemplate.roleType);
                 global::Singleton<Account>.instance.inventory.decreaseAmount(jokerCode, remainCount);
             }
 
@@ -383,7 +383,7 @@ namespace Rs2
                 string supporterName = Colors.makeColorNGUIText(L10n.getDataCodeName(_supporter.dataCode), Colors.getGradeColor(supporterGrade));
                 int remainCount = (int)_supporter.npcTemplate.entry.supporter_up - _supporter.cardCount;
                 string gradeText = NpcCode.getGradeText(_supporter.npcTemplate.npcMinIndex);
-                DataCode.Value jokerCode = global::ConsumableItemCode.getJokerCardCode(supporterGrade, (byte)_supporter.npcTemplate.roleType);
+                DataCode.Value jokerCode = ConsumableItemCode.getJokerCardCode(supporterGrade, (byte)_supporter.npcTemplate.roleType);
                 int hasAmount = global::Singleton<Account>.instance.inventory.getConsumeItemAmount(jokerCode);
 
                 message = string.Format(string.Format(L10n.getText("txt_msg_evolute_jokercard_use"), supporterName,
@@ -425,7 +425,7 @@ namespace Rs2
 
             MonoSingleton<CommonPayBox>.instance.purchaseTextOnly(PaymentMethod.Gold, cost, L10n.getText("txt_ui_gradeup_supporter"), message, (actionType) =>
             {
-                if (actionType == PaymentMessageBoxAction.Yes)
+                if (actionType == PaymentMessageBoxAction.PurchaseOk)
                 {
                     if (MonoSingleton<GameManager>.instance.isOnline)
                     {
@@ -457,7 +457,7 @@ namespace Rs2
                 string supporterName = Colors.makeColorNGUIText(L10n.getDataCodeName(_supporter.dataCode), Colors.getGradeColor(supporterGrade));
                 int remainCount = (int)_supporter.npcTemplate.entry.supporter_up - _supporter.cardCount;
                 string gradeText = NpcCode.getGradeText(_supporter.npcTemplate.npcMinIndex);
-                DataCode.Value jokerCode = global::ConsumableItemCode.getJokerCardCode(supporterGrade, (byte)_supporter.npcTemplate.roleType);
+                DataCode.Value jokerCode = ConsumableItemCode.getJokerCardCode(supporterGrade, (byte)_supporter.npcTemplate.roleType);
                 int hasAmount = global::Singleton<Account>.instance.inventory.getConsumeItemAmount(jokerCode);
 
                 message = string.Format(string.Format(L10n.getText("txt_msg_evolute_jokercard_use"),
@@ -710,7 +710,7 @@ namespace Rs2
                 string.Format(L10n.getText("txt_supporter_evolve_revert_cards_desc"),
                 L10n.getDataCodeName(_supporter.dataCode), NpcCode.getGradeText(NpcCode.getNpcGroupIndex(_supporter.dataCode)), NpcCode.getGradeText(NpcCode.getNpcGroupIndex(_supporter.getBaseNpcCode())), countEvolvedCards), (actionType) =>
             {
-                if (actionType == PaymentMessageBoxAction.Yes)
+                if (actionType == PaymentMessageBoxAction.PurchaseOk)
                 {
                     reqInitializeSupporterGrade();
                 }

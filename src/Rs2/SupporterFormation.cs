@@ -11,9 +11,14 @@ namespace Rs2
 
 		private Player _owner;
 		private float _keepDistanceToLeader;
-		private List<Npc> _supporters;
+		private List<Npc> _supporters = new List<Npc>();
 		private float[] _currentSupportersFormAngle;
-		private Dictionary<NormalPartySlot, DataCode.Value> _spawnedSupporters;
+		private Dictionary<NormalPartySlot, DataCode.Value> _spawnedSupporters = new Dictionary<NormalPartySlot, DataCode.Value>();
+
+		public SupporterFormation(Player leader)
+		{
+			_owner = leader;
+		}
 
 
 		public Npc mainSupporterNpc { get; private set; }

@@ -43,8 +43,8 @@ namespace Rs2
             }
         }
 
-        private Dictionary<PartyType, NormalParty> _normalParties;
-        private Dictionary<PartyType, NormalParty> _savedNormalParties;
+        private Dictionary<PartyType, NormalParty> _normalParties = new Dictionary<PartyType, NormalParty>();
+        private Dictionary<PartyType, NormalParty> _savedNormalParties = new Dictionary<PartyType, NormalParty>();
 
         public void reqGetPartyAll()
         {
@@ -193,7 +193,7 @@ namespace Rs2
             // One live and one saved party are created for every enum value from NormalParty1 up
             // to, but not including, NormalPartyBoundary. The enum values in that range must be
             // contiguous.
-            for (PartyType index = PartyType.NormalParty1; (int)index < (int)PartyType.NormalPartyBoundary; ++index)
+            for (PartyType index = PartyType.NormalParty1; (int)index < (int)PartyType.NormalBoundary; ++index)
             {
                 _normalParties.Add(index, new NormalParty());
                 _savedNormalParties.Add(index, new NormalParty());
@@ -226,8 +226,8 @@ namespace Rs2
             }
         }
 
-        private Dictionary<PartyType, RaidParty> _raidParties;
-        private Dictionary<PartyType, RaidParty> _savedRaidParties;
+        private Dictionary<PartyType, RaidParty> _raidParties = new Dictionary<PartyType, RaidParty>();
+        private Dictionary<PartyType, RaidParty> _savedRaidParties = new Dictionary<PartyType, RaidParty>();
 
         public void selectRaidParty(PartyType partyType, Action resetParty, string from)
         {
@@ -355,7 +355,7 @@ namespace Rs2
 
         void initRaidParties()
         {
-            for (PartyType index = PartyType.RaidParty1; (int)index < (int)PartyType.RaidPartyBoundary; ++index)
+            for (PartyType index = PartyType.RaidParty1; (int)index < (int)PartyType.RaidBoundary; ++index)
             {
                 _raidParties.Add(index, new RaidParty());
                 _savedRaidParties.Add(index, new RaidParty());
@@ -399,8 +399,8 @@ namespace Rs2
         }
 
         private List<TotalwarAccountInfo> _totalWarTargetList;
-        private Dictionary<PartyType, RaidParty> _totalWarParties;
-        private Dictionary<PartyType, RaidParty> _savedTotalWarParties;
+        private Dictionary<PartyType, RaidParty> _totalWarParties = new Dictionary<PartyType, RaidParty>();
+        private Dictionary<PartyType, RaidParty> _savedTotalWarParties = new Dictionary<PartyType, RaidParty>();
         private bool isTotalWarPartyRequested;
 
         public void selectTotalWarParty(PartyType partyType)
@@ -868,8 +868,8 @@ namespace Rs2
             private set;
         }
 
-        private Dictionary<PartyType, RaidParty> _guildTotalWarParties;
-        private Dictionary<PartyType, RaidParty> _savedGuildTotalWarParties;
+        private Dictionary<PartyType, RaidParty> _guildTotalWarParties = new Dictionary<PartyType, RaidParty>();
+        private Dictionary<PartyType, RaidParty> _savedGuildTotalWarParties = new Dictionary<PartyType, RaidParty>();
 
         public void selectGuildTotalWarParty(PartyType partyType)
         {

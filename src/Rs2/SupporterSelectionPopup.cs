@@ -12,7 +12,7 @@ namespace Rs2
     /// </summary>
     public class SupporterSelectionPopup : MonoBehaviour
     {
-        [SerializeField] private GUISupporterStatus guiStatus = null;
+        [SerializeField] private GUISupporterStatus guiStatus;
         [SerializeField] private UIScrollView       scrollView = null;
         [SerializeField] private GridController     gridController = null;
         [SerializeField] private UILabel            popupTitle = null;
@@ -168,7 +168,7 @@ namespace Rs2
                                                                    L10n.getText("txt_ui_selection_getitem"),
                                                                    (action) =>
                                                                          {
-                                                                             if (action == PaymentMessageBoxAction.OK)
+                                                                             if (action == PaymentMessageBoxAction.PurchaseOk)
                                                                              {
                                                                                  reqGetItemFree();
                                                                              }
@@ -182,7 +182,7 @@ namespace Rs2
                                                                L10n.getText("txt_ui_selection_getitem"),
                                                                (action) =>
                                                                      {
-                                                                         if (action == PaymentMessageBoxAction.OK)
+                                                                         if (action == PaymentMessageBoxAction.PurchaseOk)
                                                                          {
                                                                              reqGetItemFree();
                                                                          }

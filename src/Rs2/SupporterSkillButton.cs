@@ -85,8 +85,8 @@ namespace Rs2
                 }
             }
 
-            // Non-local summoners get SupporterAlways instead of SupporterSkill.
-            _dragAttackCtrl.setInitValues( _owner, _teamType, (isDraggable == false ? DragAttackerType.SupporterAlways : DragAttackerType.SupporterSkill) );
+            // Non-local summoners get Supporter_NoDrag instead of Supporter.
+            _dragAttackCtrl.setInitValues( _owner, _teamType, (isDraggable == false ? DragAttackerType.Supporter_NoDrag : DragAttackerType.Supporter) );
         }
     }
 }

@@ -230,7 +230,7 @@ namespace Rs2
 		}
 		void onPayBoxAction( PaymentMessageBoxAction actionType )
 		{
-			if( actionType == PaymentMessageBoxAction.Ok )
+			if( actionType == PaymentMessageBoxAction.PurchaseOk )
 			{
 				reqSupporterSkillLevelUp( );
 			}

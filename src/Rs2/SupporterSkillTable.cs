@@ -35,6 +35,18 @@ namespace Rs2
 	[Beebyte.Obfuscator.Skip]
 	public class SupporterSkillTable : DataTableByString<SupporterSkillTable, SupporterSkillTemplate>
 	{
+		public SupporterSkillTable(Schemas.supporter_skill_table table)
+			: base(table.supporter_skill_template?.Length ?? 0)
+		{
+			if (table.supporter_skill_template == null)
+				return;
+
+			foreach (var entry in table.supporter_skill_template)
+			{
+				add(entry.skill_level.ToString(), new SupporterSkillTemplate(entry));
+			}
+		}
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static int getValue(int level)
 		{

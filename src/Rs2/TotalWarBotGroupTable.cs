@@ -15,6 +15,22 @@ namespace Rs2
 
         #endregion
 
+        public TotalWarBotGroupTable(Schemas.totalwar_bot_group_table table)
+            : base(table.totalwar_bot_group_template?.Length ?? 0)
+        {
+            _groupByDifficulty = new Dictionary<byte, uint>();
+
+            if (table.totalwar_bot_group_template == null)
+                return;
+
+            foreach (var entry in table.totalwar_bot_group_template)
+            {
+                var template = new TotalWarBotGroupTemplate(entry);
+                add(entry.totalwar_bot_group_code, template);
+                _groupByDifficulty[template.groupDiffculty] = template.groupIndex;
+            }
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public uint getGroupIndexByDiffuculty(byte difficulty)
         {

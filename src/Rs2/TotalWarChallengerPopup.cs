@@ -132,7 +132,7 @@ public class TotalWarChallengerPopup : MonoBehaviour {
 	}
 
 	void onUseTicketAction(PaymentMessageBoxAction action){
-		if( action == PaymentMessageBoxAction.Ok ){
+		if( action == PaymentMessageBoxAction.PurchaseOk ){
 			startTotalWar();
 		}
 	}

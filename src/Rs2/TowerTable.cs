@@ -13,6 +13,22 @@ namespace Rs2
         /// </summary>
         private MultiSortedDictionary<int, TowerTemplate> towers;
 
+        public TowerTable(Schemas.tower_table table)
+            : base(table.tower_template?.Length ?? 0)
+        {
+            towers = new MultiSortedDictionary<int, TowerTemplate>(Comparer<int>.Default);
+
+            if (table.tower_template == null)
+                return;
+
+            foreach (var entry in table.tower_template)
+            {
+                var template = new TowerTemplate(entry);
+                add(entry.tower_code, template);
+                towers.Add(template.towerID, template);
+            }
+        }
+
         #region public method
 
         /// <summary>

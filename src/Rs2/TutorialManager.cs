@@ -14,7 +14,7 @@ namespace Rs2
 			RaidParty = 2,
 		}
 
-		private List<SupporterInfo> tutorialSceneSupporterInfos;
+		private List<SupporterInfo> tutorialSceneSupporterInfos = new List<SupporterInfo>();
 		private NormalParty originalNormalParty;
 		private RaidParty originalRaidParty;
 		private Dictionary<DataCode.Value, Supporter> originalSupporters;
@@ -664,10 +664,9 @@ namespace Rs2
 				case TutorialCategory.jobChangeQuest:
 				{
 					JobUnlockState lockState = currAvatar.getJobLockState();
-					// Job unlock states are compared by order: at or past
-					// Insufficient_UnlockCondition blocks the quest tutorial, and only states
-					// strictly past it allow jobChange.
-					if (JobUnlockState.Insufficient_UnlockCondition <= lockState)
+					// Job unlock states are compared by order: at or past AcceptFirst blocks the
+					// quest tutorial, and only states strictly past it allow jobChange.
+					if (JobUnlockState.AcceptFirst <= lockState)
 					{
 						return false;
 					}
@@ -695,7 +694,7 @@ namespace Rs2
 					}
 					
 					JobUnlockState lockState = currAvatar.getJobLockState();
-					return JobUnlockState.Insufficient_UnlockCondition < lockState;
+					return JobUnlockState.AcceptFirst < lockState;
 				}
 				case TutorialCategory.expedition:
 					return false;

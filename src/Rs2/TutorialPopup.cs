@@ -120,7 +120,7 @@ namespace Rs2
 				TutorialCommonData commonData = stepData.commonData;
 
 				// These display types have no message box, so the popup is hidden for them.
-				if (commonData.displayType == TutorialDisplayType.Default ||
+				if (commonData.displayType == TutorialDisplayType.None ||
 					commonData.displayType == TutorialDisplayType.HighLightNotDim ||
 					commonData.displayType == TutorialDisplayType.Guide ||
 					commonData.displayType == TutorialDisplayType.EventDialog ||

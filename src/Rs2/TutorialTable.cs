@@ -9,6 +9,22 @@ namespace Rs2
 	{
 		MultiSortedDictionary<int, TutorialTemplate>	orderTutorials;
 
+		public TutorialTable(Schemas.tutorial_table table)
+			: base(table.tutorial_template?.Length ?? 0)
+		{
+			orderTutorials = new MultiSortedDictionary<int, TutorialTemplate>(Comparer<int>.Default);
+
+			if (table.tutorial_template == null)
+				return;
+
+			foreach (var entry in table.tutorial_template)
+			{
+				var template = new TutorialTemplate(entry);
+				add(entry.tutorial_code, template);
+				orderTutorials.Add(template.order, template);
+			}
+		}
+
 		/// <summary>
 		/// Looks up the bucket for order, then keeps only entries whose own category and order
 		/// match, preserving bucket order.

@@ -127,6 +127,21 @@ namespace Rs2
 		}
 
 		/// <summary>
+		/// Parses one "x,y" pair; an empty field gives zero.
+		/// </summary>
+		void convertToVector(string strVector, out UnityEngine.Vector2 vector)
+		{
+			if (string.IsNullOrEmpty(strVector))
+			{
+				vector = UnityEngine.Vector2.zero;
+				return;
+			}
+
+			string[] pos = strVector.Split(new char[] { ',' });
+			vector = new UnityEngine.Vector2(float.Parse(pos[0]), float.Parse(pos[1]));
+		}
+
+		/// <summary>
 		/// Parses "x,y[,z]" groups separated by '/', e.g. "1,2/3,4,5" gives (1,2,0) and (3,4,5); z
 		/// defaults to 0. A group with fewer than two numbers throws, and float.Parse follows the
 		/// current culture's decimal separator.

@@ -187,8 +187,8 @@ public class UIPetMixing : UIPetBase
 		// while zero or below shows "-".
 		switch ( (ItemGrade.Value)((null != _basePet) ? _basePet.grade : 0) )
 		{
-			case ItemGrade.Value.Epic		: result = 1 - lockedCount; break;
-			case ItemGrade.Value.Legendary	: result = 2 - lockedCount; break;
+			case ItemGrade.Value.Mythic		: result = 1 - lockedCount; break;
+			case ItemGrade.Value.Legend	: result = 2 - lockedCount; break;
 			case ItemGrade.Value.Masterpiece: result = 3 - lockedCount; break;
 		}
 

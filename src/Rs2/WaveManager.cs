@@ -14,7 +14,7 @@ namespace Rs2
         /// </summary>
         public static readonly Dictionary<string, Wave> waves = new Dictionary<string, Wave>();
 
-        private List<Wave> _launchedWaves;
+        private List<Wave> _launchedWaves = new List<Wave>();
 
         public Dictionary<string, Wave> dicWave { get { return waves; } }
 

@@ -80,7 +80,7 @@ namespace Rs2 {
             base.setLayer(owner);
         }
 
-        public void activate(bool on, bool trailOn) {
+        public void activate(bool on, bool trailOn = false) {
             if(weaponCcollider != null) {
                 weaponCcollider.enabled = on;
             }

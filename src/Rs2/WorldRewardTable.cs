@@ -8,6 +8,18 @@ namespace Rs2
 	[Beebyte.Obfuscator.Skip]
 	public class WorldRewardTable : DataTableByDataCode<WorldRewardTable, WorldRewardTemplate> 
 	{
+		public WorldRewardTable(Schemas.world_reward_table table)
+			: base(table.world_reward_template?.Length ?? 0)
+		{
+			if (table.world_reward_template == null)
+				return;
+
+			foreach (var entry in table.world_reward_template)
+			{
+				add(entry.world_reward_code, new WorldRewardTemplate(entry));
+			}
+		}
+
 		public enum RewardType
 		{
 			tripleStar	= 1,

@@ -55,43 +55,6 @@ public partial class HudController : MonoSingleton<HudController>
 			yield return null;
 		}
 	}
-	private void reqStageRevive(bool useCash, byte revival, uint cost)
-	{
-		Player player = Player.instance;
-		Account account = Account.instance;
-		
-		Action<RequestResultCode, PublicResult, System.Action> resultHandler = (requestResultCode, result, retryCallback) =>
-		{
-			// Cleared before checking the result so that a failed request, including a retry, can
-			// send a new revive.
-			_isReviveRequesting = false;
-			if (!SessionManager.isOK(requestResultCode)) {
-				MonoSingleton<SessionManager>.instance.requestErrorAction(requestResultCode, retryCallback, () =>
-				{
-					// Only a 408 result reopens the death popup and restarts its countdown.
-					if (requestResultCode.errorCode == 408) {
-						deathPopup.show(true);
-						deathPopup.resumeCountdown();
-					}
-				});
-				return;
-			}
-			// Currency is deducted locally only after the server confirms the revive.
-			if (useCash) {
-				account.decreaseCash(cost);
-			} else {
-				account.decreaseSubCash(cost);
-			}
-			revivePlayer(true);
-		};
-		
-		AttendancePlayer attendancePlayer = player.attendancePlayer;
-		if (attendancePlayer != null) {
-			player.phase.reqStageRevive(resultHandler, true, attendancePlayer.toProtocol(), revival, MonoSingleton<SceneManager>.instance.isTotalWar);
-		} else {
-			player.phase.reqStageRevive(resultHandler, false, null, revival, MonoSingleton<SceneManager>.instance.isTotalWar);
-		}
-	}
 	private void configureDeathPopup()
 	{
 		Player player = Player.instance;

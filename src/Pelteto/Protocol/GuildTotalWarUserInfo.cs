@@ -62,7 +62,7 @@ namespace Rs2.Protocol
       {
         EquipmentItem equippedItem = supporter.getEquippedItem(slot1);
         if (equippedItem != null)
-          itemInfoList.Add(new ItemInfo((IInventoryItem) equippedItem, (int) slot1));
+          itemInfoList.Add(new ItemInfo((InventoryItem) equippedItem, (int) slot1));
       }
       teamSupporterInfo.slot = slot;
       teamSupporterInfo.level = (ushort) supporter.currentLevel;

@@ -148,7 +148,7 @@ namespace Rs2.Protocol
       {
         EquipmentItem equippedItem = supporter.getEquippedItem(slot);
         if (equippedItem != null)
-          itemInfoList.Add(new ItemInfo((IInventoryItem) equippedItem, (int) slot));
+          itemInfoList.Add(new ItemInfo((InventoryItem) equippedItem, (int) slot));
       }
       baseSupporterInfo.equipments = itemInfoList;
       baseSupporterInfo.level = (ushort) supporter.currentLevel;
@@ -190,7 +190,7 @@ namespace Rs2.Protocol
       {
         EquipmentItem equipment = supporterTemplate.getEquipment(index1);
         if (equipment != null)
-          supporterInfo.equipments.Add(new ItemInfo((IInventoryItem) equipment, (int) index1));
+          supporterInfo.equipments.Add(new ItemInfo((InventoryItem) equipment, (int) index1));
       }
       supporterInfo.npcCode = (uint) dataCode;
       return supporterInfo;

@@ -129,6 +129,15 @@ public class PvPMatchRequest {
 	public	int partyNum;
 	public	int autoskill;
 	public	int petPartyNo;
+
+	public PvPMatchRequest(ulong accountId, ulong avatarId, int partyNum, bool autoskill, sbyte petPartyNo) {
+		this.method = "pvp.match";
+		this.accountId = accountId;
+		this.avatarId = avatarId;
+		this.partyNum = partyNum;
+		this.autoskill = autoskill ? 1 : 0;
+		this.petPartyNo = petPartyNo;
+	}
 }
 
 [Serializable]
@@ -148,6 +157,16 @@ public class FriendlyMatchRequest {
 	/// outside -128 to 127 do not fit.
 	/// </summary>
 	public	sbyte petPartyNo;
+
+	public FriendlyMatchRequest(ulong accountId, ulong avatarId, ulong targetId, int partyNum, bool autoskill, sbyte petPartyNo) {
+		this.method = "friendly.match";
+		this.accountId = accountId;
+		this.avatarId = avatarId;
+		this.targetId = targetId;
+		this.partyNum = partyNum;
+		this.autoskill = autoskill ? 1 : 0;
+		this.petPartyNo = petPartyNo;
+	}
 }
 
 [Serializable]
@@ -155,6 +174,12 @@ public class PvPMatchCancel {
 	public	string method;
 	public	ulong accountId;
 	public	ulong avatarId;
+
+	public PvPMatchCancel(ulong accountId, ulong avatarId) {
+		this.method = "pvp.match.cancel";
+		this.accountId = accountId;
+		this.avatarId = avatarId;
+	}
 }
 
 [Serializable]

@@ -8,13 +8,15 @@ namespace Rs2.Detail
     /// </summary>
     public class GuildTotalWarDeck
     {
-        /// <summary>
-        /// The list has no initializer and must be set before addSupporterInfo.
-        /// </summary>
-        private List<Protocol.TeamSupporterInfo> _supporterInfos;
+        private List<Protocol.TeamSupporterInfo> _supporterInfos = new List<Protocol.TeamSupporterInfo>();
         private int _currentIndex;
         
         public int slotIndex { get; private set; }
+
+        public GuildTotalWarDeck(int slotIndex)
+        {
+            this.slotIndex = slotIndex;
+        }
 
         public Npc currentSupporter { get; private set; }
 

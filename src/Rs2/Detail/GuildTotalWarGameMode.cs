@@ -1,5 +1,6 @@
 namespace Rs2.Detail
 {
+    using Protocol;
     using System.Collections;
     using System.Collections.Generic;
     using UnityEngine;
@@ -339,7 +340,7 @@ namespace Rs2.Detail
             {
                 MonoSingleton<CommonMessageBox>.instance.showOk(L10n.getText("txt_msg_error_restart"), ( actionType ) =>
                 {
-                    if ( actionType == MessageBoxAction.ok )
+                    if ( actionType == MessageBoxAction.Ok )
                     {
                         GameManager.resetApplication();
                     }

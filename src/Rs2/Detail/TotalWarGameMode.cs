@@ -15,8 +15,8 @@ namespace Rs2.Detail
         private Player _allyLeader;
         private Player _enemyLeader;
 
-        private HashSet<BaseCharacter> _allies;
-        private HashSet<BaseCharacter> _enemies;
+        private HashSet<BaseCharacter> _allies = new HashSet<BaseCharacter>();
+        private HashSet<BaseCharacter> _enemies = new HashSet<BaseCharacter>();
 
         public HashSet<BaseCharacter> allies { get { return _allies; } }
         public HashSet<BaseCharacter> enemies { get { return _enemies; } }

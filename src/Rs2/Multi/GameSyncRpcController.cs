@@ -27,9 +27,20 @@ namespace Rs2.Multi
         /// </summary>
         GameSyncCallback _callback = null;
 
+        /// <summary>
+        /// Joins the controller to session, through which its c2g_ methods are forwarded and its
+        /// g2c_ methods are received, and keeps callback for the receivers.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public GameSyncRpcController(global::sne.ClientSession<global::sne.OutputStream, global::sne.InputStream> session, GameSyncCallback callback)
+            : base(session)
+        {
+            _callback = callback;
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcForward]
-        public void c2g_syncCharacterState(global::Rs2.Multi.EntityInfo entityInfo, global::Rs2.Multi.CharacterState.Code stateCode)
+        public void c2g_syncCharacterState(global::Rs2.EntityInfo entityInfo, global::Rs2.CharacterState.Code stateCode)
         {
             string rpcName = "c2g_syncCharacterState";
             // The enum goes on the wire as a byte. g2c_syncCharacterState casts it back the same
@@ -39,7 +50,7 @@ namespace Rs2.Multi
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcForward]
-        public void c2g_syncCharacterDeath(global::Rs2.Multi.EntityInfo entityInfo, global::Rs2.Multi.EntityInfo attackerInfo)
+        public void c2g_syncCharacterDeath(global::Rs2.EntityInfo entityInfo, global::Rs2.EntityInfo attackerInfo)
         {
             string rpcName = "c2g_syncCharacterDeath";
             base.forward(rpcName, new object[] { entityInfo, attackerInfo });
@@ -47,7 +58,7 @@ namespace Rs2.Multi
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcForward]
-        public void c2g_syncTransform(global::Rs2.Multi.EntityInfo entityInfo, UnityEngine.Vector3 position, float eulerAngleY)
+        public void c2g_syncTransform(global::Rs2.EntityInfo entityInfo, UnityEngine.Vector3 position, float eulerAngleY)
         {
             string rpcName = "c2g_syncTransform";
             base.forward(rpcName, new object[] { entityInfo, position, eulerAngleY });
@@ -55,7 +66,7 @@ namespace Rs2.Multi
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcForward]
-        public void c2g_syncTransform2(global::Rs2.Multi.EntityInfo entityInfo, UnityEngine.Vector3 position, float eulerAngleY, float sendInterval)
+        public void c2g_syncTransform2(global::Rs2.EntityInfo entityInfo, UnityEngine.Vector3 position, float eulerAngleY, float sendInterval)
         {
             string rpcName = "c2g_syncTransform2";
             base.forward(rpcName, new object[] { entityInfo, position, eulerAngleY, sendInterval });
@@ -63,7 +74,7 @@ namespace Rs2.Multi
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcForward]
-        public void c2g_syncEvade(global::Rs2.Multi.EntityInfo entityInfo, UnityEngine.Vector3 position)
+        public void c2g_syncEvade(global::Rs2.EntityInfo entityInfo, UnityEngine.Vector3 position)
         {
             string rpcName = "c2g_syncEvade";
             base.forward(rpcName, new object[] { entityInfo, position });
@@ -71,7 +82,7 @@ namespace Rs2.Multi
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcForward]
-        public void c2g_syncSummonEntity(global::Rs2.Multi.EntityInfo entityInfo, global::Rs2.Multi.EntityInfo summonerEntityInfo, global::Rs2.Multi.SummonEntityInfo summonEntityInfo)
+        public void c2g_syncSummonEntity(global::Rs2.EntityInfo entityInfo, global::Rs2.EntityInfo summonerEntityInfo, global::Rs2.SummonEntityInfo summonEntityInfo)
         {
             string rpcName = "c2g_syncSummonEntity";
             base.forward(rpcName, new object[] { entityInfo, summonerEntityInfo, summonEntityInfo });
@@ -79,7 +90,7 @@ namespace Rs2.Multi
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcForward]
-        public void c2g_syncSpawnWaveEntity(string waveName, int spawnId, global::Rs2.Multi.SpawnInfo spawnInfo, UnityEngine.Vector3 spawnPosition, UnityEngine.Quaternion spawnRotation)
+        public void c2g_syncSpawnWaveEntity(string waveName, int spawnId, global::Rs2.SpawnInfo spawnInfo, UnityEngine.Vector3 spawnPosition, UnityEngine.Quaternion spawnRotation)
         {
             string rpcName = "c2g_syncSpawnWaveEntity";
             base.forward(rpcName, new object[] { waveName, spawnId, spawnInfo, spawnPosition, spawnRotation });
@@ -87,7 +98,7 @@ namespace Rs2.Multi
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcForward]
-        public void c2g_syncDespawnEntity(global::Rs2.Multi.EntityInfo entityInfo)
+        public void c2g_syncDespawnEntity(global::Rs2.EntityInfo entityInfo)
         {
             string rpcName = "c2g_syncDespawnEntity";
             base.forward(rpcName, new object[] { entityInfo });
@@ -95,7 +106,7 @@ namespace Rs2.Multi
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcForward]
-        public void c2g_syncReviveEntity(global::Rs2.Multi.EntityInfo entityInfo, global::Rs2.Multi.ReviveType reviveType, global::Rs2.Multi.EntityInfo targetInfo, float hpRate)
+        public void c2g_syncReviveEntity(global::Rs2.EntityInfo entityInfo, global::Rs2.ReviveType reviveType, global::Rs2.EntityInfo targetInfo, float hpRate)
         {
             string rpcName = "c2g_syncReviveEntity";
             // The revive type is sent as a byte and cast back to ReviveType on receipt, so its
@@ -105,7 +116,7 @@ namespace Rs2.Multi
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcForward]
-        public void c2g_syncRandomAoePositionsAndPuller(global::Rs2.Multi.EntityInfo entityInfo, UnityEngine.Vector3[] aoePositions, global::DataCode.Value skillStepCode, global::Rs2.Multi.EntityInfo pullerEntityInfo)
+        public void c2g_syncRandomAoePositionsAndPuller(global::Rs2.EntityInfo entityInfo, UnityEngine.Vector3[] aoePositions, global::Rs2.DataCode.Value skillStepCode, global::Rs2.EntityInfo pullerEntityInfo)
         {
             string rpcName = "c2g_syncRandomAoePositionsAndPuller";
             // DataCode.Value is sent as uint and rebuilt from uint on receipt. aoePositions goes
@@ -115,7 +126,7 @@ namespace Rs2.Multi
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcForward]
-        public void c2g_syncSkillTarget(global::Rs2.Multi.EntityInfo entityInfo, global::Rs2.Multi.EntityInfo targetInfo)
+        public void c2g_syncSkillTarget(global::Rs2.EntityInfo entityInfo, global::Rs2.EntityInfo targetInfo)
         {
             string rpcName = "c2g_syncSkillTarget";
             base.forward(rpcName, new object[] { entityInfo, targetInfo });
@@ -123,7 +134,7 @@ namespace Rs2.Multi
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcForward]
-        public void c2g_syncComboSkill(global::Rs2.Multi.EntityInfo entityInfo, global::Rs2.Multi.EntityInfo targetInfo, global::DataCode.Value skillCode, int comboStep, bool isCounterattack)
+        public void c2g_syncComboSkill(global::Rs2.EntityInfo entityInfo, global::Rs2.EntityInfo targetInfo, global::Rs2.DataCode.Value skillCode, int comboStep, bool isCounterattack)
         {
             string rpcName = "c2g_syncComboSkill";
             // comboStep is an int here but goes out as a byte, so values outside 0..255 wrap. For
@@ -133,7 +144,7 @@ namespace Rs2.Multi
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcForward]
-        public void c2g_syncActiveSkill(global::Rs2.Multi.EntityInfo entityInfo, global::Rs2.Multi.EntityInfo targetInfo, global::DataCode.Value skillCode, int skillNumber)
+        public void c2g_syncActiveSkill(global::Rs2.EntityInfo entityInfo, global::Rs2.EntityInfo targetInfo, global::Rs2.DataCode.Value skillCode, int skillNumber)
         {
             string rpcName = "c2g_syncActiveSkill";
             // skillNumber is narrowed to a byte the same way, so it must fit in 0..255 to arrive
@@ -143,7 +154,7 @@ namespace Rs2.Multi
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcForward]
-        public void c2g_syncCasterBuff(global::Rs2.Multi.EntityInfo entityInfo, global::DataCode.Value buffCode, int skillLevel, global::Rs2.Multi.ScrollSkillEffect scrollSkillEffect)
+        public void c2g_syncCasterBuff(global::Rs2.EntityInfo entityInfo, global::Rs2.DataCode.Value buffCode, int skillLevel, global::Rs2.ScrollSkillEffect scrollSkillEffect)
         {
             string rpcName = "c2g_syncCasterBuff";
             // skillLevel is narrowed to a byte. A level of 256 or more would reach the peer as the
@@ -153,7 +164,7 @@ namespace Rs2.Multi
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcForward]
-        public void c2g_syncCasteeBuff(global::Rs2.Multi.EntityInfo entityInfo, global::Rs2.Multi.EntityInfo casteeInfo, global::DataCode.Value buffCode, int skillLevel, global::Rs2.Multi.ScrollSkillEffect scrollSkillEffect)
+        public void c2g_syncCasteeBuff(global::Rs2.EntityInfo entityInfo, global::Rs2.EntityInfo casteeInfo, global::Rs2.DataCode.Value buffCode, int skillLevel, global::Rs2.ScrollSkillEffect scrollSkillEffect)
         {
             string rpcName = "c2g_syncCasteeBuff";
             // The caster entity comes first, then the castee, matching the order
@@ -163,7 +174,7 @@ namespace Rs2.Multi
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcForward]
-        public void c2g_syncSkillEffectResult(global::Rs2.Multi.EntityInfo entityInfo, global::Rs2.Multi.EntityInfo hitteeInfo, global::DataCode.Value skillCode, global::DataCode.Value skillStepCode, global::Rs2.Multi.EffectResult effectResult, int hitteeHp, int hitteeCp)
+        public void c2g_syncSkillEffectResult(global::Rs2.EntityInfo entityInfo, global::Rs2.EntityInfo hitteeInfo, global::Rs2.DataCode.Value skillCode, global::Rs2.DataCode.Value skillStepCode, global::Rs2.EffectResult effectResult, int hitteeHp, int hitteeCp)
         {
             string rpcName = "c2g_syncSkillEffectResult";
             // Both codes go out as uint in the order skill, then step. The receiver casts them
@@ -173,7 +184,7 @@ namespace Rs2.Multi
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcForward]
-        public void c2g_syncBuffEffectResult(global::Rs2.Multi.EntityInfo entityInfo, global::Rs2.Multi.EntityInfo targetInfo, string messageDot, global::Rs2.Multi.EffectResult effectResult, int targetHp, int targetCp)
+        public void c2g_syncBuffEffectResult(global::Rs2.EntityInfo entityInfo, global::Rs2.EntityInfo targetInfo, string messageDot, global::Rs2.EffectResult effectResult, int targetHp, int targetCp)
         {
             string rpcName = "c2g_syncBuffEffectResult";
             // The hp and cp values are sent as plain ints beside the effect result. The receiving
@@ -183,7 +194,7 @@ namespace Rs2.Multi
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcForward]
-        public void c2g_syncBuffAct(global::Rs2.Multi.EntityInfo entityInfo, global::Rs2.Multi.EntityInfo targetInfo, int buffGroupCode, global::Rs2.Multi.EffectResult effectResult)
+        public void c2g_syncBuffAct(global::Rs2.EntityInfo entityInfo, global::Rs2.EntityInfo targetInfo, int buffGroupCode, global::Rs2.EffectResult effectResult)
         {
             string rpcName = "c2g_syncBuffAct";
             base.forward(rpcName, new object[] { entityInfo, targetInfo, buffGroupCode, effectResult });
@@ -191,7 +202,7 @@ namespace Rs2.Multi
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcForward]
-        public void c2g_syncHpCpDelta(global::Rs2.Multi.EntityInfo entityInfo, global::Rs2.Multi.EntityInfo targetInfo, int hpDelta, int cpDelta, bool isByItem, int targetHp, int targetCp)
+        public void c2g_syncHpCpDelta(global::Rs2.EntityInfo entityInfo, global::Rs2.EntityInfo targetInfo, int hpDelta, int cpDelta, bool isByItem, int targetHp, int targetCp)
         {
             string rpcName = "c2g_syncHpCpDelta";
             // Both the deltas and the resulting totals are sent, so the receiver can apply the
@@ -201,7 +212,7 @@ namespace Rs2.Multi
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcForward]
-        public void c2g_syncConsumeableItemEffect(global::Rs2.Multi.EntityInfo entityInfo, global::DataCode.Value consumableItemCode)
+        public void c2g_syncConsumeableItemEffect(global::Rs2.EntityInfo entityInfo, global::Rs2.DataCode.Value consumableItemCode)
         {
             string rpcName = "c2g_syncConsumeableItemEffect";
             // The RPC name is spelled "Consumeable" while the receiver is
@@ -212,7 +223,7 @@ namespace Rs2.Multi
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcForward]
-        public void c2g_syncPullEffect(global::Rs2.Multi.EntityInfo entityInfo, global::Rs2.Multi.EntityInfo pullerInfo, global::Rs2.Multi.EntityInfo pulleeInfo, float pullSpeed, float pullSpace)
+        public void c2g_syncPullEffect(global::Rs2.EntityInfo entityInfo, global::Rs2.EntityInfo pullerInfo, global::Rs2.EntityInfo pulleeInfo, float pullSpeed, float pullSpace)
         {
             string rpcName = "c2g_syncPullEffect";
             // entityInfo picks the character that applies the effect on receipt. The puller and
@@ -222,7 +233,7 @@ namespace Rs2.Multi
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcForward]
-        public void c2g_syncAoeAggroEffect(global::Rs2.Multi.EntityInfo entityInfo, global::System.Int32 threat)
+        public void c2g_syncAoeAggroEffect(global::Rs2.EntityInfo entityInfo, global::System.Int32 threat)
         {
             string rpcName = "c2g_syncAoeAggroEffect";
             base.forward(rpcName, new object[] { entityInfo, threat });
@@ -230,7 +241,7 @@ namespace Rs2.Multi
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcForward]
-        public void c2g_syncReleaseDebuff(global::Rs2.Multi.EntityInfo entityInfo, global::Rs2.Multi.EntityInfo targetInfo)
+        public void c2g_syncReleaseDebuff(global::Rs2.EntityInfo entityInfo, global::Rs2.EntityInfo targetInfo)
         {
             string rpcName = "c2g_syncReleaseDebuff";
             base.forward(rpcName, new object[] { entityInfo, targetInfo });
@@ -238,7 +249,7 @@ namespace Rs2.Multi
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcForward]
-        public void c2g_syncReleaseBuff(global::Rs2.Multi.EntityInfo entityInfo, global::Rs2.Multi.EntityInfo targetInfo)
+        public void c2g_syncReleaseBuff(global::Rs2.EntityInfo entityInfo, global::Rs2.EntityInfo targetInfo)
         {
             string rpcName = "c2g_syncReleaseBuff";
             base.forward(rpcName, new object[] { entityInfo, targetInfo });
@@ -246,7 +257,7 @@ namespace Rs2.Multi
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcReceive]
-        private void g2c_syncCharacterState(global::Rs2.Multi.EntityInfo entityInfo, byte stateCode)
+        private void g2c_syncCharacterState(global::Rs2.EntityInfo entityInfo, byte stateCode)
         {
             BaseCharacter priorCharacter;
             // Updates are applied only to entities that PlayManager still knows as a
@@ -258,13 +269,13 @@ namespace Rs2.Multi
             {
                 // The wire byte is cast back to CharacterState.Code with no range check. An
                 // undefined byte becomes an unnamed enum value.
-                priorCharacter.cachedCharacterNetwork.syncCharacterState((Rs2.Multi.CharacterState.Code)stateCode);
+                priorCharacter.cachedCharacterNetwork.syncCharacterState((Rs2.CharacterState.Code)stateCode);
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcReceive]
-        private void g2c_syncCharacterDeath(global::Rs2.Multi.EntityInfo entityInfo, global::Rs2.Multi.EntityInfo attackerInfo)
+        private void g2c_syncCharacterDeath(global::Rs2.EntityInfo entityInfo, global::Rs2.EntityInfo attackerInfo)
         {
             BaseCharacter priorCharacter;
             priorCharacter = MonoSingleton<PlayManager>.instance.getEntity(entityInfo) as BaseCharacter;
@@ -276,7 +287,7 @@ namespace Rs2.Multi
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcReceive]
-        private void g2c_syncEvade(global::Rs2.Multi.EntityInfo entityInfo, UnityEngine.Vector3 position)
+        private void g2c_syncEvade(global::Rs2.EntityInfo entityInfo, UnityEngine.Vector3 position)
         {
             BaseCharacter priorCharacter;
             priorCharacter = MonoSingleton<PlayManager>.instance.getEntity(entityInfo) as BaseCharacter;
@@ -288,7 +299,7 @@ namespace Rs2.Multi
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcReceive]
-        private void g2c_syncTransform(global::Rs2.Multi.EntityInfo entityInfo, UnityEngine.Vector3 position, float eulerAngleY)
+        private void g2c_syncTransform(global::Rs2.EntityInfo entityInfo, UnityEngine.Vector3 position, float eulerAngleY)
         {
             BaseCharacter priorCharacter;
             priorCharacter = MonoSingleton<PlayManager>.instance.getEntity(entityInfo) as BaseCharacter;
@@ -300,7 +311,7 @@ namespace Rs2.Multi
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcReceive]
-        private void g2c_syncTransform2(global::Rs2.Multi.EntityInfo entityInfo, UnityEngine.Vector3 position, float eulerAngleY, float sendInterval)
+        private void g2c_syncTransform2(global::Rs2.EntityInfo entityInfo, UnityEngine.Vector3 position, float eulerAngleY, float sendInterval)
         {
             BaseCharacter priorCharacter;
             priorCharacter = MonoSingleton<PlayManager>.instance.getEntity(entityInfo) as BaseCharacter;
@@ -319,22 +330,22 @@ namespace Rs2.Multi
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcReceive]
-        private void g2c_syncSummonEntity(global::Rs2.Multi.EntityInfo summonerEntityInfo, global::Rs2.Multi.SummonEntityInfo summonEntityInfo, uint entityId)
+        private void g2c_syncSummonEntity(global::Rs2.EntityInfo summonerEntityInfo, global::Rs2.SummonEntityInfo summonEntityInfo, uint entityId)
         {
             // The raw uint is cast to EntityId before it reaches the callback.
-            _callback.entitySummoned(summonerEntityInfo, summonEntityInfo, (global::Rs2.Multi.EntityId)entityId);
+            _callback.entitySummoned(summonerEntityInfo, summonEntityInfo, (global::Rs2.EntityId)entityId);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcReceive]
-        private void g2c_syncSpawnWaveEntity(uint entityId, string waveName, Rs2.Multi.SpawnInfo spawnInfo, UnityEngine.Vector3 spawnPosition, UnityEngine.Quaternion spawnRotation)
+        private void g2c_syncSpawnWaveEntity(uint entityId, string waveName, Rs2.SpawnInfo spawnInfo, UnityEngine.Vector3 spawnPosition, UnityEngine.Quaternion spawnRotation)
         {
-            _callback.waveEntitySpawned((global::Rs2.Multi.EntityId)entityId, waveName, spawnInfo, spawnPosition, spawnRotation);
+            _callback.waveEntitySpawned((global::Rs2.EntityId)entityId, waveName, spawnInfo, spawnPosition, spawnRotation);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcReceive]
-        private void g2c_syncDespawnEntity(global::Rs2.Multi.EntityInfo entityInfo)
+        private void g2c_syncDespawnEntity(global::Rs2.EntityInfo entityInfo)
         {
             // Despawning goes through the callback, not the entity's network component. Removing
             // the entity is not a job for the entity itself.
@@ -343,32 +354,32 @@ namespace Rs2.Multi
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcReceive]
-        private void g2c_syncReviveEntity(global::Rs2.Multi.EntityInfo entityInfo, byte reviveType, global::Rs2.Multi.EntityInfo targetInfo, float hpRate)
+        private void g2c_syncReviveEntity(global::Rs2.EntityInfo entityInfo, byte reviveType, global::Rs2.EntityInfo targetInfo, float hpRate)
         {
             BaseCharacter priorCharacter;
             priorCharacter = MonoSingleton<PlayManager>.instance.getEntity(entityInfo) as BaseCharacter;
             if (priorCharacter != null)
             {
                 // The revive type byte is cast back to ReviveType without validation.
-                priorCharacter.cachedCharacterNetwork.syncReviveEntity((global::Rs2.Multi.ReviveType)reviveType, targetInfo, hpRate);
+                priorCharacter.cachedCharacterNetwork.syncReviveEntity((global::Rs2.ReviveType)reviveType, targetInfo, hpRate);
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcReceive]
-        private void g2c_syncRandomAoePositionsAndPuller(global::Rs2.Multi.EntityInfo entityInfo, UnityEngine.Vector3[] aoePositions, uint skillStepCode, global::Rs2.Multi.EntityInfo pullerEntityInfo)
+        private void g2c_syncRandomAoePositionsAndPuller(global::Rs2.EntityInfo entityInfo, UnityEngine.Vector3[] aoePositions, uint skillStepCode, global::Rs2.EntityInfo pullerEntityInfo)
         {
             BaseCharacter priorCharacter;
             priorCharacter = MonoSingleton<PlayManager>.instance.getEntity(entityInfo) as BaseCharacter;
             if (priorCharacter != null)
             {
-                priorCharacter.cachedCharacterNetwork.syncAoePositionsAndPuller(aoePositions, (global::DataCode.Value)skillStepCode, pullerEntityInfo);
+                priorCharacter.cachedCharacterNetwork.syncAoePositionsAndPuller(aoePositions, (global::Rs2.DataCode.Value)skillStepCode, pullerEntityInfo);
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcReceive]
-        private void g2c_syncSkillTarget(global::Rs2.Multi.EntityInfo entityInfo, global::Rs2.Multi.EntityInfo targetInfo)
+        private void g2c_syncSkillTarget(global::Rs2.EntityInfo entityInfo, global::Rs2.EntityInfo targetInfo)
         {
             BaseCharacter priorCharacter;
             priorCharacter = MonoSingleton<PlayManager>.instance.getEntity(entityInfo) as BaseCharacter;
@@ -380,7 +391,7 @@ namespace Rs2.Multi
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcReceive]
-        private void g2c_syncComboSkill(global::Rs2.Multi.EntityInfo entityInfo, global::Rs2.Multi.EntityInfo targetInfo, uint skillCode, byte comboStep, bool isCounterattack)
+        private void g2c_syncComboSkill(global::Rs2.EntityInfo entityInfo, global::Rs2.EntityInfo targetInfo, uint skillCode, byte comboStep, bool isCounterattack)
         {
             BaseCharacter priorCharacter;
             priorCharacter = MonoSingleton<PlayManager>.instance.getEntity(entityInfo) as BaseCharacter;
@@ -388,61 +399,61 @@ namespace Rs2.Multi
             {
                 // comboStep arrives as a byte and widens to int implicitly. Only the 0..255 range
                 // survives the round trip.
-                priorCharacter.cachedCharacterNetwork.syncComboSkill(targetInfo, (global::DataCode.Value)skillCode, comboStep, isCounterattack);
+                priorCharacter.cachedCharacterNetwork.syncComboSkill(targetInfo, (global::Rs2.DataCode.Value)skillCode, comboStep, isCounterattack);
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcReceive]
-        private void g2c_syncActiveSkill(global::Rs2.Multi.EntityInfo entityInfo, global::Rs2.Multi.EntityInfo targetInfo, uint skillCode, byte skillNumber)
+        private void g2c_syncActiveSkill(global::Rs2.EntityInfo entityInfo, global::Rs2.EntityInfo targetInfo, uint skillCode, byte skillNumber)
         {
             BaseCharacter priorCharacter;
             priorCharacter = MonoSingleton<PlayManager>.instance.getEntity(entityInfo) as BaseCharacter;
             if (priorCharacter != null)
             {
-                priorCharacter.cachedCharacterNetwork.syncActiveSkill(targetInfo, (global::DataCode.Value)skillCode, skillNumber);
+                priorCharacter.cachedCharacterNetwork.syncActiveSkill(targetInfo, (global::Rs2.DataCode.Value)skillCode, skillNumber);
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcReceive]
-        private void g2c_syncCasterBuff(global::Rs2.Multi.EntityInfo entityInfo, uint buffCode, byte skillLevel, global::Rs2.Multi.ScrollSkillEffect scrollSkillEffect)
+        private void g2c_syncCasterBuff(global::Rs2.EntityInfo entityInfo, uint buffCode, byte skillLevel, global::Rs2.ScrollSkillEffect scrollSkillEffect)
         {
             BaseCharacter priorCharacter;
             priorCharacter = MonoSingleton<PlayManager>.instance.getEntity(entityInfo) as BaseCharacter;
             if (priorCharacter != null)
             {
-                priorCharacter.cachedCharacterNetwork.syncCasterBuff((global::DataCode.Value)buffCode, skillLevel, scrollSkillEffect);
+                priorCharacter.cachedCharacterNetwork.syncCasterBuff((global::Rs2.DataCode.Value)buffCode, skillLevel, scrollSkillEffect);
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcReceive]
-        private void g2c_syncCasteeBuff(global::Rs2.Multi.EntityInfo entityInfo, global::Rs2.Multi.EntityInfo casteeInfo, uint buffCode, byte skillLevel, global::Rs2.Multi.ScrollSkillEffect scrollSkillEffect)
+        private void g2c_syncCasteeBuff(global::Rs2.EntityInfo entityInfo, global::Rs2.EntityInfo casteeInfo, uint buffCode, byte skillLevel, global::Rs2.ScrollSkillEffect scrollSkillEffect)
         {
             BaseCharacter priorCharacter;
             priorCharacter = MonoSingleton<PlayManager>.instance.getEntity(entityInfo) as BaseCharacter;
             if (priorCharacter != null)
             {
-                priorCharacter.cachedCharacterNetwork.syncCasteeBuff(casteeInfo, (global::DataCode.Value)buffCode, skillLevel, scrollSkillEffect);
+                priorCharacter.cachedCharacterNetwork.syncCasteeBuff(casteeInfo, (global::Rs2.DataCode.Value)buffCode, skillLevel, scrollSkillEffect);
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcReceive]
-        private void g2c_syncSkillEffectResult(global::Rs2.Multi.EntityInfo entityInfo, global::Rs2.Multi.EntityInfo hitteeInfo, uint skillCode, uint skillStepCode, global::Rs2.Multi.EffectResult effectResult, int hitteeHp, int hitteeCp, bool toHost)
+        private void g2c_syncSkillEffectResult(global::Rs2.EntityInfo entityInfo, global::Rs2.EntityInfo hitteeInfo, uint skillCode, uint skillStepCode, global::Rs2.EffectResult effectResult, int hitteeHp, int hitteeCp, bool toHost)
         {
             BaseCharacter priorCharacter;
             priorCharacter = MonoSingleton<PlayManager>.instance.getEntity(entityInfo) as BaseCharacter;
             if (priorCharacter != null)
             {
-                priorCharacter.cachedCharacterNetwork.syncSkillEffectResult(hitteeInfo, (global::DataCode.Value)skillCode, (global::DataCode.Value)skillStepCode, effectResult, hitteeHp, hitteeCp, toHost);
+                priorCharacter.cachedCharacterNetwork.syncSkillEffectResult(hitteeInfo, (global::Rs2.DataCode.Value)skillCode, (global::Rs2.DataCode.Value)skillStepCode, effectResult, hitteeHp, hitteeCp, toHost);
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcReceive]
-        private void g2c_syncBuffEffectResult(global::Rs2.Multi.EntityInfo entityInfo, global::Rs2.Multi.EntityInfo targetInfo, string messageDot, global::Rs2.Multi.EffectResult effectResult, int targetHp, int targetCp, bool toHost)
+        private void g2c_syncBuffEffectResult(global::Rs2.EntityInfo entityInfo, global::Rs2.EntityInfo targetInfo, string messageDot, global::Rs2.EffectResult effectResult, int targetHp, int targetCp, bool toHost)
         {
             BaseCharacter priorCharacter;
             priorCharacter = MonoSingleton<PlayManager>.instance.getEntity(entityInfo) as BaseCharacter;
@@ -454,7 +465,7 @@ namespace Rs2.Multi
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcReceive]
-        private void g2c_syncBuffAct(global::Rs2.Multi.EntityInfo entityInfo, global::Rs2.Multi.EntityInfo targetInfo, int buffGroupCode, global::Rs2.Multi.EffectResult effectResult)
+        private void g2c_syncBuffAct(global::Rs2.EntityInfo entityInfo, global::Rs2.EntityInfo targetInfo, int buffGroupCode, global::Rs2.EffectResult effectResult)
         {
             BaseCharacter priorCharacter;
             priorCharacter = MonoSingleton<PlayManager>.instance.getEntity(entityInfo) as BaseCharacter;
@@ -466,7 +477,7 @@ namespace Rs2.Multi
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcReceive]
-        private void g2c_syncHpCpDelta(global::Rs2.Multi.EntityInfo entityInfo, global::Rs2.Multi.EntityInfo targetInfo, int hpDelta, int cpDelta, bool isByItem, int targetHp, int targetCp, bool toHost)
+        private void g2c_syncHpCpDelta(global::Rs2.EntityInfo entityInfo, global::Rs2.EntityInfo targetInfo, int hpDelta, int cpDelta, bool isByItem, int targetHp, int targetCp, bool toHost)
         {
             BaseCharacter priorCharacter;
             priorCharacter = MonoSingleton<PlayManager>.instance.getEntity(entityInfo) as BaseCharacter;
@@ -478,19 +489,19 @@ namespace Rs2.Multi
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcReceive]
-        private void g2c_syncConsumableItemEffect(global::Rs2.Multi.EntityInfo entityInfo, uint consumableItemCode)
+        private void g2c_syncConsumableItemEffect(global::Rs2.EntityInfo entityInfo, uint consumableItemCode)
         {
             BaseCharacter priorCharacter;
             priorCharacter = MonoSingleton<PlayManager>.instance.getEntity(entityInfo) as BaseCharacter;
             if (priorCharacter != null)
             {
-                priorCharacter.cachedCharacterNetwork.syncConsumableItemEffect((global::DataCode.Value)consumableItemCode);
+                priorCharacter.cachedCharacterNetwork.syncConsumableItemEffect((global::Rs2.DataCode.Value)consumableItemCode);
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcReceive]
-        private void g2c_syncPullEffect(global::Rs2.Multi.EntityInfo entityInfo, global::Rs2.Multi.EntityInfo pullerInfo, global::Rs2.Multi.EntityInfo pulleeInfo, float pullSpeed, float pullSpace)
+        private void g2c_syncPullEffect(global::Rs2.EntityInfo entityInfo, global::Rs2.EntityInfo pullerInfo, global::Rs2.EntityInfo pulleeInfo, float pullSpeed, float pullSpace)
         {
             BaseCharacter priorCharacter;
             priorCharacter = MonoSingleton<PlayManager>.instance.getEntity(entityInfo) as BaseCharacter;
@@ -502,7 +513,7 @@ namespace Rs2.Multi
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcReceive]
-        private void g2c_syncAoeAggroEffect(global::Rs2.Multi.EntityInfo entityInfo, global::System.Int32 threat)
+        private void g2c_syncAoeAggroEffect(global::Rs2.EntityInfo entityInfo, global::System.Int32 threat)
         {
             BaseCharacter priorCharacter;
             priorCharacter = MonoSingleton<PlayManager>.instance.getEntity(entityInfo) as BaseCharacter;
@@ -514,7 +525,7 @@ namespace Rs2.Multi
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcReceive]
-        private void g2c_syncReleaseDebuff(global::Rs2.Multi.EntityInfo entityInfo, global::Rs2.Multi.EntityInfo targetInfo)
+        private void g2c_syncReleaseDebuff(global::Rs2.EntityInfo entityInfo, global::Rs2.EntityInfo targetInfo)
         {
             BaseCharacter priorCharacter;
             priorCharacter = MonoSingleton<PlayManager>.instance.getEntity(entityInfo) as BaseCharacter;
@@ -526,7 +537,7 @@ namespace Rs2.Multi
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [global::sne.RpcReceive]
-        private void g2c_syncReleaseBuff(global::Rs2.Multi.EntityInfo entityInfo, global::Rs2.Multi.EntityInfo targetInfo)
+        private void g2c_syncReleaseBuff(global::Rs2.EntityInfo entityInfo, global::Rs2.EntityInfo targetInfo)
         {
             BaseCharacter priorCharacter;
             priorCharacter = MonoSingleton<PlayManager>.instance.getEntity(entityInfo) as BaseCharacter;

@@ -14,6 +14,15 @@ namespace Rs2.Multi {
   public class GamePlayRpcController : RpcController {
     GamePlayCallback _callback;
 
+    /// <summary>
+    /// Joins the controller to session, through which the c2g_ methods are forwarded and the
+    /// g2c_ methods are received, and keeps callback for the receivers.
+    /// </summary>
+    public GamePlayRpcController(ClientSession<OutputStream, InputStream> session, GamePlayCallback callback)
+      : base(session) {
+      _callback = callback;
+    }
+
     [RpcForward]
     public void c2g_startRaid() {
       const String rpc = "c2g_startRaid";

@@ -12,6 +12,15 @@ namespace Rs2.Multi {
     GameSessionCallback _callback;
 
     /// <summary>
+    /// Joins the controller to session, through which c2g_login is forwarded and the g2c_
+    /// answers are received, and keeps callback for them.
+    /// </summary>
+    public GameSessionRpcController(ClientSession<OutputStream, InputStream> session, GameSessionCallback callback)
+      : base(session) {
+      _callback = callback;
+    }
+
+    /// <summary>
     /// gameRoomId and secret are sent as given; the server answers with g2c_login or g2c_error.
     /// </summary>
     [RpcForward]

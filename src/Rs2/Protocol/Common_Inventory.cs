@@ -76,6 +76,51 @@ namespace Rs2.Protocol {
 		public Byte 				revisionPoint;
 		public Int16				levelup_count;
 
+		public ItemInfo() {}
+
+		/// <summary>
+		/// An item of itemCode and count, with no id yet; everything else stays 0.
+		/// </summary>
+		public ItemInfo( DataCode.Value itemCode, int itemCount ) {
+			this.itemDataCode	= itemCode;
+			this.itemCount		= itemCount;
+		}
+
+		/// <summary>
+		/// The record of an owned item in slot; an equipment item brings its level, enchant,
+		/// prefixes and options along.
+		/// </summary>
+		public ItemInfo( InventoryItem item, int slot ) {
+			this.itemId			= item.itemId;
+			this.itemDataCode	= item.itemCode;
+			this.itemCount		= item.amount;
+			this.slot			= (SByte)slot;
+
+			EquipmentItem equipment = item as EquipmentItem;
+			if( equipment == null )
+				return;
+
+			this.itemCount		= 1;
+			this.level			= (UInt16)equipment.level;
+			this.lockState		= equipment.lockState;
+			this.enchant		= (UInt32)equipment.enchant;
+			this.levelup_count	= equipment.levelup_count;
+			this.rarity			= equipment.rarity;
+			this.revisionPoint	= equipment.revisionPoint;
+			if( equipment.prefixSlot.isPrefixSlotIsFilled(0) ) {
+				this.prefixCode1	= equipment.prefixSlot.prefix[0].prefixCode;
+				this.blessed1		= equipment.prefixSlot.prefix[0].blessedType;
+			}
+			if( equipment.prefixSlot.isPrefixSlotIsFilled(1) ) {
+				this.prefixCode2	= equipment.prefixSlot.prefix[1].prefixCode;
+				this.blessed2		= equipment.prefixSlot.prefix[1].blessedType;
+			}
+			this.optionCode1	= (UInt32)equipment.options[0];
+			this.optionCode2	= (UInt32)equipment.options[1];
+			this.optionCode3	= (UInt32)equipment.options[2];
+			this.mythOption		= (UInt32)equipment.options[3];
+		}
+
 		/// <summary>
 		/// A rarity of 0 means "not sent", so the grade is derived from the item data instead.
 		/// </summary>

@@ -78,6 +78,22 @@ namespace Rs2.Protocol
 		public Byte skillLevel;
 		public UInt16 activePoint;		//	펫 스킬 AP
 		public DateTime lastUseAPTime;			//	펫 스킬 상태 갱신 시각
+
+		public PetInfo(){
+		}
+
+		/// <summary>
+		/// A pet from a match room: party number and lock state are not sent there and stay 0.
+		/// </summary>
+		public PetInfo(SimplePetInfo info){
+			petId			= info.petId;
+			petCode			= info.petCode;
+			grade			= info.grade;
+			slot			= info.slot;
+			skillLevel		= info.skillLevel;
+			activePoint		= info.activePoint;
+			lastUseAPTime	= info.lastUseAPTime;
+		}
 		public DataCode.Value	petGroupCode	{ get{ return (DataCode.Value)petCode; } set { petCode = (uint)value; } }
 		/// <summary>
 		/// The getter derives the code from petCode and grade, but the setter stores the value

@@ -398,10 +398,19 @@ namespace Rs2.Protocol
 
     [System.Serializable]
     public class SkillInfo : IStreamable {
-        public SkillCategory.Value category = SkillCategory.Value.Null;
+        public SkillCategory.Value category = SkillCategory.Value.Invalid;
         public short slotIndex = 0;
         public byte level = 0;
         public byte usePoint = 0;
+
+        public SkillInfo() {
+        }
+
+        public SkillInfo(SkillCategory.Value category, short slotIndex, byte level) {
+            this.category = category;
+            this.slotIndex = slotIndex;
+            this.level = level;
+        }
 
         /// <summary>
         /// Only category (1 byte), slotIndex (2 bytes) and level (1 byte) go over the wire;

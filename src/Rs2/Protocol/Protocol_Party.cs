@@ -146,6 +146,14 @@ namespace Rs2.Protocol
 		public ulong accountId;
 		public ulong avatarId;
 		public uint raidCode;
+
+		public RaidMakeLobby(ulong accountId, ulong avatarId, DataCode.Value raidCode)
+		{
+			this.method = "raid.lobby.make";
+			this.accountId = accountId;
+			this.avatarId = avatarId;
+			this.raidCode = (uint)raidCode;
+		}
 	}
 
 	[System.Serializable]
@@ -206,6 +214,13 @@ namespace Rs2.Protocol
 		public string method;
 		public ulong accountId;
 		public ulong avatarId;
+
+		public RaidMatchRequest(ulong accountId, ulong avatarId)
+		{
+			this.method = "raid.match.start";
+			this.accountId = accountId;
+			this.avatarId = avatarId;
+		}
 	}
 	
 	[System.Serializable]
@@ -218,6 +233,18 @@ namespace Rs2.Protocol
 
 		public ulong asCancelAccountId
 		{ get { return accountId; } }
+
+		public RaidMatchCancel()
+		{
+		}
+
+		public RaidMatchCancel(ulong accountId, ulong avatarId, DataCode.Value raidCode)
+		{
+			this.method = "raid.match.cancel";
+			this.accountId = accountId;
+			this.avatarId = avatarId;
+			this.raidCode = (uint)raidCode;
+		}
 	}
 
 	[System.Serializable]
@@ -229,6 +256,16 @@ namespace Rs2.Protocol
 		public uint raidCode;
 		public ulong lobbyMasterId;
 		public ulong lobbyKey; // 친구 초대시 사용
+
+		public RaidJoinLobby(ulong accountId, ulong avatarId, DataCode.Value raidCode, ulong lobbyMasterId, ulong lobbyKey)
+		{
+			this.method = "raid.lobby.join";
+			this.accountId = accountId;
+			this.avatarId = avatarId;
+			this.raidCode = (uint)raidCode;
+			this.lobbyMasterId = lobbyMasterId;
+			this.lobbyKey = lobbyKey;
+		}
 	}
 	
 	[System.Serializable]
@@ -241,6 +278,17 @@ namespace Rs2.Protocol
 		public ulong lobbyMasterId;
 		public ulong lobbyKey;
 		public string nickname;
+
+		public RaidSelectFriend(ulong accountId, ulong avatarId, DataCode.Value raidCode, ulong lobbyMasterId, ulong lobbyKey, string nickname)
+		{
+			this.method = "raid.lobby.invite";
+			this.accountId = accountId;
+			this.avatarId = avatarId;
+			this.raidCode = (uint)raidCode;
+			this.lobbyMasterId = lobbyMasterId;
+			this.lobbyKey = lobbyKey;
+			this.nickname = nickname;
+		}
 	}
 	
 	[System.Serializable]
@@ -248,6 +296,16 @@ namespace Rs2.Protocol
 	{
 		public string method;
 		public ulong avatarId;
+
+		public RaidKickMember()
+		{
+		}
+
+		public RaidKickMember(ulong avatarId)
+		{
+			this.method = "raid.kick";
+			this.avatarId = avatarId;
+		}
 		
 		public ulong asAvatarId
 		{ get { return avatarId; } }
@@ -270,6 +328,16 @@ namespace Rs2.Protocol
 		public string method;
 		public ulong avatarId;
 		public string msg;
+
+		public RaidLobbyChat()
+		{
+		}
+
+		public RaidLobbyChat(ulong avatarId)
+		{
+			this.method = "raid.lobby.chat";
+			this.avatarId = avatarId;
+		}
 		
 		public ulong asAvatarId
 		{ get { return avatarId; } }

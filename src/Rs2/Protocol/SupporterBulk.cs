@@ -67,12 +67,43 @@ namespace Rs2.Protocol
 	{
 		public int state;
 		public ushort cardCount;
+
+		public SupporterInfo()
+		{
+		}
+
+		/// <summary>
+		/// The record of supporter under another npc code, card count and skill level. Equipment
+		/// is left out, so applying the record keeps what the supporter wears.
+		/// </summary>
+		public SupporterInfo( Supporter supporter, uint npcCode, ushort cardCount, ushort skillLevel )
+		{
+			this.npcCode = npcCode;
+			this.level = (ushort)supporter.currentLevel;
+			this.experience = supporter.currentExperience;
+			this.skillLevel = skillLevel;
+			this.cardCount = cardCount;
+			this.state = supporter.state;
+		}
     }
 
     [System.Serializable]
 	public class TeamSupporterInfo : BaseSupporterInfo
 	{
 		public int slot;
+
+		public TeamSupporterInfo()
+		{
+		}
+
+		public TeamSupporterInfo( BaseSupporterInfo supporter )
+		{
+			npcCode = supporter.npcCode;
+			level = supporter.level;
+			experience = supporter.experience;
+			skillLevel = supporter.skillLevel;
+			equipments = supporter.equipments;
+		}
 	}
 
     [System.Serializable]

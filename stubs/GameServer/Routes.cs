@@ -1,0 +1,454 @@
+// Stand-in for the game's servers: the routes the client calls, each answering with the JSON of the
+// client's protocol class for that call (same field names), computed from the request and the World.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Text.Json;
+
+namespace GameServer
+{
+	public static class Routes
+	{
+		public static void Register(Server server)
+		{
+			Action<string, Func<Call, object>> get = (pattern, handler) => server.Map("GET", pattern, Session(pattern, handler));
+			Action<string, Func<Call, object>> put = (pattern, handler) => server.Map("PUT", pattern, Session(pattern, handler));
+			Action<string, Func<Call, object>> post = (pattern, handler) => server.Map("POST", pattern, Session(pattern, handler));
+			Action<string, Func<Call, object>> delete = (pattern, handler) => server.Map("DELETE", pattern, Session(pattern, handler));
+
+			// Service information (the fixed service host): server list, notices, closing notice.
+			get("/api/service_info.aspx", c => new
+			{
+				Code = "0",
+				Url = string.Format("http://127.0.0.1:{0}||127.0.0.1:{1}||ws://127.0.0.1:{0}/match", c.World.Port, c.World.ChatPort),
+				Msg = string.Empty,
+				ext = string.Format("http://127.0.0.1:{0}/patch/version.txt", c.World.Port),
+				data = new { versionStatus = "0" },
+			});
+			get("/api/notice_list.aspx", c => new
+			{
+				Text = new { Count = c.World.List("textNotices").Count, List = c.World.List("textNotices") },
+				Banner = new { Count = c.World.List("bannerNotices").Count, List = c.World.List("bannerNotices") },
+			});
+			get("/api/ending_info.aspx", c => new { ImageUrl = string.Empty, LinkUrl = string.Empty });
+
+			// Patch files: the version, then the version file of that version (UTF-16 JSON, as the
+			// updater reads it); its bundle list is the World's.
+			get("/patch/version.txt", c => Reply.Bytes(Encoding.UTF8.GetBytes(c.World.PatchVersion)));
+			get("/patch/{version}/{file}", c => Reply.Bytes(Encoding.Unicode.GetBytes(JsonSerializer.Serialize(new
+			{
+				version = c["version"],
+				bundleRelativePath = "AssetBundles",
+				packages = new object[0],
+				bundles = c.World.Bundles,
+			}))));
+
+			// Game data without an account.
+			get("/time", c => new
+			{
+				time = DateTime.UtcNow,
+				timeUTC = DateTime.UtcNow,
+				offset = (int)TimeZoneInfo.Local.GetUtcOffset(DateTime.UtcNow).TotalMilliseconds,
+			});
+			get("/limited_contents", c => new { list = c.World.List("limitedContents") });
+			get("/chat_notices", c => new { list = c.World.List("chatNotices") });
+			get("/attendance_event", c => (object)c.World.AttendanceEvent ?? new { group = (short)0 });
+			get("/events", c => new { list = c.World.List("events") });
+			get("/season_event", c => new { list = c.World.List("seasonEvents") });
+			get("/season_event_shop", c => new { list = c.World.List("seasonEventShops") });
+			get("/daily_dungeon_day", c => new
+			{
+				start_day = c.World.DailyDungeonStartUTC,
+				today = DateTime.UtcNow.Date,
+				type = (byte)((DateTime.UtcNow.Date - c.World.DailyDungeonStartUTC).Days % 7),
+			});
+
+			// Login and the account.
+			post("/game/login", Login);
+			put("/game/logout", c =>
+			{
+				string session;
+				if (c.Request.Cookies.TryGetValue("session", out session))
+				{
+					c.World.Sessions.Remove(session);
+				}
+				return new { result = 1 };
+			});
+			put("/game/accounts/{account}/platforms", c =>
+			{
+				Account account = c.Account;
+				int platform = c.IntField("platform");
+				if (!account.LinkedPlatforms.Contains(platform))
+				{
+					account.LinkedPlatforms.Add(platform);
+				}
+				return new { result = 1, nickname = account.Nickname };
+			});
+			put("/game/accounts/{account}/restore", c => { c.Account.Withdrawn = false; return new { result = 1 }; });
+			delete("/game/accounts/{account}", c => { c.Account.Withdrawn = true; return new { result = 1 }; });
+			get("/game/accounts/{account}", c => AccountInfo(c.Account));
+			put("/game/accounts/{account}/nickname", ChangeNickname);
+			put("/game/accounts/{account}/slots", c =>
+			{
+				Account account = c.Account;
+				account.Slot = (byte)Math.Max(account.Slot, c.IntField("slot"));
+				return new { result = (int)account.Slot };
+			});
+			get("/game/accounts/{account}/settings", c => new { values = c.Account.Settings });
+			put("/game/accounts/{account}/settings", c => { c.Account.Settings = c.Field("values"); return new { result = 1 }; });
+			put("/game/accounts/{account}/push_option", c => { c.Account.PushOption = c.IntField("push_option"); return new { result = 1 }; });
+			put("/game/accounts/{account}/push_token", c => { c.Account.PushToken = c.Field("push_token"); return new { result = 1 }; });
+			put("/game/accounts/{account}/ad_id", c => { c.Account.AdId = c.Field("ad_id"); return new { result = 1 }; });
+			post("/game/accounts/{account}/client_errors", c =>
+			{
+				Console.Error.WriteLine("GameServer: client error of account {0}: {1} {2}", c["account"], c.Field("title"), c.Field("log"));
+				return new { result = 1 };
+			});
+			get("/game/accounts/{account}/buffs", c => new { buffList = c.Account.List("buffs") });
+			put("/game/accounts/{account}/attendance", Attendance);
+			put("/game/accounts/{account}/attendance_event", c =>
+			{
+				// Only while the World runs an attendance event, once a day.
+				Account account = c.Account;
+				if (c.World.AttendanceEvent == null)
+				{
+					throw new Refused(World.NoEvent);
+				}
+				if (account.LastAttendanceEventUTC.Date == DateTime.UtcNow.Date)
+				{
+					throw new Refused(World.AlreadyReceived);
+				}
+				account.LastAttendanceEventUTC = DateTime.UtcNow;
+				account.AttendanceEventDay++;
+				return new { recvTime = account.LastAttendanceEventUTC, group = c.World.AttendanceEvent.group, day = account.AttendanceEventDay };
+			});
+			get("/game/accounts/{account}/enquetes/{index}", c => new { result = c.Account.EnquetesDone.Contains(int.Parse(c["index"])) });
+			put("/game/accounts/{account}/enquetes/{index}", c =>
+			{
+				int index = int.Parse(c["index"]);
+				if (!c.Account.EnquetesDone.Add(index))
+				{
+					throw new Refused(World.AlreadyReceived);
+				}
+				return new { idx = index, cash_count = 0 };
+			});
+			get("/game/accounts/{account}/represent_supporter/{target}", c =>
+			{
+				Account target = c.World.FindAccount(c.Id("target"));
+				return new { supporterId = (int)(target.RepresentSupporter & 0xFFFF), grade = (byte)0, experience = 0UL };
+			});
+			get("/game/accounts/{account}/represent_supporter", c => new
+			{
+				list = c.Fields("targets").Select(t => c.World.FindAccount(ulong.Parse(t))).Select(a => new
+				{
+					accountId = a.Id,
+					representSupporterId = a.RepresentSupporter,
+					representExperience = 0UL,
+					representBattlePower = a.RepresentBattlePower,
+					skillLv = (ushort)1,
+				}).ToList(),
+			});
+			put("/game/accounts/{account}/represent_supporter", c =>
+			{
+				Account account = c.Account;
+				account.RepresentSupporter = uint.Parse(c.Field("npc_code"));
+				account.RepresentBattlePower = c.IntField("battle_power");
+				return new { result = 1 };
+			});
+			get("/game/accounts/{account}/catalogs", c => new { list = c.Account.List("catalogs") });
+
+			// Avatars.
+			post("/game/accounts/{account}/avatars", CreateAvatar);
+			get("/game/accounts/{account}/avatars", c => new
+			{
+				list = c.Account.Avatars.Select(v => new { avatarId = v.Id, name = v.Name, playerCode = v.PlayerCode, level = v.Level }).ToList(),
+			});
+			put("/game/accounts/{account}/avatars/{avatar}/select", c =>
+			{
+				Avatar avatar = c.Avatar;
+				c.Account.CurrentAvatar = avatar.Id;
+				return AvatarInfo(c.Account, avatar);
+			});
+			delete("/game/accounts/{account}/avatars/{avatar}", c =>
+			{
+				Account account = c.Account;
+				account.Avatars.Remove(c.Avatar);
+				if (account.CurrentAvatar == c.Id("avatar"))
+				{
+					account.CurrentAvatar = 0;
+				}
+				return new { result = 1 };
+			});
+			get("/game/accounts/{account}/avatars/{avatar}/fatigue", c => new
+			{
+				fatigue = c.Avatar.Fatigue,
+				fatigueUpdateTime = c.Avatar.FatigueUpdateTimeUTC,
+				leftTime = 0,
+			});
+			get("/game/accounts/{account}/avatars/{avatar}/passive", c => new { list = c.Avatar.List("passive") });
+			get("/game/accounts/{account}/avatars/{avatar}/battle_power", c => new { result = c.Avatar.BattlePower });
+			put("/game/accounts/{account}/avatars/{avatar}/battle_power", c => { c.Avatar.BattlePower = c.IntField("battle_power"); return new { result = c.Avatar.BattlePower }; });
+			put("/game/accounts/{account}/avatars/{avatar}/tutorial/begin", c => new { result = c.Avatar.CompleteTutorial ? 0 : 1 });
+			get("/game/accounts/{account}/avatars/{avatar}/stages", c => new { list = c.Avatar.List("stages") });
+			get("/game/accounts/{account}/avatars/{avatar}/hidden_stages", c => new { list = c.Avatar.List("hidden_stages") });
+			get("/game/accounts/{account}/avatars/{avatar}/worldclear", c => new { list = c.Avatar.List("worldclear") });
+			get("/game/accounts/{account}/avatars/{avatar}/quests", c => new { quest_list = c.Avatar.List("quests") });
+			get("/game/accounts/{account}/avatars/{avatar}/towers/floor", c => new { towerFloor1 = 0, towerFloor2 = 0, towerFloor3 = 0, towerFloor4 = 0, towerFloor5 = 0, reset_tower_timeUTC = DateTime.UtcNow.Date.AddDays(1) });
+			get("/game/accounts/{account}/avatars/{avatar}/pvp/info_mini", c => new { rank = 0UL, score = 0U, ticket = 0, ticketUpdateTime = DateTime.UtcNow });
+			get("/game/avatars/{avatar}", c => OtherUserInfo(c, c.World.FindAvatar(c.Id("avatar"))));
+			get("/game/avatars/{avatar}/battle_power", c => new { result = c.World.FindAvatar(c.Id("avatar")).BattlePower });
+
+			// The loads of character select and of the lobby: the account's lists.
+			get("/game/accounts/{account}/inventory", c => new { items = c.Account.List("items"), equipments = c.Account.List("equipments") });
+			get("/game/accounts/{account}/prefixes", c => new { list = c.Account.List("prefixes") });
+			get("/game/accounts/{account}/costumes", c => new { list = c.Account.List("costumeList") });
+			get("/game/accounts/{account}/message", c => new { list = c.Account.List("messages") });
+			get("/game/accounts/{account}/posts", c => new { count = c.Account.List("posts").Count, list = c.Account.List("posts") });
+			get("/game/accounts/{account}/supporters", c => new { list = c.Account.List("supporters") });
+			get("/game/accounts/{account}/supporters/point", c => new { list = c.Account.List("composePoints") });
+			get("/game/accounts/{account}/pet", c => new { pet_list = c.Account.List("pets"), skills = c.Account.List("petSkills") });
+			get("/game/accounts/{account}/expeditions", c => new { expeditions = c.Account.List("expeditions") });
+			get("/game/accounts/{account}/event_quest", c => new { personal_list = c.Account.List("eventQuests"), common_list = c.Account.List("commonEventQuests") });
+			get("/game/accounts/{account}/relationship", c => new { list = c.Account.List("relationships") });
+			get("/game/accounts/{account}/fish_bowl", c => new { list = c.Account.List("fish") });
+			get("/game/accounts/{account}/guild", c => new
+			{
+				guildId = 0,
+				memberList = new object[0],
+				history = new object[0],
+				attendance = new object[0],
+			});
+			get("/game/accounts/{account}/friends", c => new { list = c.Account.List("friends") });
+			get("/game/accounts/{account}/friends_new", c => new { list = c.Account.List("friends") });
+			get("/game/accounts/{account}/friends/requested", c => new { list = c.Account.List("friendRequested") });
+			get("/game/accounts/{account}/friends/requested_new", c => new { list = c.Account.List("friendRequested") });
+			get("/game/accounts/{account}/friends/requests", c => new { list = c.Account.List("friendRequests") });
+			get("/game/accounts/{account}/friends/recommand", c => new
+			{
+				list = c.World.Accounts.Values.Where(a => a.Id != c.Account.Id && a.Avatars.Count > 0).Take(10).Select(a => FriendAccountInfo(a)).ToList(),
+			});
+			get("/game/accounts/{account}/towers/key", c => new { redKey = (byte)0, maxRedKey = (byte)0, blueKey = 0, redKeyUpdateTimeUTC = DateTime.UtcNow });
+			get("/game/accounts/{account}/roulette/info", c => new
+			{
+				useCount = 0,
+				connectTimeUTC = DateTime.UtcNow,
+				connectMinute = 0,
+				weeklyUseCount = 0,
+				weeklyRewardCount = 0,
+				weeklyUseTimeUTC = DateTime.UtcNow,
+				endDayOfWeeklyRewardUTC = DateTime.UtcNow.Date.AddDays(7 - (int)DateTime.UtcNow.DayOfWeek),
+			});
+			post("/game/accounts/{account}/roulette/time_update", c => new { connectTimeUTC = DateTime.UtcNow, connectMinute = 0 });
+			get("/game/accounts/{account}/shop", c => new { version = 1, list = c.Account.List("shopItems") });
+			get("/game/accounts/{account}/shop/info", c => new { list = c.Account.List("shopBuys") });
+			get("/game/accounts/{account}/shop/free", c => new
+			{
+				normalSupporterCouponTimeInterval = 0,
+				premiumSupporterCouponTimeInterval = 0,
+				normalMileage = 0,
+				premiumMileage = 0,
+				normalBuyTimeUTC = DateTime.MinValue,
+				premiumBuyTimeUTC = DateTime.MinValue,
+			});
+			put("/game/accounts/{account}/guild/{guild}/attendance", c => new { result = 1 });
+		}
+
+		/// <summary>
+		/// Every call of the game API but the login needs the session the login opened.
+		/// </summary>
+		private static Func<Call, object> Session(string pattern, Func<Call, object> handler)
+		{
+			if (!pattern.StartsWith("/game/") || pattern == "/game/login")
+			{
+				return handler;
+			}
+			return c =>
+			{
+				Account unused = c.SessionAccount;
+				return handler(c);
+			};
+		}
+
+		private static object Login(Call c)
+		{
+			string token = c.Field("token");
+			if (string.IsNullOrEmpty(token))
+			{
+				throw new Refused(World.EmptyToken);
+			}
+			int platform = c.IntField("platform");
+			Account account = c.World.Login(platform + ":" + token);
+			if (!account.LinkedPlatforms.Contains(platform))
+			{
+				account.LinkedPlatforms.Add(platform);
+			}
+
+			Reply reply = Reply.Object(new
+			{
+				accountId = account.Id,
+				withdraw = (byte)(account.Withdrawn ? 1 : 0),
+				nickname = account.Nickname,
+				guest_id = string.Empty,
+				user_id = token,
+				visible = (byte)1,
+				linkedPlatforms = account.LinkedPlatforms,
+			});
+			reply.Cookies.Add("session=" + c.World.OpenSession(account) + "; Path=/");
+			return reply;
+		}
+
+		private static object ChangeNickname(Call c)
+		{
+			Account account = c.Account;
+			string nickname = (c.Field("nickname") ?? string.Empty).Trim();
+			if (nickname.Length == 0)
+			{
+				throw new Refused(World.EmptyName);
+			}
+			if (c.World.IsNameTaken(a => a != account && a.Nickname == nickname))
+			{
+				throw new Refused(World.NameTaken);
+			}
+			account.Nickname = nickname;
+			return new { nickname = account.Nickname };
+		}
+
+		private static object CreateAvatar(Call c)
+		{
+			Account account = c.Account;
+			string name = (c.Field("name") ?? string.Empty).Trim();
+			if (name.Length == 0)
+			{
+				throw new Refused(World.EmptyName);
+			}
+			if (c.World.IsNameTaken(a => a.Avatars.Exists(v => v.Name == name)))
+			{
+				throw new Refused(World.NameTaken);
+			}
+			if (account.Avatars.Count >= account.Slot)
+			{
+				throw new Refused(World.NoFreeSlot);
+			}
+			Avatar avatar = c.World.CreateAvatar(account, name, uint.Parse(c.Field("player_code")));
+			return new { name = avatar.Name, avatarId = avatar.Id, gold = (int)account.Gold, cash = (int)account.Cash, subcash = (int)account.SubCash };
+		}
+
+		/// <summary>
+		/// Once a day (UTC); the day counts up while the days follow each other.
+		/// </summary>
+		private static object Attendance(Call c)
+		{
+			Account account = c.Account;
+			DateTime today = DateTime.UtcNow.Date;
+			if (account.LastAttendanceUTC.Date == today)
+			{
+				throw new Refused(World.AlreadyReceived);
+			}
+			account.AttendanceDay = (short)(account.LastAttendanceUTC.Date == today.AddDays(-1) ? account.AttendanceDay + 1 : 1);
+			account.LastAttendanceUTC = DateTime.UtcNow;
+			return AttendanceReward(account);
+		}
+
+		private static object AttendanceReward(Account account)
+		{
+			return new
+			{
+				recvTime = account.LastAttendanceUTC,
+				type = (byte)0,
+				group = (short)(account.AttendanceDay > 0 ? 1 : 0),
+				day = (byte)account.AttendanceDay,
+				hasContReward = false,
+				contRecvDay = (byte)0,
+				contCurrDay = (byte)account.AttendanceDay,
+			};
+		}
+
+		private static object AccountInfo(Account a)
+		{
+			return new
+			{
+				nickname = a.Nickname,
+				cash_real = 0U,
+				cash_free = a.Cash,
+				subcash1 = a.SubCash,
+				gold = a.Gold,
+				slot = a.Slot,
+				petSlot = (byte)1,
+				currentAvatar = a.CurrentAvatar,
+				charList = a.Avatars.Select(v => AvatarInfo(a, v)).ToList(),
+				costumeList = a.List("costumeList"),
+				achievements = a.List("achievements"),
+				achievementRecord = new { },
+				lastAttendanceRecord = AttendanceReward(a),
+				lastAttendanceEventRecord = new { recvTime = a.LastAttendanceEventUTC, group = (short)0, day = a.AttendanceEventDay },
+				tutorial = a.Tutorial,
+				pushOption = new { dayOn = (byte)((a.PushOption >> 1) & 1), nightOn = (byte)(a.PushOption & 1) },
+				partyInfoList = new { list = a.List("parties") },
+				currentPartyNumber = (byte)1,
+				currentRaidPartyNumber = (byte)1,
+				redKeyUpdateTimeUTC = DateTime.UtcNow,
+				attainmentList = a.List("attainments"),
+			};
+		}
+
+		private static object AvatarInfo(Account a, Avatar v)
+		{
+			return new
+			{
+				name = v.Name,
+				avatarId = v.Id,
+				gold = (int)a.Gold,
+				cash = (int)a.Cash,
+				subcash = (int)a.SubCash,
+				accountId = v.AccountId,
+				playerCode = v.PlayerCode,
+				level = v.Level,
+				experience = v.Experience,
+				equipments = v.List("equipments"),
+				skills = v.List("skills"),
+				lastPlayScene = v.LastPlayScene,
+				fatigue = v.Fatigue,
+				fatigueUpdateTimeUTC = v.FatigueUpdateTimeUTC,
+				missionRecord = new { },
+				completeTutorial = v.CompleteTutorial,
+			};
+		}
+
+		private static object OtherUserInfo(Call c, Avatar v)
+		{
+			Account a = c.World.FindAccount(v.AccountId);
+			return new
+			{
+				nickname = a.Nickname,
+				statusMessage = string.Empty,
+				avatarInfo = AvatarInfo(a, v),
+				achievementRecord = new { },
+				supporterList = a.List("supporters"),
+				updateTime = DateTime.UtcNow.ToString("o"),
+				guildName = string.Empty,
+				guildMark = string.Empty,
+				user_id = a.Id.ToString(),
+				visible = (byte)1,
+			};
+		}
+
+		private static object FriendAccountInfo(Account a)
+		{
+			Avatar v = a.Avatars.Find(x => x.Id == a.CurrentAvatar) ?? a.Avatars[0];
+			return new
+			{
+				nickname = a.Nickname,
+				accountId = a.Id,
+				avatarId = v.Id,
+				level = (short)v.Level,
+				playerCode = v.PlayerCode,
+				updateTimeUTC = DateTime.UtcNow,
+				relation = 0,
+				isNew = (byte)0,
+				user_id = a.Id.ToString(),
+				visible = (byte)1,
+			};
+		}
+	}
+}

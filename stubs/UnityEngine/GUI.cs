@@ -1,0 +1,28 @@
+// Stand-in for the Unity engine's immediate-mode GUI: nothing is drawn (the frame loop calls no
+// OnGUI).
+namespace UnityEngine
+{
+    public class GUIStyleState
+    {
+        public Texture2D background { get; set; }
+        public Color textColor { get; set; }
+    }
+
+    public class GUIStyle
+    {
+        public GUIStyleState normal { get; set; } = new GUIStyleState();
+    }
+
+    public class GUI
+    {
+        public static int depth { get; set; }
+
+        public static void Label(Rect position, Texture image, GUIStyle style)
+        {
+        }
+
+        public static void Label(Rect position, string text)
+        {
+        }
+    }
+}
