@@ -567,6 +567,19 @@ namespace Rs2
 			// Invalid/Any and is rejected before the shift, so it never reads as SkillGroup.
 			return (CodeType.Value)((sbyte)((uint)dc >> 24));
 		}
+
+		/// <summary>
+		/// The code that Value names with this key; a key that no Value names gives Invalid.
+		/// </summary>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public static DataCode.Value get(string name)
+		{
+			DataCode.Value value;
+			if (System.Enum.TryParse(name, false, out value) && System.Enum.IsDefined(typeof(DataCode.Value), value))
+				return value;
+
+			return DataCode.Value.Invalid;
+		}
 	}
 
 	public class DataCodeComparer : IEqualityComparer<DataCode.Value>

@@ -46,7 +46,7 @@ namespace Rs2
             player.cachedTransform.parent = _entitiesParent;
             // Cinematic players are never local and use layer 9 instead of the layer chosen by the
             // events handler.
-            player.initialize(avatar, 9, false);
+            player.initialize(avatar, 9, false, null);
             player.isCinemaEntity = true;
             player.isCinematicAlly = isAlly;
             spawnEntity(player, position, rotation);

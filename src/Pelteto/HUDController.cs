@@ -39,7 +39,7 @@ namespace Rs2
 			if (value)
 			{
 				updatePauseState(true);
-				MonoSingleton<CommonMessageBox>.instance.showYesNo(L10n.getText("txt_msg_stop_continuous_battle"), fsr);
+				MonoSingleton<CommonMessageBox>.instance.showYesNo(L10n.getText("txt_msg_stop_continuous_battle"), onStopContinuousBattleResult);
 			}
 		}
 

@@ -87,13 +87,13 @@ public partial class ItemTooltip : MonoBehaviour
 	UIButton unitforumButton;
 	void Awake()
 	{
-		// The closeEvent hook is set only when a GUIDepthObject is present; without one, OnClose
+		// The closeEvent hook is set only when a GUIDepthObject is present; without one, gevClose
 		// is not wired from here.
 		GUIDepthObject depth = base.gameObject.GetComponent<GUIDepthObject>();
 
 		if (depth != null)
 		{
-			depth.closeEvent = new Action(OnClose);
+			depth.closeEvent = new Action(gevClose);
 		}
 
 		// The catalog level cap is one fifth of the avatar level cap, for example 100 / 5 = 20,

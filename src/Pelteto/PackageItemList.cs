@@ -54,7 +54,7 @@ namespace Rs2
             // Only templates whose group matches the group derived from the code are kept, in
             // table order.
             List<PackageTemplate> templates = new List<PackageTemplate>();
-            foreach (var packageItem in PackageInfo.PackageTable.instance.templates)
+            foreach (var packageItem in PackageTable.instance.templates)
             {
                 if (packageItem.group != packageGroup )
                      continue;

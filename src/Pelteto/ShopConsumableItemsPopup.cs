@@ -141,7 +141,7 @@ namespace Rs2
 		private void addShopItem(int index, ShopItemInfo shopItemInfo
 		                       , DateTime utcNow)
 		{
-			var shopItemObject = gridController.addItem(fillParent : false);
+			var shopItemObject = gridController.addItem(false);
 			var shopItemIcon = shopItemObject.GetComponent<ShopItemIcon>();
 
 			shopItemIcon.setIndex(index);

@@ -197,7 +197,7 @@ namespace Rs2
 				if(null == skillTooltip)
 					return;
 				
-				casterLevel = skillTooltip.supporterSkill.supporter.currentLevel;
+				casterLevel = skillTooltip.supporterLevel;
 				skillLevel = skillTooltip.supporterSkill.level;
 			}
 			else if(summonerSkillType == SummonerSkillType.SummonableNpcInfo)

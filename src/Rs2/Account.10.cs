@@ -187,7 +187,7 @@ namespace Rs2
                     return;
                 }
 
-                Singleton<Account>.instance.prefixInventory.setListInformation(prefixList);
+                Singleton<Account>.instance.prefixInventory.GetPrefixScrollList(prefixList.list);
             });
         }
 
@@ -526,7 +526,7 @@ namespace Rs2
                     return;
                 }
 
-                updateCatalogData(catalogList.catalogAllList);
+                updateCatalogData(catalogList.list);
 
                 if (null != callback)
                 {

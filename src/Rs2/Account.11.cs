@@ -179,21 +179,21 @@ namespace Rs2
             // All three summon stone helpers build the same item code. Changing the arguments in
             // one of them without the others would make the count, lookup and decrement refer to
             // different items.
-            DataCode.Value itemCode = ConsumableItemCode.getDataCode(ConsumableType.Code.SummonStone, 201);
+            DataCode.Value itemCode = ConsumableItemCode.getDataCode((int)ConsumableItemType.Value.ElementEssence, 201);
             return inventory.getItemAmount(itemCode);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public InventoryItem getSummonStoneItem()
         {
-            DataCode.Value itemCode = ConsumableItemCode.getDataCode(ConsumableType.Code.SummonStone, 201);
+            DataCode.Value itemCode = ConsumableItemCode.getDataCode((int)ConsumableItemType.Value.ElementEssence, 201);
             return inventory.getItem(itemCode);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void decreaseSummonStone(int count)
         {
-            DataCode.Value itemCode = ConsumableItemCode.getDataCode(ConsumableType.Code.SummonStone, 201);
+            DataCode.Value itemCode = ConsumableItemCode.getDataCode((int)ConsumableItemType.Value.ElementEssence, 201);
             inventory.decreaseAmount(itemCode, count);
         }
 

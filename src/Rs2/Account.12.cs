@@ -182,7 +182,7 @@ namespace Rs2
           {
             // A guild id of zero means no guild: update time is reset to DateTime.MinValue and
             // guild objects are not requested.
-            if (value.guildId != 0UL)
+            if (value.guildId != 0)
             {
               this.guildUpdateTime = TimeManager.serverTime;
               this.setMyGuildInfo(value);

@@ -138,11 +138,11 @@ namespace Rs2
                 Singleton<Rs2.Account>.instance.id,
                 (result, resInfo, action) =>
                 {
-                    this.premiumMileageMax = resInfo.premiumMileageMax;
-                    this.normalMileageMax = resInfo.normalMileageMax;
-                    this.premiumMileagePoint = resInfo.premiumMileagePoint;
-                    this.normalMileagePoint = resInfo.normalMileagePoint;
-                    this.premiumSupporterCouponTimeInterval = resInfo.premiumCouponTimeInterval;
+                    this.premiumMileageMax = Common.premiumMileageMax;
+                    this.normalMileageMax = Common.normalMileageMax;
+                    this.premiumMileagePoint = resInfo.premiumMileage;
+                    this.normalMileagePoint = resInfo.normalMileage;
+                    this.premiumSupporterCouponTimeInterval = resInfo.premiumSupporterCouponTimeInterval;
                     for (int i = 0; i < resInfo.historyDatas.Length; i++)
                     {
                         var e = resInfo.historyDatas[i];

@@ -327,7 +327,7 @@ namespace Rs2 {
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void getRepresentative(Action callback) {
 			MonoSingleton<SessionManager>.instance.getRepresentSupporter(this.id, this.id, (requestResultCode, represntSupporterInfo, cb) => {
-				setRepresentativeSupporter(represntSupporterInfo.supporterNpcCode, represntSupporterInfo.supporterManagementExp);
+				setRepresentativeSupporter(represntSupporterInfo.supporterNpcCode, represntSupporterInfo.experience);
 				if (callback != null) {
 					callback();
 				}
@@ -346,7 +346,7 @@ namespace Rs2 {
 
 			MonoSingleton<SessionManager>.instance.setRepresentSupporter(this.id, npcCode, battlePower, (requestResultCode, response, cb) => {
 				// Local state and party avatars change only once the server responds.
-				setRepresentativeSupporter(npcCode, (ulong)supporter.exp);
+				setRepresentativeSupporter(npcCode, (ulong)supporter.currentExperience);
 				foreach (AvatarBase avatar in Singleton<AvatarManager>.instance.getAvatarList(AvatarList.Party)) {
 					avatar.checkRepresentativesSupporter();
 				}

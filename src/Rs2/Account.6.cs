@@ -128,7 +128,7 @@ public partial class Account : Singleton<Account>
                             // slot i get checked on the next pass.
                             for (int i = 0; i < joinRequestedGuildList.Count; i++)
                             {
-                                if (!joinRequestedGuildList[i].isValid)
+                                if (!joinRequestedGuildList[i].isValid())
                                 {
                                     joinRequestedGuildList.RemoveAt(i);
                                     --i;

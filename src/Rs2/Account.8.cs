@@ -422,7 +422,7 @@ namespace Rs2
 				 // are kept.
 				 if ( result == RequestResultCode.SUCCESS || result == RequestResultCode.SUCCESS_AND_PUBLIC_INFOS )
 				 {
-					 ChatNoticeManager.instance.setChatNoticeList( list.chatNotices );
+					 _chatNoticeDataList = list.list;
 				 }
 
 				 if ( callback != null )

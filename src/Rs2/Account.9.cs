@@ -257,7 +257,7 @@ public partial class Account : Singleton<Account>
                 return;
             }
 
-            updateShopInfo(shopInfo.shopVersion, shopInfo.shopItems);
+            updateShopInfo(shopInfo.version, shopInfo.list);
             record.buyInfoList.refreshInfoList(shopInfo.shopBuyInfo);
             record.enableList = shopInfo.shopBuyInfo.enableList;
 

@@ -287,6 +287,7 @@ namespace Rs2
         }
         
         public Dictionary<Value, ShopBuyItemInfo> shopbuyItemList = new Dictionary<Value, ShopBuyItemInfo>();
+        public ShopRecord record = new ShopRecord();
         System.DateTime _shopItemUpdated;
         System.DateTime _inventoryUpdated;
         public List<Value> attainmentList;

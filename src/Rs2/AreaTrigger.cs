@@ -18,7 +18,7 @@ namespace Rs2
         }
         public AreaShape areaKind = AreaShape.Rectangular;
 
-        public LayerMask layersToObserve = BattleUtility.kDefaultTarget | (1 << 13);
+        public LayerMask layersToObserve = Layers.allyMask | (1 << 13);
 
         public event EventDelegate eventPlayerEnter;
         public event EventDelegate eventPlayerLeave;
@@ -184,7 +184,7 @@ namespace Rs2
 
         System.Collections.IEnumerator doTurnOffLater()
         {
-            yield return UIManager.getMicroWaitingForSeconds(1);
+            yield return new WaitForSeconds(1);
 
             if (_collider != null)
             {

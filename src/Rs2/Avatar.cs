@@ -134,6 +134,12 @@ namespace Rs2
 
         public DataCode.Value lastPlayScene;
 
+        /// <summary>
+        /// The avatar's select-screen record (its sort priority). No reply of this version carries
+        /// one, so it stays null and the select screen sorts by level and name.
+        /// </summary>
+        public AvatarDatabase database;
+
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override void setExp(ulong exp)
         {
@@ -683,6 +689,13 @@ namespace Rs2
         {
             _representativeSupporterCode = supporterCode;
             _representativeSupporterLevel = supporterLevel;
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public override void checkRepresentativesSupporter()
+        {
+            Account account = Singleton<Account>.instance;
+            setRepresentativeSupporter( account.representativeSupporterCode, (short)account.representativeSupporter.currentLevel );
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

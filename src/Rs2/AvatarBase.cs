@@ -1125,6 +1125,13 @@ namespace Rs2 {
         }
 
         /// <summary>
+        /// Takes the account's representative supporter again; only a player's avatar has one.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public virtual void checkRepresentativesSupporter() {
+        }
+
+        /// <summary>
 		/// Costume groupid position에 있는 의상이 비교하는 대상이 맞는지 확인한다.
 		/// </summary>
 		/// <returns><c>true</c> if this instance is costume worn shop the specified costumeCode; otherwise, <c>false</c>.</returns>

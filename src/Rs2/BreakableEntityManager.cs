@@ -31,7 +31,7 @@ namespace Rs2
 		void initializeEntity(BreakableEntity breakableEntity)
 		{
 			breakableEntity.gameObject.SetActive (true);
-			DataCode.Value breakableEntityCode = breakableEntity.breakableEntityCode;
+			DataCode.Value breakableEntityCode = (DataCode.Value)breakableEntity.breakableEntityCode;
 
 			BreakableEntityTemplate breakableEntityTemplate = BreakableEntityTable.instance.getTemplate (breakableEntityCode);
 			breakableEntity.initialize (breakableEntityTemplate);

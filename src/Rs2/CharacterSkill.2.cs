@@ -45,7 +45,7 @@ namespace Rs2 {
                 if (EffectApplyType.isDelayedSkill(_currentStepTemplate.effectApplyType)) {
                     // Delayed AOE defers all hit detection to the coroutine; the handle is stored
                     // so it can be stopped later.
-                    _delayAoeHitDetectCoroutine = StartCoroutine(delayedAoeHitDetect());
+                    _delayAoeHitDetectCoroutine = StartCoroutine(delayAoeHitDetect((int)_currentStepTemplate.skillStepCode));
                     return;
                 }
 
@@ -407,7 +407,7 @@ namespace Rs2 {
             if (_noSkillCoroutine != null) {
                 StopCoroutine(_noSkillCoroutine);
             }
-            _noSkillCoroutine = StartCoroutine(doWaitNoSkill(duration));
+            _noSkillCoroutine = StartCoroutine(skillProgress(null, duration));
         }
 
         /// <summary>

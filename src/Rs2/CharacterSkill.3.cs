@@ -219,7 +219,7 @@ namespace Rs2
                     // active skills do.
                     if (false == isTransformSkill)
                     {
-                        StartCoroutine(doWaitCastActiveSkill());
+                        StartCoroutine(stopSkillState(false));
                     }
                 }
 
@@ -423,7 +423,7 @@ namespace Rs2
                     {
                         _character.decreaseCp(cp);
                     }
-                    StartCoroutine(doWaitCounterattack());
+                    StartCoroutine(stopCounterAttack(false));
                 }
                 
             }

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Rs2;
 using UnityEngine;
+using UniExtensions;
 
 namespace Rs2 {
 
@@ -212,38 +213,6 @@ namespace Rs2 {
             }
             if(_currentRangedSkillTarget != null) {
                 _character.cachedCharacterMovement.lookAtNow(_currentRangedSkillTarget.cachedTransform.position);
-            }
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private IEnumerator fireProjectile(EntityPart.Value entityPart) {
-            // Firing waits for the pre-action time plus 95% of the cast time; a negative cast time
-            // is clamped to zero so it never shortens the pre-action wait.
-            var sec = skillPreActionTime + Mathf.Max(skillCastTime * 0.95f, 0);
-            if(sec > 0) {
-                yield return new WaitForSeconds(sec);
-            }
-            // A character that died during the wait fires nothing and skips the post-action wait.
-            if(!_character.isDead()) {
-                // The target is chosen again after the wait, because the one picked at cast time
-                // may have moved or gone.
-                _currentRangedSkillTarget = selectAttacktableTarget(skillTemplate);
-
-                var firePosition = CombatHelper.getFirePositionOf(_character);
-                if(_currentRangedSkillTarget != null) {
-                    _character.cachedCharacterMovement.lookAtNow(_currentRangedSkillTarget.cachedTransform.position);
-                    var targetPosition = CombatHelper.getHittablePositionOf(_currentRangedSkillTarget, entityPart);
-                    fireProjectile(skillTemplate, skillStepTemplate, firePosition, targetPosition);
-                } else {
-                    // With no target the shot aims 500 units straight ahead of the character, so
-                    // it still flies along its facing.
-                    var char_forward = _character.transform.forward;
-                    var targetPosition = firePosition + char_forward * 500;
-                    fireProjectile(skillTemplate, skillStepTemplate, firePosition, targetPosition);
-                }
-                if(skillPostActionTime > 0) {
-                    yield return new WaitForSeconds(skillPostActionTime);
-                }
             }
         }
 

@@ -294,7 +294,7 @@ namespace Rs2
 
 			if (EffectApplyType.isDelayedSkill(skillStepTemplate.effectApplyType))
 			{
-				_delayAoeBeginEffectCoroutine = StartCoroutine(delayedAoeBeginEffect());
+				_delayAoeBeginEffectCoroutine = StartCoroutine(delayAoeBeginEffect());
 				return;
 			}
 

@@ -459,37 +459,6 @@ namespace Rs2
 
 		[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		[System.Diagnostics.DebuggerHiddenAttribute]
-		private IEnumerator doWaitCounterattack()
-		{
-			var skillStepTemplate = getCounterattackSkill();
-			if (skillStepTemplate != null)
-			{
-				CastActiveSkill(skillStepTemplate, ActiveSkillCastedBy.Value.OTHER);
-			}
-			yield break;
-		}
-
-		[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		[System.Diagnostics.DebuggerHiddenAttribute]
-		private IEnumerator doWaitCastActiveSkill()
-		{
-			while (_character.currentState.isCasting())
-			{
-				yield return null;
-			}
-
-			yield break;
-		}
-
-		[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		[System.Diagnostics.DebuggerHiddenAttribute]
-		private IEnumerator doWaitNoSkill(float duration)
-		{
-			yield return new WaitForSeconds(duration);
-		}
-
-		[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		[System.Diagnostics.DebuggerHiddenAttribute]
 		private IEnumerator doBreakAtTargetFront(BaseEntity target)
 		{
 			var hyperSpeed = 1f;
@@ -520,28 +489,6 @@ namespace Rs2
 				}
 			}
 
-			yield break;
-		}
-
-		[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		[System.Diagnostics.DebuggerHiddenAttribute]
-		private IEnumerator delayedAoeBeginEffect()
-		{
-			yield break;
-		}
-
-		[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		[System.Diagnostics.DebuggerHiddenAttribute]
-		private IEnumerator delayedAoeHitDetect()
-		{
-			yield break;
-		}
-
-		[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		[System.Diagnostics.DebuggerHiddenAttribute]
-		private IEnumerator addedScrollEffectFire(SkillTemplate skillTemplate, SkillStepTemplate skillStepTemplate,
-		Vector3 firePosition, Vector3 targetPosition)
-		{
 			yield break;
 		}
 	}

@@ -39,7 +39,7 @@ namespace Rs2
       if (template.isSkillNeedScroll() &&
           template.scrollSkillEffectType == ScrollSkillEffectType.shootCount)
       {
-        _addedFireCoroutine = StartCoroutine(addedScrollEffectFire(template, stepTemplate, firePosition.position, targetPosition));
+        _addedFireCoroutine = StartCoroutine(delayFireProjectile(template, stepTemplate, firePosition.position, targetPosition));
       }
     }
 
@@ -178,29 +178,6 @@ namespace Rs2
       yield return new WaitForSeconds(duration);
 
       _noSkillCoroutine = null;
-    }
-
-    private IEnumerator handleStiffnessTime(BaseEntity target, float powerValue, float timeValue, float enlapsedTime, CharacterState currentState)
-    {
-      // 기존 경직 타이머가 있을 경우 시간 연장, 그게 아니면 새로 만들기
-      if (currentState != null)
-      {
-        // An existing stiffness is extended by adding enlapsedTime to its timer instead of
-        // restarting it.
-        currentState.actionTimer += enlapsedTime;
-      }
-      else
-      {
-        target.stopAction();
-        currentState = target.handleStateChange(CharacterState.Stiffness, target.direction);
-        currentState.actionTimer = enlapsedTime;
-      }
-
-      // Ends once the timer reaches timeValue or the target has no current state.
-      yield return new WaitWhile(() => target.currentState != null && target.currentState.actionTimer < timeValue);
-
-      if (target.currentState != null)
-        target.endStiffness();
     }
   }
 }

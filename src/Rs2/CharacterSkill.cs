@@ -220,11 +220,11 @@ namespace Rs2
             // A both-hands shot fires two separate coroutines, one per hand, so each hand spawns
             // its own projectile.
             if (entityPart == EntityPart.Value.BothHand) {
-                StartCoroutine(fireProjectile(EntityPart.Value.LeftHand));
-                StartCoroutine(fireProjectile(EntityPart.Value.RightHand));
+                StartCoroutine(skillProjectileCoroutine(EntityPart.Value.LeftHand));
+                StartCoroutine(skillProjectileCoroutine(EntityPart.Value.RightHand));
             }
             else {
-                StartCoroutine(fireProjectile(entityPart));
+                StartCoroutine(skillProjectileCoroutine(entityPart));
             }
         }
 

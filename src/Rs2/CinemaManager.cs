@@ -202,7 +202,7 @@ namespace Rs2
 		
 		public Npc spawnSupporter(Supporter supporter, Vector3 position, Quaternion rotation, bool removeEnd, bool isAlly)
 		{
-			Npc npc = _spawner.spawnSupporterCinematic(supporter, position, rotation, isAlly);
+			Npc npc = _spawner.spawnSupporterCinematic(supporter, position, rotation, isAlly, null);
 			if(removeEnd) 
 				removeEndList.Add((EntityId)npc.GetInstanceID(), npc);
 			return npc;

@@ -1016,11 +1016,11 @@ namespace Rs2
                 (byte)(10 + (stageClearResult.hiddenStage - 1)), StageDifficulty.Normal);
 
             MonoSingleton<DialogEventManager>.instance.runTalk(
-                group: BaseDataTable<HiddenStageTable, HiddenStageTemplate, DataCode.Value>.instance.getDialogGroupID(hiddenStageSceneCode), 
-                type: DialogEventType.GetHiddenStage, 
-                callback: null, 
-                priority: 0, 
-                delay: 0f
+                BaseDataTable<HiddenStageTable, HiddenStageTemplate, DataCode.Value>.instance.getDialogGroupID(hiddenStageSceneCode), 
+                DialogEventType.GetHiddenStage, 
+                null, 
+                0, 
+                0f
             ); 
         }
 

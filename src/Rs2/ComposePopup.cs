@@ -192,7 +192,7 @@ namespace Rs2
 			// _needEssenceAmount holds 8 entries.
 			for( int i=0; i<essenceTypeCount; ++i )
 			{
-				DataCode.Value essenceDataCode = ConsumableItemCode.getDataCode( (int)ConsumableItem.Type.elementStone, i );
+				DataCode.Value essenceDataCode = ConsumableItemCode.getDataCode( (int)ConsumableItemType.Value.ElementEssence, i );
 				guiLinker.essenceInfo[i].icon.spriteName = ContentHelper.Essence.getEssenceIconName( (ElementType)i );
 				guiLinker.essenceInfo[i].amount.text = string.Format( "{0}/{1}", L10n.toIntString( _needEssenceAmount[i] ), L10n.toIntString( account.inventory.getConsumeItemAmount( essenceDataCode ) ) );
 			}
@@ -203,7 +203,7 @@ namespace Rs2
 			if( account.getComposeStack( _currentComposeGrade ) >= ContentHelper.Compose.getGradeMaxStack( _currentComposeGrade ) )
 				needSummonStone = template.needStone;
 
-			DataCode.Value summonStoneDataCode = ConsumableItemCode.getDataCode( (int)ConsumableItem.Type.summonStone, (int)( ConsumableItem.Category.basic ) );
+			DataCode.Value summonStoneDataCode = ConsumableItemCode.getDataCode( (int)ConsumableItemType.Value.ElementEssence, 201 );
 			int currentSummonStone = account.inventory.getItemAmount( summonStoneDataCode );
 
 			guiLinker.summonStone.amount.text = string.Format( "{0}/{1}", L10n.toIntString( needSummonStone ), L10n.toIntString( currentSummonStone ) );
@@ -249,7 +249,7 @@ namespace Rs2
 			// and it returns before the compose checks run.
 			if( Singleton<Account>.instance.getComposeStack( _currentComposeGrade ) >= ContentHelper.Compose.getGradeMaxStack( _currentComposeGrade ) )
 			{
-				DataCode.Value itemCode = ConsumableItemCode.getDataCode( (int)ConsumableItem.Type.summonStone, (int)ConsumableItem.Category.basic );
+				DataCode.Value itemCode = ConsumableItemCode.getDataCode( (int)ConsumableItemType.Value.ElementEssence, 201 );
 				int currentStone = Singleton<Account>.instance.inventory.getItemAmount( itemCode );
 				if( currentStone < template.needStone )
 				{
@@ -276,7 +276,7 @@ namespace Rs2
 
 			for( int i=0; i<essenceTypeCount; ++i )
 			{
-				DataCode.Value essenceDataCode = ConsumableItemCode.getDataCode( (int)ConsumableItem.Type.elementStone, i );
+				DataCode.Value essenceDataCode = ConsumableItemCode.getDataCode( (int)ConsumableItemType.Value.ElementEssence, i );
 
 				if( _needEssenceAmount[i] > Singleton<Account>.instance.inventory.getConsumeItemAmount( essenceDataCode ) )
 				{
@@ -312,7 +312,7 @@ namespace Rs2
 				{
 					_selectSupporter[i].supporter.decreaseCardCount( _selectSupporter[i].currentAmount );
 
-					DataCode.Value essenceDataCode = ConsumableItemCode.getDataCode( (int)ConsumableItem.Type.elementStone, (int)_selectSupporter[i].supporter.npcTemplate.elementType );
+					DataCode.Value essenceDataCode = ConsumableItemCode.getDataCode( (int)ConsumableItemType.Value.ElementEssence, (int)_selectSupporter[i].supporter.npcTemplate.elementType );
 					int needEssence = template.needEssence * _selectSupporter[i].currentAmount;
 
 					Singleton<Account>.instance.inventory.decreaseAmount( essenceDataCode, needEssence );
@@ -403,7 +403,7 @@ namespace Rs2
 						continue;
 
 					int element = (int)allSupporter[i].npcTemplate.elementType;
-					DataCode.Value _needEssenceDataCode = ConsumableItemCode.getDataCode( (int)ConsumableItem.Type.elementStone, element );
+					DataCode.Value _needEssenceDataCode = ConsumableItemCode.getDataCode( (int)ConsumableItemType.Value.ElementEssence, element );
 
 					// The comparison is strict, so a count whose essence cost exactly equals the
 					// owned amount is not picked.

@@ -585,8 +585,8 @@ namespace Rs2
                     // reads the claimed state.
                     Singleton<Account>.instance.updateReceivedCatalogRewerd(itemCode);
 
-                    if (this.isCurrent == false ||
-                        TopMenu.instance.isCurrent == true)
+                    if (this.isActive == false ||
+                        MonoSingleton<DialogMenuManager>.instance.currnetMenu == menuType)
                     {
                         updateAfterReward();
                     }

@@ -156,7 +156,7 @@ namespace Rs2
       // This must run before any start request, because the requests read selectedRaidPartyType
       // rather than _currentParty. Without it, a party picked in the popup would not be the one
       // sent.
-      Singleton<SupporterManager>.instance.selectRaidParty(this._currentParty, (Action<RequestResultCode, Rs2.Protocol.RaidGroupInfo>) null, "ExpeditionBattle");
+      Singleton<SupporterManager>.instance.selectRaidParty(this._currentParty, (Action) null, "ExpeditionBattle");
       if (this._battleType == ExpeditionBattleType.ExpeditionBattle)
       {
         // Expedition battles go through the inventory check a second time here (startBattle

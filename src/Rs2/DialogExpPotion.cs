@@ -415,7 +415,7 @@ namespace Rs2
             int prevlevel = _selectAvatar.currentLevel;
             int preBP = MonoSingleton<GameManager>.instance.getAvatarBaseBattlePower(_selectAvatar);
 
-            _selectAvatar.gainExp(result.addExp);
+            _selectAvatar.gainExp((ulong)result.addExp);
             _selectAvatar.updateStats();
             // Selections are cleared before updateExpInfo runs, so the preview recomputes from the
             // new base experience with no pending potions.

@@ -180,7 +180,7 @@ namespace Rs2
 			guiLinker.freeKeyLabel.text = $"{instance.towerFreeKeyCount}/{instance.towerMaxFreeKeyCount}";
 			// After the countdown ends, the key counts are requested again and this method is
 			// re-entered, which restarts the countdown if free keys are still not full.
-			MonoSingleton<TowerKeyManager>.instance.reqUpdateTowerKeyCounts(startUpdateFreeKeyLabel, reqNow: false);
+			MonoSingleton<TowerKeyManager>.instance.reqUpdateTowerKeyCounts(startUpdateFreeKeyLabel, force: false);
 		}
 
 		private void startUpdateFloorResetLabel()
@@ -239,7 +239,7 @@ namespace Rs2
 			// above it, a "full" message is shown instead.
 			if (template.entry.max_stack_count > Singleton<Account>.instance.towerChargedKeyCount)
 			{
-				shopConsumableItemsPopup = GUIObject.activate(ref shopConsumableItemsPopupObject, guiLinker.prefabConsumableItemsPopup, base.transform);
+				shopConsumableItemsPopup = GUIObject.activate<ShopConsumableItemsPopup>(ref shopConsumableItemsPopupObject, guiLinker.prefabConsumableItemsPopup, base.transform);
 				shopConsumableItemsPopup.gameObject.SetActive(true);
 				// updateChargedKeyLabel is passed as the callback so the bought-key count can be
 				// redrawn through the popup.

@@ -324,7 +324,7 @@ namespace Rs2 {
 			dialogGameInfoUI.gevOpenChatDialog();
 		}
 		public void gevChangePlayAvatar() {
-			MonoSingleton<SceneManager>.instance.ChangeScene(SceneType.CharacterSelect, SceneSubType.None, null, bNeedToLoadingBarVisibleState: true);
+			MonoSingleton<SceneManager>.instance.ChangeScene(SceneType.CharacterSelect, SceneSubType.None, null, isSceneReplaceable: true);
 		}
 		public void gevOpenCarrotPointDialog() {
 			dialogGameInfoUI.gevOpenCarrotPointDialog();

@@ -371,7 +371,7 @@ namespace Rs2
                     for (int i = 0; i < count; ++i)
                     {
                         Rs2.Protocol.GuildTotalWarDamageInfo damageInfo = value.totalDamageList[i];
-                        if (damageInfo.accountId == _account.id)
+                        if ((ulong)damageInfo.accountId == _account.id)
                         {
                             // If the player's id appears more than once, the last entry wins,
                             // while every entry still adds to the guild total.

@@ -469,7 +469,7 @@ namespace Rs2
             Account account = Singleton<Account>.instance;
             bool isClearedEnoughLevelToBattleContents = ContentHelper.Avatar.enoughLevelLimit(SceneSubType.PvPMenu);
             bool isExpeditionReward = (isClearedEnoughLevelToBattleContents && account.pvpRankInfo != null) ? account.pvpRankInfo.isRewarded : false;
-            bool isClearedTowerSR_R2_S1_25 = account.expeditionFlag && account.activeAvatar.isClearedStageBySceneCode(SceneCode.SR_R2_S1_25);
+            bool isClearedTowerSR_R2_S1_25 = account.expeditionFlag && account.activeAvatar.isClearedStageBySceneCode(DataCode.Value.SceneCode_1_2);
 
             if (gameObject != null)
             {

@@ -411,7 +411,7 @@ namespace Rs2
 
 		public void openCarrotPoint()
 		{
-			ContentHelper.Item.checkMaxAmountProperty(ConsumableItemType.Value.CashPoint, openSubDialogByLambda: () =>
+			ContentHelper.Item.checkMaxAmountProperty(ConsumableItemType.Value.CashPoint, 0, () =>
 			{
 				openSubDialog(SceneSubType.CarrotPointMenu);
 			});

@@ -263,7 +263,7 @@ namespace Rs2
 				return;
 			}
 
-			shopConsumableItemsPopup = GUIObject.activate(ref shopConsumableItemsPopupObject, guiLinker.prefabConsumableItemsPopup, transform);
+			shopConsumableItemsPopup = GUIObject.activate<ShopConsumableItemsPopup>(ref shopConsumableItemsPopupObject, guiLinker.prefabConsumableItemsPopup, transform);
 			shopConsumableItemsPopup.gameObject.SetActive(true);
 			// The ticket label is refreshed through both the update callback and refreshTickCount,
 			// so the count shown here follows purchases made in the popup.
@@ -286,7 +286,7 @@ namespace Rs2
 			if (Singleton<Account>.instance.raidRankInfoNullOrCheckTime)
 				return;
 
-			_dialogRaidRank = GUIObject.activate(ref _dialogRaidRankObject, "RaidRankpopup", transform);
+			_dialogRaidRank = GUIObject.activate<DialogRaidRank>(ref _dialogRaidRankObject, "RaidRankpopup", transform);
 			_dialogRaidRank.open();
 		}
 
@@ -316,7 +316,7 @@ namespace Rs2
 							return;
 						}
 
-						_rewardPopup = GUIObject.activate(ref _rewardPopupObject, "AttendanceAndPvPRewardPopup", transform);
+						_rewardPopup = GUIObject.activate<AttendanceAndPvPReward>(ref _rewardPopupObject, "AttendanceAndPvPRewardPopup", transform);
 						_rewardPopup.update(value);
 
 						// Coins are added locally from the response, then rank info is fetched

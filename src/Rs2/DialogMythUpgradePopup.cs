@@ -316,7 +316,7 @@ namespace Rs2
                 // The local copy of the item is changed only after the server confirms the
                 // upgrade. Rarity goes up by one, the chosen option code is written into option
                 // slot 3, and the enchant level is reset to 0.
-                _displayItem.rarity = _displayItem.rarity + 1;
+                _displayItem.rarity = (byte)(_displayItem.rarity + 1);
                 _displayItem.options[3] = (DataCode.Value)(int)_curOptionTemplate.optionCode;
                 _displayItem.enchant = 0;
 

@@ -243,7 +243,7 @@ public class DialogPVP : DialogBase
             uint priceAutoSkill = PropertyTable.autoSkillCost;
             guiLinkMatch.priceAutoSkill.text = priceAutoSkill.ToString();
             // The toggle is on only if auto skill is enabled for PvP and the gold covers its cost.
-            guiLinkMatch.autoSkillToggle.Set(isUseAutoSkill(AutoValueType.PvP) && enoughGold((ulong)priceAutoSkill), true);
+            guiLinkMatch.autoSkillToggle.Set(isUseAutoSkill(AutoValueType.PvP) && enoughGold(priceAutoSkill), true);
 
 			updateSupporter(guiLinkMatch.dlgSupporters[0], NormalPartySlot.Main, Singleton<Account>.instance.mainSupporter);
 			updateSupporter(guiLinkMatch.dlgSupporters[1], NormalPartySlot.Sub,  Singleton<Account>.instance.subSupporter);

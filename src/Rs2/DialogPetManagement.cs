@@ -176,7 +176,7 @@ namespace Rs2
             if (petData != null)
             {
                 PetDragDropItem petDragItem = findPetDragItem(petData.petId);
-                petDragItem.petSlot.setPetInfo(petData, isMain: false, updateAfterOptionReRoll: true);
+                petDragItem.petSlot.setPetInfo(petData, false, true);
             }
 
             updatePetSlot();
@@ -188,8 +188,8 @@ namespace Rs2
         /// </summary>
         private void updatePetSlot()
         {
-            guiPetSlot[0].updatePetContents(Singleton<Account>.instance.mainPet, isSlot: true);
-            guiPetSlot[1].updatePetContents(Singleton<Account>.instance.subPet, isSlot: true);
+            guiPetSlot[0].updatePetContents(Singleton<Account>.instance.mainPet, true);
+            guiPetSlot[1].updatePetContents(Singleton<Account>.instance.subPet, true);
 
             for (int i = 0; i < guiPetSlot.Length; i++)
             {
@@ -392,7 +392,7 @@ namespace Rs2
                 }
 
                 PetDragDropItem petDragItem = findPetDragItem(slotPetData.petId);
-                petDragItem.petSlot.setPetInfo(slotPetData, isMain: false, updateAfterOptionReRoll: true);
+                petDragItem.petSlot.setPetInfo(slotPetData, false, true);
             }
 
             updateListPetInfo(petData);
@@ -494,11 +494,11 @@ namespace Rs2
                 {
                     _petItem[j]._petData.updateActivePoint();
 
-                    _petItem[j].petSlot.setPetInfo(_petItem[j]._petData);
+                    _petItem[j].petSlot.setPetInfo(_petItem[j]._petData, false, false);
                 }
 
-                guiPetSlot[0].petSlot.setPetInfo(Singleton<Account>.instance.mainPet, isMain: true);
-                guiPetSlot[1].petSlot.setPetInfo(Singleton<Account>.instance.subPet, isMain: true);
+                guiPetSlot[0].petSlot.setPetInfo(Singleton<Account>.instance.mainPet, true, false);
+                guiPetSlot[1].petSlot.setPetInfo(Singleton<Account>.instance.subPet, true, false);
 
                 // Relies on a pet being selected. open always selects one before starting this
                 // coroutine.

@@ -46,7 +46,7 @@ namespace Rs2
 				}
 
 				rewardGuiItems[i].gameObject.SetActive (true);
-				rewardGuiItems[i].setData ( (DataCode.Value)((int)(rewardList [i].itemCode)), rewardList [i].itemCount, isUseItemBox : true );
+				rewardGuiItems[i].setData ( (DataCode.Value)((int)(rewardList [i].itemCode)), rewardList [i].itemCount, isQuestReward : true );
 			}
             // 사운드
             MonoSingleton<AudioManager>.instance.playEffectSound("UI_Success_001");

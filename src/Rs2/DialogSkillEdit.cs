@@ -897,7 +897,7 @@ namespace Rs2
 
 				if (addedPoint > 0)
 				{
-					list.Add(new SkillInfo(SkillCategory.Value.Active, _activeSkillBtns[actives].slotIndex - 1, _activeSkillBtns[actives].destLevel));
+					list.Add(new SkillInfo(SkillCategory.Value.Active, (short)(_activeSkillBtns[actives].slotIndex - 1), _activeSkillBtns[actives].destLevel));
 				}
 			}
 
@@ -920,7 +920,7 @@ namespace Rs2
 
 				if (addedPoint > 0)
 				{
-					list.Add(new SkillInfo(SkillCategory.Value.Passive, indices[passives], _passiveSkillBtns[passives].destLevel));
+					list.Add(new SkillInfo(SkillCategory.Value.Passive, (short)indices[passives], _passiveSkillBtns[passives].destLevel));
 				}
 			}
 
@@ -936,7 +936,7 @@ namespace Rs2
 
 				if (addedPoint > 0) // 해당 슬롯 포인트를 투자했을 경우
 				{
-					list.Add(new SkillInfo(SkillCategory.Value.Transform, _transformSkillBtns[transform].slotIndex - 1, _transformSkillBtns[transform].destLevel));
+					list.Add(new SkillInfo(SkillCategory.Value.Transform, (short)(_transformSkillBtns[transform].slotIndex - 1), _transformSkillBtns[transform].destLevel));
 				}
 			}
 

@@ -17,6 +17,7 @@ namespace Rs2
         }
         
         private Skill _supporterSkill = null;
+        public int supporterLevel { get; private set; }
         public Skill supporterSkill
         {
             get
@@ -124,6 +125,7 @@ namespace Rs2
             if (null != skillGroupTemplate)
             {
                 _supporterSkill = new Skill(categoryType, skillGroupTemplate.skillGroupCode, (byte)skillLevel);
+                this.supporterLevel = supporterLevel;
 
                 gameObject.SetActive(true);
 

@@ -1055,7 +1055,7 @@ namespace Rs2
 
                     // Weapons that don't match the avatar's equip type get +20, which places them
                     // after matching ones as long as display orders differ by less than 20.
-                    shopList[i].displayOrderOffet = itemEquipType == avatarEquipType ? 0 : 20;
+                    shopList[i].displayOrderOffet = (byte)(itemEquipType == avatarEquipType ? 0 : 20);
                 }
 
                 sortedList.Add(shopList[i]);

@@ -209,8 +209,8 @@ namespace Rs2 {
                 setPosition(Vector3.Lerp(cachedTransform.position, targetDroneStand.cachedTransform.position, droneTemplate.connectionStrength));
             }
 
-            // FeelingDown drones never change rotation here.
-            if (droneTemplate.droneLookatType == DroneLookatType.Value.FeelingDown) {
+            // Drones of the fix look-at type never change rotation here.
+            if (droneTemplate.droneLookatType == DroneLootatType.fix) {
                 return;
             }
 
@@ -236,7 +236,7 @@ namespace Rs2 {
                 setPosition(Vector3.Lerp(cachedTransform.position, targetDroneStand.cachedTransform.position, droneTemplate.connectionStrength));
             }
 
-            if (droneTemplate.droneLookatType != DroneLookatType.Value.FeelingDown) {
+            if (droneTemplate.droneLookatType != DroneLootatType.fix) {
                 setRotation(targetDroneStand.cachedTransform.rotation);
             }
         }
@@ -259,7 +259,7 @@ namespace Rs2 {
                 addPosition(direction * Time.deltaTime * droneTemplate.rushSpeed);
             }
 
-            if (droneTemplate.droneLookatType == DroneLookatType.Value.FeelingDown) {
+            if (droneTemplate.droneLookatType == DroneLootatType.fix) {
                 return;
             }
 
@@ -274,7 +274,7 @@ namespace Rs2 {
             Vector3 vector = _ai.currentTarget.cachedTransform.position - cachedTransform.position;
             Vector3 normal = vector.normalized;
 
-            if (droneTemplate.droneLookatType != DroneLookatType.Value.FeelingDown) {
+            if (droneTemplate.droneLookatType != DroneLootatType.fix) {
                 cachedTransform.rotation = Quaternion.LookRotation(normal);
             }
         }
@@ -297,7 +297,7 @@ namespace Rs2 {
                 isReturned = false;
             }
 
-            if (droneTemplate.droneLookatType == DroneLookatType.Value.FeelingDown) {
+            if (droneTemplate.droneLookatType == DroneLootatType.fix) {
                 return;
             }
 

@@ -139,7 +139,7 @@ namespace Rs2
                 return angle;
             }
 
-            if (template.rotationZAngleOrder == DroneRotationZAngleOrder.zigzag)
+            if (template.rotationZAngleOrder == DroneDirectionOrder.cross)
             {
                 // Example: maxCount 5, angle 40 gives newMaxCount 2; indices 0..4 tilt 20, -20,
                 // 10, -10, 0.

@@ -60,7 +60,7 @@ namespace Rs2
             base.Awake();
             cachedRenderer = GetComponentInChildren<Renderer>();
             setBaseLayer(14);
-            initialize(EntityType.Value.DropItem);
+            initialize(EntityType.Value.DropItem, null);
         }
 
         /// <summary>

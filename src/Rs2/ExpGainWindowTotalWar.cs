@@ -52,7 +52,7 @@ namespace Rs2
         Supporter svr = _account.getSupporter(npcCode);
         // The result carries the supporter's new total exp, so the gain is the total minus the
         // account's current value, e.g. 1500 - 1200 = 300.
-        long addedExp = supporterExpInfo.exp - svr.currentExperience;
+        long addedExp = supporterExpInfo.exp - (long)svr.currentExperience;
         return addedExp;
     }
 

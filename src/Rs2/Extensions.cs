@@ -44,11 +44,6 @@ namespace Rs2
             return Unity.instantiate(go, parent);
         }
 
-        public static float DistanceTo(this Transform t, Vector3 position)
-        {
-            return Vector3.Distance(t.position, position);
-        }
-
         public static DateTime toServerLocalTime(this DateTime time)
         {
             return TimeManager.toServerLocalTime(time);

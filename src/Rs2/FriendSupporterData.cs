@@ -13,6 +13,7 @@ namespace Rs2
         public String accountName;
         public DateTime releaseTimeUTC;
         public RepresentSupporterListInfo info;
+        public String guildName;
 
         /// <summary>
         /// The friend must be in the friends map: the name and the 24-hour cooldown since the
@@ -25,6 +26,28 @@ namespace Rs2
             FriendAccountInfo friendAccountInfo = Singleton<Account>.instance.friends[info.accountId];
             this.accountName = friendAccountInfo.nickname;
             this.releaseTimeUTC = friendAccountInfo.lastUseTimeUTC.Add(new TimeSpan(24, 0, 0));
+        }
+
+        /// <summary>
+        /// Same as above, with the friends map of the given account.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public FriendSupporterData(Account account, RepresentSupporterListInfo info)
+        {
+            this.info = info;
+            FriendAccountInfo friendAccountInfo = account.friends[info.accountId];
+            this.accountName = friendAccountInfo.nickname;
+            this.releaseTimeUTC = friendAccountInfo.lastUseTimeUTC.Add(new TimeSpan(24, 0, 0));
+        }
+
+        /// <summary>
+        /// A supporter offered through a guild: the guild's name is kept with it.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public FriendSupporterData(Account account, RepresentSupporterListInfo info, String guildName)
+            : this(account, info)
+        {
+            this.guildName = guildName;
         }
 
         public Boolean hasCoolTime

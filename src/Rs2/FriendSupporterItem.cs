@@ -94,7 +94,7 @@ namespace Rs2
                 ref _avatarCardObject, "AvatarCardMini", _avatarCardTransform);
 
             _avatarCard.updateFriendSupporterInfo(
-                data.info.representSupporterId, data.info.representExperience, useAnimation: false);
+                data.info.representSupporterId, data.info.representExperience, false);
         }
 
         void updateButtonState()

@@ -85,6 +85,16 @@ namespace Rs2
         }
 
 		/// <summary>
+		/// Ends a wait that WaitingController.show opened: it is hidden and its object destroyed,
+		/// since every show makes a new instance.
+		/// </summary>
+		public void stop()
+		{
+			this.hide();
+			Destroy(gameObject);
+		}
+
+		/// <summary>
 		/// 背景が普通の黒に
 		/// </summary>
 		public void setBlackBackground()

@@ -498,5 +498,15 @@ namespace Rs2
 			}
 			return false;
 		}
+
+        /// <summary>
+        /// Takes the guild's total play time from the guild info the server returned after a
+        /// guild total war.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void refreshTotalPlayTime(int totalPlayTime)
+        {
+            guildInfo.totalPlayTime = totalPlayTime;
+        }
     }
 }

@@ -399,7 +399,7 @@ namespace Rs2
 			}
 
 			// This runs for dummy players too, so supporter state is refreshed on every entry.
-			base.StartCoroutine(this.doUpdateSupporterState());
+			base.StartCoroutine(this.updateSupporterTurnState());
 		}
 		#endregion
 

@@ -65,9 +65,9 @@ namespace Rs2 {
 				showGUI(false);
 			}
 
-			// The fade-in runs when doFireStart finishes, and the caller's callback only runs
+			// The fade-in runs when startCutScene finishes, and the caller's callback only runs
 			// after that; the coroutine handle is kept in _doFireStartCoroutine.
-			_doFireStartCoroutine = base.StartCoroutine(doFireStart(()=> {
+			_doFireStartCoroutine = base.StartCoroutine(startCutScene(()=> {
 				blackOut(false);
 
 				if (null != callback) {
@@ -286,15 +286,13 @@ namespace Rs2 {
 		private void levelUpTotalWarSupporters(Account account, EndTotalwarResult totalWarResult) {
 
 			// A malformed total war result is reported to the server and no supporter is levelled;
-			// the error callback just runs its continuation.
+			// the reply to the report is ignored.
 			if (totalWarResult == null) {
 				SessionManager session = MonoSingleton<SessionManager>.instance;
 
 				string logInfo = " 받은 EndTotalwarResult가 null";
 
-				session.sendError(account.id, logInfo, "총력전", (code, res, callback) => {
-					callback();
-				});
+				session.sendError(account.id, logInfo, "총력전", ignoreRequestResult1);
 
 				return;
 			}
@@ -306,9 +304,7 @@ namespace Rs2 {
 
 				string logInfo = " EndTotalwarResult 의 supporters가 null";
 
-				session.sendError(account.id, logInfo, "총력전", (code, res, callback) => {
-					callback();
-				});
+				session.sendError(account.id, logInfo, "총력전", ignoreRequestResult2);
 
 				return;
 			}
@@ -320,9 +316,7 @@ namespace Rs2 {
 
 				var logInfo = " totalWarResult.supporters 개수가 맞지 않는다. 받은 개수 : " + supporters.Count;
 
-				session.sendError(account.id, logInfo, "총력전", (code, res, callback) => {
-					callback();
-				});
+				session.sendError(account.id, logInfo, "총력전", ignoreRequestResult3);
 
 				return;
 			}

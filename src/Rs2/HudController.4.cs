@@ -39,11 +39,7 @@ namespace Rs2
             {
                 Account account = Account.instance;
 
-                MonoSingleton<SessionManager>.instance.sendError(account.id, missingError, "서포터 없다", (result, pResult, cb) =>
-                {
-                    if (PopupManager.instance.isReloadApp(result) == true)
-                        return;
-                });
+                MonoSingleton<SessionManager>.instance.sendError(account.id, missingError, "서포터 없다", ignoreRequestResult4);
                 return;
             }
 
@@ -53,11 +49,7 @@ namespace Rs2
             // server value always wins over the local calculation.
             if (!isExpCorrect(Account.instance.id, supporter.npcTemplate.npcGroupCode, (ulong)supporterInfo.exp, (ulong)supporter.currentExperience, (ulong)clearResultEx.reward.add_exp))
             {
-                MonoSingleton<SessionManager>.instance.sendError(Account.instance.id, calcError, "exp 불일치", (result, pResult, cb) =>
-                {
-                    if (PopupManager.instance.isReloadApp(result) == true)
-                        return;
-                });
+                MonoSingleton<SessionManager>.instance.sendError(Account.instance.id, calcError, "exp 불일치", ignoreRequestResult5);
             }
 
             // Stats are recomputed after the experience is set so they reflect the new level.
@@ -75,11 +67,7 @@ namespace Rs2
             {
                 string missingError = clearState + "그룹 id : " + supporter.npcTemplate.npcGroupCode + " 못받은 경험치 : " + totalWarResult.exp;
 
-                MonoSingleton<SessionManager>.instance.sendError(account.id, missingError, "서포터 없다", (result, pResult, cb) =>
-                {
-                    if (PopupManager.instance.isReloadApp(result) == true)
-                        return;
-                });
+                MonoSingleton<SessionManager>.instance.sendError(account.id, missingError, "서포터 없다", ignoreRequestResult6);
                 return;
             }
 
@@ -87,11 +75,7 @@ namespace Rs2
             string calcError = clearState + " 그룹 id : " + supporter.npcTemplate.npcGroupCode + "기존 exp : " + supporter.currentExperience + " added exp : " + totalWarResult.exp + " total exp : " + supporterInfo.exp;
             if (!isExpCorrect(account.id, supporter.npcTemplate.npcGroupCode, (ulong)supporterInfo.exp, (ulong)supporter.currentExperience, (ulong)totalWarResult.exp))
             {
-                MonoSingleton<SessionManager>.instance.sendError(account.id, calcError, "exp 불일치", (result, pResult, cb) =>
-                {
-                    if (PopupManager.instance.isReloadApp(result) == true)
-                        return;
-                });
+                MonoSingleton<SessionManager>.instance.sendError(account.id, calcError, "exp 불일치", ignoreRequestResult7);
             }
 
             supporter.setExp((ulong)supporterInfo.exp);
@@ -128,11 +112,7 @@ namespace Rs2
                     string error1 = "exp 갱신안됨";
 
 
-                    MonoSingleton<SessionManager>.instance.sendError(id, error2, error1, (result, pResult, cb) =>
-                    {
-                        if (PopupManager.instance.isReloadApp(result) == true)
-                            return;
-                    });
+                    MonoSingleton<SessionManager>.instance.sendError(id, error2, error1, ignoreRequestResult8);
                 }
             }
 
@@ -293,7 +273,7 @@ namespace Rs2
                     if (raidInfo.avatarId != avatarID)
                         continue;
 
-                    base.StartCoroutine(doUpdateMultiRaidClearReward(raidInfo));
+                    base.StartCoroutine(multiPlayRaidResultProcess(raidInfo));
 
                     levelUpAvatar(account, (ulong)raidInfo.totalExp);
 
@@ -324,10 +304,10 @@ namespace Rs2
                 errorMsg = L10n.getText("txt_msg_raid_defeat");
             }
 
-            // A defeat always ends by reloading the bootstrap scene once the message is closed.
+            // A defeat always returns to the raid party matching menu once the message is closed.
             MonoSingleton<CommonMessageBox>.instance.showExpeditionFailure(errorMsg, ((messageBoxAction) =>
             {
-                MonoSingleton<SceneManager>.instance.loadBootstrap(null, true, true, false, true);
+                returnToRaidPartyMatching(messageBoxAction);
             }), 3);
         }
     }

@@ -86,7 +86,7 @@ namespace Rs2 {
 
         public void tutorialUpdateSupporterState()
         {
-            StartCoroutine(doUpdateSupporterState());
+            StartCoroutine(updateSupporterTurnState());
         }
 
         #region Auto Skill Info

@@ -152,28 +152,37 @@ namespace Rs2
         }
 
         /// <summary>
-        /// The player revives only on success, but the server callback and the death popup reset
-        /// run whatever the result. Both wait until the "scene_intro" prefabs have loaded.
+        /// The player revives only on success, and the price is then taken from the local
+        /// currency. A failure goes through the usual error handling.
         /// </summary>
         private void reqStageRevive(bool useCash, byte reviveCount, uint cost)
         {
             var account = Singleton<Account>.instance;
-            MonoSingleton<SessionManager>.instance.stageRevive(account.id, useCash, reviveCount, delegate (RequestResultCode result, PublicResult objData, Action callback)
+            Action<RequestResultCode, PublicResult, System.Action> resultHandler = (requestResultCode, result, retryCallback) =>
             {
-                MonoSingleton<ResourceManager>.instance.loadPrefabs("scene_intro", delegate
-                {
-
-                    if (result == RequestResultCode.success)
+                // Cleared before checking the result so that a failed request, including a retry, can
+                // send a new revive.
+                _isReviveRequesting = false;
+                if (!SessionManager.isOK(requestResultCode)) {
+                    MonoSingleton<SessionManager>.instance.requestErrorAction(requestResultCode, retryCallback, () =>
                     {
-                        revivePlayer(true);
-                    }
-
-                    callback();
-
-                    // 부활하는 시점에 라이프 원래대로 해준다.
-                    deathPopup.resetPhase();
-                });
-            });
+                        // Only a 408 result reopens the death popup and restarts its countdown.
+                        if (requestResultCode.errorCode == 408) {
+                            deathPopup.show(true);
+                            deathPopup.resumeCountdown();
+                        }
+                    });
+                    return;
+                }
+                // Currency is deducted locally only after the server confirms the revive.
+                if (useCash) {
+                    account.decreaseCash(cost);
+                } else {
+                    account.decreaseSubCash(cost);
+                }
+                revivePlayer(true);
+            };
+            MonoSingleton<SessionManager>.instance.stageRevive(account.id, useCash, reviveCount, resultHandler);
         }
 
         /// <summary>

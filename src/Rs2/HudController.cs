@@ -332,13 +332,13 @@ namespace Rs2
 			if (sceneManager.isMultiPlayRaid)
 			{
 				// In a multiplayer raid, auto mode is forced to Fully before auto-moving is
-				// toggled, and the change is forced; other stages toggle without forcing.
+				// toggled, and the move button's name is updated; other stages leave it as it is.
 				playManager.setAutoMode( AutoMode.Fully );
-				playManager.changeAutoMoving( isAutoMove, false, useForceAuto: true );
+				playManager.changeAutoMoving( isAutoMove, false, shouldUpdateButtonName: true );
 			}
 			else
 			{
-				playManager.changeAutoMoving( isAutoMove, false, useForceAuto: false );
+				playManager.changeAutoMoving( isAutoMove, false, shouldUpdateButtonName: false );
 			}
 			
 			Account.instance.saveAutoMove(sceneManager.currentStageType, isAutoMove);

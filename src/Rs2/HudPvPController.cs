@@ -786,6 +786,17 @@ namespace Rs2
             MonoSingleton<PlayManager>.instance.quit(SceneType.Lobby, SceneSubType.None);
         }
 
+        /// <summary>
+        /// Ends a friendly dual whose result cannot be used: the result panel is closed and play
+        /// returns to the lobby, as the lobby button of the panel does.
+        /// </summary>
+        public void pvpDualEnd()
+        {
+            this.guiResult.root.SetActive(false);
+
+            this.gevGoToLobby();
+        }
+
         public void gevConfirmUpgraded()
         {
             this.guiResult.upgradedRoot.SetActive(false);

@@ -44,7 +44,7 @@ namespace Rs2
 
         private int _beforeBattlePower;
 
-        private Dictionary<AutoEquipRules, bool> _autoEquipRules;
+        private Dictionary<AutoEquipRules, bool> _autoEquipRules = new Dictionary<AutoEquipRules, bool>();
 
         private Coroutine _updateCoroutine;
 
@@ -105,7 +105,7 @@ namespace Rs2
                     initInventory();
                 }
             });
-            Settings.getAutoEquipRules(out _autoEquipRules);
+            Settings.getAutoEquipRules(ref _autoEquipRules);
         }
 
         public void initInventory()
@@ -873,7 +873,7 @@ namespace Rs2
             DataCode.Value getFirstInputDataCode = MonoSingleton<ContentManager>.instance.getGetFirstInputDataCode(Rs2.Protocol.TutorialCategory.prefixAttach);
             List<InventoryItem> list = new List<InventoryItem>();
             EquipTemplate template = BaseDataTable<EquipTable, EquipTemplate, DataCode.Value>.instance.getTemplate(getFirstInputDataCode);
-            list.Add(new EquipmentItem(0uL, template, 1, 0, 1, 0u, false));
+            list.Add(new EquipmentItem(0uL, template, 1, 0, 1, 0, false));
             return list.ToArray();
         }
 

@@ -152,7 +152,7 @@ namespace Rs2
             ((Behaviour)_guiLinker.itemCount).enabled = false;
             _guiLinker.restirct.spriteName = "empty";
             ((Behaviour)_guiLinker.arrow).enabled = false;
-            _guiLinker.enchantLabel.text = ContentHelper.Item.getEnchantLevel((InventoryItem)equip);
+            _guiLinker.enchantLabel.text = ContentHelper.Item.getEnchantLevel(equip);
             ((Component)_guiLinker.newSimbol).gameObject.SetActive(equip.isNew);
             ItemGrade.Value grade = equip.grade;
             setItemEquipState(ItemState.Equipable);
@@ -265,7 +265,7 @@ namespace Rs2
             _guiLinker.restirct.spriteName = "empty";
             ((Behaviour)_guiLinker.arrow).enabled = false;
             ((Component)_guiLinker.newSimbol).gameObject.SetActive(equip.isNew);
-            _guiLinker.enchantLabel.text = ContentHelper.Item.getEnchantLevel((InventoryItem)equip);
+            _guiLinker.enchantLabel.text = ContentHelper.Item.getEnchantLevel(equip);
 
             ItemGrade.Value grade = equip.grade;
 

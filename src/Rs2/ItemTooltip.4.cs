@@ -110,25 +110,7 @@ namespace Rs2
                 Singleton<Account>.instance.id,
                 avatar.id,
                 costumeCode,
-                (result, arg, recvParam) =>
-                {
-                    // A failed request changes nothing locally; the costume dialog is refreshed
-                    // only on success.
-                    if (result.isSuccess() == true)
-                    {
-                        DialogCostumeManagement dialog = FindObjectOfType<DialogCostumeManagement>();
-                        if (dialog != null)
-                        {
-                            // The avatar's look is reloaded only when the costume management
-                            // dialog is found in the scene.
-                            dialog.loadAvatarByInventoryType(avatar.dataCode);
-                        }
-                        else
-                        {
-                            Debug.LogWarning("Error - not exist DialogCostumeManagement");
-                        }
-                    }
-                }
+                new EquipCostumeScope { avatar = avatar, owner = this }.onEquipCostumeResult
             );
         }
 
@@ -138,21 +120,7 @@ namespace Rs2
         private void reqUnwearCostume(AvatarBase avatar)
         {
             MonoSingleton<SessionManager>.instance.unequipCostume(Singleton<Account>.instance.id, 
-                avatar.id, (result, arg, recvParam) =>
-                {
-                    if (result.isSuccess() == true)
-                    {
-                        DialogCostumeManagement dialog = FindObjectOfType<DialogCostumeManagement>();
-                        if (dialog != null)
-                        {
-                            dialog.avatarReset();
-                        }
-                        else
-                        {
-                            Debug.LogWarning("Error - not exist DialogCostumeManagement");
-                        }
-                    }
-                });
+                avatar.id, new UnequipCostumeScope { avatar = avatar, owner = this }.onUnequipCostumeResult);
         }
 
 
@@ -473,16 +441,16 @@ namespace Rs2
             (
                 Singleton<Account>.instance.id,
                 itemId,
-                (result, arg, recvParam) =>
+                (result, recvParam, arg) =>
                 {
                     if (result.isSuccess() == true)
                     {
                         Debug.Log(string.Format("Selled item, id={0}, amount={1}",
                             recvParam.itemId,
-                            recvParam.amount));
+                            recvParam.gold));
 
                         // 판매 결과 반영
-                        sellItemResult(recvParam.itemId, recvParam.amount);
+                        sellItemResult(recvParam.itemId, recvParam.gold);
                     }
                 }
             );

@@ -200,10 +200,7 @@ namespace Rs2 {
 				actionSlotUpdate(false);
 
 			var currentBattlePower = MonoSingleton<GameManager>.instance.getAvatarBaseBattlePower(_avatarBase);
-			Singleton<Account>.instance.checkUpdateRepresentativeSupporter(_avatarBase, () => {
-				var message = string.Format(L10n.getText("txt_tooltip_change_battle_power"), _beforeBattlePower, currentBattlePower);
-				priceResultMessage(message);
-			});
+			Singleton<Account>.instance.checkUpdateRepresentativeSupporter(_avatarBase, new CombatPowerAlertScope { currentBattlePower = currentBattlePower, owner = this }.showCombatPowerChange);
 		}
 
 		private void reqDetachPrefix(PrefixSlot slot, PaymentMethod paymentMethod) {

@@ -245,17 +245,7 @@ namespace Rs2
                 {
                     //피로도 회복 전문 보냄
                     MonoSingleton<SessionManager>.instance.useItem(account.id, consumableitem.itemId,
-                    (requestResultCode, retryCallback) =>
-                    {
-                        // On failure nothing is updated and the tooltip stays open; this callback
-                        // does not route the error to requestErrorAction.
-                        if (SessionManager.isOK(requestResultCode) == true)
-                        {
-                            avatar.fatigue = avatar.getMaxFatigueLimit();
-                            MonoSingleton<MyInfo>.instance.setTapInfoValue(MyInfoType.Fatigue, (float)avatar.fatigue, (float)avatar.getMaxFatigueLimit());
-                            closeTooltip();
-                        }
-                    }
+                    new UseConsumableScope { account = account, avatar = avatar, itemScope = new ConsumableItemScope { consumableitem = consumableitem, owner = this } }.onUseResult
                     );
                 }
                 else
@@ -322,27 +312,7 @@ namespace Rs2
             MonoSingleton<CommonPayBox>.instance.multiplePurchaseTextOnly(PaymentMethod.Cash, cost, PaymentMethod.EquipLevelupCoupon, 0,
                            Colors.makeColorNGUIText(L10n.getText("txt_msg_equipment_item_levelup"), Colors.getGradeColor(item.itemTemplate.itemGrade)),
               string.Format("{0}\n{1} [{2}]\n{3} {4}", L10n.getText("txt_msg_item_levelup"), L10n.getText("txt_msg_maxLevel"), PropertyTable.maxAvatarLevel, L10n.getText("txt_msg_levelup_count"), item.levelup_count), // body
-                (action) =>
-                {
-                    if (action == PaymentMessageBoxAction.PurchaseOk)
-                    {
-                        MonoSingleton<SessionManager>.instance.upgradeItem(Singleton<Account>.instance.id, item.itemId, 0,
-                            (requestResultcode, value, retryCallback) =>
-                            {
-                                if (SessionManager.isOK(requestResultcode) == true)
-                                {
-                                    // The item's level is taken from the server's reply, not
-                                    // incremented locally.
-                                    levelupItem(item.itemId, value.level, true);
-                                }
-                                else
-                                {
-                                    MonoSingleton<SessionManager>.instance.requestErrorAction(requestResultcode, retryCallback);
-                                }
-                            }
-                        );
-                    }
-                },
+                new LevelupPaymentScope { levelupCost = cost, item = item, owner = this }.onPaymentSelected,
                 null,
                 string.Empty
             );
@@ -351,25 +321,7 @@ namespace Rs2
         void reqSetLockState(EquipmentItem item, byte lockState)
         {
             MonoSingleton<SessionManager>.instance.equipLock(Singleton<Account>.instance.id, item.itemId, lockState,
-                (requestResultCode, value, retryCallback) =>
-                {
-                    if (SessionManager.isOK(requestResultCode) == true)
-                    {
-                        
-
-                        // A successful result alone does not change the lock; only an Update reply
-                        // carries a new state to copy onto the item.
-                        if (requestResultCode != RequestResultCode.None && value.lockState == EquipLockUpdateType.Update)
-                        {
-                            Debug.Log("reqSetLockState value.state = " + value.state + "value.lockState = " + value.lockState);
-                            item.lockState = value.state;
-                        }
-                    }
-                    else
-                    {
-                        MonoSingleton<SessionManager>.instance.requestErrorAction(requestResultCode, retryCallback);
-                    }
-                }
+                new LockResultScope { item = item, owner = this }.onLockResult
                 );
 
         }

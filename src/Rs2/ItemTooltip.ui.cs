@@ -10,6 +10,10 @@ namespace Rs2
     {
         private sealed partial class wr
         {
+            internal int currentBattlePower;
+
+            internal ItemTooltip glj;
+
             internal void showCombatPowerChange()
             {
                 AlertMessage.showCombatPower(currentBattlePower - glj._beforeBattlePower);

@@ -249,7 +249,7 @@ namespace Rs2
 				PlayManager playManager = MonoSingleton<PlayManager>.instance;
 				playManager.setLoopback (shouldLoopback ());
 
-				playManager.activateLocalPlayerPassiveSkillsToPlayers(isActivate: false);
+				playManager.activateLocalPlayerPassiveSkillsToPlayers(byRevive: false);
 			}
 
 			[MethodImpl (MethodImplOptions.NoInlining)]

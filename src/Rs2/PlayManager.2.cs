@@ -518,7 +518,7 @@ namespace Rs2
 			// result path is re-entered.
 			if (!_isBulletTimeCutSceneStarted)
 			{
-				base.StartCoroutine(doPlayBulletTimeCutScene(onBulletTimeCutSceneFinished));
+				base.StartCoroutine(executeBulletTime(onBulletTimeCutSceneFinished));
 			}
 		}
 	}

@@ -183,6 +183,25 @@ namespace Rs2 {
             return player;
         }
 
+        /// <summary>
+        /// What the spawn callback of spawnPlayer needs: the spawner calls onPlayerSpawned right
+        /// after loading, before it initializes and places the player, so the local player is
+        /// known to this manager while it is initialized.
+        /// </summary>
+        private sealed class SpawnPlayerContext
+        {
+            public PlayManager playManager;
+            public bool isLocalPlayer;
+
+            public void onPlayerSpawned(Player player)
+            {
+                if (this.isLocalPlayer)
+                {
+                    this.playManager.localPlayer = player;
+                }
+            }
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void activatePlayerPassiveSkillsToPlayers(Player caster, bool byRevive)
         {
@@ -221,7 +240,7 @@ namespace Rs2 {
             }
             this.standByAll(true);
             MonoSingleton<WayPointManager>.instance.setNextWayPoint();
-            LoadingSceneController.hide(new Action(this.onLoadingSceneHidden));
+            LoadingSceneController.hide(new Action(this.startHudAndBgm));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -368,13 +368,13 @@ namespace Rs2
                 var startTime = MonoSingleton<GameManager>.instance.dailyBattleStart;
                 // Only the day of the month is compared. A run started on the 5th and cleared on
                 // the 5th of the next month passes. One started at 23:59 and cleared at 00:01 does
-                // not. When the days differ, an OK box is shown and the callback is not invoked on
-                // this path.
+                // not. When the days differ, an OK box is shown that leaves for the daily dungeon
+                // menu, and the callback is not invoked on this path.
                 if (startTime.Day != nowDateTime.Day)
                 {
                     MonoSingleton<CommonMessageBox>.instance.showOk(
                         L10n.getText("txt_msg_daily_dungeon_change_day"),
-                        (action) => { });
+                        onQuitToDailyMenuMessageBox);
                     return;
                 }
 

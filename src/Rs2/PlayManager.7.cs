@@ -9,56 +9,6 @@ namespace Rs2
 {
 	public partial class PlayManager : MonoSingleton<PlayManager>, IEntitySpawnerEvents
 	{
-		/// <summary>
-		/// Sets the state for a new play session: it resets the revival count, turns input on,
-		/// releases every standby entity and starts active skill cooldowns.
-		/// </summary>
-		private void initializeWhenPlayStarted()
-		{
-			this._playState = PlayState.Playing;
-			this._playStartTime = TimeManager.gameTime;
-			this._revivalCount = 0;
-			MonoSingleton<InputManager>.instance.setEventHandlers(true, false);
-			InputManager.instance.enabled = true;
-			this.standByAll(false);
-			Account instance = Singleton<Account>.instance;
-			// A first stage-clear tutorial forces semi-auto mode and turns auto-moving off, so the
-			// player follows the tutorial's steps.
-			if (!instance.isPlayedTutorial(TutorialCategory.stageClear) && instance.enableTutorial(TutorialCategory.stageClear))
-			{
-				MonoSingleton<TutorialManager>.instance.initializeForStage();
-				this.setAutoMode(AutoMode.Semi);
-				this.changeAutoMoving(false, true, true);
-			}
-			if (MonoSingleton<TutorialManager>.hasInstance())
-			{
-				MonoSingleton<TutorialManager>.instance.playStarted();
-			}
-			this.cooldownSupporterActiveSkill();
-			this.cooldownPlayerActiveSkill();
-		}
-
-		/// <summary>
-		/// Hides the HUD and stops camera shake, then runs slow motion only when the current game
-		/// mode asks for it. The callback always runs, whether or not slow motion was applied.
-		/// </summary>
-		private IEnumerator executeBulletTime(Action callback)
-		{
-			this._isBulletTimeCutSceneStarted = true;
-			MonoSingleton<HudController>.instance.showGUI(false);
-			MonoSingleton<MainPlayCamera>.instance.stopShake();
-			if (this.currentGameMode.shouldApplyBulletTime())
-			{
-				this.enableBulletTime(true);
-				// WaitForSeconds runs on scaled time, so multiplying by Time.timeScale keeps the
-				// slow-motion phase near two real seconds; with a time scale of 0.25 it waits 0.5
-				// scaled seconds.
-				yield return new WaitForSeconds(2f * Time.timeScale);
-				this.enableBulletTime(false);
-			}
-			callback();
-		}
-
 		public void requestAPICharacterEntry3(bool isCurrentAccount, Avatar avatar, AccountCharacter accountCharacter, System.Action<bool> callbackFunction)
 		{
 			PlayDeviceInfo deviceInfo = new PlayDeviceInfo();
@@ -456,5 +406,92 @@ namespace Rs2
 				break;
 			}
 		}
+
+        private IEnumerator doPlayBulletTimeCutScene(Action callback) {
+            // Half-second pause before bullet time starts. The callback runs only when
+            // enterBulletTime calls it back.
+            yield return new WaitForSeconds(0.5f);
+
+            yield return MonoSingleton<BattleManager>.instance.enterBulletTime(
+                HudController.instance.animSpeedButton, () => {
+                    callback();
+                });
+        }
+
+        /// <summary>
+        /// Timed clear sequence: 0.5 s, clear motion, 1 s, stand-by, exit bullet time, 1 s, clear,
+        /// 3.5 s, clear cutscene, 0.5 s, then the clear message. That is 6.5 s of waits before the
+        /// message is sent.
+        /// </summary>
+        private IEnumerator doPlayClearCutScene() {
+            yield return new WaitForSeconds(0.5f);
+
+            playClearMotion();
+            yield return new WaitForSeconds(1);
+
+            // In multiplayer the HUD stands by on this manager's object. In single play it uses
+            // the local entity, which must exist in entities.
+            if (isMultiPlaying) {
+                HudController.instance.standBy(gameObject);
+            } else {
+                HudController.instance.standBy(entities[localEntityId].gameObject, true);
+            }
+
+            MonoSingleton<BattleManager>.instance.exitBulletTime();
+            yield return new WaitForSeconds(1f);
+
+            MonoSingleton<BattleManager>.instance.clear();
+            yield return new WaitForSeconds(3.5f);
+
+            MonoSingleton<BattleManager>.instance.enterClearCutscene(true, _playResult);
+            yield return new WaitForSeconds(0.5f);
+
+            // playClearMotion already calls sendClearMessage from its own paths, so this call
+            // sends the clear message a second time.
+            sendClearMessage(currentGameMode.getType(), delegate {
+                MonoSingleton<BattleManager>.instance.showBattleResult();
+                MonoSingleton<ResultViewManager>.instance.onShow();
+            });
+        }
+
+        private IEnumerator doPlayTotalWarRoundClearCutScene(PlayResult playResult) {
+            yield return new WaitForSeconds(0.5f);
+
+            // A lost round plays the lose animation directly. Any other result goes through
+            // playClearMotion, which also sends its own clear message.
+            if (playResult == PlayResult.lose) {
+                localPlayer.cachedCharacterAnimation.lose();
+            } else {
+                playClearMotion();
+            }
+
+            yield return new WaitForSeconds(1);
+
+            MonoSingleton<BattleManager>.instance.enterClearCutscene(true, playResult);
+            yield return new WaitForSeconds(0.5f);
+
+            sendClearMessage(currentGameMode.getType(), delegate {
+                MonoSingleton<BattleManager>.instance.showBattleResult();
+                MonoSingleton<ResultViewManager>.instance.reset();
+
+                // After each round, play returns to the total-war scene without the restart popup.
+                quit(SceneType.Lobby, SceneSubType.TotalWarLobby, showRestartPopup: false);
+            });
+        }
+
+        private void playClearSequence() {
+            // Total war puts every entity in stand-by and runs the per-round sequence. Other modes
+            // let the local player prepare before the clear cutscene starts.
+            if (MonoSingleton<SceneManager>.instance.isTotalWar) {
+                standByAll(true);
+                base.StartCoroutine(doPlayTotalWarRoundClearCutScene(_playResult));
+            } else {
+                localPlayer.prepareCutScene(startClearCutScene);
+            }
+        }
+
+        private void startClearCutScene() {
+            base.StartCoroutine(doPlayClearCutScene());
+        }
 	}
 }

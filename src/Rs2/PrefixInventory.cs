@@ -39,7 +39,7 @@ namespace Rs2 {
 		
 		private PrefixData createPrefixData( Protocol.PrefixScroll scroll )
 		{
-			return new PrefixData { prefixCode = scroll.prefixCode, itemId = scroll.prefixId, blessedType = scroll.blessed };
+			return new PrefixData( scroll.prefixCode, scroll.prefixId, scroll.blessed );
 		}
 		
 		public void addNewId( ulong itemId )

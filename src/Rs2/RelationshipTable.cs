@@ -39,5 +39,24 @@ namespace Rs2
                 }
             }
         }
+
+        /// <summary>
+        /// Takes the relationships the server reports as activated: the account's relationships
+        /// are rebuilt from this table with those codes marked active. A reply without a list
+        /// leaves none active.
+        /// </summary>
+        public void setReceivedList(Protocol.RelationshipList relationshipList)
+        {
+            HashSet<DataCode.Value> activatedList = new HashSet<DataCode.Value>();
+            if (relationshipList.list != null)
+            {
+                for (int i = 0; i < relationshipList.list.Count; ++i)
+                {
+                    activatedList.Add((DataCode.Value)relationshipList.list[i].relationshipCode);
+                }
+            }
+
+            Singleton<Account>.instance.relationshipMgr.initRelationships(activatedList);
+        }
     }
 }

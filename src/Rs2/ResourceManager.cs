@@ -1085,7 +1085,7 @@ namespace Rs2 {
 				return _playerPrefabs.ContainsKey(player.playerTemplate.playerCode);
 			} else if (entity.isBreakable) {
 				BreakableEntity breakable = entity as BreakableEntity;
-				return _breakableEntityPrefabs.ContainsKey(breakable.breakableEntityCode);
+				return _breakableEntityPrefabs.ContainsKey((DataCode.Value)breakable.breakableEntityCode);
 			}
 
 			return false;

@@ -28,8 +28,8 @@ namespace Rs2
         }
 
         /// <summary>
-        /// Only NORMAL wear type is handled; any other type returns before anything is loaded or
-        /// changed.
+        /// Only the Replace wear type is handled; any other type returns before anything is loaded
+        /// or changed.
         /// </summary>
         public void wear(bool isForLobby)
         {
@@ -37,7 +37,7 @@ namespace Rs2
 
             switch (_costumeTemplate.wearType)
             {
-                case eCostumeWearType.NORMAL:
+                case CostumeWearType.Value.Replace:
                 {
                     parent = _character.cachedCharacterEquipment.rootMesh;
                     break;

@@ -94,7 +94,7 @@ namespace Rs2
 
         public void gevOpenSubscriptionWithdrawGuide()
         {
-            Utils.openSubscriptionWithdrawGuide();
+            Pelvedex.openSubscriptionWithdrawGuide();
         }
 
         IEnumerator waitAndClose()

@@ -19,7 +19,13 @@ public static class SkillCategory
 		TransformActive	= 4,
 		Combo			= 5,
 		Grab			= 6,
-		Boundary		= 7
+		Boundary		= 7,
+
+		// Kinds of the job-change preview's skill list that have no skill slots on an avatar. They
+		// lie past Boundary, so isValid rejects them and the avatar leaves them out.
+		RaceSkill		= 8,
+		CreatureCard	= 9,
+		CommandSkill	= 10
 	}
 
 

@@ -173,7 +173,7 @@ namespace Rs2
 
                 // Every skill added here gets category Active0 and the value 1, whichever group it
                 // came from.
-                SkillInfo skill = new SkillInfo(category, slotIndex, 1);
+                SkillInfo skill = new SkillInfo(category, (short)slotIndex, 1);
 
                 skills.Add(skill);
             }

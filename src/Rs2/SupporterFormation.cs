@@ -136,7 +136,7 @@ namespace Rs2
 			for (int i = 0, max = _supporters.Count; i < max; i++)
 			{
 				Npc supporterNpc = _supporters[i];
-				supporterNpc.suicide(stageCleared: false);
+				supporterNpc.suicide(false);
 			}
 		}
 
@@ -153,7 +153,7 @@ namespace Rs2
 				if (_owner != caster && supporterNpc == caster)
 					continue;
 
-				supporterNpc.cachedSkill.buffController.applyPassiveSkillBuffFrom(caster, passiveSkillTemplate, doCheckLevelRequirement: false);
+				supporterNpc.cachedSkill.buffController.applyPassiveSkillBuffFrom(caster, passiveSkillTemplate, false);
 			}
 		}
 
@@ -221,7 +221,7 @@ namespace Rs2
 			for (int i = 0, max = _supporters.Count; i < max; i++)
 			{
 				Npc supporterNpc = _supporters[i];
-				supporterNpc.suicide(stageCleared: true);
+				supporterNpc.suicide(true);
 			}
 		}
 
@@ -521,7 +521,7 @@ namespace Rs2
 				float randomAngle = Random.Range(-80f, 80f);
 
 				BaseCharacter summoneeCharacter = summonee as BaseCharacter;
-				summoneeCharacter.cachedCharacterMovement.teleportToward(member, randomAngle, keepDistanceToLeader: 0.7f);
+				summoneeCharacter.cachedCharacterMovement.teleportToward(member, randomAngle, 0.7f);
 			}
 		}
 

@@ -10,7 +10,7 @@ namespace Rs2 {
     public class TransformComponents {
         public string animatorName;
         public string lobbyAnimatorName;
-        public Avatar avatar;
+        public UnityEngine.Avatar avatar;
         public Transform rootMesh;
         public Transform rightHandNode;
         public Transform leftHandNode;

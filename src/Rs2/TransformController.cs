@@ -159,11 +159,11 @@ namespace Rs2
 			}
 			if (weaponItem2 != null)
 			{
-				weaponItem2.show(isShow: false);
+				weaponItem2.show(false);
 			}
 			if (weaponItem != null)
 			{
-				weaponItem.show(isShow: true);
+				weaponItem.show(true);
 			}
 			return true;
 		}

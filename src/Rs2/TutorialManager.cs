@@ -21,6 +21,14 @@ namespace Rs2
 
 		public TutorialOrderType currOrder { get; private set; }
 		public TutorialCategory currCategory { get; private set; }
+
+		/// <summary>
+		/// The phase the tutorial is in: the category being run, None when no tutorial runs.
+		/// </summary>
+		public TutorialCategory phase
+		{
+			get { return currCategory; }
+		}
 		
 		public override void Init()
 		{

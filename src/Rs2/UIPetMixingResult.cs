@@ -139,7 +139,7 @@ namespace Rs2 {
 			DataCode.Value dataCode = petData.getDataCode();
 			PetInfo petInfo = new PetInfo();
 			petInfo.petDataCode = dataCode;
-			petInfo.petGroupCode = PetCode.getPetGroupCode(dataCode);
+			petInfo.petGroupCode = (DataCode.Value)PetCode.getPetGroupCode(dataCode);
 			petInfo.petId = petData.petId;
 			petInfo.grade = petData.grade;
 			petInfo.lockState = petData.lockState;

@@ -31,7 +31,7 @@ namespace Rs2
         public float launchDelay = 0f;                              //  ウェーブを開始してから出現までにかかる秒数。
         public bool isOneTime = true;                               //  1回限りのもの。
         public Wave[] dependantWaves;                               //  このウェーブに依存するウェーブリスト。
-        public int navMeshLayer = NavMeshLayer.ENEMY;               //  スポーンさせる NavMeshAgent の移動レイヤー。
+        public int navMeshLayer = NavMeshLayers.defaultLayer;               //  スポーンさせる NavMeshAgent の移動レイヤー。
         public bool isImmortal = false;                             //  不死身かどうか。
         [NonSerialized]
         public int groupIndex;                                      //  複数のウェーブを管理するグループのインデックス。削除も起きるので、ウェーブの順番を表しているわけではない。複数ウェーブの連動を管理するのに使用する。
@@ -248,12 +248,12 @@ namespace Rs2
                 // 最終ウェーブのボス出現時にはボス用レベルを適用する
                 if (isLastWave && isBossEncounter)
                 {
-                    spawnInfo.entityLevel = sceneTemplate.levelBossMonster;
+                    spawnInfo.entityLevel = (int)sceneTemplate.levelBossMonster;
                 }
                 else
                 {
                     // 雑魚モンスターのレベル
-                    spawnInfo.entityLevel = sceneTemplate.levelNormalMonster;
+                    spawnInfo.entityLevel = (int)sceneTemplate.levelNormalMonster;
                 }
             }
         }

@@ -8,7 +8,7 @@ namespace Rs2
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void selectAoePositionsFromTarget() {
-			var aoeCount = _currentStepTemplate.entry.aoe_count;
+			var aoeCount = (int)_currentStepTemplate.entry.aoe_count;
 
 			if (_currentSkillTemplate.scrollSkillEffectType == ScrollSkillEffectType.aoeCount)
 				aoeCount += _usedScrollCount;
@@ -213,7 +213,7 @@ namespace Rs2
 
 			entityHittee.applyEffectResult(_character, effectResult, skillTemplate, skillStepTemplate);
 
-			base.StartCoroutine(doActBuff(effectResult, entityHittee, skillTemplate, skillStepTemplate));
+			base.StartCoroutine(progressEffectResult(entityHittee, skillTemplate, effectResult));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

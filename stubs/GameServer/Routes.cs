@@ -39,7 +39,7 @@ namespace GameServer
 			get("/patch/{version}/{file}", c => Reply.Bytes(Encoding.Unicode.GetBytes(JsonSerializer.Serialize(new
 			{
 				version = c["version"],
-				bundleRelativePath = "AssetBundles",
+				bundleRelativePath = c.World.BundleRelativePath,
 				packages = new object[0],
 				bundles = c.World.Bundles,
 			}))));

@@ -27,6 +27,7 @@ namespace GameServer
 
 		// The patch files: the current version and its bundles (none: the shipped data needs no download).
 		public string PatchVersion = "1";
+		public string BundleRelativePath = "AssetBundles/Android";
 		public readonly List<object> Bundles = new List<object>();
 
 		// The attendance event running (its group and dates), or null.

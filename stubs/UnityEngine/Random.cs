@@ -40,6 +40,11 @@ namespace UnityEngine
             }
         }
 
+        public static Vector3 insideUnitSphere
+        {
+            get { return onUnitSphere * Mathf.Pow(value, 1f / 3f); }
+        }
+
         public static Vector3 onUnitSphere
         {
             get

@@ -65,6 +65,15 @@ public class DailyDungeonInitData {
 			return (ElementType)((weekNumber + loopNumber) % 7);
 		}
 	}
+	/// <summary>
+	/// The account keeps the reply as DailyDungeonData, its days moved to the server's local time.
+	/// </summary>
+	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+	public static implicit operator DailyDungeonData(DailyDungeonInitData data) {
+		DailyDungeonData dailyDungeonData = new DailyDungeonData();
+		dailyDungeonData.setData(data);
+		return dailyDungeonData;
+	}
 }
 
 [Serializable]

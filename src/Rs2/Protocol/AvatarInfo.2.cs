@@ -71,9 +71,9 @@ namespace Rs2.Protocol
         }
 
         /// <summary>
-        /// Replaces any existing skill list and grants skills cumulatively by job step. Step1 adds
-        /// eight more, Step3 four more and Step5 three more, so a Step5 template gets 24 skills in
-        /// all.
+        /// Replaces any existing skill list and grants skills cumulatively by job step. FirstA adds
+        /// eight more, SecondA four more and ThirdA three more, so a ThirdA template gets 24 skills
+        /// in all.
         /// </summary>
         void initSkills(PlayerTemplate playerTemplate)
         {
@@ -81,8 +81,8 @@ namespace Rs2.Protocol
 
             skills = new List<SkillInfo>();
 
-            skills.Add(new SkillInfo(SkillCategory.Value.PassiveSkill, 0, 1));
-            skills.Add(new SkillInfo(SkillCategory.Value.PassiveSkill, 1, 1));
+            skills.Add(new SkillInfo(SkillCategory.Value.Passive, 0, 1));
+            skills.Add(new SkillInfo(SkillCategory.Value.Passive, 1, 1));
             skills.Add(new SkillInfo(SkillCategory.Value.RaceSkill, 0, 1));
             skills.Add(new SkillInfo(SkillCategory.Value.RaceSkill, 1, 1));
             skills.Add(new SkillInfo(SkillCategory.Value.CreatureCard, 0, 1));
@@ -91,10 +91,10 @@ namespace Rs2.Protocol
             skills.Add(new SkillInfo(SkillCategory.Value.CreatureCard, 6, 1));
 
             // Relies on JobStepType values being ordered so that a higher step compares greater.
-            if (jobStepType >= JobStepType.Value.Step1)
+            if (jobStepType >= JobStepType.Value.FirstA)
             {
-                skills.Add(new SkillInfo(SkillCategory.Value.PassiveSkill, 2, 1));
-                skills.Add(new SkillInfo(SkillCategory.Value.PassiveSkill, 3, 1));
+                skills.Add(new SkillInfo(SkillCategory.Value.Passive, 2, 1));
+                skills.Add(new SkillInfo(SkillCategory.Value.Passive, 3, 1));
                 skills.Add(new SkillInfo(SkillCategory.Value.RaceSkill, 2, 1));
                 skills.Add(new SkillInfo(SkillCategory.Value.RaceSkill, 3, 1));
                 skills.Add(new SkillInfo(SkillCategory.Value.CreatureCard, 2, 1));
@@ -103,17 +103,17 @@ namespace Rs2.Protocol
                 skills.Add(new SkillInfo(SkillCategory.Value.CreatureCard, 8, 1));
             }
 
-            if (jobStepType >= JobStepType.Value.Step3)
+            if (jobStepType >= JobStepType.Value.SecondA)
             {
-                skills.Add(new SkillInfo(SkillCategory.Value.PassiveSkill, 4, 1));
+                skills.Add(new SkillInfo(SkillCategory.Value.Passive, 4, 1));
                 skills.Add(new SkillInfo(SkillCategory.Value.RaceSkill, 4, 1));
                 skills.Add(new SkillInfo(SkillCategory.Value.CreatureCard, 4, 1));
                 skills.Add(new SkillInfo(SkillCategory.Value.CreatureCard, 9, 1));
             }
 
-            if (jobStepType >= JobStepType.Value.Step5)
+            if (jobStepType >= JobStepType.Value.ThirdA)
             {
-                skills.Add(new SkillInfo(SkillCategory.Value.PassiveSkill, 5, 1));
+                skills.Add(new SkillInfo(SkillCategory.Value.Passive, 5, 1));
                 skills.Add(new SkillInfo(SkillCategory.Value.RaceSkill, 5, 1));
                 skills.Add(new SkillInfo(SkillCategory.Value.CreatureCard, 10, 1));
             }

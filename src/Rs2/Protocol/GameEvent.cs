@@ -20,6 +20,24 @@ namespace Rs2.Protocol
         private TimeSpan durationAtOnce;
         private int eventValue;
 
+        /// <summary>
+        /// Takes the server's row: its days as local time, its time of day and duration parsed
+        /// from their "hh:mm:ss" strings.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public GameEvent(GameEventInfo info)
+        {
+            this.eventId = info.eventId;
+            this.type = info.type;
+            this.cycleType = info.cycleType;
+            this.cycleValue = info.cycleValue;
+            this.startDay = info.startDayLocal;
+            this.endDay = info.endDayLocal;
+            this.startTimeInDay = TimeSpan.Parse(info.startTimeInDay, System.Globalization.CultureInfo.InvariantCulture);
+            this.durationAtOnce = TimeSpan.Parse(info.durationAtOnce, System.Globalization.CultureInfo.InvariantCulture);
+            this.eventValue = info.value;
+        }
+
         public GameEventType getType
         {
             [MethodImpl(MethodImplOptions.NoInlining)]

@@ -14,6 +14,15 @@ namespace Rs2.Protocol
         public string guildEmblem;
         public string masterName;
         public byte applyType;
+
+        /// <summary>
+        /// A guild id of 0 or below stands for no guild.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool isValid()
+        {
+            return (this.guildId > 0);
+        }
     }
 
     /// <summary>
@@ -37,6 +46,10 @@ namespace Rs2.Protocol
         public DateTime upgradeEndTimeUTC;
         public string notice;
         public DateTime reg_dateUTC;
+        /// <summary>
+        /// Seconds the guild has played in guild total war, as counted by the server.
+        /// </summary>
+        public int totalPlayTime;
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private GuildCampfireInfo cuc;
         public Dictionary<GuildHallItemType, GuildObjectInfo> guildObjectInfo;
@@ -53,15 +66,6 @@ namespace Rs2.Protocol
             {
                 this.cuc = value;
             }
-        }
-
-        /// <summary>
-        /// A guild id of 0 or below stands for no guild.
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public bool isValid()
-        {
-            return (this.guildId > 0);
         }
 
         /// <summary>

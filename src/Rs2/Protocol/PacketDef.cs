@@ -69,6 +69,22 @@ namespace Rs2.Protocol
             get { return premiumBuyTimeUTC.Ticks != 0 ? premiumBuyTimeUTC.ToLocalTime() : premiumBuyTimeUTC; }
             set { premiumBuyTimeUTC = value.ToUniversalTime(); }
         }
+
+        /// <summary>
+        /// Free shop items received, one entry per item with its latest receive time.
+        /// </summary>
+        public ShopBonusHistoryData[] historyDatas = new ShopBonusHistoryData[0]; /*S2C*/
+    };
+
+    [System.Serializable]
+    public class ShopBonusHistoryData {
+        public int itemCode = 0; /*S2C*/
+        public System.DateTime receivedTimeUTC = new System.DateTime(); /*S2C*/
+
+        public System.DateTime receivedTime {
+            get { return receivedTimeUTC.Ticks != 0 ? receivedTimeUTC.ToLocalTime() : receivedTimeUTC; }
+            set { receivedTimeUTC = value.ToUniversalTime(); }
+        }
     };
 
     [System.Serializable]
@@ -224,12 +240,17 @@ namespace Rs2.Protocol
     public class ShopBuyInfo
     {
         public List<ShopBuyItemInfo> list;
+        /// <summary>
+        /// Shop item codes open to the account.
+        /// </summary>
+        public List<int> enableList;
     };
 
     [System.Serializable]
     public class ShopInfo {
         public int version = 0; /*s2c*/
         public List<ShopItemInfo> list; /*s2c*/
+        public ShopBuyInfo shopBuyInfo = new ShopBuyInfo(); /*s2c*/
     };
 
     [System.Serializable]

@@ -545,6 +545,14 @@ namespace Rs2.Protocol
 		public int				supporterId;
 		public byte				grade ;
 		public ulong			experience ;
+
+		/// <summary>
+		/// The supporter's npc code, made of its id and grade.
+		/// </summary>
+		public DataCode.Value supporterNpcCode
+		{
+			get { return NpcCode.getDataCode(supporterId, grade); }
+		}
 	}
 	
 	[Serializable]
@@ -558,9 +566,18 @@ namespace Rs2.Protocol
 	}
 	
 	[Serializable]
+	public class AllianceSupporterInfo
+	{
+		public string guildName ;
+		public RepresentSupporterListInfo[] supporterInfo ;
+	}
+	
+	[Serializable]
 	public class RepresentSupporterList
 	{
 		public List<RepresentSupporterListInfo> list ;
+		public List<AllianceSupporterInfo> allianceSupporterList ;
+		public List<RepresentSupporterListInfo> muteSupporterList ;
 		
 		public RepresentSupporterList()
 		{

@@ -17,5 +17,6 @@ namespace Rs2.Protocol {
 	[System.Serializable]
 	public class PublicResult {
 		public int result;
+		public int changedBalls;
 	}
 }

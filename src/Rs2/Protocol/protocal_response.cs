@@ -439,6 +439,10 @@ public class GuildTotalWarClearResult
     public DataCode.Value guildTotalWarCode;
     public int newRecord;
     public List<ItemInfo> rewards;
+    /// <summary>
+    /// The guild's info after the clear was counted.
+    /// </summary>
+    public GuildInfo currentGuildInfo;
 
     /// <summary>
     /// Any nonzero newRecord reads as true. Assigning true stores 1 and false stores 0.

@@ -36,8 +36,21 @@ namespace UnityEngine.AI
         }
     }
 
+    public struct NavMeshHit
+    {
+        public Vector3 position { get; set; }
+        public float distance { get; set; }
+        public bool hit { get; set; }
+    }
+
     public static class NavMesh
     {
+        /// <summary>With no baked mesh every point is on it: the nearest point is the point itself.</summary>
+        public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
+        {
+            hit = new NavMeshHit { position = sourcePosition, distance = 0f, hit = true };
+            return true;
+        }
 
         public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int areaMask, NavMeshPath path)
         {
