@@ -135,19 +135,23 @@ namespace GameServer
 			});
 			get("/game/accounts/{account}/represent_supporter/{target}", c =>
 			{
+				// An npc code holds the supporter id above its low byte, the grade in it.
 				Account target = c.World.FindAccount(c.Id("target"));
-				return new { supporterId = (int)(target.RepresentSupporter & 0xFFFF), grade = (byte)0, experience = 0UL };
+				return new { supporterId = (int)((target.RepresentSupporter >> 8) & 0xFFFF), grade = (byte)(target.RepresentSupporter & 0xFF), experience = 0UL };
 			});
-			get("/game/accounts/{account}/represent_supporter", c => new
+			get("/game/accounts/{account}/represent_supporter", c =>
 			{
-				list = c.Fields("targets").Select(t => c.World.FindAccount(ulong.Parse(t))).Select(a => new
+				// The accounts asked for; with no guilds in the World, none is a guild member
+				// (alliance), so all are listed as the others (mute).
+				var supporters = c.Fields("targets").Select(t => c.World.FindAccount(ulong.Parse(t))).Select(a => new
 				{
 					accountId = a.Id,
 					representSupporterId = a.RepresentSupporter,
 					representExperience = 0UL,
 					representBattlePower = a.RepresentBattlePower,
 					skillLv = (ushort)1,
-				}).ToList(),
+				}).ToList();
+				return new { list = supporters, allianceSupporterList = new object[0], muteSupporterList = supporters };
 			});
 			put("/game/accounts/{account}/represent_supporter", c =>
 			{

@@ -98,7 +98,23 @@ namespace GameServer
 			}
 		}
 
+		/// <summary>
+		/// When set (setting GAME_SERVER_LOG=1), every call is written to standard error.
+		/// </summary>
+		public bool LogCalls = Environment.GetEnvironmentVariable("GAME_SERVER_LOG") == "1";
+
 		private Reply Handle(Request request)
+		{
+			Reply reply = Answer(request);
+			if (LogCalls)
+			{
+				Console.Error.WriteLine("GameServer: {0} {1} -> {2} {3}", request.Method, request.Path, reply.Status,
+					reply.ContentType.StartsWith("application/json") ? Encoding.UTF8.GetString(reply.Body, 0, Math.Min(reply.Body.Length, 160)) : reply.Body.Length + " bytes");
+			}
+			return reply;
+		}
+
+		private Reply Answer(Request request)
 		{
 			foreach (Route route in _routes)
 			{
