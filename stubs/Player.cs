@@ -1,36 +1,33 @@
-// Stand-in for the Unity player (the host program) and the device: Main registers the scenes, makes
-// the first scene and runs the frame loop; standard input gives the user's touches, one per line:
+// Stand-in for the Unity player (the host program) and the device: Main registers the scenes and what
+// the scene and prefab files (not here) hold, makes the first scene and runs the frame loop; standard
+// input gives the user's touches, one per line:
 //   tap <Component> <method>            calls the method (no or default arguments) on the active instance
 //   type <Component> <field> <text>     sets the value of the UIInput held in that field
 //   wait <frames>                       runs frames
 // After each line it prints the open screens and the texts of their active labels. It stops at the end
-// of input or when Application.Quit was called. GAME_SERVER (e.g. http://127.0.0.1:5080) is the proxy
-// that BestHTTP sends the game's requests through.
+// of input or when Application.Quit was called. GAME_SERVER (default http://127.0.0.1:5080, the server
+// stand-in's default) is the proxy that BestHTTP sends the game's requests through. The tests call the
+// same public methods.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Text;
 using UnityEngine;
 
 public static class Player
 {
     private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-    private const int StartFrames = 90;
+
+    /// <summary>Frames run after the first scene is made, before the first line of input.</summary>
+    public const int StartFrames = 90;
 
     public static int Main(string[] args)
     {
         string server = Environment.GetEnvironmentVariable("GAME_SERVER");
-        if (!string.IsNullOrEmpty(server)) BestHTTP.HTTPManager.Proxy = new BestHTTP.HTTPProxy(new Uri(server));
+        BestHTTP.HTTPManager.Proxy = new BestHTTP.HTTPProxy(new Uri(string.IsNullOrEmpty(server) ? "http://127.0.0.1:5080" : server));
 
-        RegisterScenes();
-        bool firstScene = true;
-        Engine.sceneComponentMade += component =>
-        {
-            // The first scene's GameManager is the one the player starts with (not played from an editor).
-            if (firstScene && component.GetType().FullName == "Rs2.GameManager") SetMember(component, "isFirst", true);
-        };
-        Engine.Start();
-        firstScene = false;
+        Start();
         Engine.RunFrames(StartFrames);
         PrintScreens();
 
@@ -54,18 +51,32 @@ public static class Player
         return 0;
     }
 
+    /// <summary>What the player does when it is launched: registers the scenes, the prefabs and what
+    /// their files hold, and makes the first scene.</summary>
+    public static void Start()
+    {
+        RegisterScenes();
+        RegisterPrefabs();
+        bool firstScene = true;
+        Engine.sceneComponentMade += component =>
+        {
+            // The first scene's GameManager is the one the player starts with (not played from an editor).
+            if (firstScene && component is Rs2.GameManager) SetMember(component, "isFirst", true);
+            SetFileValues(component);
+        };
+        Engine.prefabComponentMade += SetFileValues;
+        Engine.Start();
+        firstScene = false;
+    }
+
     /// <summary>The scenes by the names Rs2.SceneManager loads (the values of Rs2.SceneType); build index 0
     /// is Start.</summary>
     private static void RegisterScenes()
     {
         List<string> names = new List<string> { "Start" };
-        Type sceneType = Engine.FindType("Rs2.SceneType");
-        if (sceneType != null)
+        foreach (string n in Enum.GetNames(typeof(Rs2.SceneType)))
         {
-            foreach (string n in Enum.GetNames(sceneType))
-            {
-                if (n != "Unknown" && !names.Contains(n)) names.Add(n);
-            }
+            if (n != "Unknown" && !names.Contains(n)) names.Add(n);
         }
         foreach (string n in names)
         {
@@ -78,34 +89,288 @@ public static class Player
         switch (scene)
         {
             case "Start":
-                return new[] { "Rs2.StartSceneController", "Rs2.GameManager" };
+                // TimeManager keeps its inspector value (timeSyncInterval) from a scene, and lives
+                // from the start on (DontDestroyOnLoad in its Init).
+                return new[] { "Rs2.StartSceneController", "Rs2.GameManager", "Rs2.TimeManager" };
             case "Lobby":
+                // The square's players spawn at the points of PlayerSpawnPoints; the play camera follows
+                // the local one. The lobby's screen is in the scene (only the guild hall loads it), and
+                // the dialogs opened from it go through DialogMenuManager. Objects that others refer to
+                // come first.
+                return new[] { "Rs2.MainPlayCamera", "Rs2.PlayerSpawnPoints", "Rs2.SquareManager", "Rs2.LobbySceneController",
+                    "Rs2.DialogLobby", "Rs2.DialogMenuManager", "Rs2.ChatDialogManager" };
             case "GuildHall":
-                return new[] { "Rs2.LobbySceneController", "SquareManager" };
+                return new[] { "Rs2.MainPlayCamera", "Rs2.PlayerSpawnPoints", "Rs2.SquareManager", "Rs2.LobbySceneController",
+                    "Rs2.ChatDialogManager" };
             case "ScenarioStage":
             case "gymnasium_1":
             case "Tutorial":
                 return new[] { "Rs2.ScenarioStageSceneController" };
+            case "CharacterSelect":
+            case "CharacterCreate":
+                // HomeRotate, on the models shown, turns them with the play camera.
+                return new[] { "Rs2." + scene + "SceneController", "Rs2.MainPlayCamera" };
             default:
                 string controller = "Rs2." + scene + "SceneController";
                 return Engine.FindType(controller) != null ? new[] { controller } : new string[0];
         }
     }
 
-    private static void Do(string line)
+    // What the scene and prefab files hold, as the code shows it
+
+    /// <summary>GUI prefabs whose name is not their component's class name (by the names the code loads
+    /// them with), and the components the code gets from them.</summary>
+    private static void RegisterPrefabs()
+    {
+        Engine.RegisterPrefab(Rs2.Names.four33TermsPrefabName, "Rs2.Four33Terms", "Rs2.GUIDepthObject");
+        Engine.RegisterPrefab(Rs2.Names.four33NoticePrefabName, "Rs2.Four33Notice");
+        Engine.RegisterPrefab(Rs2.Names.four33QuitPrefabName, "Rs2.Four33Quit", "Rs2.GUIDepthObject");
+        Engine.RegisterPrefab("waiting", "Rs2.GuiWaiting");
+        // Particles, by the folders ResourceManager loads them from (ObjectPool hands out their Particle).
+        Engine.RegisterPrefab(Rs2.ResourceManager.particleFolder, "Rs2.Particle");
+        Engine.RegisterPrefab(Rs2.ResourceManager.particleCharFolder, "Rs2.Particle");
+        // The items of grids: the slot and what the grid's owner gets from it.
+        Engine.RegisterPrefab("CharSelectSlot", "Rs2.CharSelectSlot", "Rs2.GridItemClick", "UIToggle");
+
+        // The players' prefabs, by the avatar asset names of the player table: the parts that
+        // BaseEntity, BaseCharacter, Player, CharacterAnimation and CharacterFx get from their object and use
+        // (the model's Animator and MecanimEventCallback may be on the object or a child).
+        string[] player = { "Rs2.Player", "UnityEngine.CharacterController", "Rs2.PlayerMovement", "Rs2.CharacterEquipment",
+            "Rs2.PlayerAnimation", "Rs2.CharacterNetwork", "Rs2.PlayerSkill", "Rs2.PlayerFx", "Rs2.CostumeController", "UnityEngine.Animator",
+            "Rs2.MecanimEventCallback" };
+        TextAsset players = Resources.Load<TextAsset>("tables/player_table");
+        foreach (System.Xml.Linq.XElement row in System.Xml.Linq.XDocument.Parse(players.text).Root.Elements())
+        {
+            string asset = (string)row.Attribute("avatar_asset_name");
+            if (!string.IsNullOrEmpty(asset)) Engine.RegisterPrefab(asset, player);
+        }
+        Engine.RegisterPrefab("p_dummy", player);
+        // The weapons' models, by the asset names of the equip table (CharacterEquipment loads the
+        // weapons' models only).
+        TextAsset equips = Resources.Load<TextAsset>("tables/equip_table");
+        foreach (System.Xml.Linq.XElement row in System.Xml.Linq.XDocument.Parse(equips.text).Root.Elements())
+        {
+            string asset = (string)row.Attribute("asset_name");
+            Rs2.EquipType.Value type = (Rs2.EquipType.Value)(int)row.Attribute("equip_type");
+            if (!string.IsNullOrEmpty(asset) && Rs2.EquipType.isWeapon(type)) Engine.RegisterPrefab(asset, "Rs2.WeaponItem");
+        }
+    }
+
+    /// <summary>The values that the scene or prefab file gives a component, once the component is made
+    /// and its blank fields are filled (before its Awake).</summary>
+    private static void SetFileValues(Component c)
+    {
+        if (c is Rs2.TitleSceneController)
+        {
+            // The update's progress shows under its root, the id and password inputs in the login section.
+            object update = GetMember(c, "updateInfo");
+            Under((GameObject)GetMember(update, "root"), update, "progressSlider", "progressLabel", "message");
+            Under((GameObject)GetMember(c, "login"), c, "id", "password");
+        }
+        else if (c is Rs2.CartoonLoading)
+        {
+            // The comic panels and the progress show under its root, hidden until show(true).
+            object gui = GetMember(c, "guiLinker");
+            GameObject root = (GameObject)GetMember(gui, "root");
+            Under(root, gui, "targetTexture", "message", "progressBar", "progressLabel");
+            root.SetActive(false);
+        }
+        else if (c is Rs2.TimeManager)
+        {
+            // Seconds between server time syncs; the code gives no number.
+            SetMember(c, "timeSyncInterval", 60);
+        }
+        else if (c is Rs2.CharacterCreateSceneController)
+        {
+            // The GUI prefab it loads is the one carrying UICharacterCreate.
+            SetMember(c, "prefabName", typeof(Rs2.UICharacterCreate).Name);
+        }
+        else if (c is Rs2.UICharacterCreate)
+        {
+            // One toggle per job, in the order of JobType (setSelectCharacter picks jobButton[job - 1]);
+            // the job shown first is the first one.
+            SetMember(c, "jobButton", Children<UIToggle>(c, "jobButton", Rs2.JobType.Value.Boundary - Rs2.JobType.Value.Invalid - 1));
+            SetMember(c, "selectedJobForCharacterCreate", Rs2.JobType.Value.Invalid + 1);
+            // The name is typed in the name popup; the prices show with their object.
+            Under((GameObject)GetMember(c, "nickNamePopup"), c, "inputName");
+            object cost = GetMember(c, "avatarCost");
+            Under((GameObject)GetMember(cost, "costObject"), cost, "goldIcon", "cashIcon", "subcashIcon", "goldCost", "cashCost", "subcashCost");
+        }
+        else if (c is Rs2.DialogGameInfoUI)
+        {
+            // The back button is a sprite holding the arrow sprite (hideBackButton moves its first child).
+            GameObject back = Carry((GameObject)GetMember(c, "arrowBtn"), typeof(UISprite));
+            Carry(Engine.NewChild(back, "arrow"), typeof(UISprite));
+        }
+        else if (c is Rs2.CharacterSelectSceneController)
+        {
+            // The nickname dialog is the input that CreateNickName handles, answering to this scene.
+            GameObject dialog = (GameObject)GetMember(c, "dlgNickName");
+            dialog.AddComponent<Rs2.CreateNickName>().ctrl = (Rs2.CharacterSelectSceneController)c;
+            Carry(dialog);
+            // The dialogs open only when the code shows them.
+            dialog.SetActive(false);
+            GameObject delete = (GameObject)GetMember(c, "dlgDeleteAvatar");
+            Under(delete, c, "inputDeleteAvatarName");
+            delete.SetActive(false);
+            SetGridItem((Rs2.GridController)GetMember(c, "_avatarSlotGridController"), "CharSelectSlot");
+        }
+        else if (c is Rs2.SquareManager)
+        {
+            // The square's NPCs come from the prefab carrying SquareNpcsController; the guild hall
+            // scene's square is the guild hall. A head message's HUD is a copy of hudTextPrefab.
+            SetMember(c, "squareNpcsPrefab", typeof(Rs2.SquareNpcsController).Name);
+            SetMember(c, "isGuildHall", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "GuildHall");
+            Carry(((Rs2.SquareManager)c).hudTextPrefab, typeof(Rs2.HeadMessageHelper), typeof(UIFollowTarget));
+        }
+        else if (c is Rs2.LobbySceneController)
+        {
+            // The lobby's camera is the scene's play camera; in the guild hall it loads the lobby's screen.
+            SetReference(c, "lobbyCamera", SceneComponent<Rs2.MainPlayCamera>());
+            if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "GuildHall")
+            {
+                SetMember(c, "isGuildHall", true);
+                SetMember(c, "lobbyGUIName", typeof(Rs2.DialogLobby).Name);
+            }
+        }
+        else if (c is Rs2.DialogLobby)
+        {
+            // The lobby's screen is a panel. In the lobby scene it holds what the guild hall's
+            // LobbySceneController gives it.
+            c.gameObject.AddComponent<UIPanel>();
+            if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "Lobby") return;
+            Rs2.LobbySceneController controller = SceneComponent<Rs2.LobbySceneController>();
+            SetReference(c, "uiRoot", (UIRoot)GetMember(controller, "uiRoot"));
+            ((Rs2.DialogLobby)c).ex_lobbyCamera = SceneComponent<Rs2.MainPlayCamera>();
+            SetReference(GetMember(c, "closeUpContents"), "addRootCloseUp", (GameObject)GetMember(controller, "addRootCloseUp"));
+            SetReference(c, "lobbySceneController", controller);
+            SetReference(c, "invitationParent", (Transform)GetMember(controller, "invitationParent"));
+            SetReference(GetMember(c, "closeUpContents"), "entityCamera", (UICamera)GetMember(controller, "entityCamera"));
+        }
+        else if (c is Rs2.DialogMenuManager)
+        {
+            // The dialogs opened from the lobby show the lobby's game info bar.
+            Rs2.DialogLobby lobby = SceneComponent<Rs2.DialogLobby>();
+            if (lobby != null) SetReference(c, "gameInfoUI", lobby.ex_dialogGameInfoUI);
+        }
+        else if (c is Rs2.ChatDialogManager)
+        {
+            // The chat dialog it opens is the GUI prefab carrying ChatDlgCtrl.
+            SetMember(c, "chatDialogBundleName", typeof(Rs2.ChatDlgCtrl).Name);
+        }
+        else if (c is Rs2.AccountInfoPopup)
+        {
+            // The avatar tab and the representative supporter tab.
+            SetMember(c, "_tabs", Children<UIToggle>(c, "tab", 2));
+        }
+        else if (c is Rs2.GradeStar)
+        {
+            // Five star sprites (setGrade sets all five).
+            SetMember(c, "stars", Children<UISprite>(c, "star", 5));
+        }
+        else if (c is Rs2.DialogQuestMiniPopup)
+        {
+            // The new-marks are sprites (their sprite names are set).
+            object buttons = GetMember(c, "guiButtonList");
+            foreach (string mark in new[] { "townNewFlag", "jobChangeNewFlag", "eventNewFlag", "challengeNewFlag" })
+            {
+                Carry((GameObject)GetMember(buttons, mark), typeof(UISprite));
+            }
+        }
+        else if (c is Rs2.MainPlayCamera)
+        {
+            // A camera, holding the fader of what stands between it and the player (Player gets it
+            // from the camera's children).
+            c.gameObject.AddComponent<Camera>();
+            Carry(Engine.NewChild(c.gameObject, "fadeCameraObstacle"), typeof(Rs2.FadeCameraObstacle));
+        }
+        else if (c is Rs2.Player)
+        {
+            // A character's head message is a child of it (HeadMessage finds its character as its parent).
+            Carry(Engine.NewChild(c.gameObject, "headMessage"), typeof(Rs2.HeadMessage));
+        }
+        else if (c is Rs2.GridController)
+        {
+            // A grid lays out the copies of its item (GridController gets the UIGrid in its Awake).
+            if (c.GetComponent<UIGrid>() == null) c.gameObject.AddComponent<UIGrid>();
+        }
+    }
+
+    /// <summary>Moves the blank objects of the holder's fields under root (widgets shown and hidden with it).</summary>
+    private static void Under(GameObject root, object holder, params string[] fields)
+    {
+        foreach (string field in fields)
+        {
+            ((Component)GetMember(holder, field)).transform.SetParent(root.transform, false);
+        }
+    }
+
+    /// <summary>count blank child objects of c, each carrying a T (an array field's entries).</summary>
+    private static T[] Children<T>(Component c, string name, int count) where T : Component
+    {
+        T[] children = new T[count];
+        for (int i = 0; i < count; i++)
+        {
+            children[i] = Carry(Engine.NewChild(c.gameObject, name + i), typeof(T)).GetComponent<T>();
+        }
+        return children;
+    }
+
+    /// <summary>Points a field at another object of the scene, in place of the blank one made for it.</summary>
+    private static void SetReference(object holder, string field, UnityEngine.Object value)
+    {
+        UnityEngine.Object blank = GetMember(holder, field) as UnityEngine.Object;
+        GameObject blankObject = blank is Component ? ((Component)blank).gameObject : blank as GameObject;
+        if (blankObject != null && blankObject.transform.parent != null) UnityEngine.Object.DestroyImmediate(blankObject);
+        SetMember(holder, field, value);
+    }
+
+    /// <summary>The component T among the objects made so far (a scene's objects are inactive until all
+    /// are made).</summary>
+    private static T SceneComponent<T>() where T : Component
+    {
+        foreach (GameObject go in Engine.gameObjects)
+        {
+            T found = go.GetComponent<T>();
+            if (found != null) return found;
+        }
+        return null;
+    }
+
+    /// <summary>Adds the components to the object as its scene or prefab file holds them (their blank
+    /// fields filled).</summary>
+    private static GameObject Carry(GameObject go, params System.Type[] components)
+    {
+        foreach (System.Type t in components)
+        {
+            go.AddComponent(t);
+        }
+        Engine.FillInspectorFields(go);
+        return go;
+    }
+
+    /// <summary>A grid's item is a prefab (registered above), not a blank child of the grid.</summary>
+    private static void SetGridItem(Rs2.GridController grid, string prefabName)
+    {
+        if (grid.item != null && grid.item.transform.parent == grid.transform) UnityEngine.Object.DestroyImmediate(grid.item);
+        grid.item = Resources.Load<GameObject>(prefabName);
+    }
+
+    // The device: touches and typing
+
+    /// <summary>Runs one line of input: tap, type or wait.</summary>
+    public static void Do(string line)
     {
         string[] parts = line.Split(new[] { ' ' }, 4, StringSplitOptions.RemoveEmptyEntries);
         switch (parts[0])
         {
             case "tap":
                 if (parts.Length < 3) throw new ArgumentException("tap <Component> <method>");
-                Tap(Find(parts[1]), parts[2]);
-                Engine.RunFrame();
+                Tap(parts[1], parts[2]);
                 break;
             case "type":
                 if (parts.Length < 3) throw new ArgumentException("type <Component> <field> <text>");
-                TypeText(Find(parts[1]), parts[2], parts.Length > 3 ? parts[3] : "");
-                Engine.RunFrame();
+                Type(parts[1], parts[2], parts.Length > 3 ? parts[3] : "");
                 break;
             case "wait":
                 Engine.RunFrames(parts.Length > 1 ? int.Parse(parts[1]) : 1);
@@ -115,25 +380,11 @@ public static class Player
         }
     }
 
-    /// <summary>The active instance of the game's component of that class name (the newest one).</summary>
-    private static Component Find(string name)
+    /// <summary>A touch on a button wired to that handler of the active component; then one frame.</summary>
+    public static void Tap(string component, string methodName)
     {
-        Component found = null;
-        foreach (GameObject go in Engine.gameObjects)
-        {
-            if (!go.activeInHierarchy) continue;
-            foreach (Component c in go.GetComponents<Component>())
-            {
-                if (c.GetType().Name == name || c.GetType().FullName == name) found = c;
-            }
-        }
-        if (found == null) throw new ArgumentException("no active " + name);
-        return found;
-    }
-
-    private static void Tap(Component target, string methodName)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        Component target = Find(component);
+        for (System.Type t = target.GetType(); t != null; t = t.BaseType)
         {
             foreach (MethodInfo m in t.GetMethods(Members | BindingFlags.DeclaredOnly))
             {
@@ -151,24 +402,45 @@ public static class Player
                 IEnumerator routine = result as IEnumerator;
                 MonoBehaviour mb = target as MonoBehaviour;
                 if (routine != null && mb != null) mb.StartCoroutine(routine);
+                Engine.RunFrame();
                 return;
             }
         }
         throw new ArgumentException(target.GetType().Name + " has no method " + methodName + " callable without arguments");
     }
 
-    private static void TypeText(Component target, string fieldName, string text)
+    /// <summary>Text typed into the UIInput held in that field of the active component; then one frame.</summary>
+    public static void Type(string component, string fieldName, string text)
     {
+        Component target = Find(component);
         object input = GetMember(target, fieldName);
         if (input == null) throw new ArgumentException(target.GetType().Name + "." + fieldName + " holds nothing");
         PropertyInfo value = input.GetType().GetProperty("value", BindingFlags.Instance | BindingFlags.Public);
         if (value == null) throw new ArgumentException(target.GetType().Name + "." + fieldName + " is no UIInput");
         value.SetValue(input, text);
+        Engine.RunFrame();
     }
 
-    private static object GetMember(object target, string name)
+    /// <summary>The active instance of the game's component of that class name (the newest one).</summary>
+    public static Component Find(string name)
     {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        Component found = null;
+        foreach (GameObject go in Engine.gameObjects)
+        {
+            if (!go.activeInHierarchy) continue;
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                if (c.GetType().Name == name || c.GetType().FullName == name) found = c;
+            }
+        }
+        if (found == null) throw new ArgumentException("no active " + name);
+        return found;
+    }
+
+    /// <summary>The value of a field or property of the target, by name (private ones too).</summary>
+    public static object GetMember(object target, string name)
+    {
+        for (System.Type t = target.GetType(); t != null; t = t.BaseType)
         {
             FieldInfo f = t.GetField(name, Members | BindingFlags.DeclaredOnly);
             if (f != null) return f.GetValue(target);
@@ -180,7 +452,7 @@ public static class Player
 
     private static void SetMember(object target, string name, object value)
     {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        for (System.Type t = target.GetType(); t != null; t = t.BaseType)
         {
             FieldInfo f = t.GetField(name, Members | BindingFlags.DeclaredOnly);
             if (f != null)
@@ -198,35 +470,50 @@ public static class Player
         Debug.LogWarning(target.GetType().Name + " has no member " + name + " to set");
     }
 
-    private static bool IsScreen(Type t)
+    // The screen
+
+    /// <summary>A screen by its class's name, or a popup (its object carries a GUIDepthObject).</summary>
+    private static bool IsScreen(MonoBehaviour b)
     {
-        if (t.Assembly == typeof(GameObject).Assembly) return false;
+        System.Type t = b.GetType();
+        if (t.Assembly == typeof(GameObject).Assembly || t == typeof(Rs2.GUIDepthObject)) return false;
         string n = t.Name;
         bool game = t.Namespace != null && t.Namespace.StartsWith("Rs2");
         return n.StartsWith("Dialog") || n.StartsWith("Popup") || (n.StartsWith("UI") && game)
-            || n.EndsWith("Controller") || n.EndsWith("Popup") || n.EndsWith("Dialog");
+            || n.EndsWith("Controller") || n.EndsWith("Popup") || n.EndsWith("Dialog")
+            || game && b.GetComponent<Rs2.GUIDepthObject>() != null;
     }
 
-    /// <summary>Prints the open screens and, once each, the texts of the active labels under them.</summary>
-    private static void PrintScreens()
+    /// <summary>The open screens and, once each, the texts of the active labels under them.</summary>
+    public static string Screens()
     {
-        Console.WriteLine("== frame " + Time.frameCount + ", scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        StringBuilder sb = new StringBuilder();
+        sb.AppendLine("== frame " + Time.frameCount + ", scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         HashSet<Component> printed = new HashSet<Component>();
         foreach (GameObject go in Engine.gameObjects)
         {
             if (!go.activeInHierarchy) continue;
             foreach (MonoBehaviour screen in go.GetComponents<MonoBehaviour>())
             {
-                if (!screen.enabled || !IsScreen(screen.GetType())) continue;
-                Console.WriteLine("[" + screen.GetType().Name + "] " + go.name);
-                foreach (Component c in go.GetComponentsInChildren<Component>())
+                if (!screen.enabled || !IsScreen(screen)) continue;
+                // A screen shows its labels not shown yet; one without any (a manager) is left out, but
+                // for a scene's controller and a popup.
+                StringBuilder labels = new StringBuilder();
+                foreach (UILabel label in go.GetComponentsInChildren<UILabel>())
                 {
-                    if (c.GetType().Name != "UILabel" || !printed.Add(c)) continue;
-                    PropertyInfo text = c.GetType().GetProperty("text");
-                    string value = text == null ? null : text.GetValue(c) as string;
-                    if (!string.IsNullOrEmpty(value)) Console.WriteLine("  " + c.name + ": " + value.Replace("\n", "\\n"));
+                    if (!printed.Add(label) || string.IsNullOrEmpty(label.text)) continue;
+                    labels.AppendLine("  " + label.name + ": " + label.text.Replace("\n", "\\n"));
                 }
+                if (labels.Length == 0 && !screen.GetType().Name.EndsWith("SceneController") && go.GetComponent<Rs2.GUIDepthObject>() == null) continue;
+                sb.AppendLine("[" + screen.GetType().Name + "] " + go.name);
+                sb.Append(labels);
             }
         }
+        return sb.ToString();
+    }
+
+    public static void PrintScreens()
+    {
+        Console.Write(Screens());
     }
 }

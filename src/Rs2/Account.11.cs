@@ -371,6 +371,7 @@ namespace Rs2
             {
                 if (SessionManager.isOK(requestResultCode))
                 {
+                    seasonEventInfo = seasonEventShopList.list;
                     callback();
                 }
                 else

@@ -159,7 +159,17 @@ namespace Rs2
         {
             SessionManager.instance.getFishBowl(id, (resCode, fishBowl, _callback) =>
             {
+                if (false == RequestResult.checkResultOrigin(resCode, _callback))
+                {
+                    return;
+                }
 
+                setFishList(fishBowl);
+
+                if (null != callback)
+                {
+                    callback();
+                }
             });
         }
 

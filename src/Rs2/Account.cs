@@ -302,8 +302,8 @@ namespace Rs2
         public System.DateTime guildShopRefreshTime;
 
         public RaidScoreInfo raidRankInfo;
-        List<BuffInfo> _buffList;
-        List<GameEvent> _gameEventList;
+        List<BuffInfo> _buffList = new List<BuffInfo>();
+        List<GameEvent> _gameEventList = new List<GameEvent>();
 
         public int minimumRemainTime;
 

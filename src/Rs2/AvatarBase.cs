@@ -167,7 +167,7 @@ namespace Rs2 {
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)] private string _portraitCommunicationName;
 		public string portraitCommunitcationName { [MethodImpl(MethodImplOptions.NoInlining)]get { return _portraitCommunicationName; } [MethodImpl(MethodImplOptions.NoInlining)]private set { _portraitCommunicationName = value; } }
 
-		[DebuggerBrowsable(DebuggerBrowsableState.Never)] private AvatarStats _avatarStats;
+		[DebuggerBrowsable(DebuggerBrowsableState.Never)] private AvatarStats _avatarStats = new AvatarStats();
 		/// <summary>
 		/// 아바타 스탯
 		/// </summary>
@@ -297,8 +297,6 @@ namespace Rs2 {
                 maxHpRate = character.getFinalMaxHpRate();
             }
 
-            // avatarStats is read but never assigned in this class, so a subclass must set it
-            // before this call.
             avatarStats.initialize(currentLevel, baseStats, equips, maxHpRate, getRepresentativeSupporterBonus(), getAchievementBonusStats());
 
             // Without a character only the base, gear, supporter and achievement stats apply.

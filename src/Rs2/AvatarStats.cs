@@ -19,8 +19,8 @@ namespace Rs2
         private ObscuredFloat _difficultyDefenceRate = 0f;
         private ObscuredFloat _finalMaxHpRate = 0f;
 
-        [SerializeField] private BaseStats baseStats;
-        [SerializeField] private ExtraStats extraStats;
+        [SerializeField] private BaseStats baseStats = new BaseStats();
+        [SerializeField] private ExtraStats extraStats = new ExtraStats();
         [SerializeField] private BaseStats defaultStats = null;
         [SerializeField] private int currentLevel = 0;
         private ISuperAmorable _superAmorcallback = null;

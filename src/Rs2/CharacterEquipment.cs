@@ -6,9 +6,7 @@ using Value = Rs2.DataCode.Value;
 namespace Rs2
 {
 	/// <summary>
-	/// Tracks what the character wears and owns the effects attached for it. _equippedItems,
-	/// _equippedTemplate and _attachedParticles are never allocated here, so they must be set
-	/// before any equip, unequip or OnDisable call reaches them.
+	/// Tracks what the character wears and owns the effects attached for it.
 	/// </summary>
 	public class CharacterEquipment : MonoBehaviour
 	{
@@ -39,9 +37,9 @@ namespace Rs2
 
 		private CharacterSkill _skill;
 
-		private EquipItem[] _equippedItems;
+		private EquipItem[] _equippedItems = new EquipItem[(int)EquipPart.Value.EquipSlotCount];
 
-		private EquipTemplate[] _equippedTemplate;
+		private EquipTemplate[] _equippedTemplate = new EquipTemplate[(int)EquipPart.Value.EquipSlotCount];
 
 		/// <summary>
 		/// Particles are keyed by equip code, so two equipped items with the same code share one

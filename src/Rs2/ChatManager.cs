@@ -48,7 +48,7 @@ namespace Rs2
     IChatManagerCallback _callback;
     List<Action> _pendingCallbacks = new List<Action>();
     Coroutine _callPendingCallbacks;
-    object _lockObject;
+    object _lockObject = new object();
 
     public int currentChannelId
     {

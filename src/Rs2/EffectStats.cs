@@ -90,11 +90,11 @@ namespace Rs2
 		public List<SummonDroneInfo> summonDroneInfos;
 
 		// 능력치 - 고정
-		public ExtraStats extraStats;
+		public ExtraStats extraStats = new ExtraStats();
 
 		// 능력치 - 비율
 		// 응용이 필요하지 않으므로 비율만 적용한다.
-		public Abilities abilitiesByRate;
+		public Abilities abilitiesByRate = new Abilities();
 		public AvatarStats avatarStats;
 
 		public bool shouldApplyInvincible;

@@ -8,15 +8,15 @@ namespace Rs2
     [Serializable]
     public class ExtraStats
     {
-        public Abilities abilities;
-        public AbilityRates abilityRates;
+        public Abilities abilities = new Abilities();
+        public AbilityRates abilityRates = new AbilityRates();
         public int maxHp;
         public int maxCp;
         public float maxHpRate;
         public float maxCpRate;
         public float physicalDamageRate;
         public float magicDamageRate;
-        public float[] bonusMagicDamageRates;
+        public float[] bonusMagicDamageRates = new float[7];
         public int physicalAp;
         public int physicalCriticalAp;
         public int magicAp;
@@ -51,8 +51,7 @@ namespace Rs2
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void copyFromExtraStats(ExtraStats other)
         {
-            // The nested objects are filled in place rather than replaced, so abilities and
-            // abilityRates must already exist on both sides.
+            // The nested objects are filled in place rather than replaced.
             abilities.copyFromAbilities(other.abilities);
             abilityRates.copyFromAbilityRates(other.abilityRates);
             maxHp = other.maxHp;
@@ -61,9 +60,7 @@ namespace Rs2
             maxCpRate = other.maxCpRate;
             physicalDamageRate = other.physicalDamageRate;
             magicDamageRate = other.magicDamageRate;
-            // Both arrays must hold at least seven entries, or this throws
-            // IndexOutOfRangeException. Only the values are copied, and each instance keeps its
-            // own array.
+            // Only the values are copied, and each instance keeps its own array.
             for (int i = 0; i < 7; ++i) bonusMagicDamageRates[i] = other.bonusMagicDamageRates[i];
             physicalAp = other.physicalAp;
             physicalCriticalAp = other.physicalCriticalAp;

@@ -6,10 +6,11 @@ namespace Rs2
 	public class Party
 	{
 		/// <summary>
-		/// The base leaves _members unset; the size comes only from NormalParty (two) or RaidParty
-		/// (five).
+		/// The size comes only from NormalParty (two) or RaidParty (five), whose getMemberCodes
+		/// makes the slots.
 		/// </summary>
 		public Party(){
+			getMemberCodes();
 		}
 		/// <summary>
 		/// サポーター情報の Value を得ます。
@@ -180,8 +181,7 @@ namespace Rs2
 		}
 
 		/// <summary>
-		/// Stays null until a subclass's getMemberCodes allocates it; members that index it
-		/// directly before that call throw.
+		/// Made by the subclass's getMemberCodes, which the constructor calls.
 		/// </summary>
 		protected DataCode.Value[] _members;
 

@@ -105,14 +105,21 @@ namespace Rs2
 
 		/// <summary>
 		/// Sends the request and hands the reply's JSON, read as T, to the callback. The retry action
-		/// the callback receives sends the same request again.
+		/// the callback receives sends the same request again when it failed; after a success it does
+		/// nothing (the friend and PvP requests of Account run it after every reply).
 		/// </summary>
 		private void request<T>(HTTPMethods method, string url, List<KeyValue> fields, Action<RequestResultCode, T, Action> callback, bool shouldLockUI, bool isInvisibleLoading, float timeout)
 		{
 			// _formFields is refilled by the next call before this one is answered, so the fields
 			// are copied for this request and its retries.
 			List<KeyValue> sentFields = (fields == null) ? null : new List<KeyValue>(fields);
+			bool failed = false;
 			Action send = null;
+			Action retry = () =>
+			{
+				if (failed)
+					send();
+			};
 			send = () =>
 			{
 				if (shouldLockUI)
@@ -124,12 +131,13 @@ namespace Rs2
 						unlockUI();
 
 					RequestResultCode requestResultCode = makeResultCode(req, response);
+					failed = !requestResultCode.isSucceeded();
 					T value = default(T);
 					if (response != null && HttpStatus.isSucceeded(response.StatusCode))
 						value = JsonUtil.fromJson<T>(response.DataAsText);
 
 					if (callback != null)
-						callback(requestResultCode, value, send);
+						callback(requestResultCode, value, retry);
 				});
 				if (sentFields != null)
 				{

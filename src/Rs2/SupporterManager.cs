@@ -12,6 +12,14 @@ namespace Rs2
     /// </summary>
     public class SupporterManager : Singleton<SupporterManager> 
     {
+        public SupporterManager()
+        {
+            initNormalParties();
+            initRaidParties();
+            initTotalWarParties();
+            initGuildTotalWarParties();
+        }
+
         #region SupporterParty NormalParty 관련
         public PartyType selectedNormalPartyType 
         {

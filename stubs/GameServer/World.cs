@@ -16,9 +16,12 @@ namespace GameServer
 		public static readonly int EmptyName = ErrorCode(3);
 		public static readonly int NameTaken = ErrorCode(4);
 		public static readonly int NoFreeSlot = ErrorCode(5);
-		public static readonly int AlreadyReceived = ErrorCode(6);
 		public static readonly int EmptyToken = ErrorCode(7);
-		public static readonly int NoEvent = ErrorCode(8);
+
+		// The refusals that the client knows by the codes of its property table
+		// (code.error.alreadyReceivedAttendanceReward, code.error.thereisNoEventAttendance).
+		public const int AlreadyReceived = 1002;
+		public const int NoEvent = 1003;
 
 		public readonly int Port;
 		public readonly Dictionary<ulong, Account> Accounts = new Dictionary<ulong, Account>();

@@ -44,13 +44,17 @@ namespace Pomelo.DotNetClient
 		{
 		}
 
+		/// <summary>
+		/// True from initClientExtented on while the connection is being opened or is open: ChatSession
+		/// reads a client that is still connecting as connecting, not as one to open again.
+		/// </summary>
 		public bool isConnected
 		{
 			get
 			{
 				lock (_lock)
 				{
-					return _state == NetWorkState.CONNECTED && !_disposed;
+					return (_state == NetWorkState.CONNECTING || _state == NetWorkState.CONNECTED) && !_disposed;
 				}
 			}
 		}

@@ -203,7 +203,8 @@ namespace UnityEngine
         /// <summary>Fills the null inspector fields of the game's components in the tree, as a prefab
         /// or scene file would have: a blank child object carrying the field's component (a separate
         /// blank prefab for fields named ...prefab...), "" for strings, empty arrays and lists, and new
-        /// objects of serializable classes.</summary>
+        /// objects of serializable classes; the fields of the serializable classes and structs that
+        /// fields hold are filled by the same rules.</summary>
         internal static void FillInspectorFields(GameObject root)
         {
             List<Component> comps = new List<Component>();
@@ -220,17 +221,49 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>What the engine's serializer gives a new component (AddComponent) before its
+        /// Awake: "" for strings, empty arrays and lists, new objects of serializable classes; object
+        /// references stay null.</summary>
+        internal static void FillDataFields(Component c)
+        {
+            Fill(c, null, 0, new List<Type> { c.GetType() });
+        }
+
+        /// <summary>Fills the null serialized fields of target; with no owner, only the fields that
+        /// hold no object reference.</summary>
         private static void Fill(object target, GameObject owner, int depth, List<Type> path)
         {
             for (Type t = target.GetType(); !IsEngineBase(t) && t.Assembly != s_Engine; t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(Declared))
                 {
-                    if (!IsSerialized(f) || f.GetValue(target) != null) continue;
-                    object value = Blank(f, owner, depth, path);
-                    if (value != null) f.SetValue(target, value);
+                    if (!IsSerialized(f)) continue;
+                    object current = f.GetValue(target);
+                    if (current == null)
+                    {
+                        object value = Blank(f, owner, depth, path);
+                        if (value != null) f.SetValue(target, value);
+                    }
+                    else if (IsDataObject(f.FieldType) && depth < MaxFillDepth && !path.Contains(f.FieldType))
+                    {
+                        // The fields of a serializable class or struct held in the field follow the
+                        // same rules (a struct is filled in its boxed copy and stored back).
+                        path.Add(f.FieldType);
+                        Fill(current, owner, depth + 1, path);
+                        path.RemoveAt(path.Count - 1);
+                        if (f.FieldType.IsValueType) f.SetValue(target, current);
+                    }
                 }
             }
+        }
+
+        /// <summary>A serializable class or struct of the game (not an engine type, asset, text,
+        /// array or list): its fields are serialized inline.</summary>
+        private static bool IsDataObject(Type t)
+        {
+            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t.IsArray || t.Assembly == s_Engine) return false;
+            if (typeof(Object).IsAssignableFrom(t) || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return false;
+            return IsSerializableType(t);
         }
 
         private static object Blank(FieldInfo f, GameObject owner, int depth, List<Type> path)
@@ -240,6 +273,7 @@ namespace UnityEngine
             if (ft.IsArray) return Array.CreateInstance(ft.GetElementType(), 0);
             if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(ft);
             bool isPrefab = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
+            if (owner == null && (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))) return null;
             if (ft == typeof(GameObject))
             {
                 return NewObject(FieldObjectName(f), owner, isPrefab);
@@ -282,7 +316,7 @@ namespace UnityEngine
             return n.TrimStart('_');
         }
 
-        private static GameObject NewObject(string name, GameObject owner, bool separatePrefab)
+        internal static GameObject NewObject(string name, GameObject owner, bool separatePrefab)
         {
             if (separatePrefab) return new GameObject(name, true);
             GameObject go = new GameObject(name, owner.m_IsAsset);

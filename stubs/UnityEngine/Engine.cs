@@ -20,15 +20,22 @@ namespace UnityEngine
         /// <summary>Set by Application.Quit.</summary>
         public static bool quitRequested;
 
-        /// <summary>Called for each root component of a scene once it is made and its inspector fields
-        /// are filled, before its Awake: the place to set what a scene file would set.</summary>
+        /// <summary>Called for each of the game's components of a scene's root object and of the blank
+        /// objects under it, once they are made and their inspector fields are filled, before their
+        /// Awake: the place to set what a scene file would set.</summary>
         public static event Action<Component> sceneComponentMade;
+
+        /// <summary>Called for each of the game's components of a blank prefab and of the blank objects
+        /// under it, once they are made and their inspector fields are filled: the place to set what a
+        /// prefab file would set.</summary>
+        public static event Action<Component> prefabComponentMade;
 
         private static readonly List<GameObject> s_GameObjects = new List<GameObject>();
         private static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
         private static readonly List<KeyValuePair<Object, float>> s_Destroys = new List<KeyValuePair<Object, float>>();
         private static readonly List<Invocation> s_Invokes = new List<Invocation>();
         internal static readonly List<KeyValuePair<string, string[]>> s_Scenes = new List<KeyValuePair<string, string[]>>();
+        internal static readonly Dictionary<string, string[]> s_Prefabs = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
         private static bool s_Started;
         private static bool s_InFrame;
         private static bool s_QuitSent;
@@ -51,6 +58,29 @@ namespace UnityEngine
         public static void RegisterScene(string name, params string[] componentTypeNames)
         {
             s_Scenes.Add(new KeyValuePair<string, string[]>(name, componentTypeNames ?? new string[0]));
+        }
+
+        /// <summary>Registers the components (full type names) that the blank prefab of that asset name
+        /// carries, for prefabs not named like their component's class; a name ending in '/' is a
+        /// folder of Resources, for the prefabs loaded from it that have no entry of their own.</summary>
+        public static void RegisterPrefab(string name, params string[] componentTypeNames)
+        {
+            s_Prefabs[name] = componentTypeNames ?? new string[0];
+        }
+
+        /// <summary>A new empty child object of parent, in parent's scene, or in its prefab (out of the
+        /// scenes) when parent is part of a prefab.</summary>
+        public static GameObject NewChild(GameObject parent, string name)
+        {
+            return Cloner.NewObject(name, parent, false);
+        }
+
+        /// <summary>Gives the null inspector fields of the game's components in the tree blanks, as
+        /// the engine does for the components of scenes and prefabs (for components added to them
+        /// later).</summary>
+        public static void FillInspectorFields(GameObject root)
+        {
+            Cloner.FillInspectorFields(root);
         }
 
         /// <summary>What the player does at start: runs the [RuntimeInitializeOnLoadMethod] methods
@@ -146,6 +176,7 @@ namespace UnityEngine
             s_Destroys.Clear();
             s_Invokes.Clear();
             s_Scenes.Clear();
+            s_Prefabs.Clear();
             Coroutine.Clear();
             SceneManager.Reset();
             Resources.Reset();
@@ -155,6 +186,7 @@ namespace UnityEngine
             Random.InitState(0);
             Application.Reset();
             sceneComponentMade = null;
+            prefabComponentMade = null;
             quitRequested = false;
             s_QuitSent = false;
             s_Started = false;
@@ -327,6 +359,7 @@ namespace UnityEngine
             c.m_GameObject = go;
             go.m_Components.Add(c);
             MonoBehaviour mb = c as MonoBehaviour;
+            if (mb != null) Cloner.FillDataFields(mb);
             if (mb != null && go.activeInHierarchy) Awaken(mb);
             return c;
         }
@@ -519,7 +552,43 @@ namespace UnityEngine
             }
         }
 
-        // Scenes
+        // Scenes and prefabs
+
+        private static void Made(Action<Component> handler, Component c)
+        {
+            if (handler == null) return;
+            try
+            {
+                handler(c);
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
+        }
+
+        /// <summary>Calls the handler for each MonoBehaviour in the tree, parents first.</summary>
+        private static void TreeMade(Action<Component> handler, GameObject root)
+        {
+            foreach (Component c in root.m_Components.ToArray())
+            {
+                if (c is MonoBehaviour) Made(handler, c);
+            }
+            foreach (Transform child in root.m_Transform.m_Children.ToArray())
+            {
+                TreeMade(handler, child.m_GameObject);
+            }
+        }
+
+        internal static void PrefabMade(GameObject go)
+        {
+            TreeMade(prefabComponentMade, go);
+        }
+
+        internal static void PrefabComponentMade(Component c)
+        {
+            Made(prefabComponentMade, c);
+        }
 
         /// <summary>Makes a scene's root objects: inspector fields filled, sceneComponentMade called,
         /// then Awake/OnEnable as the objects become active.</summary>
@@ -539,18 +608,7 @@ namespace UnityEngine
                 Component c = AddComponent(go, t);
                 if (c == null) continue;
                 Cloner.FillInspectorFields(go);
-                Action<Component> handler = sceneComponentMade;
-                if (handler != null)
-                {
-                    try
-                    {
-                        handler(c);
-                    }
-                    catch (Exception e)
-                    {
-                        Debug.LogException(e);
-                    }
-                }
+                TreeMade(sceneComponentMade, go);
                 made.Add(go);
             }
             foreach (GameObject go in made)

@@ -218,14 +218,40 @@ namespace UnityEngine
             return null;
         }
 
-        /// <summary>A blank prefab: a GameObject outside the scenes carrying the game's MonoBehaviour
-        /// whose class name is the last segment of the path, if there is one.</summary>
+        /// <summary>A blank prefab: a GameObject outside the scenes carrying the components registered
+        /// for its name or its folder (Engine.RegisterPrefab), else the game's MonoBehaviour whose class
+        /// name is the last segment of the path, if there is one.</summary>
         internal static GameObject Prefab(string path)
         {
             string name = Path.GetFileName(path);
             GameObject go = new GameObject(name, true);
-            Type t = FindType(name, typeof(MonoBehaviour));
-            if (t != null && Engine.AddComponent(go, t) != null) Cloner.FillInspectorFields(go);
+            string[] typeNames;
+            List<Type> types = new List<Type>();
+            string folder = path.Substring(0, path.Length - name.Length);
+            if (Engine.s_Prefabs.TryGetValue(name, out typeNames) || folder.Length > 0 && Engine.s_Prefabs.TryGetValue(folder, out typeNames))
+            {
+                foreach (string typeName in typeNames)
+                {
+                    Type rt = Engine.FindType(typeName);
+                    if (rt != null) types.Add(rt);
+                    else Debug.LogWarning("Prefab component type not found: " + typeName);
+                }
+            }
+            else
+            {
+                Type t = FindType(name, typeof(MonoBehaviour));
+                if (t != null) types.Add(t);
+            }
+            bool added = false;
+            foreach (Type t in types)
+            {
+                if (Engine.AddComponent(go, t) != null) added = true;
+            }
+            if (added)
+            {
+                Cloner.FillInspectorFields(go);
+                Engine.PrefabMade(go);
+            }
             return go;
         }
 
@@ -241,6 +267,7 @@ namespace UnityEngine
                 {
                     c = Engine.AddComponent(go, type);
                     Cloner.FillInspectorFields(go);
+                    if (c != null) Engine.PrefabComponentMade(c);
                 }
                 return c;
             }

@@ -1,0 +1,90 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in and the game's singletons are global: the tests of this assembly run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    // One run of the game as the player program runs it (Player.Start, its scenes and scene data), with
+    // the server stand-in in-process on a free loopback port and a fresh data folder; the device's
+    // touches are Player's tap/type/wait lines. Frames keep the engine's short sleep: the data tables
+    // load and the server answers on other threads while frames run.
+    public sealed class GameHost : IDisposable
+    {
+        public readonly GameServer.Server Server;
+        readonly string _dataPath;
+
+        public GameHost()
+        {
+            _dataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(_dataPath);
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", _dataPath);
+
+            Server = GameServer.Server.Start(0);
+            BestHTTP.HTTPManager.Proxy = new BestHTTP.HTTPProxy(new Uri("http://127.0.0.1:" + Server.Port));
+
+            Engine.Reset();
+            Player.Start();
+            Engine.RunFrames(Player.StartFrames);
+        }
+
+        public string scene
+        {
+            get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; }
+        }
+
+        public void Do(params string[] lines)
+        {
+            foreach (string line in lines)
+                Player.Do(line);
+        }
+
+        // Runs frames until the condition holds; fails the test with the screen when it does not.
+        public void RunUntil(Func<bool> condition, int maxFrames = 20000)
+        {
+            Assert.True(Engine.RunUntil(condition, maxFrames), "waited in vain; the screen:\n" + Player.Screens());
+        }
+
+        public bool IsActive(string component)
+        {
+            try
+            {
+                Player.Find(component);
+                return true;
+            }
+            catch (ArgumentException)
+            {
+                return false;
+            }
+        }
+
+        // The text of the active label of that name under the active component.
+        public string Label(string component, string label)
+        {
+            foreach (UILabel l in Player.Find(component).GetComponentsInChildren<UILabel>())
+            {
+                if (l.name == label)
+                    return l.text;
+            }
+            return null;
+        }
+
+        public void Dispose()
+        {
+            Engine.Quit();
+            Engine.Reset();
+            BestHTTP.HTTPManager.Proxy = null;
+            Server.Dispose();
+            try
+            {
+                Directory.Delete(_dataPath, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+    }
+}
