@@ -6,7 +6,7 @@
 //   wait <frames>                       runs frames
 // After each line it prints the open screens and the texts of their active labels. It stops at the end
 // of input or when Application.Quit was called. GAME_SERVER (default http://127.0.0.1:5080, the server
-// stand-in's default) is the proxy that BestHTTP sends the game's requests through. The tests call the
+// stand-in's default) is the proxy that the game's requests (BestHTTP's and WWW's) go through. The tests call the
 // same public methods.
 using System;
 using System.Collections;
@@ -25,7 +25,7 @@ public static class Player
     public static int Main(string[] args)
     {
         string server = Environment.GetEnvironmentVariable("GAME_SERVER");
-        BestHTTP.HTTPManager.Proxy = new BestHTTP.HTTPProxy(new Uri(string.IsNullOrEmpty(server) ? "http://127.0.0.1:5080" : server));
+        UseServer(new Uri(string.IsNullOrEmpty(server) ? "http://127.0.0.1:5080" : server));
 
         Start();
         Engine.RunFrames(StartFrames);
@@ -49,6 +49,14 @@ public static class Player
         }
         Engine.Quit();
         return 0;
+    }
+
+    /// <summary>The device's network goes through the server stand-in: BestHTTP's proxy, and the
+    /// system proxy that the engine's WWW uses.</summary>
+    public static void UseServer(Uri server)
+    {
+        BestHTTP.HTTPManager.Proxy = new BestHTTP.HTTPProxy(server);
+        System.Net.Http.HttpClient.DefaultProxy = new System.Net.WebProxy(server);
     }
 
     /// <summary>What the player does when it is launched: registers the scenes, the prefabs and what

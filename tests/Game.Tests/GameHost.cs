@@ -24,7 +24,7 @@ namespace Game.Tests
             Environment.SetEnvironmentVariable("GAME_DATA_PATH", _dataPath);
 
             Server = GameServer.Server.Start(0);
-            BestHTTP.HTTPManager.Proxy = new BestHTTP.HTTPProxy(new Uri("http://127.0.0.1:" + Server.Port));
+            Player.UseServer(new Uri("http://127.0.0.1:" + Server.Port));
 
             Engine.Reset();
             Player.Start();
