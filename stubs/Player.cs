@@ -134,6 +134,7 @@ public static class Player
         Engine.RegisterPrefab(Rs2.Names.four33NoticePrefabName, "Rs2.Four33Notice");
         Engine.RegisterPrefab(Rs2.Names.four33QuitPrefabName, "Rs2.Four33Quit", "Rs2.GUIDepthObject");
         Engine.RegisterPrefab("waiting", "Rs2.GuiWaiting");
+        Engine.RegisterPrefab("CommonMessageBox", "Rs2.DialogMessageBox");
         // Particles, by the folders ResourceManager loads them from (ObjectPool hands out their Particle).
         Engine.RegisterPrefab(Rs2.ResourceManager.particleFolder, "Rs2.Particle");
         Engine.RegisterPrefab(Rs2.ResourceManager.particleCharFolder, "Rs2.Particle");

@@ -31,6 +31,20 @@ namespace Game.Tests
             Engine.RunFrames(Player.StartFrames);
         }
 
+        // Title: the patch step and the data tables end with the terms to agree to; then the dev
+        // login with the id typed in the title's id field, and on to the nickname of a new account.
+        public void LoginAsNewAccount(string id)
+        {
+            RunUntil(() => IsActive("Four33Terms"));
+            Do("tap Four33Terms gevAgreement", "wait 30");
+            Do("tap TitleSceneController gevLanrotoLogin",
+               "type TitleSceneController id " + id,
+               "tap TitleSceneController gevLogin");
+            RunUntil(() => ((GameObject)Player.GetMember(Player.Find("TitleSceneController"), "touchMessage")).activeSelf);
+            Do("tap TitleSceneController gevNextScene");
+            RunUntil(() => IsActive("CreateNickName"));
+        }
+
         public string scene
         {
             get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; }

@@ -13,19 +13,8 @@ namespace Game.Tests
         {
             using (var game = new GameHost())
             {
-                // Title: the patch step and the data tables end with the terms to agree to.
-                game.RunUntil(() => game.IsActive("Four33Terms"));
-                game.Do("tap Four33Terms gevAgreement", "wait 30");
-
-                // Dev login with the id typed in the title's id field.
-                game.Do("tap TitleSceneController gevLanrotoLogin",
-                        "type TitleSceneController id tester1",
-                        "tap TitleSceneController gevLogin");
-                game.RunUntil(() => ((UnityEngine.GameObject)Player.GetMember(Player.Find("TitleSceneController"), "touchMessage")).activeSelf);
-                game.Do("tap TitleSceneController gevNextScene");
-
                 // A new account first gets a nickname, then creates its first character.
-                game.RunUntil(() => game.IsActive("CreateNickName"));
+                game.LoginAsNewAccount("tester1");
                 game.Do("type CreateNickName mInput tester1", "tap CreateNickName gevOK_CreateNicName");
                 game.RunUntil(() => game.IsActive("UICharacterCreate"));
                 game.Do("tap UICharacterCreate gevArcher",
@@ -54,6 +43,54 @@ namespace Game.Tests
 
                 // The lobby shows the avatar's level and job name from the data tables.
                 Assert.Equal("Lv1 Archer", game.Label("DialogLobby", "levelAndJob"));
+            }
+        }
+
+        [Fact]
+        public void NicknameIsRefusedWhenTooShortOrTaken()
+        {
+            using (var game = new GameHost())
+            {
+                GameServer.Account other = game.Server.World.Login("other");
+                other.Nickname = "tester1";
+                game.LoginAsNewAccount("tester1");
+
+                // Too short: the dialog says so and clears the field; nothing reaches the server.
+                game.Do("type CreateNickName mInput a", "tap CreateNickName gevOK_CreateNicName");
+                Assert.True(CommonMessageBox.instance.isOpen, Player.Screens());
+                Assert.Equal("", ((UIInput)Player.GetMember(Player.Find("CreateNickName"), "mInput")).value);
+                game.Do("tap DialogMessageBox gevOkClicked");
+
+                // Taken by another account: the server refuses, the game shows the error and keeps
+                // the dialog open; the account has no nickname yet.
+                game.Do("type CreateNickName mInput tester1", "tap CreateNickName gevOK_CreateNicName");
+                game.RunUntil(() => CommonMessageBox.instance.isOpen);
+                Assert.True(game.IsActive("CreateNickName"));
+                GameServer.Account mine = game.Server.World.Accounts.Values.Single(a => a != other);
+                Assert.Equal("", mine.Nickname);
+                game.Do("tap DialogMessageBox gevOkClicked");
+
+                // A free name is taken and character create follows.
+                game.Do("type CreateNickName mInput tester2", "tap CreateNickName gevOK_CreateNicName");
+                game.RunUntil(() => game.IsActive("UICharacterCreate"));
+                Assert.Equal("tester2", mine.Nickname);
+            }
+        }
+
+        [Fact]
+        public void FacebookAndGoogleSignInDoNotLogIn()
+        {
+            using (var game = new GameHost())
+            {
+                game.RunUntil(() => game.IsActive("Four33Terms"));
+                game.Do("tap Four33Terms gevAgreement", "wait 30");
+
+                // No account is signed in on this device: the title stays where it was.
+                game.Do("tap TitleSceneController gevFacebookLogin", "wait 100",
+                        "tap TitleSceneController gevGooglePlayLogin", "wait 100");
+                Assert.False(((UnityEngine.GameObject)Player.GetMember(Player.Find("TitleSceneController"), "touchMessage")).activeSelf);
+                Assert.False(SessionManager.instance.isLoggedIn);
+                Assert.Empty(game.Server.World.Accounts);
             }
         }
     }
