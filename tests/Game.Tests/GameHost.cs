@@ -27,6 +27,7 @@ namespace Game.Tests
             Player.UseServer(new Uri("http://127.0.0.1:" + Server.Port));
 
             Engine.Reset();
+            ForgetSingletons();
             Player.Start();
             Engine.RunFrames(Player.StartFrames);
         }
@@ -43,6 +44,35 @@ namespace Game.Tests
             RunUntil(() => ((GameObject)Player.GetMember(Player.Find("TitleSceneController"), "touchMessage")).activeSelf);
             Do("tap TitleSceneController gevNextScene");
             RunUntil(() => IsActive("CreateNickName"));
+        }
+
+        // A new process starts with no Singleton<T>: the account and the managers of an earlier test go.
+        static void ForgetSingletons()
+        {
+            foreach (Type type in typeof(Rs2.Account).Assembly.GetTypes())
+            {
+                Type singleton = type.BaseType;
+                if (singleton != null && singleton.IsGenericType && singleton.GetGenericTypeDefinition() == typeof(Singleton<>))
+                    singleton.GetMethod("destroy").Invoke(null, null);
+            }
+        }
+
+        // The start as a new player goes through it: login, nickname, a character of the job that the
+        // create screen's button (e.g. gevArcher) picks, character select, lobby.
+        public void EnterLobby(string id, string nickname, string jobButton, string avatarName)
+        {
+            LoginAsNewAccount(id);
+            Do("type CreateNickName mInput " + nickname, "tap CreateNickName gevOK_CreateNicName");
+            RunUntil(() => IsActive("UICharacterCreate"));
+            Do("tap UICharacterCreate " + jobButton,
+               "type UICharacterCreate inputName " + avatarName,
+               "tap UICharacterCreate gevNext",
+               "tap UICharacterCreate gevCreate");
+
+            // Back in character select with the new character; start the game with it.
+            RunUntil(() => scene == "CharacterSelect" && Rs2.Account.instance.alreadyHasAccountInfo);
+            Do("tap CharacterSelectSceneController gevGameStart");
+            RunUntil(() => scene == "Lobby" && Rs2.DialogLobby.instance != null);
         }
 
         public string scene

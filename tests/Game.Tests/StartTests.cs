@@ -13,19 +13,7 @@ namespace Game.Tests
         {
             using (var game = new GameHost())
             {
-                // A new account first gets a nickname, then creates its first character.
-                game.LoginAsNewAccount("tester1");
-                game.Do("type CreateNickName mInput tester1", "tap CreateNickName gevOK_CreateNicName");
-                game.RunUntil(() => game.IsActive("UICharacterCreate"));
-                game.Do("tap UICharacterCreate gevArcher",
-                        "type UICharacterCreate inputName Robin",
-                        "tap UICharacterCreate gevNext",
-                        "tap UICharacterCreate gevCreate");
-
-                // Back in character select with the new character; start the game with it.
-                game.RunUntil(() => game.scene == "CharacterSelect" && Account.instance.alreadyHasAccountInfo);
-                game.Do("tap CharacterSelectSceneController gevGameStart");
-                game.RunUntil(() => game.scene == "Lobby" && DialogLobby.instance != null);
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
 
                 // The game holds the account and its avatar.
                 Account account = Account.instance;
