@@ -15,7 +15,7 @@ using System.Reflection;
 using System.Text;
 using UnityEngine;
 
-public static class Player
+public static partial class Player
 {
     private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
@@ -90,6 +90,7 @@ public static class Player
         {
             Engine.RegisterScene(n, SceneObjects(n));
         }
+        RegisterGuildScenes();
     }
 
     private static string[] SceneObjects(string scene)
@@ -97,9 +98,10 @@ public static class Player
         switch (scene)
         {
             case "Start":
-                // TimeManager keeps its inspector value (timeSyncInterval) from a scene, and lives
-                // from the start on (DontDestroyOnLoad in its Init).
-                return new[] { "Rs2.StartSceneController", "Rs2.GameManager", "Rs2.TimeManager" };
+                // TimeManager and ChatManager keep their inspector values (timeSyncInterval; the chat
+                // history's length and the reconnect interval) from a scene, and live from the start
+                // on (DontDestroyOnLoad in their Init).
+                return new[] { "Rs2.StartSceneController", "Rs2.GameManager", "Rs2.TimeManager", "Rs2.ChatManager" };
             case "Lobby":
                 // The square's players spawn at the points of PlayerSpawnPoints; the play camera follows
                 // the local one. The lobby's screen is in the scene (only the guild hall loads it), and
@@ -154,6 +156,15 @@ public static class Player
             if (!string.IsNullOrEmpty(asset)) Engine.RegisterPrefab(asset, player);
         }
         Engine.RegisterPrefab("p_dummy", player);
+        // Each area's prefabs (Player.<Area>.cs).
+        RegisterInventoryPrefabs();
+        RegisterSupportersPrefabs();
+        RegisterShopsPrefabs();
+        RegisterSocialPrefabs();
+        RegisterGuildPrefabs();
+        RegisterBattlePrefabs();
+        RegisterModesPrefabs();
+        RegisterMultiplayerPrefabs();
         // The weapons' models, by the asset names of the equip table (CharacterEquipment loads the
         // weapons' models only).
         TextAsset equips = Resources.Load<TextAsset>("tables/equip_table");
@@ -169,6 +180,14 @@ public static class Player
     /// and its blank fields are filled (before its Awake).</summary>
     private static void SetFileValues(Component c)
     {
+        if (SetInventoryFileValues(c)) return;
+        if (SetSupportersFileValues(c)) return;
+        if (SetShopsFileValues(c)) return;
+        if (SetSocialFileValues(c)) return;
+        if (SetGuildFileValues(c)) return;
+        if (SetBattleFileValues(c)) return;
+        if (SetModesFileValues(c)) return;
+        if (SetMultiplayerFileValues(c)) return;
         if (c is Rs2.TitleSceneController)
         {
             // The update's progress shows under its root, the id and password inputs in the login section.
@@ -229,14 +248,14 @@ public static class Player
             // The square's NPCs come from the prefab carrying SquareNpcsController; the guild hall
             // scene's square is the guild hall. A head message's HUD is a copy of hudTextPrefab.
             SetMember(c, "squareNpcsPrefab", typeof(Rs2.SquareNpcsController).Name);
-            SetMember(c, "isGuildHall", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "GuildHall");
+            SetMember(c, "isGuildHall", IsGuildHallScene());
             Carry(((Rs2.SquareManager)c).hudTextPrefab, typeof(Rs2.HeadMessageHelper), typeof(UIFollowTarget));
         }
         else if (c is Rs2.LobbySceneController)
         {
             // The lobby's camera is the scene's play camera; in the guild hall it loads the lobby's screen.
             SetReference(c, "lobbyCamera", SceneComponent<Rs2.MainPlayCamera>());
-            if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "GuildHall")
+            if (IsGuildHallScene())
             {
                 SetMember(c, "isGuildHall", true);
                 SetMember(c, "lobbyGUIName", typeof(Rs2.DialogLobby).Name);
@@ -247,6 +266,8 @@ public static class Player
             // The lobby's screen is a panel. In the lobby scene it holds what the guild hall's
             // LobbySceneController gives it.
             c.gameObject.AddComponent<UIPanel>();
+            // In the guild hall, its prefab refers to the hall's controller, given when it is loaded.
+            if (IsGuildHallScene()) SetReference(c, "lobbySceneController", null);
             if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "Lobby") return;
             Rs2.LobbySceneController controller = SceneComponent<Rs2.LobbySceneController>();
             SetReference(c, "uiRoot", (UIRoot)GetMember(controller, "uiRoot"));
@@ -366,6 +387,60 @@ public static class Player
     }
 
     // The device: touches and typing
+
+    /// <summary>count new objects of the serializable class T (an array field's entries), their
+    /// object fields holding blank child objects of c that carry the field's component.</summary>
+    private static T[] DataObjects<T>(Component c, string name, int count) where T : new()
+    {
+        T[] items = new T[count];
+        for (int i = 0; i < count; i++)
+        {
+            items[i] = new T();
+            foreach (System.Reflection.FieldInfo f in typeof(T).GetFields(Members))
+            {
+                // Fields the inspector shows (public or [SerializeField], not [HideInInspector]).
+                if (f.GetValue(items[i]) != null || f.IsDefined(typeof(HideInInspector), true)
+                    || !f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;
+                if (f.FieldType == typeof(GameObject))
+                {
+                    f.SetValue(items[i], Engine.NewChild(c.gameObject, name + i + "." + f.Name));
+                }
+                else if (typeof(Component).IsAssignableFrom(f.FieldType))
+                {
+                    GameObject go = Carry(Engine.NewChild(c.gameObject, name + i + "." + f.Name), f.FieldType);
+                    f.SetValue(items[i], go.GetComponent(f.FieldType));
+                }
+            }
+        }
+        return items;
+    }
+
+    /// <summary>count blank child objects of c (a GameObject array field's entries).</summary>
+    private static GameObject[] ChildObjects(Component c, string name, int count)
+    {
+        GameObject[] children = new GameObject[count];
+        for (int i = 0; i < count; i++)
+        {
+            children[i] = Engine.NewChild(c.gameObject, name + i);
+        }
+        return children;
+    }
+
+    /// <summary>A grid whose rows are the prefab of that name; kindField (when given) is the kind of row
+    /// the prefab sets.</summary>
+    private static Rs2.GridController Rows(Rs2.GridController grid, string prefab, string kindField = null, object kind = null)
+    {
+        if (grid.GetComponent<UIGrid>() == null) grid.gameObject.AddComponent<UIGrid>();
+        SetGridItem(grid, prefab);
+        if (kindField != null)
+        {
+            foreach (Component row in grid.item.GetComponents<Component>())
+            {
+                if (row.GetType().GetField(kindField, Members) != null) SetMember(row, kindField, kind);
+            }
+        }
+        return grid;
+    }
 
     /// <summary>Runs one line of input: tap, type or wait.</summary>
     public static void Do(string line)

@@ -28,10 +28,10 @@ namespace Rs2
 		private ShopCategory _shopCategory = ShopCategory.Invalid;
 		private bool _isBackFromOtherMenu = false;
 		// Item
-		private List<ShopItemIcon> _freeItems = null;
-		private List<ShopItemIcon> _timelimitedItems = null;
-		private List<int> _timeLimitedItemIndicesToRemove = null;
-		private List<Rs2.Protocol.ShopItemInfo> _preparedItems = null;
+		private List<ShopItemIcon> _freeItems = new List<ShopItemIcon>();
+		private List<ShopItemIcon> _timelimitedItems = new List<ShopItemIcon>();
+		private List<int> _timeLimitedItemIndicesToRemove = new List<int>();
+		private List<Rs2.Protocol.ShopItemInfo> _preparedItems = new List<Rs2.Protocol.ShopItemInfo>();
 		private UnityEngine.Camera _uiCamera = null;
 		// Coroutine variable
 		private UnityEngine.Coroutine _updateTimeLimitedItemsCoroutine = null;
@@ -44,7 +44,7 @@ namespace Rs2
 		private UnityEngine.GameObject _salesPopupObject = null;
 		private SalesPopup _salesPopup = null;
 		// Menu icon
-		private List<ShopMenuIcon> _shopMenuIcons = null;
+		private List<ShopMenuIcon> _shopMenuIcons = new List<ShopMenuIcon>();
 
 		/// <summary>
 		/// Creates the menu of the dialog.
@@ -759,7 +759,7 @@ namespace Rs2
 				payBox.purchaseItem (shopItemTemplate.targetItemCode, shopItemTemplate.paymentMethod, cost, 
 					itemName, itemDesc,
 					(PaymentMessageBoxAction clickedType) => {
-						if(clickedType == PaymentMessageBoxAction.UsePaymentType1){
+						if(clickedType == PaymentMessageBoxAction.PurchaseOk){
 							this.purchaseItem(shopItemCode, shopItemTemplate.paymentMethod, cost);
 						}
 					}, null, false == isFreeItem, 0, string.Empty);

@@ -448,6 +448,10 @@ namespace Rs2
                 {
                     SessionManager.instance.requestErrorAction(requestResultCode, retryCallback);
                 }
+                else
+                {
+                    seasonEventShopInfo = value.list;
+                }
             });
         }
 

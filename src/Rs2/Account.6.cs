@@ -38,25 +38,7 @@ public partial class Account : Singleton<Account>
         MonoSingleton<SessionManager>.instance.getMyGuildInfo
             (
                 id,
-                (result, info, act) => {
-
-                    switch (result)
-                    {
-                        case RequestResultCode.none_error:
-                            // The caller's callback takes precedence over the action supplied with
-                            // the response, and at most one of the two runs. On any result other
-                            // than none_error, neither runs.
-                            if (null != callback)
-                            {
-                                callback();
-                            }
-                            else if (null != act)
-                            {
-                                act();
-                            }
-                            break;
-                    }
-                }, 
+                (result, info, act) => OnReqMyGuildInfoResult(result, info, act, shouldLockUI, callback),
                 shouldLockUI
             );
     }
@@ -70,24 +52,7 @@ public partial class Account : Singleton<Account>
             (
                 id,
                 guild.guildId,
-                (result, objectInfo, act) => {
-
-                    switch (result)
-                    {
-                        case RequestResultCode.none_error:
-                            // This follows the same precedence as reqGetMyGuildInfo: the caller's
-                            // callback first, otherwise the response action.
-                            if (null != callback)
-                            {
-                                callback();
-                            }
-                            else if (null != act)
-                            {
-                                act();
-                            }
-                            break;
-                    }
-                }, 
+                (result, objectInfo, act) => OnReqGetObjectAllResultResult(result, objectInfo, act, callback),
                 shouldLockUI
             );
     }
@@ -123,6 +88,7 @@ public partial class Account : Singleton<Account>
                             {
                                 joinRequestedGuildList = new List<GuildSimpleInfo>();
                             }
+                            OnReqMyGuildJoinRequestListResult(result, requestJoinResult, act, null);
 
                             // Stepping i back after RemoveAt makes the element that shifted into
                             // slot i get checked on the next pass.
@@ -161,6 +127,7 @@ public partial class Account : Singleton<Account>
                 switch (result)
                 {
                     case RequestResultCode.none_error:
+                        OnReqApplicantListResult(result, requestList, act, null);
                         if (null != callback)
                         {
                             callback();

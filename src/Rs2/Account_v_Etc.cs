@@ -326,8 +326,9 @@ namespace Rs2
 
         public void addPurchasedItemToInventory(ItemInfo item, Action action = null)
         {
-            // The item itself is not added here; only the success message is shown, and the action
+            // The item goes into the inventory, then the success message is shown, and the action
             // runs after the box is confirmed.
+            inventory.createItem(item, false);
             MonoSingleton<CommonMessageBox>.instance.showOk(L10n.getText("txt_msg_shop_purchase_succeed"), (MessageBoxAction ret) =>
             {
                 if(action != null)

@@ -14,9 +14,9 @@ namespace Rs2
         private ObscuredInt _apByEquips = 0;
         private ObscuredInt _defenseByEquips = 0;
         private ObscuredFloat _blockRateByEquips = 0f;
-        private ObscuredFloat _difficultyHpRate = 0f;
-        private ObscuredFloat _difficultyAttackRate = 0f;
-        private ObscuredFloat _difficultyDefenceRate = 0f;
+        private ObscuredFloat _difficultyHpRate = 1f;
+        private ObscuredFloat _difficultyAttackRate = 1f;
+        private ObscuredFloat _difficultyDefenceRate = 1f;
         private ObscuredFloat _finalMaxHpRate = 0f;
 
         [SerializeField] private BaseStats baseStats = new BaseStats();
@@ -708,9 +708,8 @@ namespace Rs2
             baseStats.knockdownResistRate = defaultStats.knockdownResistRate;
 
             physicalAp = Stats.toInteger((baseStats.physicalAp + extraStats.physicalAp) * (1f + extraStats.physicalApRate));
-            // The difficulty rates multiply, not add. A value of 0 (the field default) zeroes AP,
-            // defence and max HP, so set them before initialize or a recalculation. Critical AP is
-            // not scaled by difficulty.
+            // The difficulty rates multiply, not add (1, the field default, leaves a value as it
+            // is). Critical AP is not scaled by difficulty.
             physicalAp = Stats.toInteger(physicalAp * _difficultyAttackRate);
             physicalCriticalAp = Stats.toInteger((baseStats.physicalCriticalAp + extraStats.physicalCriticalAp) * (1f + extraStats.physicalCriticalApRate));
 

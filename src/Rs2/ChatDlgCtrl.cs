@@ -132,6 +132,16 @@ namespace Rs2
 		//
 		void Awake()
 		{
+			// The ring of message objects holds as many messages as the chat history keeps; every
+			// kind of message shows on the All tab until the settings turn it off; the message
+			// input is the one the confirm popup hands its text back to.
+			_goMessageList					=	new GameObject[MonoSingleton<ChatManager>.instance.maxChatMessageCount];
+			_messageFilter					=	new MessageFilter();
+			for(ChatFilterType filterType = ChatFilterType.All; filterType < ChatFilterType.Boundary; filterType++)
+			{
+				_messageFilter.addFilter(filterType);
+			}
+			_chatInput						=	GetComponentInChildren<ChatInput>(true);
 		}
 
 		//

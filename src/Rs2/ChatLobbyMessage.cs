@@ -14,6 +14,13 @@ namespace Rs2
         string[] _messages;
         StringBuilder _sb;
 
+        void Awake()
+        {
+            // The lobby shows the last three messages.
+            _messages = new string[3];
+            _sb = new StringBuilder();
+        }
+
         public void updateMessage(ChatRecord chatRecord)
         {
             sortMessage();

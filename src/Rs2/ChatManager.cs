@@ -1019,12 +1019,12 @@ namespace Rs2
     }
 
     /// <summary>
-    /// This only runs while PlayManager exists. Outside play, queued session events build up until
-    /// disconnect clears them.
+    /// Runs the queued session events every frame while the session manager lives, as
+    /// watchConnection does.
     /// </summary>
     IEnumerator doCallPendingCallback()
     {
-      while (MonoSingleton<PlayManager>.hasInstance())
+      while (MonoSingleton<SessionManager>.hasInstance())
       {
         callPendingCallbacks();
         yield return null;

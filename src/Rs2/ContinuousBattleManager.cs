@@ -253,7 +253,7 @@ namespace Rs2
 		}
 
 		// Token: 0x04001A10 RID: 6672
-		private ContinuousBattleOption continuousBattleOption;
+		private ContinuousBattleOption continuousBattleOption = new ContinuousBattleOption();
 
 		// Token: 0x020003F7 RID: 1015
 		public enum StopResonType

@@ -48,12 +48,11 @@ namespace Rs2
             get { return _isOpen; }
         }
 
-        // 마나샤드 보유량
+        // 마나샤드 보유량: a panel of the purchase box shown, beside its price.
         public void showManashardMenu()
         {
             Account account = Singleton<Account>.instance;
 
-            show(L10n.getText("txt_ui_manashard"), string.Empty, null, null);
             setActive(manashardMenu, true);
             setText(weaponShardLabel, L10n.toIntString(account.weaponShardCount()));
             setText(armorShardLabel, L10n.toIntString(account.armorShardCount()));
@@ -61,15 +60,13 @@ namespace Rs2
         }
 
         /// <summary>
-        /// The reward of the premium or normal mileage and how far the account's mileage has come,
-        /// e.g. "30 / 100".
+        /// A panel of the purchase box shown, beside its price: how far the account's premium or
+        /// normal mileage has come toward its reward, e.g. "30 / 100".
         /// </summary>
         public void showMileageMenu(DataCode.Value itemCode, bool isPremium)
         {
             Account account = Singleton<Account>.instance;
 
-            show(L10n.getDataCodeName(itemCode), L10n.getDataCodeDesc(itemCode), null, null);
-            setItem(itemCode, 0);
             setActive(mileageMenu, true);
 
             int point = isPremium ? account.premiumMileagePoint : account.normalMileagePoint;

@@ -16,7 +16,7 @@ namespace Rs2 {
 		public UIScrollView scrollView;
 
 		private List<PostItem> _items = new List<PostItem>();
-		private List<ItemData> rewardItems;
+		private List<ItemData> rewardItems = new List<ItemData>();
 
 
 	    public event System.Action eventRewardOk;

@@ -212,7 +212,7 @@ namespace Rs2
 		{
 			// The server marks a big fire with isBig equal to 1.
 			var isBig = (fireInfo.isBig == 1);
-			var colonCount = Common.guildGUIMessagesNonHistoryType[(int)GuildHistory.NonHistoryType.makeGuildCampfire];
+			var colonCount = Common.guildGUIMessagesNonHistoryType[(int)GuildHistory.NonHistoryType.showGuildCampfireMsg];
 			// Only the last two digits of the buff index are shown as the fire's level, e.g. index
 			// 1203 shows as Lv3.
 			var buffIndex = BuffCode.getBuffIndex((DataCode.Value)fireInfo.buffCode) % 100;

@@ -34,8 +34,7 @@ namespace Rs2 {
 						closeTooltip(L10n.getText("txt_msg_item_disassembled"));
 						return;
 					}
-					// When online the inventory is left alone here; reqDisassemble sends the
-					// request with an empty callback.
+					// When online the inventory changes once the server answers (onRecycledItem).
 					reqDisassemble(item.itemId);
 				}
 			});
@@ -56,8 +55,7 @@ namespace Rs2 {
 		}
 
 		private void reqDisassemble(ulong itemId) {
-			MonoSingleton<SessionManager>.instance.recycleEquipment(Singleton<Account>.instance.id, itemId, (code, protocol10003, f) => {
-			});
+			MonoSingleton<SessionManager>.instance.recycleEquipment(Singleton<Account>.instance.id, itemId, onRecycledItem);
 		}
 
 		private void openSellDisassmble() {

@@ -15,7 +15,7 @@ namespace Rs2
         private ExpeditionTemplate _template;
         private AvatarBase _avatarbase;
         private bool _settingLoaded;
-        private bool[] setting;
+        private bool[] setting = new bool[5];
         private List<NotificationInfo> _notificationList;
 
         [MethodImpl(MethodImplOptions.NoInlining)]

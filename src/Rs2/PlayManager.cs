@@ -36,7 +36,7 @@ public partial class PlayManager : MonoSingleton<PlayManager>
 	private int _revivalCount;
 	private bool _isReadiedToQuit;
 
-	public ClearResultAnalysis clearResultAnalysis;
+	public ClearResultAnalysis clearResultAnalysis = new ClearResultAnalysis();
 
 	public bool isHost { get; private set; }
 	public bool isMultiPlaying { get { return MonoSingleton<SceneManager>.instance.isMultiPlay; } }
@@ -190,6 +190,7 @@ public partial class PlayManager : MonoSingleton<PlayManager>
 			currentGameMode.spawnOtherEntities(delegate
 			{
 				HudController.instance.startControllerPositionAnimation();
+				playIntroCutScene();
 			});
 		}
 		else
@@ -197,6 +198,7 @@ public partial class PlayManager : MonoSingleton<PlayManager>
 			currentGameMode.spawnOtherEntities(delegate
 			{
 				HudController.instance.startControllerPositionAnimation();
+				playIntroCutScene();
 			});
 		}
 	}

@@ -8,14 +8,31 @@ using System.Text.Json;
 
 namespace GameServer
 {
-	public static class Routes
+	public static partial class Routes
 	{
+		/// <summary>
+		/// The server's route makers by HTTP method; each route runs within the caller's session.
+		/// </summary>
+		static (Action<string, Func<Call, object>>, Action<string, Func<Call, object>>, Action<string, Func<Call, object>>, Action<string, Func<Call, object>>) Verbs(Server server)
+		{
+			return ((pattern, handler) => server.Map("GET", pattern, Session(pattern, handler)),
+				(pattern, handler) => server.Map("PUT", pattern, Session(pattern, handler)),
+				(pattern, handler) => server.Map("POST", pattern, Session(pattern, handler)),
+				(pattern, handler) => server.Map("DELETE", pattern, Session(pattern, handler)));
+		}
+
 		public static void Register(Server server)
 		{
-			Action<string, Func<Call, object>> get = (pattern, handler) => server.Map("GET", pattern, Session(pattern, handler));
-			Action<string, Func<Call, object>> put = (pattern, handler) => server.Map("PUT", pattern, Session(pattern, handler));
-			Action<string, Func<Call, object>> post = (pattern, handler) => server.Map("POST", pattern, Session(pattern, handler));
-			Action<string, Func<Call, object>> delete = (pattern, handler) => server.Map("DELETE", pattern, Session(pattern, handler));
+			var (get, put, post, delete) = Verbs(server);
+			// Each area's routes (Routes.<Area>.cs).
+			RegisterInventory(server);
+			RegisterSupporters(server);
+			RegisterShops(server);
+			RegisterSocial(server);
+			RegisterGuild(server);
+			RegisterBattle(server);
+			RegisterModes(server);
+			RegisterMultiplayer(server);
 
 			// Service information (the fixed service host): server list, notices, closing notice.
 			get("/api/service_info.aspx", c => new
@@ -143,8 +160,9 @@ namespace GameServer
 			});
 			get("/game/accounts/{account}/represent_supporter", c =>
 			{
-				// The accounts asked for; with no guilds in the World, none is a guild member
-				// (alliance), so all are listed as the others (mute).
+				// The accounts asked for; the members of the account's guild are its alliance, the
+				// others are listed as mute.
+				Account me = c.Account;
 				var supporters = c.Fields("targets").Select(t => c.World.FindAccount(ulong.Parse(t))).Select(a => new
 				{
 					accountId = a.Id,
@@ -153,7 +171,12 @@ namespace GameServer
 					representBattlePower = a.RepresentBattlePower,
 					skillLv = (ushort)1,
 				}).ToList();
-				return new { list = supporters, allianceSupporterList = new object[0], muteSupporterList = supporters };
+				return new
+				{
+					list = supporters,
+					allianceSupporterList = supporters.Where(s => me.GuildId != 0 && c.World.FindAccount(s.accountId).GuildId == me.GuildId).ToList(),
+					muteSupporterList = supporters.Where(s => me.GuildId == 0 || c.World.FindAccount(s.accountId).GuildId != me.GuildId).ToList(),
+				};
 			});
 			put("/game/accounts/{account}/represent_supporter", c =>
 			{
@@ -228,7 +251,6 @@ namespace GameServer
 			get("/game/accounts/{account}/prefixes", c => new { list = c.Account.List("prefixes") });
 			get("/game/accounts/{account}/costumes", c => new { list = c.Account.List("costumeList") });
 			get("/game/accounts/{account}/message", c => new { list = c.Account.List("messages") });
-			get("/game/accounts/{account}/posts", c => new { count = c.Account.List("posts").Count, list = c.Account.List("posts") });
 			get("/game/accounts/{account}/supporters", c => new { list = c.Account.List("supporters") });
 			get("/game/accounts/{account}/supporters/point", c => new { list = c.Account.List("composePoints") });
 			get("/game/accounts/{account}/pet", c => new { pet_list = c.Account.List("pets"), skills = c.Account.List("petSkills") });
@@ -236,22 +258,6 @@ namespace GameServer
 			get("/game/accounts/{account}/event_quest", c => new { personal_list = c.Account.List("eventQuests"), common_list = c.Account.List("commonEventQuests") });
 			get("/game/accounts/{account}/relationship", c => new { list = c.Account.List("relationships") });
 			get("/game/accounts/{account}/fish_bowl", c => new { list = c.Account.List("fish") });
-			get("/game/accounts/{account}/guild", c => new
-			{
-				guildId = 0,
-				memberList = new object[0],
-				history = new object[0],
-				attendance = new object[0],
-			});
-			get("/game/accounts/{account}/friends", c => new { list = c.Account.List("friends") });
-			get("/game/accounts/{account}/friends_new", c => new { list = c.Account.List("friends") });
-			get("/game/accounts/{account}/friends/requested", c => new { list = c.Account.List("friendRequested") });
-			get("/game/accounts/{account}/friends/requested_new", c => new { list = c.Account.List("friendRequested") });
-			get("/game/accounts/{account}/friends/requests", c => new { list = c.Account.List("friendRequests") });
-			get("/game/accounts/{account}/friends/recommand", c => new
-			{
-				list = c.World.Accounts.Values.Where(a => a.Id != c.Account.Id && a.Avatars.Count > 0).Take(10).Select(a => FriendAccountInfo(a)).ToList(),
-			});
 			get("/game/accounts/{account}/towers/key", c => new { redKey = (byte)0, maxRedKey = (byte)0, blueKey = 0, redKeyUpdateTimeUTC = DateTime.UtcNow });
 			get("/game/accounts/{account}/roulette/info", c => new
 			{
@@ -264,8 +270,6 @@ namespace GameServer
 				endDayOfWeeklyRewardUTC = DateTime.UtcNow.Date.AddDays(7 - (int)DateTime.UtcNow.DayOfWeek),
 			});
 			post("/game/accounts/{account}/roulette/time_update", c => new { connectTimeUTC = DateTime.UtcNow, connectMinute = 0 });
-			get("/game/accounts/{account}/shop", c => new { version = 1, list = c.Account.List("shopItems") });
-			get("/game/accounts/{account}/shop/info", c => new { list = c.Account.List("shopBuys") });
 			get("/game/accounts/{account}/shop/free", c => new
 			{
 				normalSupporterCouponTimeInterval = 0,
@@ -275,7 +279,6 @@ namespace GameServer
 				normalBuyTimeUTC = DateTime.MinValue,
 				premiumBuyTimeUTC = DateTime.MinValue,
 			});
-			put("/game/accounts/{account}/guild/{guild}/attendance", c => new { result = 1 });
 		}
 
 		/// <summary>
@@ -307,6 +310,7 @@ namespace GameServer
 			{
 				account.LinkedPlatforms.Add(platform);
 			}
+			account.LastLoginUTC = DateTime.UtcNow;
 
 			Reply reply = Reply.Object(new
 			{
@@ -413,6 +417,9 @@ namespace GameServer
 				currentRaidPartyNumber = (byte)1,
 				redKeyUpdateTimeUTC = DateTime.UtcNow,
 				attainmentList = a.List("attainments"),
+				guildCoin = a.GuildCoin,
+				guildShopRefreshCount = a.GuildShopRefreshCount,
+				guildShopRefreshTimeUTC = a.GuildShopRefreshUTC,
 			};
 		}
 
@@ -450,26 +457,8 @@ namespace GameServer
 				achievementRecord = new { },
 				supporterList = a.List("supporters"),
 				updateTime = DateTime.UtcNow.ToString("o"),
-				guildName = string.Empty,
-				guildMark = string.Empty,
-				user_id = a.Id.ToString(),
-				visible = (byte)1,
-			};
-		}
-
-		private static object FriendAccountInfo(Account a)
-		{
-			Avatar v = a.Avatars.Find(x => x.Id == a.CurrentAvatar) ?? a.Avatars[0];
-			return new
-			{
-				nickname = a.Nickname,
-				accountId = a.Id,
-				avatarId = v.Id,
-				level = (short)v.Level,
-				playerCode = v.PlayerCode,
-				updateTimeUTC = DateTime.UtcNow,
-				relation = 0,
-				isNew = (byte)0,
+				guildName = GuildOf(c.World, a) == null ? string.Empty : GuildOf(c.World, a).Name,
+				guildMark = GuildOf(c.World, a) == null ? string.Empty : GuildOf(c.World, a).Emblem,
 				user_id = a.Id.ToString(),
 				visible = (byte)1,
 			};

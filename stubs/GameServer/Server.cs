@@ -28,6 +28,11 @@ namespace GameServer
 		public World World { get; private set; }
 
 		/// <summary>
+		/// The chat server, on the World's chat port.
+		/// </summary>
+		public Chat Chat { get; private set; }
+
+		/// <summary>
 		/// Starts serving on 127.0.0.1; port 0 takes a free one (see Port).
 		/// </summary>
 		public static Server Start(int port)
@@ -41,7 +46,9 @@ namespace GameServer
 			_listener.Start();
 			Port = ((IPEndPoint)_listener.LocalEndpoint).Port;
 			World = new World(Port);
+			World.ChatPort = port == 0 ? 0 : port + 1;
 			Routes.Register(this);
+			Chat = Chat.Start(World);
 			Task.Run(AcceptLoop);
 		}
 
@@ -49,6 +56,7 @@ namespace GameServer
 		{
 			_stop.Cancel();
 			_listener.Stop();
+			Chat.Dispose();
 		}
 
 		public void Map(string method, string pattern, Func<Call, object> handler)

@@ -2,10 +2,13 @@
 // that every reply is computed from.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
 
 namespace GameServer
 {
-	public sealed class World
+	public sealed partial class World
 	{
 		// The client's RequestResultCode.shouldLogout: the session is unknown or has ended.
 		public const int SessionEnded = 0x77;
@@ -42,6 +45,8 @@ namespace GameServer
 		// Values a new account and a new avatar start with.
 		public byte StartSlots = 1;
 		public ushort StartFatigue = 100;
+		public uint StartGold;
+		public uint StartCash;
 
 		private ulong _nextAccountId = 1;
 		private ulong _nextAvatarId = 1;
@@ -51,10 +56,8 @@ namespace GameServer
 			Port = port;
 		}
 
-		public int ChatPort
-		{
-			get { return Port + 1; }
-		}
+		// The chat server's port (Chat sets it once it listens).
+		public int ChatPort;
 
 		// Lists of the whole game (notices, events, limited contents, ...) by name.
 		private readonly Dictionary<string, List<object>> _lists = new Dictionary<string, List<object>>();
@@ -84,7 +87,7 @@ namespace GameServer
 			{
 				id = _nextAccountId++;
 				Logins[platformKey] = id;
-				Accounts[id] = new Account { Id = id, Slot = StartSlots };
+				Accounts[id] = new Account { Id = id, Slot = StartSlots, Gold = StartGold, Cash = StartCash };
 			}
 			return Accounts[id];
 		}
@@ -142,12 +145,13 @@ namespace GameServer
 				Fatigue = StartFatigue,
 				FatigueUpdateTimeUTC = DateTime.UtcNow,
 			};
+			GiveStartEquipment(avatar);
 			account.Avatars.Add(avatar);
 			return avatar;
 		}
 	}
 
-	public sealed class Account
+	public sealed partial class Account
 	{
 		public ulong Id;
 		public string Nickname = string.Empty;
@@ -216,6 +220,8 @@ namespace GameServer
 		public uint LastPlayScene;
 		public bool CompleteTutorial;
 		public int BattlePower;
+		// The scene code of the stage started and not yet cleared (0: none).
+		public uint PlayingScene;
 
 		// The avatar's lists (equipments, skills, cleared stages, quests, ...) by reply field name.
 		private readonly Dictionary<string, List<object>> _lists = new Dictionary<string, List<object>>();
@@ -229,5 +235,1133 @@ namespace GameServer
 			}
 			return list;
 		}
+	}
+
+	// ---- Inventory: the bag, the worn equipment and their rules ----
+	public sealed partial class World
+	{
+		// Refusals of the inventory.
+		public static readonly int NoSuchItem = ErrorCode(5001);
+		public static readonly int ItemLocked = ErrorCode(5002);
+		public static readonly int CannotEquip = ErrorCode(5003);
+		public static readonly int LevelTooLow = ErrorCode(5004);
+		public static readonly int InventoryFull = ErrorCode(5005);
+		public static readonly int MaxLevelReached = ErrorCode(5006);
+		public static readonly int NotEnoughItems = ErrorCode(5007);
+
+		// EquipSlot of the client.
+		public const int MainWeapon = 0;
+		public const int SubWeapon = 1;
+		public const int LeftRing = 8;
+		public const int RightRing = 9;
+
+		/// <summary>
+		/// A new avatar wears the main and sub weapons of its job (player table), level 1.
+		/// </summary>
+		public void GiveStartEquipment(Avatar avatar)
+		{
+			XElement player = GameData.Row("player_table", "player_code", avatar.PlayerCode.ToString());
+			if (player == null)
+			{
+				return;
+			}
+			foreach (string weapon in new[] { "main_weapon_code", "sub_weapon_code" })
+			{
+				uint code = (uint?)player.Attribute(weapon) ?? 0;
+				if (code != 0 && EquipRow(code) != null)
+				{
+					avatar.List("equipments").Add(new ItemRecord { uid = NewItemId(), itemCode = code, itemCount = 1, slot = (sbyte)EquipSlotOf(code) });
+				}
+			}
+		}
+
+		public static XElement EquipRow(uint code)
+		{
+			return GameData.Row("equip_table", "equip_code", code.ToString());
+		}
+
+		public static int PropertyNumber(string key)
+		{
+			string value = GameData.Property(key);
+			return value == null ? 0 : int.Parse(value);
+		}
+
+		/// <summary>
+		/// The item's grade (ItemGrade): its rarity, or the equip table's grade when it has none.
+		/// </summary>
+		public static int Grade(ItemRecord item)
+		{
+			return item.rarity != 0 ? item.rarity : (int?)EquipRow(item.itemCode)?.Attribute("item_grade") ?? 1;
+		}
+
+		public static int EquipType(uint code)
+		{
+			return (int?)EquipRow(code)?.Attribute("equip_type") ?? 0;
+		}
+
+		/// <summary>
+		/// The slot of the equip type (the client's EquipSlot.getEquipSlot): weapons below 81 are main
+		/// weapons, 81 to 100 sub weapons, then helmet, armor, gloves, shoes, earring, necklace; a ring
+		/// is the left ring.
+		/// </summary>
+		public static int EquipSlotOf(uint code)
+		{
+			int type = EquipType(code);
+			if (type <= 0)
+			{
+				return -1;
+			}
+			if (type < 81)
+			{
+				return MainWeapon;
+			}
+			if (type <= 100)
+			{
+				return SubWeapon;
+			}
+			switch (type)
+			{
+				case 101: return 2;
+				case 102: return 3;
+				case 103: return 4;
+				case 104: return 5;
+				case 121: return 6;
+				case 122: return 7;
+				case 123: return LeftRing;
+			}
+			return -1;
+		}
+
+		/// <summary>
+		/// The part of an equip code (bits 16-23): 2 and 3 are weapons, 4 to 7 gear, 8 to 10 accessories;
+		/// the category (CategoryType) and mana shard kind follow it: 1 weaponry, 2 defence, 3 accessories.
+		/// </summary>
+		public static int Category(uint code)
+		{
+			int part = (int)((code >> 16) & 0xFF);
+			return part <= 3 ? 1 : part <= 7 ? 2 : 3;
+		}
+
+		/// <summary>
+		/// The client's EquipmentItem.canEquip: armor and accessories fit anyone, a weapon fits the job
+		/// whose main or sub weapon type it is.
+		/// </summary>
+		public static bool CanEquip(Avatar avatar, ItemRecord item)
+		{
+			int slot = EquipSlotOf(item.itemCode);
+			if (item.level <= 0 || slot < 0)
+			{
+				return false;
+			}
+			if (slot > SubWeapon)
+			{
+				return true;
+			}
+			XElement player = GameData.Row("player_table", "player_code", avatar.PlayerCode.ToString());
+			int type = EquipType(item.itemCode);
+			return player != null && ((int?)player.Attribute("weapon_type") == type || (int?)player.Attribute("subweapon_type") == type);
+		}
+
+		/// <summary>
+		/// The rounding of the client's Stats.toInteger: up, counting two decimals.
+		/// </summary>
+		public static int ToInteger(double value)
+		{
+			int rounded = (int)Math.Floor(value);
+			if ((int)Math.Floor(value * 100) > rounded * 100)
+			{
+				rounded++;
+			}
+			return rounded;
+		}
+
+		/// <summary>
+		/// The gold an item sells for (the client's Inventory.getSellGoldAmount): 10 a level, times the
+		/// grade's factor.
+		/// </summary>
+		public static uint SellGold(int level, int grade)
+		{
+			double[] factor = { 0, 1, 1.2, 1.5, 3, 6 };
+			return (uint)ToInteger(10f * level * (float)(grade < factor.Length ? factor[grade] : 0));
+		}
+
+		/// <summary>
+		/// The mana shards an item breaks into (the client's Inventory.getDisassembleAmount).
+		/// </summary>
+		public static int DisassembleAmount(int level, int grade)
+		{
+			double[] factor = { 0, 0.1, 0.5, 1, 5, 10 };
+			return ToInteger(level * (float)(grade < factor.Length ? factor[grade] : 0));
+		}
+
+		/// <summary>
+		/// The mana shard of a category (weapon, armor or accessory shard of the property table).
+		/// </summary>
+		public static uint ShardCode(int category)
+		{
+			string[] keys = { "code.weapon_shard", "code.armor_shard", "code.accessory_shard" };
+			return uint.Parse(GameData.Property(keys[category - 1]));
+		}
+
+		/// <summary>
+		/// The equip enhance table's row of an enchant level.
+		/// </summary>
+		public static XElement EnhanceRow(int enchant)
+		{
+			return GameData.Row("equip_enhance_table", "index", enchant.ToString());
+		}
+
+		public static int MaxEnchant()
+		{
+			return GameData.Rows("equip_enhance_table").Select(r => (int)r.Attribute("index") % 100).DefaultIfEmpty(0).Max();
+		}
+
+		/// <summary>
+		/// The cost of the enchant level (the client's ItemEnhanceCostRate): the gold base of the grade
+		/// and the shard base, times the item's level.
+		/// </summary>
+		public static int EnchantGold(int enchant, int level, int grade)
+		{
+			string[] bases = { null, "gold_base_normal", "gold_base_masterpiece", "gold_base_artifact", "gold_base_legend", "gold_base_mythic" };
+			XElement row = EnhanceRow(enchant);
+			if (row == null || grade <= 0 || grade >= bases.Length)
+			{
+				return 0;
+			}
+			return ToInteger((float)((double?)row.Attribute(bases[grade]) ?? 0) * level);
+		}
+
+		public static int EnchantShards(int enchant, int level)
+		{
+			XElement row = EnhanceRow(enchant);
+			return row == null ? 0 : ToInteger(level * (float)((double?)row.Attribute("shard_base") ?? 0));
+		}
+
+		/// <summary>
+		/// Takes count of the account's consumable of that code, or refuses when it has fewer.
+		/// </summary>
+		public static ItemRecord Spend(Account account, uint code, int count, int refusal)
+		{
+			ItemRecord stack = account.Item(code);
+			if (count > 0 && (stack == null || stack.itemCount < count))
+			{
+				throw new Refused(refusal);
+			}
+			if (stack != null)
+			{
+				stack.itemCount -= count;
+			}
+			return stack;
+		}
+	}
+
+	public sealed partial class Account
+	{
+		// Bag expansions bought.
+		public uint EquipExpansions;
+
+		/// <summary>
+		/// The equipment in the bag (worn equipment is the avatars').
+		/// </summary>
+		public IEnumerable<ItemRecord> Bag
+		{
+			get { return List("equipments").OfType<ItemRecord>(); }
+		}
+
+		public ItemRecord BagItem(ulong uid)
+		{
+			ItemRecord item = Bag.FirstOrDefault(i => i.uid == uid);
+			if (item == null)
+			{
+				throw new Refused(World.NoSuchItem);
+			}
+			return item;
+		}
+
+		/// <summary>
+		/// The bag's room (the client's Inventory.getEquipSlotCount).
+		/// </summary>
+		public int BagSize
+		{
+			get
+			{
+				return World.PropertyNumber("count.max.inventory.equip.count") + (int)EquipExpansions * World.PropertyNumber("count.max.equip.expand.amount");
+			}
+		}
+
+		public bool BagFull
+		{
+			get { return Bag.Count() >= BagSize; }
+		}
+
+		/// <summary>
+		/// The avatar wearing the item, or null.
+		/// </summary>
+		public Avatar WearerOf(ulong uid, out ItemRecord item)
+		{
+			foreach (Avatar avatar in Avatars)
+			{
+				item = avatar.Equipments().FirstOrDefault(i => i.uid == uid);
+				if (item != null)
+				{
+					return avatar;
+				}
+			}
+			item = null;
+			return null;
+		}
+
+		/// <summary>
+		/// An item of the bag or worn by an avatar of the account.
+		/// </summary>
+		public ItemRecord AnyEquipment(ulong uid)
+		{
+			ItemRecord item;
+			if (WearerOf(uid, out item) != null)
+			{
+				return item;
+			}
+			return BagItem(uid);
+		}
+
+		/// <summary>
+		/// Moves the worn item back to the bag.
+		/// </summary>
+		public void TakeOff(Avatar avatar, ItemRecord item)
+		{
+			avatar.List("equipments").Remove(item);
+			item.slot = 0;
+			List("equipments").Add(item);
+		}
+	}
+
+	public static class AvatarItems
+	{
+		public static IEnumerable<ItemRecord> Equipments(this Avatar avatar)
+		{
+			return avatar.List("equipments").OfType<ItemRecord>();
+		}
+	}
+
+	// ---- Shops: shops, summons, store purchases ----
+	public sealed partial class World
+	{
+		// Refusals of the shops.
+		public static readonly int NotEnoughGold = ErrorCode(3001);
+		public static readonly int NotEnoughGems = ErrorCode(3002);
+		public static readonly int NotEnoughSubCash = ErrorCode(3003);
+		public static readonly int NotEnoughShards = ErrorCode(3004);
+		public static readonly int WrongPrice = ErrorCode(3005);
+		public static readonly int NotForSale = ErrorCode(3006);
+		public static readonly int NoSuchPurchase = ErrorCode(3007);
+		public static readonly int NoSuchPost = ErrorCode(3008);
+
+		// The client's RequestResultCode.isUnrecoverablePurchase: a receipt that will never be accepted.
+		public const int UnrecoverablePurchase = 0x7D9;
+
+		// What a summon draws is chosen with this.
+		public Random Dice = new Random();
+
+		// Store transactions already granted (their receipts' ids).
+		public readonly HashSet<string> Transactions = new HashSet<string>();
+
+		// Days a post stays in the box.
+		public int PostDays = 7;
+
+		private ulong _nextItemId = 1;
+		private long _nextPurchase = 1;
+		private ulong _nextPost = 1;
+
+		/// <summary>
+		/// A post with an attachment into the account's post box (PostMessageType: 1 custom message,
+		/// 2 a message of the post message table by its code, 3 a package by its name).
+		/// </summary>
+		public PostRecord SendPost(Account account, uint itemCode, int itemCount, string sender, int messageType, int messageIdx, string message)
+		{
+			PostRecord post = new PostRecord
+			{
+				id = _nextPost++,
+				senderName = sender,
+				sendTime = DateTime.UtcNow,
+				expireTime = DateTime.UtcNow.AddDays(PostDays),
+				messageType = messageType,
+				messageIdx = messageIdx,
+				message = message,
+				itemCode = itemCode,
+				itemCount = itemCount,
+			};
+			account.List("posts").Add(post);
+			return post;
+		}
+
+		public ulong NewItemId()
+		{
+			return _nextItemId++;
+		}
+
+		public long NewPurchaseIdx()
+		{
+			return _nextPurchase++;
+		}
+
+		/// <summary>
+		/// Gives the account count of the item of that code, as the client's inventory takes it:
+		/// gold, gems and sub gems go to the account's balance, an equipment is a new item, a supporter
+		/// card joins the supporters, any other consumable stacks on the account's one item of that
+		/// code. The record of what was given (the stack's id, the code, the count given).
+		/// </summary>
+		public ItemRecord Grant(Account account, uint code, int count, ushort level = 1)
+		{
+			ItemRecord given = new ItemRecord { uid = NewItemId(), itemCode = code, itemCount = count, level = level };
+			switch (Codes.Type(code))
+			{
+				case Codes.Consumable:
+					int type = Codes.ConsumableType(code);
+					if (type == Codes.Gold && Codes.Index(code) == 1)
+					{
+						account.Gold += (uint)count;
+					}
+					else if (type == Codes.Cash)
+					{
+						account.Cash += (uint)count;
+					}
+					else if (type == Codes.SubCash)
+					{
+						account.SubCash += (uint)count;
+					}
+					else
+					{
+						ItemRecord stack = account.Item(code);
+						if (stack == null)
+						{
+							stack = new ItemRecord { uid = given.uid, itemCode = code };
+							account.List("items").Add(stack);
+						}
+						stack.itemCount += count;
+						given.uid = stack.uid;
+					}
+					break;
+				case Codes.Equipment:
+					given.itemCount = 1;
+					account.List("equipments").Add(new ItemRecord { uid = given.uid, itemCode = code, itemCount = 1, level = level });
+					break;
+				case Codes.Npc:
+					account.AddSupporter(code);
+					break;
+			}
+			return given;
+		}
+
+		/// <summary>
+		/// A supporter card summoned with a coupon of the consumable item table: the coupon's
+		/// effect_code_1 names the role it summons (RoleType 1 to 3; any other value, any role); the
+		/// card is one of the supporters of the npc table (npc_type 2) of that role, at the first grade
+		/// of its group, drawn with Dice. It joins the account's supporters.
+		/// </summary>
+		public ItemRecord Summon(Account account, uint coupon)
+		{
+			XElement couponRow = GameData.Row("consumable_item_table", "consumable_item_code", coupon.ToString());
+			int role;
+			if (couponRow == null || !int.TryParse((string)couponRow.Attribute("effect_code_1"), out role) || role < 1 || role > 3)
+			{
+				role = 0;
+			}
+			List<uint> cards = GameData.Rows("npc_table")
+				.Where(r => (int?)r.Attribute("npc_type") == 2 && (role == 0 || (int?)r.Attribute("role_type") == role))
+				.Select(r => (uint)r.Attribute("npc_code")).GroupBy(Codes.NpcGroup).Select(g => g.Min()).ToList();
+			if (cards.Count == 0)
+			{
+				throw new Refused(NotForSale);
+			}
+			uint card = cards[Dice.Next(cards.Count)];
+			account.AddSupporter(card);
+			return new ItemRecord { itemCode = card, itemCount = 1 };
+		}
+
+		/// <summary>
+		/// Takes the price from the account's balance, or refuses when it falls short.
+		/// </summary>
+		public void Charge(Account account, int paymentMethod, uint cost)
+		{
+			switch (paymentMethod)
+			{
+				case Codes.PayGold:
+					if (account.Gold < cost) throw new Refused(NotEnoughGold);
+					account.Gold -= cost;
+					break;
+				case Codes.PayCash:
+					if (account.Cash < cost) throw new Refused(NotEnoughGems);
+					account.Cash -= cost;
+					break;
+				case Codes.PaySubCash:
+					if (account.SubCash < cost) throw new Refused(NotEnoughSubCash);
+					account.SubCash -= cost;
+					break;
+				case Codes.PayWeaponShard:
+				case Codes.PayArmorShard:
+				case Codes.PayAccessoryShard:
+					// The mana shards of the consumable item table (type ManaShard, index 1 to 3).
+					ItemRecord shards = account.Item(Codes.Consumable << 24 | (uint)Codes.ManaShard << 19 | (uint)(paymentMethod - Codes.PayWeaponShard + 1));
+					if (shards == null || shards.itemCount < cost) throw new Refused(NotEnoughShards);
+					shards.itemCount -= (int)cost;
+					break;
+				default:
+					// Real money goes through the store's purchase; other means are no shop's price.
+					throw new Refused(WrongPrice);
+			}
+		}
+	}
+
+	public sealed partial class Account
+	{
+		/// <summary>
+		/// Store purchases opened by this account, by their index.
+		/// </summary>
+		public readonly Dictionary<long, Purchase> Purchases = new Dictionary<long, Purchase>();
+
+		/// <summary>
+		/// The account's item of that code (consumables stack on one item).
+		/// </summary>
+		public ItemRecord Item(uint code)
+		{
+			return List("items").OfType<ItemRecord>().FirstOrDefault(i => i.itemCode == code);
+		}
+
+		public IEnumerable<PostRecord> Posts
+		{
+			get { return List("posts").OfType<PostRecord>(); }
+		}
+
+		public IEnumerable<SupporterRecord> Supporters
+		{
+			get { return List("supporters").OfType<SupporterRecord>(); }
+		}
+
+		/// <summary>
+		/// A supporter card: a supporter of a group the account has counts as one more card of it.
+		/// </summary>
+		public void AddSupporter(uint npcCode)
+		{
+			SupporterRecord same = Supporters.FirstOrDefault(s => Codes.NpcGroup(s.npcCode) == Codes.NpcGroup(npcCode));
+			if (same != null)
+			{
+				same.cardCount++;
+				return;
+			}
+			List("supporters").Add(new SupporterRecord { npcCode = npcCode, level = 1, skillLevel = 1 });
+		}
+	}
+
+	/// <summary>
+	/// An item of an account, with the field names of the client's ItemInfo.
+	/// </summary>
+	public sealed class ItemRecord
+	{
+		public ulong uid;
+		public uint itemCode;
+		public int itemCount;
+		public sbyte slot;
+		public ushort level = 1;
+		public byte lockState;
+		public uint prefixCode1;
+		public uint prefixCode2;
+		public uint optionCode1;
+		public uint optionCode2;
+		public uint optionCode3;
+		public uint enchant;
+		public byte rarity;
+		public short levelup_count;
+		public byte blessed1;
+		public byte blessed2;
+		public uint mythOption;
+	}
+
+	/// <summary>
+	/// A supporter of an account, with the field names of the client's SupporterInfo.
+	/// </summary>
+	public sealed class SupporterRecord
+	{
+		public uint npcCode;
+		public ushort level;
+		public ulong experience;
+		public ushort skillLevel;
+		public List<ItemRecord> equipments = new List<ItemRecord>();
+		public int state;
+		public ushort cardCount;
+	}
+
+	/// <summary>
+	/// A post in an account's post box, with the field names of the client's PostData.
+	/// </summary>
+	public sealed class PostRecord
+	{
+		public ulong id;
+		public string senderName;
+		public DateTime sendTime;
+		public DateTime expireTime;
+		public int messageType;
+		public int messageIdx;
+		public string message;
+		public uint itemCode;
+		public int itemCount;
+		public int categoryType;
+	}
+
+	/// <summary>
+	/// A store purchase the client opened (purchase/new), granted once its receipt checks out.
+	/// </summary>
+	public sealed class Purchase
+	{
+		public long Idx;
+		public uint ShopItemCode;
+		public string ProductId;
+		public DateTime StartUTC;
+		public string TransactionId;
+	}
+
+	/// <summary>
+	/// The parts of the client's data codes the server reads: the code type in the top byte; a
+	/// consumable's type in bits 19-23 and its index below; an npc's group in bits 8-23.
+	/// </summary>
+	public static class Codes
+	{
+		public const int Npc = 4;
+		public const int Consumable = 9;
+		public const int Equipment = 2;
+
+		// ConsumableItemType.
+		public const int ManaShard = 0x01;
+		public const int Gold = 0x09;
+		public const int Cash = 0x0A;
+		public const int SubCash = 0x0B;
+		public const int ItemCoupon = 0x0C;
+		public const int ItemCoupon10 = 0x0D;
+
+		// PaymentMethod.
+		public const int PayGold = 1;
+		public const int PayCash = 2;
+		public const int PaySubCash = 3;
+		public const int PayRealMoney = 5;
+		public const int PayWeaponShard = 6;
+		public const int PayArmorShard = 7;
+		public const int PayAccessoryShard = 8;
+
+		public static int Type(uint code)
+		{
+			return (int)(code >> 24);
+		}
+
+		public static int ConsumableType(uint code)
+		{
+			return Type(code) == Consumable ? (int)((code & 0x00FF0000) >> 19) : 0;
+		}
+
+		public static int Index(uint code)
+		{
+			return (int)(code & 0x0007FFFF);
+		}
+
+		public static int NpcGroup(uint code)
+		{
+			return (int)((code & 0xFFFF00) >> 8);
+		}
+	}
+
+	/// <summary>
+	/// The rows of the shipped data tables (Resources/tables/*.xml), as the client loads them.
+	/// </summary>
+	public static class GameData
+	{
+		private static readonly Dictionary<string, List<XElement>> _tables = new Dictionary<string, List<XElement>>();
+
+		public static List<XElement> Rows(string table)
+		{
+			lock (_tables)
+			{
+				List<XElement> rows;
+				if (!_tables.TryGetValue(table, out rows))
+				{
+					string file = Path.Combine(Folder(), table + ".xml");
+					rows = File.Exists(file) ? XDocument.Load(file).Root.Elements().ToList() : new List<XElement>();
+					_tables[table] = rows;
+				}
+				return rows;
+			}
+		}
+
+		/// <summary>
+		/// The row whose attribute key holds value.
+		/// </summary>
+		public static XElement Row(string table, string key, string value)
+		{
+			return Rows(table).FirstOrDefault(r => (string)r.Attribute(key) == value);
+		}
+
+		public static string Property(string key)
+		{
+			XElement row = Row("property_table", "key", key);
+			return row == null ? null : (string)row.Attribute("value");
+		}
+
+		/// <summary>
+		/// The tables beside the program (the tests' output) or in the checkout it runs from.
+		/// </summary>
+		private static string Folder()
+		{
+			foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+			{
+				for (DirectoryInfo dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+				{
+					string folder = Path.Combine(dir.FullName, "Resources", "tables");
+					if (Directory.Exists(folder)) return folder;
+				}
+			}
+			return Path.Combine(AppContext.BaseDirectory, "Resources", "tables");
+		}
+	}
+
+	// ---- Social: friends, post ----
+	public sealed partial class World
+	{
+		// Refusals of the social contents.
+		public static readonly int NoSuchPlayer = ErrorCode(2001);
+		public static readonly int AlreadyFriends = ErrorCode(2002);
+		public static readonly int FriendListFull = ErrorCode(2003);
+		public static readonly int AlreadyRequested = ErrorCode(2004);
+		public static readonly int NoFriendRequest = ErrorCode(2005);
+		public static readonly int NotFriend = ErrorCode(2006);
+		public static readonly int AlreadySent = ErrorCode(2007);
+
+		// The limits of the property table (count.max.friend.count, count.max.propose.friend.count,
+		// count.max.proposed.friend.count) and the cash points a gift to a friend earns.
+		public int MaxFriends = int.Parse(GameData.Property("count.max.friend.count"));
+		public int MaxProposes = int.Parse(GameData.Property("count.max.propose.friend.count"));
+		public int MaxProposed = int.Parse(GameData.Property("count.max.proposed.friend.count"));
+		public int FriendGiftPoint = 1;
+
+		public Account FindAccountByNickname(string nickname)
+		{
+			Account account = Accounts.Values.FirstOrDefault(a => a.Nickname == nickname && a.Avatars.Count > 0);
+			if (account == null)
+			{
+				throw new Refused(NoSuchPlayer);
+			}
+			return account;
+		}
+
+		/// <summary>
+		/// The accounts that asked this one to be friends.
+		/// </summary>
+		public IEnumerable<Account> FriendRequestsTo(Account account)
+		{
+			return Accounts.Values.Where(a => a.FriendRequests.ContainsKey(account.Id));
+		}
+
+		public void RequestFriend(Account from, Account to)
+		{
+			if (from == to || to.Avatars.Count == 0)
+			{
+				throw new Refused(NoSuchPlayer);
+			}
+			if (from.Friends.ContainsKey(to.Id))
+			{
+				throw new Refused(AlreadyFriends);
+			}
+			if (from.FriendRequests.ContainsKey(to.Id))
+			{
+				throw new Refused(AlreadyRequested);
+			}
+			if (from.FriendRequests.Count >= MaxProposes || FriendRequestsTo(to).Count() >= MaxProposed)
+			{
+				throw new Refused(FriendListFull);
+			}
+			from.FriendRequests[to.Id] = DateTime.UtcNow;
+		}
+
+		/// <summary>
+		/// The request of from to me becomes a friendship of both; a request of mine to from goes too.
+		/// </summary>
+		public void AcceptFriend(Account me, Account from)
+		{
+			if (!from.FriendRequests.ContainsKey(me.Id))
+			{
+				throw new Refused(NoFriendRequest);
+			}
+			if (me.Friends.Count >= MaxFriends || from.Friends.Count >= MaxFriends)
+			{
+				throw new Refused(FriendListFull);
+			}
+			from.FriendRequests.Remove(me.Id);
+			me.FriendRequests.Remove(from.Id);
+			DateTime now = DateTime.UtcNow;
+			me.Friends[from.Id] = new Friendship { SinceUTC = now };
+			from.Friends[me.Id] = new Friendship { SinceUTC = now };
+		}
+
+		public void RemoveFriend(Account me, Account friend)
+		{
+			if (!me.Friends.Remove(friend.Id))
+			{
+				throw new Refused(NotFriend);
+			}
+			friend.Friends.Remove(me.Id);
+		}
+
+		/// <summary>
+		/// A gift to a friend, once a day each; the points it earns the sender.
+		/// </summary>
+		public int SendFriendGift(Account me, Account friend)
+		{
+			Friendship friendship;
+			if (!me.Friends.TryGetValue(friend.Id, out friendship))
+			{
+				throw new Refused(NotFriend);
+			}
+			if (DateTime.UtcNow - friendship.SentUTC < TimeSpan.FromDays(1))
+			{
+				throw new Refused(AlreadySent);
+			}
+			friendship.SentUTC = DateTime.UtcNow;
+			return FriendGiftPoint;
+		}
+	}
+
+	public sealed partial class Account
+	{
+		public DateTime LastLoginUTC;
+		// The guild the account belongs to (0: none).
+		public ulong GuildId;
+		// Cash points (the points friends' gifts earn).
+		public uint CashPoint;
+
+		// Friends by account id, and the accounts this one asked to be friends (with when).
+		public readonly Dictionary<ulong, Friendship> Friends = new Dictionary<ulong, Friendship>();
+		public readonly Dictionary<ulong, DateTime> FriendRequests = new Dictionary<ulong, DateTime>();
+
+		// When the client last fetched its whole friend list and its whole list of requests to it
+		// (the "new" lists hold what came after).
+		public DateTime FriendsFetchedUTC;
+		public DateTime FriendRequestsFetchedUTC;
+	}
+
+	public sealed class Friendship
+	{
+		public DateTime SinceUTC;
+		// When the account last sent this friend a gift.
+		public DateTime SentUTC;
+	}
+
+	// ---- Guild: guilds, guild hall, campfires ----
+	public sealed partial class World
+	{
+		// Refusals of the guilds.
+		public static readonly int NoSuchGuild = ErrorCode(4001);
+		public static readonly int GuildNameTaken = ErrorCode(4002);
+		public static readonly int AlreadyInGuild = ErrorCode(4003);
+		public static readonly int NotGuildMember = ErrorCode(4004);
+		public static readonly int NotGuildManager = ErrorCode(4005);
+		public static readonly int GuildFull = ErrorCode(4006);
+		public static readonly int AlreadyApplied = ErrorCode(4007);
+		public static readonly int NoSuchApplicant = ErrorCode(4008);
+		public static readonly int NotEnoughGuildPoint = ErrorCode(4009);
+		public static readonly int NotEnoughGuildCoin = ErrorCode(4010);
+		public static readonly int UpgradeRunning = ErrorCode(4011);
+		public static readonly int SoldOut = ErrorCode(4012);
+		public static readonly int CampfireBurning = ErrorCode(4013);
+
+		// How long a campfire burns, and the chance that a fire of the square is a big one.
+		public TimeSpan CampfireDuration = TimeSpan.FromHours(1);
+		public double BigCampfireChance = 0.1;
+
+		public readonly Dictionary<int, GuildRecord> Guilds = new Dictionary<int, GuildRecord>();
+
+		// The square's campfires by channel and slot.
+		public readonly Dictionary<int, Dictionary<byte, SquareCampfire>> Campfires = new Dictionary<int, Dictionary<byte, SquareCampfire>>();
+
+		private int _nextGuildId = 1;
+
+		public GuildRecord FindGuild(int guildId)
+		{
+			GuildRecord guild;
+			if (!Guilds.TryGetValue(guildId, out guild))
+			{
+				throw new Refused(NoSuchGuild);
+			}
+			return guild;
+		}
+
+		/// <summary>
+		/// The guild of the account, which must be a member of it.
+		/// </summary>
+		public GuildRecord GuildOf(Account account, int guildId)
+		{
+			GuildRecord guild = FindGuild(guildId);
+			if (!guild.Members.ContainsKey(account.Id))
+			{
+				throw new Refused(NotGuildMember);
+			}
+			return guild;
+		}
+
+		public GuildRecord MakeGuild(Account master, string name, string emblem, string introduction)
+		{
+			if (master.GuildId != 0)
+			{
+				throw new Refused(AlreadyInGuild);
+			}
+			CheckGuildName(name);
+			GuildRecord guild = new GuildRecord
+			{
+				Id = _nextGuildId++,
+				Name = name,
+				Emblem = emblem ?? string.Empty,
+				Introduction = introduction ?? string.Empty,
+				Master = master.Id,
+				RegUTC = DateTime.UtcNow,
+			};
+			// Every object of the guild hall stands at level 1.
+			for (int type = 1; type <= 7; type++)
+			{
+				guild.Objects[type] = 1;
+			}
+			Guilds[guild.Id] = guild;
+			Join(guild, master);
+			return guild;
+		}
+
+		public void CheckGuildName(string name)
+		{
+			if (string.IsNullOrEmpty(name))
+			{
+				throw new Refused(EmptyName);
+			}
+			if (Guilds.Values.Any(g => g.Name == name))
+			{
+				throw new Refused(GuildNameTaken);
+			}
+		}
+
+		public void Join(GuildRecord guild, Account account)
+		{
+			if (account.GuildId != 0)
+			{
+				throw new Refused(AlreadyInGuild);
+			}
+			if (guild.Members.Count >= guild.MaxMember)
+			{
+				throw new Refused(GuildFull);
+			}
+			// Joining counts as the day's attendance (the client marks the day attended).
+			guild.Members[account.Id] = DateTime.UtcNow;
+			guild.Attendance[account.Id] = DateTime.UtcNow;
+			account.GuildId = (ulong)guild.Id;
+			// Joining ends the account's applications everywhere.
+			foreach (GuildRecord other in Guilds.Values)
+			{
+				other.Applicants.Remove(account.Id);
+			}
+			guild.AddHistory(GuildRecord.Join, account);
+		}
+
+		/// <summary>
+		/// The account leaves the guild (by itself, or sent away: history type Leave or Deport).
+		/// </summary>
+		public void Leave(GuildRecord guild, Account account, int historyType)
+		{
+			guild.Members.Remove(account.Id);
+			guild.Attendance.Remove(account.Id);
+			account.GuildId = 0;
+			if (guild.SubMaster == account.Id)
+			{
+				guild.SubMaster = 0;
+			}
+			guild.AddHistory(historyType, account);
+		}
+
+		public void Disband(GuildRecord guild)
+		{
+			foreach (ulong member in guild.Members.Keys.ToList())
+			{
+				FindAccount(member).GuildId = 0;
+			}
+			Guilds.Remove(guild.Id);
+		}
+
+		public void Apply(GuildRecord guild, Account account)
+		{
+			if (account.GuildId != 0)
+			{
+				throw new Refused(AlreadyInGuild);
+			}
+			if (guild.Applicants.Contains(account.Id))
+			{
+				throw new Refused(AlreadyApplied);
+			}
+			if (Guilds.Values.Count(g => g.Applicants.Contains(account.Id)) >= int.Parse(GameData.Property("count.guild.max.subscription")))
+			{
+				throw new Refused(GuildFull);
+			}
+			guild.Applicants.Add(account.Id);
+		}
+
+		/// <summary>
+		/// Only the master and the sub master manage the guild.
+		/// </summary>
+		public static void CheckManager(GuildRecord guild, Account account)
+		{
+			if (guild.Master != account.Id && guild.SubMaster != account.Id)
+			{
+				throw new Refused(NotGuildManager);
+			}
+		}
+
+		/// <summary>
+		/// The guild hall table's row of an object type at a level.
+		/// </summary>
+		public static XElement GuildHallRow(int objectType, int level)
+		{
+			return GameData.Rows("guildhall_table").FirstOrDefault(r => (int)r.Attribute("object_type") == objectType && (int)r.Attribute("object_level") == level);
+		}
+
+		/// <summary>
+		/// The buff (by the buff table's label) a guild hall row gives.
+		/// </summary>
+		public static int BuffCode(XElement guildHallRow)
+		{
+			XElement buff = GameData.Row("buff_table", "label", (string)guildHallRow.Attribute("guildhall_buff1"));
+			return buff == null ? 0 : (int)(uint)buff.Attribute("code");
+		}
+
+		public Dictionary<byte, SquareCampfire> ChannelCampfires(int channel)
+		{
+			Dictionary<byte, SquareCampfire> fires;
+			if (!Campfires.TryGetValue(channel, out fires))
+			{
+				Campfires[channel] = fires = new Dictionary<byte, SquareCampfire>();
+			}
+			foreach (byte slot in fires.Where(f => f.Value.EndUTC <= DateTime.UtcNow).Select(f => f.Key).ToList())
+			{
+				fires.Remove(slot);
+			}
+			return fires;
+		}
+	}
+
+	public sealed partial class Account
+	{
+		public uint GuildCoin;
+		public short GuildShopRefreshCount;
+		public DateTime GuildShopRefreshUTC;
+		// Guild shop items bought today, by shop item code (with the day).
+		public readonly Dictionary<uint, ShopBuys> GuildShopBuys = new Dictionary<uint, ShopBuys>();
+		// The buffs of campfires the account received, by buff code, with their end.
+		public readonly Dictionary<int, DateTime> CampfireBuffs = new Dictionary<int, DateTime>();
+	}
+
+	public sealed class ShopBuys
+	{
+		public short Count;
+		public DateTime DayUTC;
+	}
+
+	public sealed class GuildRecord
+	{
+		// The client's GuildHistory.HistoryType.
+		public const int Join = 1;
+		public const int Leave = 2;
+		public const int Deport = 3;
+		public const int AppointManager = 4;
+		public const int AppointSubManager = 5;
+		public const int ReleaseSubManager = 6;
+		public const int ChangeNotice = 7;
+		public const int ChangeIntroduction = 8;
+		public const int ChangeEmblem = 9;
+		public const int ChangeApplyType = 10;
+		public const int ChangePoint = 11;
+		// upgradeGuildHallComplete .. upgradeShopComplete follow for object types 1 to 7.
+		public const int UpgradeComplete = 11;
+
+		public int Id;
+		public string Name;
+		public string Emblem;
+		public string Introduction;
+		public string Notice = string.Empty;
+		public ulong Master;
+		public ulong SubMaster;
+		// 1: who applies joins at once; 0: the managers accept.
+		public byte ApplyType;
+		public short Level = 1;
+		public long Point;
+		public byte MaxMember = byte.Parse(GameData.Property("count.guild.max.member"));
+		public DateTime RegUTC;
+
+		// Members with when they joined; applicants; the day each member attended last and took
+		// the attendance reward last.
+		public readonly Dictionary<ulong, DateTime> Members = new Dictionary<ulong, DateTime>();
+		public readonly List<ulong> Applicants = new List<ulong>();
+		public readonly Dictionary<ulong, DateTime> Attendance = new Dictionary<ulong, DateTime>();
+		public readonly Dictionary<ulong, DateTime> RewardReceived = new Dictionary<ulong, DateTime>();
+		public readonly List<GuildHistoryEntry> History = new List<GuildHistoryEntry>();
+
+		// The guild hall's objects (GuildHallItemType) by level, the one being upgraded and when it
+		// ends.
+		public readonly Dictionary<int, byte> Objects = new Dictionary<int, byte>();
+		public byte UpgradingObject;
+		public DateTime UpgradeEndUTC;
+		public long UpgradeCost;
+
+		// The campfire of the guild hall.
+		public string CampfireNickname;
+		public int CampfireBuff;
+		public DateTime CampfireEndUTC;
+
+		private long _nextHistory = 1;
+
+		public void AddHistory(int type, Account account, int value = 0)
+		{
+			Avatar avatar = account.Avatars.Find(a => a.Id == account.CurrentAvatar) ?? account.Avatars.FirstOrDefault();
+			History.Add(new GuildHistoryEntry
+			{
+				idx = _nextHistory++,
+				historyType = type,
+				nickname = account.Nickname,
+				playerCode = avatar == null ? 0 : avatar.PlayerCode,
+				user_id = account.Id.ToString(),
+				visible = 1,
+				value = value,
+				regtimeUTC = DateTime.UtcNow,
+			});
+		}
+	}
+
+	/// <summary>
+	/// The client's GuildHistory.
+	/// </summary>
+	public sealed class GuildHistoryEntry
+	{
+		public long idx;
+		public int historyType;
+		public string nickname;
+		public uint playerCode;
+		public string user_id;
+		public byte visible;
+		public int value;
+		public DateTime regtimeUTC;
+	}
+
+	public sealed class SquareCampfire
+	{
+		public byte Slot;
+		public string Nickname;
+		public byte Size;
+		public DateTime EndUTC;
+	}
+
+	// ---- Battle: stages ----
+	public sealed partial class World
+	{
+		public static readonly int UnknownScene = ErrorCode(6001);
+		public static readonly int NotEnoughFatigue = ErrorCode(6002);
+		public static readonly int StageNotStarted = ErrorCode(6003);
 	}
 }

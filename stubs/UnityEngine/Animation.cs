@@ -82,11 +82,20 @@ namespace UnityEngine
     }
 
     /// <summary>The legacy animation component: clips by name; a played clip counts as playing
-    /// until its length has passed (game time).</summary>
+    /// until its length has passed (game time), and its events send their function to the object
+    /// once their time has passed.</summary>
     public class Animation : Behaviour, IEnumerable
     {
         private readonly List<AnimationState> m_States = new List<AnimationState>();
         private readonly Dictionary<string, float> m_PlayingUntil = new Dictionary<string, float>();
+        private readonly List<KeyValuePair<float, AnimationEvent>> m_PendingEvents = new List<KeyValuePair<float, AnimationEvent>>();
+        private static readonly List<Animation> s_WithEvents = new List<Animation>();
+
+        public void AddClip(AnimationClip clip, string newName)
+        {
+            m_States.RemoveAll(s => s.name == newName);
+            m_States.Add(new AnimationState(newName, clip));
+        }
 
         public AnimationClip clip { get; set; }
         public bool playAutomatically { get; set; } = true;
@@ -127,7 +136,32 @@ namespace UnityEngine
             s.enabled = true;
             s.time = 0f;
             m_PlayingUntil[animation] = Time.time + (s.wrapMode == WrapMode.Loop || wrapMode == WrapMode.Loop ? float.PositiveInfinity : s.length / Math.Max(s.speed, 0.0001f));
+            m_PendingEvents.RemoveAll(e => Array.IndexOf(s.clip.events, e.Value) >= 0);
+            foreach (AnimationEvent e in s.clip.events)
+            {
+                m_PendingEvents.Add(new KeyValuePair<float, AnimationEvent>(Time.time + e.time / Math.Max(s.speed, 0.0001f), e));
+            }
+            if (m_PendingEvents.Count > 0 && !s_WithEvents.Contains(this)) s_WithEvents.Add(this);
             return true;
+        }
+
+        /// <summary>Each frame: the events whose time has passed call their function on the object.</summary>
+        internal static void FireEvents()
+        {
+            foreach (Animation a in s_WithEvents.ToArray())
+            {
+                if (a.m_Destroyed || a.m_PendingEvents.Count == 0)
+                {
+                    s_WithEvents.Remove(a);
+                    continue;
+                }
+                if (!a.isActiveAndEnabled) continue;
+                foreach (KeyValuePair<float, AnimationEvent> e in a.m_PendingEvents.ToArray())
+                {
+                    if (e.Key > Time.time || !a.m_PendingEvents.Remove(e)) continue;
+                    a.SendMessage(e.Value.functionName, SendMessageOptions.DontRequireReceiver);
+                }
+            }
         }
 
         public void CrossFade(string animation)
@@ -143,6 +177,7 @@ namespace UnityEngine
         public void Stop()
         {
             m_PlayingUntil.Clear();
+            m_PendingEvents.Clear();
             foreach (AnimationState s in m_States) s.enabled = false;
         }
 
@@ -151,6 +186,7 @@ namespace UnityEngine
             m_PlayingUntil.Remove(name);
             AnimationState s = this[name];
             if (s != null) s.enabled = false;
+            if (s != null && s.clip != null) m_PendingEvents.RemoveAll(e => Array.IndexOf(s.clip.events, e.Value) >= 0);
         }
 
         public void Sample()

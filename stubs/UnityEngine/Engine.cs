@@ -133,6 +133,7 @@ namespace UnityEngine
                     if (b.m_Started && b.isActiveAndEnabled && !b.m_Destroyed) Messages.Call(b, Messages.Of(b.GetType()).Update);
                 }
                 RunInvokes();
+                Animation.FireEvents();
                 Coroutine.Resume(Coroutine.Phase.Update);
                 foreach (MonoBehaviour b in s_Behaviours.ToArray())
                 {
@@ -395,6 +396,9 @@ namespace UnityEngine
                 {
                     MonoBehaviour mb = c as MonoBehaviour;
                     if (mb != null && !mb.m_Destroyed && go.activeInHierarchy) Awaken(mb);
+                    // An Animation set to play automatically plays its default clip when it becomes active.
+                    Animation animation = c as Animation;
+                    if (animation != null && animation.enabled && animation.playAutomatically && animation.clip != null && go.activeInHierarchy) animation.Play();
                 }
                 foreach (Transform child in go.m_Transform.m_Children.ToArray())
                 {

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -114,6 +116,66 @@ namespace Game.Tests
                     return l.text;
             }
             return null;
+        }
+
+        public static GameServer.Account Stored(GameHost game)
+        {
+            return game.Server.World.Accounts.Values.Single();
+        }
+
+        public static GameServer.Account Me(GameHost game)
+        {
+            return game.Server.World.FindAccount(Rs2.Account.instance.id);
+        }
+
+        // A second player in the server's World: an account with a nickname and a character.
+        public static GameServer.Account OtherPlayer(GameHost game, string nickname, string avatarName)
+        {
+            GameServer.World world = game.Server.World;
+            GameServer.Account other = world.Login("0:" + nickname);
+            other.Nickname = nickname;
+            world.CreateAvatar(other, avatarName, (uint)Rs2.AvatarJob.getPlayerDataCodeByJob(Rs2.JobType.Value.Archer));
+            return other;
+        }
+
+        // The active component T for which the test holds.
+        public static T Shown<T>(Func<T, bool> which) where T : Component
+        {
+            return Engine.gameObjects.Where(go => go.activeInHierarchy).Select(go => go.GetComponent<T>())
+                .LastOrDefault(c => c != null && which(c));
+        }
+
+        // The active instances of the game's component T.
+        public static IEnumerable<T> Active<T>() where T : Component
+        {
+            return Engine.gameObjects.Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<T>());
+        }
+
+        // A touch on a button of that component wired to the handler, then a frame.
+        public static void Tap(Component c, string handler)
+        {
+            c.GetType().GetMethod(handler).Invoke(c, null);
+            Engine.RunFrame();
+        }
+
+        // A touch on the object (its OnClick receivers, as NGUI sends it), then a frame.
+        public static void Click(Component c)
+        {
+            UICamera.Notify(c.gameObject, "OnClick", null);
+            Engine.RunFrame();
+        }
+
+        public static void Yes(GameHost game)
+        {
+            game.RunUntil(() => Rs2.CommonMessageBox.instance.isOpen);
+            game.Do("tap DialogMessageBox gevYesClicked");
+        }
+
+        // What the player types in the UIInput held in that field of a screen's linker.
+        public static void SetInput(string component, string linker, string field, string text)
+        {
+            object gui = Player.GetMember(Player.Find(component), linker);
+            ((UIInput)Player.GetMember(gui, field)).value = text;
         }
 
         public void Dispose()

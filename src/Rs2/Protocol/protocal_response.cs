@@ -10,7 +10,7 @@ namespace Rs2.Protocol
     {
         public long avatarId;
         public int supporterId;
-        public List<ItemUseResult> useList;
+        public List<ItemUseResult> useList = new List<ItemUseResult>();
         public int level;
         public long addExp;
         public long resultExp;
@@ -26,7 +26,7 @@ namespace Rs2.Protocol
             avatarId = result.avatarId;
             supporterId = result.supporterId;
             // Takes only the first entry of the incoming useList; it throws if that list is null
-            // or empty, and also if this instance's useList is null.
+            // or empty.
             useList.Add(result.useList[0]);
             addExp += result.addExp;
         }

@@ -1,0 +1,176 @@
+// Stand-in for the game's servers: the routes of the stages (start, clear), answering with the JSON of
+// the client's protocol classes (StageStartResult, StageClearResultEx), computed from the request, the
+// World and the scene, exp and npc tables: the server takes the entry fatigue, and on a clear of the
+// stage it started it records the clear and grants the experience, gold and item itself.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+
+namespace GameServer
+{
+	public static partial class Routes
+	{
+		static void RegisterBattle(Server server)
+		{
+			var (get, put, post, _) = Verbs(server);
+
+			put("/game/accounts/{account}/avatars/{avatar}/stages/{scene}/start", c =>
+			{
+				Avatar avatar = c.Avatar;
+				XElement scene = SceneRow(c["scene"]);
+				StartStage(c.World, avatar, scene);
+				return new { sceneCode = (uint)scene.Attribute("scene_code"), lastUseTimeUTC = DateTime.UtcNow, pet = new object[0] };
+			});
+			put("/game/accounts/{account}/avatars/{avatar}/stages/{scene}/clear", c =>
+			{
+				Account account = c.Account;
+				Avatar avatar = c.Avatar;
+				XElement scene = SceneRow(c["scene"]);
+				return new { reward = ClearStage(c, account, avatar, scene), supporter = new object[0] };
+			});
+		}
+
+		private static XElement SceneRow(string code)
+		{
+			XElement scene = GameData.Row("scene_table", "scene_code", code);
+			if (scene == null)
+			{
+				throw new Refused(World.UnknownScene);
+			}
+			return scene;
+		}
+
+		/// <summary>
+		/// Takes the scene's entry fatigue (its enter_point) and remembers the stage as the one being
+		/// played.
+		/// </summary>
+		private static void StartStage(World world, Avatar avatar, XElement scene)
+		{
+			ushort cost = (ushort)((int?)scene.Attribute("enter_point") ?? 0);
+			if (avatar.Fatigue < cost)
+			{
+				throw new Refused(World.NotEnoughFatigue);
+			}
+			avatar.Fatigue -= cost;
+			avatar.FatigueUpdateTimeUTC = DateTime.UtcNow;
+			avatar.PlayingScene = (uint)scene.Attribute("scene_code");
+		}
+
+		/// <summary>
+		/// The clear of the stage the avatar started: the scene's clear experience, its clear gold
+		/// (a roll between its min and max) and the treasure boxes' gold the client counted (no more
+		/// than the scene's boxes can hold), one of its attainable rewards at a level of its range;
+		/// the clear and its rank (by the play time) are recorded.
+		/// </summary>
+		private static object ClearStage(Call c, Account account, Avatar avatar, XElement scene)
+		{
+			uint sceneCode = (uint)scene.Attribute("scene_code");
+			if (avatar.PlayingScene != sceneCode)
+			{
+				throw new Refused(World.StageNotStarted);
+			}
+			avatar.PlayingScene = 0;
+			World world = c.World;
+
+			ulong stageExp = (ulong)((long?)scene.Attribute("clear_exp") ?? 0);
+			int goldMin = (int?)scene.Attribute("clear_gold_min") ?? 0;
+			int goldMax = (int?)scene.Attribute("clear_gold_max") ?? 0;
+			int boxGoldMax = ((int?)scene.Attribute("treasure_box_max") ?? 0) * ((int?)scene.Attribute("treasure_box_gold_max") ?? 0);
+			uint gold = (uint)(world.Dice.Next(goldMin, goldMax + 1) + Math.Min(Math.Max(c.IntField("boxGold"), 0), boxGoldMax));
+			account.Gold += gold;
+
+			avatar.Experience += stageExp;
+			avatar.Level = LevelOf(avatar.Experience);
+
+			List<uint> rewards = new List<uint>();
+			for (int i = 1; i <= 5; i++)
+			{
+				uint code = (uint?)scene.Attribute("attainable_reward_" + i) ?? 0;
+				if (code != 0)
+				{
+					rewards.Add(code);
+				}
+			}
+			object item = null;
+			if (rewards.Count > 0)
+			{
+				string[] levels = ((string)scene.Attribute("attainable_reward_level") ?? "1/1").Split('/');
+				ushort level = (ushort)world.Dice.Next(int.Parse(levels[0]), int.Parse(levels[levels.Length - 1]) + 1);
+				ItemRecord given = world.Grant(account, rewards[world.Dice.Next(rewards.Count)], 1, level);
+				item = new { uid = given.uid, itemCode = given.itemCode, itemCount = (uint)given.itemCount, level = given.level };
+			}
+
+			byte rank = ClearRank(scene, c.IntField("playtime"));
+			StageClear clear = avatar.List("stages").OfType<StageClear>().FirstOrDefault(s => s.sceneCode == sceneCode);
+			if (clear == null)
+			{
+				avatar.List("stages").Add(new StageClear { sceneCode = sceneCode, clearRank = rank });
+			}
+			else
+			{
+				clear.clearRank = Math.Max(clear.clearRank, rank);
+			}
+			avatar.LastPlayScene = sceneCode;
+
+			return new
+			{
+				stage_exp = stageExp,
+				combo_exp = 0UL,
+				overkill_exp = 0UL,
+				etc_exp = 0UL,
+				add_exp = stageExp,
+				total_exp = avatar.Experience,
+				gold = gold,
+				item = item,
+				level = avatar.Level,
+				isRecycled = false,
+				originItemCode = 0,
+				hiddenStage = (byte)0,
+				hiddenStageExpireTimeUTC = DateTime.MinValue,
+			};
+		}
+
+		/// <summary>
+		/// The client's ClearRank (C = 1 .. SSS = 6) of a play time, by the scene's clear_time_rank_*
+		/// limits.
+		/// </summary>
+		private static byte ClearRank(XElement scene, int playTime)
+		{
+			string[] ranks = { "sss", "ss", "s", "a", "b" };
+			for (int i = 0; i < ranks.Length; i++)
+			{
+				if (playTime <= ((int?)scene.Attribute("clear_time_rank_" + ranks[i]) ?? 0))
+				{
+					return (byte)(6 - i);
+				}
+			}
+			return 1;
+		}
+
+		/// <summary>
+		/// The level of the exp table whose range holds the experience.
+		/// </summary>
+		private static ushort LevelOf(ulong experience)
+		{
+			ushort level = 1;
+			foreach (XElement row in GameData.Rows("exp_table"))
+			{
+				if (experience >= (ulong)((long?)row.Attribute("min_exp") ?? 0))
+				{
+					level = Math.Max(level, (ushort)(int)row.Attribute("level"));
+				}
+			}
+			return level;
+		}
+	}
+
+	/// <summary>
+	/// A cleared stage of an avatar, with the field names of the client's ClearedStageInfo.
+	/// </summary>
+	public sealed class StageClear
+	{
+		public uint sceneCode;
+		public byte clearRank;
+	}
+}

@@ -1,0 +1,566 @@
+// Stand-in for the game's servers: the routes of the inventory and equipment (equip, unequip, sell,
+// disassemble, bag expansion, enchant, level up, lock), answering with the JSON of the client's protocol
+// classes (EquipResult, ItemBase, UnEquipAllResult, SoldItemResult, RecycleItemResult,
+// SoldItemByGradeResult, RecycleItemsResult, ExpandInventoryResult, EnchantEquipmentResult,
+// EquipmentLevelUpResult, LockResult), computed from the request, the World and the data tables: the
+// server checks the item, its owner and the price itself.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
+using System.Xml.Linq;
+
+namespace GameServer
+{
+	public static partial class Routes
+	{
+		static void RegisterInventory(Server server)
+		{
+			var (_, put, _, delete) = Verbs(server);
+			RegisterPrefix(server);
+
+			put("/game/accounts/{account}/avatars/{avatar}/equipments/equip", Equip);
+			put("/game/accounts/{account}/equipments/{item}/unequip", c =>
+			{
+				Account account = c.Account;
+				ItemRecord item;
+				Avatar avatar = account.WearerOf(c.Id("item"), out item);
+				if (avatar == null)
+				{
+					throw new Refused(World.NoSuchItem);
+				}
+				if (account.BagFull)
+				{
+					throw new Refused(World.InventoryFull);
+				}
+				account.TakeOff(avatar, item);
+				return new { uid = item.uid, itemCode = item.itemCode, itemCount = item.itemCount };
+			});
+			put("/game/accounts/{account}/equipments/unequip/all", c =>
+			{
+				// A supporter's equipment is the supporter's (isSupporter 1, targetId its supporter id: its npc
+				// group).
+				Account account = c.Account;
+				List<ItemRecord> worn;
+				Action<ItemRecord> takeOff;
+				if (c.IntField("isSupporter") != 0)
+				{
+					SupporterRecord supporter = account.Supporters.FirstOrDefault(s => Codes.NpcGroup(s.npcCode) == c.IntField("targetId"));
+					if (supporter == null)
+					{
+						throw new Refused(World.NoSuchItem);
+					}
+					worn = supporter.equipments.ToList();
+					takeOff = i => { supporter.equipments.Remove(i); i.slot = 0; account.List("equipments").Add(i); };
+				}
+				else
+				{
+					Avatar avatar = account.FindAvatar(ulong.Parse(c.Field("targetId")));
+					worn = avatar.Equipments().ToList();
+					takeOff = i => account.TakeOff(avatar, i);
+				}
+				if (account.Bag.Count() + worn.Count > account.BagSize)
+				{
+					throw new Refused(World.InventoryFull);
+				}
+				worn.ForEach(takeOff);
+				return new { unequips = worn.Select(i => new { uid = i.uid }).ToList() };
+			});
+
+			// Selling and disassembling take equipment out of the bag (not worn, not locked).
+			delete("/game/accounts/{account}/equipments/{item}/sell", c =>
+			{
+				Account account = c.Account;
+				ItemRecord item = TakeFromBag(account, c.Id("item"));
+				account.Gold += World.SellGold(item.level, World.Grade(item));
+				// The gold after the sale.
+				return new { uid = item.uid, gold = account.Gold };
+			});
+			delete("/game/accounts/{account}/equipments/{item}/recycle", c =>
+			{
+				Account account = c.Account;
+				ItemRecord item = TakeFromBag(account, c.Id("item"));
+				ItemRecord shards = Disassemble(c.World, account, item);
+				return new
+				{
+					recycleItem = new { uid = item.uid, itemCode = item.itemCode, itemCount = item.itemCount },
+					createdItem = AddedItem(shards, World.DisassembleAmount(item.level, World.Grade(item))),
+				};
+			});
+			delete("/game/accounts/{account}/equipments/sellByGrade", c =>
+			{
+				Account account = c.Account;
+				List<ItemRecord> items = Bundle(c, account);
+				uint gold = 0;
+				foreach (ItemRecord item in items)
+				{
+					account.List("equipments").Remove(item);
+					gold += World.SellGold(item.level, World.Grade(item));
+				}
+				account.Gold += gold;
+				// The gold the sale brought.
+				return new
+				{
+					gradeList = c.Fields("rarities").Select(int.Parse).ToList(),
+					sellItemList = items.Select(i => new { uid = i.uid }).ToList(),
+					gold,
+				};
+			});
+			delete("/game/accounts/{account}/equipments/recycles", c =>
+			{
+				Account account = c.Account;
+				List<ItemRecord> items = Bundle(c, account);
+				Dictionary<ItemRecord, int> created = new Dictionary<ItemRecord, int>();
+				foreach (ItemRecord item in items)
+				{
+					account.List("equipments").Remove(item);
+					ItemRecord shards = Disassemble(c.World, account, item);
+					int count;
+					created.TryGetValue(shards, out count);
+					created[shards] = count + World.DisassembleAmount(item.level, World.Grade(item));
+				}
+				return new
+				{
+					recycleTypeList = items.Select(i => new { type = World.Category(i.itemCode), rarity = World.Grade(i) }).Distinct().ToList(),
+					recycleItemList = items.Select(i => new { uid = i.uid }).ToList(),
+					createdItems = created.Select(p => AddedItem(p.Key, p.Value)).ToList(),
+				};
+			});
+
+			// More room in the bag, for gems: the cost ratio times the expansion's number.
+			put("/game/accounts/{account}/equipments/expand", c =>
+			{
+				Account account = c.Account;
+				if (account.EquipExpansions >= World.PropertyNumber("count.max.equip.expand.count"))
+				{
+					throw new Refused(World.MaxLevelReached);
+				}
+				uint cost = (uint)World.PropertyNumber("cost.equip.expand.ratio") * (account.EquipExpansions + 1);
+				c.World.Charge(account, Codes.PayCash, cost);
+				account.EquipExpansions++;
+				return new { cost = cost * (uint)World.PropertyNumber("count.max.equip.expand.amount") };
+			});
+
+			// Enchanting to a level (one step, or as many as the client worked out for max_enchant):
+			// the gold and mana shards of every step.
+			put("/game/accounts/{account}/equipments/{item}/enchant", Enchant);
+			put("/game/accounts/{account}/equipments/{item}/max_enchant", Enchant);
+
+			// A level up for gems (the exp table's cost of the item's level, 10 more, and the property
+			// table's cost for every earlier level up) or for a level up coupon; the enchant starts over.
+			put("/game/accounts/{account}/equipments/{item}/levelUp", c =>
+			{
+				Account account = c.Account;
+				ItemRecord item = account.AnyEquipment(c.Id("item"));
+				if (item.level >= World.PropertyNumber("max.avatar.level"))
+				{
+					throw new Refused(World.MaxLevelReached);
+				}
+				uint cost = 0;
+				if (c.Field("use_coupon") == "1")
+				{
+					World.Spend(account, uint.Parse(c.Field("coupon_code")), 1, World.NotEnoughItems);
+				}
+				else
+				{
+					XElement exp = GameData.Row("exp_table", "level", item.level.ToString());
+					cost = ((uint?)exp?.Attribute("equipment_levelup_cost") ?? 0) + 10 + (uint)item.levelup_count * (uint)World.PropertyNumber("cost.item.levelup");
+					c.World.Charge(account, Codes.PayCash, cost);
+				}
+				item.level++;
+				item.levelup_count++;
+				item.enchant = 0;
+				return new { uid = item.uid, cost, level = (int)item.level };
+			});
+			// Exp potions drunk by an avatar: the experience of the consumable table's row (effect_code_2)
+			// for each, up to the level cap.
+			put("/game/accounts/{account}/items/use_exp", c =>
+			{
+				Account account = c.Account;
+				Avatar avatar = account.FindAvatar(ulong.Parse(c.Field("avatar_id")));
+				if (avatar.Level >= World.PropertyNumber("max.avatar.level"))
+				{
+					throw new Refused(World.MaxLevelReached);
+				}
+				List<string> uids = c.Fields("uid_list[]");
+				List<string> counts = c.Fields("quantity_list[]");
+				List<object> used = new List<object>();
+				long added = 0;
+				for (int i = 0; i < uids.Count; i++)
+				{
+					ItemRecord stack = account.List("items").OfType<ItemRecord>().FirstOrDefault(s => s.uid == ulong.Parse(uids[i]));
+					int count = int.Parse(counts[i]);
+					XElement row = stack == null ? null : GameData.Row("consumable_item_table", "consumable_item_code", stack.itemCode.ToString());
+					if (row == null || row.Attribute("effect_code_2") == null || count <= 0)
+					{
+						throw new Refused(World.NoSuchItem);
+					}
+					World.Spend(account, stack.itemCode, count, World.NotEnoughItems);
+					added += (long)(int)row.Attribute("effect_code_2") * count;
+					used.Add(new { uid = stack.uid, use = count });
+				}
+				avatar.Experience += (ulong)added;
+				avatar.Level = LevelOf(avatar.Experience);
+				return new { avatarId = (long)avatar.Id, supporterId = 0, useList = used, level = (int)avatar.Level, addExp = added, resultExp = (long)avatar.Experience };
+			});
+			// Myth: a legend item enchanted to the top becomes mythic with a myth option of its kind
+			// (the myth option table's options without addition rate), for the exp table's materials
+			// and gold of its level; the gold after it.
+			put("/game/accounts/{account}/equipments/{item}/myth", c =>
+			{
+				Account account = c.Account;
+				ItemRecord item = account.AnyEquipment(c.Id("item"));
+				XElement option = MythOption(c.IntField("option"));
+				if (World.Grade(item) != 4 || item.enchant < World.MaxEnchant() || option == null
+					|| (int)option.Attribute("addition_rate") != 0 || (int)option.Attribute("equip_category") != World.Category(item.itemCode))
+				{
+					throw new Refused(World.CannotEquip);
+				}
+				XElement exp = GameData.Row("exp_table", "level", item.level.ToString());
+				PayMyth(c.World, account, option, (int?)exp?.Attribute("gear_myth_material1_count") ?? 0, (int?)exp?.Attribute("gear_myth_material2_count") ?? 0,
+					(uint?)exp?.Attribute("gear_myth_gold") ?? 0, Codes.PayGold);
+				item.rarity = 5;
+				item.mythOption = (uint)option.Attribute("info_equip_option_code");
+				item.enchant = 0;
+				return new { result = (int)account.Gold };
+			});
+			// Another option of the same kind, for gems (property table) and the option's materials:
+			// what is left of each material.
+			put("/game/accounts/{account}/equipments/{item}/myth/change_option", c =>
+			{
+				Account account = c.Account;
+				ItemRecord item = account.AnyEquipment(c.Id("item"));
+				XElement option = MythOption(c.IntField("option"));
+				if (World.Grade(item) != 5 || option == null || (int)option.Attribute("equip_category") != World.Category(item.itemCode))
+				{
+					throw new Refused(World.CannotEquip);
+				}
+				PayMyth(c.World, account, option, (int)option.Attribute("material_amount1"), (int)option.Attribute("material_amount2"),
+					(uint)World.PropertyNumber("cost.gear.transcend.option.change.cash"), Codes.PayCash);
+				item.mythOption = (uint)option.Attribute("info_equip_option_code");
+				return MythResult(account, option, new { option = (int)item.mythOption, cash = (ulong)account.Cash });
+			});
+			// The next option of the group, for its materials and gold; it takes with the chance of the
+			// myth option enhance table's step (a failure keeps the option).
+			put("/game/accounts/{account}/equipments/{item}/myth/amplification", c =>
+			{
+				Account account = c.Account;
+				ItemRecord item = account.AnyEquipment(c.Id("item"));
+				XElement current = MythOption((int)item.mythOption);
+				List<XElement> group = current == null ? new List<XElement>() : GameData.Rows("item_myth_option_table").Where(r => (string)r.Attribute("group_id") == (string)current.Attribute("group_id")).ToList();
+				int step = group.IndexOf(current) + 1;
+				if (World.Grade(item) != 5 || current == null || step >= group.Count)
+				{
+					throw new Refused(World.MaxLevelReached);
+				}
+				XElement next = group[step];
+				PayMyth(c.World, account, next, (int)next.Attribute("material_amount1"), (int)next.Attribute("material_amount2"), (uint)next.Attribute("gold_cost"), Codes.PayGold);
+				XElement chance = GameData.Row("myth_option_enhance_table", "info_enhance_lv", step.ToString());
+				bool taken = c.World.Dice.Next(100) < ((int?)chance?.Attribute("info_enhance_rate") ?? 100);
+				if (taken)
+				{
+					item.mythOption = (uint)next.Attribute("info_equip_option_code");
+				}
+				return MythResult(account, next, new { result = (byte)(taken ? 1 : 0), option = (int)item.mythOption, point = (byte)0, gold = (ulong)account.Gold, blessCode = 0, blessCount = 0 });
+			});
+			put("/game/accounts/{account}/equipments/{item}/lock", c =>
+			{
+				ItemRecord item = c.Account.AnyEquipment(c.Id("item"));
+				item.lockState = (byte)(c.IntField("lockState") != 0 ? 1 : 0);
+				return new { uid = item.uid, lockState = item.lockState };
+			});
+		}
+
+		/// <summary>
+		/// Each request puts a bag item on the avatar at a slot of its kind (a ring at either ring
+		/// slot); what the slot held goes back to the bag.
+		/// </summary>
+		private static object Equip(Call c)
+		{
+			Account account = c.Account;
+			Avatar avatar = c.Avatar;
+			List<object> equips = new List<object>();
+			List<ulong> unequips = new List<ulong>();
+			foreach (string request in c.Fields("requests"))
+			{
+				JsonElement json = JsonDocument.Parse(request).RootElement;
+				ItemRecord item = account.BagItem(json.GetProperty("uid").GetUInt64());
+				int slot = json.GetProperty("slot").GetInt32();
+				int own = World.EquipSlotOf(item.itemCode);
+				if (!World.CanEquip(avatar, item) || !(slot == own || own == World.LeftRing && slot == World.RightRing))
+				{
+					throw new Refused(World.CannotEquip);
+				}
+				if (item.level > avatar.Level)
+				{
+					throw new Refused(World.LevelTooLow);
+				}
+				ItemRecord old = avatar.Equipments().FirstOrDefault(i => i.slot == slot);
+				if (old != null)
+				{
+					account.TakeOff(avatar, old);
+					unequips.Add(old.uid);
+				}
+				account.List("equipments").Remove(item);
+				item.slot = (sbyte)slot;
+				avatar.List("equipments").Add(item);
+				equips.Add(new { uid = (uint)item.uid, slot = item.slot });
+			}
+			return new { equips, unequips };
+		}
+
+		private static XElement MythOption(int code)
+		{
+			return GameData.Row("item_myth_option_table", "info_equip_option_code", ((uint)code).ToString());
+		}
+
+		/// <summary>
+		/// Takes the two materials of the myth option (their counts) and the price, or refuses when
+		/// one falls short.
+		/// </summary>
+		private static void PayMyth(World world, Account account, XElement option, int count1, int count2, uint price, int payment)
+		{
+			uint material1 = (uint)option.Attribute("addition_material1");
+			uint material2 = (uint)option.Attribute("addition_material2");
+			if ((account.Item(material1)?.itemCount ?? 0) < count1 || (account.Item(material2)?.itemCount ?? 0) < count2)
+			{
+				throw new Refused(World.NotEnoughItems);
+			}
+			world.Charge(account, payment, price);
+			World.Spend(account, material1, count1, World.NotEnoughItems);
+			World.Spend(account, material2, count2, World.NotEnoughItems);
+		}
+
+		/// <summary>
+		/// The reply's fields and the option's materials with what is left of each.
+		/// </summary>
+		private static Dictionary<string, object> MythResult(Account account, XElement option, object fields)
+		{
+			Dictionary<string, object> reply = fields.GetType().GetProperties().ToDictionary(p => p.Name, p => p.GetValue(fields));
+			uint material1 = (uint)option.Attribute("addition_material1");
+			uint material2 = (uint)option.Attribute("addition_material2");
+			reply["materialCode1"] = (int)material1;
+			reply["materialCount1"] = account.Item(material1)?.itemCount ?? 0;
+			reply["materialCode2"] = (int)material2;
+			reply["materialCount2"] = account.Item(material2)?.itemCount ?? 0;
+			return reply;
+		}
+
+		private static ItemRecord TakeFromBag(Account account, ulong uid)
+		{
+			ItemRecord item = account.BagItem(uid);
+			if (item.lockState != 0)
+			{
+				throw new Refused(World.ItemLocked);
+			}
+			account.List("equipments").Remove(item);
+			return item;
+		}
+
+		/// <summary>
+		/// The mana shards of the item's kind that it breaks into join the account's stack.
+		/// </summary>
+		private static ItemRecord Disassemble(World world, Account account, ItemRecord item)
+		{
+			uint code = World.ShardCode(World.Category(item.itemCode));
+			world.Grant(account, code, World.DisassembleAmount(item.level, World.Grade(item)));
+			return account.Item(code);
+		}
+
+		private static object AddedItem(ItemRecord stack, int count)
+		{
+			return new { uid = (uint)stack.uid, itemCode = stack.itemCode, itemCount = count, totalCount = stack.itemCount };
+		}
+
+		/// <summary>
+		/// The unlocked bag equipment that the bundle's filters pick: its grades (rarities), its kinds
+		/// (equipTypes: 1 weapons, 2 armor, 3 accessories) and, unless includePrefix, none with a prefix.
+		/// </summary>
+		private static List<ItemRecord> Bundle(Call c, Account account)
+		{
+			List<int> grades = c.Fields("rarities").Select(int.Parse).ToList();
+			List<int> kinds = c.Fields("equipTypes").Select(int.Parse).ToList();
+			bool withPrefix = c.IntField("includePrefix") != 0;
+			return account.Bag.Where(i => i.lockState == 0 && grades.Contains(World.Grade(i)) && kinds.Contains(World.Category(i.itemCode))
+				&& (withPrefix || i.prefixCode1 == 0 && i.prefixCode2 == 0)).ToList();
+		}
+
+		private static object Enchant(Call c)
+		{
+			Account account = c.Account;
+			ItemRecord item = account.AnyEquipment(c.Id("item"));
+			int target = c.IntField("enchant_level");
+			if (target <= item.enchant || target > World.MaxEnchant())
+			{
+				throw new Refused(World.MaxLevelReached);
+			}
+			int grade = World.Grade(item);
+			int gold = 0;
+			int shards = 0;
+			for (int level = (int)item.enchant + 1; level <= target; level++)
+			{
+				gold += World.EnchantGold(level, item.level, grade);
+				shards += World.EnchantShards(level, item.level);
+			}
+			uint shardCode = World.ShardCode(World.Category(item.itemCode));
+			ItemRecord stack = account.Item(shardCode);
+			if (stack == null || stack.itemCount < shards)
+			{
+				throw new Refused(World.NotEnoughShards);
+			}
+			c.World.Charge(account, Codes.PayGold, (uint)gold);
+			stack.itemCount -= shards;
+			item.enchant = (uint)target;
+			return new { uid = item.uid, shardId = stack.uid, shard_cost = (uint)shards, gold_cost = (uint)gold };
+		}
+	}
+
+	public static partial class Routes
+	{
+		static void RegisterPrefix(Server server)
+		{
+			var (_, put, _, delete) = Verbs(server);
+
+			// A scroll on an empty prefix slot of an equipment of the account.
+			put("/game/accounts/{account}/prefixes/{prefix}/attach", c =>
+			{
+				Account account = c.Account;
+				PrefixRecord scroll = account.Prefix(c.Id("prefix"));
+				ItemRecord item = account.AnyEquipment(ulong.Parse(c.Field("equip_uid")));
+				int slot = c.IntField("slot");
+				if (slot < 0 || slot > 1 || (slot == 0 ? item.prefixCode1 : item.prefixCode2) != 0)
+				{
+					throw new Refused(World.CannotEquip);
+				}
+				account.List("prefixes").Remove(scroll);
+				if (slot == 0)
+				{
+					item.prefixCode1 = scroll.itemCode;
+					item.blessed1 = scroll.blessed;
+				}
+				else
+				{
+					item.prefixCode2 = scroll.itemCode;
+					item.blessed2 = scroll.blessed;
+				}
+				return new { prefix_uid = scroll.uid, equip_uid = item.uid, slot };
+			});
+
+			// The prefix back to the scrolls, for the sub gems or gems of its grade (property table):
+			// the price paid.
+			put("/game/accounts/{account}/prefixes/detach", c =>
+			{
+				Account account = c.Account;
+				ItemRecord item = account.AnyEquipment(ulong.Parse(c.Field("equip_uid")));
+				int slot = c.IntField("slot");
+				uint code = slot == 0 ? item.prefixCode1 : slot == 1 ? item.prefixCode2 : 0;
+				if (code == 0)
+				{
+					throw new Refused(World.NoSuchItem);
+				}
+				int payment = c.IntField("payment_method");
+				string currency = payment == Codes.PayCash ? "cash" : "subcash";
+				uint cost = (uint)World.PropertyNumber("cost.prefix_detach_" + currency + "_" + PrefixGrade(code));
+				c.World.Charge(account, payment == Codes.PayCash ? Codes.PayCash : Codes.PaySubCash, cost);
+				PrefixRecord scroll = new PrefixRecord { uid = c.World.NewItemId(), itemCode = code, itemCount = 1, blessed = slot == 0 ? item.blessed1 : item.blessed2 };
+				account.List("prefixes").Add(scroll);
+				if (slot == 0)
+				{
+					item.prefixCode1 = 0;
+					item.blessed1 = 0;
+				}
+				else
+				{
+					item.prefixCode2 = 0;
+					item.blessed2 = 0;
+				}
+				return new { equip_uid = (int)item.uid, slot = (sbyte)slot, prefix = scroll, cash = (int)cost };
+			});
+
+			// Selling a scroll: the price of its grade (the gold gained).
+			delete("/game/accounts/{account}/prefixes/{prefix}", c =>
+			{
+				Account account = c.Account;
+				PrefixRecord scroll = account.Prefix(c.Id("prefix"));
+				account.List("prefixes").Remove(scroll);
+				int[] prices = { 0, 100, 200, 500, 1000 };
+				int grade = PrefixGrade(scroll.itemCode);
+				int gold = grade < prices.Length ? prices[grade] : 0;
+				account.Gold += (uint)gold;
+				return new { uid = (int)scroll.uid, gold };
+			});
+
+			// Five scrolls of a grade make one scroll of the next grade (a prefix of the prefix table
+			// of that grade), for the promote price of the grade: the gold taken.
+			put("/game/accounts/{account}/prefixes/rankup", c =>
+			{
+				Account account = c.Account;
+				int grade = c.IntField("target_rank");
+				List<PrefixRecord> spent = c.Fields("spend_list").Select(ulong.Parse).Distinct().Select(account.Prefix).ToList();
+				List<XElement> promoted = GameData.Rows("prefix_table").Where(r => (int)r.Attribute("prefix_grade") == grade + 1).ToList();
+				if (spent.Count != 5 || spent.Any(s => PrefixGrade(s.itemCode) != grade) || promoted.Count == 0)
+				{
+					throw new Refused(World.NotEnoughItems);
+				}
+				int[] prices = { 0, 1000, 2000, 5000, 10000 };
+				int gold = grade < prices.Length ? prices[grade] : 0;
+				c.World.Charge(account, Codes.PayGold, (uint)gold);
+				spent.ForEach(s => account.List("prefixes").Remove(s));
+				PrefixRecord scroll = new PrefixRecord { uid = c.World.NewItemId(), itemCode = (uint)promoted[c.World.Dice.Next(promoted.Count)].Attribute("prefix_code"), itemCount = 1 };
+				account.List("prefixes").Add(scroll);
+				return new { gold, prefix = scroll };
+			});
+			put("/game/accounts/{account}/prefixes/{prefix}/rankupConfirm", c => new { uid = (long)c.Account.Prefix(c.Id("prefix")).uid });
+
+			// Another prefix of the same grade for the reroll price of the grade (property table), in
+			// gems: the gems taken.
+			put("/game/accounts/{account}/prefixes/{prefix}/reroll", c =>
+			{
+				Account account = c.Account;
+				PrefixRecord scroll = account.Prefix(c.Id("prefix"));
+				int grade = PrefixGrade(scroll.itemCode);
+				List<XElement> others = GameData.Rows("prefix_table").Where(r => (int)r.Attribute("prefix_grade") == grade && (uint)r.Attribute("prefix_code") != scroll.itemCode).ToList();
+				if (others.Count == 0)
+				{
+					throw new Refused(World.NotEnoughItems);
+				}
+				uint cost = (uint)World.PropertyNumber("cost.prefix_reroll_" + grade);
+				c.World.Charge(account, Codes.PayCash, cost);
+				scroll.itemCode = (uint)others[c.World.Dice.Next(others.Count)].Attribute("prefix_code");
+				return new { subCash = (int)cost, prefix = scroll };
+			});
+		}
+
+		/// <summary>
+		/// The grade of a prefix (the prefix table's prefix_grade).
+		/// </summary>
+		private static int PrefixGrade(uint code)
+		{
+			return (int?)GameData.Row("prefix_table", "prefix_code", code.ToString())?.Attribute("prefix_grade") ?? 0;
+		}
+	}
+
+	public sealed partial class Account
+	{
+		public PrefixRecord Prefix(ulong uid)
+		{
+			PrefixRecord scroll = List("prefixes").OfType<PrefixRecord>().FirstOrDefault(p => p.uid == uid);
+			if (scroll == null)
+			{
+				throw new Refused(World.NoSuchItem);
+			}
+			return scroll;
+		}
+	}
+
+	/// <summary>
+	/// A prefix scroll of an account, with the field names of the client's PrefixScroll.
+	/// </summary>
+	public sealed class PrefixRecord
+	{
+		public ulong uid;
+		public uint itemCode;
+		public int itemCount;
+		public byte blessed;
+	}
+}

@@ -1,0 +1,238 @@
+// Stand-in for the game's servers: the routes of the social contents (friends, ...), answering with
+// the JSON of the client's protocol classes, computed from the request and the World.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace GameServer
+{
+	public static partial class Routes
+	{
+		static void RegisterSocial(Server server)
+		{
+			var (get, put, post, delete) = Verbs(server);
+			RegisterPost(server);
+
+			// Friends (FriendListInfo, FriendAccountInfo, PublicResult, FriendSendCashPoint(All)). The
+			// "new" lists hold what came since the last whole list.
+			get("/game/accounts/{account}/friends", c =>
+			{
+				Account me = c.Account;
+				me.FriendsFetchedUTC = DateTime.UtcNow;
+				return FriendList(me, me.Friends.Keys.Select(c.World.FindAccount));
+			});
+			get("/game/accounts/{account}/friends_new", c =>
+			{
+				Account me = c.Account;
+				DateTime since = me.FriendsFetchedUTC;
+				me.FriendsFetchedUTC = DateTime.UtcNow;
+				return FriendList(me, me.Friends.Where(f => f.Value.SinceUTC >= since).Select(f => c.World.FindAccount(f.Key)));
+			});
+			get("/game/accounts/{account}/friends/requested", c =>
+			{
+				Account me = c.Account;
+				me.FriendRequestsFetchedUTC = DateTime.UtcNow;
+				return FriendList(me, c.World.FriendRequestsTo(me));
+			});
+			get("/game/accounts/{account}/friends/requested_new", c =>
+			{
+				Account me = c.Account;
+				DateTime since = me.FriendRequestsFetchedUTC;
+				me.FriendRequestsFetchedUTC = DateTime.UtcNow;
+				return FriendList(me, c.World.FriendRequestsTo(me).Where(a => a.FriendRequests[me.Id] >= since));
+			});
+			get("/game/accounts/{account}/friends/requests", c =>
+			{
+				Account me = c.Account;
+				return FriendList(me, me.FriendRequests.Keys.Select(c.World.FindAccount));
+			});
+			// Players with a character who are neither friends nor asked, either way.
+			get("/game/accounts/{account}/friends/recommand", c =>
+			{
+				Account me = c.Account;
+				List<Account> asking = c.World.FriendRequestsTo(me).ToList();
+				return FriendList(me, c.World.Accounts.Values.Where(a => a != me && a.Avatars.Count > 0 && !me.Friends.ContainsKey(a.Id)
+					&& !me.FriendRequests.ContainsKey(a.Id) && !asking.Contains(a)).Take(10));
+			});
+			get("/game/accounts/{account}/friends/search", c => FriendInfo(c.Account, c.World.FindAccountByNickname(c.Field("nickname") ?? string.Empty)));
+			put("/game/accounts/{account}/friends/request", c =>
+			{
+				c.World.RequestFriend(c.Account, c.World.FindAccount(ulong.Parse(c.Field("target"))));
+				return new { result = 1 };
+			});
+			put("/game/accounts/{account}/friends/request_cancel", c =>
+			{
+				if (!c.Account.FriendRequests.Remove(ulong.Parse(c.Field("target"))))
+				{
+					throw new Refused(World.NoFriendRequest);
+				}
+				return new { result = 1 };
+			});
+			put("/game/accounts/{account}/friends/accept", c =>
+			{
+				c.World.AcceptFriend(c.Account, c.World.FindAccount(ulong.Parse(c.Field("target"))));
+				return new { result = 1 };
+			});
+			put("/game/accounts/{account}/friends/reject", c =>
+			{
+				Account from = c.World.FindAccount(ulong.Parse(c.Field("target")));
+				if (!from.FriendRequests.Remove(c.Account.Id))
+				{
+					throw new Refused(World.NoFriendRequest);
+				}
+				return new { result = 1 };
+			});
+			delete("/game/accounts/{account}/friends", c =>
+			{
+				c.World.RemoveFriend(c.Account, c.World.FindAccount(ulong.Parse(c.Field("target"))));
+				return new { result = 1 };
+			});
+			put("/game/accounts/{account}/friends/send_seed", c =>
+			{
+				Account me = c.Account;
+				Account friend = c.World.FindAccount(ulong.Parse(c.Field("target")));
+				int point = c.World.SendFriendGift(me, friend);
+				me.CashPoint += (uint)point;
+				return new { accountId = friend.Id, point = point, sendTimeUTC = me.Friends[friend.Id].SentUTC };
+			});
+			// To every friend not given a gift today.
+			put("/game/accounts/{account}/friends/send_seed_all", c =>
+			{
+				Account me = c.Account;
+				List<ulong> sent = new List<ulong>();
+				int point = 0;
+				foreach (ulong id in me.Friends.Keys.ToList())
+				{
+					if (DateTime.UtcNow - me.Friends[id].SentUTC >= TimeSpan.FromDays(1))
+					{
+						point += c.World.SendFriendGift(me, c.World.FindAccount(id));
+						sent.Add(id);
+					}
+				}
+				me.CashPoint += (uint)point;
+				return new { sendedFriend = sent, point = point, sendTimeUTC = DateTime.UtcNow };
+			});
+		}
+
+		private static object FriendList(Account me, IEnumerable<Account> accounts)
+		{
+			return new
+			{
+				list = accounts.Select(a => FriendInfo(me, a)).ToList(),
+				updateTimeUTC = DateTime.UtcNow,
+			};
+		}
+
+		/// <summary>
+		/// Another player as the friend lists show it: the character last played, the last login and
+		/// how the two stand.
+		/// </summary>
+		private static object FriendInfo(Account me, Account a)
+		{
+			Avatar v = a.Avatars.Find(x => x.Id == a.CurrentAvatar) ?? a.Avatars[0];
+			Friendship friendship;
+			bool friend = me.Friends.TryGetValue(a.Id, out friendship);
+			bool requested = me.FriendRequests.ContainsKey(a.Id) || a.FriendRequests.ContainsKey(me.Id);
+			return new
+			{
+				nickname = a.Nickname,
+				accountId = a.Id,
+				avatarId = v.Id,
+				level = (short)v.Level,
+				playerCode = v.PlayerCode,
+				updateTimeUTC = a.LastLoginUTC,
+				sendTimeUTC = friend ? friendship.SentUTC : DateTime.MinValue,
+				relation = (sbyte)(friend ? 1 : requested ? 0 : -2),
+				isNew = (byte)(friend && friendship.SinceUTC >= me.FriendsFetchedUTC ? 1 : 0),
+				user_id = a.Id.ToString(),
+				visible = (byte)1,
+			};
+		}
+	}
+
+	public static partial class Routes
+	{
+		static void RegisterPost(Server server)
+		{
+			var (get, put, post, delete) = Verbs(server);
+
+			// The post box: what is in it (all, or what came after a post), and its attachments taken
+			// one by one or all of a kind at once; a taken post leaves the box.
+			get("/game/accounts/{account}/posts", c => PostList(c.Account.Posts));
+			get("/game/accounts/{account}/posts/{post}/after", c => PostList(c.Account.Posts.Where(p => p.id > c.Id("post"))));
+			put("/game/accounts/{account}/posts/all", c =>
+			{
+				Account account = c.Account;
+				uint gold = account.Gold, cash = account.Cash, subCash = account.SubCash;
+				foreach (PostRecord p in account.Posts.Where(p => IsCurrency(p.itemCode)).ToList())
+				{
+					TakePost(c.World, account, p);
+				}
+				return new
+				{
+					addGold = account.Gold - gold, totalGold = account.Gold,
+					addCash = account.Cash - cash, totalCash = account.Cash,
+					addSubCash = account.SubCash - subCash, totalSubCash = account.SubCash,
+					updateTimeUTC = DateTime.UtcNow,
+				};
+			});
+			put("/game/accounts/{account}/posts/gold_all", c =>
+			{
+				Account account = c.Account;
+				uint gold = account.Gold;
+				foreach (PostRecord p in account.Posts.Where(p => Codes.ConsumableType(p.itemCode) == Codes.Gold && Codes.Index(p.itemCode) == 1).ToList())
+				{
+					TakePost(c.World, account, p);
+				}
+				return new { addGold = (int)(account.Gold - gold), totalGold = (int)account.Gold };
+			});
+			put("/game/accounts/{account}/posts/cash_all", c =>
+			{
+				Account account = c.Account;
+				uint cash = account.Cash, subCash = account.SubCash;
+				foreach (PostRecord p in account.Posts.Where(p => Codes.ConsumableType(p.itemCode) == Codes.Cash || Codes.ConsumableType(p.itemCode) == Codes.SubCash).ToList())
+				{
+					TakePost(c.World, account, p);
+				}
+				return new
+				{
+					addCash = (int)(account.Cash - cash), totalCash = (int)account.Cash,
+					addSubCash = (int)(account.SubCash - subCash), totalSubCash = (int)account.SubCash,
+					updateTimeUTC = DateTime.UtcNow,
+				};
+			});
+			put("/game/accounts/{account}/posts/{post}", c =>
+			{
+				Account account = c.Account;
+				PostRecord p = account.Posts.FirstOrDefault(x => x.id == c.Id("post"));
+				if (p == null)
+				{
+					throw new Refused(World.NoSuchPost);
+				}
+				ItemRecord item = TakePost(c.World, account, p);
+				return new { id = p.id, postedItemCode = p.itemCode, totalCount = TotalCount(account, item), item };
+			});
+		}
+
+		private static object PostList(IEnumerable<PostRecord> posts)
+		{
+			List<PostRecord> list = posts.ToList();
+			return new { count = (uint)list.Count, list };
+		}
+
+		private static bool IsCurrency(uint code)
+		{
+			int type = Codes.ConsumableType(code);
+			return (type == Codes.Gold && Codes.Index(code) == 1) || type == Codes.Cash || type == Codes.SubCash;
+		}
+
+		/// <summary>
+		/// The post's attachment goes to the account and the post leaves the box.
+		/// </summary>
+		private static ItemRecord TakePost(World world, Account account, PostRecord post)
+		{
+			account.List("posts").Remove(post);
+			return world.Grant(account, post.itemCode, post.itemCount);
+		}
+	}
+}

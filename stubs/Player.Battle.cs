@@ -1,0 +1,314 @@
+// Stand-in for the Unity player: what the prefab and scene files (not here) of the world map, the
+// stage start panel and the stages hold, as the code shows it.
+using System;
+using System.Reflection;
+using UnityEngine;
+
+public static partial class Player
+{
+    /// <summary>The world map's nation maps, by the names its prefabNationNames give them (one per
+    /// nation, in the order of StageNation from First).</summary>
+    private static string NationPrefabName(Rs2.StageNation nation)
+    {
+        return "WorldmapNation_" + nation;
+    }
+
+    private static void RegisterBattlePrefabs()
+    {
+        for (Rs2.StageNation n = Rs2.StageNation.First; n <= Rs2.StageNation.Eript; n++)
+        {
+            Engine.RegisterPrefab(NationPrefabName(n), "Rs2.WorldmapNationController");
+        }
+        // The play screen (HudController.load loads it by this name).
+        Engine.RegisterPrefab("hud", "Rs2.HudController");
+        // The players' transformed models, by the transform asset names of the player table.
+        TextAsset players = Resources.Load<TextAsset>("tables/player_table");
+        foreach (System.Xml.Linq.XElement row in System.Xml.Linq.XDocument.Parse(players.text).Root.Elements())
+        {
+            string asset = (string)row.Attribute("transform_asset_name");
+            if (!string.IsNullOrEmpty(asset)) Engine.RegisterPrefab(asset, "Rs2.Transformation");
+        }
+        // The npcs' prefabs, by the asset names of the npc table: the parts that BaseEntity,
+        // BaseCharacter and Npc get from their object and use.
+        string[] npc = { "Rs2.Npc", "UnityEngine.CharacterController", "Rs2.NpcMovement", "Rs2.CharacterEquipment",
+            "Rs2.NpcAnimation", "Rs2.CharacterNetwork", "Rs2.NpcSkill", "Rs2.NpcFx", "Rs2.NpcAI", "UnityEngine.Animator",
+            "Rs2.MecanimEventCallback" };
+        TextAsset npcs = Resources.Load<TextAsset>("tables/npc_table");
+        foreach (System.Xml.Linq.XElement row in System.Xml.Linq.XDocument.Parse(npcs.text).Root.Elements())
+        {
+            string asset = (string)row.Attribute("asset_name");
+            // (Pets, npc type 5, are the pets' own entities.)
+            if (!string.IsNullOrEmpty(asset) && (int?)row.Attribute("npc_type") != 5) Engine.RegisterPrefab(asset, npc);
+        }
+        // The stages' scenes, by the asset names of the scene table: the play camera, the players'
+        // spawn point and the level's config (its file is the scene's, so LevelConfigManager finds it
+        // in the scene).
+        TextAsset scenes = Resources.Load<TextAsset>("tables/scene_table");
+        System.Collections.Generic.HashSet<string> assets = new System.Collections.Generic.HashSet<string>();
+        foreach (System.Xml.Linq.XElement row in System.Xml.Linq.XDocument.Parse(scenes.text).Root.Elements())
+        {
+            string asset = (string)row.Attribute("asset_name");
+            if (!string.IsNullOrEmpty(asset) && assets.Add(asset))
+            {
+                Engine.RegisterScene(asset, "Rs2.MainPlayCamera", "Rs2.PlayerSpawnPoints", "Rs2.PlayManager", "Rs2.LevelConfigManager", "Rs2.TargetIndicator", "Rs2.ScenarioStageSceneController");
+            }
+        }
+    }
+
+    /// <summary>The values the prefab and scene files give the components of the world map, the stage
+    /// panel and the stages; true when c was one of them.</summary>
+    private static bool SetBattleFileValues(Component c)
+    {
+        if (c is Rs2.DialogWorldMap)
+        {
+            object gui = GetMember(c, "guiLinker");
+            string[] nations = new string[Rs2.StageNation.Eript - Rs2.StageNation.First + 1];
+            for (int i = 0; i < nations.Length; i++)
+            {
+                nations[i] = NationPrefabName((Rs2.StageNation)((int)Rs2.StageNation.First + i));
+            }
+            SetMember(gui, "prefabNationNames", nations);
+            // The stage panels, the daily dungeon map and the stage buttons are the GUI prefabs
+            // carrying their components.
+            SetMember(gui, "prefabNormalStageInfo", typeof(Rs2.StageInfoController).Name);
+            SetMember(gui, "prefabDailyStageInfo", typeof(Rs2.StageInfoController).Name);
+            SetMember(gui, "prefabNameDailyDungeonMap", typeof(Rs2.DailyDungeonMapPopup).Name);
+            SetMember(gui, "stageButtonPrefab", Resources.Load<GameObject>(typeof(Rs2.WorldMapStageButton).Name));
+            SetMember(gui, "infoTooltipPrefab", Resources.Load<GameObject>(typeof(Rs2.MonsterInfoTooltip).Name));
+            // One button per nation in the nation list; the previous, current and next nation
+            // buttons and one icon and lock per difficulty (Normal, Hard, VeryHard).
+            object list = GetMember(gui, "nationButtonList");
+            SetMember(list, "nationButtons", StructArray(c, list.GetType().GetField("nationButtons").FieldType.GetElementType(), "nationButton", nations.Length));
+            SetMember(gui, "nationButtonList", list);
+            object ex = GetMember(gui, "ex");
+            SetMember(ex, "nationButtons", StructArray(c, ex.GetType().GetField("nationButtons").FieldType.GetElementType(), "nationButtonEx", 3));
+            SetMember(ex, "difficultyButtonIcons", Children<UISprite>(c, "difficultyButtonIcon", 3));
+            GameObject[] locks = new GameObject[3];
+            for (int i = 0; i < locks.Length; i++)
+            {
+                locks[i] = Engine.NewChild(c.gameObject, "difficultyButtonLock" + i);
+            }
+            SetMember(ex, "difficultyButtonLocks", locks);
+            // The popups open only when the code shows them.
+            ((GameObject)GetMember(gui, "hiddenStageList")).SetActive(false);
+            ((GameObject)GetMember(ex, "difficultyPopupRoot")).SetActive(false);
+            ((GameObject)GetMember(list, "listPopup")).SetActive(false);
+            return true;
+        }
+        if (c is Rs2.WorldmapNationController)
+        {
+            // One root per region of the nation in the scene table, each with a place per stage.
+            string name = c.gameObject.name;
+            Rs2.StageNation nation = Rs2.StageNation.First;
+            while (nation < Rs2.StageNation.Eript && NationPrefabName(nation) != name) nation++;
+            int regions = Rs2.BaseDataTable<Rs2.SceneTable, Rs2.SceneTemplate, Rs2.DataCode.Value>.instance.getAllRegionCount(nation);
+            Type regionType = c.GetType().GetField("regions", Members).FieldType.GetElementType();
+            Array array = Array.CreateInstance(regionType, regions);
+            for (int i = 0; i < regions; i++)
+            {
+                GameObject root = Engine.NewChild(c.gameObject, "region" + (i + 1));
+                GameObject[] points = new GameObject[7];
+                for (int j = 0; j < points.Length; j++)
+                {
+                    points[j] = Engine.NewChild(root, "stagePoint" + (j + 1));
+                }
+                object region = Activator.CreateInstance(regionType);
+                regionType.GetField("root").SetValue(region, root);
+                regionType.GetField("stagePoints").SetValue(region, points);
+                array.SetValue(region, i);
+            }
+            SetMember(c, "regions", array);
+            return true;
+        }
+        if (c is Rs2.AnimationPlayer && c.GetComponent<Animation>() == null)
+        {
+            // It plays the clip of the Animation on its object (a second long, as the code gives no
+            // length).
+            Animation animation = c.gameObject.AddComponent<Animation>();
+            animation.clip = new AnimationClip { name = c.gameObject.name, length = 1f };
+            return true;
+        }
+        if (c is Rs2.SettingsController && c.GetComponent<Rs2.GUIDepthObject>() == null)
+        {
+            // A popup: SettingsController hands its close to the GUIDepthObject of its object.
+            Carry(c.gameObject, typeof(Rs2.GUIDepthObject));
+            c.gameObject.SetActive(false);
+            return true;
+        }
+        if (c is Rs2.HudController)
+        {
+            // A head message's HUD is a copy of hudTextPrefab (as in the square).
+            Carry(((Rs2.HudController)c).hudTextPrefab, typeof(Rs2.HeadMessageHelper), typeof(UIFollowTarget));
+            // A button, number, number label and lock per active skill slot (Avatar's six); the
+            // main, sub and friend supporters' portraits, the raid party's two, the two pets'.
+            Rs2.SkillButton[] skillButtons = Children<Rs2.SkillButton>(c, "skillButton", 6);
+            foreach (Rs2.SkillButton button in skillButtons)
+            {
+                button.gameObject.AddComponent<UIButton>();
+            }
+            SetMember(c, "skillButtons", skillButtons);
+            SetMember(c, "skillNumberLabel", Children<UILabel>(c, "skillNumberLabel", 6));
+            GameObject[] numbers = new GameObject[6], locks = new GameObject[6];
+            for (int i = 0; i < 6; i++)
+            {
+                numbers[i] = Engine.NewChild(c.gameObject, "skillNumber" + i);
+                locks[i] = Engine.NewChild(c.gameObject, "skillNumberLock" + i);
+            }
+            SetMember(c, "skillNumber", numbers);
+            SetMember(c, "skillNumberLock", locks);
+            SetMember(c, "supporters", StructArray(c, typeof(Rs2.SupporterPortrait), "supporter", 3));
+            SetMember(c, "party", StructArray(c, typeof(Rs2.SupporterPortrait), "party", 2));
+            SetMember(c, "pets", StructArray(c, typeof(Rs2.PetPortrait), "pet", 2));
+            // The target's hp bar and its label show in their own group (ProgressBar hides the
+            // bar's parent).
+            Under(Engine.NewChild(c.gameObject, "targetHpBar"), GetMember(GetMember(c, "targetPortrait"), "hpBar"), "bar", "label");
+            // The death popup's countdown plays under its root, hidden until the player dies.
+            object death = GetMember(c, "deathPopup");
+            GameObject deathRoot = (GameObject)GetMember(death, "root");
+            Under(deathRoot, death, "animationPlayer");
+            deathRoot.SetActive(false);
+            // The drag attack target selectors carry the DragAttackController.
+            SetMember(c, "_dragTargetSelectorPrefab", Resources.Load<GameObject>(typeof(Rs2.DragAttackController).Name));
+            SetMember(c, "supporterDragAttackPrefab", Resources.Load<GameObject>(typeof(Rs2.DragAttackController).Name));
+            return true;
+        }
+        if (c is Rs2.PortraitEffect)
+        {
+            // One effect per PortraitFxType after None (setFx lights effect i for type i + 1).
+            GameObject[] effects = new GameObject[13];
+            for (int i = 0; i < effects.Length; i++)
+            {
+                effects[i] = Engine.NewChild(c.gameObject, "effect" + (i + 1));
+                effects[i].SetActive(false);
+            }
+            SetMember(c, "_effects", effects);
+            return true;
+        }
+        if (c is Rs2.GaugeButton && c.GetComponent<UIButton>() == null)
+        {
+            // A gauge button is a button (GaugeButton gets its UIButton).
+            c.gameObject.AddComponent<UIButton>();
+            return false;
+        }
+        if (c is Rs2.TargetIndicator)
+        {
+            // The way point's signpost is a sprite.
+            Carry(((Rs2.TargetIndicator)c).signpost.gameObject, typeof(UI2DSprite));
+            // An arrow per TargetType (getArrowInfo indexes them by it).
+            Rs2.ArrowInfo[] arrows = new Rs2.ArrowInfo[3];
+            for (int i = 0; i < arrows.Length; i++)
+            {
+                arrows[i] = new Rs2.ArrowInfo { targetType = (Rs2.TargetType)i, spriteName = "Arrow_" + (Rs2.TargetType)i };
+            }
+            ((Rs2.TargetIndicator)c).arrows = arrows;
+            return true;
+        }
+        if (c is Rs2.LevelConfigManager)
+        {
+            MakeLevelConfig(c.gameObject);
+            return true;
+        }
+        if (c is Rs2.PlayerSpawnPoints && GetMember(c, "defaultSpawnPoint") is Rs2.SpawnPoint)
+        {
+            // The players' default spawn point is one for players.
+            ((Rs2.SpawnPoint)GetMember(c, "defaultSpawnPoint")).entityType = Rs2.EntityType.Value.Player;
+            return false;
+        }
+        if (c is Rs2.StageInfoController)
+        {
+            // A slot per appearing monster of the scene table (appearance_moster_1..5), a button per
+            // difficulty.
+            object gui = GetMember(c, "guiLinker");
+            Type t = gui.GetType();
+            SetMember(gui, "spawnMonsters", StructArray(c, t.GetField("spawnMonsters").FieldType.GetElementType(), "spawnMonster", 5));
+            SetMember(gui, "difficulties", StructArray(c, t.GetField("difficulties").FieldType.GetElementType(), "difficulty", 3));
+            SetMember(gui, "infoTooltipPrefab", Resources.Load<GameObject>(typeof(Rs2.MonsterInfoTooltip).Name));
+            SetMember(c, "guiLinker", gui);
+            return true;
+        }
+        return false;
+    }
+
+    /// <summary>A stage's level config (tagged Level_Config), one child per ConfigList entry: the way
+    /// point the players move to, and one wave started with the play and ending it (the last), that
+    /// spawns the scene table's minionCount of its appearing monsters (appearance_moster_1..5, taken in
+    /// turn) a few steps ahead of the players, at the scene's normal monster level.</summary>
+    private static void MakeLevelConfig(GameObject owner)
+    {
+        Rs2.SceneTemplate scene = MonoSingleton<Rs2.SceneManager>.instance.currentSceneTemplate;
+        if (scene == null) return;
+        GameObject root = Engine.NewChild(owner, "LevelConfig");
+        root.tag = Rs2.Tags.levelConfigTag;
+        foreach (string name in Enum.GetNames(typeof(Rs2.ConfigList)))
+        {
+            Engine.NewChild(root, name);
+        }
+        Vector3 ahead = new Vector3(0f, 0f, 3f);
+        GameObject wayPoint = Engine.NewChild(root.transform.Find("WayPoints").gameObject, "WayPoint1");
+        wayPoint.transform.localPosition = ahead;
+        Carry(wayPoint, typeof(Rs2.WayPoint));
+
+        GameObject waveObject = Engine.NewChild(root.transform.Find("Waves").gameObject, "Wave1");
+        Rs2.Wave wave = (Rs2.Wave)Carry(waveObject, typeof(Rs2.Wave)).GetComponent<Rs2.Wave>();
+        GameObject point = Engine.NewChild(waveObject, "SpawnPoint1");
+        point.transform.localPosition = ahead;
+        Rs2.SpawnPoint spawnPoint = (Rs2.SpawnPoint)Carry(point, typeof(Rs2.SpawnPoint)).GetComponent<Rs2.SpawnPoint>();
+        spawnPoint.entityType = Rs2.EntityType.Value.Monster;
+        wave.spawnPoints = new System.Collections.Generic.List<Rs2.SpawnPoint> { spawnPoint };
+        wave.spawnInfos = new System.Collections.Generic.List<Rs2.SpawnInfo>();
+        System.Collections.Generic.List<Rs2.DataCode.Value> monsters = new System.Collections.Generic.List<Rs2.DataCode.Value>();
+        for (int i = 0; i < 5; i++)
+        {
+            if (scene.getAppereanceNpcCode(i) != Rs2.DataCode.Value.Invalid) monsters.Add(scene.getAppereanceNpcCode(i));
+        }
+        for (int i = 0; i < monsters.Count; i++)
+        {
+            int count = (int)scene.minionCount / monsters.Count + (i < (int)scene.minionCount % monsters.Count ? 1 : 0);
+            if (count <= 0) continue;
+            wave.spawnInfos.Add(new Rs2.SpawnInfo { entityType = Rs2.EntityType.Value.Monster, entityCode = (int)monsters[i], entityCount = count, entityLevel = (int)scene.levelNormalMonster });
+        }
+        wave.dependantWaves = new Rs2.Wave[0];
+        wave.launchAtStart = true;
+        wave.isLastWave = true;
+    }
+
+    /// <summary>count entries of a serializable struct or class, their object fields blank children of
+    /// owner (carrying the component of the field's type).</summary>
+    private static Array StructArray(Component owner, Type elementType, string name, int count)
+    {
+        Array array = Array.CreateInstance(elementType, count);
+        for (int i = 0; i < count; i++)
+        {
+            array.SetValue(BlankEntry(owner.gameObject, elementType, name + i), i);
+        }
+        return array;
+    }
+
+    private static object BlankEntry(GameObject owner, Type type, string name)
+    {
+        object entry = Activator.CreateInstance(type);
+        GameObject root = Engine.NewChild(owner, name);
+        foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+        {
+            if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;
+            if (f.FieldType == typeof(GameObject))
+            {
+                f.SetValue(entry, f.Name == "rootObject" || f.Name == "root" ? root : Engine.NewChild(root, f.Name));
+            }
+            else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
+            {
+                f.SetValue(entry, Carry(Engine.NewChild(root, f.Name), f.FieldType).GetComponent(f.FieldType));
+            }
+            else if (f.FieldType == typeof(string))
+            {
+                f.SetValue(entry, "");
+            }
+            else if (f.FieldType.IsDefined(typeof(SerializableAttribute), false) && f.FieldType.Assembly == type.Assembly && !f.FieldType.IsEnum)
+            {
+                // A widget group held inline (e.g. a monster slot's icon).
+                f.SetValue(entry, BlankEntry(root, f.FieldType, f.Name));
+            }
+        }
+        return entry;
+    }
+}

@@ -1,0 +1,203 @@
+// Stand-in for the Unity player: what the prefab and scene files (not here) of the guild's screens
+// and of the guild hall hold, as the code shows it.
+using UnityEngine;
+
+public static partial class Player
+{
+    /// <summary>The guild hall's scenes: one per level of the hall, by the asset names of the guild hall
+    /// table (SceneManager loads the hall of the guild's level), holding what the GuildHall scene holds.</summary>
+    private static void RegisterGuildScenes()
+    {
+        foreach (string scene in GuildHallScenes())
+        {
+            Engine.RegisterScene(scene, SceneObjects("GuildHall"));
+        }
+    }
+
+    private static System.Collections.Generic.IEnumerable<string> GuildHallScenes()
+    {
+        TextAsset hall = Resources.Load<TextAsset>("tables/guildhall_table");
+        foreach (System.Xml.Linq.XElement row in System.Xml.Linq.XDocument.Parse(hall.text).Root.Elements())
+        {
+            if ((int)row.Attribute("object_type") == (int)Rs2.GuildHallItemType.GuildHall) yield return (string)row.Attribute("asset_name");
+        }
+    }
+
+    private static bool IsGuildHallScene()
+    {
+        string scene = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+        return scene == "GuildHall" || System.Linq.Enumerable.Contains(GuildHallScenes(), scene);
+    }
+
+    /// <summary>The GUI prefabs of the guild's screens whose name is not their component's class name.</summary>
+    private static void RegisterGuildPrefabs()
+    {
+        // The rows of the guild's lists of members, applicants and history: one prefab per kind.
+        foreach (Rs2.DialogGuildMemberListItem.ShowType type in System.Enum.GetValues(typeof(Rs2.DialogGuildMemberListItem.ShowType)))
+        {
+            Engine.RegisterPrefab(typeof(Rs2.DialogGuildMemberListItem).Name + type, "Rs2.DialogGuildMemberListItem");
+        }
+        Engine.RegisterPrefab("DialogGuildShop(Popup)", "Rs2.DialogGuildShop");
+        // The guild hall's popups (closed by their depth object) and the models of its objects, by
+        // the asset names of the guild hall table: the bonfire and the flag carry their parts.
+        Engine.RegisterPrefab("AttendanceAndPvPReward", "Rs2.AttendanceAndPvPReward", "Rs2.GUIDepthObject");
+        Engine.RegisterPrefab("GuildHallItemInfoPopup", "Rs2.GuildHallItemInfoPopup", "Rs2.GUIDepthObject");
+        Engine.RegisterPrefab("GuildHallItemLevelUpPopup", "Rs2.GuildHallItemLevelUpPopup", "Rs2.GUIDepthObject");
+        TextAsset hall = Resources.Load<TextAsset>("tables/guildhall_table");
+        foreach (System.Xml.Linq.XElement row in System.Xml.Linq.XDocument.Parse(hall.text).Root.Elements())
+        {
+            Rs2.GuildHallItemType type = (Rs2.GuildHallItemType)(int)row.Attribute("object_type");
+            string asset = (string)row.Attribute("asset_name");
+            if (type == Rs2.GuildHallItemType.BonFire) Engine.RegisterPrefab(asset, "Rs2.GuildBonFire");
+            else if (type == Rs2.GuildHallItemType.Flag) Engine.RegisterPrefab(asset, "Rs2.GuildFlag");
+        }
+    }
+
+    /// <summary>The values the prefab files give the components of the guild's screens; true when c was
+    /// one of them.</summary>
+    private static bool SetGuildFileValues(Component c)
+    {
+        if (c is Rs2.DialogGuildEstablish)
+        {
+            // The recommend and establish tabs; the lists' rows are guild rows; the search popup
+            // and the emblem choice open when the code shows them.
+            SetMember(c, "tabButtons", Children<UIToggle>(c, "tabButton", 2));
+            object recommend = GetMember(c, "guiLinkerRecommend");
+            Rows((Rs2.GridController)GetMember(recommend, "subscriptionGridCtrl"), typeof(Rs2.DialogGuildListItem).Name);
+            Rows((Rs2.GridController)GetMember(recommend, "recommendedGridCtrl"), typeof(Rs2.DialogGuildListItem).Name);
+            object establish = GetMember(c, "guiLinkerEstablish");
+            Under((GameObject)GetMember(establish, "rootObject"), establish, "inputGuildName", "inputGuildIntroduction", "emblem", "establishButtonName");
+            SetMember(c, "guildInfoPopupName", typeof(Rs2.DialogGuildInfoPopup).Name);
+            GuildPopups(c, "guiSelectMark", "searchPopup");
+            return true;
+        }
+        if (c is Rs2.DialogGuildMain)
+        {
+            // The info, history and recommend tabs; the members' rows, the history's and the
+            // recommended guilds'; the popups by their prefabs.
+            SetMember(c, "tabButtons", Children<UIToggle>(c, "tabButton", 3));
+            Rows((Rs2.GridController)GetMember(GetMember(c, "guiGuildHistory"), "gridCtrl"), typeof(Rs2.DialogGuildMemberListItem).Name + Rs2.DialogGuildMemberListItem.ShowType.History,
+                "_showType", Rs2.DialogGuildMemberListItem.ShowType.History);
+            Rows((Rs2.GridController)GetMember(GetMember(c, "guiRecommend"), "recommendedGridCtrl"), typeof(Rs2.DialogGuildListItem).Name);
+            SetMember(c, "guildInfoPopupName", typeof(Rs2.DialogGuildInfoPopup).Name);
+            SetMember(c, "guildManagingPopupName", typeof(Rs2.DialogGuildManagingPopup).Name);
+            SetMember(c, "guildRewardPopupName", typeof(Rs2.AttendanceAndPvPReward).Name);
+            GuildMembers(c, "guiGuildMembers", Rs2.DialogGuildMemberListItem.ShowType.Normal);
+            GuildPopups(c, "searchPopup");
+            return true;
+        }
+        if (c is Rs2.DialogGuildInfoPopup)
+        {
+            GuildMembers(c, "guiGuildMembers", Rs2.DialogGuildMemberListItem.ShowType.Normal);
+            return true;
+        }
+        if (c is Rs2.DialogGuildManagingPopup)
+        {
+            // The members, join requests and emblem tabs; the notice and introduction sub tabs; the
+            // members' and the requests' rows; the delegation list's rows.
+            SetMember(c, "toggles", Children<UIToggle>(c, "toggle", 3));
+            object info = GetMember(c, "guiGuildInfo");
+            SetMember(info, "toggles", Children<UIToggle>(c, "subToggle", 2));
+            SetMember(c, "guiGuildInfo", info);
+            GuildMembers(c, "guiGuildMembers", Rs2.DialogGuildMemberListItem.ShowType.Managing);
+            Rows((Rs2.GridController)GetMember(GetMember(c, "guiAcceptMembers"), "gridCtrl"), typeof(Rs2.DialogGuildMemberListItem).Name + Rs2.DialogGuildMemberListItem.ShowType.Acception,
+                "_showType", Rs2.DialogGuildMemberListItem.ShowType.Acception);
+            Rows((Rs2.GridController)GetMember(GetMember(c, "guiDelegations"), "gridCtrl"), typeof(Rs2.DialogGuildDelegationListItem).Name);
+            SetMember(c, "inputConfirmPopupName", typeof(Rs2.ConfirmByInputNamePopup).Name);
+            SetMember(c, "confirmChangeMarkPopupName", typeof(Rs2.ConfirmChangeGuildMarkPopup).Name);
+            GuildPopups(c, "guiSelectMark");
+            ((GameObject)GetMember(GetMember(c, "guiDelegations"), "rootObject")).SetActive(false);
+            return true;
+        }
+        if (c is Rs2.DialogGuildSearchPopup)
+        {
+            Rows((Rs2.GridController)GetMember(GetMember(c, "guiLinker"), "gridCtrl"), typeof(Rs2.DialogGuildListItem).Name);
+            return true;
+        }
+        if (c is Rs2.DialogGuildListItem)
+        {
+            // The buttons by ButtonType (show info, join, cancel).
+            object gui = GetMember(c, "guiLinker");
+            SetMember(gui, "buttons", ChildObjects(c, "button", 3));
+            SetMember(c, "guiLinker", gui);
+            return true;
+        }
+        if (c is Rs2.DialogGuildMemberListItem)
+        {
+            // The buttons by ButtonType (show info, deport, accept, refuse).
+            object gui = GetMember(c, "guiLinker");
+            SetMember(gui, "buttons", ChildObjects(c, "button", 4));
+            SetMember(c, "guiLinker", gui);
+            return true;
+        }
+        if (c is Rs2.GuildHallItemController)
+        {
+            // A place per object of the guild hall (GuildHallItemType GuildHall to GuildManager), each
+            // with its spawn point, its trigger area (a collider) and its item; the items' menu
+            // head message is the prefab carrying GuildHallItemHeadMessageHelper.
+            int count = Rs2.GuildHallItemType.Boundary - Rs2.GuildHallItemType.GuildHall;
+            Rs2.GuildItemGenInfo[] places = DataObjects<Rs2.GuildItemGenInfo>(c, "itemGenInfo", count);
+            for (int i = 0; i < count; i++)
+            {
+                places[i].itemType = Rs2.GuildHallItemType.GuildHall + i;
+                Carry(places[i].areaTrigger.gameObject, typeof(BoxCollider));
+            }
+            SetMember(c, "_itemGenInfo", places);
+            Carry((GameObject)GetMember(c, "menuHeadMessagePrefab"), typeof(Rs2.GuildHallItemHeadMessageHelper), typeof(UIFollowTarget));
+            return true;
+        }
+        if (c is Rs2.GuildBonFire)
+        {
+            Carry(((Component)GetMember(c, "_areaTrigger")).gameObject, typeof(BoxCollider));
+            return true;
+        }
+        if (c is Rs2.GuildFlag)
+        {
+            // The flag's cloth shows the emblem in its first material.
+            ((Renderer)GetMember(c, "_renderer")).materials = new[] { new Material((Shader)null) };
+            return true;
+        }
+        if (c is Rs2.AttendanceAndPvPReward)
+        {
+            // The rewards' list: rows of the reward item prefab; the popup opens with a scale and a
+            // brightness tween.
+            object gui = GetMember(c, "guiLinker");
+            Rows((Rs2.GridController)GetMember(gui, "girdCtrl"), typeof(Rs2.AttendanceAndPvPRewardItem).Name);
+            SetMember(gui, "scaleFX", c.gameObject.AddComponent<TweenScale>());
+            SetMember(gui, "brightFX", Carry(Engine.NewChild(c.gameObject, "bright"), typeof(UISprite), typeof(TweenAlpha)).GetComponent<TweenAlpha>());
+            SetMember(c, "guiLinker", gui);
+            return true;
+        }
+        if (c is Rs2.DialogLobby)
+        {
+            // The guild hall's help page is the prefab carrying HelpPage (the rest of the lobby's
+            // values follow in Player).
+            object help = GetMember(c, "guiGuildHallHelpPage");
+            SetMember(help, "prefabName", typeof(Rs2.HelpPage).Name);
+            SetMember(c, "guiGuildHallHelpPage", help);
+            return false;
+        }
+        if (c is Rs2.DialogGuildShop)
+        {
+            Rows((Rs2.GridController)GetMember(c, "gridCtrlr"), typeof(Rs2.GuildShopItem).Name);
+            return true;
+        }
+        return false;
+    }
+
+    /// <summary>The members' panel of a guild screen, whose rows are member rows of that kind.</summary>
+    private static void GuildMembers(Component c, string field, Rs2.DialogGuildMemberListItem.ShowType kind)
+    {
+        Rs2.GUIGuildMembersBase members = (Rs2.GUIGuildMembersBase)GetMember(c, field);
+        Rows((Rs2.GridController)GetMember(members, "gridCtrl"), typeof(Rs2.DialogGuildMemberListItem).Name + kind, "_showType", kind);
+    }
+
+    /// <summary>The popups of a screen, closed until the code opens them.</summary>
+    private static void GuildPopups(Component c, params string[] fields)
+    {
+        foreach (string field in fields)
+        {
+            ((Component)GetMember(c, field)).gameObject.SetActive(false);
+        }
+    }
+}

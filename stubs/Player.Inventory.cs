@@ -1,0 +1,189 @@
+// Stand-in for the Unity player: what the prefab files (not here) of the inventory, equipment, skill,
+// job change, costume and avatar info screens hold, as the code shows it.
+using UnityEngine;
+
+public static partial class Player
+{
+    /// <summary>The GUI prefabs of these screens whose name is not their component's class name (by
+    /// the names DialogMenuManager and the screens load them with).</summary>
+    private static void RegisterInventoryPrefabs()
+    {
+        Engine.RegisterPrefab("DialogInventory", "Rs2.DialogEquipment");
+        Engine.RegisterPrefab(Rs2.GUIObject.teamMemberBaseObject, "Rs2.TeamMemberInfo", "UIWidget");
+        Engine.RegisterPrefab(Rs2.GUIObject.teamMemberDragDropItem, "Rs2.TeamMemberDragDropItem", "UIWidget", "UIButton");
+        // The items of grids: the slot and what the grid's owner gets from it.
+        Engine.RegisterPrefab(typeof(Rs2.NormalItemSlot).Name, "Rs2.NormalItemSlot", "Rs2.GridItemClick");
+        Engine.RegisterPrefab(typeof(Rs2.PrefixItemSlot).Name, "Rs2.PrefixItemSlot", "Rs2.GridItemClick");
+        Engine.RegisterPrefab(Rs2.GUIObject.avatarCardMini, "Rs2.AvatarCard");
+        Engine.RegisterPrefab(Rs2.GUIObject.prefixController, "Rs2.PrefixController");
+        Engine.RegisterPrefab(Rs2.GUIObject.prefixCatalog, "Rs2.PrefixController");
+        Engine.RegisterPrefab(Rs2.GUIObject.itemEnhance, "Rs2.ItemEnhance", "Rs2.GUIDepthObject");
+        Engine.RegisterPrefab(Rs2.GUIObject.costumeEnhance, "Rs2.CostumeEnhance");
+        Engine.RegisterPrefab(Rs2.GUIObject.sellDisassmbleTooltip, "Rs2.SellDisassembleTootip");
+        Engine.RegisterPrefab(Rs2.GUIObject.expPotionPopup, "Rs2.DialogExpPotion", "Rs2.GUIDepthObject");
+        Engine.RegisterPrefab(Rs2.GUIObject.mythUpgradePopup, "Rs2.DialogMythUpgradePopup");
+        Engine.RegisterPrefab(Rs2.GUIObject.mythOptionPopup, "Rs2.DialogMythOptionPopup");
+        Engine.RegisterPrefab(Rs2.GUIObject.equipLevelupPopup, "Rs2.DialogEquipItemLevelupCouponPopup");
+        Engine.RegisterPrefab(Rs2.GUIObject.autoSkillSettingPopup, "Rs2.DialogAutoSkillSetting");
+    }
+
+    /// <summary>The values the prefab files give the components of these screens; true when c was one
+    /// of them.</summary>
+    private static bool SetInventoryFileValues(Component c)
+    {
+        if (c is Rs2.DialogEquipment)
+        {
+            // The info, bag and prefix tabs (updateByCategory sets the first three) and their new-marks;
+            // the tabs' screens are the GUI prefabs carrying their components.
+            SetMember(c, "infoTabs", Children<UIToggle>(c, "infoTab", 3));
+            SetMember(c, "tabNewIcons", ChildObjects(c, "tabNewIcon", 2));
+            SetMember(c, "prefabCharacterStatusViewBundleName", typeof(Rs2.CharacterStatusView).Name);
+            SetMember(c, "prefabInventoryControllerBundleName", typeof(Rs2.InventoryController).Name);
+            SetMember(c, "prefabPrefixRankUpBundleName", typeof(Rs2.PrefixRankUp).Name);
+            SetMember(c, "prefabPrefixRankUpFieldBundleName", typeof(Rs2.PrefixRankUpField).Name);
+            SetMember(c, "prefabSupporterListControllerBundleName", typeof(Rs2.SupporterController).Name);
+            // The team view shows the avatar and the two members of a normal party.
+            Component team = (Component)GetMember(c, "teamInfoView");
+            SetMember(team, "membersTransform", Children<Transform>(team, "member", 3));
+            // The character's slots and the tooltips are the dialog's own.
+            Component slots = (Component)GetMember(c, "characterSlot");
+            Component tooltips = (Component)GetMember(c, "tooltipController");
+            SetReference(slots, "tooltip", tooltips);
+            SetReference(tooltips, "characterSlot", slots);
+            return true;
+        }
+        if (c is Rs2.InventoryController)
+        {
+            // A toggle and a new-mark per InventoryTabType, a label and a count per ItemGrade (Invalid
+            // is all grades); the grid's item is the slot prefab.
+            object linker = GetMember(c, "guiLinker");
+            int tabs = (int)Rs2.InventoryTabType.Boundary;
+            int grades = (int)Rs2.ItemGrade.Value.Mythic + 1;
+            SetMember(linker, "categoryTabs", Children<UIToggle>(c, "categoryTab", tabs));
+            SetMember(linker, "newSymbol", ChildObjects(c, "newSymbol", tabs));
+            SetMember(linker, "gradeLabels", Children<UILabel>(c, "gradeLabel", grades));
+            SetMember(linker, "gradeCounts", Children<UILabel>(c, "gradeCount", grades));
+            SetMember(c, "guiLinker", linker);
+            SetGridItem((Rs2.GridController)GetMember(c, "_gridController"), typeof(Rs2.NormalItemSlot).Name);
+            // The bundle sale and disassembly popup is the controller's own.
+            SetReference(GetMember(c, "dialogBundle"), "inventoryController", c);
+            return true;
+        }
+        if (c is Rs2.ItemEnhance)
+        {
+            // The effect's animation plays on the object of its event handler; the clip's event at its
+            // end shows the result. The buttons take touches through their colliders.
+            Component handler = (Component)GetMember(c, "animEventHandler");
+            SetReference(c, "animation", PlayOnce(handler, "ItemInhance", "gavEvent"));
+            Carry(((Component)GetMember(c, "enhanceBtn")).gameObject, typeof(BoxCollider));
+            Carry(((Component)GetMember(c, "maxEnhanceBtn")).gameObject, typeof(BoxCollider));
+            return true;
+        }
+        if (c is Rs2.PrefixController)
+        {
+            // The scrolls' grid lists copies of the scroll slot.
+            SetGridItem((Rs2.GridController)GetMember(GetMember(c, "guiLinker"), "controllerTotalPrefixList"), typeof(Rs2.PrefixItemSlot).Name);
+            return true;
+        }
+        if (c is Rs2.PrefixManager)
+        {
+            // The attach button takes touches through its collider; the attach and extraction
+            // effects play on the object of their event handler.
+            object slot = GetMember(c, "selectedSlot");
+            Carry(((Component)GetMember(slot, "attachBtnBg")).gameObject, typeof(BoxCollider));
+            GameObject effect = ((Component)GetMember(slot, "effectAnimation")).gameObject;
+            Component handler = Carry(effect, typeof(Rs2.GuiAnimationEventHandler)).GetComponent<Rs2.GuiAnimationEventHandler>();
+            PlayOnce(handler, "Prefix_EnchantAni_N", "gavEvent");
+            PlayOnce(handler, "Prefix_ExtractionAni_N", "gavEvent");
+            return true;
+        }
+        if (c is Rs2.DialogMythUpgradePopup)
+        {
+            // The options' grid lists copies of the option item; the shortage and confirm popups are
+            // copies of the objects carrying their components; the help page is the tutorial prefab
+            // carrying HelpPage.
+            SetGridItem((Rs2.GridController)GetMember(c, "gridCtrlr"), typeof(Rs2.MythOptionItem).Name);
+            Carry((GameObject)GetMember(c, "mythShortageMaterialObject"), typeof(Rs2.ShortageMaterialPopup));
+            Carry((GameObject)GetMember(c, "mythUpgradeObject"), typeof(Rs2.MythUpgradePopup));
+            ((GameObject)GetMember(c, "mythShortageMaterialObject")).SetActive(false);
+            ((GameObject)GetMember(c, "mythUpgradeObject")).SetActive(false);
+            object help = GetMember(c, "guiHelpPage");
+            SetMember(help, "prefabName", typeof(Rs2.HelpPage).Name);
+            SetMember(help, "category", Rs2.Protocol.TutorialCategory.mythItem);
+            SetMember(c, "guiHelpPage", help);
+            return true;
+        }
+        if (c is Rs2.DialogExpPotion)
+        {
+            // The potions' grid lists copies of the potion item; the grow effect is an animation.
+            SetGridItem((Rs2.GridController)GetMember(c, "gridPotion"), typeof(Rs2.ExpPotionItem).Name);
+            GameObject grow = (GameObject)GetMember(GetMember(c, "guiLinker"), "effectGrow");
+            grow.AddComponent<Animation>().clip = new AnimationClip { name = "effectGrow", length = 1f };
+            return true;
+        }
+        if (c is Rs2.ExpPotionItem)
+        {
+            // The max and cancel buttons show their caption.
+            object buttons = GetMember(c, "buttonLinker");
+            Carry(Engine.NewChild((GameObject)GetMember(buttons, "maximumButton"), "label"), typeof(UILabel));
+            Carry(Engine.NewChild((GameObject)GetMember(buttons, "cancelButton"), "label"), typeof(UILabel));
+            return true;
+        }
+        if (c is Rs2.DialogBundle)
+        {
+            // A toggle per grade (Normal to Mythic) and per kind (weapons, armor, accessories, then
+            // the one that takes items with prefixes too).
+            object linker = GetMember(c, "guiLinker");
+            SetMember(linker, "gradeButtons", Children<UIToggle>(c, "gradeButton", (int)Rs2.ItemGrade.Value.Mythic));
+            SetMember(linker, "equipmentButtons", Children<UIToggle>(c, "equipmentButton", 4));
+            SetMember(c, "guiLinker", linker);
+            return true;
+        }
+        if (c is Rs2.AvatarBattlePowerIconList)
+        {
+            // Both grids list copies of the avatar battle power icon.
+            SetGridItem((Rs2.GridController)GetMember(c, "_partyGridController"), Rs2.GUIObject.avatarBattlePowerIcon);
+            SetGridItem((Rs2.GridController)GetMember(c, "_supportersGridController"), Rs2.GUIObject.avatarBattlePowerIcon);
+            return true;
+        }
+        if (c is Rs2.NormalItemSlot)
+        {
+            // The selection mark is a sprite (setFocusSlot enables it).
+            Carry(((Rs2.NormalItemSlot)c).selectEffect, typeof(UISprite));
+            return true;
+        }
+        if (c is Rs2.TeamMemberDragDropItem)
+        {
+            // A team member's card is the avatar card prefab.
+            SetMember(c, "prefabAvatarCardBundleName", Rs2.GUIObject.avatarCard);
+            return true;
+        }
+        if (c is Rs2.CharacterSlot)
+        {
+            // One equipment slot per EquipSlot (the main pet slot then the sub pet slot, needing one
+            // and two pet slots of the account).
+            object info = GetMember(c, "avatarInfo");
+            SetMember(info, "slots", DataObjects<Rs2.GuiEquipSlot>(c, "slot", (int)Rs2.EquipSlot.Value.Boundary));
+            Rs2.GuiPetSlot[] pets = DataObjects<Rs2.GuiPetSlot>(c, "petSlot", 2);
+            for (int i = 0; i < pets.Length; i++)
+            {
+                pets[i].slotIndex = i + 1;
+            }
+            SetMember(info, "petSlots", pets);
+            return true;
+        }
+        return false;
+    }
+
+
+    /// <summary>An Animation on the object holding a clip of that name, one second long, whose event at
+    /// its end calls the function (an animation clip of the prefab).</summary>
+    private static Animation PlayOnce(Component holder, string clipName, string function)
+    {
+        Animation animation = holder.GetComponent<Animation>() ?? holder.gameObject.AddComponent<Animation>();
+        AnimationClip clip = new AnimationClip { name = clipName, length = 1f };
+        clip.AddEvent(new AnimationEvent { time = 1f, functionName = function });
+        animation.AddClip(clip, clipName);
+        return animation;
+    }
+}

@@ -1,0 +1,94 @@
+// Stand-in for the Unity player: what the prefab files (not here) of the social screens (friends,
+// post, attendance, achievements, quests, settings) hold, as the code shows it.
+using System.Linq;
+using UnityEngine;
+
+public static partial class Player
+{
+    /// <summary>The GUI prefabs of these screens whose name is not their component's class name.</summary>
+    private static void RegisterSocialPrefabs()
+    {
+        // The rows of the friends dialog's lists: one prefab per kind of row (the kind is set in the
+        // prefab and picks the row's buttons).
+        foreach (Rs2.DialogFriendsItem.FriendsItemType type in System.Enum.GetValues(typeof(Rs2.DialogFriendsItem.FriendsItemType)))
+        {
+            Engine.RegisterPrefab(FriendRowPrefab(type), "Rs2.DialogFriendsItem");
+        }
+    }
+
+    /// <summary>The values the prefab files give the components of these screens; true when c was one
+    /// of them.</summary>
+    private static bool SetSocialFileValues(Component c)
+    {
+        if (c is Rs2.DialogFriend)
+        {
+            // The tabs (game friends, messenger friends, requests: FriendsTabType) with their
+            // new-marks, and the requests tab's sub tabs (to me, mine: FriendsSubTabType), the first
+            // with a new-mark. Each tab's objects are under a root; a list's page is its grid's parent.
+            object gui = GetMember(c, "guiLinker");
+            SetMember(gui, "tabs", Children<UIToggle>(c, "tab", 3));
+            SetMember(gui, "tabNewFlags", ChildObjects(c, "tabNewFlag", 3));
+            SetMember(gui, "subTabs", Children<UIToggle>(c, "subTab", 2));
+            SetMember(gui, "subTabNewFlag", ChildObjects(c, "subTabNewFlag", 1));
+            GameObject[] roots = ChildObjects(c, "tabObjectRoot", 3);
+            SetMember(gui, "tabObjectRoots", roots);
+            Rs2.DialogFriendsItem.FriendsItemType[] rows = { Rs2.DialogFriendsItem.FriendsItemType.GameFriend,
+                Rs2.DialogFriendsItem.FriendsItemType.MessengerFriend, Rs2.DialogFriendsItem.FriendsItemType.AcceptFriend,
+                Rs2.DialogFriendsItem.FriendsItemType.RequestFriend };
+            Rs2.GridController[] grids = new Rs2.GridController[4];
+            UIScrollView[] views = new UIScrollView[4];
+            for (int i = 0; i < 4; i++)
+            {
+                GameObject page = Engine.NewChild(roots[i < 2 ? i : 2], "page" + i);
+                grids[i] = FriendList(Engine.NewChild(page, "grid"), rows[i]);
+                views[i] = Carry(Engine.NewChild(page, "scrollView"), typeof(UIScrollView)).GetComponent<UIScrollView>();
+            }
+            SetMember(gui, "gridControllers", new[] { grids[0], grids[1] });
+            SetMember(gui, "scrollViews", new[] { views[0], views[1] });
+            SetMember(gui, "subGridControllers", new[] { grids[2], grids[3] });
+            SetMember(gui, "subScrollViews", new[] { views[2], views[3] });
+            FriendList(((Rs2.GridController)GetMember(gui, "gridRecommend")).gameObject, Rs2.DialogFriendsItem.FriendsItemType.Recommend);
+            // The search popup, closed until gevSearchFriends; its list shows the player found.
+            GameObject search = (GameObject)GetMember(gui, "searchPopup");
+            Carry(search, typeof(Rs2.DialogFriendsSearch));
+            FriendList(((Rs2.GridController)GetMember(GetMember(search.GetComponent<Rs2.DialogFriendsSearch>(), "guiLinker"), "gridController")).gameObject,
+                Rs2.DialogFriendsItem.FriendsItemType.Recommend);
+            search.SetActive(false);
+            SetMember(c, "guiLinker", gui);
+            return true;
+        }
+        if (c is Rs2.DialogPost)
+        {
+            // A tab and its new-mark per PostTabType; the posts and the operator messages are copies
+            // of their grid's item; the reward popup is a popup shown when something was taken.
+            object gui = GetMember(c, "guiLinker");
+            int tabs = (int)Rs2.DialogPost.PostTabType.Boundary;
+            SetMember(gui, "postTabs", Children<UIToggle>(c, "postTab", tabs));
+            SetMember(gui, "newFlags", Enumerable.Range(0, tabs).Select(i => Engine.NewChild(c.gameObject, "newFlag" + i)).ToArray());
+            SetMember(c, "guiLinker", gui);
+            SetGridItem((Rs2.GridController)GetMember(c, "gridController"), typeof(Rs2.PostItem).Name);
+            SetGridItem((Rs2.GridController)GetMember(c, "gmGridController"), typeof(Rs2.GmMessageItem).Name);
+            Component reward = (Component)GetMember(c, "dialogPostRewards");
+            Carry(reward.gameObject, typeof(Rs2.GUIDepthObject));
+            SetGridItem(((Rs2.DialogPostReward)reward).gridControll, typeof(Rs2.DialogPostRewardItem).Name);
+            reward.gameObject.SetActive(false);
+            return true;
+        }
+        return false;
+    }
+
+    private static string FriendRowPrefab(Rs2.DialogFriendsItem.FriendsItemType type)
+    {
+        return "DialogFriendsItem" + type;
+    }
+
+    /// <summary>A grid of the friends dialog, whose rows are the prefab of that kind of row.</summary>
+    private static Rs2.GridController FriendList(GameObject grid, Rs2.DialogFriendsItem.FriendsItemType type)
+    {
+        if (grid.GetComponent<UIGrid>() == null) grid.AddComponent<UIGrid>();
+        Rs2.GridController controller = grid.GetComponent<Rs2.GridController>() ?? Carry(grid, typeof(Rs2.GridController)).GetComponent<Rs2.GridController>();
+        SetGridItem(controller, FriendRowPrefab(type));
+        SetMember(controller.item.GetComponent<Rs2.DialogFriendsItem>(), "itemType", type);
+        return controller;
+    }
+}

@@ -1,0 +1,137 @@
+using System.Linq;
+using Rs2;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The world map and the stages: from the lobby's scenario button to the stage's battle, through
+    // the game's own classes, driven by the device's touches.
+    public class BattleTests
+    {
+        static WorldMapStageButton StageButton(byte region, byte stage)
+        {
+            DataCode.Value code = SceneCode.makeSceneCode(StageNation.First, region, stage, StageDifficulty.Normal);
+            return Object.FindObjectsOfType<WorldMapStageButton>().Single(b => b.sceneCode == code);
+        }
+
+        // Lobby -> world map -> stage 1-1 -> start: the server takes the entry fatigue and the stage's
+        // scene plays: the player stands at full health and the stage's wave brings its monsters.
+        // (The battle does not reach its end yet: the characters' animator states do not play.)
+        [Fact]
+        public void StartFirstStage()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                game.Do("tap DialogLobby gevScenario", "wait 30");
+
+                // The first nation's map shows its seven stages; with nothing cleared the player
+                // stands on 1-1 and the stages after it are locked.
+                Assert.True(game.IsActive("DialogWorldMap"), Player.Screens());
+                Assert.Equal("1-7", ((UILabel)Player.GetMember(StageButton(1, 7), "stageName")).text);
+                Assert.True(((GameObject)Player.GetMember(StageButton(1, 1), "avatarMarker")).activeSelf);
+                Assert.True(((GameObject)Player.GetMember(StageButton(1, 2), "lockIcon")).activeSelf);
+
+                // 1-2 is refused until 1-1 is cleared.
+                UICamera.Notify(StageButton(1, 2).gameObject, "OnClick", null);
+                Assert.True(CommonMessageBox.instance.isOpen, Player.Screens());
+                Assert.False(game.IsActive("StageInfoController"));
+                game.Do("tap DialogMessageBox gevOkClicked");
+
+                // 1-1 opens its panel with the scene table's values.
+                UICamera.Notify(StageButton(1, 1).gameObject, "OnClick", null);
+                game.Do("wait 10");
+                Assert.Equal("1-1 Forest Edge", game.Label("StageInfoController", "name"));
+                Assert.Equal("50 ~ 100", game.Label("StageInfoController", "gainableGold"));
+
+                game.Do("tap StageInfoController gevStart");
+                game.RunUntil(() => game.scene == "Stage_1_1_1" && PlayManager.hasInstance() && PlayManager.instance.isPlaying);
+
+                // The server took the entry fatigue (enter_point 5) and knows the stage started; the
+                // game shows the same fatigue.
+                GameServer.Avatar avatar = game.Server.World.Accounts.Values.Single().Avatars.Single();
+                Assert.Equal(95, avatar.Fatigue);
+                Assert.Equal(838926609u, avatar.PlayingScene);
+                Assert.Equal(95, Account.instance.activeAvatar.fatigue);
+
+                // The player is in at full health; the wave brings the scene's minionCount (5) of its
+                // appearing monsters, goblins and wolves.
+                Rs2.Player player = PlayManager.instance.localPlayer;
+                Assert.True(player.avatarStats.maxHp > 0);
+                Assert.Equal((int)player.avatarStats.maxHp, (int)player.avatarStats.currentHp);
+                game.RunUntil(() => PlayManager.instance.monsterCount == 5);
+                var monsters = PlayManager.instance.monsters;
+                var codes = new System.Collections.Generic.List<DataCode.Value>();
+                while (monsters.MoveNext())
+                {
+                    codes.Add(monsters.Current.Value.npcTemplate.npcCode);
+                }
+                Assert.Equal(3, codes.Count(c => c == (DataCode.Value)67109121));
+                Assert.Equal(2, codes.Count(c => c == (DataCode.Value)67109377));
+            }
+        }
+
+        // The server's clear of a stage (the game's clearStage request): refused for a stage not
+        // started; for the started one it records the clear with the rank of the play time and
+        // grants the scene's clear experience (a level up by the exp table), gold in the scene's
+        // range and one of its attainable rewards.
+        [Fact]
+        public void ClearIsGrantedOnlyForTheStartedStage()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                Account account = Account.instance;
+                DataCode.Value scene = (DataCode.Value)838926609;
+                GameServer.Account stored = game.Server.World.Accounts.Values.Single();
+                GameServer.Avatar avatar = stored.Avatars.Single();
+
+                RequestResultCode? code = null;
+                Rs2.Protocol.StageClearResultEx result = null;
+                System.Action clear = () =>
+                {
+                    code = null;
+                    SessionManager.instance.clearStage(account.id, account.activeAvatar.id, scene, 1, 0, 10, 0, 50, false, false,
+                        (c, r, retry) => { code = c; result = r; });
+                };
+
+                // Not started: refused, nothing granted or recorded.
+                clear();
+                game.RunUntil(() => code != null);
+                Assert.False(SessionManager.isOK(code.Value));
+                Assert.Empty(avatar.List("stages"));
+                Assert.Equal(0u, stored.Gold);
+
+                bool started = false;
+                SessionManager.instance.startStage(account.id, account.activeAvatar.id, scene, false, 1, false, 0, DataCode.Value.Invalid,
+                    (c, r, retry) => started = SessionManager.isOK(c));
+                game.RunUntil(() => started);
+                clear();
+                game.RunUntil(() => code != null);
+                Assert.True(SessionManager.isOK(code.Value));
+
+                Rs2.Protocol.StageClearResult reward = result.reward;
+                Assert.Equal(100ul, reward.stage_exp);
+                Assert.Equal(100ul, reward.total_exp);
+                Assert.Equal((ushort)2, reward.level);
+                Assert.InRange(reward.gold, 50u, 100u);
+                Assert.Contains((uint)reward.item.itemDataCode, new[] { 33816577u, 33882113u });
+
+                // The server holds the clear (rank SSS: 50 s is within clear_time_rank_sss), the
+                // level, the gold and the item.
+                GameServer.StageClear cleared = avatar.List("stages").OfType<GameServer.StageClear>().Single();
+                Assert.Equal(838926609u, cleared.sceneCode);
+                Assert.Equal((byte)ClearRank.SSS, cleared.clearRank);
+                Assert.Equal((ushort)2, avatar.Level);
+                Assert.Equal(reward.gold, stored.Gold);
+                Assert.Single(stored.List("equipments"));
+
+                // A second clear needs a new start.
+                clear();
+                game.RunUntil(() => code != null);
+                Assert.False(SessionManager.isOK(code.Value));
+            }
+        }
+    }
+}
