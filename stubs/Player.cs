@@ -4,6 +4,7 @@
 //   tap <Component> <method>            calls the method (no or default arguments) on the active instance
 //   type <Component> <field> <text>     sets the value of the UIInput held in that field
 //   wait <frames>                       runs frames
+// <Component>#<n> names the n-th active instance (from 1, in the order the screen lists them) instead.
 // After each line it prints the open screens and the texts of their active labels. It stops at the end
 // of input or when Application.Quit was called. GAME_SERVER (default http://127.0.0.1:5080, the server
 // stand-in's default) is the proxy that the game's requests (BestHTTP's and WWW's) go through. The tests call the
@@ -464,10 +465,14 @@ public static partial class Player
         }
     }
 
-    /// <summary>A touch on a button wired to that handler of the active component; then one frame.</summary>
+    /// <summary>A touch on a button wired to that handler of the active component (or of another component
+    /// of its object, which a touch on the object reaches too); then one frame.</summary>
     public static void Tap(string component, string methodName)
     {
-        Component target = Find(component);
+        Component found = Find(component);
+        List<Component> receivers = new List<Component> { found };
+        receivers.AddRange(found.GetComponents<Component>());
+        foreach (Component target in receivers)
         for (System.Type t = target.GetType(); t != null; t = t.BaseType)
         {
             foreach (MethodInfo m in t.GetMethods(Members | BindingFlags.DeclaredOnly))
@@ -490,7 +495,7 @@ public static partial class Player
                 return;
             }
         }
-        throw new ArgumentException(target.GetType().Name + " has no method " + methodName + " callable without arguments");
+        throw new ArgumentException(found.GetType().Name + " has no method " + methodName + " callable without arguments");
     }
 
     /// <summary>Text typed into the UIInput held in that field of the active component; then one frame.</summary>
@@ -505,19 +510,25 @@ public static partial class Player
         Engine.RunFrame();
     }
 
-    /// <summary>The active instance of the game's component of that class name (the newest one).</summary>
+    /// <summary>The active instance of the game's component of that class name (the newest one); "Name#n" is
+    /// the n-th active one, counted from 1 in the order the screen lists them (a row of a list, a tab).</summary>
     public static Component Find(string name)
     {
+        int nth = 0, count = 0;
+        int mark = name.LastIndexOf('#');
+        if (mark > 0 && int.TryParse(name.Substring(mark + 1), out nth)) name = name.Substring(0, mark);
         Component found = null;
         foreach (GameObject go in Engine.gameObjects)
         {
             if (!go.activeInHierarchy) continue;
             foreach (Component c in go.GetComponents<Component>())
             {
-                if (c.GetType().Name == name || c.GetType().FullName == name) found = c;
+                if (c.GetType().Name != name && c.GetType().FullName != name) continue;
+                found = c;
+                if (++count == nth) return c;
             }
         }
-        if (found == null) throw new ArgumentException("no active " + name);
+        if (found == null || nth > 0) throw new ArgumentException("no active " + name + (nth > 0 ? " #" + nth : ""));
         return found;
     }
 
