@@ -45,8 +45,8 @@ namespace GameServer
 		// Values a new account and a new avatar start with.
 		public byte StartSlots = 1;
 		public ushort StartFatigue = 100;
-		public uint StartGold;
-		public uint StartCash;
+		public uint StartGold = 30000;
+		public uint StartCash = 3000;
 
 		private ulong _nextAccountId = 1;
 		private ulong _nextAvatarId = 1;

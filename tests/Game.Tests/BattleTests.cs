@@ -101,7 +101,7 @@ namespace Game.Tests
                 game.RunUntil(() => code != null);
                 Assert.False(SessionManager.isOK(code.Value));
                 Assert.Empty(avatar.List("stages"));
-                Assert.Equal(0u, stored.Gold);
+                Assert.Equal(game.Server.World.StartGold, stored.Gold);
 
                 bool started = false;
                 SessionManager.instance.startStage(account.id, account.activeAvatar.id, scene, false, 1, false, 0, DataCode.Value.Invalid,
@@ -124,7 +124,7 @@ namespace Game.Tests
                 Assert.Equal(838926609u, cleared.sceneCode);
                 Assert.Equal((byte)ClearRank.SSS, cleared.clearRank);
                 Assert.Equal((ushort)2, avatar.Level);
-                Assert.Equal(reward.gold, stored.Gold);
+                Assert.Equal(game.Server.World.StartGold + reward.gold, stored.Gold);
                 Assert.Single(stored.List("equipments"));
 
                 // A second clear needs a new start.

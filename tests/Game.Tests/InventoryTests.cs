@@ -128,8 +128,8 @@ namespace Game.Tests
                 Tap(Shown<DialogBundle>(b => true), "gevSell");
                 Yes(game);
                 game.RunUntil(() => Account.instance.inventory.getItemByItemId(cap) == null);
-                Assert.Equal(60u, Account.instance.gold);
-                Assert.Equal(60u, stored.Gold);
+                Assert.Equal(game.Server.World.StartGold + 60, Account.instance.gold);
+                Assert.Equal(game.Server.World.StartGold + 60, stored.Gold);
                 Assert.Equal(new[] { locked.uid }, stored.Bag.Select(i => i.uid).ToArray());
                 Assert.NotNull(Account.instance.inventory.getItemByItemId(locked.uid));
             }

@@ -36,9 +36,9 @@ namespace Game.Tests
         {
             using (var game = new GameHost())
             {
-                game.Server.World.StartGold = 2500;
                 game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
-                Assert.Equal(2500u, Account.instance.gold);
+                uint gold = game.Server.World.StartGold;
+                Assert.Equal(gold, Account.instance.gold);
 
                 // Item tab -> the potion pack -> pay with gold.
                 OpenShopTab(game, ShopCategory.Item);
@@ -48,18 +48,18 @@ namespace Game.Tests
                 game.RunUntil(() => CommonMessageBox.instance.isOpen);
 
                 // The price of the table is taken on both sides; the potions are in both inventories.
-                Assert.Equal(1500u, Account.instance.gold);
-                Assert.Equal(1500u, Stored(game).Gold);
+                Assert.Equal(gold - 1000, Account.instance.gold);
+                Assert.Equal(gold - 1000, Stored(game).Gold);
                 Assert.Equal(10, Account.instance.inventory.getItemAmount(HpPotion));
                 Assert.Equal(10, Stored(game).Item((uint)HpPotion).itemCount);
-                game.RunUntil(() => game.Label("DialogLobby", "goldText") == "1,500");
+                game.RunUntil(() => game.Label("DialogLobby", "goldText") == (gold - 1000).ToString("N0", System.Globalization.CultureInfo.InvariantCulture));
                 game.Do("tap DialogMessageBox gevOkClicked");
 
                 // A second pack stacks on the first.
                 Tap(Shown<ShopItemIcon>(i => i.thisItemCode == HpPotionPack), "gevClicked");
                 game.Do("tap DialogPayBox gevPurchaseClicked");
                 game.RunUntil(() => CommonMessageBox.instance.isOpen);
-                Assert.Equal(500u, Stored(game).Gold);
+                Assert.Equal(gold - 2000, Stored(game).Gold);
                 Assert.Equal(20, Account.instance.inventory.getItemAmount(HpPotion));
                 Assert.Equal(20, Stored(game).Item((uint)HpPotion).itemCount);
             }
@@ -84,9 +84,8 @@ namespace Game.Tests
         {
             using (var game = new GameHost())
             {
-                game.Server.World.StartGold = 25000;
-                game.Server.World.StartCash = 3000;
                 game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                uint gold = game.Server.World.StartGold, cash = game.Server.World.StartCash;
                 // The lobby has loaded what the shops sell.
                 game.RunUntil(() => Account.instance.shopVersion > 0);
                 game.Do("tap DialogLobby gevSummonShop");
@@ -99,8 +98,8 @@ namespace Game.Tests
                 Assert.NotNull(summoned);
                 Assert.Equal(DealerSupporter, (DataCode.Value)Stored(game).Supporters.Single().npcCode);
                 Assert.Equal(RoleType.Value.dealer, summoned.npcTemplate.roleType);
-                Assert.Equal(15000u, Account.instance.gold);
-                Assert.Equal(15000u, Stored(game).Gold);
+                Assert.Equal(gold - 10000, Account.instance.gold);
+                Assert.Equal(gold - 10000, Stored(game).Gold);
 
                 // Ten cards for gems: the same supporter again counts as more cards of it.
                 game.RunUntil(() => !(bool)Player.GetMember(Player.Find("DialogSummonSupporter"), "_isPlayingSummonEffect"));
@@ -113,36 +112,36 @@ namespace Game.Tests
                 game.Do("tap DialogSummonSupporterX10 gevClose");
                 Assert.False(game.IsActive("DialogSummonSupporterX10"));
                 Assert.Equal(10, Stored(game).Supporters.Single().cardCount);
-                Assert.Equal(300u, Account.instance.cash);
-                Assert.Equal(300u, Stored(game).Cash);
+                Assert.Equal(cash - 2700, Account.instance.cash);
+                Assert.Equal(cash - 2700, Stored(game).Cash);
+
+                // Another ten: the gems left are short; the pay box itself says so and sends nothing.
+                BuySummon(game, TenDealerCardsForGems);
+                Assert.True(CommonMessageBox.instance.isOpen, Player.Screens());
+                Assert.Equal("Not enough gems.", game.Label("DialogMessageBox", "bodyLabel"));
+                game.Do("wait 30");
+                Assert.Equal(cash - 2700, Stored(game).Cash);
+                Assert.Equal(10, Stored(game).Supporters.Single().cardCount);
             }
         }
 
         [Fact]
-        public void GoldShortOnEitherSideIsRefused()
+        public void ServerChecksItsOwnBalance()
         {
             using (var game = new GameHost())
             {
-                game.Server.World.StartGold = 1500;
                 game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
-                OpenShopTab(game, ShopCategory.ExpPotion);
-
-                // The exp potion costs 3000: the pay box itself says the gold is short; nothing is sent.
-                Tap(Shown<ShopItemIcon>(i => i.thisItemCode == (DataCode.Value)1175453697), "gevClicked");
-                game.Do("tap DialogPayBox gevPurchaseClicked");
-                Assert.True(CommonMessageBox.instance.isOpen, Player.Screens());
-                game.Do("tap DialogMessageBox gevOkClicked");
-                Assert.Equal(1500u, Stored(game).Gold);
+                uint gold = game.Server.World.StartGold;
+                OpenShopTab(game, ShopCategory.Item);
 
                 // The client believes it has the gold, but the server's balance was spent elsewhere:
                 // the server checks its own balance and refuses; the game shows why and changes nothing.
                 Stored(game).Gold = 500;
-                SelectShopTab(game, ShopCategory.Item);
                 Tap(Shown<ShopItemIcon>(i => i.thisItemCode == HpPotionPack), "gevClicked");
                 game.Do("tap DialogPayBox gevPurchaseClicked");
                 game.RunUntil(() => CommonMessageBox.instance.isOpen);
                 Assert.StartsWith("Not enough gold.", game.Label("DialogMessageBox", "bodyLabel"));
-                Assert.Equal(1500u, Account.instance.gold);
+                Assert.Equal(gold, Account.instance.gold);
                 Assert.Equal(500u, Stored(game).Gold);
                 Assert.Equal(0, Account.instance.inventory.getItemAmount(HpPotion));
                 Assert.Null(Stored(game).Item((uint)HpPotion));
@@ -155,14 +154,15 @@ namespace Game.Tests
             using (var game = new GameHost())
             {
                 game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                uint cash = game.Server.World.StartCash;
                 OpenShopTab(game, ShopCategory.Cash);
 
                 // The store answers unpaid: the game says the payment was declined; no gems anywhere.
                 Tap(Shown<ShopItemIcon>(i => i.thisItemCode == GemPack), "gevClicked");
                 game.RunUntil(() => CommonMessageBox.instance.isOpen);
                 Assert.Equal("The payment was declined.", game.Label("DialogMessageBox", "bodyLabel"));
-                Assert.Equal(0u, Account.instance.cash);
-                Assert.Equal(0u, Stored(game).Cash);
+                Assert.Equal(cash, Account.instance.cash);
+                Assert.Equal(cash, Stored(game).Cash);
                 game.Do("tap DialogMessageBox gevOkClicked");
 
                 // A purchase the test paid for: the server checks the store's receipt and grants the
@@ -171,8 +171,8 @@ namespace Game.Tests
                 Tap(Shown<ShopItemIcon>(i => i.thisItemCode == GemPack), "gevClicked");
                 game.RunUntil(() => CommonMessageBox.instance.isOpen);
                 Assert.Equal("Purchase complete.", game.Label("DialogMessageBox", "bodyLabel"));
-                Assert.Equal(100u, Account.instance.cash);
-                Assert.Equal(100u, Stored(game).Cash);
+                Assert.Equal(cash + 100, Account.instance.cash);
+                Assert.Equal(cash + 100, Stored(game).Cash);
                 game.Do("tap DialogMessageBox gevOkClicked");
 
                 // The same receipt given again is not granted again.
@@ -183,13 +183,13 @@ namespace Game.Tests
                     (code, value, retry) => { result = code; finish = value; });
                 game.RunUntil(() => finish != null);
                 Assert.True(finish.isAlreadyCompleted);
-                Assert.Equal(100u, Stored(game).Cash);
+                Assert.Equal(cash + 100, Stored(game).Cash);
 
                 // Unpaid again: declined, still 100.
                 Tap(Shown<ShopItemIcon>(i => i.thisItemCode == GemPack), "gevClicked");
                 game.RunUntil(() => CommonMessageBox.instance.isOpen);
                 Assert.Equal("The payment was declined.", game.Label("DialogMessageBox", "bodyLabel"));
-                Assert.Equal(100u, Stored(game).Cash);
+                Assert.Equal(cash + 100, Stored(game).Cash);
             }
         }
     }
