@@ -7,12 +7,64 @@ public static partial class Player
     /// <summary>The GUI prefabs of these screens whose name is not their component's class name.</summary>
     private static void RegisterModesPrefabs()
     {
+        // The battle menu (DialogMenuManager loads it by this name).
+        Engine.RegisterPrefab("DialogBattleMenu_N", "Rs2.DialogBattleMenu");
     }
 
     /// <summary>The values the prefab files give the components of these screens; true when c was one
     /// of them.</summary>
     private static bool SetModesFileValues(Component c)
     {
+        if (c is Rs2.DialogBattleMenu)
+        {
+            // A button, effect, lock, limit label and new flag per BattleMenuType (Impregnability ..
+            // TotalWar).
+            object gui = GetMember(c, "guiLinker");
+            SetMember(gui, "buttons", Children<UIButton>(c, "button", 7));
+            SetMember(gui, "buttonEffects", ChildObjects(c, "buttonEffect", 7));
+            SetMember(gui, "locks", ChildObjects(c, "lock", 7));
+            SetMember(gui, "levelLimits", Children<UILabel>(c, "levelLimit", 7));
+            SetMember(gui, "newFlags", ChildObjects(c, "newFlag", 7));
+            SetMember(c, "guiLinker", gui);
+            return true;
+        }
+        if (c is Rs2.DialogDailyDungeon)
+        {
+            // A button per element (ElementType 0 .. 6), each a scaled button with its weekday label
+            // and lock, and the element's effect.
+            System.Type t = c.GetType().GetField("dungeonButtons", Members).FieldType.GetElementType();
+            System.Array buttons = StructArray(c, t, "dungeonButton", 7);
+            for (int i = 0; i < 7; i++)
+            {
+                object button = buttons.GetValue(i);
+                Carry((GameObject)GetMember(button, "root"), typeof(UIButton), typeof(UIButtonScale));
+                SetMember(button, "effectName", "Fx_DailyDungeon_" + (Rs2.ElementType)i);
+                buttons.SetValue(button, i);
+            }
+            SetMember(c, "dungeonButtons", buttons);
+            return true;
+        }
+        if (c is Rs2.DailyDungeonMapPopup)
+        {
+            // Per element (ElementType 0 .. 6) a background, an effect and the map's stage places (as
+            // many as the property table's daily stages); the stage buttons and the boss tooltip are
+            // the GUI prefabs carrying their components.
+            object gui = GetMember(c, "guiLinker");
+            SetMember(gui, "elemeltalBGNames", System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 7), i => "Bg_DailyDungeon_" + (Rs2.ElementType)i)));
+            SetMember(gui, "elementalFx", ChildObjects(c, "elementalFx", 7));
+            System.Type t = gui.GetType().GetField("elementalDungeons").FieldType.GetElementType();
+            System.Array dungeons = StructArray(c, t, "elementalDungeon", 7);
+            for (int i = 0; i < 7; i++)
+            {
+                object dungeon = dungeons.GetValue(i);
+                SetMember(dungeon, "dungeons", Slots((GameObject)GetMember(dungeon, "root"), "stage", (int)Rs2.PropertyTable.maxDailyDungeonStageCount));
+                dungeons.SetValue(dungeon, i);
+            }
+            SetMember(gui, "elementalDungeons", dungeons);
+            SetMember(gui, "prefabStageButton", Resources.Load<GameObject>(typeof(Rs2.WorldMapStageButton).Name));
+            SetMember(gui, "infoTooltipPrefab", Resources.Load<GameObject>(typeof(Rs2.MonsterInfoTooltip).Name));
+            return true;
+        }
         return false;
     }
 }

@@ -79,7 +79,7 @@ namespace GameServer
 			{
 				start_day = c.World.DailyDungeonStartUTC,
 				today = DateTime.UtcNow.Date,
-				type = (byte)((DateTime.UtcNow.Date - c.World.DailyDungeonStartUTC).Days % 7),
+				type = (byte)c.World.DailyDungeonElement(DateTime.UtcNow),
 			});
 
 			// Login and the account.

@@ -1364,4 +1364,22 @@ namespace GameServer
 		public static readonly int NotEnoughFatigue = ErrorCode(6002);
 		public static readonly int StageNotStarted = ErrorCode(6003);
 	}
+
+	// ---- Modes: daily and event dungeons, towers, tutorial, expedition, total war, guild total war ----
+	public sealed partial class World
+	{
+		// Refusals of the battle modes.
+		public static readonly int UnknownDungeon = ErrorCode(8001);
+		public static readonly int NotTodaysDungeon = ErrorCode(8002);
+
+		/// <summary>
+		/// The element (ElementType) of the daily dungeon open on a day: one step a day and one more
+		/// a week since the rotation's first day (the client's DailyDungeonData.elementType).
+		/// </summary>
+		public int DailyDungeonElement(DateTime dayUTC)
+		{
+			int days = Math.Abs((dayUTC.Date - DailyDungeonStartUTC).Days);
+			return (days / 7 + days % 7) % 7;
+		}
+	}
 }
