@@ -639,7 +639,11 @@ namespace GameServer
 						}
 						stack.itemCount += count;
 						given.uid = stack.uid;
+						break;
 					}
+					// A balance is no item of the inventory: its record has no id (the client adds
+					// the amount once, from the reward it shows).
+					given.uid = 0;
 					break;
 				case Codes.Equipment:
 					given.itemCount = 1;
