@@ -14,6 +14,9 @@ public static partial class Player
         {
             Engine.RegisterPrefab(FriendRowPrefab(type), "Rs2.DialogFriendsItem");
         }
+        // The attendance books, and the popup of a day's reward.
+        Engine.RegisterPrefab("DialogAttendanceBook", "Rs2.DialogAttendance");
+        Engine.RegisterPrefab("AttendanceAndPvPRewardPopup", "Rs2.AttendanceAndPvPReward", "Rs2.GUIDepthObject");
     }
 
     /// <summary>The values the prefab files give the components of these screens; true when c was one
@@ -72,6 +75,35 @@ public static partial class Player
             Carry(reward.gameObject, typeof(Rs2.GUIDepthObject));
             SetGridItem(((Rs2.DialogPostReward)reward).gridControll, typeof(Rs2.DialogPostRewardItem).Name);
             reward.gameObject.SetActive(false);
+            return true;
+        }
+        if (c is Rs2.DialogAttendance)
+        {
+            // A book for 14 days and one each for 3, 5 and 7 days, with an icon per day (the day
+            // checked shows an animated mark); only the book shown is active.
+            foreach (var book in new[] { ("attendance14Days", 14), ("attendance3Days", 3), ("attendance5Days", 5), ("attendance7Days", 7) })
+            {
+                Component books = (Component)GetMember(c, book.Item1);
+                Rs2.AttendanceIcon[] icons = Children<Rs2.AttendanceIcon>(books, "day", book.Item2);
+                foreach (Rs2.AttendanceIcon icon in icons)
+                {
+                    GameObject check = (GameObject)GetMember(GetMember(icon, "iconInfo"), "checkedIcon");
+                    check.AddComponent<Animation>();
+                    check.SetActive(false);
+                }
+                SetMember(books, "attendanceIcons", icons);
+                books.gameObject.SetActive(false);
+            }
+            return true;
+        }
+        if (c is Rs2.AttendanceAndPvPReward)
+        {
+            // It scales in and brightens; the rewards are copies of the grid's item.
+            object gui = GetMember(c, "guiLinker");
+            SetMember(gui, "scaleFX", c.gameObject.AddComponent<TweenScale>());
+            SetMember(gui, "brightFX", Carry(Engine.NewChild(c.gameObject, "bright"), typeof(UISprite), typeof(TweenAlpha)).GetComponent<TweenAlpha>());
+            SetGridItem((Rs2.GridController)GetMember(gui, "girdCtrl"), typeof(Rs2.AttendanceAndPvPRewardItem).Name);
+            SetMember(c, "guiLinker", gui);
             return true;
         }
         return false;

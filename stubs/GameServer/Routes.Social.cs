@@ -12,6 +12,7 @@ namespace GameServer
 		{
 			var (get, put, post, delete) = Verbs(server);
 			RegisterPost(server);
+			RegisterAttendance(server);
 
 			// Friends (FriendListInfo, FriendAccountInfo, PublicResult, FriendSendCashPoint(All)). The
 			// "new" lists hold what came since the last whole list.
@@ -233,6 +234,69 @@ namespace GameServer
 		{
 			account.List("posts").Remove(post);
 			return world.Grant(account, post.itemCode, post.itemCount);
+		}
+	}
+
+	public static partial class Routes
+	{
+		static void RegisterAttendance(Server server)
+		{
+			var (get, put, post, delete) = Verbs(server);
+
+			// Today's reward, once a day (UTC): the day counts up while the days follow each other and
+			// begins again after the group's last day; the day's reward comes by post.
+			put("/game/accounts/{account}/attendance", c =>
+			{
+				Account account = c.Account;
+				DateTime today = DateTime.UtcNow.Date;
+				if (account.LastAttendanceUTC.Date == today)
+				{
+					throw new Refused(World.AlreadyReceived);
+				}
+				bool following = account.LastAttendanceUTC.Date == today.AddDays(-1) && account.AttendanceDay < World.AttendanceDays(World.AttendanceGroup);
+				account.AttendanceDay = (short)(following ? account.AttendanceDay + 1 : 1);
+				account.LastAttendanceUTC = DateTime.UtcNow;
+				c.World.SendAttendanceReward(account, World.AttendanceGroup, account.AttendanceDay);
+				return AttendanceReward(account);
+			});
+			// The event's reward: only while the World runs an attendance event, once a day, one day
+			// of the event's group after the other until its last.
+			put("/game/accounts/{account}/attendance_event", c =>
+			{
+				Account account = c.Account;
+				AttendanceEventInfo running = c.World.AttendanceEvent;
+				if (running == null || DateTime.UtcNow.Date < running.startdateUTC.Date || DateTime.UtcNow.Date > running.enddateUTC.Date)
+				{
+					throw new Refused(World.NoEvent);
+				}
+				if (account.AttendanceEventGroup != running.group || account.LastAttendanceEventUTC < running.startdateUTC)
+				{
+					account.AttendanceEventGroup = running.group;
+					account.AttendanceEventDay = 0;
+				}
+				if (account.LastAttendanceEventUTC.Date == DateTime.UtcNow.Date || account.AttendanceEventDay >= World.AttendanceDays(running.group))
+				{
+					throw new Refused(World.AlreadyReceived);
+				}
+				account.LastAttendanceEventUTC = DateTime.UtcNow;
+				account.AttendanceEventDay++;
+				c.World.SendAttendanceReward(account, running.group, account.AttendanceEventDay);
+				return new { recvTime = account.LastAttendanceEventUTC, group = running.group, day = account.AttendanceEventDay };
+			});
+		}
+
+		private static object AttendanceReward(Account account)
+		{
+			return new
+			{
+				recvTime = account.LastAttendanceUTC,
+				type = (byte)0,
+				group = (short)(account.AttendanceDay > 0 ? World.AttendanceGroup : 0),
+				day = (byte)account.AttendanceDay,
+				hasContReward = false,
+				contRecvDay = (byte)0,
+				contCurrDay = (byte)account.AttendanceDay,
+			};
 		}
 	}
 }

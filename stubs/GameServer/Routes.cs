@@ -125,23 +125,6 @@ namespace GameServer
 			});
 			get("/game/accounts/{account}/buffs", c => new { buffList = c.Account.List("buffs") });
 			get("/game/accounts/{account}/season_bundle", c => new { display_list = c.World.List("seasonBundles"), personal_list = c.Account.List("seasonBundles") });
-			put("/game/accounts/{account}/attendance", Attendance);
-			put("/game/accounts/{account}/attendance_event", c =>
-			{
-				// Only while the World runs an attendance event, once a day.
-				Account account = c.Account;
-				if (c.World.AttendanceEvent == null)
-				{
-					throw new Refused(World.NoEvent);
-				}
-				if (account.LastAttendanceEventUTC.Date == DateTime.UtcNow.Date)
-				{
-					throw new Refused(World.AlreadyReceived);
-				}
-				account.LastAttendanceEventUTC = DateTime.UtcNow;
-				account.AttendanceEventDay++;
-				return new { recvTime = account.LastAttendanceEventUTC, group = c.World.AttendanceEvent.group, day = account.AttendanceEventDay };
-			});
 			get("/game/accounts/{account}/enquetes/{index}", c => new { result = c.Account.EnquetesDone.Contains(int.Parse(c["index"])) });
 			put("/game/accounts/{account}/enquetes/{index}", c =>
 			{
@@ -362,36 +345,6 @@ namespace GameServer
 			return new { name = avatar.Name, avatarId = avatar.Id, gold = (int)account.Gold, cash = (int)account.Cash, subcash = (int)account.SubCash };
 		}
 
-		/// <summary>
-		/// Once a day (UTC); the day counts up while the days follow each other.
-		/// </summary>
-		private static object Attendance(Call c)
-		{
-			Account account = c.Account;
-			DateTime today = DateTime.UtcNow.Date;
-			if (account.LastAttendanceUTC.Date == today)
-			{
-				throw new Refused(World.AlreadyReceived);
-			}
-			account.AttendanceDay = (short)(account.LastAttendanceUTC.Date == today.AddDays(-1) ? account.AttendanceDay + 1 : 1);
-			account.LastAttendanceUTC = DateTime.UtcNow;
-			return AttendanceReward(account);
-		}
-
-		private static object AttendanceReward(Account account)
-		{
-			return new
-			{
-				recvTime = account.LastAttendanceUTC,
-				type = (byte)0,
-				group = (short)(account.AttendanceDay > 0 ? 1 : 0),
-				day = (byte)account.AttendanceDay,
-				hasContReward = false,
-				contRecvDay = (byte)0,
-				contCurrDay = (byte)account.AttendanceDay,
-			};
-		}
-
 		private static object AccountInfo(Account a)
 		{
 			return new
@@ -409,7 +362,7 @@ namespace GameServer
 				achievements = a.List("achievements"),
 				achievementRecord = new { },
 				lastAttendanceRecord = AttendanceReward(a),
-				lastAttendanceEventRecord = new { recvTime = a.LastAttendanceEventUTC, group = (short)0, day = a.AttendanceEventDay },
+				lastAttendanceEventRecord = new { recvTime = a.LastAttendanceEventUTC, group = a.AttendanceEventGroup, day = a.AttendanceEventDay },
 				tutorial = a.Tutorial,
 				pushOption = new { dayOn = (byte)((a.PushOption >> 1) & 1), nightOn = (byte)(a.PushOption & 1) },
 				partyInfoList = new { list = a.List("parties") },

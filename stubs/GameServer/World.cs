@@ -36,8 +36,9 @@ namespace GameServer
 		public string BundleRelativePath = "AssetBundles/Android";
 		public readonly List<object> Bundles = new List<object>();
 
-		// The attendance event running (its group and dates), or null.
-		public AttendanceEventInfo AttendanceEvent;
+		// The attendance event running (its group and dates), or null: the event group of the
+		// attendance reward tables, for a week from the World's start.
+		public AttendanceEventInfo AttendanceEvent = new AttendanceEventInfo { group = 2, startdateUTC = DateTime.UtcNow.Date, enddateUTC = DateTime.UtcNow.Date.AddDays(6) };
 
 		// First day of the daily dungeons' weekly rotation.
 		public DateTime DailyDungeonStartUTC = new DateTime(2017, 1, 2, 0, 0, 0, DateTimeKind.Utc);
@@ -170,6 +171,7 @@ namespace GameServer
 		public DateTime LastAttendanceUTC;
 		public short AttendanceDay;
 		public DateTime LastAttendanceEventUTC;
+		public short AttendanceEventGroup;
 		public byte AttendanceEventDay;
 		public uint RepresentSupporter;
 		public int RepresentBattlePower;
@@ -1027,6 +1029,39 @@ namespace GameServer
 			}
 			friendship.SentUTC = DateTime.UtcNow;
 			return FriendGiftPoint;
+		}
+
+		// The group of the attendance reward tables that every account attends (the event's group
+		// is the running event's).
+		public const short AttendanceGroup = 1;
+
+		// The post message (post message table) of a reward.
+		public const int RewardMessage = 771751937;
+
+		/// <summary>
+		/// The days of an attendance group (its row of the group table, code of day 0).
+		/// </summary>
+		public static int AttendanceDays(int group)
+		{
+			XElement row = GameData.Row("attendance_reward_group_table", "attendance_reward_group_code", AttendanceRewardCode(group, 0).ToString());
+			return row == null ? 0 : (int)row.Attribute("total_days");
+		}
+
+		public static uint AttendanceRewardCode(int group, int day)
+		{
+			return (uint)(553648128 + group * 256 + day);
+		}
+
+		/// <summary>
+		/// The reward of the group's day (attendance reward table) is sent to the account's post box.
+		/// </summary>
+		public void SendAttendanceReward(Account account, int group, int day)
+		{
+			XElement row = GameData.Row("attendance_reward_table", "attendance_reward_code", AttendanceRewardCode(group, day).ToString());
+			if (row != null)
+			{
+				SendPost(account, (uint)row.Attribute("item_code"), (int)row.Attribute("item_count"), "GM", 2, RewardMessage, string.Empty);
+			}
 		}
 	}
 

@@ -89,6 +89,85 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void PostRewardInMailbox()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                GameServer.Account stored = Stored(game);
+                uint start = stored.Gold;
+
+                // The day's attendance rewards came by post: 1000 gold (the first day of the book)
+                // and 500 (the first day of the event).
+                game.Do("tap DialogLobby gevPost");
+                game.RunUntil(() => Account.instance.posts.Count == 2 && PostTab() == DialogPost.PostTabType.Shoes);
+                game.Do("tap DialogPost gevGoldTab");
+                game.RunUntil(() => Shown<PostItem>(p => p.postData.itemCount == 500) != null);
+                Tap(Shown<PostItem>(p => p.postData.itemCount == 500), "gevAcquire");
+                game.RunUntil(() => game.IsActive("DialogPostReward"));
+                Assert.Equal(start + 500, stored.Gold);
+                Assert.Single(stored.Posts);
+                Assert.Single(Account.instance.posts);
+
+                // The gold is counted once, when the reward box is confirmed, and the label grows.
+                game.Do("tap DialogPostReward gevRewardOK");
+                Assert.Equal(start + 500, Account.instance.gold);
+                game.RunUntil(() => game.Label("DialogLobby", "goldText") == (start + 500).ToString("N0"));
+
+                // The rest of the gold at once.
+                game.Do("tap DialogPost gevAcquireAllItem");
+                game.RunUntil(() => game.IsActive("DialogPostReward"));
+                game.Do("tap DialogPostReward gevRewardOK");
+                Assert.Equal(start + 1500, stored.Gold);
+                Assert.Equal(start + 1500, Account.instance.gold);
+                Assert.Empty(stored.Posts);
+                Assert.Empty(Account.instance.posts);
+            }
+        }
+
+        [Fact]
+        public void AttendanceRewardOnceADay()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                GameServer.Account stored = Stored(game);
+                Assert.Equal(1, stored.AttendanceDay);
+                Assert.Equal(1, stored.AttendanceEventDay);
+
+                // The event's book first, then its day's reward; then the main book and its reward.
+                game.Do("tap DialogLobby gevAttendance");
+                Assert.Equal("Attendance Event", game.Label("DialogAttendance", "titleLabel"));
+                game.Do("tap DialogAttendance gevClose", "wait 2");
+                Assert.Equal("500", game.Label("AttendanceAndPvPReward", "count"));
+                game.Do("tap AttendanceAndPvPReward gevClose");
+                Assert.Equal("Weekly Attendance", game.Label("DialogAttendance", "titleLabel"));
+                game.Do("tap DialogAttendance gevClose", "wait 2");
+                Assert.Equal("1,000", game.Label("AttendanceAndPvPReward", "count"));
+                game.Do("tap AttendanceAndPvPReward gevClose", "tap DialogAttendance gevClose");
+                Assert.False(Singleton<DialogBaseOrderController>.instance.hadOpenedMenu(SceneSubType.AttendanceMenu));
+                Assert.Equal(new uint[] { 1000, 500 }, stored.Posts.Select(p => (uint)p.itemCount));
+
+                // Asked again the same day, the server refuses; the game passes over it without a
+                // message, and no second reward comes.
+                MonoSingleton<GameManager>.instance.attendanceCheckManager.reqAttendanceReward();
+                game.Do("wait 30");
+                Assert.False(CommonMessageBox.instance.isOpen);
+                Assert.Equal(1, stored.AttendanceDay);
+                Assert.Equal(2, stored.Posts.Count());
+
+                // The book opens again with today checked, and closes at once.
+                game.Do("tap DialogLobby gevAttendance", "tap DialogAttendance gevClose");
+                Assert.False(Singleton<DialogBaseOrderController>.instance.hadOpenedMenu(SceneSubType.AttendanceMenu));
+            }
+        }
+
+        // The post box's tab (the first reply of the box opens the first tab).
+        static DialogPost.PostTabType PostTab()
+        {
+            return (DialogPost.PostTabType)Player.GetMember(Player.Find("DialogPost"), "tabType");
+        }
 
         // What the player types in the search popup's name field.
         static void SetSearchName(string name)
