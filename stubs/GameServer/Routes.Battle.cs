@@ -151,7 +151,7 @@ namespace GameServer
 		/// <summary>
 		/// The level of the exp table whose range holds the experience.
 		/// </summary>
-		private static ushort LevelOf(ulong experience)
+		internal static ushort LevelOf(ulong experience)
 		{
 			ushort level = 1;
 			foreach (XElement row in GameData.Rows("exp_table"))

@@ -207,25 +207,6 @@ namespace GameServer
 			get("/game/accounts/{account}/avatars/{avatar}/worldclear", c => new { list = c.Avatar.List("worldclear") });
 			get("/game/accounts/{account}/avatars/{avatar}/quests", c => new { quest_list = c.Avatar.List("quests") });
 			get("/game/accounts/{account}/avatars/{avatar}/towers/floor", c => new { towerFloor1 = 0, towerFloor2 = 0, towerFloor3 = 0, towerFloor4 = 0, towerFloor5 = 0, reset_tower_timeUTC = DateTime.UtcNow.Date.AddDays(1) });
-			get("/game/accounts/{account}/avatars/{avatar}/pvp/info_mini", c => new { rank = 0UL, score = 0U, ticket = 0, ticketUpdateTime = DateTime.UtcNow });
-			// An avatar that has played no PvP: unranked among all avatars, no record, no reward.
-			get("/game/accounts/{account}/avatars/{avatar}/pvp/info", c => new
-			{
-				rank = 0UL,
-				total = (ulong)c.World.Accounts.Values.Sum(a => a.Avatars.Count),
-				score = 0U,
-				league = 0U,
-				room = 0U,
-				leagueChange = (short)0,
-				ticket = 0,
-				ticketUpdateTime = DateTime.UtcNow,
-				win = 0,
-				winContinue = 0,
-				lose = 0,
-				hasReward = (byte)0,
-				winRewardCount = 0,
-				winRewardItemCode = 0,
-			});
 			get("/game/avatars/{avatar}", c => OtherUserInfo(c, c.World.FindAvatar(c.Id("avatar"))));
 			get("/game/avatars/{avatar}/battle_power", c => new { result = c.World.FindAvatar(c.Id("avatar")).BattlePower });
 
@@ -371,6 +352,8 @@ namespace GameServer
 				redKeyUpdateTimeUTC = DateTime.UtcNow,
 				attainmentList = a.List("attainments"),
 				guildCoin = a.GuildCoin,
+				raidTicket = a.RaidTicket,
+				raidCoin = a.RaidCoin,
 				guildShopRefreshCount = a.GuildShopRefreshCount,
 				guildShopRefreshTimeUTC = a.GuildShopRefreshUTC,
 			};

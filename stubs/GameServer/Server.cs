@@ -33,6 +33,13 @@ namespace GameServer
 		public Chat Chat { get; private set; }
 
 		/// <summary>
+		/// The game rooms, and the match server (the WebSocket at /match) that fills them.
+		/// </summary>
+		public GameRooms Rooms { get; private set; }
+
+		public Match Match { get; private set; }
+
+		/// <summary>
 		/// Starts serving on 127.0.0.1; port 0 takes a free one (see Port).
 		/// </summary>
 		public static Server Start(int port)
@@ -49,6 +56,8 @@ namespace GameServer
 			World.ChatPort = port == 0 ? 0 : port + 1;
 			Routes.Register(this);
 			Chat = Chat.Start(World);
+			Rooms = new GameRooms(World);
+			Match = new Match(World, Rooms);
 			Task.Run(AcceptLoop);
 		}
 
@@ -57,6 +66,8 @@ namespace GameServer
 			_stop.Cancel();
 			_listener.Stop();
 			Chat.Dispose();
+			Match.Dispose();
+			Rooms.Dispose();
 		}
 
 		public void Map(string method, string pattern, Func<Call, object> handler)
@@ -77,7 +88,8 @@ namespace GameServer
 				{
 					return;
 				}
-				_ = Task.Run(() => ServeConnection(client));
+				// Each connection reads blocking on a thread of its own (the pool would starve with many).
+				new Thread(() => ServeConnection(client)) { IsBackground = true, Name = "http connection" }.Start();
 			}
 		}
 
@@ -91,6 +103,19 @@ namespace GameServer
 					Request request;
 					while ((request = Request.Read(stream)) != null)
 					{
+						// As the device's proxy: a tunnel to this server goes on on the same connection.
+						if (request.Method == "CONNECT")
+						{
+							byte[] established = Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection established\r\n\r\n");
+							stream.Write(established, 0, established.Length);
+							stream.Flush();
+							continue;
+						}
+						if (request.Path == "/match" && request.Headers.ContainsKey("sec-websocket-key"))
+						{
+							ServeMatch(client.GetStream(), request);
+							return;
+						}
 						Reply reply = Handle(request);
 						reply.Write(stream);
 						stream.Flush();
@@ -104,6 +129,25 @@ namespace GameServer
 				{
 				}
 			}
+		}
+
+		/// <summary>
+		/// The upgrade of /match to a WebSocket (RFC 6455's handshake), served by the match server on the
+		/// connection's stream (the client sends nothing before the answer, so nothing is buffered).
+		/// </summary>
+		private void ServeMatch(Stream stream, Request request)
+		{
+			string accept = Convert.ToBase64String(System.Security.Cryptography.SHA1.HashData(
+				Encoding.ASCII.GetBytes(request.Headers["sec-websocket-key"] + "258EAFA5-E914-47DA-95CA-C5AB0DC85B11")));
+			string protocol;
+			request.Headers.TryGetValue("sec-websocket-protocol", out protocol);
+			string head = "HTTP/1.1 101 Switching Protocols\r\nUpgrade: websocket\r\nConnection: Upgrade\r\nSec-WebSocket-Accept: " + accept + "\r\n"
+				+ (string.IsNullOrEmpty(protocol) ? string.Empty : "Sec-WebSocket-Protocol: " + protocol.Split(',')[0].Trim() + "\r\n") + "\r\n";
+			byte[] bytes = Encoding.ASCII.GetBytes(head);
+			stream.Write(bytes, 0, bytes.Length);
+			System.Net.WebSockets.WebSocket socket = System.Net.WebSockets.WebSocket.CreateFromStream(stream, true,
+				string.IsNullOrEmpty(protocol) ? null : protocol.Split(',')[0].Trim(), TimeSpan.FromSeconds(30));
+			Match.Serve(socket).Wait();
 		}
 
 		/// <summary>
@@ -211,6 +255,7 @@ namespace GameServer
 		public Dictionary<string, List<string>> Query = new Dictionary<string, List<string>>();
 		public Dictionary<string, List<string>> Form = new Dictionary<string, List<string>>();
 		public Dictionary<string, string> Cookies = new Dictionary<string, string>();
+		public Dictionary<string, string> Headers = new Dictionary<string, string>();
 		public bool CloseConnection;
 
 		/// <summary>
@@ -246,6 +291,7 @@ namespace GameServer
 				int colon = line.IndexOf(':');
 				string name = line.Substring(0, colon).Trim().ToLowerInvariant();
 				string value = line.Substring(colon + 1).Trim();
+				request.Headers[name] = value;
 				if (name == "content-length")
 				{
 					length = int.Parse(value);

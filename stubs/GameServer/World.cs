@@ -48,6 +48,8 @@ namespace GameServer
 		public ushort StartFatigue = 100;
 		public uint StartGold = 30000;
 		public uint StartCash = 3000;
+		public int StartPvPTickets = 5;
+		public short StartRaidTickets = 10;
 
 		private ulong _nextAccountId = 1;
 		private ulong _nextAvatarId = 1;
@@ -88,7 +90,7 @@ namespace GameServer
 			{
 				id = _nextAccountId++;
 				Logins[platformKey] = id;
-				Accounts[id] = new Account { Id = id, Slot = StartSlots, Gold = StartGold, Cash = StartCash };
+				Accounts[id] = new Account { Id = id, Slot = StartSlots, Gold = StartGold, Cash = StartCash, RaidTicket = StartRaidTickets };
 			}
 			return Accounts[id];
 		}
@@ -1419,6 +1421,312 @@ namespace GameServer
 		{
 			int days = Math.Abs((dayUTC.Date - DailyDungeonStartUTC).Days);
 			return (days / 7 + days % 7) % 7;
+		}
+	}
+
+	// ---- Multiplayer: PvP records and seasons, raid records, raid parties ----
+	public sealed partial class World
+	{
+		// Refusals of PvP and the raid.
+		public static readonly int NoPvPTicket = ErrorCode(9001);
+		public static readonly int NoPvPReward = ErrorCode(9002);
+		public static readonly int NoWinStreakToReturn = ErrorCode(9003);
+		public static readonly int WinRewardNotReached = ErrorCode(9004);
+		public static readonly int NoRaidTicket = ErrorCode(9005);
+		public static readonly int NoRaidReward = ErrorCode(9006);
+		public static readonly int NotOwnSupporter = ErrorCode(9007);
+		public static readonly int UnknownRaid = ErrorCode(9008);
+		public static readonly int NoSuchLobby = ErrorCode(9009);
+		public static readonly int LobbyFull = ErrorCode(9010);
+		public static readonly int NotLobbyMaster = ErrorCode(9011);
+		public static readonly int AlreadyMatching = ErrorCode(9012);
+		public static readonly int NoSuchSlot = ErrorCode(9013);
+
+		// The client's PvP rules: at most 5 tickets, one back every 30 minutes; the win bonus after
+		// 5 wins. A win adds PvPWinPoints to the score and the league's clear gold (the tables give
+		// no per-match points).
+		public const int MaxPvPTickets = 5;
+		public static readonly TimeSpan PvPTicketTime = TimeSpan.FromMinutes(30);
+		public const int PvPWinRewardWins = 5;
+		public uint PvPWinPoints = 10;
+
+		// Each avatar's PvP record; the season the records count for (PvP and raid seasons end on
+		// Monday 0:00 of the server's time, as the client's TimeManager.isValidPvPTime shows).
+		public readonly Dictionary<ulong, PvPRecord> PvP = new Dictionary<ulong, PvPRecord>();
+		public DateTime SeasonStartUTC = SeasonOf(DateTime.UtcNow);
+
+		public static DateTime SeasonOf(DateTime utc)
+		{
+			DateTime local = utc.ToLocalTime().Date;
+			return local.AddDays(-(((int)local.DayOfWeek + 6) % 7)).ToUniversalTime();
+		}
+
+		/// <summary>
+		/// The avatar's PvP record, with the tickets refilled by the time passed; a season that
+		/// ended is settled first.
+		/// </summary>
+		public PvPRecord PvPOf(Avatar avatar)
+		{
+			Settle();
+			PvPRecord record;
+			if (!PvP.TryGetValue(avatar.Id, out record))
+			{
+				PvP[avatar.Id] = record = new PvPRecord { AvatarId = avatar.Id, AccountId = avatar.AccountId, Tickets = StartPvPTickets, TicketUpdateUTC = DateTime.UtcNow };
+			}
+			while (record.Tickets < MaxPvPTickets && DateTime.UtcNow - record.TicketUpdateUTC >= PvPTicketTime)
+			{
+				record.Tickets++;
+				record.TicketUpdateUTC += PvPTicketTime;
+			}
+			return record;
+		}
+
+		/// <summary>
+		/// A ticket for a match; the refill time starts when the tickets were full.
+		/// </summary>
+		public void SpendPvPTicket(PvPRecord record)
+		{
+			if (record.Tickets <= 0)
+			{
+				throw new Refused(NoPvPTicket);
+			}
+			if (record.Tickets == MaxPvPTickets)
+			{
+				record.TicketUpdateUTC = DateTime.UtcNow;
+			}
+			record.Tickets--;
+		}
+
+		/// <summary>
+		/// The records of a league ranked by score (the first is rank 1).
+		/// </summary>
+		public List<PvPRecord> LeagueRanking(uint league)
+		{
+			return PvP.Values.Where(r => r.League == league).OrderByDescending(r => r.Score).ThenBy(r => r.AvatarId).ToList();
+		}
+
+		/// <summary>
+		/// A win or a loss of a ranked match: the winner gets the points and the gold of the PvP
+		/// scene's clear; a loss ends the streak (kept to be bought back). Returns gold and points.
+		/// </summary>
+		public (uint gold, uint points) RecordPvP(PvPRecord record, bool win, XElement scene)
+		{
+			if (!win)
+			{
+				record.Lose++;
+				record.LostWinContinue = record.WinContinue;
+				record.WinContinue = 0;
+				return (0, 0);
+			}
+			record.Win++;
+			record.WinContinue++;
+			record.WinRewardCount = Math.Min(record.WinRewardCount + 1, PvPWinRewardWins);
+			record.Score += PvPWinPoints;
+			uint gold = (uint)Dice.Next((int)scene.Attribute("clear_gold_min"), (int)scene.Attribute("clear_gold_max") + 1);
+			FindAccount(record.AccountId).Gold += gold;
+			return (gold, PvPWinPoints);
+		}
+
+		/// <summary>
+		/// The end of a season: each league is ranked; the rank bands of pvp_reward_table give the
+		/// ranking reward, the property table's ratios move the top up and the bottom down; the
+		/// scores start again. The raid's season ends with it.
+		/// </summary>
+		public void Settle()
+		{
+			DateTime season = SeasonOf(DateTime.UtcNow);
+			if (season <= SeasonStartUTC)
+			{
+				return;
+			}
+			int upBronze = int.Parse(GameData.Property("ratio.pvp.up.league.bronze"));
+			int change = int.Parse(GameData.Property("ratio.pvp.change.league.rest.grades"));
+			int downTop = int.Parse(GameData.Property("ratio.pvp.down.league.grandmaster"));
+			uint topLeague = GameData.Rows("pvp_reward_table").Max(r => (uint)r.Attribute("league"));
+			foreach (uint league in PvP.Values.Select(r => r.League).Distinct().ToList())
+			{
+				List<PvPRecord> ranking = LeagueRanking(league).Where(r => r.Win + r.Lose > 0).ToList();
+				int up = league == topLeague ? 0 : ranking.Count * (league == 1 ? upBronze : change) / 100;
+				int down = league == 1 ? 0 : ranking.Count * (league == topLeague ? downTop : change) / 100;
+				for (int i = 0; i < ranking.Count; i++)
+				{
+					PvPRecord record = ranking[i];
+					XElement band = GameData.Rows("pvp_reward_table").FirstOrDefault(r => (uint)r.Attribute("league") == league && (int)r.Attribute("type") == 1
+						&& (int)r.Attribute("start_rank") <= i + 1 && i + 1 <= (int)r.Attribute("end_rank"));
+					record.Reward = band;
+					record.RewardRank = (uint)(i + 1);
+					record.RewardLeague = league;
+					record.LeagueChange = (short)(i < up ? 1 : i >= ranking.Count - down ? -1 : 0);
+					record.League = (uint)(league + record.LeagueChange);
+				}
+			}
+			foreach (PvPRecord record in PvP.Values)
+			{
+				record.Score = 0;
+				record.Win = record.Lose = 0;
+			}
+			foreach (Account account in Accounts.Values.Where(a => a.RaidScore > 0).OrderByDescending(a => a.RaidScore).ToList())
+			{
+				account.RaidRewardRank = RaidRanking().IndexOf(account) + 1;
+			}
+			foreach (Account account in Accounts.Values)
+			{
+				account.RaidScore = 0;
+				account.RaidBattles = 0;
+			}
+			SeasonStartUTC = season;
+		}
+
+		/// <summary>
+		/// A raid won by an avatar: the raid's tickets are spent; it gets the raid's points and coins
+		/// (raid_table), the scene's experience, gold and one of its attainable rewards.
+		/// </summary>
+		public RaidGain RecordRaid(Avatar avatar, XElement raid, XElement scene, uint gold)
+		{
+			Settle();
+			Account account = FindAccount(avatar.AccountId);
+			account.RaidTicket = (short)Math.Max(0, account.RaidTicket - (int)raid.Attribute("ticket_count"));
+			RaidGain gain = new RaidGain
+			{
+				Points = (int)raid.Attribute("point"),
+				Coin = Dice.Next((int)raid.Attribute("coin_min"), (int)raid.Attribute("coin_max") + 1),
+				Exp = (long)scene.Attribute("clear_exp"),
+			};
+			account.RaidScore += gain.Points;
+			account.RaidBattles++;
+			account.RaidCoin += (uint)gain.Coin;
+			account.Gold += gold;
+			avatar.Experience += (ulong)gain.Exp;
+			avatar.Level = Routes.LevelOf(avatar.Experience);
+			List<uint> rewards = scene.Attributes().Where(a => a.Name.LocalName.StartsWith("attainable_reward_") && a.Name.LocalName != "attainable_reward_level")
+				.Select(a => (uint)a).ToList();
+			if (rewards.Count > 0)
+			{
+				gain.Item = Grant(account, rewards[Dice.Next(rewards.Count)], 1);
+			}
+			return gain;
+		}
+
+		/// <summary>
+		/// The accounts that fought a raid this season, ranked by their points.
+		/// </summary>
+		public List<Account> RaidRanking()
+		{
+			return Accounts.Values.Where(a => a.RaidBattles > 0).OrderByDescending(a => a.RaidScore).ThenBy(a => a.Id).ToList();
+		}
+
+		/// <summary>
+		/// The raid coins of a rank by raid_rank_reward_table's bands (a band without an end
+		/// reaches to the last rank).
+		/// </summary>
+		public static int RaidRankCoins(int rank)
+		{
+			XElement band = GameData.Rows("raid_rank_reward_table").FirstOrDefault(r => (int)r.Attribute("start_rank") <= rank
+				&& (r.Attribute("end_rank") == null || rank <= (int)r.Attribute("end_rank")));
+			return band == null ? 0 : (int)band.Attribute("coin_count");
+		}
+
+		/// <summary>
+		/// What the match and the game room tell the players of an avatar, with the field names of
+		/// the client's MultiPlayUserInfo: the account's nickname, the avatar and what it wears.
+		/// </summary>
+		public UserInfo UserInfoOf(Avatar avatar)
+		{
+			Account account = FindAccount(avatar.AccountId);
+			return new UserInfo
+			{
+				nickname = account.Nickname,
+				avatarInfo = new UserInfo.Avatar
+				{
+					name = avatar.Name,
+					avatarId = avatar.Id,
+					accountId = avatar.AccountId,
+					playerCode = avatar.PlayerCode,
+					level = avatar.Level,
+					experience = avatar.Experience,
+					equipments = avatar.Equipments().ToList(),
+					skills = avatar.List("skills"),
+				},
+				representSupporter = (int)account.RepresentSupporter,
+				level = (short)avatar.Level,
+				user_id = account.Id.ToString(),
+				visible = 1,
+			};
+		}
+	}
+
+	public sealed partial class Account
+	{
+		public short RaidTicket;
+		// The raid's points and battles of this season, and the rank of the last one while its
+		// reward is not taken (0: none).
+		public int RaidScore;
+		public int RaidBattles;
+		public int RaidRewardRank;
+		public uint RaidCoin;
+		// The raid parties (setNumber 1 to 3), ten supporter slots each (0: empty).
+		public readonly Dictionary<int, int[]> RaidParties = new Dictionary<int, int[]>();
+
+		public int[] RaidParty(int setNumber)
+		{
+			int[] party;
+			if (!RaidParties.TryGetValue(setNumber, out party))
+			{
+				RaidParties[setNumber] = party = new int[10];
+			}
+			return party;
+		}
+	}
+
+	/// <summary>
+	/// An avatar's PvP: the league (PvPGrades, 1 bronze) and score of the season, tickets, the
+	/// winning streak and the win bonus; the ranking reward of the last season while not taken.
+	/// </summary>
+	public sealed class PvPRecord
+	{
+		public ulong AvatarId;
+		public ulong AccountId;
+		public uint League = 1;
+		public uint Score;
+		public short LeagueChange;
+		public int Tickets;
+		public DateTime TicketUpdateUTC;
+		public int Win;
+		public int Lose;
+		public int WinContinue;
+		public int LostWinContinue;
+		public int WinRewardCount;
+		public XElement Reward;
+		public uint RewardRank;
+		public uint RewardLeague;
+	}
+
+	/// <summary>
+	/// The client's MultiPlayUserInfo (its JSON form; the game room writes it in sne's layout).
+	/// </summary>
+	public sealed class UserInfo
+	{
+		public string nickname;
+		public Avatar avatarInfo;
+		public bool isValidSupporter1;
+		public bool isValidSupporter2;
+		public bool isCostumeVisible;
+		public bool isBot;
+		public int representSupporter;
+		public short level;
+		public string user_id;
+		public byte visible;
+
+		public sealed class Avatar
+		{
+			public string name;
+			public ulong avatarId;
+			public ulong accountId;
+			public uint playerCode;
+			public ushort level;
+			public ulong experience;
+			public List<ItemRecord> equipments;
+			public List<object> skills;
 		}
 	}
 }
