@@ -7,12 +7,53 @@ public static partial class Player
     /// <summary>The GUI prefabs of these screens whose name is not their component's class name.</summary>
     private static void RegisterMultiplayerPrefabs()
     {
+        // The battle menu (DialogMenuManager's BattleMenu), from which PvP and the raid open.
+        Engine.RegisterPrefab("DialogBattleMenu_N", "Rs2.DialogBattleMenu");
+        // The progress box that the matchers, the invitation requester and the voice downloader
+        // load and get themselves from (PvPMatcher adds itself).
+        Engine.RegisterPrefab(Rs2.Names.progressBoxPrefabName, "Rs2.ProgressBox", "Rs2.GUIDepthObject", "Rs2.FriendlyDualMatcher",
+            "Rs2.FriendlyDualRequester", "Rs2.MultiPlayRaidPartyMatcher", "Rs2.ScenarioVoicesDownloader");
     }
 
     /// <summary>The values the prefab files give the components of these screens; true when c was one
     /// of them.</summary>
     private static bool SetMultiplayerFileValues(Component c)
     {
+        if (c is Rs2.DialogBattleMenu)
+        {
+            // A button, its effect, lock, level limit and new mark per mode of BattleMenuType
+            // (impregnability, five towers, PvP, expedition, raid, daily dungeon, total war).
+            const int modes = 7;
+            object gui = GetMember(c, "guiLinker");
+            SetMember(gui, "buttons", Children<UIButton>(c, "button", modes));
+            SetMember(gui, "buttonEffects", ChildObjects(c, "buttonEffect", modes));
+            SetMember(gui, "locks", ChildObjects(c, "lock", modes));
+            SetMember(gui, "levelLimits", Children<UILabel>(c, "levelLimit", modes));
+            SetMember(gui, "newFlags", ChildObjects(c, "newFlag", modes));
+            SetMember(c, "guiLinker", gui);
+            return true;
+        }
+        if (c is Rs2.DialogPVP)
+        {
+            // A tab per page (match, rank, higher rank); the match page's main and sub supporter; the
+            // rank lists' rows are DialogPVPItem; the higher ranks scroll in a clipped panel. The
+            // popups are the GUI prefabs carrying their components.
+            object tabs = GetMember(c, "guiBaseLinker");
+            SetMember(tabs, "tabs", Children<UIToggle>(c, "tab", 3));
+            SetMember(c, "guiBaseLinker", tabs);
+            object match = GetMember(c, "guiLinkMatch");
+            SetMember(match, "dlgSupporters", Children<Rs2.DialogMainSupporter>(c, "supporter", 2));
+            SetMember(c, "guiLinkMatch", match);
+            Rows((Rs2.GridController)GetMember(GetMember(c, "guiLinkRank"), "gridRankList"), typeof(Rs2.DialogPVPItem).Name);
+            object higher = GetMember(c, "guiLinkHigher");
+            Rows((Rs2.GridController)GetMember(higher, "gridRankList"), typeof(Rs2.DialogPVPItem).Name);
+            ((UIScrollView)GetMember(higher, "scrollView")).gameObject.AddComponent<UIPanel>();
+            SetMember(c, "rewardListPrefab", typeof(Rs2.PvPRewardListPopup).Name);
+            SetMember(c, "rewardListPrefab_old", typeof(Rs2.PvPRewardListPopup).Name);
+            SetMember(c, "rewardPopupPrefab", typeof(Rs2.PvPRewardPopup).Name);
+            SetMember(c, "leaguePopupPrefab", typeof(Rs2.PvPLeagueGradePopup).Name);
+            return true;
+        }
         if (c is Rs2.ChatManager)
         {
             // The chat history keeps 100 messages (the length Init's comment takes); a lost

@@ -256,6 +256,8 @@ public static partial class Player
         {
             // The lobby's camera is the scene's play camera; in the guild hall it loads the lobby's screen.
             SetReference(c, "lobbyCamera", SceneComponent<Rs2.MainPlayCamera>());
+            // The square's head texts (the players' nicknames) show in the scene's UI.
+            SceneComponent<Rs2.SquareManager>().hudRoot.transform.SetParent(((UIRoot)GetMember(c, "uiRoot")).transform, false);
             if (IsGuildHallScene())
             {
                 SetMember(c, "isGuildHall", true);
@@ -280,6 +282,8 @@ public static partial class Player
         }
         else if (c is Rs2.DialogMenuManager)
         {
+            // The menus are under the scene's UI root (the progress boxes they open find it).
+            c.gameObject.AddComponent<UIRoot>();
             // The dialogs opened from the lobby show the lobby's game info bar.
             Rs2.DialogLobby lobby = SceneComponent<Rs2.DialogLobby>();
             if (lobby != null) SetReference(c, "gameInfoUI", lobby.ex_dialogGameInfoUI);

@@ -421,7 +421,8 @@ namespace Rs2
 			}
 
 			userInfo.representSupporter = (Int32)representativeSupporterCode;
-			userInfo.level = (Int16)representativeSupporter.currentLevel;
+			// An account that has chosen no representative supporter (a new one) shows level 0.
+			userInfo.level = (Int16)(representativeSupporter == null ? 0 : representativeSupporter.currentLevel);
 
 			if (StageType.canSpawnSupporters(stageType))
 			{

@@ -591,13 +591,7 @@ namespace Rs2
                 return;
             }
 
-            SessionManager.instance.getRaidInfo(id, (resCode, raidInfo, _callback) =>
-            {
-                if (resCode == RequestResultCode.Success && _callback != null)
-                {
-                    _callback();
-                }
-            });
+            SessionManager.instance.getRaidInfo(id, (resCode, raidInfo, retryCallback) => onRaidScoreInfo(resCode, raidInfo, retryCallback, callback));
         }
 
         public void setEquipExpandCount(uint count)
