@@ -1,4 +1,9 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Text;
 using Rs2;
 using UnityEngine;
 using Xunit;
@@ -7,62 +12,200 @@ using static Game.Tests.GameHost;
 namespace Game.Tests
 {
     // Chat, the lobby square and the multiplayer fights, against the server stand-in's chat, match and
-    // game room servers.
+    // game room servers. The other player is a second process of the built game, fed the start's input
+    // under its own id and data folder, then its own touches.
     public class MultiplayerTests
     {
+        // Two games in the lobby: each sees the other in the square and the other's chat message; a
+        // whisper reaches its nickname only; the other leaves the square when its game ends.
         [Fact]
-        public void ChatMessageReachesTheChannel()
+        public void ChatAndSquareBetweenTwoGames()
+        {
+            using (var game = new GameHost())
+            using (var other = new OtherGame(game, "tester2", "Marian",
+                "wait 1500",
+                "tap DialogGameInfoUI gevOpenChatDialog",
+                "type ChatInput _input hi there",
+                "tap ChatInput onSubmit",
+                "wait 600", "wait 600", "wait 600"))
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+
+                // The other player appears in the square: its character, under its nickname.
+                game.RunUntil(() => other.Avatar != null && SquareManager.instance.getPlayer(other.Avatar.Id) != null);
+                Assert.Contains("tester2", SquareLabels());
+
+                // Its message reaches the chat with its nickname.
+                game.Do("tap DialogGameInfoUI gevOpenChatDialog");
+                game.RunUntil(() => ChatLabels().Contains("hi there"));
+                Assert.Contains("tester2", ChatLabels());
+
+                // The player's message and whisper reach the other game's chat dialog.
+                game.Do("type ChatInput _input hello", "tap ChatInput onSubmit");
+                game.Do("tap ChatDlgCtrl gevSelectWhisperMsg");
+                game.Do("type ChatDlgCtrl whisperTarget tester2");
+                game.Do("type ChatInput _input a secret", "tap ChatInput onSubmit");
+                game.RunUntil(() => other.Output.Contains("message: a secret"));
+                Assert.Contains("message: hello", other.Output);
+
+                // Its game ends: it leaves the channel and the square.
+                game.RunUntil(() => other.Ended && SquareManager.instance.getPlayer(other.Avatar.Id) == null);
+            }
+        }
+
+        // The code's messages of a player in the square (here from a chat client under the other
+        // player's session): it enters where it stands, heads where it moves to, and goes when it
+        // leaves.
+        [Fact]
+        public void SquarePlayersFollowTheChatMessages()
         {
             using (var game = new GameHost())
             {
                 GameServer.Account other = OtherPlayer(game, "tester2", "Marian");
                 game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
-
-                // The lobby connects to the chat server with the login's session and enters a channel.
                 game.RunUntil(() => ChatManager.instance.isConnected);
-                int channel = ChatManager.instance.currentChannelId;
-                Assert.True(channel > 0);
-                Assert.Contains(Account.instance.id, game.Server.Chat.Channels[channel]);
 
-                // Another player enters the same channel through the chat client with its own session.
-                var received = new System.Collections.Concurrent.ConcurrentQueue<SimpleJson.JsonObject>();
                 var client = new Pomelo.DotNetClient.PomeloClient(false);
-                client.on("onChat", received.Enqueue);
                 string session = game.Server.World.OpenSession(other);
                 other.CurrentAvatar = other.Avatars[0].Id;
+                ulong avatarId = other.CurrentAvatar;
                 client.initClientExtented("127.0.0.1", game.Server.World.ChatPort, 1200, () => client.connect(null, hs =>
                 {
-                    var enter = new SimpleJson.JsonObject();
-                    enter.Add("sessionId", session);
-                    enter.Add("rid", channel);
-                    client.request("connector.entryHandler.enter", enter, reply => received.Enqueue(reply));
+                    client.request("connector.entryHandler.enter", Json("sessionId", session, "appear", true,
+                        "transform", Json("x", 1.5, "y", 0.0, "z", 2.5, "angle", 90)), reply => { });
                 }));
-                game.RunUntil(() => game.Server.Chat.Channels[channel].Contains(other.Id) && ChatManager.instance.isChannelParticipating(other.Id));
+                game.RunUntil(() => SquareManager.instance.getPlayer(avatarId) != null);
+                Rs2.Player copy = SquareManager.instance.getPlayer(avatarId);
+                Assert.Equal(new Vector3(1.5f, 0f, 2.5f), copy.cachedTransform.position);
+                Assert.Contains("tester2", SquareLabels());
 
-                // The player opens the chat dialog, types a message and sends it: the other player
-                // gets it from the player's account, and the dialog shows it.
-                game.Do("tap DialogGameInfoUI gevOpenChatDialog");
-                var input = (UIInput)Player.GetMember(Player.Find("ChatInput"), "_input");
-                input.value = "hello";
-                input.Submit();
-                game.RunUntil(() => received.Any(m => m.ContainsKey("content") && (string)m["content"] == "hello"));
-                Assert.Equal(Account.instance.id, System.Convert.ToUInt64(received.Single(m => m.ContainsKey("content"))["uid"]));
-                game.RunUntil(() => ChatLabels().Contains("hello"));
+                client.request("chat.chatHandler.moveTo", Json("x", 4.0, "y", 0.0, "z", 6.0), reply => { });
+                game.RunUntil(() => copy.cachedCharacterMovement.navMeshAgent.destination == new Vector3(4f, 0f, 6f));
 
-                // The other player's message reaches the player's dialog with the sender's name.
-                var say = new SimpleJson.JsonObject();
-                say.Add("content", "hi there");
-                client.request("chat.chatHandler.send", say, reply => { });
-                game.RunUntil(() => ChatLabels().Contains("hi there"));
-                Assert.Contains("tester2", ChatLabels());
                 client.disconnect();
+                game.RunUntil(() => SquareManager.instance.getPlayer(avatarId) == null);
+                Assert.DoesNotContain("tester2", SquareLabels());
             }
+        }
+
+        static SimpleJson.JsonObject Json(params object[] pairs)
+        {
+            var json = new SimpleJson.JsonObject();
+            for (int i = 0; i < pairs.Length; i += 2)
+            {
+                json.Add((string)pairs[i], pairs[i + 1]);
+            }
+            return json;
         }
 
         // The texts of the chat dialog's messages.
         static string ChatLabels()
         {
             return string.Join("\n", Player.Find("ChatDlgCtrl").GetComponentsInChildren<UILabel>().Select(l => l.text));
+        }
+
+        // The square's head texts (the players' nicknames), as the lobby's screen shows them.
+        static string SquareLabels()
+        {
+            return string.Join("\n", SquareManager.instance.hudRoot.GetComponentsInChildren<UILabel>().Select(l => l.text));
+        }
+
+        // A second player: the built game as its own process, against the test's server, with the
+        // start's input under its id and nickname, then its own lines. Its screen output is kept.
+        sealed class OtherGame : IDisposable
+        {
+            readonly GameHost _game;
+            readonly string _id;
+            readonly Process _process;
+            readonly string _dataPath;
+            readonly StringBuilder _output = new StringBuilder();
+
+            public OtherGame(GameHost game, string id, string avatarName, params string[] lines)
+            {
+                _game = game;
+                _id = id;
+                _dataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+                Directory.CreateDirectory(_dataPath);
+                var start = new ProcessStartInfo(Path.Combine(AppContext.BaseDirectory, "Game"))
+                {
+                    WorkingDirectory = AppContext.BaseDirectory,
+                    RedirectStandardInput = true,
+                    RedirectStandardOutput = true,
+                    UseShellExecute = false,
+                };
+                start.Environment["GAME_SERVER"] = "http://127.0.0.1:" + game.Server.Port;
+                start.Environment["GAME_DATA_PATH"] = _dataPath;
+                _process = Process.Start(start);
+                _process.OutputDataReceived += (sender, e) =>
+                {
+                    lock (_output)
+                    {
+                        _output.AppendLine(e.Data);
+                    }
+                };
+                _process.BeginOutputReadLine();
+                string[] startLines = File.ReadAllLines(Path.Combine(RepositoryRoot(), "start.txt"));
+                foreach (string line in startLines.Select(l => l.Replace("tester1", id).Replace("Robin", avatarName)).Concat(lines))
+                {
+                    _process.StandardInput.WriteLine(line);
+                }
+                _process.StandardInput.Close();
+            }
+
+            static string RepositoryRoot()
+            {
+                DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory);
+                while (!File.Exists(Path.Combine(dir.FullName, "start.txt")))
+                {
+                    dir = dir.Parent;
+                }
+                return dir.FullName;
+            }
+
+            // The other player's character in the World, once it has one in play.
+            public GameServer.Avatar Avatar
+            {
+                get
+                {
+                    lock (_game.Server.World)
+                    {
+                        GameServer.Account account = _game.Server.World.Accounts.Values.FirstOrDefault(a => a.Nickname == _id);
+                        return account == null ? null : account.Avatars.FirstOrDefault(a => a.Id == account.CurrentAvatar);
+                    }
+                }
+            }
+
+            public string Output
+            {
+                get
+                {
+                    lock (_output)
+                    {
+                        return _output.ToString();
+                    }
+                }
+            }
+
+            public bool Ended
+            {
+                get { return _process.HasExited; }
+            }
+
+            public void Dispose()
+            {
+                if (!_process.HasExited)
+                {
+                    _process.Kill();
+                }
+                _process.WaitForExit();
+                try
+                {
+                    Directory.Delete(_dataPath, true);
+                }
+                catch (IOException)
+                {
+                }
+            }
         }
     }
 }
