@@ -7,8 +7,6 @@ public static partial class Player
     /// <summary>The GUI prefabs of these screens whose name is not their component's class name.</summary>
     private static void RegisterMultiplayerPrefabs()
     {
-        // The battle menu (DialogMenuManager's BattleMenu), from which PvP and the raid open.
-        Engine.RegisterPrefab("DialogBattleMenu_N", "Rs2.DialogBattleMenu");
         // The progress box that the matchers, the invitation requester and the voice downloader
         // load and get themselves from (PvPMatcher adds itself).
         Engine.RegisterPrefab(Rs2.Names.progressBoxPrefabName, "Rs2.ProgressBox", "Rs2.GUIDepthObject", "Rs2.FriendlyDualMatcher",
@@ -19,20 +17,6 @@ public static partial class Player
     /// of them.</summary>
     private static bool SetMultiplayerFileValues(Component c)
     {
-        if (c is Rs2.DialogBattleMenu)
-        {
-            // A button, its effect, lock, level limit and new mark per mode of BattleMenuType
-            // (impregnability, five towers, PvP, expedition, raid, daily dungeon, total war).
-            const int modes = 7;
-            object gui = GetMember(c, "guiLinker");
-            SetMember(gui, "buttons", Children<UIButton>(c, "button", modes));
-            SetMember(gui, "buttonEffects", ChildObjects(c, "buttonEffect", modes));
-            SetMember(gui, "locks", ChildObjects(c, "lock", modes));
-            SetMember(gui, "levelLimits", Children<UILabel>(c, "levelLimit", modes));
-            SetMember(gui, "newFlags", ChildObjects(c, "newFlag", modes));
-            SetMember(c, "guiLinker", gui);
-            return true;
-        }
         if (c is Rs2.DialogPVP)
         {
             // A tab per page (match, rank, higher rank); the match page's main and sub supporter; the
