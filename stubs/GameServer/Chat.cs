@@ -53,7 +53,7 @@ namespace GameServer
 			_listener = new TcpListener(IPAddress.Loopback, world.ChatPort);
 			_listener.Start();
 			world.ChatPort = ((IPEndPoint)_listener.LocalEndpoint).Port;
-			Task.Run(AcceptLoop);
+			Task.Run(() => AcceptLoop(_listener, "chat connection", Serve));
 		}
 
 		public void Dispose()
@@ -93,20 +93,23 @@ namespace GameServer
 			}
 		}
 
-		private async Task AcceptLoop()
+		/// <summary>
+		/// Accepts the listener's connections until it stops, each served on a thread of its own.
+		/// </summary>
+		internal static async Task AcceptLoop(TcpListener listener, string name, Action<TcpClient> serve)
 		{
 			while (true)
 			{
 				TcpClient client;
 				try
 				{
-					client = await _listener.AcceptTcpClientAsync();
+					client = await listener.AcceptTcpClientAsync();
 				}
 				catch (Exception)
 				{
 					return;
 				}
-				new Thread(() => Serve(client)) { IsBackground = true, Name = "chat connection" }.Start();
+				new Thread(() => serve(client)) { IsBackground = true, Name = name }.Start();
 			}
 		}
 

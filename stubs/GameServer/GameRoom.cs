@@ -51,7 +51,11 @@ namespace GameServer
 			_listener = new TcpListener(IPAddress.Loopback, 0);
 			_listener.Start();
 			Port = ((IPEndPoint)_listener.LocalEndpoint).Port;
-			Task.Run(AcceptLoop);
+			Task.Run(() => Chat.AcceptLoop(_listener, "game room connection", client =>
+			{
+				client.NoDelay = true;
+				Serve(new Connection(client));
+			}));
 		}
 
 		public void Dispose()
@@ -100,24 +104,6 @@ namespace GameServer
 		internal void Closed(Room room)
 		{
 			_rooms.Remove(room.Id);
-		}
-
-		private async Task AcceptLoop()
-		{
-			while (true)
-			{
-				TcpClient client;
-				try
-				{
-					client = await _listener.AcceptTcpClientAsync();
-				}
-				catch (Exception)
-				{
-					return;
-				}
-				client.NoDelay = true;
-				new Thread(() => Serve(new Connection(client))) { IsBackground = true, Name = "game room connection" }.Start();
-			}
 		}
 
 		private void Serve(Connection connection)
