@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine's animation types: Animation, AnimationState, AnimationClip,
-// Animator and its state info hold what is set on them; clips advance no poses.
+// Stand-in for the Unity engine's animation types: Animation, AnimationState, AnimationClip, and the
+// Animator, which runs the state machine of its controller (states played for their clip's length,
+// transitions on its parameters, the clips' events sent to its object); clips advance no poses.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -21,6 +22,7 @@ namespace UnityEngine
         public float time { get; set; }
         public string functionName { get; set; } = "";
         public string stringParameter { get; set; } = "";
+        public int intParameter { get; set; }
     }
 
     public class Avatar : Object
@@ -53,8 +55,55 @@ namespace UnityEngine
         public bool legacy { get; set; }
     }
 
+    /// <summary>A controller asset: its states (the first is the default one) and the transitions
+    /// between them.</summary>
     public class RuntimeAnimatorController : Object
     {
+        public List<AnimatorControllerState> states = new List<AnimatorControllerState>();
+        public List<AnimatorStateTransition> transitions = new List<AnimatorStateTransition>();
+
+        public AnimationClip[] animationClips
+        {
+            get { return states.ConvertAll(s => s.clip).FindAll(c => c != null).ToArray(); }
+        }
+    }
+
+    /// <summary>A state of a controller: its clip (length, events, loop), its tag and the behaviours
+    /// told when it is entered.</summary>
+    public sealed class AnimatorControllerState
+    {
+        public string name = "";
+        public string tag = "";
+        public AnimationClip clip;
+        public float speed = 1f;
+        public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
+    }
+
+    public enum AnimatorConditionMode
+    {
+        If = 1,
+        IfNot = 2,
+        Greater = 3,
+        Less = 4,
+        Equals = 6,
+        NotEqual = 7,
+    }
+
+    public struct AnimatorCondition
+    {
+        public AnimatorConditionMode mode;
+        public string parameter;
+        public float threshold;
+    }
+
+    /// <summary>A transition from a state (from any state when from is null) to another, taken when its
+    /// conditions hold and, with an exit time, once the source state's clip has played to its end.</summary>
+    public sealed class AnimatorStateTransition
+    {
+        public string from;
+        public string to = "";
+        public bool hasExitTime;
+        public AnimatorCondition[] conditions = new AnimatorCondition[0];
     }
 
     public class AnimationState
@@ -225,22 +274,41 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         internal int m_Hash;
+        internal int m_TagHash;
+        internal float m_Length;
         internal float m_NormalizedTime;
+        internal bool m_Loop;
 
-        public int tagHash { get { return 0; } }
-        public float length { get { return 0f; } }
+        public int tagHash { get { return m_TagHash; } }
+        public float length { get { return m_Length; } }
         public int shortNameHash { get { return m_Hash; } }
         public float normalizedTime { get { return m_NormalizedTime; } }
-        public bool loop { get { return false; } }
+        public bool loop { get { return m_Loop; } }
     }
 
-    /// <summary>Holds the parameters and the state last played per layer; no state machine runs.</summary>
+    /// <summary>Holds the parameters; with a controller, its base layer plays the controller's states:
+    /// each frame the current state's time advances, the events of its clip whose time has passed are
+    /// sent to the object, and the first transition whose conditions hold is taken (any-state ones
+    /// first; the triggers it tests are used up). Without one, it holds the state last played per
+    /// layer.</summary>
     public class Animator : Behaviour
     {
+        private static readonly List<Animator> s_Animators = new List<Animator>();
+
         private readonly Dictionary<int, object> m_Parameters = new Dictionary<int, object>();
+        private readonly HashSet<int> m_Triggers = new HashSet<int>();
         private readonly Dictionary<int, int> m_LayerStates = new Dictionary<int, int>();
 
         private readonly Dictionary<int, float> m_LayerWeights = new Dictionary<int, float>();
+
+        [NonSerialized] private RuntimeAnimatorController m_Controller;
+        [NonSerialized] private AnimatorControllerState m_State;
+        [NonSerialized] private float m_Time;
+
+        public Animator()
+        {
+            lock (s_Animators) s_Animators.Add(this);
+        }
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public Avatar avatar { get; set; }
@@ -264,7 +332,8 @@ namespace UnityEngine
 
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
         {
-            return new AnimatorClipInfo[0];
+            if (layerIndex != 0 || CurrentState() == null || m_State.clip == null) return new AnimatorClipInfo[0];
+            return new[] { new AnimatorClipInfo { clip = m_State.clip, weight = 1f } };
         }
         public float speed { get; set; } = 1f;
 
@@ -294,9 +363,11 @@ namespace UnityEngine
         public float GetFloat(int id) { return Get<float>(id); }
         public void SetInteger(string name, int value) { m_Parameters[StringToHash(name)] = value; }
         public void SetInteger(int id, int value) { m_Parameters[id] = value; }
-        public void SetTrigger(string name) { m_Parameters[StringToHash(name)] = true; }
-        public void SetTrigger(int id) { m_Parameters[id] = true; }
-        public void ResetTrigger(string name) { m_Parameters.Remove(StringToHash(name)); }
+        public int GetInteger(string name) { return Get<int>(StringToHash(name)); }
+        public int GetInteger(int id) { return Get<int>(id); }
+        public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
+        public void SetTrigger(int id) { m_Parameters[id] = true; m_Triggers.Add(id); }
+        public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
         public void ResetTrigger(int id) { m_Parameters.Remove(id); }
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
@@ -306,7 +377,14 @@ namespace UnityEngine
 
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
-            m_LayerStates[Math.Max(layer, 0)] = stateNameHash;
+            AnimatorControllerState state = layer > 0 || CurrentState() == null ? null : runtimeAnimatorController.states.Find(s => StringToHash(s.name) == stateNameHash);
+            if (state == null)
+            {
+                m_LayerStates[Math.Max(layer, 0)] = stateNameHash;
+                return;
+            }
+            Enter(state);
+            if (!float.IsInfinity(normalizedTime)) m_Time = normalizedTime * Length(state);
         }
 
         public void CrossFade(string stateName, float transitionDuration, int layer = -1, float normalizedTime = float.NegativeInfinity)
@@ -321,6 +399,18 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
+            if (layerIndex == 0 && CurrentState() != null)
+            {
+                float length = Length(m_State);
+                return new AnimatorStateInfo
+                {
+                    m_Hash = StringToHash(m_State.name),
+                    m_TagHash = StringToHash(m_State.tag),
+                    m_Length = length,
+                    m_NormalizedTime = Math.Max(m_Time, 0f) / length,
+                    m_Loop = IsLoop(m_State),
+                };
+            }
             int hash;
             m_LayerStates.TryGetValue(layerIndex, out hash);
             return new AnimatorStateInfo { m_Hash = hash, m_NormalizedTime = 1f };
@@ -336,8 +426,135 @@ namespace UnityEngine
             return false;
         }
 
+        /// <summary>Advances the state machine by deltaTime (scaled by speed).</summary>
         public void Update(float deltaTime)
         {
+            AnimatorControllerState state = CurrentState();
+            if (state == null) return;
+            float from = m_Time;
+            m_Time += deltaTime * speed * state.speed;
+            FireEvents(state, from, m_Time);
+            if (m_State == state) Transit(from);
+        }
+
+        /// <summary>Each frame: every active animator plays on by the frame's time.</summary>
+        internal static void UpdateAll()
+        {
+            Animator[] all;
+            lock (s_Animators)
+            {
+                s_Animators.RemoveAll(a => a.m_Destroyed);
+                all = s_Animators.ToArray();
+            }
+            foreach (Animator a in all)
+            {
+                if (a.isActiveAndEnabled && !a.m_Destroyed) a.Update(Time.deltaTime);
+            }
+        }
+
+        /// <summary>The state played, once there is a controller with states (its first state when it
+        /// was set).</summary>
+        private AnimatorControllerState CurrentState()
+        {
+            RuntimeAnimatorController controller = runtimeAnimatorController;
+            if (controller == null || controller.states.Count == 0) return null;
+            if (m_Controller != controller || m_State == null)
+            {
+                m_Controller = controller;
+                Enter(controller.states[0]);
+            }
+            return m_State;
+        }
+
+        private void Enter(AnimatorControllerState state)
+        {
+            m_State = state;
+            // Slightly before 0, so that the events at the clip's start fire on the next update.
+            m_Time = -1e-6f;
+            foreach (StateMachineBehaviour b in state.behaviours)
+            {
+                b.OnStateEnter(this, GetCurrentAnimatorStateInfo(0), 0);
+            }
+        }
+
+        private static float Length(AnimatorControllerState state)
+        {
+            return state.clip != null && state.clip.length > 0f ? state.clip.length : 1f;
+        }
+
+        private static bool IsLoop(AnimatorControllerState state)
+        {
+            return state.clip != null && state.clip.wrapMode == WrapMode.Loop;
+        }
+
+        /// <summary>Sends the events of the clip whose time lies in (from, to] (for a looping clip, in
+        /// each cycle passed) to the object, while the state stays.</summary>
+        private void FireEvents(AnimatorControllerState state, float from, float to)
+        {
+            if (state.clip == null || state.clip.events.Length == 0) return;
+            float length = Length(state);
+            bool loop = IsLoop(state);
+            int firstCycle = loop ? (int)Math.Floor(from / length) : 0;
+            int lastCycle = loop ? (int)Math.Floor(to / length) : 0;
+            for (int cycle = firstCycle; cycle <= lastCycle; cycle++)
+            {
+                foreach (AnimationEvent e in state.clip.events)
+                {
+                    float t = cycle * length + e.time;
+                    if (t <= from || t > to) continue;
+                    object value = string.IsNullOrEmpty(e.stringParameter) ? (object)e.intParameter : e.stringParameter;
+                    gameObject.SendMessage(e.functionName, value, SendMessageOptions.DontRequireReceiver);
+                    if (m_State != state || m_Destroyed) return;
+                }
+            }
+        }
+
+        /// <summary>Takes the first transition that holds: from any state, then from the current one
+        /// (one with an exit time once the clip had ended by the previous update, so that the end shows
+        /// for a frame).</summary>
+        private void Transit(float previousTime)
+        {
+            float normalizedTime = previousTime / Length(m_State);
+            foreach (bool fromAny in new[] { true, false })
+            {
+                foreach (AnimatorStateTransition t in m_Controller.transitions)
+                {
+                    if (fromAny != (t.from == null) || (fromAny ? t.to == m_State.name : t.from != m_State.name)) continue;
+                    if (t.hasExitTime && (normalizedTime < 1f || IsLoop(m_State))) continue;
+                    if (!Holds(t.conditions)) continue;
+                    AnimatorControllerState next = m_Controller.states.Find(s => s.name == t.to);
+                    if (next == null) continue;
+                    foreach (AnimatorCondition c in t.conditions)
+                    {
+                        int id = StringToHash(c.parameter);
+                        if (m_Triggers.Contains(id)) m_Parameters.Remove(id);
+                    }
+                    Enter(next);
+                    return;
+                }
+            }
+        }
+
+        private bool Holds(AnimatorCondition[] conditions)
+        {
+            foreach (AnimatorCondition c in conditions)
+            {
+                object v;
+                m_Parameters.TryGetValue(StringToHash(c.parameter), out v);
+                float number = v is bool ? 0f : Convert.ToSingle(v ?? 0f);
+                bool holds;
+                switch (c.mode)
+                {
+                    case AnimatorConditionMode.If: holds = v is bool && (bool)v; break;
+                    case AnimatorConditionMode.IfNot: holds = !(v is bool && (bool)v); break;
+                    case AnimatorConditionMode.Greater: holds = number > c.threshold; break;
+                    case AnimatorConditionMode.Less: holds = number < c.threshold; break;
+                    case AnimatorConditionMode.Equals: holds = number == c.threshold; break;
+                    default: holds = number != c.threshold; break;
+                }
+                if (!holds) return false;
+            }
+            return true;
         }
     }
 

@@ -135,6 +135,9 @@ namespace UnityEngine
                 RunInvokes();
                 Animation.FireEvents();
                 Coroutine.Resume(Coroutine.Phase.Update);
+                Animator.UpdateAll();
+                AI.NavMeshAgent.UpdateAll();
+                Physics.Simulate();
                 foreach (MonoBehaviour b in s_Behaviours.ToArray())
                 {
                     if (b.m_Started && b.isActiveAndEnabled && !b.m_Destroyed) Messages.Call(b, Messages.Of(b.GetType()).LateUpdate);
@@ -181,6 +184,7 @@ namespace UnityEngine
             Coroutine.Clear();
             SceneManager.Reset();
             Resources.Reset();
+            Physics.Reset();
             AssetBundle.Reset();
             PlayerPrefs.Reset();
             Time.Reset();

@@ -1,5 +1,8 @@
-// Stand-in for the Unity engine's navigation (UnityEngine.AI): agents and obstacles hold what is set
-// on them; there is no baked mesh, so paths are straight lines and agents do not move by themselves.
+// Stand-in for the Unity engine's navigation (UnityEngine.AI): there is no baked mesh, so every point
+// is on it and paths are straight lines; an agent walks its path each frame at its speed, up to its
+// stopping distance; obstacles hold what is set on them.
+using System.Collections.Generic;
+
 namespace UnityEngine.AI
 {
     public enum NavMeshPathStatus
@@ -62,7 +65,16 @@ namespace UnityEngine.AI
 
     public class NavMeshAgent : Behaviour
     {
+        private static readonly List<NavMeshAgent> s_Agents = new List<NavMeshAgent>();
+
         private Vector3 m_Destination;
+
+        public NavMeshAgent()
+        {
+            lock (s_Agents) s_Agents.Add(this);
+        }
+
+        public Vector3 velocity { get; private set; }
 
         public float speed { get; set; } = 3.5f;
         public float angularSpeed { get; set; } = 120f;
@@ -116,12 +128,48 @@ namespace UnityEngine.AI
             transform.position += offset;
         }
 
+        /// <summary>Halts the agent on its path (a new destination sets it walking again).</summary>
         public void Stop()
         {
+            hasPath = false;
+            velocity = Vector3.zero;
         }
 
         public void Resume()
         {
+        }
+
+        /// <summary>Each frame: every active agent with a path walks it.</summary>
+        internal static void UpdateAll()
+        {
+            NavMeshAgent[] all;
+            lock (s_Agents)
+            {
+                s_Agents.RemoveAll(a => a.m_Destroyed);
+                all = s_Agents.ToArray();
+            }
+            foreach (NavMeshAgent a in all)
+            {
+                if (a.isActiveAndEnabled && !a.m_Destroyed) a.Walk(Time.deltaTime);
+            }
+        }
+
+        /// <summary>Straight to the destination at speed, stopping at the stopping distance; it turns
+        /// to the way it walks.</summary>
+        private void Walk(float deltaTime)
+        {
+            Vector3 way = m_Destination - transform.position;
+            float distance = way.magnitude;
+            if (!hasPath || !updatePosition || speed <= 0f || distance <= stoppingDistance || distance < 1e-4f)
+            {
+                velocity = Vector3.zero;
+                return;
+            }
+            Vector3 direction = way / distance;
+            transform.position += direction * System.Math.Min(speed * deltaTime, distance - stoppingDistance);
+            velocity = direction * speed;
+            Vector3 flat = new Vector3(direction.x, 0f, direction.z);
+            if (updateRotation && flat.sqrMagnitude > 1e-6f) transform.rotation = Quaternion.LookRotation(flat);
         }
     }
 
