@@ -11,7 +11,7 @@ namespace Rs2
         protected CharacterEquipment _equipment;
         protected CharacterAnimation _animation;
         protected CharacterFx _fx;
-        protected EffectResult _effectResult;
+        protected EffectResult _effectResult = new EffectResult();
         private List<SkillTemplate> _comboSkills;
         private List<SkillTemplate> _activeSkills;
         private List<PassiveSkillTemplate> _passiveSkills;
@@ -39,7 +39,7 @@ namespace Rs2
         private Coroutine _noSkillCoroutine;
         private HashSet<BaseEntity> _skillTargets = new HashSet<BaseEntity>();
         private SkillDotController _dotController;
-        private DamageByInterval _damageByInterval;
+        private DamageByInterval _damageByInterval = new DamageByInterval();
         private float _grabAoeRadiusRate;
         private int _usedScrollCount;
         private Coroutine _delayAoeBeginEffectCoroutine;

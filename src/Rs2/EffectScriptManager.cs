@@ -8,9 +8,9 @@ namespace Rs2
     {
         private Dictionary<string, EffectScript> _scripts;
 
-        private EffectStats _casterEffectStats;
-        private EffectStats _casteeEffectStats;
-        private EffectStats _cachedEffectStats;
+        private EffectStats _casterEffectStats = new EffectStats();
+        private EffectStats _casteeEffectStats = new EffectStats();
+        private EffectStats _cachedEffectStats = new EffectStats();
         private EffectResult _effectResult;
         
         public void initialize()

@@ -174,6 +174,15 @@ namespace Rs2
         }
         #endregion
 
+        /// <summary>
+        /// Applies a mission clear's rewards to the account, then calls back and fills the result
+        /// menu with them.
+        /// </summary>
+        public void updateStageClearReward(Protocol.StageClearResultEx clearResultEx, SceneTemplate sceneTemplate, System.Action callback, ClearRank clearRank, int clearTime, bool showHiddenButton)
+        {
+            StartCoroutine(doUpdateStageClearReward(clearResultEx, sceneTemplate, callback, clearRank, clearTime, showHiddenButton));
+        }
+
         IEnumerator doUpdateStageClearReward(Protocol.StageClearResultEx clearResultEx, SceneTemplate sceneTemplate, System.Action callback, ClearRank clearRank, int clearTime, bool showHiddenButton)
         {
             var instance = Singleton<Account>.instance;

@@ -506,6 +506,8 @@ namespace Rs2
 			if (prevState != PlayState.Stopped)
 			{
 				stopPlay();
+				// stopPlay marks the play Stopped; it stays Finished, so later calls return above.
+				_playState = PlayState.Finished;
 			}
 
 			stopAliveNpcThinking();

@@ -302,7 +302,13 @@ namespace Rs2
                     false,
                     (code, result, action) =>
                     {
-                        callback();
+                        if (!SessionManager.isOK(code))
+                        {
+                            MonoSingleton<SessionManager>.instance.requestErrorAction(code, action);
+                            return;
+                        }
+                        // The rewards the server computed are applied and shown.
+                        MonoSingleton<HudController>.instance.updateStageClearReward(result, scene, callback, scene.getClearRank(this._clearTime), this._clearTime, result.reward.hiddenStage != 0);
                     });
             }
             else if (type == StageType.Value.ExpeditionBattle)
