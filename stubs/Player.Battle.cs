@@ -19,6 +19,8 @@ public static partial class Player
         {
             Engine.RegisterPrefab(NationPrefabName(n), "Rs2.WorldmapNationController");
         }
+        // The projectiles (ResourceManager loads them from their folder): a small trigger sphere.
+        Engine.RegisterPrefab("projectiles/", "Rs2.Projectile", "UnityEngine.SphereCollider");
         // The play screen (HudController.load loads it by this name).
         Engine.RegisterPrefab("hud", "Rs2.HudController");
         // The players' transformed models, by the transform asset names of the player table.
@@ -41,7 +43,7 @@ public static partial class Player
             if (!string.IsNullOrEmpty(asset) && (int?)row.Attribute("npc_type") != 5) Engine.RegisterPrefab(asset, npc);
         }
         // The stages' scenes, by the asset names of the scene table: the play camera, the players'
-        // spawn point and the level's config (its file is the scene's, so LevelConfigManager finds it
+        // spawn point, the marker of where the player moves to and the level's config (its file is the scene's, so LevelConfigManager finds it
         // in the scene).
         TextAsset scenes = Resources.Load<TextAsset>("tables/scene_table");
         System.Collections.Generic.HashSet<string> assets = new System.Collections.Generic.HashSet<string>();
@@ -50,7 +52,7 @@ public static partial class Player
             string asset = (string)row.Attribute("asset_name");
             if (!string.IsNullOrEmpty(asset) && assets.Add(asset))
             {
-                Engine.RegisterScene(asset, "Rs2.MainPlayCamera", "Rs2.PlayerSpawnPoints", "Rs2.PlayManager", "Rs2.LevelConfigManager", "Rs2.TargetIndicator", "Rs2.ScenarioStageSceneController");
+                Engine.RegisterScene(asset, "Rs2.MainPlayCamera", "Rs2.PlayerSpawnPoints", "Rs2.PlayManager", "Rs2.LevelConfigManager", "Rs2.TargetIndicator", "Rs2.DestinationMarker", "Rs2.ScenarioStageSceneController");
             }
         }
     }
@@ -167,6 +169,15 @@ public static partial class Player
             GameObject deathRoot = (GameObject)GetMember(death, "root");
             Under(deathRoot, death, "animationPlayer");
             deathRoot.SetActive(false);
+            // The combo and overkill counters show under the HUD, their digits animated.
+            foreach (System.Type counter in new[] { typeof(Rs2.ComboCounter), typeof(Rs2.OverkillCounter) })
+            {
+                Rs2.DigitCounter digits = (Rs2.DigitCounter)Carry(Engine.NewChild(c.gameObject, counter.Name), counter).GetComponent(counter);
+                foreach (UISprite digit in new[] { digits.bigNumber1, digits.number100, digits.number10, digits.number1 })
+                {
+                    digit.gameObject.AddComponent<Animation>();
+                }
+            }
             // The drag attack target selectors carry the DragAttackController.
             SetMember(c, "_dragTargetSelectorPrefab", Resources.Load<GameObject>(typeof(Rs2.DragAttackController).Name));
             SetMember(c, "supporterDragAttackPrefab", Resources.Load<GameObject>(typeof(Rs2.DragAttackController).Name));
@@ -206,7 +217,40 @@ public static partial class Player
         if (c is Rs2.LevelConfigManager)
         {
             MakeLevelConfig(c.gameObject);
+            // The level's floor, on the world layer.
+            GameObject floor = Engine.NewChild(c.gameObject, "Floor");
+            floor.layer = Rs2.Layers.worldLayer;
+            BoxCollider ground = floor.AddComponent<BoxCollider>();
+            ground.center = new Vector3(0f, -0.5f, 0f);
+            ground.size = new Vector3(1000f, 1f, 1000f);
             return true;
+        }
+        if (c is Rs2.DestinationMarker)
+        {
+            // The marker is a mesh on the ground.
+            c.gameObject.AddComponent<MeshRenderer>();
+            return true;
+        }
+        if (c is Rs2.Npc)
+        {
+            // An npc's head message is a child of it, as a player's.
+            Carry(Engine.NewChild(c.gameObject, "headMessage"), typeof(Rs2.HeadMessage));
+            return false;
+        }
+        if (c is Rs2.Projectile && c.GetComponent<SphereCollider>() != null)
+        {
+            c.GetComponent<SphereCollider>().isTrigger = true;
+            c.GetComponent<SphereCollider>().radius = 0.3f;
+            return true;
+        }
+        if (c is Rs2.CharacterAnimation && c.GetComponent<Animator>() != null && c.GetComponent<Animator>().runtimeAnimatorController == null)
+        {
+            // A character's model stands on its feet (the controller's capsule above its pivot);
+            // its animator plays the character's controller.
+            CharacterController body = c.GetComponent<CharacterController>();
+            if (body != null) body.center = new Vector3(0f, body.height / 2f, 0f);
+            c.GetComponent<Animator>().runtimeAnimatorController = CharacterAnimator(c.gameObject.name);
+            return false;
         }
         if (c is Rs2.PlayerSpawnPoints && GetMember(c, "defaultSpawnPoint") is Rs2.SpawnPoint)
         {
@@ -270,6 +314,133 @@ public static partial class Player
         wave.dependantWaves = new Rs2.Wave[0];
         wave.launchAtStart = true;
         wave.isLastWave = true;
+    }
+
+    /// <summary>The animator controller of a character's model (by its asset name in the player or npc
+    /// table): the states and tags CharacterAnimation asks for, entered on the parameters it sets; a
+    /// combo step's and an active skill's clip fire the events of its skill's type (a shot for a
+    /// projectile skill, else the attack's and the spell's begin and end).</summary>
+    private static RuntimeAnimatorController CharacterAnimator(string asset)
+    {
+        System.Xml.Linq.XElement row = TableRow("player_table", "avatar_asset_name", asset) ?? TableRow("npc_table", "asset_name", asset);
+        RuntimeAnimatorController controller = new RuntimeAnimatorController { name = asset };
+        AddState(controller, "Idle", "Idle", 1f, true);
+        AddState(controller, "Run", "Run", 1f, true);
+        AddTransition(controller, "Idle", "Run", false, Condition("Speed", AnimatorConditionMode.Greater, 0.1f));
+        AddTransition(controller, "Run", "Idle", false, Condition("Speed", AnimatorConditionMode.Less, 0.1f));
+        // Entered from any state by their triggers or bools, back to Idle at their end, or when
+        // released.
+        AddState(controller, "Die", "Die", 1f, false);
+        AddTransition(controller, null, "Die", false, Condition("Die", AnimatorConditionMode.If, 0f));
+        AddTransition(controller, "Die", "Idle", false, Condition("Revive", AnimatorConditionMode.If, 0f));
+        foreach (string state in new[] { "Spawn", "Evade", "Recoil", "Counterattack", "Win" })
+        {
+            AddState(controller, state, state, state == "Win" ? 1.5f : 0.6f, false);
+            AddTransition(controller, null, state, false, Condition(state, AnimatorConditionMode.If, 0f));
+            AddTransition(controller, state, "Idle", true);
+        }
+        AddTransition(controller, null, "Idle", false, Condition("Interrupt", AnimatorConditionMode.If, 0f));
+        foreach (string[] state in new[] { new[] { "KnockingBack", "KnockBack" }, new[] { "KnockingDown", "KnockDown" } })
+        {
+            AddState(controller, state[0], state[0], 1f, true);
+            AddTransition(controller, null, state[0], false, Condition(state[1], AnimatorConditionMode.If, 0f));
+            AddTransition(controller, state[0], "Idle", false, Condition("Restore", AnimatorConditionMode.If, 0f));
+            AddTransition(controller, state[0], "Idle", false, Condition("StandUp", AnimatorConditionMode.If, 0f));
+        }
+        foreach (string state in new[] { "Stun", "Dash" })
+        {
+            AddState(controller, state, state, 1f, true);
+            AddTransition(controller, null, state, false, Condition(state, AnimatorConditionMode.If, 0f));
+            AddTransition(controller, state, "Idle", false, Condition(state, AnimatorConditionMode.IfNot, 0f));
+        }
+        // A hurt plays from standing or running.
+        AddState(controller, "Hurt", "Hurt", 0.4f, false);
+        AddTransition(controller, "Idle", "Hurt", false, Condition("Hurt", AnimatorConditionMode.If, 0f));
+        AddTransition(controller, "Run", "Hurt", false, Condition("Hurt", AnimatorConditionMode.If, 0f));
+        AddTransition(controller, "Hurt", "Idle", true);
+        if (row == null) return controller;
+
+        // The combo: step n follows ComboStep n, from standing, running or step n - 1.
+        uint comboGroup = (uint?)row.Attribute("combo_skill_group") ?? 0;
+        int comboCount = (int?)row.Attribute("combo_count") ?? 0;
+        for (int step = 1; step <= comboCount && step <= 5; step++)
+        {
+            string state = "Combo" + step;
+            AddState(controller, state, state, 0.8f, false, SkillType(comboGroup, step));
+            foreach (string from in step == 1 ? new[] { "Idle", "Run" } : new[] { "Combo" + (step - 1) })
+            {
+                AddTransition(controller, from, state, false, Condition("ComboStep", AnimatorConditionMode.Equals, step));
+            }
+        }
+        for (int step = 1; step <= comboCount && step <= 5; step++)
+        {
+            AddTransition(controller, "Combo" + step, "Idle", true);
+        }
+        // The active skills by their number (SkillNumber), and the transform (20).
+        for (int number = 1; number <= 5; number++)
+        {
+            uint group = (uint?)row.Attribute("active_" + number) ?? 0;
+            if (group != 0) AddSkillState(controller, number, SkillType(group, 1));
+        }
+        uint transform = (uint?)row.Attribute("transform") ?? 0;
+        if (transform != 0) AddSkillState(controller, 20, SkillType(transform, 1));
+        return controller;
+    }
+
+    private static System.Xml.Linq.XElement TableRow(string table, string key, string value)
+    {
+        TextAsset rows = Resources.Load<TextAsset>("tables/" + table);
+        foreach (System.Xml.Linq.XElement row in System.Xml.Linq.XDocument.Parse(rows.text).Root.Elements())
+        {
+            if ((string)row.Attribute(key) == value) return row;
+        }
+        return null;
+    }
+
+    /// <summary>The skill type of a skill group's skill of that index (its code: the skill code type,
+    /// the group and the index).</summary>
+    private static int SkillType(uint group, int index)
+    {
+        uint code = (uint)Rs2.SkillCode.make((Rs2.DataCode.Value)group, index);
+        System.Xml.Linq.XElement skill = TableRow("skill_table", "skill_code", code.ToString());
+        return skill == null ? 0 : (int?)skill.Attribute("skill_type") ?? 0;
+    }
+
+    private static void AddSkillState(RuntimeAnimatorController controller, int number, int skillType)
+    {
+        string state = "Skill" + number;
+        AddState(controller, state, "Skill", 1.2f, false, skillType);
+        AddTransition(controller, null, state, false, Condition("SkillNumber", AnimatorConditionMode.Equals, number));
+        AddTransition(controller, state, "Idle", true);
+    }
+
+    /// <summary>A state whose clip lasts length seconds; an attack's clip (skillType given) fires the
+    /// events of that skill type.</summary>
+    private static void AddState(RuntimeAnimatorController controller, string name, string tag, float length, bool loop, int skillType = -1)
+    {
+        AnimationClip clip = new AnimationClip { name = name, length = length, wrapMode = loop ? WrapMode.Loop : WrapMode.Once };
+        if (skillType == (int)Rs2.SkillType.Value.Projectile)
+        {
+            clip.AddEvent(new AnimationEvent { time = length * 0.4f, functionName = "mevShoot", intParameter = (int)Rs2.EntityPart.Value.RightHand });
+        }
+        else if (skillType >= 0)
+        {
+            clip.AddEvent(new AnimationEvent { time = length * 0.25f, functionName = "mevAttackBegin", intParameter = (int)Rs2.EntityPart.Value.RightHand });
+            clip.AddEvent(new AnimationEvent { time = length * 0.3f, functionName = "mevSpellBegin" });
+            clip.AddEvent(new AnimationEvent { time = length * 0.55f, functionName = "mevAttackEnd", intParameter = (int)Rs2.EntityPart.Value.RightHand });
+            clip.AddEvent(new AnimationEvent { time = length * 0.6f, functionName = "mevSpellEnd" });
+        }
+        controller.states.Add(new AnimatorControllerState { name = name, tag = tag, clip = clip });
+    }
+
+    private static void AddTransition(RuntimeAnimatorController controller, string from, string to, bool hasExitTime, params AnimatorCondition[] conditions)
+    {
+        controller.transitions.Add(new AnimatorStateTransition { from = from, to = to, hasExitTime = hasExitTime, conditions = conditions });
+    }
+
+    private static AnimatorCondition Condition(string parameter, AnimatorConditionMode mode, float threshold)
+    {
+        return new AnimatorCondition { parameter = parameter, mode = mode, threshold = threshold };
     }
 
     /// <summary>count entries of a serializable struct or class, their object fields blank children of

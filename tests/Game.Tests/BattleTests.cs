@@ -2,6 +2,7 @@ using System.Linq;
 using Rs2;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.GameHost;
 
 namespace Game.Tests
 {
@@ -16,10 +17,11 @@ namespace Game.Tests
         }
 
         // Lobby -> world map -> stage 1-1 -> start: the server takes the entry fatigue and the stage's
-        // scene plays: the player stands at full health and the stage's wave brings its monsters.
-        // (The battle does not reach its end yet: the characters' animator states do not play.)
+        // scene plays: the player stands at full health, the stage's wave brings its monsters, and
+        // with the HUD's auto toggle on the player finds, reaches and shoots them until they are
+        // all dead; the clear goes to the server, which grants its rewards.
         [Fact]
-        public void StartFirstStage()
+        public void FirstStageFoughtToItsEnd()
         {
             using (var game = new GameHost())
             {
@@ -50,25 +52,38 @@ namespace Game.Tests
 
                 // The server took the entry fatigue (enter_point 5) and knows the stage started; the
                 // game shows the same fatigue.
-                GameServer.Avatar avatar = game.Server.World.Accounts.Values.Single().Avatars.Single();
+                GameServer.Account stored = Stored(game);
+                GameServer.Avatar avatar = stored.Avatars.Single();
                 Assert.Equal(95, avatar.Fatigue);
                 Assert.Equal(838926609u, avatar.PlayingScene);
                 Assert.Equal(95, Account.instance.activeAvatar.fatigue);
 
-                // The player is in at full health; the wave brings the scene's minionCount (5) of its
-                // appearing monsters, goblins and wolves.
+                // The player is in at full health.
                 Rs2.Player player = PlayManager.instance.localPlayer;
                 Assert.True(player.avatarStats.maxHp > 0);
                 Assert.Equal((int)player.avatarStats.maxHp, (int)player.avatarStats.currentHp);
-                game.RunUntil(() => PlayManager.instance.monsterCount == 5);
-                var monsters = PlayManager.instance.monsters;
-                var codes = new System.Collections.Generic.List<DataCode.Value>();
-                while (monsters.MoveNext())
+                if (!PlayManager.instance.isAutoMoving) game.Do("tap HudController gevAutoClicked");
+                Assert.True(PlayManager.instance.isAutoMoving);
+
+                // The wave brings the scene's minionCount (5) of its appearing monsters, goblins and
+                // wolves, and the player kills them all: the stage ends in a win.
+                var seen = new System.Collections.Generic.Dictionary<Npc, DataCode.Value>();
+                game.RunUntil(() =>
                 {
-                    codes.Add(monsters.Current.Value.npcTemplate.npcCode);
-                }
-                Assert.Equal(3, codes.Count(c => c == (DataCode.Value)67109121));
-                Assert.Equal(2, codes.Count(c => c == (DataCode.Value)67109377));
+                    var monsters = PlayManager.instance.monsters;
+                    while (monsters.MoveNext()) seen[monsters.Current.Value] = monsters.Current.Value.npcTemplate.npcCode;
+                    return PlayManager.instance.isFinished;
+                });
+                Assert.Equal(3, seen.Values.Count(c => c == (DataCode.Value)67109121));
+                Assert.Equal(2, seen.Values.Count(c => c == (DataCode.Value)67109377));
+                Assert.All(seen.Keys, m => Assert.True(m == null || m.isDead()));
+                Assert.Equal(0, PlayManager.instance.monsterCount);
+
+                // The clear reached the server: the stage is recorded and its rewards granted.
+                game.RunUntil(() => avatar.List("stages").Count > 0);
+                Assert.Equal(0u, avatar.PlayingScene);
+                Assert.InRange(stored.Gold, 50u, 100u);
+                Assert.Equal(100ul, avatar.Experience);
             }
         }
 
