@@ -440,13 +440,7 @@ namespace UnityEngine
         /// <summary>Each frame: every active animator plays on by the frame's time.</summary>
         internal static void UpdateAll()
         {
-            Animator[] all;
-            lock (s_Animators)
-            {
-                s_Animators.RemoveAll(a => a.m_Destroyed);
-                all = s_Animators.ToArray();
-            }
-            foreach (Animator a in all)
+            foreach (Animator a in Engine.Undestroyed(s_Animators))
             {
                 if (a.isActiveAndEnabled && !a.m_Destroyed) a.Update(Time.deltaTime);
             }

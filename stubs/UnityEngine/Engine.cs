@@ -197,6 +197,17 @@ namespace UnityEngine
             s_Started = false;
         }
 
+        /// <summary>The instances of a registry (added as they are made) that are not destroyed; the
+        /// destroyed ones leave it.</summary>
+        internal static T[] Undestroyed<T>(List<T> registry) where T : Object
+        {
+            lock (registry)
+            {
+                registry.RemoveAll(o => o.m_Destroyed);
+                return registry.ToArray();
+            }
+        }
+
         // Type lookup
 
         private static readonly Dictionary<string, Type> s_TypeCache = new Dictionary<string, Type>();

@@ -55,13 +55,9 @@ namespace UnityEngine
         internal static List<Collider> Live()
         {
             List<Collider> live = new List<Collider>();
-            lock (s_Colliders)
+            foreach (Collider c in Engine.Undestroyed(s_Colliders))
             {
-                s_Colliders.RemoveAll(c => c.m_Destroyed);
-                foreach (Collider c in s_Colliders)
-                {
-                    if (c.enabled && !c.m_GameObject.m_IsAsset && c.m_GameObject.activeInHierarchy) live.Add(c);
-                }
+                if (c.enabled && !c.m_GameObject.m_IsAsset && c.m_GameObject.activeInHierarchy) live.Add(c);
             }
             return live;
         }

@@ -142,13 +142,7 @@ namespace UnityEngine.AI
         /// <summary>Each frame: every active agent with a path walks it.</summary>
         internal static void UpdateAll()
         {
-            NavMeshAgent[] all;
-            lock (s_Agents)
-            {
-                s_Agents.RemoveAll(a => a.m_Destroyed);
-                all = s_Agents.ToArray();
-            }
-            foreach (NavMeshAgent a in all)
+            foreach (NavMeshAgent a in Engine.Undestroyed(s_Agents))
             {
                 if (a.isActiveAndEnabled && !a.m_Destroyed) a.Walk(Time.deltaTime);
             }
