@@ -82,7 +82,7 @@ namespace Game.Tests
                 // The clear reached the server: the stage is recorded and its rewards granted.
                 game.RunUntil(() => avatar.List("stages").Count > 0);
                 Assert.Equal(0u, avatar.PlayingScene);
-                Assert.InRange(stored.Gold, 50u, 100u);
+                Assert.InRange(stored.Gold, game.Server.World.StartGold + 50u, game.Server.World.StartGold + 100u);
                 Assert.Equal(100ul, avatar.Experience);
             }
         }
