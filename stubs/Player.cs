@@ -2,7 +2,8 @@
 // the scene and prefab files (not here) hold, makes the first scene and runs the frame loop; standard
 // input gives the user's touches, one per line:
 //   tap <Component> <method>            calls the method (no or default arguments) on the active instance
-//   type <Component> <field> <text>     sets the value of the UIInput held in that field
+//   type <Component> <field> <text>     sets the value of the UIInput held in that field (a.b: in field
+//                                       b of its field a)
 //   wait <frames>                       runs frames
 // <Component>#<n> names the n-th active instance (from 1, in the order the screen lists them) instead.
 // After each line it prints the open screens and the texts of their active labels. It stops at the end
@@ -502,11 +503,13 @@ public static partial class Player
         throw new ArgumentException(found.GetType().Name + " has no method " + methodName + " callable without arguments");
     }
 
-    /// <summary>Text typed into the UIInput held in that field of the active component; then one frame.</summary>
+    /// <summary>Text typed into the UIInput held in that field of the active component (a.b: field b of
+    /// its field a, a group of the screen's widgets); then one frame.</summary>
     public static void Type(string component, string fieldName, string text)
     {
         Component target = Find(component);
-        object input = GetMember(target, fieldName);
+        object input = target;
+        foreach (string field in fieldName.Split('.')) input = GetMember(input, field);
         if (input == null) throw new ArgumentException(target.GetType().Name + "." + fieldName + " holds nothing");
         PropertyInfo value = input.GetType().GetProperty("value", BindingFlags.Instance | BindingFlags.Public);
         if (value == null) throw new ArgumentException(target.GetType().Name + "." + fieldName + " is no UIInput");
