@@ -38,6 +38,8 @@ public static partial class Player
             Engine.RegisterPrefab(typeof(Rs2.DialogGuildMemberListItem).Name + type, "Rs2.DialogGuildMemberListItem");
         }
         Engine.RegisterPrefab("DialogGuildShop(Popup)", "Rs2.DialogGuildShop");
+        // A row of the delegation list is a toggle (its Awake gets it).
+        Engine.RegisterPrefab(typeof(Rs2.DialogGuildDelegationListItem).Name, "Rs2.DialogGuildDelegationListItem", "UIToggle");
         // The guild hall's popups (closed by their depth object) and the models of its objects, by
         // the asset names of the guild hall table: the bonfire and the flag carry their parts.
         Engine.RegisterPrefab("AttendanceAndPvPReward", "Rs2.AttendanceAndPvPReward", "Rs2.GUIDepthObject");
@@ -63,6 +65,7 @@ public static partial class Player
             // and the emblem choice open when the code shows them.
             SetMember(c, "tabButtons", Children<UIToggle>(c, "tabButton", 2));
             object recommend = GetMember(c, "guiLinkerRecommend");
+            Under((GameObject)GetMember(recommend, "rootObject"), recommend, "subscriptionCount", "subscriptionGridCtrl", "recommendedGridCtrl");
             Rows((Rs2.GridController)GetMember(recommend, "subscriptionGridCtrl"), typeof(Rs2.DialogGuildListItem).Name);
             Rows((Rs2.GridController)GetMember(recommend, "recommendedGridCtrl"), typeof(Rs2.DialogGuildListItem).Name);
             object establish = GetMember(c, "guiLinkerEstablish");
@@ -103,6 +106,11 @@ public static partial class Player
             Rows((Rs2.GridController)GetMember(GetMember(c, "guiAcceptMembers"), "gridCtrl"), typeof(Rs2.DialogGuildMemberListItem).Name + Rs2.DialogGuildMemberListItem.ShowType.Acception,
                 "_showType", Rs2.DialogGuildMemberListItem.ShowType.Acception);
             Rows((Rs2.GridController)GetMember(GetMember(c, "guiDelegations"), "gridCtrl"), typeof(Rs2.DialogGuildDelegationListItem).Name);
+            // The requests' and the delegation's widgets show with their roots.
+            object accept = GetMember(c, "guiAcceptMembers");
+            Under((GameObject)GetMember(accept, "rootObject"), accept, "gridCtrl", "requestCount", "autoAccept");
+            object delegations = GetMember(c, "guiDelegations");
+            Under((GameObject)GetMember(delegations, "rootObject"), delegations, "title", "buttonLabel", "gridCtrl");
             SetMember(c, "inputConfirmPopupName", typeof(Rs2.ConfirmByInputNamePopup).Name);
             SetMember(c, "confirmChangeMarkPopupName", typeof(Rs2.ConfirmChangeGuildMarkPopup).Name);
             GuildPopups(c, "guiSelectMark");
@@ -128,6 +136,26 @@ public static partial class Player
             object gui = GetMember(c, "guiLinker");
             SetMember(gui, "buttons", ChildObjects(c, "button", 4));
             SetMember(c, "guiLinker", gui);
+            return true;
+        }
+        if (c is Rs2.GUIGuildSelectMarkBase)
+        {
+            Rows(((Rs2.GUIGuildSelectMarkBase)c).gridCtrl, typeof(Rs2.DialogGuildMarkListItem).Name);
+            return true;
+        }
+        if (c is Rs2.DialogGuildMarkListItem)
+        {
+            // The marks' atlas holds Guildmark01 to Guildmark12 (setInitValue names a mark by its
+            // index; the selection lists one per sprite of the atlas).
+            UIAtlas atlas = Carry(Engine.NewChild(c.gameObject, "atlas"), typeof(UIAtlas)).GetComponent<UIAtlas>();
+            SetMember(atlas, "mSprites", System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(1, 12), i => "Guildmark" + i.ToString("D2"))));
+            ((Rs2.DialogGuildMarkListItem)c).markSprite.atlas = atlas;
+            return true;
+        }
+        if (c is Rs2.DialogGuildDelegationListItem)
+        {
+            // Checking the row's toggle selects its member.
+            c.GetComponent<UIToggle>().onChange.Add(new EventDelegate(((Rs2.DialogGuildDelegationListItem)c).gevSelectItem));
             return true;
         }
         if (c is Rs2.GuildHallItemController)

@@ -159,11 +159,12 @@ namespace GameServer
 				return new { result = 1 };
 			});
 
-			// Managing.
+			// Managing. Handing the guild over costs the gems of cost.guild.delegation.manager.cash.
 			put("/game/accounts/{account}/guild/{guild}/delegate/master", c =>
 			{
 				GuildRecord guild = MasteredGuild(c);
 				Account target = Member(c, guild);
+				c.World.Charge(c.Account, Codes.PayCash, uint.Parse(GameData.Property("cost.guild.delegation.manager.cash")));
 				guild.Master = target.Id;
 				if (guild.SubMaster == target.Id)
 				{

@@ -1,0 +1,198 @@
+using System.Linq;
+using Rs2;
+using UnityEngine;
+using Xunit;
+using static Game.Tests.GameHost;
+
+namespace Game.Tests
+{
+    // The guild from the lobby: find, apply and establish; manage; attendance; the guild shop; the guild
+    // hall and its development; campfires; guild total war's lobby, driven by the device's touches
+    // against the server stand-in. A second member is a second account of the World.
+    public class GuildTests
+    {
+        // The text of the message box that opens, which the touch then closes.
+        static string Message(GameHost game)
+        {
+            game.RunUntil(() => CommonMessageBox.instance.isOpen);
+            string text = game.Label("DialogMessageBox", "bodyLabel");
+            game.Do("tap DialogMessageBox gevOkClicked");
+            return text;
+        }
+
+        [Fact]
+        public void GuildFoundAppliedAndEstablished()
+        {
+            using (var game = new GameHost())
+            {
+                GameServer.Account rival = OtherPlayer(game, "rival", "Ragnar");
+                GameServer.GuildRecord knights = game.Server.World.MakeGuild(rival, "Knights", "Guildmark01", "Old friends");
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                GameServer.Account me = Me(game);
+
+                // No guild: the guild button opens the establish dialog, which recommends the guild.
+                game.Do("tap DialogLobby gevGuild");
+                game.RunUntil(() => game.IsActive("DialogGuildListItem"));
+                Assert.Equal("Knights", game.Label("DialogGuildListItem", "guildName"));
+
+                // Found by its name and applied to: the application waits in the player's list.
+                game.Do("tap DialogGuildEstablish gevSearch", "type DialogGuildSearchPopup guiLinker.inputName Knights",
+                    "tap DialogGuildSearchPopup gevSearchGuild");
+                game.RunUntil(() => game.IsActive("DialogGuildSearchPopup") && game.Label("DialogGuildSearchPopup", "guildName") == "Knights");
+                game.Do("tap DialogGuildListItem#2 gevJoinGuild");
+                Yes(game);
+                game.RunUntil(() => game.Label("DialogGuildEstablish", "subscriptionCount") == "1 / 10");
+                Assert.Equal(new[] { me.Id }, knights.Applicants);
+                game.Do("tap DialogGuildSearchPopup gevClose");
+
+                // The application cancelled: the guild is recommended again.
+                game.Do("tap DialogGuildListItem gevCancelJoinning");
+                Yes(game);
+                game.RunUntil(() => game.Label("DialogGuildEstablish", "subscriptionCount") == "0 / 10");
+                Assert.Empty(knights.Applicants);
+                Assert.Equal("Knights", game.Label("DialogGuildListItem", "guildName"));
+
+                // Establishing: the name is checked first; an empty one and a taken one are refused.
+                game.Do("tap DialogGuildEstablish gevTabEstablish", "tap DialogGuildEstablish gevCheckDuplication");
+                Assert.Equal(L10n.getText("txt_ui_guild_name_guide"), Message(game));
+                game.Do("type DialogGuildEstablish guiLinkerEstablish.inputGuildName Knights", "tap DialogGuildEstablish gevCheckDuplication");
+                Assert.StartsWith("That guild name is already taken.", Message(game));
+                game.Do("tap DialogGuildEstablish gevEstablishGuild");
+                Assert.Equal(L10n.getText("txt_msg_guild_should_check_duplication"), Message(game));
+
+                // A free name passes; the guild is made for the gold of the property table, and the
+                // guild's main dialog shows its name and master.
+                game.Do("type DialogGuildEstablish guiLinkerEstablish.inputGuildName Lions",
+                    "type DialogGuildEstablish guiLinkerEstablish.inputGuildIntroduction Brave ones",
+                    "tap DialogGuildEstablish gevCheckDuplication");
+                Message(game);
+                game.Do("tap DialogGuildEstablish gevEstablishGuild");
+                game.RunUntil(() => CommonPayBox.instance.isOpen);
+                game.Do("tap DialogPayBox gevPurchaseClicked");
+                game.RunUntil(() => game.IsActive("DialogGuildMain") && game.Label("DialogGuildMain", "guildName") == "Lions");
+                Assert.Equal("tester1", game.Label("DialogGuildMain", "guildManager"));
+                GameServer.GuildRecord lions = game.Server.World.Guilds.Values.Single(g => g.Name == "Lions");
+                Assert.Equal(me.Id, lions.Master);
+                Assert.Equal("Brave ones", lions.Introduction);
+                Assert.Equal(game.Server.World.StartGold - 1000, me.Gold);
+                Assert.Equal(me.Gold, Account.instance.gold);
+
+                // Disbanded by its master, who confirms with the guild's name.
+                game.Do("tap DialogGuildMain gevManage", "tap DialogGuildManagingPopup gevDismissGuild");
+                Yes(game);
+                game.Do("type ConfirmByInputNamePopup guiLinker.inputs Lions", "tap ConfirmByInputNamePopup gevConfirm");
+                game.RunUntil(() => !Account.instance.isGuildJoined());
+                Message(game);
+                Assert.DoesNotContain(lions, game.Server.World.Guilds.Values);
+                Assert.Equal(0UL, me.GuildId);
+            }
+        }
+
+        // The player's guild, made before the start (the account of the dev login "tester1"); its main
+        // dialog open.
+        static GameServer.GuildRecord OpenOwnGuild(GameHost game, string name)
+        {
+            GameServer.World world = game.Server.World;
+            GameServer.GuildRecord guild = world.MakeGuild(world.Login("2:tester1"), name, "Guildmark01", "Brave ones");
+            game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+            game.Do("tap DialogLobby gevGuild");
+            game.RunUntil(() => game.IsActive("DialogGuildMain") && game.Label("DialogGuildMain", "guildName") == name);
+            return guild;
+        }
+
+        // The active row of a list of members or applicants that shows the account of that nickname.
+        static DialogGuildMemberListItem Row(string nickname)
+        {
+            return Shown<DialogGuildMemberListItem>(r => ((Rs2.Protocol.GuildMemberInfo)Player.GetMember(r, "_memberInfo"))?.nickname == nickname);
+        }
+
+        [Fact]
+        public void GuildManagedWithOtherMembers()
+        {
+            using (var game = new GameHost())
+            {
+                GameServer.GuildRecord lions = OpenOwnGuild(game, "Lions");
+                GameServer.Account me = Me(game);
+                GameServer.Account rival = OtherPlayer(game, "rival", "Ragnar");
+                GameServer.Account third = OtherPlayer(game, "third", "Thora");
+                GameServer.Account fourth = OtherPlayer(game, "fourth", "Freya");
+                foreach (GameServer.Account other in new[] { rival, third, fourth })
+                {
+                    game.Server.World.Apply(lions, other);
+                }
+
+                // The applications: two accepted (members now), one refused.
+                game.Do("tap DialogGuildMain gevManage");
+                game.RunUntil(() => game.IsActive("DialogGuildManagingPopup"));
+                game.Do("tap DialogGuildManagingPopup gevTabAcceptMember");
+                game.RunUntil(() => Row("fourth") != null);
+                foreach (string nickname in new[] { "rival", "third" })
+                {
+                    Tap(Row(nickname), "gevAccept");
+                    Yes(game);
+                    game.RunUntil(() => Row(nickname) == null);
+                }
+                Tap(Row("fourth"), "gevRefusal");
+                Yes(game);
+                game.RunUntil(() => lions.Applicants.Count == 0);
+                Assert.Equal(3, Account.instance.guild.guildMembers.Count);
+                Assert.Equal((ulong)lions.Id, rival.GuildId);
+                Assert.Equal((ulong)lions.Id, third.GuildId);
+                Assert.Equal(0UL, fourth.GuildId);
+
+                // The notice and the introduction, edited and saved.
+                game.Do("tap DialogGuildManagingPopup gevEditContents", "type DialogGuildManagingPopup guiGuildInfo.editInput Meet at nine",
+                    "tap DialogGuildManagingPopup gevEditContents");
+                game.RunUntil(() => lions.Notice == "Meet at nine");
+                game.Do("tap DialogGuildManagingPopup gevSubTabIntroduction", "tap DialogGuildManagingPopup gevEditContents",
+                    "type DialogGuildManagingPopup guiGuildInfo.editInput Bold ones", "tap DialogGuildManagingPopup gevEditContents");
+                game.RunUntil(() => game.Label("DialogGuildManagingPopup", "guildInfoContents") == "Bold ones");
+                Assert.Equal("Bold ones", lions.Introduction);
+
+                // Who applies joins at once.
+                game.Do("tap DialogGuildManagingPopup gevToggleAutoAccept");
+                game.RunUntil(() => Account.instance.guild.guildInfo.applyType == 1);
+                Assert.Equal(1, lions.ApplyType);
+
+                // The new member appointed sub master.
+                game.Do("tap DialogGuildManagingPopup gevTabGuildMember", "tap DialogGuildManagingPopup gevDelegateSubManager");
+                Tap(Shown<DialogGuildDelegationListItem>(r => true), "gevSelectItem");
+                game.Do("tap DialogGuildManagingPopup gevConfirmDelegation");
+                Yes(game);
+                game.RunUntil(() => lions.SubMaster == rival.Id);
+
+                // A new emblem for gems.
+                game.Do("tap DialogGuildManagingPopup gevTabGuildMark");
+                Tap(Shown<DialogGuildMarkListItem>(m => ((UISprite)Player.GetMember(m, "markIcon")).spriteName == "Guildmark03"), "gevToggleSelection");
+                game.Do("tap GUIGuildSelectMarkBase gevChangedGuildMark", "tap ConfirmChangeGuildMarkPopup gevConfirmChange");
+                game.RunUntil(() => Account.instance.guild.guildInfo.guildEmblem == "Guildmark03");
+                Assert.Equal("Guildmark03", lions.Emblem);
+                Assert.Equal(game.Server.World.StartCash - 100, me.Cash);
+                Assert.Equal(me.Cash, Account.instance.cash);
+
+                // A member sent away.
+                game.Do("tap DialogGuildManagingPopup gevTabGuildMember");
+                game.RunUntil(() => Row("third") != null);
+                Tap(Row("third"), "gevDeport");
+                Yes(game);
+                game.RunUntil(() => Row("third") == null);
+                Assert.Equal(0UL, third.GuildId);
+                Assert.False(lions.Members.ContainsKey(third.Id));
+
+                // The master hands the guild to the sub master for gems; a member now, the player leaves.
+                game.Do("tap DialogGuildManagingPopup gevDelegateMainManager", "tap DialogGuildManagingPopup gevConfirmDelegation");
+                game.RunUntil(() => CommonPayBox.instance.isOpen);
+                game.Do("tap DialogPayBox gevPurchaseClicked");
+                game.RunUntil(() => !game.IsActive("DialogGuildManagingPopup"));
+                Assert.Equal(rival.Id, lions.Master);
+                Assert.Equal(game.Server.World.StartCash - 200, me.Cash);
+                game.Do("tap DialogGuildMain gevLeaveGuild");
+                Yes(game);
+                game.RunUntil(() => !Account.instance.isGuildJoined());
+                Message(game);
+                Assert.Equal(0UL, me.GuildId);
+                Assert.Equal(new[] { rival.Id }, lions.Members.Keys);
+            }
+        }
+    }
+}
