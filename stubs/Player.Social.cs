@@ -17,6 +17,11 @@ public static partial class Player
         // The attendance books, and the popup of a day's reward.
         Engine.RegisterPrefab("DialogAttendanceBook", "Rs2.DialogAttendance");
         Engine.RegisterPrefab("AttendanceAndPvPRewardPopup", "Rs2.AttendanceAndPvPReward", "Rs2.GUIDepthObject");
+        // The post box's popups: an operator's message, the supporters of a selection coupon (a card
+        // each, which a touch picks).
+        Engine.RegisterPrefab("GMMessagePopUp", "Rs2.GmMessagePopup");
+        Engine.RegisterPrefab("SupporterSelectiontPopup", "Rs2.SupporterSelectionPopup", "Rs2.GUIDepthObject");
+        Engine.RegisterPrefab("SelectionSupporterCard", "Rs2.SupporterCardItem", "Rs2.GridItemClick");
     }
 
     /// <summary>The values the prefab files give the components of these screens; true when c was one
@@ -94,6 +99,13 @@ public static partial class Player
                 SetMember(books, "attendanceIcons", icons);
                 books.gameObject.SetActive(false);
             }
+            return true;
+        }
+        if (c is Rs2.SupporterSelectionPopup)
+        {
+            // The supporters to choose from are cards of the grid; the picked one's status shows once
+            // picked.
+            SetGridItem((Rs2.GridController)GetMember(c, "gridController"), "SelectionSupporterCard");
             return true;
         }
         if (c is Rs2.AttendanceAndPvPReward)

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Xml.Linq;
 
 namespace GameServer
 {
@@ -202,17 +203,120 @@ namespace GameServer
 					updateTimeUTC = DateTime.UtcNow,
 				};
 			});
-			put("/game/accounts/{account}/posts/{post}", c =>
+			get("/game/accounts/{account}/posts/{post}", c => PostList(new[] { FindPost(c) }));
+			put("/game/accounts/{account}/posts/{post}", c => ReceivedPost(c, FindPost(c)));
+			// The shoes (fatigue) and raid tickets of the post box, all at once.
+			put("/game/accounts/{account}/posts/ticket_all", c =>
 			{
 				Account account = c.Account;
-				PostRecord p = account.Posts.FirstOrDefault(x => x.id == c.Id("post"));
-				if (p == null)
+				ItemRecord shoes = null, tickets = null;
+				int addShoes = 0, addTickets = 0;
+				foreach (PostRecord p in account.Posts.Where(p => IsTicket(p.itemCode)).ToList())
+				{
+					ItemRecord given = TakePost(c.World, account, p);
+					if (Codes.ConsumableType(p.itemCode) == Codes.Shoes)
+					{
+						shoes = account.Item(p.itemCode);
+						addShoes += given.itemCount;
+					}
+					else
+					{
+						tickets = account.Item(p.itemCode);
+						addTickets += given.itemCount;
+					}
+				}
+				return new
+				{
+					addFatigue = addShoes, totalFatigue = shoes == null ? 0 : shoes.itemCount,
+					addRaidTicket = addTickets, totalRaidTicket = tickets == null ? 0 : tickets.itemCount,
+					uid = shoes == null ? 0UL : shoes.uid,
+				};
+			});
+			// What an avatar takes: the shoes of a post (as any other post), or the pet of a pet
+			// summon coupon.
+			put("/game/accounts/{account}/avatars/{avatar}/posts/{post}", c =>
+			{
+				Avatar unused = c.Avatar;
+				return ReceivedPost(c, FindPost(c));
+			});
+			// A selection coupon: the player picks one of its group (selection table), which is given;
+			// the coupon is used up one at a time.
+			put("/game/accounts/{account}/posts/selection_coupon/{post}", c =>
+			{
+				Account account = c.Account;
+				PostRecord p = FindPost(c);
+				XElement coupon = GameData.Row("consumable_item_table", "consumable_item_code", p.itemCode.ToString());
+				XElement choice = GameData.Row("selection_table", "selection_code", c.Field("selection_item_code") ?? string.Empty);
+				if (coupon == null || choice == null || (string)choice.Attribute("group_index") != (string)coupon.Attribute("effect_code_1"))
+				{
+					throw new Refused(World.NoSuchItem);
+				}
+				ItemRecord item = c.World.Grant(account, (uint)choice.Attribute("item_code"), (int?)choice.Attribute("item_count") ?? 1);
+				UseOne(account, p);
+				return new { id = p.id, postedItemCode = p.itemCode, totalCount = TotalCount(account, item), item };
+			});
+
+			// The operator's messages: a message read stays read.
+			put("/game/accounts/{account}/message/{message}", c =>
+			{
+				GmMessageRecord message = c.Account.List("messages").OfType<GmMessageRecord>().FirstOrDefault(m => m.messageId == c.Id("message"));
+				if (message == null)
 				{
 					throw new Refused(World.NoSuchPost);
 				}
-				ItemRecord item = TakePost(c.World, account, p);
-				return new { id = p.id, postedItemCode = p.itemCode, totalCount = TotalCount(account, item), item };
+				message.isRead = 1;
+				return new { result = 1 };
 			});
+		}
+
+		private static PostRecord FindPost(Call c)
+		{
+			PostRecord p = c.Account.Posts.FirstOrDefault(x => x.id == c.Id("post"));
+			if (p == null)
+			{
+				throw new Refused(World.NoSuchPost);
+			}
+			return p;
+		}
+
+		/// <summary>
+		/// One post taken (ReceivedPostItem): a currency or a consumable whole, an equipment, a
+		/// supporter or an item coupon one at a time (the post leaves the box with its last).
+		/// </summary>
+		private static object ReceivedPost(Call c, PostRecord p)
+		{
+			Account account = c.Account;
+			int type = Codes.ConsumableType(p.itemCode);
+			if (Codes.Type(p.itemCode) == Codes.Consumable && type != Codes.ItemCoupon)
+			{
+				ItemRecord whole = TakePost(c.World, account, p);
+				return new { id = p.id, postedItemCode = p.itemCode, totalCount = TotalCount(account, whole), item = whole };
+			}
+			if (Codes.Type(p.itemCode) == Codes.Equipment && account.BagFull)
+			{
+				throw new Refused(World.InventoryFull);
+			}
+			// A summon coupon is opened: the supporter it summons.
+			ItemRecord item = type == Codes.ItemCoupon ? c.World.Summon(account, p.itemCode) : c.World.Grant(account, p.itemCode, 1);
+			UseOne(account, p);
+			return new { id = p.id, postedItemCode = p.itemCode, totalCount = TotalCount(account, item), item };
+		}
+
+		/// <summary>
+		/// One of the post's attachments is taken; the post leaves the box with the last.
+		/// </summary>
+		private static void UseOne(Account account, PostRecord p)
+		{
+			if (--p.itemCount <= 0)
+			{
+				account.List("posts").Remove(p);
+			}
+		}
+
+		private static bool IsTicket(uint code)
+		{
+			int type = Codes.ConsumableType(code);
+			return type == Codes.Shoes || type == Codes.RaidTicket;
 		}
 
 		private static object PostList(IEnumerable<PostRecord> posts)

@@ -50,6 +50,14 @@ namespace GameServer
 		public uint StartCash = 3000;
 		public int StartPvPTickets = 5;
 		public short StartRaidTickets = 10;
+		// The welcome gift a new account finds in its post box (item code, count: shoes, gems, health
+		// potions, a supporter selection coupon), and the operator's welcome message.
+		public List<KeyValuePair<uint, int>> StartPosts = new List<KeyValuePair<uint, int>>
+		{
+			new KeyValuePair<uint, int>(154664961, 5), new KeyValuePair<uint, int>(156237825, 100),
+			new KeyValuePair<uint, int>(152043521, 5), new KeyValuePair<uint, int>(161480705, 1),
+		};
+		public string StartMessage = "Welcome! Your first gifts wait in the post box.";
 
 		private ulong _nextAccountId = 1;
 		private ulong _nextAvatarId = 1;
@@ -91,6 +99,7 @@ namespace GameServer
 				id = _nextAccountId++;
 				Logins[platformKey] = id;
 				Accounts[id] = new Account { Id = id, Slot = StartSlots, Gold = StartGold, Cash = StartCash, RaidTicket = StartRaidTickets };
+				Welcome(Accounts[id]);
 			}
 			return Accounts[id];
 		}
@@ -839,6 +848,8 @@ namespace GameServer
 
 		// ConsumableItemType.
 		public const int ManaShard = 0x01;
+		public const int Shoes = 0x07;
+		public const int RaidTicket = 0x08;
 		public const int Gold = 0x09;
 		public const int Cash = 0x0A;
 		public const int SubCash = 0x0B;
@@ -1033,6 +1044,35 @@ namespace GameServer
 			return FriendGiftPoint;
 		}
 
+		private ulong _nextMessage = 1;
+
+		/// <summary>
+		/// A new account's welcome gift (a post each) and the operator's welcome message.
+		/// </summary>
+		public void Welcome(Account account)
+		{
+			foreach (KeyValuePair<uint, int> gift in StartPosts)
+			{
+				SendPost(account, gift.Key, gift.Value, "GM", 1, 0, "Welcome gift");
+			}
+			SendGmMessage(account, "GM", "Welcome", StartMessage);
+		}
+
+		public GmMessageRecord SendGmMessage(Account account, string sender, string title, string contents)
+		{
+			GmMessageRecord message = new GmMessageRecord
+			{
+				messageId = _nextMessage++,
+				accountId = account.Id,
+				senderName = sender,
+				title = title,
+				contents = contents,
+				expireDateUTC = DateTime.UtcNow.AddDays(PostDays),
+			};
+			account.List("messages").Add(message);
+			return message;
+		}
+
 		// The group of the attendance reward tables that every account attends (the event's group
 		// is the running event's).
 		public const short AttendanceGroup = 1;
@@ -1083,6 +1123,20 @@ namespace GameServer
 		// (the "new" lists hold what came after).
 		public DateTime FriendsFetchedUTC;
 		public DateTime FriendRequestsFetchedUTC;
+	}
+
+	/// <summary>
+	/// A message of the operator to an account, with the field names of the client's GmMessageData.
+	/// </summary>
+	public sealed class GmMessageRecord
+	{
+		public ulong messageId;
+		public ulong accountId;
+		public string senderName;
+		public string title;
+		public string contents;
+		public byte isRead;
+		public DateTime expireDateUTC;
 	}
 
 	public sealed class Friendship

@@ -89,6 +89,13 @@ namespace Game.Tests
             }
         }
 
+        // Gold, shoes (stamina), the supporter selection coupon of the welcome gift, and the
+        // supporter of its group chosen.
+        const uint GoldCode = 155713537;
+        const uint ShoesCode = 154664961;
+        const uint SelectionCoupon = 161480705;
+        const uint Lyra = 67134977;
+
         [Fact]
         public void PostRewardInMailbox()
         {
@@ -99,16 +106,16 @@ namespace Game.Tests
                 uint start = stored.Gold;
 
                 // The day's attendance rewards came by post: 1000 gold (the first day of the book)
-                // and 500 (the first day of the event).
+                // and 500 (the first day of the event), beside the four welcome gifts.
                 game.Do("tap DialogLobby gevPost");
-                game.RunUntil(() => Account.instance.posts.Count == 2 && PostTab() == DialogPost.PostTabType.Shoes);
+                game.RunUntil(() => Account.instance.posts.Count == 6 && PostTab() == DialogPost.PostTabType.Shoes);
                 game.Do("tap DialogPost gevGoldTab");
                 game.RunUntil(() => Shown<PostItem>(p => p.postData.itemCount == 500) != null);
                 Tap(Shown<PostItem>(p => p.postData.itemCount == 500), "gevAcquire");
                 game.RunUntil(() => game.IsActive("DialogPostReward"));
                 Assert.Equal(start + 500, stored.Gold);
-                Assert.Single(stored.Posts);
-                Assert.Single(Account.instance.posts);
+                Assert.Equal(5, stored.Posts.Count());
+                Assert.Equal(5, Account.instance.posts.Count);
 
                 // The gold is counted once, when the reward box is confirmed, and the label grows.
                 game.Do("tap DialogPostReward gevRewardOK");
@@ -121,8 +128,51 @@ namespace Game.Tests
                 game.Do("tap DialogPostReward gevRewardOK");
                 Assert.Equal(start + 1500, stored.Gold);
                 Assert.Equal(start + 1500, Account.instance.gold);
-                Assert.Empty(stored.Posts);
-                Assert.Empty(Account.instance.posts);
+                Assert.DoesNotContain(stored.Posts, p => p.itemCode == GoldCode);
+                Assert.DoesNotContain(Account.instance.posts, p => (uint)p.itemCode == GoldCode);
+            }
+        }
+
+        [Fact]
+        public void PostGiftsAndOperatorMessage()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                GameServer.Account stored = Stored(game);
+                uint cash = stored.Cash;
+                game.Do("tap DialogLobby gevPost");
+                game.RunUntil(() => PostTab() == DialogPost.PostTabType.Shoes && Shown<PostItem>(p => true) != null);
+
+                // Shoes (the avatar's claim) go to the inventory's stack.
+                Tap(Shown<PostItem>(p => true), "gevAcquire");
+                game.RunUntil(() => game.IsActive("DialogPostReward"));
+                game.Do("tap DialogPostReward gevRewardOK");
+                Assert.Equal(5, Account.instance.inventory.getItemAmount((DataCode.Value)ShoesCode));
+                Assert.Equal(5, stored.Item(ShoesCode).itemCount);
+
+                // The gems of the carrot tab, all at once.
+                game.Do("tap DialogPost gevCarrotTab", "tap DialogPost gevAcquireAllItem");
+                game.RunUntil(() => game.IsActive("DialogPostReward"));
+                game.Do("tap DialogPostReward gevRewardOK");
+                Assert.Equal(cash + 100, stored.Cash);
+                Assert.Equal(cash + 100, Account.instance.cash);
+
+                // The selection coupon: the player picks the second supporter of its group, which
+                // joins the account.
+                game.Do("tap DialogPost gevSummonTab");
+                Tap(Shown<PostItem>(p => p.postData.itemCode == (DataCode.Value)SelectionCoupon), "gevAcquire");
+                game.RunUntil(() => Active<SupporterCardItem>().Count() == 3);
+                game.Do("wait 1", "tap SupporterCardItem#2 OnClick", "tap SupporterSelectionPopup gevSelectSupporter", "tap DialogPayBox gevPurchaseClicked");
+                game.RunUntil(() => game.IsActive("DialogSummonSupporter"));
+                Assert.Equal(Lyra, stored.Supporters.Single().npcCode);
+                Assert.NotNull(Account.instance.getSupporter((DataCode.Value)Lyra));
+                Assert.DoesNotContain(stored.Posts, p => p.itemCode == SelectionCoupon);
+
+                // The operator's welcome message, read once.
+                game.Do("tap DialogSummonSupporter gevClose", "tap DialogPost gevGmMsgTab", "tap GmMessageItem gevRead");
+                Assert.Equal("Welcome! Your first gifts wait in the post box.", game.Label("GmMessagePopup", "message"));
+                game.RunUntil(() => stored.List("messages").OfType<GameServer.GmMessageRecord>().Single().isRead == 1);
             }
         }
 
@@ -147,7 +197,7 @@ namespace Game.Tests
                 Assert.Equal("1,000", game.Label("AttendanceAndPvPReward", "count"));
                 game.Do("tap AttendanceAndPvPReward gevClose", "tap DialogAttendance gevClose");
                 Assert.False(Singleton<DialogBaseOrderController>.instance.hadOpenedMenu(SceneSubType.AttendanceMenu));
-                Assert.Equal(new uint[] { 1000, 500 }, stored.Posts.Select(p => (uint)p.itemCount));
+                Assert.Equal(new[] { 1000, 500 }, stored.Posts.Where(p => p.itemCode == GoldCode).Select(p => p.itemCount));
 
                 // Asked again the same day, the server refuses; the game passes over it without a
                 // message, and no second reward comes.
@@ -155,7 +205,7 @@ namespace Game.Tests
                 game.Do("wait 30");
                 Assert.False(CommonMessageBox.instance.isOpen);
                 Assert.Equal(1, stored.AttendanceDay);
-                Assert.Equal(2, stored.Posts.Count());
+                Assert.Equal(2, stored.Posts.Count(p => p.itemCode == GoldCode));
 
                 // The book opens again with today checked, and closes at once.
                 game.Do("tap DialogLobby gevAttendance", "tap DialogAttendance gevClose");
