@@ -107,8 +107,8 @@ namespace Game.Tests
 
                 // The day's attendance rewards came by post: 1000 gold (the first day of the book)
                 // and 500 (the first day of the event), beside the four welcome gifts.
-                game.Do("tap DialogLobby gevPost");
-                game.RunUntil(() => Account.instance.posts.Count == 6 && PostTab() == DialogPost.PostTabType.Shoes);
+                OpenPost(game);
+                Assert.Equal(6, Account.instance.posts.Count);
                 game.Do("tap DialogPost gevGoldTab");
                 game.RunUntil(() => Shown<PostItem>(p => p.postData.itemCount == 500) != null);
                 Tap(Shown<PostItem>(p => p.postData.itemCount == 500), "gevAcquire");
@@ -141,8 +141,7 @@ namespace Game.Tests
                 game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
                 GameServer.Account stored = Stored(game);
                 uint cash = stored.Cash;
-                game.Do("tap DialogLobby gevPost");
-                game.RunUntil(() => PostTab() == DialogPost.PostTabType.Shoes && Shown<PostItem>(p => true) != null);
+                OpenPost(game);
 
                 // Shoes (the avatar's claim) go to the inventory's stack.
                 Tap(Shown<PostItem>(p => true), "gevAcquire");
@@ -213,10 +212,12 @@ namespace Game.Tests
             }
         }
 
-        // The post box's tab (the first reply of the box opens the first tab).
-        static DialogPost.PostTabType PostTab()
+        // The post box, once its first reply has opened the first tab.
+        static void OpenPost(GameHost game)
         {
-            return (DialogPost.PostTabType)Player.GetMember(Player.Find("DialogPost"), "tabType");
+            game.Do("tap DialogLobby gevPost");
+            game.RunUntil(() => (DialogPost.PostTabType)Player.GetMember(Player.Find("DialogPost"), "tabType") == DialogPost.PostTabType.Shoes
+                && Shown<PostItem>(p => true) != null);
         }
 
         // What the player types in the search popup's name field.
