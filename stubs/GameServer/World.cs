@@ -58,6 +58,21 @@ namespace GameServer
 			new KeyValuePair<uint, int>(152043521, 5), new KeyValuePair<uint, int>(161480705, 1),
 		};
 		public string StartMessage = "Welcome! Your first gifts wait in the post box.";
+		// What a new account's bag, items, prefix scrolls and costumes hold (by data code; a count of
+		// equipment is that many items): a grade 2 bow and cap, a legend bow enchanted to the top,
+		// weapon shards, light stones, exp potions, six grade 1 attack prefix scrolls, the archer's
+		// costume.
+		public readonly List<ItemRecord> StartItems = new List<ItemRecord>
+		{
+			new ItemRecord { itemCode = 33620020, itemCount = 1 },
+			new ItemRecord { itemCode = 33816578, itemCount = 1, level = 5 },
+			new ItemRecord { itemCode = 33620020, itemCount = 1, rarity = 4, enchant = 20 },
+			new ItemRecord { itemCode = 151519233, itemCount = 100 },
+			new ItemRecord { itemCode = 151519432, itemCount = 2 },
+			new ItemRecord { itemCode = 153092097, itemCount = 3 },
+			new ItemRecord { itemCode = 167772417, itemCount = 6 },
+			new ItemRecord { itemCode = 419431681, itemCount = 1 },
+		};
 
 		private ulong _nextAccountId = 1;
 		private ulong _nextAvatarId = 1;
@@ -100,6 +115,7 @@ namespace GameServer
 				Logins[platformKey] = id;
 				Accounts[id] = new Account { Id = id, Slot = StartSlots, Gold = StartGold, Cash = StartCash, RaidTicket = StartRaidTickets };
 				Welcome(Accounts[id]);
+				GiveStartItems(Accounts[id]);
 			}
 			return Accounts[id];
 		}
@@ -268,6 +284,10 @@ namespace GameServer
 		public const int LeftRing = 8;
 		public const int RightRing = 9;
 
+		// Code types of prefix scrolls and costumes.
+		public const int PrefixType = 10;
+		public const int CostumeType = 25;
+
 		/// <summary>
 		/// A new avatar wears the main and sub weapons of its job (player table), level 1.
 		/// </summary>
@@ -284,6 +304,38 @@ namespace GameServer
 				if (code != 0 && EquipRow(code) != null)
 				{
 					avatar.List("equipments").Add(new ItemRecord { uid = NewItemId(), itemCode = code, itemCount = 1, slot = (sbyte)EquipSlotOf(code) });
+				}
+			}
+		}
+
+		/// <summary>
+		/// A new account's start items: prefix scrolls (code type 10) and costumes (25) join their
+		/// lists one by one, the rest comes as the game grants it.
+		/// </summary>
+		public void GiveStartItems(Account account)
+		{
+			foreach (ItemRecord start in StartItems)
+			{
+				for (int i = 0; i < (Codes.Type(start.itemCode) == Codes.Consumable ? 1 : start.itemCount); i++)
+				{
+					if (Codes.Type(start.itemCode) == PrefixType)
+					{
+						account.List("prefixes").Add(new PrefixRecord { uid = NewItemId(), itemCode = start.itemCode, itemCount = 1 });
+					}
+					else if (Codes.Type(start.itemCode) == CostumeType)
+					{
+						account.List("costumeList").Add(new ItemRecord { uid = NewItemId(), itemCode = start.itemCode, itemCount = 1 });
+					}
+					else
+					{
+						ItemRecord given = Grant(account, start.itemCode, start.itemCount, start.level);
+						ItemRecord item = account.Bag.FirstOrDefault(b => b.uid == given.uid);
+						if (item != null)
+						{
+							item.rarity = start.rarity;
+							item.enchant = start.enchant;
+						}
+					}
 				}
 			}
 		}

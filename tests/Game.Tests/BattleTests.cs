@@ -140,7 +140,7 @@ namespace Game.Tests
                 Assert.Equal((byte)ClearRank.SSS, cleared.clearRank);
                 Assert.Equal((ushort)2, avatar.Level);
                 Assert.Equal(game.Server.World.StartGold + reward.gold, stored.Gold);
-                Assert.Single(stored.List("equipments"));
+                Assert.Contains(stored.Bag, i => i.itemCode == (uint)reward.item.itemDataCode);
 
                 // A second clear needs a new start.
                 clear();
