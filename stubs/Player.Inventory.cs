@@ -146,6 +146,12 @@ public static partial class Player
             SetGridItem((Rs2.GridController)GetMember(c, "_supportersGridController"), Rs2.GUIObject.avatarBattlePowerIcon);
             return true;
         }
+        if (c is Rs2.PrefixItemSlot)
+        {
+            // The selection mark shows once a scroll is selected.
+            ((GameObject)GetMember(GetMember(c, "guiLinker"), "selectd")).SetActive(false);
+            return true;
+        }
         if (c is Rs2.NormalItemSlot)
         {
             // The selection mark is a sprite (setFocusSlot enables it).

@@ -12,7 +12,9 @@ namespace Game.Tests
     // tables' rules.
     public class InventoryTests
     {
-        // Rows of the equip table: the archer's start bow (grade 1), a grade 2 bow, a grade 2 cap.
+        // Rows of the equip table: the archer's start bow (grade 1), a grade 2 bow, a grade 2 cap (the
+        // new account's bag holds a grade 2 bow and a level 5 cap, and the grade 2 bow as a legend
+        // enchanted to the top: World.StartItems).
         const uint TrainingBow = 33620019;
         const uint Bow2 = 33620020;
         const uint Cap2 = 33816578;
@@ -29,8 +31,8 @@ namespace Game.Tests
             return Shown<InventoryController>(c => true);
         }
 
-        // The inventory's bag tab, once the bag shows count items.
-        static void OpenInventory(GameHost game, int count)
+        // The inventory's bag tab, once the bag shows count items (the start's three at first).
+        static void OpenInventory(GameHost game, int count = 3)
         {
             // The lobby is ready once the player stands in the square.
             game.RunUntil(() => SquareManager.instance.localPlayer != null);
@@ -50,8 +52,23 @@ namespace Game.Tests
                 slot = slots.FirstOrDefault(s => s.itemInfo.itemId == itemId && s.rootObject != null);
                 return slot != null;
             });
+            // A slot takes touches once it is shown (its index is set in its Start).
+            Engine.RunFrame();
             slot.rootObject.GetComponent<GridItemClick>().OnClick();
             Engine.RunFrame();
+        }
+
+        // The new account's bag item of that code (the grade 2 one when rarity is 0).
+        static GameServer.ItemRecord StartItem(GameHost game, uint code, int rarity = 0)
+        {
+            return Stored(game).Bag.Single(i => i.itemCode == code && i.rarity == rarity);
+        }
+
+        // The text of the open message box.
+        static string Message(GameHost game)
+        {
+            game.RunUntil(() => CommonMessageBox.instance.isOpen);
+            return game.Label("DialogMessageBox", "bodyLabel");
         }
 
         // The tooltip showing the item.
@@ -67,14 +84,13 @@ namespace Game.Tests
             {
                 game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
 
-                // The new archer wears the start bow of the player table; a better bow and a cap come
-                // into the bag.
+                // The new archer wears the start bow of the player table; the bag holds a better bow.
                 GameServer.Account stored = Stored(game);
                 GameServer.Avatar avatar = stored.Avatars.Single();
                 Assert.Equal(TrainingBow, avatar.List("equipments").OfType<GameServer.ItemRecord>().Single(i => i.slot == 0).itemCode);
-                ulong bow = game.Server.World.Grant(stored, Bow2, 1).uid;
-                ulong cap = game.Server.World.Grant(stored, Cap2, 1, 5).uid;
-                OpenInventory(game, 2);
+                ulong bow = StartItem(game, Bow2).uid;
+                GameServer.ItemRecord cap = StartItem(game, Cap2);
+                OpenInventory(game);
                 string power = game.Label("DialogMenuManager", "battlePower");
 
                 // Equip the bow (compared with the worn one): the avatar wears it and is stronger.
@@ -85,16 +101,27 @@ namespace Game.Tests
                 Assert.Equal(Bow2, avatar.List("equipments").OfType<GameServer.ItemRecord>().Single(i => i.slot == 0).itemCode);
                 Assert.Contains(stored.Bag, i => i.itemCode == TrainingBow);
 
-                // Sell the cap: the gold of its level and grade (10 a level, 1.2 for grade 2).
-                uint gold = stored.Gold;
+                // Lock the cap: it cannot be sold, the game says why.
                 Tap(Bag(), "gevCategoryDefence");
-                TouchItem(game, cap);
-                Tap(Tooltip(cap), "gevSellDisassmble");
+                TouchItem(game, cap.uid);
+                Tap(Tooltip(cap.uid), "gevToggleLockItem");
+                game.RunUntil(() => cap.lockState == 1 && ((EquipmentItem)Account.instance.inventory.getItemByItemId(cap.uid)).lockState == 1);
+                Tap(Tooltip(cap.uid), "gevSellDisassmble");
+                Assert.Equal("A locked item cannot be sold or disassembled.", Message(game));
+                game.Do("tap DialogMessageBox gevOkClicked");
+
+                // Unlock it and sell it: the gold of its level and grade (10 a level, 1.2 for grade 2).
+                uint gold = stored.Gold;
+                Tap(Tooltip(cap.uid), "gevToggleLockItem");
+                Yes(game);
+                game.RunUntil(() => ((EquipmentItem)Account.instance.inventory.getItemByItemId(cap.uid)).lockState == 0);
+                Assert.Equal(0, cap.lockState);
+                Tap(Tooltip(cap.uid), "gevSellDisassmble");
                 Tap(Shown<SellDisassembleTootip>(t => true), "gevSell");
                 Yes(game);
-                game.RunUntil(() => Account.instance.inventory.getItemByItemId(cap) == null);
+                game.RunUntil(() => Account.instance.inventory.getItemByItemId(cap.uid) == null);
                 Assert.Equal(gold + 60, stored.Gold);
-                Assert.DoesNotContain(stored.Bag, i => i.uid == cap);
+                Assert.DoesNotContain(stored.Bag, i => i.uid == cap.uid);
             }
         }
 
@@ -105,33 +132,43 @@ namespace Game.Tests
             {
                 game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
                 GameServer.Account stored = Stored(game);
-                ulong bow = game.Server.World.Grant(stored, Bow2, 1, 4).uid;
-                ulong cap = game.Server.World.Grant(stored, Cap2, 1, 5).uid;
-                GameServer.ItemRecord locked = stored.BagItem(game.Server.World.Grant(stored, Cap2, 1, 5).uid);
-                locked.lockState = 1;
-                OpenInventory(game, 3);
+                ulong bow = StartItem(game, Bow2).uid;
+                GameServer.ItemRecord cap = StartItem(game, Cap2);
+                OpenInventory(game);
 
-                // Disassemble the level 4 grade 2 bow: half a weapon shard a level.
+                // Take off the worn bow: it goes to the bag.
+                ulong worn = Account.instance.activeAvatar.getEquippedItem(EquipSlot.Value.MainWeapon).itemId;
+                Tap(Shown<CharacterSlot>(s => true), "gevRightHand");
+                Tap(Tooltip(worn), "gevEquip");
+                game.RunUntil(() => Account.instance.activeAvatar.getEquippedItem(EquipSlot.Value.MainWeapon) == null);
+                Assert.Contains(stored.Bag, i => i.uid == worn);
+
+                // Disassemble the level 1 grade 2 bow: half a weapon shard a level, rounded up.
                 TouchItem(game, bow);
                 Tap(Tooltip(bow), "gevSellDisassmble");
                 Tap(Shown<SellDisassembleTootip>(t => true), "gevRecycle");
                 Yes(game);
                 game.RunUntil(() => Account.instance.inventory.getItemByItemId(bow) == null);
-                Assert.Equal(2, Account.instance.inventory.getItemAmount((DataCode.Value)WeaponShard));
+                Assert.Equal(101, Account.instance.inventory.getItemAmount((DataCode.Value)WeaponShard));
                 Assert.DoesNotContain(stored.Bag, i => i.uid == bow);
-                Assert.Equal(2, stored.Item(WeaponShard).itemCount);
+                Assert.Equal(101, stored.Item(WeaponShard).itemCount);
 
-                // Sell the normal and masterpiece items at once: the locked cap stays; the gold of
-                // the other comes to both sides.
+                // Sell the normal and masterpiece items at once: the locked cap and the legend bow
+                // stay; the gold of the start bow comes to both sides.
+                Tap(Bag(), "gevCategoryDefence");
+                TouchItem(game, cap.uid);
+                Tap(Tooltip(cap.uid), "gevToggleLockItem");
+                game.RunUntil(() => ((EquipmentItem)Account.instance.inventory.getItemByItemId(cap.uid)).lockState == 1);
+                uint gold = stored.Gold;
                 Tap(Bag(), "gevOpenSellBundle");
-                Assert.Equal("60", game.Label("DialogBundle", "amountGoldLable"));
+                Assert.Equal("10", game.Label("DialogBundle", "amountGoldLable"));
                 Tap(Shown<DialogBundle>(b => true), "gevSell");
                 Yes(game);
-                game.RunUntil(() => Account.instance.inventory.getItemByItemId(cap) == null);
-                Assert.Equal(game.Server.World.StartGold + 60, Account.instance.gold);
-                Assert.Equal(game.Server.World.StartGold + 60, stored.Gold);
-                Assert.Equal(new[] { locked.uid }, stored.Bag.Select(i => i.uid).ToArray());
-                Assert.NotNull(Account.instance.inventory.getItemByItemId(locked.uid));
+                game.RunUntil(() => Account.instance.inventory.getItemByItemId(worn) == null);
+                Assert.Equal(gold + 10, Account.instance.gold);
+                Assert.Equal(gold + 10, stored.Gold);
+                Assert.Equal(new[] { cap.uid, StartItem(game, Bow2, 4).uid }.OrderBy(u => u), stored.Bag.Select(i => i.uid).OrderBy(u => u));
+                Assert.NotNull(Account.instance.inventory.getItemByItemId(cap.uid));
             }
         }
 
@@ -140,17 +177,13 @@ namespace Game.Tests
         {
             using (var game = new GameHost())
             {
-                game.Server.World.StartGold = 1500;
                 game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
                 GameServer.Account stored = Stored(game);
-                GameServer.ItemRecord bow = stored.BagItem(game.Server.World.Grant(stored, Bow2, 1).uid);
-                bow.rarity = 4;
-                bow.enchant = 20;
-                game.Server.World.Grant(stored, WeaponShard, 3);
-                game.Server.World.Grant(stored, LightStone, 2);
-                OpenInventory(game, 1);
+                GameServer.ItemRecord bow = StartItem(game, Bow2, 4);
+                uint gold = stored.Gold;
+                OpenInventory(game);
 
-                // A legend bow enchanted to the top: enhance opens the myth upgrade with the weapon
+                // The legend bow enchanted to the top: enhance opens the myth upgrade with the weapon
                 // myth option; upgrade -> confirm: for the exp table's materials and gold of level 1
                 // it becomes mythic with the option, its enchant starts over.
                 TouchItem(game, bow.uid);
@@ -162,13 +195,13 @@ namespace Game.Tests
                 game.RunUntil(() => item.grade == ItemGrade.Value.Mythic);
                 Assert.Equal((DataCode.Value)469762051, item.options[3]);
                 Assert.Equal(0, item.enchant);
-                Assert.Equal(500u, Account.instance.gold);
-                Assert.Equal(2, Account.instance.getManaShard((DataCode.Value)WeaponShard));
+                Assert.Equal(gold - 1000, Account.instance.gold);
+                Assert.Equal(99, Account.instance.getManaShard((DataCode.Value)WeaponShard));
                 Assert.Equal(5, bow.rarity);
                 Assert.Equal(469762051u, bow.mythOption);
                 Assert.Equal(0u, bow.enchant);
-                Assert.Equal(500u, stored.Gold);
-                Assert.Equal(2, stored.Item(WeaponShard).itemCount);
+                Assert.Equal(gold - 1000, stored.Gold);
+                Assert.Equal(99, stored.Item(WeaponShard).itemCount);
                 Assert.Equal(1, stored.Item(LightStone).itemCount);
             }
         }
@@ -180,11 +213,11 @@ namespace Game.Tests
             {
                 game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
                 GameServer.Account stored = Stored(game);
-                ulong potions = game.Server.World.Grant(stored, ExpPotion, 3).uid;
-                OpenInventory(game, 0);
+                ulong potions = stored.Item(ExpPotion).uid;
+                OpenInventory(game);
 
-                // Consumables -> the potions -> use: two of them, 1000 experience each (the consumable
-                // table), take the avatar from level 1 to 6 (the exp table).
+                // Consumables -> the potions -> use: two of the start's three, 1000 experience each
+                // (the consumable table), take the avatar from level 1 to 6 (the exp table).
                 Tap(Bag(), "gevCategoryCosummerable");
                 TouchItem(game, potions);
                 Tap(Tooltip(potions), "gevConsumableItemUse");
@@ -208,27 +241,24 @@ namespace Game.Tests
         {
             using (var game = new GameHost())
             {
-                game.Server.World.StartCash = 200;
+                game.Server.World.StartCash = 600;
                 game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
                 GameServer.Account stored = Stored(game);
-                GameServer.ItemRecord cap = stored.BagItem(game.Server.World.Grant(stored, Cap2, 1).uid);
-                cap.enchant = 2;
-                OpenInventory(game, 1);
+                GameServer.ItemRecord cap = StartItem(game, Cap2);
+                OpenInventory(game);
 
-                // The cap's tooltip -> level up -> pay in gems: the exp table's cost of level 1 and 10
-                // more; the level goes up, the enchant starts over.
+                // The level 5 cap's tooltip -> level up -> pay in gems: the exp table's cost of level
+                // 5 and 10 more; the level goes up.
                 Tap(Bag(), "gevCategoryDefence");
                 TouchItem(game, cap.uid);
                 Tap(Tooltip(cap.uid), "gevItemLevelUp");
                 game.RunUntil(() => CommonPayBox.instance.isOpen);
                 game.Do("tap DialogPayBox gevPayment1Clicked");
                 EquipmentItem item = (EquipmentItem)Account.instance.inventory.getItemByItemId(cap.uid);
-                game.RunUntil(() => item.level == 2);
-                Assert.Equal(0, item.enchant);
+                game.RunUntil(() => item.level == 6);
                 Assert.Equal(1, item.levelup_count);
                 Assert.Equal(90u, Account.instance.cash);
-                Assert.Equal(2, cap.level);
-                Assert.Equal(0u, cap.enchant);
+                Assert.Equal(6, cap.level);
                 Assert.Equal(90u, stored.Cash);
 
                 // The next costs 1000 gems more for the level up done: the pay box sends the player to
@@ -236,7 +266,7 @@ namespace Game.Tests
                 Tap(Tooltip(cap.uid), "gevItemLevelUp");
                 game.RunUntil(() => CommonPayBox.instance.isOpen);
                 game.Do("tap DialogPayBox gevPayment1Clicked");
-                Assert.Equal(2, cap.level);
+                Assert.Equal(6, cap.level);
                 Assert.Equal(90u, stored.Cash);
             }
         }
@@ -249,8 +279,7 @@ namespace Game.Tests
                 game.Server.World.StartGold = 1000;
                 game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
                 GameServer.Account stored = Stored(game);
-                game.Server.World.Grant(stored, WeaponShard, 30);
-                OpenInventory(game, 0);
+                OpenInventory(game);
 
                 // The worn bow's tooltip -> enhance -> enhance: +1 for the costs of the enhance table's
                 // level 1 at item level 1 (150 gold of a normal item, 15 weapon shards).
@@ -258,23 +287,76 @@ namespace Game.Tests
                 Tap(Shown<CharacterSlot>(s => true), "gevRightHand");
                 Tap(Tooltip(bow), "gevEnhance");
                 ItemEnhance enhance = Shown<ItemEnhance>(e => true);
-                Assert.Equal("30/15", ((UILabel)Player.GetMember(enhance, "needShardLabel")).text);
+                Assert.Equal("100/15", ((UILabel)Player.GetMember(enhance, "needShardLabel")).text);
                 Assert.Equal("150", ((UILabel)Player.GetMember(enhance, "enhanceCostLabel")).text);
                 Tap(enhance, "gevEnhance");
                 game.RunUntil(() => ((GameObject)Player.GetMember(enhance, "enhanceResult")).activeSelf);
 
                 Assert.Equal(1, Account.instance.activeAvatar.getEquippedItem(EquipSlot.Value.MainWeapon).enchant);
                 Assert.Equal(850u, Account.instance.gold);
-                Assert.Equal(15, Account.instance.inventory.getItemAmount((DataCode.Value)WeaponShard));
+                Assert.Equal(85, Account.instance.inventory.getItemAmount((DataCode.Value)WeaponShard));
                 GameServer.ItemRecord worn = stored.Avatars.Single().List("equipments").OfType<GameServer.ItemRecord>().Single(i => i.uid == bow);
                 Assert.Equal(1u, worn.enchant);
                 Assert.Equal(850u, stored.Gold);
-                Assert.Equal(15, stored.Item(WeaponShard).itemCount);
+                Assert.Equal(85, stored.Item(WeaponShard).itemCount);
 
-                // The next level needs 20 shards, more than are left: refused with a message, nothing sent.
+                // Max enhance: as many levels as the gold and shards pay for (+2 to +4: 750 gold, 75
+                // shards).
+                game.RunUntil(() => !((Animation)Player.GetMember(enhance, "animation")).isPlaying);
+                Tap(enhance, "gevOpenMaximumEnhance");
+                Tap(enhance, "gevMaximumEnhance");
+                game.RunUntil(() => worn.enchant == 4 && Account.instance.activeAvatar.getEquippedItem(EquipSlot.Value.MainWeapon).enchant == 4);
+                Assert.Equal(100u, Account.instance.gold);
+                Assert.Equal(100u, stored.Gold);
+                Assert.Equal(10, stored.Item(WeaponShard).itemCount);
+
+                // The next level costs more gold than is left: refused with the game's message,
+                // nothing sent.
+                game.RunUntil(() => !((Animation)Player.GetMember(enhance, "animation")).isPlaying);
                 Tap(enhance, "gevEnhance");
-                Assert.True(CommonMessageBox.instance.isOpen);
-                Assert.Equal(1u, worn.enchant);
+                Assert.Equal("Not enough gold to enhance.", Message(game));
+                Assert.Equal(4u, worn.enchant);
+            }
+        }
+
+        [Fact]
+        public void AttachAndDetachPrefix()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                GameServer.Account stored = Stored(game);
+                uint cash = stored.Cash;
+                OpenInventory(game);
+
+                // The worn bow's first prefix slot -> the scroll -> attach: the bow has the prefix,
+                // the scroll is spent.
+                ulong bow = Account.instance.activeAvatar.getEquippedItem(EquipSlot.Value.MainWeapon).itemId;
+                Tap(Shown<CharacterSlot>(s => true), "gevRightHand");
+                Tap(Tooltip(bow), "gevPrefixSlot1");
+                PrefixController prefixes = Shown<PrefixController>(p => true);
+                game.RunUntil(() => Account.instance.prefixInventory.getScrollCount() == 6 && Shown<PrefixItemSlot>(s => true) != null);
+                prefixes.eventItemClick(0);
+                Engine.RunFrame();
+                Tap(Tooltip(bow), "gevSelectPrefixSlotFirst");
+                Yes(game);
+                EquipmentItem worn = Account.instance.activeAvatar.getEquippedItem(EquipSlot.Value.MainWeapon);
+                game.RunUntil(() => worn.prefixSlot.isPrefixSlotIsFilled(0));
+                Assert.Equal(AttackPrefix, worn.prefixSlot.prefix[0].prefixCode);
+                Assert.Equal(5, Account.instance.prefixInventory.getScrollCount());
+                GameServer.ItemRecord storedBow = stored.Avatars.Single().List("equipments").OfType<GameServer.ItemRecord>().Single(i => i.uid == bow);
+                Assert.Equal(AttackPrefix, storedBow.prefixCode1);
+                Assert.Equal(5, stored.List("prefixes").Count);
+
+                // Take it off again for gems (the detach price of its grade): the scroll is back.
+                Tap(Tooltip(bow), "gevSelectPrefixSlotFirst");
+                game.RunUntil(() => CommonPayBox.instance.isOpen);
+                game.Do("tap DialogPayBox gevPayment2Clicked");
+                game.RunUntil(() => !worn.prefixSlot.isPrefixSlotIsFilled(0));
+                Assert.Equal(cash - 50, Account.instance.cash);
+                Assert.Equal(0u, storedBow.prefixCode1);
+                Assert.Equal(6, stored.List("prefixes").OfType<GameServer.PrefixRecord>().Count(p => p.itemCode == AttackPrefix));
+                Assert.Equal(cash - 50, stored.Cash);
             }
         }
     }
