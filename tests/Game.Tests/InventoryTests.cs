@@ -332,10 +332,11 @@ namespace Game.Tests
                 // The worn bow's first prefix slot -> the scroll -> attach: the bow has the prefix,
                 // the scroll is spent.
                 ulong bow = Account.instance.activeAvatar.getEquippedItem(EquipSlot.Value.MainWeapon).itemId;
+                game.RunUntil(() => Account.instance.prefixInventory.getScrollCount() == 6);
                 Tap(Shown<CharacterSlot>(s => true), "gevRightHand");
                 Tap(Tooltip(bow), "gevPrefixSlot1");
                 PrefixController prefixes = Shown<PrefixController>(p => true);
-                game.RunUntil(() => Account.instance.prefixInventory.getScrollCount() == 6 && Shown<PrefixItemSlot>(s => true) != null);
+                game.RunUntil(() => Shown<PrefixItemSlot>(s => true) != null);
                 prefixes.eventItemClick(0);
                 Engine.RunFrame();
                 Tap(Tooltip(bow), "gevSelectPrefixSlotFirst");
