@@ -11,6 +11,18 @@ public static partial class Player
         // load and get themselves from (PvPMatcher adds itself).
         Engine.RegisterPrefab(Rs2.Names.progressBoxPrefabName, "Rs2.ProgressBox", "Rs2.GUIDepthObject", "Rs2.FriendlyDualMatcher",
             "Rs2.FriendlyDualRequester", "Rs2.MultiPlayRaidPartyMatcher", "Rs2.ScenarioVoicesDownloader");
+        // The duels' screens on the play screen (HudPvPController.load adds them under its UI root).
+        Engine.RegisterPrefab("hud_pvp", "Rs2.HudPvPController");
+        Engine.prefabComponentMade += c =>
+        {
+            // The play screen's prefab is its own UI root; its gold label shows in the gold group
+            // (that stages without gold hide).
+            if (c is Rs2.HudController && c.GetComponent<UIRoot>() == null)
+            {
+                c.gameObject.AddComponent<UIRoot>();
+                Under(((Rs2.HudController)c).hudWidgets.gold, c, "goldLabel");
+            }
+        };
     }
 
     /// <summary>The values the prefab files give the components of these screens; true when c was one
@@ -36,6 +48,35 @@ public static partial class Player
             SetMember(c, "rewardListPrefab_old", typeof(Rs2.PvPRewardListPopup).Name);
             SetMember(c, "rewardPopupPrefab", typeof(Rs2.PvPRewardPopup).Name);
             SetMember(c, "leaguePopupPrefab", typeof(Rs2.PvPLeagueGradePopup).Name);
+            return true;
+        }
+        if (c is Rs2.HudPvPController)
+        {
+            // The ready screen shows both players and their two supporters each, and plays its
+            // animation; the play screen the opponent's two supporters; the result the five cups of
+            // the win bonus. Each screen shows under its root.
+            object ready = GetMember(c, "guiReady");
+            SetMember(ready, "blueTeamSupporters", StructArray(c, typeof(Rs2.HudPvPController.ReadySupporter), "blueSupporter", 2));
+            SetMember(ready, "redTeamSupporters", StructArray(c, typeof(Rs2.HudPvPController.ReadySupporter), "redSupporter", 2));
+            Animation animation = (Animation)GetMember(ready, "animation");
+            animation.clip = new AnimationClip { name = "ready", length = 3f };
+            object play = GetMember(c, "guiPlay");
+            SetMember(play, "remoteSupporters", StructArray(c, typeof(Rs2.SupporterPortrait), "remoteSupporter", 2));
+            object result = GetMember(c, "guiResult");
+            object bonus = GetMember(result, "winBonus");
+            SetMember(bonus, "winBonusCups", ChildObjects(c, "winBonusCup", 5));
+            SetMember(bonus, "winBonusCupFx", ChildObjects(c, "winBonusCupFx", 5));
+            SetMember(result, "winBonus", bonus);
+            foreach (object screen in new[] { ready, play, result })
+            {
+                GameObject root = (GameObject)GetMember(screen, "root");
+                foreach (System.Reflection.FieldInfo f in screen.GetType().GetFields(Members))
+                {
+                    Component part = f.GetValue(screen) as Component;
+                    if (part != null && part.transform.parent == c.transform) part.transform.SetParent(root.transform, false);
+                }
+                root.SetActive(false);
+            }
             return true;
         }
         if (c is Rs2.ChatManager)

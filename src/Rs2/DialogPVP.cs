@@ -46,8 +46,9 @@ public class DialogPVP : DialogBase
 
 
 
-    private PvPTabType               pageType;
-	private PvPTabType               deactivatePageType;
+    // A new dialog shows no page yet, as a closed one (so the first changeTab(Match) draws it).
+    private PvPTabType               pageType = PvPTabType.Boundary;
+	private PvPTabType               deactivatePageType = PvPTabType.Boundary;
 
 	private List<PvPRank>            _rankingList;
 	private List<PvPRank>            _higherRankingList;
