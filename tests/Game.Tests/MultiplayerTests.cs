@@ -88,6 +88,49 @@ namespace Game.Tests
             }
         }
 
+        // The PvP dialog from the battle menu shows the server's record of the avatar (league, record,
+        // tickets) and its league's ranking. Without a ticket the game offers one for sub cash (refused:
+        // none held) or gems (the server takes them); the match then waits, and with no opponent it is
+        // cancelled with the game's message and the server's queue is left.
+        [Fact]
+        public void PvPTicketAndMatchWithoutOpponent()
+        {
+            using (var game = new GameHost())
+            {
+                game.Server.World.StartPvPTickets = 0;
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                game.Do("tap DialogLobby gevBattle", "wait 30", "tap DialogBattleMenu gevOpenPVP");
+                game.RunUntil(() => game.Label("DialogPVP", "lblGrade") == "Bronze");
+                Assert.StartsWith("0/5 (", game.Label("DialogPVP", "joinCount"));
+                Assert.Equal("0", game.Label("DialogPVP", "winCount"));
+                game.RunUntil(() => Player.GetMember(Player.Find("DialogPVP"), "_higherRankingList") != null);
+                game.Do("tap DialogPVP gevTabRank", "wait 5");
+                Assert.Equal("tester1", Active<DialogPVPItem>().Single().GetComponentsInChildren<UILabel>().Single(l => l.name == "name").text);
+
+                game.Do("tap DialogPVP gevTabMatch", "tap DialogPVP gevPlayMatch");
+                Yes(game);
+                game.RunUntil(() => CommonPayBox.instance.isOpen);
+                Assert.Contains("no PvP ticket", Player.Screens());
+                game.Do("tap DialogPayBox gevPayment1Clicked");
+                Assert.True(CommonMessageBox.instance.isOpen, Player.Screens());
+                game.Do("tap DialogMessageBox gevOkClicked", "tap DialogPVP gevPlayMatch");
+                Yes(game);
+                game.RunUntil(() => CommonPayBox.instance.isOpen);
+                game.Do("tap DialogPayBox gevPayment2Clicked");
+
+                // The ticket is spent on the match: the player waits in the server's queue.
+                ulong avatarId = Account.instance.activeAvatar.id;
+                game.RunUntil(() => game.Server.Match.PvPQueue.Contains(avatarId));
+                Assert.Equal(2900u, Me(game).Cash);
+                Assert.Equal(1, game.Server.World.PvP[avatarId].Tickets);
+                Assert.True(game.IsActive("PvPMatcher"));
+
+                game.RunUntil(() => CommonMessageBox.instance.isOpen && Player.Screens().Contains("No opponent was found in time"));
+                game.RunUntil(() => game.Server.Match.PvPQueue.Count == 0);
+                Assert.False(game.IsActive("PvPMatcher"));
+            }
+        }
+
         static SimpleJson.JsonObject Json(params object[] pairs)
         {
             var json = new SimpleJson.JsonObject();
