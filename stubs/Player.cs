@@ -401,22 +401,24 @@ public static partial class Player
         T[] items = new T[count];
         for (int i = 0; i < count; i++)
         {
-            items[i] = new T();
+            // Boxed, so that the fields of a struct are set on the entry itself.
+            object item = new T();
             foreach (System.Reflection.FieldInfo f in typeof(T).GetFields(Members))
             {
                 // Fields the inspector shows (public or [SerializeField], not [HideInInspector]).
-                if (f.GetValue(items[i]) != null || f.IsDefined(typeof(HideInInspector), true)
+                if (f.GetValue(item) != null || f.IsDefined(typeof(HideInInspector), true)
                     || !f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;
                 if (f.FieldType == typeof(GameObject))
                 {
-                    f.SetValue(items[i], Engine.NewChild(c.gameObject, name + i + "." + f.Name));
+                    f.SetValue(item, Engine.NewChild(c.gameObject, name + i + "." + f.Name));
                 }
                 else if (typeof(Component).IsAssignableFrom(f.FieldType))
                 {
                     GameObject go = Carry(Engine.NewChild(c.gameObject, name + i + "." + f.Name), f.FieldType);
-                    f.SetValue(items[i], go.GetComponent(f.FieldType));
+                    f.SetValue(item, go.GetComponent(f.FieldType));
                 }
             }
+            items[i] = (T)item;
         }
         return items;
     }
