@@ -232,15 +232,7 @@ namespace Rs2
         public void reqRouletteUseInfo(Action callback = null)
         {
             MonoSingleton<SessionManager>.instance.getRouletteUseInfo(Singleton<Rs2.Account>.instance.id, (result, rouletteInfo, action) =>
-            {
-                // setRouletteCount creates _rouletteInfo if it is missing, so it must run before
-                // the two connect fields below are written.
-                setRouletteCount(rouletteInfo.useCount);
-                _rouletteInfo.connectTime = rouletteInfo.connectTime;
-                _rouletteInfo.connectMinute = rouletteInfo.connectMinute;
-                if (callback != null)
-                    callback();
-            });
+                OnReqGetAccountRouletteInfoResult(result, rouletteInfo, action, callback));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -266,8 +258,7 @@ namespace Rs2
 
             MonoSingleton<SessionManager>.instance.refreshRouletteConnectTime(Singleton<Rs2.Account>.instance.id, (result, connectTime, action) =>
             {
-                _rouletteInfo.connectTime = connectTime.connectTime;
-                _rouletteInfo.connectMinute = connectTime.connectMinute;
+                callbackRouletteConnectTime(result, connectTime, action);
                 DialogLobby.instance.updateRouletteNewFlag(this.checkLobbyRouletteFlag());
             });
 
