@@ -29,7 +29,7 @@ namespace Rs2
         private GUIEventShop _guilinker         = default(GUIEventShop);
         #endregion
 
-        private List<EventShopListItem> _eventShopListItems = null;
+        private List<EventShopListItem> _eventShopListItems = new List<EventShopListItem>();
 
         private Coroutine _bannerTextureCorutine = null;
 
