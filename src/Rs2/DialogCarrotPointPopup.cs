@@ -221,7 +221,7 @@ namespace Rs2
 				// 결과 체크.
 				if (SessionManager.isOK(requestResultCode) == true)
 				{
-					MonoSingleton<ContentManager>.instance.pushGameConfig(ConsumableItemType.Value.CashPoint, value.count);
+					MonoSingleton<ContentManager>.instance.pushGameConfig(ConsumableItemType.Value.SubCash, value.count);
 
 					// Online claims take the step and amount from the server reply, not from the
 					// local index.
