@@ -19,7 +19,14 @@ public static partial class Player
         // The small supporter card shown with a summon.
         Engine.RegisterPrefab("AvatarCardMini", "Rs2.AvatarCard");
         Engine.RegisterPrefab("SummonSupporterX10", "Rs2.DialogSummonSupporterX10", "Rs2.GUIDepthObject");
-        Engine.RegisterPrefab("ItemBoxGotcha_N", "Rs2.DialogItemboxGotcha");
+        Engine.RegisterPrefab("ItemBoxGotcha_N", "Rs2.GUIDepthObject", "Rs2.GuiAnimationEventHandler", "Rs2.DialogItemboxGotcha");
+        // The fishing net (the fish bowl's list) and the fishing effects of the lobby's player.
+        Engine.RegisterPrefab("Fishing_List", "Rs2.FishingNetPopup");
+        Engine.RegisterPrefab("fx_fishing", "Rs2.FishingFx");
+        // The stall's menu.
+        Engine.RegisterPrefab("DialogStall", "Rs2.DialogStallMenu");
+        // The roulette dialog turns its own wheel.
+        Engine.RegisterPrefab("DialogRoulette", "Rs2.RouletteController", "Rs2.DialogRoulette");
     }
 
     /// <summary>The values the prefab files give the components of these screens; true when c was one
@@ -85,6 +92,93 @@ public static partial class Player
             animation.AddClip(moveIn, moveIn.name);
             AnimationClip showResult = Clip("SummonSuporter_ShowResult", 2.4f, Enumerable.Range(1, 11).Select(i => i * 0.2f).ToArray());
             animation.AddClip(showResult, showResult.name);
+            return true;
+        }
+        if (c is Rs2.DialogFishing)
+        {
+            // A name and amount label per fish of the fish table (by its payment method, as the bowl
+            // counts it).
+            object gui = GetMember(c, "guiLinker");
+            TextAsset fish = Resources.Load<TextAsset>("tables/fish_table");
+            int[] kinds = System.Xml.Linq.XDocument.Parse(fish.text).Root.Elements()
+                .Select(r => (int)ContentHelper.Fish.getPaymentMethod((Rs2.DataCode.Value)(uint)r.Attribute("fish_code"))).ToArray();
+            Rs2.GUIFishAmount[] amounts = DataObjects<Rs2.GUIFishAmount>(c, "fishAmount", kinds.Length);
+            for (int i = 0; i < kinds.Length; i++) amounts[i].fishcode = kinds[i];
+            SetMember(gui, "fishAmount", amounts);
+            SetMember(c, "guiLinker", gui);
+            return true;
+        }
+        if (c is Rs2.DialogFishShop)
+        {
+            // The offers are copies of the grid's item; the fishing net is shown beside them.
+            SetGridItem((Rs2.GridController)GetMember(c, "gridCtrlr"), typeof(Rs2.FishShopItem).Name);
+            SetMember(c, "nameFishingNet", "Fishing_List");
+            return true;
+        }
+        if (c is Rs2.FishingNetPopup)
+        {
+            SetGridItem((Rs2.GridController)GetMember(c, "gridCtrlr"), typeof(Rs2.FishingNetItem).Name);
+            return true;
+        }
+        if (c is Rs2.FishingFx)
+        {
+            // An effect object per FishingFxType.
+            SetMember(c, "_fishingFx", ChildObjects(c, "fx", (int)Rs2.FishingFxType.Max));
+            return true;
+        }
+        if (c is Rs2.DialogRoulette)
+        {
+            // Three weekly rewards; a stock per free play of the day (time.free.gacha.term).
+            object accrue = GetMember(c, "guiAccrueInfo");
+            SetMember(accrue, "accrueReward", DataObjects<Rs2.DialogRoulette.GUIRouletteReward>(c, "accrueReward", 3));
+            SetMember(accrue, "stocks", DataObjects<Rs2.DialogRoulette.GUIRouletteStock>(c, "stock", Rs2.PropertyTable.getValue("time.free.gacha.term").Split('/').Length));
+            SetMember(c, "guiAccrueInfo", accrue);
+            SetPrefab(c, "prefabRouletteReward", typeof(Rs2.DialogRouletteReward).Name);
+            SetPrefab(c, "prefabRewardList", typeof(Rs2.DialogRouletteRewardList).Name);
+            return true;
+        }
+        if (c is Rs2.RouletteController)
+        {
+            // The wheel's items are copies of the prefab carrying RouletteItem; its animation sits on
+            // the handler's object: the start runs into the loop, the end shows the result.
+            SetPrefab(c, "prefabRouletteItem", typeof(Rs2.RouletteItem).Name);
+            Component handler = (Component)GetMember(c, "animationEvent");
+            Animation animation = handler.GetComponent<Animation>() ?? handler.gameObject.AddComponent<Animation>();
+            SetReference(c, "rouletteAnimation", animation);
+            foreach (AnimationClip clip in new[] { Clip("Roulette_Start", 1f, 0.5f, 1f), Clip("Roulette_Loop", 0.5f, 0.5f), Clip("Roulette_End", 1f, 0.5f, 1f) })
+            {
+                animation.AddClip(clip, clip.name);
+            }
+            return true;
+        }
+        if (c is Rs2.DialogEventShop)
+        {
+            // The open events' shops, the items of one and the payment items it takes are copies of
+            // their grids' items.
+            SetGridItem((Rs2.GridController)GetMember(c, "_shopListGird"), typeof(Rs2.EventShopListItem).Name);
+            SetGridItem((Rs2.GridController)GetMember(c, "_shopItemGird"), typeof(Rs2.EventShopItem).Name);
+            SetGridItem((Rs2.GridController)GetMember(c, "_paymentItemGird"), typeof(Rs2.EventPaymentItem).Name);
+            return true;
+        }
+        if (c is Rs2.DialogRaidShop)
+        {
+            SetGridItem((Rs2.GridController)GetMember(c, "equipGridController"), typeof(Rs2.EquipShopItemIcon).Name);
+            return true;
+        }
+        if (c is Rs2.DialogItemboxGotcha)
+        {
+            // The list of the party members who may wear the item refers to the box it is in.
+            SetReference(GetMember(c, "equipablePartyMemberList"), "itemBoxGotcha", c);
+            return true;
+        }
+        if (c is Rs2.DialogCarrotPointPopup)
+        {
+            // A carrot per step of the subcash reward table (five buttons), its growth's pictures;
+            // the exchange's result is a copy of the prefab carrying ExchangeResultPopup.
+            object gui = GetMember(c, "guiLinker");
+            SetMember(gui, "carrotPoints", DataObjects<Rs2.GUICarrotPoint>(c, "carrotPoint", 5));
+            SetMember(gui, "carrotTextures", Enumerable.Range(0, 4).Select(i => new Texture2D(2, 2)).ToArray());
+            SetPrefab(c, "exchangeResultPopupPrefab", typeof(Rs2.ExchangeResultPopup).Name);
             return true;
         }
         if (c is Rs2.ShopPetItem)

@@ -74,7 +74,6 @@ namespace GameServer
 			get("/attendance_event", c => (object)c.World.AttendanceEvent ?? new { group = (short)0 });
 			get("/events", c => new { list = c.World.List("events") });
 			get("/season_event", c => new { list = c.World.List("seasonEvents") });
-			get("/season_event_shop", c => new { list = c.World.List("seasonEventShops") });
 			get("/daily_dungeon_day", c => new
 			{
 				start_day = c.World.DailyDungeonStartUTC,
@@ -223,26 +222,6 @@ namespace GameServer
 			get("/game/accounts/{account}/relationship", c => new { list = c.Account.List("relationships") });
 			get("/game/accounts/{account}/fish_bowl", c => new { list = c.Account.List("fish") });
 			get("/game/accounts/{account}/towers/key", c => new { redKey = (byte)0, maxRedKey = (byte)0, blueKey = 0, redKeyUpdateTimeUTC = DateTime.UtcNow });
-			get("/game/accounts/{account}/roulette/info", c => new
-			{
-				useCount = 0,
-				connectTimeUTC = DateTime.UtcNow,
-				connectMinute = 0,
-				weeklyUseCount = 0,
-				weeklyRewardCount = 0,
-				weeklyUseTimeUTC = DateTime.UtcNow,
-				endDayOfWeeklyRewardUTC = DateTime.UtcNow.Date.AddDays(7 - (int)DateTime.UtcNow.DayOfWeek),
-			});
-			post("/game/accounts/{account}/roulette/time_update", c => new { connectTimeUTC = DateTime.UtcNow, connectMinute = 0 });
-			get("/game/accounts/{account}/shop/free", c => new
-			{
-				normalSupporterCouponTimeInterval = 0,
-				premiumSupporterCouponTimeInterval = 0,
-				normalMileage = 0,
-				premiumMileage = 0,
-				normalBuyTimeUTC = DateTime.MinValue,
-				premiumBuyTimeUTC = DateTime.MinValue,
-			});
 		}
 
 		/// <summary>
@@ -354,6 +333,9 @@ namespace GameServer
 				guildCoin = a.GuildCoin,
 				raidTicket = a.RaidTicket,
 				raidCoin = a.RaidCoin,
+				cash_point = (byte)Math.Min(a.CashPoint, 255),
+				cash_point_used = a.CashPointDayUTC == DateTime.UtcNow.Date ? a.CashPointUsed : (byte)0,
+				cash_point_timeUTC = a.CashPointDayUTC == DateTime.UtcNow.Date ? a.CashPointDayUTC : DateTime.UtcNow,
 				guildShopRefreshCount = a.GuildShopRefreshCount,
 				guildShopRefreshTimeUTC = a.GuildShopRefreshUTC,
 			};

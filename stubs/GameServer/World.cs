@@ -620,6 +620,15 @@ namespace GameServer
 		public static readonly int NotForSale = ErrorCode(3006);
 		public static readonly int NoSuchPurchase = ErrorCode(3007);
 		public static readonly int NoSuchPost = ErrorCode(3008);
+		public static readonly int NoBait = ErrorCode(3009);
+		public static readonly int NotEnoughFish = ErrorCode(3010);
+		public static readonly int RouletteNotReady = ErrorCode(3011);
+		public static readonly int BuyLimitReached = ErrorCode(3012);
+		public static readonly int NotEnoughRaidCoins = ErrorCode(3013);
+		public static readonly int NotEnoughCarrots = ErrorCode(3014);
+		public static readonly int PetSlotsFull = ErrorCode(3015);
+		public static readonly int FreeSummonNotReady = ErrorCode(3016);
+		public static readonly int NoEventShop = ErrorCode(3017);
 
 		// The client's RequestResultCode.isUnrecoverablePurchase: a receipt that will never be accepted.
 		public const int UnrecoverablePurchase = 0x7D9;
@@ -633,7 +642,40 @@ namespace GameServer
 		// Days a post stays in the box.
 		public int PostDays = 7;
 
+		// The chance that a cast gets a bobber event (a chance the player may take).
+		public double BobberChance = 0.5;
+
+		// What the roulette gives: a play draws one of these with Dice; the plays of a week that earn
+		// a weekly reward (posted), in order; free plays a day (their waits: time.free.gacha.term).
+		public List<ItemRecord> RouletteGoods = new List<ItemRecord>
+		{
+			new ItemRecord { itemCode = 155713537, itemCount = 1000 },
+			new ItemRecord { itemCode = 152043521, itemCount = 5 },
+			new ItemRecord { itemCode = 152567809, itemCount = 5 },
+			new ItemRecord { itemCode = 151519233, itemCount = 10 },
+			new ItemRecord { itemCode = 156237825, itemCount = 10 },
+			new ItemRecord { itemCode = 153092097, itemCount = 1 },
+		};
+		public List<KeyValuePair<int, ItemRecord>> RouletteWeekly = new List<KeyValuePair<int, ItemRecord>>
+		{
+			new KeyValuePair<int, ItemRecord>(5, new ItemRecord { itemCode = 156237825, itemCount = 50 }),
+			new KeyValuePair<int, ItemRecord>(15, new ItemRecord { itemCode = 151519233, itemCount = 50 }),
+			new KeyValuePair<int, ItemRecord>(30, new ItemRecord { itemCode = 156237825, itemCount = 300 }),
+		};
+		public int RouletteFreePlays = 5;
+
+		// Minutes between the free summons of the shop (normal, premium).
+		public int FreeNormalSummonMinutes = 1440;
+		public int FreePremiumSummonMinutes = 2880;
+
+		// The season events whose shop is open: each event group of the event shop table, for the
+		// week from the World's start.
+		public List<SeasonEventRecord> SeasonEventShops = GameData.Rows("event_shop_table")
+			.Select(r => (int)(uint)r.Attribute("event_group_code")).Distinct()
+			.Select(g => new SeasonEventRecord { eventGroup = g, startDateUTC = DateTime.UtcNow.Date, endDateUTC = DateTime.UtcNow.Date.AddDays(7) }).ToList();
+
 		private ulong _nextItemId = 1;
+		private int _nextCast = 1;
 		private long _nextPurchase = 1;
 		private ulong _nextPost = 1;
 
@@ -748,6 +790,145 @@ namespace GameServer
 		}
 
 		/// <summary>
+		/// The casts a bait bought gives (count.fish.bait), each with a bobber event or not.
+		/// </summary>
+		public List<FishCast> NewCasts(Account account)
+		{
+			for (int i = PropertyNumber("count.fish.bait"); i > 0; i--)
+			{
+				account.Casts.Add(new FishCast { fishId = _nextCast++, bobberEvent = Dice.NextDouble() < BobberChance, endTimeUTC = DateTime.UtcNow.AddSeconds(10) });
+			}
+			return account.Casts;
+		}
+
+		/// <summary>
+		/// What a cast of the account hooks: a fish of the fish table drawn with Dice, each grade half
+		/// as likely as the one below; a bobber event's chance taken leaves the lowest grade out. The
+		/// fish goes to the bowl; its record there.
+		/// </summary>
+		public FishRecord Hook(Account account, int fishId, bool chance)
+		{
+			FishCast cast = account.Casts.Find(f => f.fishId == fishId);
+			if (cast == null)
+			{
+				throw new Refused(NoBait);
+			}
+			account.Casts.Remove(cast);
+			List<XElement> fish = GameData.Rows("fish_table");
+			int lowest = fish.Min(r => (int)r.Attribute("grade"));
+			if (cast.bobberEvent && chance && fish.Any(r => (int)r.Attribute("grade") > lowest))
+			{
+				fish = fish.Where(r => (int)r.Attribute("grade") > lowest).ToList();
+			}
+			int top = fish.Max(r => (int)r.Attribute("grade"));
+			int draw = Dice.Next(fish.Sum(r => 1 << (top - (int)r.Attribute("grade"))));
+			XElement caught = fish.First(r => (draw -= 1 << (top - (int)r.Attribute("grade"))) < 0);
+			FishRecord kept = account.Fish(Codes.FishKind((uint)caught.Attribute("fish_code")));
+			kept.value++;
+			return kept;
+		}
+
+		/// <summary>
+		/// The account's roulette, its day's free plays and its week's plays started over when a new
+		/// day or week (from Monday, UTC) began.
+		/// </summary>
+		public RouletteRecord Roulette(Account account)
+		{
+			RouletteRecord r = account.Roulette;
+			DateTime now = DateTime.UtcNow;
+			if (r.DayUTC != now.Date)
+			{
+				r.DayUTC = now.Date;
+				r.UseCount = 0;
+				r.ConnectUTC = now;
+				r.ConnectMinute = 0;
+			}
+			if (now >= r.WeekEndUTC)
+			{
+				r.WeeklyUseCount = 0;
+				r.WeeklyRewardCount = 0;
+				r.WeekEndUTC = now.Date.AddDays(7 - ((int)now.DayOfWeek + 6) % 7);
+			}
+			return r;
+		}
+
+		/// <summary>
+		/// A play of the roulette: one of the goods, drawn with Dice, is given; the week's plays count
+		/// up and a weekly reward reached goes to the post (RouletteReward of the client).
+		/// </summary>
+		public object PlayRoulette(Account account, int cashCost)
+		{
+			RouletteRecord r = Roulette(account);
+			ItemRecord goods = RouletteGoods[Dice.Next(RouletteGoods.Count)];
+			Grant(account, goods.itemCode, goods.itemCount);
+			r.WeeklyUseCount++;
+			ItemRecord weekly = RouletteWeekly.Where(m => m.Key == r.WeeklyUseCount).Select(m => m.Value).FirstOrDefault();
+			if (weekly != null)
+			{
+				r.WeeklyRewardCount++;
+				SendPost(account, weekly.itemCode, weekly.itemCount, "Roulette", 1, 0, "The roulette's weekly reward.");
+			}
+			return new
+			{
+				item = new { itemCode = goods.itemCode, itemCount = goods.itemCount },
+				cashCost,
+				leftCount = RouletteFreePlays - r.UseCount,
+				weeklyUseCount = r.WeeklyUseCount,
+				weeklyRewardItem = weekly == null ? null : new { itemCode = weekly.itemCode, itemCount = weekly.itemCount },
+			};
+		}
+
+		/// <summary>
+		/// The minutes of the account's connection a free play of the day needs (time.free.gacha.term,
+		/// one wait a play); false when the day's free plays are used.
+		/// </summary>
+		public bool FreePlayReady(RouletteRecord r)
+		{
+			string[] waits = GameData.Property("time.free.gacha.term").Split('/');
+			if (r.UseCount >= RouletteFreePlays)
+			{
+				return false;
+			}
+			double minutes = r.ConnectMinute + (DateTime.UtcNow - r.ConnectUTC).TotalMinutes;
+			return minutes > int.Parse(waits[Math.Min(r.UseCount, waits.Length - 1)]);
+		}
+
+		/// <summary>
+		/// A summon coupon counts toward its mileage (premium: not paid in gold); at the client's
+		/// mileage maximum (100) the mileage reward (code.normal/premiumMileageReward) goes to the
+		/// post and the count starts over. 1 when it did.
+		/// </summary>
+		public int CountMileage(Account account, bool premium, int summons)
+		{
+			int[] mileage = account.Mileage;
+			mileage[premium ? 1 : 0] += summons;
+			if (mileage[premium ? 1 : 0] < 100)
+			{
+				return 0;
+			}
+			mileage[premium ? 1 : 0] = 0;
+			SendPost(account, uint.Parse(GameData.Property(premium ? "code.premiumMileageReward" : "code.normalMileageReward")), 1, "Shop", 1, 0, "The summons' mileage reward.");
+			return 1;
+		}
+
+		/// <summary>
+		/// A pet summoned with a pet coupon: one of the pet table's groups, drawn with Dice, at its
+		/// first grade. It joins the account's pets, unless their slots are full.
+		/// </summary>
+		public PetRecord SummonPet(Account account)
+		{
+			if (account.List("pets").Count >= account.PetSlots)
+			{
+				throw new Refused(PetSlotsFull);
+			}
+			List<uint> pets = GameData.Rows("pet_table").Select(r => (uint)r.Attribute("pet_code")).GroupBy(Codes.NpcGroup).Select(g => g.Min()).ToList();
+			uint code = pets[Dice.Next(pets.Count)];
+			PetRecord pet = new PetRecord { petId = NewItemId(), petCode = (uint)Codes.NpcGroup(code), grade = (byte)(code & 0xFF), partyNo = -1, slot = -1, skillLevel = 1, lastUseAPTime = DateTime.UtcNow };
+			account.List("pets").Add(pet);
+			return pet;
+		}
+
+		/// <summary>
 		/// Takes the price from the account's balance, or refuses when it falls short.
 		/// </summary>
 		public void Charge(Account account, int paymentMethod, uint cost)
@@ -774,7 +955,19 @@ namespace GameServer
 					if (shards == null || shards.itemCount < cost) throw new Refused(NotEnoughShards);
 					shards.itemCount -= (int)cost;
 					break;
+				case Codes.PayRaidCoin:
+					if (account.RaidCoin < cost) throw new Refused(NotEnoughRaidCoins);
+					account.RaidCoin -= cost;
+					break;
 				default:
+					if (paymentMethod > Codes.PayFish && paymentMethod < Codes.PayFishEnd)
+					{
+						// Fish of the bowl (the fish of that kind).
+						FishRecord fish = account.Fish(paymentMethod);
+						if (fish.value < cost) throw new Refused(NotEnoughFish);
+						fish.value -= (int)cost;
+						break;
+					}
 					// Real money goes through the store's purchase; other means are no shop's price.
 					throw new Refused(WrongPrice);
 			}
@@ -787,6 +980,35 @@ namespace GameServer
 		/// Store purchases opened by this account, by their index.
 		/// </summary>
 		public readonly Dictionary<long, Purchase> Purchases = new Dictionary<long, Purchase>();
+
+		// The casts of the bait bought and not yet fished.
+		public readonly List<FishCast> Casts = new List<FishCast>();
+
+		public readonly RouletteRecord Roulette = new RouletteRecord();
+		// Summons toward the normal and the premium mileage.
+		public readonly int[] Mileage = new int[2];
+		// When the account last took the free summon of a shop item, by its code.
+		public readonly Dictionary<uint, DateTime> FreeSummons = new Dictionary<uint, DateTime>();
+		// Shop items bought, by shop item code (for buy limits).
+		public readonly Dictionary<uint, short> ShopBuys = new Dictionary<uint, short>();
+		public byte PetSlots = 1;
+		// Carrot points exchanged today (steps of the subcash reward table), and the day.
+		public byte CashPointUsed;
+		public DateTime CashPointDayUTC;
+
+		/// <summary>
+		/// The bowl's fish of a kind (its payment method), a new empty one if there is none.
+		/// </summary>
+		public FishRecord Fish(int kind)
+		{
+			FishRecord fish = List("fish").OfType<FishRecord>().FirstOrDefault(f => f.type == kind);
+			if (fish == null)
+			{
+				fish = new FishRecord { type = kind };
+				List("fish").Add(fish);
+			}
+			return fish;
+		}
 
 		/// <summary>
 		/// The account's item of that code (consumables stack on one item).
@@ -877,6 +1099,66 @@ namespace GameServer
 	}
 
 	/// <summary>
+	/// An account's roulette: the day's free plays and connection, the week's plays.
+	/// </summary>
+	public sealed class RouletteRecord
+	{
+		public DateTime DayUTC;
+		public int UseCount;
+		public DateTime ConnectUTC;
+		public int ConnectMinute;
+		public int WeeklyUseCount;
+		public int WeeklyRewardCount;
+		public DateTime WeekEndUTC;
+	}
+
+	/// <summary>
+	/// A season event running, with the field names of the client's SeasonEventCommonInfo.
+	/// </summary>
+	public sealed class SeasonEventRecord
+	{
+		public int eventGroup;
+		public DateTime startDateUTC;
+		public DateTime endDateUTC;
+	}
+
+	/// <summary>
+	/// A pet of an account, with the field names of the client's PetInfo (its code is its group).
+	/// </summary>
+	public sealed class PetRecord
+	{
+		public ulong petId;
+		public uint petCode;
+		public byte grade;
+		public byte lockState;
+		public sbyte partyNo;
+		public sbyte slot;
+		public uint activeSkill;
+		public byte skillLevel;
+		public ushort activePoint;
+		public DateTime lastUseAPTime;
+	}
+
+	/// <summary>
+	/// A kind of fish in a bowl and how many (the client's Fish: the kind is its payment method).
+	/// </summary>
+	public sealed class FishRecord
+	{
+		public int type;
+		public int value;
+	}
+
+	/// <summary>
+	/// A cast of the rod, with the field names of the client's FishInfo.
+	/// </summary>
+	public sealed class FishCast
+	{
+		public int fishId;
+		public bool bobberEvent;
+		public DateTime endTimeUTC;
+	}
+
+	/// <summary>
 	/// A store purchase the client opened (purchase/new), granted once its receipt checks out.
 	/// </summary>
 	public sealed class Purchase
@@ -897,6 +1179,7 @@ namespace GameServer
 		public const int Npc = 4;
 		public const int Consumable = 9;
 		public const int Equipment = 2;
+		public const int PackageGroup = 72;
 
 		// ConsumableItemType.
 		public const int ManaShard = 0x01;
@@ -916,6 +1199,10 @@ namespace GameServer
 		public const int PayWeaponShard = 6;
 		public const int PayArmorShard = 7;
 		public const int PayAccessoryShard = 8;
+		public const int PayRaidCoin = 10;
+		// Fish are paid with the kinds between these (a fish's kind is its index).
+		public const int PayFish = 100;
+		public const int PayFishEnd = 500;
 
 		public static int Type(uint code)
 		{
@@ -930,6 +1217,14 @@ namespace GameServer
 		public static int Index(uint code)
 		{
 			return (int)(code & 0x0007FFFF);
+		}
+
+		/// <summary>
+		/// The kind of a fish (its index, which is the payment method it pays as).
+		/// </summary>
+		public static int FishKind(uint code)
+		{
+			return (int)(code & 0x00FFFFFF);
 		}
 
 		public static int NpcGroup(uint code)
