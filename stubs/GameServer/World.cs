@@ -73,6 +73,9 @@ namespace GameServer
 			new ItemRecord { itemCode = 167772417, itemCount = 6 },
 			new ItemRecord { itemCode = 419431681, itemCount = 1 },
 		};
+		// The guild coins a new account starts with, and the guild points a new guild starts with.
+		public uint StartGuildCoin = 100;
+		public long StartGuildPoint = 3000;
 
 		private ulong _nextAccountId = 1;
 		private ulong _nextAvatarId = 1;
@@ -113,7 +116,7 @@ namespace GameServer
 			{
 				id = _nextAccountId++;
 				Logins[platformKey] = id;
-				Accounts[id] = new Account { Id = id, Slot = StartSlots, Gold = StartGold, Cash = StartCash, RaidTicket = StartRaidTickets };
+				Accounts[id] = new Account { Id = id, Slot = StartSlots, Gold = StartGold, Cash = StartCash, RaidTicket = StartRaidTickets, GuildCoin = StartGuildCoin };
 				Welcome(Accounts[id]);
 				GiveStartItems(Accounts[id]);
 			}
@@ -1510,6 +1513,15 @@ namespace GameServer
 		public static readonly int UpgradeRunning = ErrorCode(4011);
 		public static readonly int SoldOut = ErrorCode(4012);
 		public static readonly int CampfireBurning = ErrorCode(4013);
+		public static readonly int AlreadyRewarded = ErrorCode(4014);
+		public static readonly int NotAttended = ErrorCode(4015);
+		public static readonly int MasterCannotLeave = ErrorCode(4016);
+		public static readonly int NoUpgradeRunning = ErrorCode(4017);
+		public static readonly int UpgradeNotFinished = ErrorCode(4018);
+		public static readonly int AtHighestLevel = ErrorCode(4019);
+		public static readonly int NoMoreRefreshes = ErrorCode(4020);
+		public static readonly int NoCampfireBurning = ErrorCode(4021);
+		public static readonly int GuildShopLocked = ErrorCode(4022);
 
 		// How long a campfire burns, and the chance that a fire of the square is a big one.
 		public TimeSpan CampfireDuration = TimeSpan.FromHours(1);
@@ -1559,6 +1571,7 @@ namespace GameServer
 				Emblem = emblem ?? string.Empty,
 				Introduction = introduction ?? string.Empty,
 				Master = master.Id,
+				Point = StartGuildPoint,
 				RegUTC = DateTime.UtcNow,
 			};
 			// Every object of the guild hall stands at level 1.
