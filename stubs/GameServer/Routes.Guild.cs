@@ -136,7 +136,7 @@ namespace GameServer
 				GuildRecord guild = c.World.GuildOf(account, int.Parse(c["guild"]));
 				if (guild.Master == account.Id)
 				{
-					throw new Refused(World.NotGuildManager);
+					throw new Refused(World.MasterCannotLeave);
 				}
 				c.World.Leave(guild, account, GuildRecord.Leave);
 				return new { result = 1 };
@@ -234,11 +234,11 @@ namespace GameServer
 				DateTime attended, received;
 				if (!guild.Attendance.TryGetValue(account.Id, out attended) || attended.Date != DateTime.UtcNow.Date)
 				{
-					throw new Refused(World.NotGuildMember);
+					throw new Refused(World.NotAttended);
 				}
 				if (guild.RewardReceived.TryGetValue(account.Id, out received) && received.Date == DateTime.UtcNow.Date)
 				{
-					throw new Refused(World.AlreadyReceived);
+					throw new Refused(World.AlreadyRewarded);
 				}
 				guild.RewardReceived[account.Id] = DateTime.UtcNow;
 				// The flag's level raises both by its buff's percent, rounded up.
@@ -258,7 +258,7 @@ namespace GameServer
 				XElement row = GameData.Row("guild_shop_table", "guild_shopitem_code", c.Field("shopitem_code"));
 				if (row == null || (int)row.Attribute("shopitem_guild_level") > guild.Objects[7])
 				{
-					throw new Refused(World.NotForSale);
+					throw new Refused(World.GuildShopLocked);
 				}
 				uint code = (uint)row.Attribute("guild_shopitem_code");
 				ShopBuys buys;
@@ -291,7 +291,7 @@ namespace GameServer
 				}
 				if (account.GuildShopRefreshCount >= int.Parse(GameData.Property("count.max.guild.store.refresh")))
 				{
-					throw new Refused(World.SoldOut);
+					throw new Refused(World.NoMoreRefreshes);
 				}
 				int method = c.IntField("payment_method");
 				uint cost = uint.Parse(GameData.Property(method == Codes.PaySubCash ? "cost.guild.shop.refresh.subcash" : "cost.guild.shop.refresh.cash"));
@@ -319,7 +319,7 @@ namespace GameServer
 				}
 				if (!guild.Objects.TryGetValue(type, out level) || World.GuildHallRow(type, level + 1) == null)
 				{
-					throw new Refused(World.NotForSale);
+					throw new Refused(World.AtHighestLevel);
 				}
 				XElement row = World.GuildHallRow(type, level);
 				long cost = (long)row.Attribute("levelup_cost");
@@ -339,7 +339,7 @@ namespace GameServer
 				GuildRecord guild = ManagedGuild(c);
 				if (guild.UpgradingObject == 0)
 				{
-					throw new Refused(World.NotForSale);
+					throw new Refused(World.NoUpgradeRunning);
 				}
 				guild.Point += guild.UpgradeCost;
 				guild.UpgradingObject = 0;
@@ -350,7 +350,7 @@ namespace GameServer
 				GuildRecord guild = c.World.GuildOf(c.Account, int.Parse(c["guild"]));
 				if (guild.UpgradingObject == 0 || guild.UpgradeEndUTC > DateTime.UtcNow)
 				{
-					throw new Refused(World.UpgradeRunning);
+					throw new Refused(World.UpgradeNotFinished);
 				}
 				byte type = guild.UpgradingObject;
 				guild.Objects[type]++;
@@ -388,7 +388,7 @@ namespace GameServer
 				GuildRecord guild = c.World.GuildOf(c.Account, int.Parse(c["guild"]));
 				if (guild.CampfireEndUTC <= DateTime.UtcNow)
 				{
-					throw new Refused(World.NoEvent);
+					throw new Refused(World.NoCampfireBurning);
 				}
 				c.Account.CampfireBuffs[guild.CampfireBuff] = guild.CampfireEndUTC;
 				return new { buffCode = guild.CampfireBuff, endTimeUTC = guild.CampfireEndUTC };
@@ -513,13 +513,13 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A member or applicant as GuildMemberInfo: the character in play, when it joined and last
-		/// came.
+		/// A member or applicant as GuildMemberInfo: the character in play (none yet: a blank one),
+		/// when it joined and last came.
 		/// </summary>
 		private static object Member(World world, ulong accountId)
 		{
 			Account a = world.FindAccount(accountId);
-			Avatar v = a.Avatars.Find(x => x.Id == a.CurrentAvatar) ?? a.Avatars.First();
+			Avatar v = a.Avatars.Find(x => x.Id == a.CurrentAvatar) ?? a.Avatars.FirstOrDefault() ?? new Avatar { Name = string.Empty };
 			GuildRecord guild;
 			DateTime joined = a.GuildId != 0 && world.Guilds.TryGetValue((int)a.GuildId, out guild) ? guild.Members[a.Id] : DateTime.MinValue;
 			return new

@@ -11,6 +11,12 @@ namespace Game.Tests
     // against the server stand-in. A second member is a second account of the World.
     public class GuildTests
     {
+        // The requests that keep the screen waiting have their answers.
+        static void Settle(GameHost game)
+        {
+            game.RunUntil(() => (int)Player.GetMember(SessionManager.instance, "_lockCount") == 0);
+        }
+
         // The text of the message box that opens, which the touch then closes.
         static string Message(GameHost game)
         {
@@ -97,6 +103,7 @@ namespace Game.Tests
             game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
             game.Do("tap DialogLobby gevGuild");
             game.RunUntil(() => game.IsActive("DialogGuildMain") && game.Label("DialogGuildMain", "guildName") == name);
+            Settle(game);
             return guild;
         }
 
@@ -192,6 +199,86 @@ namespace Game.Tests
                 Message(game);
                 Assert.Equal(0UL, me.GuildId);
                 Assert.Equal(new[] { rival.Id }, lions.Members.Keys);
+            }
+        }
+
+        [Fact]
+        public void GuildAttendanceRewardedOnceADay()
+        {
+            using (var game = new GameHost())
+            {
+                // The guild was made on another day: the player attends today when it comes in.
+                GameServer.World world = game.Server.World;
+                GameServer.GuildRecord lions = world.MakeGuild(world.Login("2:tester1"), "Lions", "Guildmark01", "Brave ones");
+                lions.Attendance.Clear();
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                GameServer.Account me = Me(game);
+                game.RunUntil(() => lions.Attendance.ContainsKey(me.Id));
+
+                // The day's reward: guild coins for the member, guild points for the guild, both
+                // raised by the flag's buff (5%, rounded up).
+                game.Do("tap DialogLobby gevGuild");
+                game.RunUntil(() => game.IsActive("DialogGuildMain"));
+                Settle(game);
+                game.Do("tap DialogGuildMain gevGetAttendanceReward");
+                game.RunUntil(() => game.IsActive("AttendanceAndPvPReward"));
+                Assert.Equal(world.StartGuildPoint + 6, lions.Point);
+                Assert.Equal(world.StartGuildPoint + 6, Account.instance.guild.guildInfo.guildPoint);
+                Assert.Equal(world.StartGuildCoin + 11, me.GuildCoin);
+                game.Do("tap AttendanceAndPvPReward gevClose");
+                Assert.Equal("3,006", game.Label("DialogGuildMain", "guildPoint"));
+                Assert.False(((UIButton)Player.GetMember(Player.Find("DialogGuildMain"), "rewardButton")).isEnabled);
+
+                // Once a day: a second time the server refuses, and nothing more is given.
+                game.Do("tap DialogGuildMain gevGetAttendanceReward");
+                Assert.StartsWith("You have already received today's guild attendance reward.", Message(game));
+                Assert.Equal(world.StartGuildCoin + 11, me.GuildCoin);
+                Assert.Equal(world.StartGuildPoint + 6, lions.Point);
+            }
+        }
+
+        [Fact]
+        public void GuildShopSellsForGuildCoins()
+        {
+            using (var game = new GameHost())
+            {
+                GameServer.World world = game.Server.World;
+                OpenOwnGuild(game, "Lions");
+                GameServer.Account me = Me(game);
+
+                // The guild shop: its refresh costs gems, doubling with each refresh of the day.
+                game.Do("tap DialogGuildMain gevGuildShop");
+                game.RunUntil(() => game.IsActive("GuildShopItem"));
+                Assert.Equal("100", game.Label("DialogGuildShop", "coin"));
+                game.Do("tap DialogGuildShop gevRefresh");
+                game.RunUntil(() => CommonPayBox.instance.isOpen);
+                game.Do("tap DialogPayBox gevPayment2Clicked");
+                game.RunUntil(() => Account.instance.guildShopRefreshCount == 1);
+                Assert.Equal(world.StartCash - 100, me.Cash);
+                Assert.Equal(me.Cash, Account.instance.cash);
+
+                // The potions sell for 50 coins, as many a day as the table says; the next item waits
+                // for a better guild shop.
+                int potionsBefore = me.Item(152043521)?.itemCount ?? 0;
+                Tap(Shown<GuildShopItem>(i => (uint)i.shopCode == 1426063361U), "gevClicked");
+                game.RunUntil(() => CommonPayBox.instance.isOpen);
+                game.Do("tap DialogPayBox gevPurchaseClicked");
+                game.RunUntil(() => Account.instance.guildCoin == 50);
+                Assert.Equal(50U, me.GuildCoin);
+                Assert.Equal(potionsBefore + 10, me.Item(152043521).itemCount);
+                Assert.Equal("50", game.Label("DialogGuildShop", "coin"));
+                Tap(Shown<GuildShopItem>(i => (uint)i.shopCode == 1426063362U), "gevClicked");
+                Assert.Equal(string.Format(L10n.getText("txt_msg_guild_shop_slot_lock"), 2), Message(game));
+
+                // Bought again, the coins are spent; with none left the pay box itself refuses.
+                Tap(Shown<GuildShopItem>(i => (uint)i.shopCode == 1426063361U), "gevClicked");
+                game.Do("tap DialogPayBox gevPurchaseClicked");
+                game.RunUntil(() => Account.instance.guildCoin == 0);
+                Assert.Equal(potionsBefore + 20, me.Item(152043521).itemCount);
+                Tap(Shown<GuildShopItem>(i => (uint)i.shopCode == 1426063361U), "gevClicked");
+                game.Do("tap DialogPayBox gevPurchaseClicked");
+                Assert.StartsWith("Not enough guild coins.", Message(game));
+                Assert.Equal(potionsBefore + 20, me.Item(152043521).itemCount);
             }
         }
     }
