@@ -22,6 +22,8 @@ public static partial class Player
         Engine.RegisterPrefab("GMMessagePopUp", "Rs2.GmMessagePopup");
         Engine.RegisterPrefab("SupporterSelectiontPopup", "Rs2.SupporterSelectionPopup", "Rs2.GUIDepthObject");
         Engine.RegisterPrefab("SelectionSupporterCard", "Rs2.SupporterCardItem", "Rs2.GridItemClick");
+        // The settings that the play screen's pause menu opens (GUIObject.settingController).
+        Engine.RegisterPrefab(Rs2.GUIObject.settingController, "Rs2.GUIDepthObject", "Rs2.SettingsController");
     }
 
     /// <summary>The values the prefab files give the components of these screens; true when c was one
@@ -99,6 +101,18 @@ public static partial class Player
                 SetMember(books, "attendanceIcons", icons);
                 books.gameObject.SetActive(false);
             }
+            return true;
+        }
+        if (c is Rs2.SettingsController && c.GetComponent<Rs2.GUIDepthObject>() != null)
+        {
+            // The low resolution toggle has a row of its own (initGraphicOptions hides the row). The
+            // coupon popup is a popup of its own, closed until opened; the code typed shows in its
+            // label.
+            Under(Engine.NewChild(c.gameObject, "lowResolutionRow"), c, "lowResolutionTextures");
+            Component coupon = (Component)GetMember(c, "couponPopup");
+            Carry(coupon.gameObject, typeof(Rs2.GUIDepthObject));
+            ((UIInput)GetMember(coupon, "couponInput")).label = (UILabel)GetMember(coupon, "couponCodeLabel");
+            coupon.gameObject.SetActive(false);
             return true;
         }
         if (c is Rs2.SupporterSelectionPopup)

@@ -14,6 +14,7 @@ namespace GameServer
 			var (get, put, post, delete) = Verbs(server);
 			RegisterPost(server);
 			RegisterAttendance(server);
+			RegisterSettings(server);
 
 			// Friends (FriendListInfo, FriendAccountInfo, PublicResult, FriendSendCashPoint(All)). The
 			// "new" lists hold what came since the last whole list.
@@ -401,6 +402,32 @@ namespace GameServer
 				contRecvDay = (byte)0,
 				contCurrDay = (byte)account.AttendanceDay,
 			};
+		}
+	}
+
+	public static partial class Routes
+	{
+		static void RegisterSettings(Server server)
+		{
+			var (get, put, post, delete) = Verbs(server);
+
+			// A service coupon: its gift comes by post, once an account.
+			put("/game/accounts/{account}/coupons", c =>
+			{
+				Account account = c.Account;
+				string code = c.Field("coupon") ?? string.Empty;
+				KeyValuePair<uint, int> gift;
+				if (!c.World.Coupons.TryGetValue(code, out gift))
+				{
+					throw new Refused(World.NoSuchCoupon);
+				}
+				if (!account.UsedCoupons.Add(code))
+				{
+					throw new Refused(World.CouponUsed);
+				}
+				c.World.SendPost(account, gift.Key, gift.Value, "GM", 1, 0, "Coupon " + code);
+				return new { result = 1 };
+			});
 		}
 	}
 }

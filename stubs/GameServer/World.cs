@@ -1300,6 +1300,15 @@ namespace GameServer
 		public static readonly int NoFriendRequest = ErrorCode(2005);
 		public static readonly int NotFriend = ErrorCode(2006);
 		public static readonly int AlreadySent = ErrorCode(2007);
+		public static readonly int NoSuchCoupon = ErrorCode(2008);
+		public static readonly int CouponUsed = ErrorCode(2009);
+
+		// The service coupons (a code of 16 characters: the gift it sends by post, item code and
+		// count), each usable once by an account.
+		public Dictionary<string, KeyValuePair<uint, int>> Coupons = new Dictionary<string, KeyValuePair<uint, int>>
+		{
+			{ "WELCOMEGIFT00001", new KeyValuePair<uint, int>(156237825, 300) },
+		};
 
 		// The limits of the property table (count.max.friend.count, count.max.propose.friend.count,
 		// count.max.proposed.friend.count) and the cash points a gift to a friend earns.
@@ -1468,6 +1477,9 @@ namespace GameServer
 		// Friends by account id, and the accounts this one asked to be friends (with when).
 		public readonly Dictionary<ulong, Friendship> Friends = new Dictionary<ulong, Friendship>();
 		public readonly Dictionary<ulong, DateTime> FriendRequests = new Dictionary<ulong, DateTime>();
+
+		// The service coupons the account used.
+		public readonly HashSet<string> UsedCoupons = new HashSet<string>();
 
 		// When the client last fetched its whole friend list and its whole list of requests to it
 		// (the "new" lists hold what came after).

@@ -176,6 +176,32 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SettingsCoupon()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                GameServer.Account stored = Stored(game);
+                OpenSettings(game);
+                game.Do("tap SettingsController gevCoupon");
+
+                // An unknown code is refused by the server with its message; the welcome coupon sends
+                // its gift by post, once.
+                var messages = new System.Collections.Generic.List<string>();
+                foreach (string code in new[] { "NOSUCHCOUPON0000", "WELCOMEGIFT00001", "WELCOMEGIFT00001" })
+                {
+                    game.Do("type SettingsCouponPopup couponInput " + code, "tap SettingsCouponPopup gevSendCoupon");
+                    game.RunUntil(() => CommonMessageBox.instance.isOpen);
+                    messages.Add(game.Label("DialogMessageBox", "bodyLabel"));
+                    game.Do("tap DialogMessageBox gevOkClicked");
+                    if (!game.IsActive("SettingsCouponPopup")) game.Do("tap SettingsController gevCoupon");
+                }
+                Assert.Equal(new[] { "There is no such coupon.\n(2008)", "txt_msg_coupon_complete", "You have already used this coupon.\n(2009)" }, messages);
+                Assert.Single(stored.Posts, p => p.itemCode == 156237825 && p.itemCount == 300);
+            }
+        }
+
+        [Fact]
         public void AttendanceRewardOnceADay()
         {
             using (var game = new GameHost())
@@ -210,6 +236,14 @@ namespace Game.Tests
                 game.Do("tap DialogLobby gevAttendance", "tap DialogAttendance gevClose");
                 Assert.False(Singleton<DialogBaseOrderController>.instance.hadOpenedMenu(SceneSubType.AttendanceMenu));
             }
+        }
+
+        // The settings of the play screen's pause menu, in the first stage.
+        static void OpenSettings(GameHost game)
+        {
+            game.Do("tap DialogLobby gevScenario", "wait 30", "tap WorldMapStageButton#1 OnClick", "wait 10", "tap StageInfoController gevStart");
+            game.RunUntil(() => PlayManager.hasInstance() && PlayManager.instance.isPlaying);
+            game.Do("tap HudController gevPauseClicked", "tap HudController gevOptionButtonClicked");
         }
 
         // The post box, once its first reply has opened the first tab.
