@@ -164,6 +164,8 @@ public static partial class Player
             // The target's hp bar and its label show in their own group (ProgressBar hides the
             // bar's parent).
             Under(Engine.NewChild(c.gameObject, "targetHpBar"), GetMember(GetMember(c, "targetPortrait"), "hpBar"), "bar", "label");
+            // The gold label shows in its own group (hidden in the stages that give no gold).
+            Under(Engine.NewChild(c.gameObject, "gold"), c, "goldLabel");
             // The death popup's countdown plays under its root, hidden until the player dies.
             object death = GetMember(c, "deathPopup");
             GameObject deathRoot = (GameObject)GetMember(death, "root");

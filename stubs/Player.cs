@@ -584,7 +584,7 @@ public static partial class Player
         string n = t.Name;
         bool game = t.Namespace != null && t.Namespace.StartsWith("Rs2");
         return n.StartsWith("Dialog") || n.StartsWith("Popup") || (n.StartsWith("UI") && game)
-            || n.EndsWith("Controller") || n.EndsWith("Popup") || n.EndsWith("Dialog")
+            || n.EndsWith("Controller") || n.EndsWith("Popup") || n.EndsWith("Dialog") || (n.EndsWith("Menu") && game)
             || game && b.GetComponent<Rs2.GUIDepthObject>() != null;
     }
 
