@@ -21,9 +21,9 @@ namespace Rs2
 		[SerializeField]
 		private GameObject[] enablePetContent = default(GameObject[]);
 
-		private List<TowerTemplate> floorTemplateList = default(List<TowerTemplate>);
+		private List<TowerTemplate> floorTemplateList = new List<TowerTemplate>();
 
-		private List<TowerFloorItem> floorItems = default(List<TowerFloorItem>);
+		private List<TowerFloorItem> floorItems = new List<TowerFloorItem>();
 
 		private UISprite selectedMark = default(UISprite);
 

@@ -183,6 +183,56 @@ namespace Rs2
             StartCoroutine(doUpdateStageClearReward(clearResultEx, sceneTemplate, callback, clearRank, clearTime, showHiddenButton));
         }
 
+        /// <summary>
+        /// Applies a daily dungeon clear's rewards to the account, then calls back and fills the
+        /// result menu with them.
+        /// </summary>
+        public void updateDailyDungeonReward(Protocol.StageClearResult result, SceneTemplate sceneTemplate, System.Action callback)
+        {
+            StartCoroutine(doUpdateDailyDungeonReward(result, sceneTemplate, callback));
+        }
+
+        /// <summary>
+        /// Marks the cleared tower floor on the account, then calls back and fills the result
+        /// menu with it.
+        /// </summary>
+        public void updateTowerReward(Protocol.TowerClearResult result, System.Action callback)
+        {
+            Singleton<Account>.instance.clearedTowersManager.addClearFloor(result.towerDataCode);
+            createResultMenus();
+            if (null != callback)
+            {
+                callback();
+            }
+            _clearResultMenu.updateRewardTower(result);
+        }
+
+        IEnumerator doUpdateDailyDungeonReward(Protocol.StageClearResult result, SceneTemplate sceneTemplate, System.Action callback)
+        {
+            var instance = Singleton<Account>.instance;
+
+            instance.increaseGold(result.gold);
+
+            instance.questMgr.addCount(QuestTargetType.DailyDungeonClearCount, 1u);
+
+            levelUpAvatar(instance, result.total_exp);
+
+            createResultMenus();
+
+            yield return null;
+
+            if (null != callback)
+            {
+                callback();
+            }
+
+            yield return null;
+
+            _clearResultMenu.updateRewardDailyDungeon(result, sceneTemplate.sceneCode);
+
+            _clearResultMenu.storeLevel();
+        }
+
         IEnumerator doUpdateStageClearReward(Protocol.StageClearResultEx clearResultEx, SceneTemplate sceneTemplate, System.Action callback, ClearRank clearRank, int clearTime, bool showHiddenButton)
         {
             var instance = Singleton<Account>.instance;

@@ -365,7 +365,12 @@ namespace Rs2
                     this._clearTime,
                     (code, result, action) =>
                     {
-                        callback();
+                        if (!SessionManager.isOK(code))
+                        {
+                            MonoSingleton<SessionManager>.instance.requestErrorAction(code, action);
+                            return;
+                        }
+                        MonoSingleton<HudController>.instance.updateTowerReward(result, callback);
                     });
             }
             else if (type == StageType.Value.DailyDungeon)
@@ -402,7 +407,12 @@ namespace Rs2
                     false,
                     (code, result, action) =>
                     {
-                        callback();
+                        if (!SessionManager.isOK(code))
+                        {
+                            MonoSingleton<SessionManager>.instance.requestErrorAction(code, action);
+                            return;
+                        }
+                        MonoSingleton<HudController>.instance.updateDailyDungeonReward(result, scene, callback);
                     });
             }
             else if (type == StageType.Value.EventDungeon)
