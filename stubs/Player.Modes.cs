@@ -9,6 +9,16 @@ public static partial class Player
     {
         // The battle menu (DialogMenuManager loads it by this name).
         Engine.RegisterPrefab("DialogBattleMenu_N", "Rs2.DialogBattleMenu");
+        // A tower's floors (DialogMenuManager loads them by this name); the tower's floor rows
+        // (TowerFloorType Bottom, Middle, Top), the middle one carrying TowerFloorItem.
+        Engine.RegisterPrefab("DialogTower", "Rs2.DialogTowerMenu");
+        Engine.RegisterPrefab("TowerFloor_" + Rs2.TowerFloorType.Bottom, "UIWidget");
+        Engine.RegisterPrefab("TowerFloor_" + Rs2.TowerFloorType.Middle, "UIWidget", "Rs2.TowerFloorItem");
+        Engine.RegisterPrefab("TowerFloor_" + Rs2.TowerFloorType.Top, "UIWidget");
+        // The results of the daily dungeon and of a tower floor (ClearResultMenu shows them by these
+        // names), played by their animation event handler.
+        Engine.RegisterPrefab("ClearRankReport", "Rs2.ClearRankReport", "Rs2.GuiAnimationEventHandler");
+        Engine.RegisterPrefab("ClearResultTower", "Rs2.ClearRankTower", "Rs2.GuiAnimationEventHandler");
     }
 
     /// <summary>The values the prefab files give the components of these screens; true when c was one
@@ -63,6 +73,33 @@ public static partial class Player
             SetMember(gui, "elementalDungeons", dungeons);
             SetMember(gui, "prefabStageButton", Resources.Load<GameObject>(typeof(Rs2.WorldMapStageButton).Name));
             SetMember(gui, "infoTooltipPrefab", Resources.Load<GameObject>(typeof(Rs2.MonsterInfoTooltip).Name));
+            return true;
+        }
+        if (c is Rs2.DialogFiveTowersMenu)
+        {
+            // The towers' cards are copies of the prefab carrying FiveTowerItem.
+            Rows((Rs2.GridController)GetMember(GetMember(c, "guiLinker"), "grid"), typeof(Rs2.FiveTowerItem).Name);
+            return true;
+        }
+        if (c is Rs2.FiveTowerItem)
+        {
+            // The reset button when a reset is not allowed (0) and when it is (1).
+            object gui = GetMember(c, "guiLinker");
+            SetMember(gui, "resetButton", ChildObjects(c, "resetButton", 2));
+            SetMember(c, "guiLinker", gui);
+            return true;
+        }
+        if (c is Rs2.DialogTowerMenu)
+        {
+            // Three monster pictures, the main and sub supporters, the floor rows of the table by
+            // TowerFloorType, and the selection mark (a sprite, copied onto the selected floor).
+            object gui = GetMember(c, "guiLinker");
+            SetMember(gui, "monsters", Children<UITexture>(c, "monster", 3));
+            SetMember(gui, "supporters", Children<Rs2.DialogMainSupporter>(c, "supporter", 2));
+            SetMember((Rs2.TableController)GetMember(gui, "table"), "itemPrefabObjects", System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(
+                new[] { Rs2.TowerFloorType.Bottom, Rs2.TowerFloorType.Middle, Rs2.TowerFloorType.Top }, t => Resources.Load<GameObject>("TowerFloor_" + t))));
+            Carry((GameObject)GetMember(gui, "selectMark"), typeof(UISprite));
+            SetMember(c, "guiLinker", gui);
             return true;
         }
         return false;

@@ -205,7 +205,6 @@ namespace GameServer
 			get("/game/accounts/{account}/avatars/{avatar}/hidden_stages", c => new { list = c.Avatar.List("hidden_stages") });
 			get("/game/accounts/{account}/avatars/{avatar}/worldclear", c => new { list = c.Avatar.List("worldclear") });
 			get("/game/accounts/{account}/avatars/{avatar}/quests", c => new { quest_list = c.Avatar.List("quests") });
-			get("/game/accounts/{account}/avatars/{avatar}/towers/floor", c => new { towerFloor1 = 0, towerFloor2 = 0, towerFloor3 = 0, towerFloor4 = 0, towerFloor5 = 0, reset_tower_timeUTC = DateTime.UtcNow.Date.AddDays(1) });
 			get("/game/avatars/{avatar}", c => OtherUserInfo(c, c.World.FindAvatar(c.Id("avatar"))));
 			get("/game/avatars/{avatar}/battle_power", c => new { result = c.World.FindAvatar(c.Id("avatar")).BattlePower });
 
@@ -221,7 +220,6 @@ namespace GameServer
 			get("/game/accounts/{account}/event_quest", c => new { personal_list = c.Account.List("eventQuests"), common_list = c.Account.List("commonEventQuests") });
 			get("/game/accounts/{account}/relationship", c => new { list = c.Account.List("relationships") });
 			get("/game/accounts/{account}/fish_bowl", c => new { list = c.Account.List("fish") });
-			get("/game/accounts/{account}/towers/key", c => new { redKey = (byte)0, maxRedKey = (byte)0, blueKey = 0, redKeyUpdateTimeUTC = DateTime.UtcNow });
 		}
 
 		/// <summary>
@@ -328,7 +326,10 @@ namespace GameServer
 				partyInfoList = new { list = a.List("parties") },
 				currentPartyNumber = (byte)1,
 				currentRaidPartyNumber = (byte)1,
-				redKeyUpdateTimeUTC = DateTime.UtcNow,
+				blueKey = a.ChargedTowerKeys,
+				redKey = a.TowerKeyCount(),
+				maxRedKey = World.MaxTowerKeys,
+				redKeyUpdateTimeUTC = a.TowerKeysUTC,
 				attainmentList = a.List("attainments"),
 				guildCoin = a.GuildCoin,
 				raidTicket = a.RaidTicket,

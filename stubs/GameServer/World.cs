@@ -239,7 +239,7 @@ namespace GameServer
 		public DateTime enddateUTC;
 	}
 
-	public sealed class Avatar
+	public sealed partial class Avatar
 	{
 		public ulong Id;
 		public ulong AccountId;
@@ -1838,6 +1838,21 @@ namespace GameServer
 		// Refusals of the battle modes.
 		public static readonly int UnknownDungeon = ErrorCode(8001);
 		public static readonly int NotTodaysDungeon = ErrorCode(8002);
+		public static readonly int UnknownTower = ErrorCode(8003);
+		public static readonly int FloorLocked = ErrorCode(8004);
+		public static readonly int FloorCleared = ErrorCode(8005);
+		public static readonly int NoTowerKey = ErrorCode(8006);
+		public static readonly int TowerNotStarted = ErrorCode(8007);
+		public static readonly int TowerResetTooSoon = ErrorCode(8008);
+		public static readonly int NothingToReset = ErrorCode(8009);
+
+		// The free (red) tower keys: at most this many, one more each recharge time of the property
+		// table while fewer (a new account has them all).
+		public const byte MaxTowerKeys = 3;
+
+		// The charged (blue) tower keys are the account's consumable of this code (bought in the
+		// shops).
+		public const uint TowerKeyItem = 155189250;
 
 		/// <summary>
 		/// The element (ElementType) of the daily dungeon open on a day: one step a day and one more
@@ -1848,6 +1863,48 @@ namespace GameServer
 			int days = Math.Abs((dayUTC.Date - DailyDungeonStartUTC).Days);
 			return (days / 7 + days % 7) % 7;
 		}
+	}
+
+	public sealed partial class Account
+	{
+		// Free tower keys and when the last one was counted (DateTime.MinValue: never, so all).
+		public byte TowerKeys;
+		public DateTime TowerKeysUTC;
+
+		/// <summary>
+		/// The free tower keys, counting the ones recharged since they were last counted.
+		/// </summary>
+		public byte TowerKeyCount()
+		{
+			double recharge = World.PropertyNumber("tower.free.ticket.recharge.time.seconds");
+			if (TowerKeys >= World.MaxTowerKeys || TowerKeysUTC == DateTime.MinValue || recharge <= 0)
+			{
+				TowerKeys = Math.Max(TowerKeys, World.MaxTowerKeys);
+				TowerKeysUTC = DateTime.UtcNow;
+				return TowerKeys;
+			}
+			int recharged = (int)((DateTime.UtcNow - TowerKeysUTC).TotalSeconds / recharge);
+			TowerKeys = (byte)Math.Min(World.MaxTowerKeys, TowerKeys + recharged);
+			TowerKeysUTC = TowerKeys >= World.MaxTowerKeys ? DateTime.UtcNow : TowerKeysUTC.AddSeconds(recharged * recharge);
+			return TowerKeys;
+		}
+
+		/// <summary>
+		/// The charged tower keys (the account's key items).
+		/// </summary>
+		public int ChargedTowerKeys
+		{
+			get { return Item(World.TowerKeyItem) == null ? 0 : Item(World.TowerKeyItem).itemCount; }
+		}
+	}
+
+	public sealed partial class Avatar
+	{
+		// The highest cleared floor of each tower (by tower id), when the floors were last reset,
+		// and the tower floor being played (0: none).
+		public readonly Dictionary<int, int> TowerFloors = new Dictionary<int, int>();
+		public DateTime TowerResetUTC;
+		public uint PlayingTower;
 	}
 
 	// ---- Multiplayer: PvP records and seasons, raid records, raid parties ----

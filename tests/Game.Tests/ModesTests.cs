@@ -71,5 +71,62 @@ namespace Game.Tests
                 Assert.False(SessionManager.isOK(Call(game, clear, out reward).Value));
             }
         }
+
+        // Battle menu -> towers -> the first tower: a floor is entered with a key (the server refuses
+        // without one, the game refuses a floor above the next one), fought with auto on to its end;
+        // the server records the floor and gives its reward, the result names the floor cleared. The
+        // server's keys recharge on its clock; a floor opens only after the one below, once.
+        [Fact]
+        public void Tower()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                GameServer.Account stored = Stored(game);
+                GameServer.Avatar avatar = stored.Avatars.Single();
+                game.RunUntil(() => Account.instance.clearedTowersManager.getClearedList() != null);
+                game.Do("tap DialogLobby gevBattle", "tap DialogBattleMenu gevOpenFiveTower", "wait 10", "tap FiveTowerItem gevEnterTower");
+                Assert.Equal("Moliner Tower 1stF", game.Label("DialogTowerMenu", "floorName"));
+                Assert.Equal("3/3", game.Label("DialogTowerMenu", "freeKeyLabel"));
+
+                stored.TowerKeys = 0;
+                stored.TowerKeysUTC = DateTime.UtcNow;
+                game.Do("tap DialogTowerMenu gevPressedEnter");
+                game.RunUntil(() => CommonMessageBox.instance.isOpen);
+                Assert.StartsWith("You have no tower key.", game.Label("DialogMessageBox", "bodyLabel"));
+                game.Do("tap DialogMessageBox gevOkClicked");
+                stored.TowerKeysUTC = DateTime.MinValue;
+
+                Tap(Shown<TowerFloorItem>(f => ((UILabel)Player.GetMember(Player.GetMember(f, "guiLinker"), "floorLabel")).text == "2"), "gevSelectFloor");
+                game.Do("tap DialogTowerMenu gevPressedEnter");
+                Assert.Equal("Clear the floor below first.", game.Label("DialogMessageBox", "bodyLabel"));
+                game.Do("tap DialogMessageBox gevOkClicked");
+                Tap(Shown<TowerFloorItem>(f => ((UILabel)Player.GetMember(Player.GetMember(f, "guiLinker"), "floorLabel")).text == "1"), "gevSelectFloor");
+                uint gold = stored.Gold;
+                game.Do("tap DialogTowerMenu gevPressedEnter");
+                game.RunUntil(() => PlayManager.hasInstance() && PlayManager.instance.isPlaying);
+                Assert.Equal(872416257u, avatar.PlayingTower);
+                Assert.Equal(2, stored.TowerKeyCount());
+                if (!PlayManager.instance.isAutoMoving) game.Do("tap HudController gevAutoClicked");
+                game.RunUntil(() => game.IsActive("ClearRankTower"));
+                Assert.Equal("Moliner Tower: floor 1 cleared!", game.Label("ClearRankTower", "clearMessage"));
+                Assert.Equal(1, avatar.TowerFloors[1]);
+                Assert.InRange(stored.Gold, gold + 100, gold + 200);
+                Assert.Equal(1, Account.instance.clearedTowersManager.getClearedList()[1]);
+
+                Account account = Account.instance;
+                Func<uint, RequestResultCode?> start = code => Call<Rs2.Protocol.StartTowerResult>(game, cb => SessionManager.instance.startTowerScene(account.id, avatar.Id,
+                    (DataCode.Value)code, false, 1, 0, DataCode.Value.Invalid, cb), out _);
+                Assert.False(SessionManager.isOK(Call<Rs2.Protocol.TowerClearResult>(game, cb => SessionManager.instance.clearTowerScene(account.id, avatar.Id,
+                    (DataCode.Value)872416257, 60, cb), out _).Value));
+                Assert.False(SessionManager.isOK(start(872416257).Value));
+                Assert.False(SessionManager.isOK(start(872416259).Value));
+                Assert.False(SessionManager.isOK(start(872416258).Value));
+                Assert.Equal(2, stored.TowerKeyCount());
+                stored.TowerKeysUTC -= TimeSpan.FromSeconds(3600);
+                Assert.Equal(3, stored.TowerKeyCount());
+                Assert.False(SessionManager.isOK(Call<Rs2.Protocol.PublicResult>(game, cb => SessionManager.instance.resetTower(account.id, 1, cb), out _).Value));
+            }
+        }
     }
 }
