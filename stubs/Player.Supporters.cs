@@ -7,12 +7,115 @@ public static partial class Player
     /// <summary>The GUI prefabs of these screens whose name is not their component's class name.</summary>
     private static void RegisterSupportersPrefabs()
     {
+        // A page of the party screen (a normal and a raid party's), and its page button.
+        Engine.RegisterPrefab("NormalPartyPage", "Rs2.TeamInfoView");
+        Engine.RegisterPrefab("RaidPartyPage", "Rs2.TeamInfoView");
+        Engine.RegisterPrefab("PartyIndexButton", "UIToggle");
+        // The npc that GameManager measures a supporter's battle power on: the parts of an npc.
+        Engine.RegisterPrefab("n_dummy", "Rs2.Npc", "UnityEngine.CharacterController", "Rs2.NpcMovement", "Rs2.CharacterEquipment",
+            "Rs2.NpcAnimation", "Rs2.CharacterNetwork", "Rs2.NpcSkill", "Rs2.NpcFx", "Rs2.NpcAI", "UnityEngine.Animator", "Rs2.MecanimEventCallback");
+        // The popups of a supporter's info: the grade up's result, the cards' exchange for essence.
+        Engine.RegisterPrefab(typeof(Rs2.DialogSupporterEvolutionResult).Name, "Rs2.DialogSupporterEvolutionResult", "Rs2.GUIDepthObject");
+        Engine.RegisterPrefab(typeof(Rs2.ExchangeCardsToEssencePopup).Name, "Rs2.ExchangeCardsToEssencePopup", "Rs2.GUIDepthObject");
+        // A card of the supporter list: dragged (a copy of it) into a party's slot, or touched to view.
+        Engine.RegisterPrefab("SupporterCardItem", "Rs2.SupporterDragDropItem", "Rs2.GridItemClick", "UIWidget", "UIButtonScale", "TweenScale");
     }
 
     /// <summary>The values the prefab files give the components of these screens; true when c was one
     /// of them.</summary>
     private static bool SetSupportersFileValues(Component c)
     {
+        if (c is Rs2.DialogPartyManagement)
+        {
+            // Only the screen's prefab (not a blank one held by a slot's field).
+            if (c.transform.parent != null) return true;
+            // The normal and raid tabs and the exp change tab; a page per party (the avatar and two
+            // supporters, or the avatar and five) in a scroll view that centers on one; the two slots
+            // of the exp change.
+            SetMember(c, "toggles", Children<UIToggle>(c, "toggle", 3));
+            PartyPages(c, "normal", 3);
+            PartyPages(c, "raid", 6);
+            SetGridItem((Rs2.GridController)GetMember(c, "indexButtonGridController"), "PartyIndexButton");
+            GameObject exp = (GameObject)GetMember(c, "expChangeObject");
+            Rs2.TeamMemberInfo[] slots = new Rs2.TeamMemberInfo[2];
+            for (int i = 0; i < slots.Length; i++)
+            {
+                slots[i] = Resources.Load<GameObject>(Rs2.GUIObject.teamMemberBaseObject).GetComponent<Rs2.TeamMemberInfo>();
+                slots[i] = Object.Instantiate(slots[i].gameObject, exp.transform).GetComponent<Rs2.TeamMemberInfo>();
+                SetMember(slots[i], "_index", i);
+                SetMember(slots[i], "_currentPartyType", Rs2.PartyType.SupporterExpChange);
+                slots[i].partyManagement = (Rs2.DialogPartyManagement)c;
+            }
+            SetMember(c, "supporterInfo", slots);
+            return true;
+        }
+        if (c is Rs2.SupporterController)
+        {
+            // The list's rows are supporter cards to drag into a party's slots.
+            SetGridItem((Rs2.GridController)GetMember(c, "gridController"), "SupporterCardItem");
+            Component scroll = (Component)GetMember(c, "scrollView");
+            if (scroll.GetComponent<UIPanel>() == null) scroll.gameObject.AddComponent<UIPanel>();
+            return true;
+        }
+        if (c is Rs2.CharacterStatusView)
+        {
+            // The ability texts: eight attack lines, seven basic and seven defence lines (as
+            // ContentHelper.Avatar fills them).
+            object status = GetMember(c, "characterStatusUI");
+            SetMember(status, "characterAttackAbility", Children<UILabel>(c, "attackAbility", 8));
+            SetMember(status, "characterBasicAbility", Children<UILabel>(c, "basicAbility", 7));
+            SetMember(status, "characterDefenceAbility", Children<UILabel>(c, "defenceAbility", 7));
+            SetMember(c, "characterStatusUI", status);
+            return true;
+        }
+        if (c is Rs2.SupporterEvolView)
+        {
+            // Its buttons take touches through their colliders; the popups it opens are the GUI
+            // prefabs carrying their components.
+            object evolution = GetMember(c, "supporterEvolUI");
+            Carry(((Component)GetMember(evolution, "representativeButton")).gameObject, typeof(BoxCollider));
+            object skills = GetMember(c, "supporterSkillUI");
+            Carry(((Component)GetMember(skills, "activeSkillBtn")).gameObject, typeof(BoxCollider));
+            Carry(((Component)GetMember(skills, "passiveSkillBtn")).gameObject, typeof(BoxCollider));
+            SetMember(c, "prefabEssenceExchangeBundleName", typeof(Rs2.ExchangeCardsToEssencePopup).Name);
+            SetMember(c, "prefabSupporterSkillLevelUpBundleName", typeof(Rs2.SupporterSkillLevelUpPopup).Name);
+            SetPrefab(c, "prefabDialogSupporterEvolutionResult", typeof(Rs2.DialogSupporterEvolutionResult).Name);
+            return true;
+        }
+        if (c is Rs2.ExchangeCardsToEssencePopup)
+        {
+            // The name and the amount of each of the seven essences.
+            SetMember(c, "essenceNames", Children<UILabel>(c, "essenceName", 7));
+            SetMember(c, "essenceAmounts", Children<UILabel>(c, "essenceAmount", 7));
+            return true;
+        }
+        if (c is Rs2.SupporterDragDropItem)
+        {
+            // A card of the list stays in it: a copy of it is dragged.
+            ((UIDragDropItem)c).cloneOnDrag = true;
+            return true;
+        }
+        if (c is Rs2.TeamMemberInfo)
+        {
+            // A slot takes the cards dropped on it; the party screen is its owner's (set for the exp
+            // change's slots), none for the others: the blank one stays hidden.
+            c.gameObject.AddComponent<UIDragDropContainer>();
+            ((Component)GetMember(c, "partyManagement")).gameObject.SetActive(false);
+            return false;
+        }
         return false;
+    }
+
+    /// <summary>The pages of a kind of party ("normal", "raid"): copies of the page prefab with that many
+    /// slots, in a grid under a scroll view, centered by the grid's UICenterOnChild.</summary>
+    private static void PartyPages(Component dialog, string kind, int slots)
+    {
+        Component scroll = (Component)GetMember(dialog, kind + "PartyScrollView");
+        scroll.gameObject.AddComponent<UIPanel>();
+        Rs2.GridController grid = Rows((Rs2.GridController)GetMember(dialog, kind + "GridController"), kind == "normal" ? "NormalPartyPage" : "RaidPartyPage");
+        grid.transform.SetParent(scroll.transform, false);
+        SetReference(dialog, kind + "UICenter", grid.gameObject.AddComponent<UICenterOnChild>());
+        Component page = grid.item.GetComponent<Rs2.TeamInfoView>();
+        SetMember(page, "membersTransform", Children<Transform>(page, "member", slots));
     }
 }

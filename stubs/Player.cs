@@ -5,6 +5,8 @@
 //   type <Component> <field> <text>     sets the value of the UIInput held in that field (a.b: in field
 //                                       b of its field a)
 //   wait <frames>                       runs frames
+//   drag <Component> [<Component>]      drags the first one's object and drops it on the second one's (or
+//                                       on nothing)
 // <Component>#<n> names the n-th active instance (from 1, in the order the screen lists them) instead.
 // After each line it prints the open screens and the texts of their active labels. It stops at the end
 // of input or when Application.Quit was called. GAME_SERVER (default http://127.0.0.1:5080, the server
@@ -467,6 +469,10 @@ public static partial class Player
             case "wait":
                 Engine.RunFrames(parts.Length > 1 ? int.Parse(parts[1]) : 1);
                 break;
+            case "drag":
+                if (parts.Length < 2) throw new ArgumentException("drag <Component> [<Component>]");
+                Drag(parts[1], parts.Length > 2 ? parts[2] : null);
+                break;
             default:
                 throw new ArgumentException("unknown command: " + parts[0]);
         }
@@ -503,6 +509,22 @@ public static partial class Player
             }
         }
         throw new ArgumentException(found.GetType().Name + " has no method " + methodName + " callable without arguments");
+    }
+
+    /// <summary>A touch that drags the object of the first active component and lets it go over the
+    /// object of the second, or over nothing (NGUI's drag events a frame apart, the object under the touch when it
+    /// ends); then one frame.</summary>
+    public static void Drag(string component, string target)
+    {
+        GameObject dragged = Find(component).gameObject;
+        UICamera.hoveredObject = target == null ? null : Find(target).gameObject;
+        UICamera.Notify(dragged, "OnDragStart", null);
+        Engine.RunFrame();
+        UICamera.Notify(dragged, "OnDrag", Vector2.zero);
+        Engine.RunFrame();
+        UICamera.Notify(dragged, "OnDragEnd", null);
+        UICamera.hoveredObject = null;
+        Engine.RunFrame();
     }
 
     /// <summary>Text typed into the UIInput held in that field of the active component (a.b: field b of

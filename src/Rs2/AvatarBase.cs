@@ -23,7 +23,7 @@ namespace Rs2 {
         public ulong avatarId;
 
         public Skill[] activeSkills;
-        public Skill[] passiveSkills;
+        public Skill[] passiveSkills = new Skill[0];
         public Skill[] transformActiveSkills;
         public Skill transformSkill;
 

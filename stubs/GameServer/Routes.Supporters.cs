@@ -1,6 +1,12 @@
 // Stand-in for the game's servers: the routes of supporters and parties, pets, the catalog, the representative supporter, answering with the JSON of the
-// client's protocol classes, computed from the request and the World.
+// client's protocol classes (SupporterInfoList, SupporterUpgradeResult, SupporterMaxRewardResult,
+// SupporterGradeInitializationdResult, PartyInfoAll, PartyInfo, PublicResult, ...), computed from the request, the World
+// and the npc and property tables: the server checks the cards, the grade and the price itself.
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Xml.Linq;
 
 namespace GameServer
 {
@@ -8,6 +14,172 @@ namespace GameServer
 	{
 		static void RegisterSupporters(Server server)
 		{
+			var (get, put, _, _) = Verbs(server);
+
+			get("/game/accounts/{account}/supporters", c => new { list = c.Account.List("supporters") });
+			get("/game/accounts/{account}/supporters/{supporter}", c => c.Account.Supporter(c["supporter"]));
+
+			// A grade up: the supporter of that grade spends its npc's supporter_up cards (joker cards
+			// make up what it lacks) and becomes the next npc of its group; every fifth grade is a class
+			// up, which costs the gold of the property table too.
+			put("/game/accounts/{account}/supporters/{supporter}/upgrade/{grade}", c =>
+			{
+				Account account = c.Account;
+				SupporterRecord supporter = account.Supporter(c["supporter"]);
+				uint next = supporter.npcCode + 1;
+				if ((supporter.npcCode & 0xFF) != uint.Parse(c["grade"]))
+				{
+					throw new Refused(World.WrongGrade);
+				}
+				if (World.NpcRow(next) == null)
+				{
+					throw new Refused(World.TopGrade);
+				}
+				bool classUp = (supporter.npcCode & 0xFF) % 5 == 0;
+				if (classUp != (c.IntField("isClassUp") != 0))
+				{
+					throw new Refused(World.WrongGrade);
+				}
+				string[] promotions = { null, "masterpiece", "relic", "legend", "mythic" };
+				int grade = World.NpcGrade(supporter.npcCode);
+				uint cost = classUp && grade < promotions.Length ? (uint)World.PropertyNumber("cost.npc.promotion." + promotions[grade] + ".gold") : 0;
+				int need = World.CardsToRise(supporter.npcCode);
+				if (supporter.cardCount + (account.Item(World.JokerCard(supporter.npcCode))?.itemCount ?? 0) < need)
+				{
+					throw new Refused(World.NotEnoughCards);
+				}
+				c.World.Charge(account, Codes.PayGold, cost);
+				int spent = World.SpendCards(account, supporter, need);
+				supporter.npcCode = next;
+				return new { cost = (int)cost, npcCode = (int)next, consumption = (ushort)spent };
+			});
+
+			// The top grade's reward: the supporter spends its cards once more, and the reward goes to
+			// the post box.
+			put("/game/accounts/{account}/supporters/{supporter}/max_reward", c =>
+			{
+				Account account = c.Account;
+				SupporterRecord supporter = account.Supporter(c["supporter"]);
+				if (World.NpcRow(supporter.npcCode + 1) != null)
+				{
+					throw new Refused(World.WrongGrade);
+				}
+				int spent = World.SpendCards(account, supporter, World.CardsToRise(supporter.npcCode));
+				c.World.SendPost(account, uint.Parse(GameData.Property("code.supporterMaxReward")), 1, string.Empty, 1, 0, string.Empty);
+				return new { consumptionCount = (ushort)spent };
+			});
+
+			// Back to the first grade of the group: the cards spent on the grades below come back, for the
+			// revert gold of the supporter's grade.
+			put("/game/accounts/{account}/supporters/{supporter}/initialize_grade", c =>
+			{
+				Account account = c.Account;
+				SupporterRecord supporter = account.Supporter(c["supporter"]);
+				uint first = World.BaseNpc(supporter.npcCode);
+				if (first == supporter.npcCode)
+				{
+					throw new Refused(World.NotEvolved);
+				}
+				string[] grades = { null, "normal", "masterpiece", "artifact", "legend", "mythic" };
+				uint cost = (uint)World.PropertyNumber("cost.supporter.evolve.revert." + grades[World.NpcGrade(supporter.npcCode)] + ".gold");
+				c.World.Charge(account, Codes.PayGold, cost);
+				int cards = 0;
+				for (uint code = first; code < supporter.npcCode; code++)
+				{
+					cards += World.CardsToRise(code);
+				}
+				supporter.cardCount += (ushort)cards;
+				supporter.npcCode = first;
+				return new { cost = (int)cost, card = cards };
+			});
+
+			// The parties: all of them, one, and a party's members set (one, two or five of them).
+			get("/game/accounts/{account}/parties", c => new { list = Parties(c.Account) });
+			get("/game/accounts/{account}/parties/{type}/{num}", c => Parties(c.Account).First(p => p.type == int.Parse(c["type"]) && p.partyNum == int.Parse(c["num"])));
+			put("/game/accounts/{account}/parties/one/{type}/{num}", c => SetParty(c, new[] { Member(c, "slot", "supporterId", "grade") }));
+			put("/game/accounts/{account}/parties/two/{type}/{num}", c => SetParty(c, new[] { Member(c, "slot1", "supporterId1", "grade1"), Member(c, "slot2", "supporterId2", "grade2") }));
+			put("/game/accounts/{account}/parties/five/{type}/{num}", c =>
+			{
+				// Members in slot order, each {supporterId, grade} (quoted or not).
+				List<string> members = c.Fields("memberList[]");
+				return SetParty(c, members.Select((m, i) => (i + 1, Number(m, "supporterId"), Number(m, "grade"))).ToArray());
+			});
+		}
+
+		/// <summary>
+		/// The account's parties (PartyInfo): normal parties 1 to 9, raid parties 11 to 19; each member
+		/// with its slot (from 1), its supporter id and the grade it has now.
+		/// </summary>
+		private static List<PartyReply> Parties(Account account)
+		{
+			List<PartyReply> parties = new List<PartyReply>();
+			foreach (int partyType in Enumerable.Range(1, 9).Concat(Enumerable.Range(11, 9)))
+			{
+				int[] members;
+				account.Parties.TryGetValue(partyType, out members);
+				parties.Add(new PartyReply
+				{
+					type = (byte)(partyType / 10 + 1),
+					partyNum = (byte)(partyType % 10),
+					supporters = (members ?? new int[0]).Select((id, i) => new { slot = (byte)(i + 1), supporterId = (short)id, grade = (byte)(id == 0 ? 0 : account.Supporter(id.ToString()).npcCode & 0xFF) })
+						.Where(m => m.supporterId != 0).ToList<object>(),
+				});
+			}
+			return parties;
+		}
+
+		private sealed class PartyReply
+		{
+			public byte type;
+			public byte partyNum;
+			public List<object> supporters;
+		}
+
+		private static (int, int, int) Member(Call c, string slot, string supporterId, string grade)
+		{
+			return (c.IntField(slot), c.IntField(supporterId), c.IntField(grade));
+		}
+
+		private static int Number(string json, string key)
+		{
+			var m = Regex.Match(json, "\"?" + key + "\"?\\s*:\\s*\"?(\\d+)");
+			return m.Success ? int.Parse(m.Groups[1].Value) : 0;
+		}
+
+		/// <summary>
+		/// Sets the members (slot from 1, supporter id, grade; id 0 empties the slot) of the path's party:
+		/// a normal party holds two, a raid party five, each a supporter of the account at the grade it
+		/// has, once.
+		/// </summary>
+		private static object SetParty(Call c, (int slot, int id, int grade)[] members)
+		{
+			Account account = c.Account;
+			int partyType = (int.Parse(c["type"]) - 1) * 10 + int.Parse(c["num"]);
+			int size = partyType >= 1 && partyType <= 9 ? 2 : partyType >= 11 && partyType <= 19 ? 5 : 0;
+			if (size == 0)
+			{
+				throw new Refused(World.NoSuchParty);
+			}
+			int[] party;
+			if (!account.Parties.TryGetValue(partyType, out party))
+			{
+				account.Parties[partyType] = party = new int[size];
+			}
+			int[] changed = (int[])party.Clone();
+			foreach (var (slot, id, grade) in members)
+			{
+				if (slot < 1 || slot > size)
+				{
+					throw new Refused(World.NoSuchParty);
+				}
+				if (id != 0 && (account.Supporter(id.ToString()).npcCode & 0xFF) != grade)
+				{
+					throw new Refused(World.WrongGrade);
+				}
+				changed[slot - 1] = id;
+			}
+			account.Parties[partyType] = changed;
+			return new { result = 1 };
 		}
 	}
 }

@@ -213,7 +213,6 @@ namespace GameServer
 			get("/game/accounts/{account}/prefixes", c => new { list = c.Account.List("prefixes") });
 			get("/game/accounts/{account}/costumes", c => new { list = c.Account.List("costumeList") });
 			get("/game/accounts/{account}/message", c => new { list = c.Account.List("messages") });
-			get("/game/accounts/{account}/supporters", c => new { list = c.Account.List("supporters") });
 			get("/game/accounts/{account}/supporters/point", c => new { list = c.Account.List("composePoints") });
 			get("/game/accounts/{account}/pet", c => new { pet_list = c.Account.List("pets"), skills = c.Account.List("petSkills") });
 			get("/game/accounts/{account}/expeditions", c => new { expeditions = c.Account.List("expeditions") });
@@ -323,7 +322,7 @@ namespace GameServer
 				lastAttendanceEventRecord = new { recvTime = a.LastAttendanceEventUTC, group = a.AttendanceEventGroup, day = a.AttendanceEventDay },
 				tutorial = a.Tutorial,
 				pushOption = new { dayOn = (byte)((a.PushOption >> 1) & 1), nightOn = (byte)(a.PushOption & 1) },
-				partyInfoList = new { list = a.List("parties") },
+				partyInfoList = new { list = Parties(a) },
 				currentPartyNumber = (byte)1,
 				currentRaidPartyNumber = (byte)1,
 				blueKey = a.ChargedTowerKeys,

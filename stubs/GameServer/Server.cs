@@ -2,6 +2,7 @@
 // proxy (requests come with absolute URIs for the code's fixed hosts) or directly; it routes by path.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -168,7 +169,9 @@ namespace GameServer
 
 		private Reply Answer(Request request)
 		{
-			foreach (Route route in _routes)
+			// A path that two routes match is the one's with fewer {values} (supporters/point before
+			// supporters/{supporter}).
+			foreach (Route route in _routes.OrderBy(r => r.Values))
 			{
 				Dictionary<string, string> values = route.Match(request.Method, request.Path);
 				if (values == null)
@@ -199,12 +202,15 @@ namespace GameServer
 			private readonly string[] _segments;
 
 			public readonly Func<Call, object> Handler;
+			// The number of {values} in the pattern.
+			public readonly int Values;
 
 			public Route(string method, string pattern, Func<Call, object> handler)
 			{
 				_method = method;
 				_segments = pattern.Trim('/').Split('/');
 				Handler = handler;
+				Values = _segments.Count(s => s.StartsWith("{"));
 			}
 
 			/// <summary>

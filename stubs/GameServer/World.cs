@@ -2212,4 +2212,103 @@ namespace GameServer
 			public List<object> skills;
 		}
 	}
+
+	// ---- Supporters: supporters and parties, the representative supporter, the catalog, pets ----
+	public sealed partial class World
+	{
+		// Refusals of the supporters and pets.
+		public static readonly int NoSuchSupporter = ErrorCode(7001);
+		public static readonly int NotEnoughCards = ErrorCode(7002);
+		public static readonly int WrongGrade = ErrorCode(7003);
+		public static readonly int TopGrade = ErrorCode(7004);
+		public static readonly int NotEvolved = ErrorCode(7005);
+		public static readonly int NotEnoughEssence = ErrorCode(7006);
+		public static readonly int NoSuchParty = ErrorCode(7007);
+
+		// The client's ConsumableItemType.ElementEssence: essences by element type, joker cards from
+		// index 301 (three roles a grade).
+		public const int ElementEssence = 0x05;
+
+		public static XElement NpcRow(uint code)
+		{
+			return GameData.Row("npc_table", "npc_code", code.ToString());
+		}
+
+		/// <summary>
+		/// The cards a supporter of that npc code spends to rise a grade (the npc table's supporter_up).
+		/// </summary>
+		public static int CardsToRise(uint code)
+		{
+			return (int?)NpcRow(code)?.Attribute("supporter_up") ?? 0;
+		}
+
+		/// <summary>
+		/// The ItemGrade of an npc's grade (its group index): five grades to each.
+		/// </summary>
+		public static int NpcGrade(uint code)
+		{
+			return ((int)(code & 0xFF) - 1) / 5 + 1;
+		}
+
+		/// <summary>
+		/// The lowest npc code of the supporter's group (its first grade).
+		/// </summary>
+		public static uint BaseNpc(uint code)
+		{
+			return GameData.Rows("npc_table").Select(r => (uint)r.Attribute("npc_code")).Where(n => Codes.NpcGroup(n) == Codes.NpcGroup(code)).Min();
+		}
+
+		public static uint Consumable(int type, int index)
+		{
+			return (uint)(Codes.Consumable << 24 | type << 19 | index);
+		}
+
+		/// <summary>
+		/// The joker card that stands in for a card of a supporter of that grade and role.
+		/// </summary>
+		public static uint JokerCard(uint code)
+		{
+			return Consumable(ElementEssence, 301 + (NpcGrade(BaseNpc(code)) - 1) * 3 + ((int?)NpcRow(code).Attribute("role_type") ?? 1) - 1);
+		}
+
+		/// <summary>
+		/// The essence of the supporter's element (the npc table's monster_element_type).
+		/// </summary>
+		public static uint Essence(uint code)
+		{
+			return Consumable(ElementEssence, (int?)NpcRow(code).Attribute("monster_element_type") ?? 0);
+		}
+
+		/// <summary>
+		/// Spends count cards of the supporter, joker cards of its grade and role making up what its own
+		/// cards lack; the own cards spent.
+		/// </summary>
+		public static int SpendCards(Account account, SupporterRecord supporter, int count)
+		{
+			int own = Math.Min((int)supporter.cardCount, count);
+			Spend(account, JokerCard(supporter.npcCode), count - own, NotEnoughCards);
+			supporter.cardCount -= (ushort)own;
+			return own;
+		}
+	}
+
+	public sealed partial class Account
+	{
+		// The parties by the client's PartyType: the supporter id (npc group) in each slot, 0 when empty.
+		public readonly Dictionary<int, int[]> Parties = new Dictionary<int, int[]>();
+
+		/// <summary>
+		/// The supporter named by its npc code or its supporter id (npc group).
+		/// </summary>
+		public SupporterRecord Supporter(string id)
+		{
+			uint code;
+			SupporterRecord supporter = uint.TryParse(id, out code) ? Supporters.FirstOrDefault(s => s.npcCode == code || Codes.NpcGroup(s.npcCode) == code) : null;
+			if (supporter == null)
+			{
+				throw new Refused(World.NoSuchSupporter);
+			}
+			return supporter;
+		}
+	}
 }

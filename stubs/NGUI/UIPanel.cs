@@ -273,6 +273,28 @@ public class UICenterOnChild : MonoBehaviour
 	public float springStrength = 8f;
 	public OnCenterCallback onCenter;
 
+	void Start() { Recenter(); }
+
+	/// <summary>Centres the active child nearest to the middle of the panel's view.</summary>
+	public void Recenter()
+	{
+		UIScrollView scrollView = NGUITools.FindInParents<UIScrollView>(gameObject);
+		if (scrollView == null) return;
+		UIPanel panel = scrollView.panel;
+		Vector4 region = panel.baseClipRegion;
+		Vector3 viewCenter = panel.transform.TransformPoint(new Vector3(region.x + panel.clipOffset.x, region.y + panel.clipOffset.y, 0f));
+		Transform closest = null;
+		float nearest = float.MaxValue;
+		foreach (Transform child in transform)
+		{
+			float distance = (child.position - viewCenter).sqrMagnitude;
+			if (!child.gameObject.activeInHierarchy || distance >= nearest) continue;
+			nearest = distance;
+			closest = child;
+		}
+		CenterOn(closest);
+	}
+
 	/// <summary>Springs the panel so the target sits in the middle of its view, then reports it.</summary>
 	public void CenterOn(Transform target)
 	{

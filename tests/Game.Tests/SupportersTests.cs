@@ -1,0 +1,110 @@
+using System;
+using System.Linq;
+using Rs2;
+using UnityEngine;
+using Xunit;
+using static Game.Tests.GameHost;
+
+namespace Game.Tests
+{
+    // Supporters and parties, the representative supporter, the catalog and pets from the lobby: the
+    // game's dialogs against the server stand-in, which checks cards, grades and prices from the tables.
+    public class SupportersTests
+    {
+        // Ten dealer cards for 2700 gems: the npc table's only dealer group (Lyra), at its first grade.
+        const DataCode.Value TenDealerCards = (DataCode.Value)1175126017;
+        const DataCode.Value Lyra = (DataCode.Value)67134977;
+
+        // The ten cards of the summon shop: one supporter holding nine more cards of itself.
+        static void SummonTenDealers(GameHost game)
+        {
+            game.RunUntil(() => Account.instance.shopVersion > 0);
+            game.Do("tap DialogLobby gevSummonShop");
+            game.RunUntil(() => Shown<ShopItemIcon>(i => i.thisItemCode == TenDealerCards) != null);
+            Tap(Shown<ShopItemIcon>(i => i.thisItemCode == TenDealerCards), "gevClicked");
+            game.Do("tap DialogPayBox gevPurchaseClicked");
+            game.RunUntil(() => Account.instance.getSupporter(Lyra) != null && Account.instance.getSupporter(Lyra).cardCount == 9);
+            game.Do("wait 60", "tap DialogSummonSupporterX10 gevOpencard");
+            game.RunUntil(() => (bool)Player.GetMember(Player.Find("DialogSummonSupporterX10"), "allCardsOpened"));
+            game.Do("tap DialogSummonSupporterX10 gevClose", "tap DialogGameInfoUI gevClose");
+        }
+
+        [Fact]
+        public void PutSupporterInPartyAndTakeItOut()
+        {
+            using (var game = new GameHost())
+            {
+                game.Server.World.StartCash = 3000;
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                SummonTenDealers(game);
+
+                // The party screen lists the supporter; its card dropped on the first party's first
+                // supporter slot (the avatar's is the page's first) shows there.
+                game.Do("tap DialogLobby gevSupporter");
+                game.RunUntil(() => game.Label("DialogPartyManagement", "hasCardCount") == "txt_ui_supporter_count : 1");
+                game.Do("drag SupporterDragDropItem TeamMemberInfo#2");
+                TeamMemberInfo slot = (TeamMemberInfo)Player.Find("TeamMemberInfo#2");
+                Assert.Equal(Lyra, slot.avatarCode);
+                Assert.Contains(slot.GetComponentsInChildren<UILabel>(), l => l.name == "npcNameLabel" && l.text == "Lyra");
+
+                // Closing the screen saves the party; the server's parties (getPartyAll) hold it.
+                game.Do("tap DialogGameInfoUI gevClose");
+                game.RunUntil(() => Stored(game).Parties.ContainsKey(1));
+                Assert.Equal(new[] { NpcCode.getNpcGroupCode(Lyra), 0 }, Stored(game).Parties[1]);
+                SupporterManager.instance.getNormalParty(PartyType.NormalParty1).clearParty();
+                SupporterManager.instance.reqGetPartyAll();
+                game.RunUntil(() => SupporterManager.instance.getNormalParty(PartyType.NormalParty1).getMemberCode(0) == Lyra);
+
+                // Dragged out of the slot (dropped on nothing), it leaves the party on both sides.
+                game.Do("tap DialogLobby gevSupporter");
+                game.RunUntil(() => game.IsActive("TeamMemberDragDropItem#2"));
+                game.Do("drag TeamMemberDragDropItem#2", "tap DialogGameInfoUI gevClose");
+                game.RunUntil(() => Stored(game).Parties[1][0] == 0);
+                Assert.Equal(DataCode.Value.Invalid, SupporterManager.instance.getNormalParty(PartyType.NormalParty1).getMemberCode(0));
+            }
+        }
+
+        // The supporter's info from the party screen (a touch on its card).
+        static SupporterEvolView OpenSupporterInfo(GameHost game)
+        {
+            game.Do("tap DialogLobby gevSupporter");
+            game.RunUntil(() => game.IsActive("SupporterDragDropItem"));
+            game.Do("tap SupporterDragDropItem OnClick");
+            game.RunUntil(() => game.IsActive("SupporterEvolView") && game.Label("SupporterEvolView", "supporterCardAmount") != "");
+            return (SupporterEvolView)Player.Find("SupporterEvolView");
+        }
+
+        [Fact]
+        public void UpgradeSupporter()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                SummonTenDealers(game);
+                OpenSupporterInfo(game);
+
+                // Grade 1 to 2 spends the npc table's one card: the supporter is the next npc of its
+                // group on both sides, with eight cards.
+                Assert.Equal("9 / 1", game.Label("SupporterEvolView", "supporterCardAmount"));
+                game.Do("tap SupporterEvolView gevEvolveSupporter");
+                Yes(game);
+                game.RunUntil(() => game.IsActive("DialogSupporterEvolutionResult"));
+                game.Do("tap DialogSupporterEvolutionResult gevClose");
+                game.RunUntil(() => game.Label("SupporterEvolView", "supporterCardAmount") == "8 / 2");
+                Assert.Equal(Lyra + 1, Account.instance.getSupporter(Lyra + 1).dataCode);
+                Assert.Equal((uint)Lyra + 1, Stored(game).Supporters.Single().npcCode);
+                Assert.Equal(8, Stored(game).Supporters.Single().cardCount);
+
+                // The server counts the cards itself: with none left there, it refuses and says why;
+                // nothing changes.
+                Stored(game).Supporters.Single().cardCount = 0;
+                game.Do("tap SupporterEvolView gevEvolveSupporter");
+                Yes(game);
+                game.RunUntil(() => CommonMessageBox.instance.isOpen);
+                Assert.StartsWith("Not enough supporter cards.", game.Label("DialogMessageBox", "bodyLabel"));
+                Assert.Equal((uint)Lyra + 1, Stored(game).Supporters.Single().npcCode);
+                Assert.NotNull(Account.instance.getSupporter(Lyra + 1));
+            }
+        }
+    }
+}
