@@ -259,6 +259,9 @@ public static partial class Player
         {
             // The lobby's camera is the scene's play camera; in the guild hall it loads the lobby's screen.
             SetReference(c, "lobbyCamera", SceneComponent<Rs2.MainPlayCamera>());
+            // The close-up camera pitches and zooms around the character shown, and keeps its
+            // vanishing point.
+            Carry(((Component)GetMember(c, "closeupCamera")).gameObject, typeof(Rs2.CameraPitchZoom), typeof(Rs2.SetVanishPoint));
             // The square's head texts (the players' nicknames) show in the scene's UI.
             SceneComponent<Rs2.SquareManager>().hudRoot.transform.SetParent(((UIRoot)GetMember(c, "uiRoot")).transform, false);
             if (IsGuildHallScene())
@@ -326,6 +329,9 @@ public static partial class Player
         {
             // A character's head message is a child of it (HeadMessage finds its character as its parent).
             Carry(Engine.NewChild(c.gameObject, "headMessage"), typeof(Rs2.HeadMessage));
+            // Its model is a skinned mesh with its material (a costume's mesh takes its place).
+            GameObject model = Carry(Engine.NewChild(c.gameObject, "model"), typeof(SkinnedMeshRenderer));
+            model.GetComponent<SkinnedMeshRenderer>().sharedMaterial = new Material((Shader)null);
         }
         else if (c is Rs2.GridController)
         {
