@@ -361,6 +361,8 @@ namespace GameServer
 				fatigueUpdateTimeUTC = v.FatigueUpdateTimeUTC,
 				missionRecord = new { },
 				completeTutorial = v.CompleteTutorial,
+				costumeGroup = v.CostumeGroup,
+				costume_view = v.CostumeView,
 			};
 		}
 
