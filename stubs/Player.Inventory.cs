@@ -25,6 +25,10 @@ public static partial class Player
         Engine.RegisterPrefab(Rs2.GUIObject.mythOptionPopup, "Rs2.DialogMythOptionPopup");
         Engine.RegisterPrefab(Rs2.GUIObject.equipLevelupPopup, "Rs2.DialogEquipItemLevelupCouponPopup");
         Engine.RegisterPrefab(Rs2.GUIObject.autoSkillSettingPopup, "Rs2.DialogAutoSkillSetting");
+        Engine.RegisterPrefab("Dialog_Costume_New", "Rs2.DialogCostume");
+        Engine.RegisterPrefab(typeof(Rs2.CostumeGridItemSlot).Name, "Rs2.CostumeGridItemSlot");
+        // A costume's model: its skinned mesh, put on the character in place of its own.
+        Engine.RegisterPrefab("costumes/", "Rs2.Costume", "UnityEngine.SkinnedMeshRenderer");
     }
 
     /// <summary>The values the prefab files give the components of these screens; true when c was one
@@ -144,6 +148,34 @@ public static partial class Player
             // Both grids list copies of the avatar battle power icon.
             SetGridItem((Rs2.GridController)GetMember(c, "_partyGridController"), Rs2.GUIObject.avatarBattlePowerIcon);
             SetGridItem((Rs2.GridController)GetMember(c, "_supportersGridController"), Rs2.GUIObject.avatarBattlePowerIcon);
+            return true;
+        }
+        if (c is Rs2.DialogCostume)
+        {
+            // The costumes' grid lists copies of the costume slot (in a panel); two option lines and
+            // two prefix slots.
+            Rs2.GridController grid = (Rs2.GridController)GetMember(c, "gridController");
+            SetGridItem(grid, typeof(Rs2.CostumeGridItemSlot).Name);
+            Carry(grid.gameObject, typeof(UIPanel));
+            object linker = GetMember(c, "guiLinker");
+            SetMember(linker, "costumeOption", Children<UILabel>(c, "costumeOption", 2));
+            SetMember(linker, "prefixInfo", DataObjects<Rs2.GUIPrefixInfo>(c, "prefixInfo", 2));
+            SetMember(c, "guiLinker", linker);
+            // The equip button's sprite is its button's.
+            Carry(((Component)GetMember(linker, "equipButtonSprite")).gameObject, typeof(UIButton));
+            return true;
+        }
+        if (c is Rs2.Costume)
+        {
+            // The costume's mesh has its material.
+            c.GetComponent<SkinnedMeshRenderer>().sharedMaterial = new Material((Shader)null);
+            return true;
+        }
+        if (c is Rs2.CostumeEnhance)
+        {
+            // The payment buttons take touches through their colliders.
+            Carry(((Rs2.GUIEnhanceCostumeButton)GetMember(c, "payment1Btn")).button.gameObject, typeof(BoxCollider));
+            Carry(((Rs2.GUIEnhanceCostumeButton)GetMember(c, "payment2Btn")).button.gameObject, typeof(BoxCollider));
             return true;
         }
         if (c is Rs2.PrefixItemSlot)

@@ -18,6 +18,7 @@ namespace GameServer
 		{
 			var (_, put, _, delete) = Verbs(server);
 			RegisterPrefix(server);
+			RegisterCostume(server);
 
 			put("/game/accounts/{account}/avatars/{avatar}/equipments/equip", Equip);
 			put("/game/accounts/{account}/equipments/{item}/unequip", c =>
@@ -428,21 +429,7 @@ namespace GameServer
 				PrefixRecord scroll = account.Prefix(c.Id("prefix"));
 				ItemRecord item = account.AnyEquipment(ulong.Parse(c.Field("equip_uid")));
 				int slot = c.IntField("slot");
-				if (slot < 0 || slot > 1 || (slot == 0 ? item.prefixCode1 : item.prefixCode2) != 0)
-				{
-					throw new Refused(World.CannotEquip);
-				}
-				account.List("prefixes").Remove(scroll);
-				if (slot == 0)
-				{
-					item.prefixCode1 = scroll.itemCode;
-					item.blessed1 = scroll.blessed;
-				}
-				else
-				{
-					item.prefixCode2 = scroll.itemCode;
-					item.blessed2 = scroll.blessed;
-				}
+				AttachPrefix(account, scroll, item, slot);
 				return new { prefix_uid = scroll.uid, equip_uid = item.uid, slot };
 			});
 
@@ -453,27 +440,8 @@ namespace GameServer
 				Account account = c.Account;
 				ItemRecord item = account.AnyEquipment(ulong.Parse(c.Field("equip_uid")));
 				int slot = c.IntField("slot");
-				uint code = slot == 0 ? item.prefixCode1 : slot == 1 ? item.prefixCode2 : 0;
-				if (code == 0)
-				{
-					throw new Refused(World.NoSuchItem);
-				}
-				int payment = c.IntField("payment_method");
-				string currency = payment == Codes.PayCash ? "cash" : "subcash";
-				uint cost = (uint)World.PropertyNumber("cost.prefix_detach_" + currency + "_" + PrefixGrade(code));
-				c.World.Charge(account, payment == Codes.PayCash ? Codes.PayCash : Codes.PaySubCash, cost);
-				PrefixRecord scroll = new PrefixRecord { uid = c.World.NewItemId(), itemCode = code, itemCount = 1, blessed = slot == 0 ? item.blessed1 : item.blessed2 };
-				account.List("prefixes").Add(scroll);
-				if (slot == 0)
-				{
-					item.prefixCode1 = 0;
-					item.blessed1 = 0;
-				}
-				else
-				{
-					item.prefixCode2 = 0;
-					item.blessed2 = 0;
-				}
+				uint cost;
+				PrefixRecord scroll = DetachPrefix(c, account, item, slot, out cost);
 				return new { equip_uid = (int)item.uid, slot = (sbyte)slot, prefix = scroll, cash = (int)cost };
 			});
 
@@ -532,6 +500,57 @@ namespace GameServer
 		}
 
 		/// <summary>
+		/// The scroll on the empty prefix slot (0 or 1) of the equipment or costume.
+		/// </summary>
+		private static void AttachPrefix(Account account, PrefixRecord scroll, ItemRecord item, int slot)
+		{
+			if (slot < 0 || slot > 1 || (slot == 0 ? item.prefixCode1 : item.prefixCode2) != 0)
+			{
+				throw new Refused(World.CannotEquip);
+			}
+			account.List("prefixes").Remove(scroll);
+			if (slot == 0)
+			{
+				item.prefixCode1 = scroll.itemCode;
+				item.blessed1 = scroll.blessed;
+			}
+			else
+			{
+				item.prefixCode2 = scroll.itemCode;
+				item.blessed2 = scroll.blessed;
+			}
+		}
+
+		/// <summary>
+		/// The prefix of the slot back to the scrolls, for the sub gems or gems of its grade (the
+		/// request's payment_method).
+		/// </summary>
+		private static PrefixRecord DetachPrefix(Call c, Account account, ItemRecord item, int slot, out uint cost)
+		{
+			uint code = slot == 0 ? item.prefixCode1 : slot == 1 ? item.prefixCode2 : 0;
+			if (code == 0)
+			{
+				throw new Refused(World.NoSuchItem);
+			}
+			int payment = c.IntField("payment_method") == Codes.PayCash ? Codes.PayCash : Codes.PaySubCash;
+			cost = (uint)World.PropertyNumber("cost.prefix_detach_" + (payment == Codes.PayCash ? "cash" : "subcash") + "_" + PrefixGrade(code));
+			c.World.Charge(account, payment, cost);
+			PrefixRecord scroll = new PrefixRecord { uid = c.World.NewItemId(), itemCode = code, itemCount = 1, blessed = slot == 0 ? item.blessed1 : item.blessed2 };
+			account.List("prefixes").Add(scroll);
+			if (slot == 0)
+			{
+				item.prefixCode1 = 0;
+				item.blessed1 = 0;
+			}
+			else
+			{
+				item.prefixCode2 = 0;
+				item.blessed2 = 0;
+			}
+			return scroll;
+		}
+
+		/// <summary>
 		/// The grade of a prefix (the prefix table's prefix_grade).
 		/// </summary>
 		private static int PrefixGrade(uint code)
@@ -540,8 +559,90 @@ namespace GameServer
 		}
 	}
 
+	public static partial class Routes
+	{
+		static void RegisterCostume(Server server)
+		{
+			var (_, put, _, _) = Verbs(server);
+
+			// An owned costume of the avatar's job (the costume table's job_type, the player code's
+			// job) is worn; the code worn.
+			put("/game/accounts/{account}/avatars/{avatar}/costumes/equip", c =>
+			{
+				ItemRecord costume = c.Account.Costume(uint.Parse(c.Field("costume_code")));
+				Avatar avatar = c.Avatar;
+				if ((int?)World.CostumeRow(costume.itemCode)?.Attribute("job_type") != (int)((avatar.PlayerCode >> 16) & 0xFF))
+				{
+					throw new Refused(World.CannotEquip);
+				}
+				avatar.CostumeGroup = (short)World.CostumeGroup(costume.itemCode);
+				return new { costume_code = costume.itemCode };
+			});
+			put("/game/accounts/{account}/avatars/{avatar}/costumes/unequip", c =>
+			{
+				c.Avatar.CostumeGroup = 0;
+				return new { result = 1 };
+			});
+			put("/game/accounts/{account}/costumes/costume_view", c =>
+			{
+				Avatar avatar = c.Account.FindAvatar(ulong.Parse(c.Field("avatar_id")));
+				avatar.CostumeView = (short)c.IntField("costume_view");
+				return new { result = (int)avatar.CostumeView };
+			});
+
+			// The next grade of the costume (the costume table's next row of its group) for the first
+			// upgrade price of its row.
+			put("/game/accounts/{account}/costumes/upgrade", c =>
+			{
+				Account account = c.Account;
+				ItemRecord costume = account.Costume(uint.Parse(c.Field("costume_code")));
+				XElement row = World.CostumeRow(costume.itemCode);
+				if (World.CostumeRow(costume.itemCode + 1) == null)
+				{
+					throw new Refused(World.MaxLevelReached);
+				}
+				c.World.Charge(account, World.PaymentOf((uint)row.Attribute("upgrade_payment_method_1")), (uint)row.Attribute("upgrade_cost_1"));
+				costume.itemCode++;
+				return new { result = (int)costume.itemCode };
+			});
+
+			// A scroll on an empty prefix slot of an owned costume.
+			put("/game/accounts/{account}/prefixes/{prefix}/attach_costume", c =>
+			{
+				Account account = c.Account;
+				PrefixRecord scroll = account.Prefix(c.Id("prefix"));
+				ItemRecord costume = account.Costume(uint.Parse(c.Field("costume_code")));
+				int slot = c.IntField("slot");
+				AttachPrefix(account, scroll, costume, slot);
+				return new { prefix_uid = scroll.uid, costume_code = costume.itemCode, slot };
+			});
+			put("/game/accounts/{account}/prefixes/detach_costume", c =>
+			{
+				Account account = c.Account;
+				ItemRecord costume = account.Costume(uint.Parse(c.Field("costume_code")));
+				int slot = c.IntField("slot");
+				uint cost;
+				PrefixRecord scroll = DetachPrefix(c, account, costume, slot, out cost);
+				return new { costume_code = costume.itemCode, slot = (sbyte)slot, prefix = scroll, cash = (int)cost };
+			});
+		}
+	}
+
 	public sealed partial class Account
 	{
+		/// <summary>
+		/// The account's costume of that code.
+		/// </summary>
+		public ItemRecord Costume(uint code)
+		{
+			ItemRecord costume = List("costumeList").OfType<ItemRecord>().FirstOrDefault(i => i.itemCode == code);
+			if (costume == null)
+			{
+				throw new Refused(World.NoSuchItem);
+			}
+			return costume;
+		}
+
 		public PrefixRecord Prefix(ulong uid)
 		{
 			PrefixRecord scroll = List("prefixes").OfType<PrefixRecord>().FirstOrDefault(p => p.uid == uid);

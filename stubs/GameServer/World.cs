@@ -343,6 +343,33 @@ namespace GameServer
 			}
 		}
 
+		public static XElement CostumeRow(uint code)
+		{
+			return GameData.Row("costume_table", "costume_code", code.ToString());
+		}
+
+		/// <summary>
+		/// A costume code's group (bits 8-23; the grade is the low byte).
+		/// </summary>
+		public static int CostumeGroup(uint code)
+		{
+			return (int)((code & 0x00FFFF00) >> 8);
+		}
+
+		/// <summary>
+		/// The payment method of a currency's consumable code (gold, gems, sub gems).
+		/// </summary>
+		public static int PaymentOf(uint currency)
+		{
+			switch (Codes.ConsumableType(currency))
+			{
+				case Codes.Gold: return Codes.PayGold;
+				case Codes.Cash: return Codes.PayCash;
+				case Codes.SubCash: return Codes.PaySubCash;
+			}
+			return 0;
+		}
+
 		public static XElement EquipRow(uint code)
 		{
 			return GameData.Row("equip_table", "equip_code", code.ToString());
@@ -601,6 +628,13 @@ namespace GameServer
 			item.slot = 0;
 			List("equipments").Add(item);
 		}
+	}
+
+	public sealed partial class Avatar
+	{
+		// The costume group worn (0: none) and whether the costume is hidden (1).
+		public short CostumeGroup;
+		public short CostumeView;
 	}
 
 	public static class AvatarItems

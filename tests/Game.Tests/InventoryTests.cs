@@ -24,6 +24,8 @@ namespace Game.Tests
         const uint LightStone = 151519432;
         // A grade 1 prefix of the prefix table.
         const uint AttackPrefix = 167772417;
+        // The archer's costume of the costume table (group 0x00016, grade 1), the new account's.
+        const uint ArcherCostume = 419431681;
 
 
         static InventoryController Bag()
@@ -360,5 +362,40 @@ namespace Game.Tests
                 Assert.Equal(cash - 50, stored.Cash);
             }
         }
-    }
+    
+
+        [Fact]
+        public void WearAndUpgradeCostume()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                GameServer.Account stored = Stored(game);
+                GameServer.Avatar avatar = stored.Avatars.Single();
+                uint cash = stored.Cash;
+                game.RunUntil(() => SquareManager.instance.localPlayer != null);
+
+                // The costumes show the account's archer costume; wear it.
+                game.Do("tap DialogLobby gevCostume");
+                Assert.Equal("Archer Festival Outfit", game.Label("DialogCostume", "costumeName"));
+                game.Do("tap DialogCostume gevEquipCostume");
+                game.RunUntil(() => game.Label("DialogCostume", "equipButtonLable") == "Take off");
+                Assert.True(Account.instance.activeAvatar.isCostumeWorn((DataCode.Value)ArcherCostume));
+                Assert.Equal((ArcherCostume >> 8) & 0xFFFF, (uint)avatar.CostumeGroup);
+
+                // Upgrade it for the gems of the costume table: its next grade, with its option.
+                game.Do("tap DialogCostume gevEnhanceCostume", "tap CostumeEnhance gevUpgradeByPayment1");
+                game.RunUntil(() => game.Label("DialogCostume", "costumeName") == "Archer Festival Outfit+");
+                Assert.Equal(ArcherCostume + 1, stored.List("costumeList").OfType<GameServer.ItemRecord>().Single().itemCode);
+                Assert.Equal(cash - 50, stored.Cash);
+                Assert.Equal("Attack Up.", game.Label("DialogCostume", "costumeOption0"));
+                game.Do("tap CostumeEnhance gevClose");
+                Assert.Equal(cash - 50, Account.instance.cash);
+
+                // Take it off.
+                game.Do("tap DialogCostume gevEquipCostume");
+                game.RunUntil(() => avatar.CostumeGroup == 0 && game.Label("DialogCostume", "equipButtonLable") == "Wear");
+            }
+        }
+}
 }
