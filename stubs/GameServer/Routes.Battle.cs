@@ -48,12 +48,12 @@ namespace GameServer
 		private static void StartStage(World world, Avatar avatar, XElement scene)
 		{
 			ushort cost = (ushort)((int?)scene.Attribute("enter_point") ?? 0);
+			World.RechargeFatigue(avatar);
 			if (avatar.Fatigue < cost)
 			{
 				throw new Refused(World.NotEnoughFatigue);
 			}
 			avatar.Fatigue -= cost;
-			avatar.FatigueUpdateTimeUTC = DateTime.UtcNow;
 			avatar.PlayingScene = (uint)scene.Attribute("scene_code");
 		}
 
@@ -81,7 +81,14 @@ namespace GameServer
 			account.Gold += gold;
 
 			avatar.Experience += stageExp;
-			avatar.Level = LevelOf(avatar.Experience);
+			ushort newLevel = LevelOf(avatar.Experience);
+			if (newLevel > avatar.Level)
+			{
+				// A level up fills the fatigue to the new level's maximum.
+				World.RechargeFatigue(avatar);
+				avatar.Fatigue = Math.Max(avatar.Fatigue, World.MaxFatigue(newLevel));
+			}
+			avatar.Level = newLevel;
 
 			List<uint> rewards = new List<uint>();
 			for (int i = 1; i <= 5; i++)

@@ -191,11 +191,10 @@ namespace GameServer
 				}
 				return new { result = 1 };
 			});
-			get("/game/accounts/{account}/avatars/{avatar}/fatigue", c => new
+			get("/game/accounts/{account}/avatars/{avatar}/fatigue", c =>
 			{
-				fatigue = c.Avatar.Fatigue,
-				fatigueUpdateTime = c.Avatar.FatigueUpdateTimeUTC,
-				leftTime = 0,
+				int leftTime = World.RechargeFatigue(c.Avatar);
+				return new { fatigue = c.Avatar.Fatigue, fatigueUpdateTime = c.Avatar.FatigueUpdateTimeUTC, leftTime = leftTime };
 			});
 			get("/game/accounts/{account}/avatars/{avatar}/passive", c => new { list = c.Avatar.List("passive") });
 			get("/game/accounts/{account}/avatars/{avatar}/battle_power", c => new { result = c.Avatar.BattlePower });

@@ -45,7 +45,7 @@ namespace GameServer
 
 		// Values a new account and a new avatar start with.
 		public byte StartSlots = 1;
-		public ushort StartFatigue = 100;
+		public ushort StartFatigue = MaxFatigue(1);
 		public uint StartGold = 30000;
 		public uint StartCash = 3000;
 		public int StartPvPTickets = 5;
@@ -1864,6 +1864,44 @@ namespace GameServer
 		public static readonly int UnknownScene = ErrorCode(6001);
 		public static readonly int NotEnoughFatigue = ErrorCode(6002);
 		public static readonly int StageNotStarted = ErrorCode(6003);
+
+		// Minutes a point of fatigue takes to come back (the client's updateFatigue counts the same).
+		public const int FatigueRechargeMinutes = 10;
+
+		/// <summary>
+		/// The most fatigue an avatar holds at a level (the exp table's max_fatigue).
+		/// </summary>
+		public static ushort MaxFatigue(int level)
+		{
+			XElement row = GameData.Row("exp_table", "level", level.ToString());
+			return (ushort)((int?)row?.Attribute("max_fatigue") ?? 0);
+		}
+
+		/// <summary>
+		/// Gives the avatar back a point of fatigue for each FatigueRechargeMinutes since its last
+		/// change, up to its level's maximum; the seconds until the next point (0 at the maximum).
+		/// </summary>
+		public static int RechargeFatigue(Avatar avatar)
+		{
+			ushort max = MaxFatigue(avatar.Level);
+			TimeSpan period = TimeSpan.FromMinutes(FatigueRechargeMinutes);
+			DateTime now = DateTime.UtcNow;
+			if (avatar.Fatigue >= max)
+			{
+				avatar.FatigueUpdateTimeUTC = now;
+				return 0;
+			}
+			int points = (int)((now - avatar.FatigueUpdateTimeUTC).Ticks / period.Ticks);
+			if (avatar.Fatigue + points >= max)
+			{
+				avatar.Fatigue = max;
+				avatar.FatigueUpdateTimeUTC = now;
+				return 0;
+			}
+			avatar.Fatigue += (ushort)points;
+			avatar.FatigueUpdateTimeUTC += TimeSpan.FromTicks(period.Ticks * points);
+			return (int)Math.Ceiling((avatar.FatigueUpdateTimeUTC + period - now).TotalSeconds);
+		}
 	}
 
 	// ---- Modes: daily and event dungeons, towers, tutorial, expedition, total war, guild total war ----

@@ -50,13 +50,14 @@ namespace Game.Tests
                 game.Do("tap StageInfoController gevStart");
                 game.RunUntil(() => game.scene == "Stage_1_1_1" && PlayManager.hasInstance() && PlayManager.instance.isPlaying);
 
-                // The server took the entry fatigue (enter_point 5) and knows the stage started; the
-                // game shows the same fatigue.
+                // A new character starts with its level's most fatigue (the exp table's 51); the
+                // server took the entry fatigue (enter_point 5) and knows the stage started; the game
+                // shows the same fatigue.
                 GameServer.Account stored = Stored(game);
                 GameServer.Avatar avatar = stored.Avatars.Single();
-                Assert.Equal(95, avatar.Fatigue);
+                Assert.Equal(46, avatar.Fatigue);
                 Assert.Equal(838926609u, avatar.PlayingScene);
-                Assert.Equal(95, Account.instance.activeAvatar.fatigue);
+                Assert.Equal(46, Account.instance.activeAvatar.fatigue);
 
                 // The player is in at full health.
                 Rs2.Player player = PlayManager.instance.localPlayer;
