@@ -508,6 +508,8 @@ namespace Lanroto
             }
 
             bundle = new LoadedAssetBundle(assetBundle);
+            // A bundle that could not be read is not kept, so nothing unloads it later.
+            if (assetBundle == null) return bundle;
             _cachedAssetBundles.Add(bundleName2, bundle);
             return bundle;
 		}
