@@ -227,6 +227,45 @@ public static partial class Player
             ground.size = new Vector3(1000f, 1f, 1000f);
             return true;
         }
+        if (c is Rs2.RankIcon)
+        {
+            // An icon per ClearRank (C .. SSS), shown by setRank; the S ranks' sprites.
+            SetMember(c, "rankIcons", HiddenChildren(c, "rankIcon", 6));
+            SetMember(c, "rankSpritesS", Children<UISprite>(c, "rankSpriteS", 3));
+            return true;
+        }
+        if (c is Rs2.ExpGainWindow)
+        {
+            // Its show clip plays when it shows; the clip's event (its animation handler's) starts
+            // the counting of the rewards.
+            Animation show = c.gameObject.AddComponent<Animation>();
+            show.clip = Clip("ExpWindowShow_N", 1f, 0.5f);
+            show.AddClip(show.clip, show.clip.name);
+            c.gameObject.AddComponent<Rs2.GuiAnimationEventHandler>();
+            return true;
+        }
+        if (c is Rs2.DialogItemboxGotcha)
+        {
+            // A popup (its close goes through GUIDepthObject) with the skippable opening of its
+            // animation handler; each grade's box opens once over its sprite frames, the drop box
+            // clip plays on the effect animation.
+            if (c.GetComponent<Rs2.GUIDepthObject>() == null) c.gameObject.AddComponent<Rs2.GUIDepthObject>();
+            if (c.GetComponent<Rs2.GuiAnimationEventHandler>() == null)
+            {
+                c.gameObject.AddComponent<Animation>();
+                SetMember(c.gameObject.AddComponent<Rs2.GuiAnimationEventHandler>(), "skipBtn", Engine.NewChild(c.gameObject, "skipBtn").AddComponent<UIButton>());
+            }
+            foreach (string box in new[] { "goldAnimation", "silverAnimation", "bronzeAnimation", "woodAnimation" })
+            {
+                UI2DSpriteAnimation frames = (UI2DSpriteAnimation)GetMember(c, box);
+                frames.loop = false;
+                frames.frames = new Sprite[10];
+                for (int i = 0; i < frames.frames.Length; i++) frames.frames[i] = Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero);
+            }
+            Animation effect = (Animation)GetMember(c, "effectAnimation");
+            effect.AddClip(new AnimationClip { name = "DropBoxAni", length = 2f, frameRate = 30f }, "DropBoxAni");
+            return true;
+        }
         if (c is Rs2.DestinationMarker)
         {
             // The marker is a mesh on the ground.
@@ -443,6 +482,18 @@ public static partial class Player
     private static AnimatorCondition Condition(string parameter, AnimatorConditionMode mode, float threshold)
     {
         return new AnimatorCondition { parameter = parameter, mode = mode, threshold = threshold };
+    }
+
+    /// <summary>count blank child objects of c, hidden until the code shows one.</summary>
+    private static GameObject[] HiddenChildren(Component c, string name, int count)
+    {
+        GameObject[] children = new GameObject[count];
+        for (int i = 0; i < count; i++)
+        {
+            children[i] = Engine.NewChild(c.gameObject, name + i);
+            children[i].SetActive(false);
+        }
+        return children;
     }
 
     /// <summary>count entries of a serializable struct or class, their object fields blank children of
