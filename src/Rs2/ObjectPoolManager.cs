@@ -194,6 +194,8 @@ public class ObjectPoolManager : MonoSingleton<ObjectPoolManager>
         }
 
         MonoSingleton<ResourceManager>.instance.unloadUnusedAssets(()=>{
+            // The waiting controller shows nothing (null) while asset bundles are unusable.
+            if (guiWaiting == null) return;
             guiWaiting.hide();
             Destroy(guiWaiting);
         });

@@ -234,7 +234,8 @@ namespace Rs2
 
             resourceManager.unloadUnusedAssets(() =>
             {
-                guiWaiting.stop();
+                // The waiting controller shows nothing (null) while asset bundles are unusable.
+                if (guiWaiting != null) guiWaiting.stop();
             });
         }
 
