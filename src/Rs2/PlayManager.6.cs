@@ -112,6 +112,12 @@ namespace Rs2 {
                         // nor quits.
                         case StageType.Value.Raid:
                             break;
+                        case StageType.Value.Mission:
+                            // The server ends the stage it started; the player leaves without a reward.
+                            MonoSingleton<SessionManager>.instance.retireStage(account.id, avatar.id, MonoSingleton<SceneManager>.instance.currentSceneCode, (code, then) => {
+                                quit(baseScene, sceneSubType: SceneSubType.WorldMapMenu);
+                            });
+                            break;
                         default:
                             quit(baseScene, sceneSubType: SceneSubType.WorldMapMenu);
                             break;

@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the routes of the stages (start, clear), answering with the JSON of
+// Stand-in for the game's servers: the routes of the stages (start, retire, clear), answering with the JSON of
 // the client's protocol classes (StageStartResult, StageClearResultEx), computed from the request, the
 // World and the scene, exp and npc tables: the server takes the entry fatigue, and on a clear of the
 // stage it started it records the clear and grants the experience, gold and item itself.
@@ -21,6 +21,17 @@ namespace GameServer
 				XElement scene = SceneRow(c["scene"]);
 				StartStage(c.World, avatar, scene);
 				return new { sceneCode = (uint)scene.Attribute("scene_code"), lastUseTimeUTC = DateTime.UtcNow, pet = new object[0] };
+			});
+			put("/game/accounts/{account}/avatars/{avatar}/stages/{scene}/retire", c =>
+			{
+				// The stage started ends with no reward.
+				Avatar avatar = c.Avatar;
+				if (avatar.PlayingScene != (uint)SceneRow(c["scene"]).Attribute("scene_code"))
+				{
+					throw new Refused(World.StageNotStarted);
+				}
+				avatar.PlayingScene = 0;
+				return new { };
 			});
 			put("/game/accounts/{account}/avatars/{avatar}/stages/{scene}/clear", c =>
 			{
