@@ -43,7 +43,8 @@ public static partial class Player
             if (!string.IsNullOrEmpty(asset) && (int?)row.Attribute("npc_type") != 5) Engine.RegisterPrefab(asset, npc);
         }
         // The stages' scenes, by the asset names of the scene table: the play camera, the players'
-        // spawn point, the marker of where the player moves to and the level's config (its file is the scene's, so LevelConfigManager finds it
+        // spawn point, the marker of where the player moves to, the level's config and the menus that
+        // open over the stage (the world map after a retire) (its file is the scene's, so LevelConfigManager finds it
         // in the scene).
         TextAsset scenes = Resources.Load<TextAsset>("tables/scene_table");
         System.Collections.Generic.HashSet<string> assets = new System.Collections.Generic.HashSet<string>();
@@ -52,7 +53,7 @@ public static partial class Player
             string asset = (string)row.Attribute("asset_name");
             if (!string.IsNullOrEmpty(asset) && assets.Add(asset))
             {
-                Engine.RegisterScene(asset, "Rs2.MainPlayCamera", "Rs2.PlayerSpawnPoints", "Rs2.PlayManager", "Rs2.LevelConfigManager", "Rs2.TargetIndicator", "Rs2.DestinationMarker", "Rs2.ScenarioStageSceneController");
+                Engine.RegisterScene(asset, "Rs2.MainPlayCamera", "Rs2.PlayerSpawnPoints", "Rs2.PlayManager", "Rs2.LevelConfigManager", "Rs2.TargetIndicator", "Rs2.DestinationMarker", "Rs2.DialogMenuManager", "Rs2.ScenarioStageSceneController");
             }
         }
     }

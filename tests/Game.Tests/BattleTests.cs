@@ -16,6 +16,12 @@ namespace Game.Tests
             return Object.FindObjectsOfType<WorldMapStageButton>().Single(b => b.sceneCode == code);
         }
 
+        // The text the screen shows in its label of that name (the lobby has blank copies of some).
+        static string Text(string component, string label)
+        {
+            return Player.Find(component).GetComponentsInChildren<UILabel>().Select(l => l.name == label ? l.text : null).FirstOrDefault(t => !string.IsNullOrEmpty(t));
+        }
+
         // Lobby -> world map -> stage 1-1 -> start: the server takes the entry fatigue and the stage's
         // scene plays: the player stands at full health, the stage's wave brings its monsters, and
         // with the HUD's auto toggle on the player finds, reaches and shoots them until they are
@@ -35,9 +41,10 @@ namespace Game.Tests
                 Assert.True(((GameObject)Player.GetMember(StageButton(1, 1), "avatarMarker")).activeSelf);
                 Assert.True(((GameObject)Player.GetMember(StageButton(1, 2), "lockIcon")).activeSelf);
 
-                // 1-2 is refused until 1-1 is cleared.
+                // 1-2 is refused until 1-1 is cleared, with the game's message.
                 UICamera.Notify(StageButton(1, 2).gameObject, "OnClick", null);
                 Assert.True(CommonMessageBox.instance.isOpen, Player.Screens());
+                Assert.Equal("Clear the previous stage first.", game.Label("DialogMessageBox", "bodyLabel"));
                 Assert.False(game.IsActive("StageInfoController"));
                 game.Do("tap DialogMessageBox gevOkClicked");
 
@@ -83,8 +90,65 @@ namespace Game.Tests
                 // The clear reached the server: the stage is recorded and its rewards granted.
                 game.RunUntil(() => avatar.List("stages").Count > 0);
                 Assert.Equal(0u, avatar.PlayingScene);
-                Assert.InRange(stored.Gold, game.Server.World.StartGold + 50u, game.Server.World.StartGold + 100u);
+                uint gold = stored.Gold - game.Server.World.StartGold;
+                Assert.InRange(gold, 50u, 100u);
                 Assert.Equal(100ul, avatar.Experience);
+                GameServer.ItemRecord item = stored.List("equipments").OfType<GameServer.ItemRecord>().Single();
+
+                // The result screen shows the rewards the server computed: the item out of its box,
+                // then the exp and the gold counted up; then its buttons.
+                game.RunUntil(() => game.IsActive("ClearResultMenu") && game.Label("ClearResultMenu", "getitem") != null);
+                Assert.Equal("[FFFFFF]" + L10n.getDataCodeName((DataCode.Value)item.itemCode) + "[-]", game.Label("ClearResultMenu", "getitem"));
+                Assert.Equal("Lv" + item.level, game.Label("ClearResultMenu", "itemLevel"));
+                game.RunUntil(() => game.Label("ClearResultMenu", "gold") == gold.ToString()
+                    && ((GameObject)Player.GetMember(Player.Find("ClearResultMenu"), "menuBtns")).activeSelf);
+                Assert.Equal("100", game.Label("ClearResultMenu", "baseScore"));
+                Assert.Equal("100", game.Label("ClearResultMenu", "total"));
+
+                // Back in the lobby, its labels show the new gold and level; on the map the next stage
+                // is open and the player stands on it.
+                game.Do("tap ClearResultMenu gevLobby");
+                game.RunUntil(() => game.scene == "Lobby" && Text("DialogLobby", "goldText") != null);
+                Assert.Equal(L10n.toIntString(game.Server.World.StartGold + gold), Text("DialogLobby", "goldText"));
+                Assert.Equal("Lv2", Text("DialogLobby", "avatarLevel"));
+                game.Do("tap DialogLobby gevScenario", "wait 30");
+                Assert.False(((GameObject)Player.GetMember(StageButton(1, 2), "lockIcon")).activeSelf);
+                Assert.True(((GameObject)Player.GetMember(StageButton(1, 2), "avatarMarker")).activeSelf);
+            }
+        }
+
+        // Retiring from the HUD's quit: the server ends the stage it started (the fatigue stays
+        // spent), the world map opens over the stage, and its close leads back to the lobby with no
+        // reward; a clear of the retired stage is refused.
+        [Fact]
+        public void RetiredStageGivesNoReward()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                game.Do("tap DialogLobby gevScenario", "wait 30");
+                UICamera.Notify(StageButton(1, 1).gameObject, "OnClick", null);
+                game.Do("wait 10", "tap StageInfoController gevStart");
+                game.RunUntil(() => game.scene == "Stage_1_1_1" && PlayManager.hasInstance() && PlayManager.instance.isPlaying);
+                GameServer.Avatar avatar = Stored(game).Avatars.Single();
+                Assert.Equal(838926609u, avatar.PlayingScene);
+
+                game.Do("tap HudController gevQuitClicked");
+                game.RunUntil(() => game.IsActive("DialogWorldMap"));
+                game.Do("tap DialogGameInfoUI gevClose");
+                game.RunUntil(() => game.scene == "Lobby" && Text("DialogLobby", "goldText") != null);
+                Assert.Equal(0u, avatar.PlayingScene);
+                Assert.Equal(46, avatar.Fatigue);
+                Assert.Empty(avatar.List("stages"));
+                Assert.Equal(game.Server.World.StartGold, Stored(game).Gold);
+                Assert.Equal(0ul, avatar.Experience);
+                Assert.Equal(L10n.toIntString(game.Server.World.StartGold), Text("DialogLobby", "goldText"));
+
+                RequestResultCode? code = null;
+                SessionManager.instance.clearStage(Account.instance.id, Account.instance.activeAvatar.id, (DataCode.Value)838926609, 1, 0, 10, 0, 50, false, false,
+                    (c, r, retry) => code = c);
+                game.RunUntil(() => code != null);
+                Assert.False(SessionManager.isOK(code.Value));
             }
         }
 
