@@ -62,6 +62,7 @@ namespace Game.Tests
                 // shows the same fatigue.
                 GameServer.Account stored = Stored(game);
                 GameServer.Avatar avatar = stored.Avatars.Single();
+                var bag = stored.List("equipments").ToList();
                 Assert.Equal(46, avatar.Fatigue);
                 Assert.Equal(838926609u, avatar.PlayingScene);
                 Assert.Equal(46, Account.instance.activeAvatar.fatigue);
@@ -93,7 +94,7 @@ namespace Game.Tests
                 uint gold = stored.Gold - game.Server.World.StartGold;
                 Assert.InRange(gold, 50u, 100u);
                 Assert.Equal(100ul, avatar.Experience);
-                GameServer.ItemRecord item = stored.List("equipments").OfType<GameServer.ItemRecord>().Single();
+                GameServer.ItemRecord item = stored.List("equipments").Except(bag).OfType<GameServer.ItemRecord>().Single();
 
                 // The result screen shows the rewards the server computed: the item out of its box,
                 // then the exp and the gold counted up; then its buttons.
