@@ -262,8 +262,13 @@ public static partial class Player
             // The close-up camera pitches and zooms around the character shown, and keeps its
             // vanishing point.
             Carry(((Component)GetMember(c, "closeupCamera")).gameObject, typeof(Rs2.CameraPitchZoom), typeof(Rs2.SetVanishPoint));
-            // The square's head texts (the players' nicknames) show in the scene's UI.
-            SceneComponent<Rs2.SquareManager>().hudRoot.transform.SetParent(((UIRoot)GetMember(c, "uiRoot")).transform, false);
+            // The square's head texts (the players' nicknames) and the invitations' mark show in the
+            // scene's UI.
+            Transform ui = ((UIRoot)GetMember(c, "uiRoot")).transform;
+            SceneComponent<Rs2.SquareManager>().hudRoot.transform.SetParent(ui, false);
+            ((Transform)GetMember(c, "invitationParent")).SetParent(ui, false);
+            // The lobby's UI camera, under its UI root, draws the UI layer (30).
+            if (!IsGuildHallScene()) Carry(Engine.NewChild(ui.gameObject, "uiCamera"), typeof(Camera), typeof(UICamera)).GetComponent<Camera>().cullingMask = 1 << 30;
             if (IsGuildHallScene())
             {
                 SetMember(c, "isGuildHall", true);
