@@ -11,8 +11,14 @@ public static partial class Player
         // load and get themselves from (PvPMatcher adds itself).
         Engine.RegisterPrefab(Rs2.Names.progressBoxPrefabName, "Rs2.ProgressBox", "Rs2.GUIDepthObject", "Rs2.FriendlyDualMatcher",
             "Rs2.FriendlyDualRequester", "Rs2.MultiPlayRaidPartyMatcher", "Rs2.ScenarioVoicesDownloader");
+        // The chat's pop-up of another player (its name tapped), and the mark of an invitation.
+        Engine.RegisterPrefab("CommonOtherUserInfo", "Rs2.DialogOtherUserInfo", "Rs2.GUIDepthObject");
+        Engine.RegisterPrefab("invitation_mark", "Rs2.InvitationMark");
+        // The raid lobby's invitation pop-up is a pop-up.
+        Engine.RegisterPrefab("MultiPlayRaidInvitationPopup", "Rs2.MultiPlayRaidInvitationPopup", "Rs2.GUIDepthObject");
         // The duels' screens on the play screen (HudPvPController.load adds them under its UI root).
         Engine.RegisterPrefab("hud_pvp", "Rs2.HudPvPController");
+        Engine.RegisterPrefab("hud_raid", "Rs2.HudRaidController");
         Engine.prefabComponentMade += c =>
         {
             // The play screen's prefab is its own UI root; its gold label shows in the gold group
@@ -77,6 +83,41 @@ public static partial class Player
                 }
                 root.SetActive(false);
             }
+            return true;
+        }
+        if (c is Rs2.DialogMultiPlayRaid)
+        {
+            // A button per raid of the raid table.
+            Rows((Rs2.GridController)GetMember(GetMember(c, "guiLinker"), "stageBtnGridCtrl"), typeof(Rs2.MultiPlayRaidStageButtonItem).Name);
+            return true;
+        }
+        if (c is Rs2.DialogMultiPlayRaidLobby)
+        {
+            // The leader's slot and four more, each a button labelled with what it does; the
+            // matching button's label.
+            object gui = GetMember(c, "guiLinker");
+            Carry(Engine.NewChild(((UIButton)GetMember(gui, "buttonMatching")).gameObject, "matchingLabel"), typeof(UILabel));
+            System.Array slots = StructArray(c, typeof(Rs2.DialogMultiPlayRaidLobby.Slot), "slot", 5);
+            foreach (object slot in slots)
+            {
+                Carry(Engine.NewChild(((UIButton)GetMember(slot, "button")).gameObject, "label"), typeof(UILabel));
+            }
+            SetMember(gui, "slots", slots);
+            SetMember(c, "guiLinker", gui);
+            return true;
+        }
+        if (c is Rs2.MultiPlayRaidInvitationPopup)
+        {
+            // A tab per list (friends, guild, square); the rows are MultiPlayRaidInvitationItem.
+            SetMember(c, "tabs", Children<UIToggle>(c, "tab", 3));
+            Rows((Rs2.GridController)GetMember(c, "listGridController"), typeof(Rs2.MultiPlayRaidInvitationItem).Name);
+            return true;
+        }
+        if (c is Rs2.HudRaidController)
+        {
+            // The portraits of the party's four other players (the observer's four choices).
+            object play = GetMember(c, "guiPlay");
+            SetMember(play, "playerPortraits", StructArray(c, typeof(Rs2.RemotePlayerPortrait), "playerPortrait", 4));
             return true;
         }
         if (c is Rs2.ChatManager)

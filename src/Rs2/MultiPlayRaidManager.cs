@@ -45,8 +45,8 @@ namespace Rs2
 
         RaidLobbyInfo _raidLobbyInfo = null;
 
-        Dictionary<ulong, MultiPlayUserInfo> _partyMembers = null;
-        Dictionary<ulong, MemberState> _partyMemberStates = null;
+        Dictionary<ulong, MultiPlayUserInfo> _partyMembers = new Dictionary<ulong, MultiPlayUserInfo>();
+        Dictionary<ulong, MemberState> _partyMemberStates = new Dictionary<ulong, MemberState>();
 
         GuiWaiting _guiWaiting = null;
 
