@@ -131,6 +131,100 @@ namespace Game.Tests
             }
         }
 
+        // Two games ask for a ranked duel: the match pairs them, each spends a ticket, and both enter
+        // the room's arena on their teams.
+        [Fact]
+        public void PvPMatchBetweenTwoGames()
+        {
+            using (var game = new GameHost())
+            using (var other = new OtherGame(game, "tester2", "Marian",
+                "tap DialogLobby gevBattle", "wait 30", "tap DialogBattleMenu gevOpenPVP", "wait 100",
+                "tap DialogPVP gevPlayMatch", "wait 5", "tap DialogMessageBox gevYesClicked",
+                "wait 300", "wait 300", "wait 300", "wait 300", "wait 300", "wait 300"))
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                game.RunUntil(() => other.Avatar != null && game.Server.Match.PvPQueue.Contains(other.Avatar.Id));
+                game.Do("tap DialogLobby gevBattle", "wait 30", "tap DialogBattleMenu gevOpenPVP", "wait 100", "tap DialogPVP gevPlayMatch");
+                Yes(game);
+
+                game.RunUntil(() => game.scene == "Stage_Colosseum" && PlayManager.hasInstance());
+                Assert.Equal(StageType.Value.MultiPlayDual, SceneManager.instance.currentStageType);
+                GameServer.Room room = game.Server.Rooms.Rooms.Single();
+                Assert.Equal(new[] { other.Avatar.Id, Account.instance.activeAvatar.id }, room.Seats.Select(s => s.Avatar.Id));
+                Assert.Equal(4, game.Server.World.PvP[Account.instance.activeAvatar.id].Tickets);
+                Assert.Equal(4, game.Server.World.PvP[other.Avatar.Id].Tickets);
+                game.RunUntil(() => other.Output.Contains("scene Stage_Colosseum"));
+            }
+        }
+
+        // A friendly duel: the player opens the user info of a player who wrote in the chat and
+        // invites it; the other game gets the invitation's mark and accepts it; both are matched to
+        // each other and enter the room's arena.
+        [Fact]
+        public void FriendlyDuelInvitationAccepted()
+        {
+            using (var game = new GameHost())
+            using (var other = new OtherGame(game, "tester2", "Marian",
+                "wait 1000",
+                "tap DialogGameInfoUI gevOpenChatDialog", "type ChatInput _input duel me", "tap ChatInput onSubmit", "tap ChatDlgCtrl gevClose",
+                "wait 1200",
+                "tap InvitationMark gevClicked", "wait 5", "tap DialogMessageBox gevYesClicked",
+                "wait 300", "wait 300", "wait 300", "wait 300", "wait 300"))
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                game.Do("tap DialogGameInfoUI gevOpenChatDialog");
+                game.RunUntil(() => ChatLabels().Contains("duel me"));
+                game.Do("tap ChatMessageBalloon gevNameClicked", "wait 5", "tap DialogOtherUserInfo gevShowUserInfo", "wait 30");
+                game.Do("tap DialogEquipment gevFriendlyDual", "wait 5");
+                Assert.Contains("Inviting [5CFF29]tester2[-] to a friendly duel...", Player.Screens());
+
+                game.RunUntil(() => game.scene == "Stage_Colosseum" && PlayManager.hasInstance());
+                Assert.Equal(StageType.Value.MultiPlayFriendly, SceneManager.instance.currentStageType);
+                Assert.Contains("invites you to a friendly duel", other.Output);
+                game.RunUntil(() => other.Output.Contains("scene Stage_Colosseum"));
+            }
+        }
+
+        // A raid party of two: the player makes the lobby of the raid and invites a player of the
+        // square (of the raid's level); the other game accepts the invitation and joins; the
+        // master starts and both enter the raid's stage.
+        [Fact]
+        public void RaidPartyOfTwo()
+        {
+            using (var game = new GameHost())
+            {
+                GameServer.World world = game.Server.World;
+                GameServer.Account second = world.Login("2:tester2");
+                second.Nickname = "tester2";
+                GameServer.Avatar marian = world.CreateAvatar(second, "Marian", (uint)AvatarJob.getPlayerDataCodeByJob(JobType.Value.Archer));
+                marian.Level = 5;
+                marian.Experience = 1000;
+                using (var other = new OtherGame(game, "tester2", "Marian",
+                    "wait 1500", "tap InvitationMark gevClicked", "wait 5", "tap DialogMessageBox gevYesClicked",
+                    "wait 300", "wait 300", "wait 300", "wait 300", "wait 300"))
+                {
+                    game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                    game.RunUntil(() => SquareManager.instance.getPlayer(marian.Id) != null);
+                    game.Do("tap DialogLobby gevBattle", "wait 30", "tap DialogBattleMenu gevOpenRaid", "wait 60");
+                    Assert.Equal("10", game.Label("DialogMultiPlayRaid", "raidTicket"));
+                    game.Do("tap DialogMultiPlayRaid gevEnter", "wait 60", "tap DialogMultiPlayRaidLobby gevSlot1Clicked", "wait 30",
+                        "tap MultiPlayRaidInvitationPopup gevSquareTabSelected", "wait 5");
+                    Assert.Equal("tester2", game.Label("MultiPlayRaidInvitationPopup", "uiAccountName"));
+                    game.Do("tap MultiPlayRaidInvitationItem gevInvite");
+
+                    game.RunUntil(() => Player.GetMember(Player.Find("DialogMultiPlayRaidLobby"), "guiLinker") != null
+                        && Shown<DialogMultiPlayRaidLobby>(d => true).GetComponentsInChildren<UILabel>().Any(l => l.name == "accountName" && l.text == "tester2"));
+                    Assert.Contains("invites you to the raid", other.Output);
+                    game.Do("tap DialogMultiPlayRaidLobby gevMatching");
+
+                    game.RunUntil(() => game.scene == "Stage_Raid_1" && PlayManager.hasInstance());
+                    Assert.Equal(StageType.Value.MultiPlayRaid, SceneManager.instance.currentStageType);
+                    Assert.Equal(2, game.Server.Rooms.Rooms.Single().Seats.Count);
+                    game.RunUntil(() => other.Output.Contains("scene Stage_Raid_1"));
+                }
+            }
+        }
+
         static SimpleJson.JsonObject Json(params object[] pairs)
         {
             var json = new SimpleJson.JsonObject();
@@ -188,6 +282,11 @@ namespace Game.Tests
                 };
                 _process.BeginOutputReadLine();
                 string[] startLines = File.ReadAllLines(Path.Combine(RepositoryRoot(), "start.txt"));
+                // An account the World holds already skips the nickname and the character's creation.
+                if (game.Server.World.Logins.ContainsKey("2:" + id))
+                {
+                    startLines = startLines.Where(l => !l.Contains("CreateNickName") && !l.Contains("UICharacterCreate")).ToArray();
+                }
                 foreach (string line in startLines.Select(l => l.Replace("tester1", id).Replace("Robin", avatarName)).Concat(lines))
                 {
                     _process.StandardInput.WriteLine(line);
