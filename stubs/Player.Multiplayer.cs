@@ -21,13 +21,8 @@ public static partial class Player
         Engine.RegisterPrefab("hud_raid", "Rs2.HudRaidController");
         Engine.prefabComponentMade += c =>
         {
-            // The play screen's prefab is its own UI root; its gold label shows in the gold group
-            // (that stages without gold hide).
-            if (c is Rs2.HudController && c.GetComponent<UIRoot>() == null)
-            {
-                c.gameObject.AddComponent<UIRoot>();
-                Under(((Rs2.HudController)c).hudWidgets.gold, c, "goldLabel");
-            }
+            // The play screen's prefab is its own UI root.
+            if (c is Rs2.HudController && c.GetComponent<UIRoot>() == null) c.gameObject.AddComponent<UIRoot>();
         };
     }
 
