@@ -24,8 +24,23 @@ namespace Rs2
 		// Name of the cookie that carries the session the server opens at login.
 		private const string sessionCookieName = "session";
 
-		// Waiting indicator that blocks the screen while a request runs.
-		private GuiWaiting _guiWaiting;
+		// Waiting indicator that blocks the screen while a request runs (its message set by the
+		// requests that name one). It is made from the waiting prefab on first use, and again after
+		// a scene change took it, hidden until a request shows it.
+		private GuiWaiting _guiWaitingObject;
+		private GuiWaiting _guiWaiting
+		{
+			get
+			{
+				if (_guiWaitingObject == null)
+				{
+					GameObject prefab = MonoSingleton<ResourceManager>.instance.loadGuiPrefab("waiting");
+					if (prefab != null)
+						_guiWaitingObject = UnityEngine.Object.Instantiate(prefab).GetComponent<GuiWaiting>();
+				}
+				return _guiWaitingObject;
+			}
+		}
 		// Number of running requests that block the screen.
 		private int _lockCount;
 		private string _sessionId;
@@ -197,11 +212,7 @@ namespace Rs2
 		private void lockUI(bool isInvisibleLoading)
 		{
 			_lockCount++;
-			// The indicator is made on first use, because the waiting prefab can be loaded only
-			// once the asset bundles are ready; until then the request runs without it.
-			if (_guiWaiting == null)
-				_guiWaiting = MonoSingleton<WaitingController>.instance.show(GuiWaiting.TextType.waiting, isInvisibleLoading);
-			else
+			if (_guiWaiting != null)
 				_guiWaiting.show(isInvisibleLoading);
 		}
 
