@@ -19,6 +19,8 @@ public static partial class Player
         // names), played by their animation event handler.
         Engine.RegisterPrefab("ClearRankReport", "Rs2.ClearRankReport", "Rs2.GuiAnimationEventHandler");
         Engine.RegisterPrefab("ClearResultTower", "Rs2.ClearRankTower", "Rs2.GuiAnimationEventHandler");
+        // The expedition's register dialog (DialogMenuManager loads it by this name).
+        Engine.RegisterPrefab("DialogExpeditionRegister_N", "Rs2.DialogExpeditionRegister");
     }
 
     /// <summary>The values the prefab files give the components of these screens; true when c was one
@@ -99,6 +101,49 @@ public static partial class Player
             SetMember((Rs2.TableController)GetMember(gui, "table"), "itemPrefabObjects", System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(
                 new[] { Rs2.TowerFloorType.Bottom, Rs2.TowerFloorType.Middle, Rs2.TowerFloorType.Top }, t => Resources.Load<GameObject>("TowerFloor_" + t))));
             Carry((GameObject)GetMember(gui, "selectMark"), typeof(UISprite));
+            SetMember(c, "guiLinker", gui);
+            return true;
+        }
+        if (c is Rs2.DialogExpeditionRegister)
+        {
+            // The regions' rows, the members' cards and the picked members' rows; the region's
+            // info popup and the pick's info open when the code shows them.
+            Rows((Rs2.GridController)GetMember(c, "regionGridController"), typeof(Rs2.ExpeditionRegionItem).Name);
+            Rows((Rs2.GridController)GetMember(c, "characterGridController"), typeof(Rs2.ExpeditionSelectCardGridItem).Name);
+            Rows((Rs2.GridController)GetMember(c, "selectedGridController"), typeof(Rs2.ExpeditionSelectListGridItem).Name);
+            ((GameObject)GetMember(c, "regionInfoPopup")).SetActive(false);
+            return true;
+        }
+        if (c is Rs2.DialogExpedition)
+        {
+            // The running expeditions' rows, in a scroll view.
+            Rows(((Rs2.DialogExpedition)c).gridController, typeof(Rs2.ExpeditionItem).Name).gameObject.AddComponent<UIScrollView>();
+            // The reward popup and its popup to send the member again close by their depth objects,
+            // hidden until shown.
+            Rs2.DialogExpeditionReward reward = ((Rs2.DialogExpedition)c).dialogExpeditionReward;
+            object rewardGui = reward.guiLinker;
+            SetMember(rewardGui, "brightFx", Carry(Engine.NewChild(reward.gameObject, "brightFx"), typeof(TweenScale)).GetComponent<TweenScale>());
+            SetMember(rewardGui, "scaleFx", Carry(Engine.NewChild(reward.gameObject, "scaleFx"), typeof(TweenScale)).GetComponent<TweenScale>());
+            SetMember(reward, "guiLinker", rewardGui);
+            Carry(((Component)GetMember(reward, "reentryPopup")).gameObject, typeof(Rs2.GUIDepthObject)).SetActive(false);
+            Carry(reward.gameObject, typeof(Rs2.GUIDepthObject)).SetActive(false);
+            return true;
+        }
+        if (c is Rs2.ExpeditionItem)
+        {
+            // Three event buttons (the click index counts from 1), each scaling when an event waits.
+            object gui = GetMember(c, "guiLinker");
+            object events = GetMember(gui, "events");
+            System.Array items = StructArray(c, typeof(Rs2.GUIExpeditionEventItem), "event", 3);
+            for (int i = 0; i < 3; i++)
+            {
+                Rs2.GUIExpeditionEventItem item = (Rs2.GUIExpeditionEventItem)items.GetValue(i);
+                item.indexer.index = i + 1;
+                item.scaleTweener = item.root.AddComponent<TweenScale>();
+                items.SetValue(item, i);
+            }
+            SetMember(events, "events", items);
+            SetMember(gui, "events", events);
             SetMember(c, "guiLinker", gui);
             return true;
         }

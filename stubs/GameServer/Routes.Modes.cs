@@ -94,6 +94,272 @@ namespace GameServer
 				avatar.TowerResetUTC = DateTime.UtcNow;
 				return new { result = 1, changedBalls = 0 };
 			});
+
+			// Expeditions: an avatar or a supporter sent to an opened region for the region's time on
+			// the server clock; its events drawn when their time comes and taken (a battle event is
+			// fought as the region's stage); cleared once the time is over (success by the member's
+			// level against the region's), retired, or finished at once for gems.
+			get("/game/accounts/{account}/expeditions", c => new { expeditions = c.Account.Expeditions.Select(e => e.Info()).ToList() });
+			get("/game/accounts/{account}/expeditions/{key}", c => c.Account.Expedition(int.Parse(c["key"])).Info());
+			post("/game/accounts/{account}/expeditions/{code}", StartExpedition);
+			delete("/game/accounts/{account}/expeditions/{key}", c =>
+			{
+				ExpeditionRecord expedition = c.Account.Expedition(int.Parse(c["key"]));
+				c.Account.List("expeditions").Remove(expedition);
+				return new { expeditionKey = expedition.Key, avatarId = expedition.AvatarId, npcCode = (int)expedition.NpcCode };
+			});
+			put("/game/accounts/{account}/expeditions/{key}", ClearExpedition);
+			put("/game/accounts/{account}/expeditions/{key}/immediate_commit", c =>
+			{
+				ExpeditionRecord expedition = c.Account.Expedition(int.Parse(c["key"]));
+				if (expedition.EndUTC > DateTime.UtcNow)
+				{
+					c.World.Charge(c.Account, Codes.PayCash, (uint?)ExpeditionRow(expedition.Code.ToString()).Attribute("cost") ?? 0);
+					expedition.EndUTC = DateTime.UtcNow;
+				}
+				return expedition.Info();
+			});
+			get("/game/accounts/{account}/expeditions/{key}/events/{event}", c =>
+			{
+				ExpeditionRecord expedition = c.Account.Expedition(int.Parse(c["key"]));
+				int slot = ExpeditionEventSlot(c, expedition);
+				if (expedition.Events[slot] == Unknown && expedition.EventTimesUTC[slot] <= DateTime.UtcNow)
+				{
+					expedition.Events[slot] = DrawExpeditionEvent(c.World, ExpeditionRow(expedition.Code.ToString()));
+				}
+				return new
+				{
+					type = expedition.Events[slot],
+					eventTimeUTC = expedition.EventTimesUTC[slot],
+					addTime = Math.Max(0, (int)(expedition.EventTimesUTC[slot] - DateTime.UtcNow).TotalSeconds),
+					isRequest = false,
+				};
+			});
+			put("/game/accounts/{account}/expeditions/{key}/events/{event}", c =>
+			{
+				ExpeditionRecord expedition = c.Account.Expedition(int.Parse(c["key"]));
+				int slot = ExpeditionEventSlot(c, expedition);
+				byte type = expedition.Events[slot];
+				if (type < Battle1 || type > Material || type <= Battle3)
+				{
+					throw new Refused(World.NoSuchEvent);
+				}
+				XElement row = ExpeditionRow(expedition.Code.ToString());
+				uint gold = 0;
+				if (type >= Goldbox1 && type <= Goldbox3)
+				{
+					string n = (type - Goldbox1 + 1).ToString();
+					int min = (int?)row.Attribute("gold_box_min_" + n) ?? 0;
+					gold = (uint)c.World.Dice.Next(min, Math.Max(min, (int?)row.Attribute("gold_box_max_" + n) ?? 0) + 1);
+					c.Account.Gold += gold;
+				}
+				expedition.Events[slot] = (byte)(type + EventEnded);
+				return new { expeditionCode = (int)expedition.Code, expeditionKey = expedition.Key, eventNumber = (sbyte)(slot + 1), eventType = type, gold, item = new { }, prefix = new { } };
+			});
+			put("/game/accounts/{account}/expeditions/{key}/events/{event}/avatars/{avatar}/start_battle", c =>
+			{
+				ExpeditionRecord expedition = c.Account.Expedition(int.Parse(c["key"]));
+				int slot = ExpeditionEventSlot(c, expedition);
+				XElement scene = ExpeditionBattleScene(expedition, slot);
+				StartStage(c.World, c.Avatar, scene);
+				return new
+				{
+					avatarId = c.Avatar.Id,
+					sceneCode = (int)(uint)scene.Attribute("scene_code"),
+					expeditionCode = (int)expedition.Code,
+					expeditionKey = expedition.Key,
+					eventType = expedition.Events[slot],
+					eventNumber = (sbyte)(slot + 1),
+					pet = new object[0],
+				};
+			});
+			put("/game/accounts/{account}/expeditions/{key}/events/{event}/avatars/{avatar}/clear_battle", c =>
+			{
+				ExpeditionRecord expedition = c.Account.Expedition(int.Parse(c["key"]));
+				int slot = ExpeditionEventSlot(c, expedition);
+				object reward = ClearModeStage(c, ExpeditionBattleScene(expedition, slot));
+				expedition.Events[slot] += EventEnded;
+				return new { reward, supporter = new object[0] };
+			});
+		}
+
+		// ExpeditionEventType: no event, the battles, ..., the material; not drawn yet; a taken event
+		// is its type plus EventEnded.
+		private const byte Battle1 = 1, Battle3 = 3, Goldbox1 = 6, Goldbox3 = 8, Material = 12, Unknown = 15, EventEnded = 16;
+
+		private static XElement ExpeditionRow(string code)
+		{
+			XElement row = GameData.Row("expedition_table", "expedition_code", code);
+			if (row == null)
+			{
+				throw new Refused(World.UnknownExpedition);
+			}
+			return row;
+		}
+
+		/// <summary>
+		/// A start of an expedition to {code} (startExpeditionAvatar, startExpeditionSupporter): the
+		/// member must be the account's, not on another expedition, and the region opened by the
+		/// account's clears; each of its three events comes with the region's event ratio at a time
+		/// within the expedition.
+		/// </summary>
+		private static object StartExpedition(Call c)
+		{
+			Account account = c.Account;
+			XElement row = ExpeditionRow(c["code"]);
+			uint code = (uint)row.Attribute("expedition_code");
+			ExpeditionRecord expedition = new ExpeditionRecord { Code = code };
+			if (c.Field("avatar_id") != null && c.Field("avatar_id") != "0")
+			{
+				Avatar avatar = account.FindAvatar(ulong.Parse(c.Field("avatar_id")));
+				expedition.AvatarId = avatar.Id;
+				expedition.Level = avatar.Level;
+			}
+			else if (c.Field("npc_code") != null && c.Field("npc_code") != "0")
+			{
+				SupporterRecord supporter = account.Supporters.FirstOrDefault(s => Codes.NpcGroup(s.npcCode) == Codes.NpcGroup(uint.Parse(c.Field("npc_code"))));
+				if (supporter == null)
+				{
+					throw new Refused(World.NotOwnSupporter);
+				}
+				expedition.NpcCode = supporter.npcCode;
+				expedition.Level = supporter.level;
+			}
+			else
+			{
+				throw new Refused(World.NoExpeditionMember);
+			}
+			if (account.Expeditions.Any(e => expedition.AvatarId != 0 ? e.AvatarId == expedition.AvatarId : e.NpcCode != 0 && Codes.NpcGroup(e.NpcCode) == Codes.NpcGroup(expedition.NpcCode)))
+			{
+				throw new Refused(World.AlreadyOnExpedition);
+			}
+			if ((code & 0xFFFF) > account.ClearedRegion)
+			{
+				throw new Refused(World.RegionLocked);
+			}
+			if (account.Expeditions.Count() >= World.MaxExpeditions)
+			{
+				throw new Refused(World.TooManyExpeditions);
+			}
+			int time = (int?)row.Attribute("time") ?? 0;
+			double ratio = (double?)row.Attribute("event_ratio") ?? 0;
+			expedition.Key = account.NewExpeditionKey();
+			expedition.StartUTC = DateTime.UtcNow;
+			expedition.EndUTC = expedition.StartUTC.AddSeconds(time);
+			for (int i = 0; i < 3; i++)
+			{
+				if (c.World.Dice.NextDouble() < ratio)
+				{
+					expedition.Events[i] = Unknown;
+					expedition.EventTimesUTC[i] = expedition.StartUTC.AddSeconds(time * (i + 1) / 4);
+				}
+			}
+			account.List("expeditions").Add(expedition);
+			return new { expedition = expedition.Info() };
+		}
+
+		/// <summary>
+		/// The event slot {event} (1 to 3) of an expedition, which must hold an event.
+		/// </summary>
+		private static int ExpeditionEventSlot(Call c, ExpeditionRecord expedition)
+		{
+			int slot = int.Parse(c["event"]) - 1;
+			if (slot < 0 || slot > 2 || expedition.Events[slot] == 0)
+			{
+				throw new Refused(World.NoSuchEvent);
+			}
+			return slot;
+		}
+
+		/// <summary>
+		/// An event's type, drawn by the region's ratios of each kind.
+		/// </summary>
+		private static byte DrawExpeditionEvent(World world, XElement row)
+		{
+			string[] ratios = { "stage_ratio_1", "stage_ratio_2", "stage_ratio_3", "prefix_ratio", "supporter_ratio", "gold_box_ratio_1", "gold_box_ratio_2",
+				"gold_box_ratio_3", "temple_ratio_1", "temple_ratio_2", "element_essence_ratio", "material_ratio" };
+			double total = ratios.Sum(r => (double?)row.Attribute(r) ?? 0);
+			double roll = world.Dice.NextDouble() * total;
+			for (int i = 0; i < ratios.Length; i++)
+			{
+				roll -= (double?)row.Attribute(ratios[i]) ?? 0;
+				if (roll < 0)
+				{
+					return (byte)(Battle1 + i);
+				}
+			}
+			return Battle1;
+		}
+
+		/// <summary>
+		/// The stage of a battle event (the region's stage_1 to stage_3).
+		/// </summary>
+		private static XElement ExpeditionBattleScene(ExpeditionRecord expedition, int slot)
+		{
+			byte type = expedition.Events[slot];
+			if (type < Battle1 || type > Battle3)
+			{
+				throw new Refused(World.NoSuchEvent);
+			}
+			return SceneRow((string)ExpeditionRow(expedition.Code.ToString()).Attribute("stage_" + type));
+		}
+
+		/// <summary>
+		/// The clear of an expedition whose time is over: it succeeds by the chance the client shows
+		/// (100 % less 3 points a level below the region's, 5 % at the least); a success gives the
+		/// region's clear experience (to the avatar or the supporter; the reply holds the member's
+		/// experience after it), its gold and a treasure.
+		/// </summary>
+		private static object ClearExpedition(Call c)
+		{
+			Account account = c.Account;
+			ExpeditionRecord expedition = account.Expedition(int.Parse(c["key"]));
+			if (expedition.EndUTC > DateTime.UtcNow)
+			{
+				throw new Refused(World.ExpeditionRunning);
+			}
+			XElement row = ExpeditionRow(expedition.Code.ToString());
+			double rate = Math.Max(0.05, Math.Min(1, 1 - (((int?)row.Attribute("level") ?? 0) - expedition.Level) * 0.03));
+			bool success = c.World.Dice.NextDouble() < rate;
+			ulong exp = success ? (ulong)((long?)row.Attribute("clear_exp") ?? 0) : 0;
+			uint gold = success ? (uint?)row.Attribute("clear_gold") ?? 0 : 0;
+			account.Gold += gold;
+			ulong total;
+			if (expedition.AvatarId != 0)
+			{
+				Avatar avatar = account.FindAvatar(expedition.AvatarId);
+				avatar.Experience += exp;
+				avatar.Level = LevelOf(avatar.Experience);
+				total = avatar.Experience;
+			}
+			else
+			{
+				SupporterRecord supporter = account.Supporters.First(s => s.npcCode == expedition.NpcCode);
+				supporter.experience += exp;
+				total = supporter.experience;
+			}
+			// A success also brings one of the treasures of the region's first stage (its attainable
+			// rewards, at a level of their range).
+			ItemRecord item = null;
+			XElement scene = GameData.Row("scene_table", "scene_code", (string)row.Attribute("stage_1"));
+			uint[] treasures = scene == null ? new uint[0] : Enumerable.Range(1, 5).Select(i => (uint?)scene.Attribute("attainable_reward_" + i) ?? 0).Where(t => t != 0).ToArray();
+			if (success && treasures.Length > 0)
+			{
+				string[] levels = ((string)scene.Attribute("attainable_reward_level") ?? "1/1").Split('/');
+				item = c.World.Grant(account, treasures[c.World.Dice.Next(treasures.Length)], 1, (ushort)c.World.Dice.Next(int.Parse(levels[0]), int.Parse(levels[levels.Length - 1]) + 1));
+			}
+			account.List("expeditions").Remove(expedition);
+			return new
+			{
+				success = success ? 1 : 0,
+				expeditionCode = (int)expedition.Code,
+				expeditionKey = expedition.Key,
+				avatarId = expedition.AvatarId,
+				npcCode = (int)expedition.NpcCode,
+				exp = total,
+				gold,
+				item = item == null ? new object() : new { uid = item.uid, itemCode = item.itemCode, itemCount = (uint)item.itemCount, level = item.level },
+			};
 		}
 
 		private static int TowerId(uint code)

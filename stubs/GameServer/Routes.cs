@@ -214,7 +214,6 @@ namespace GameServer
 			get("/game/accounts/{account}/message", c => new { list = c.Account.List("messages") });
 			get("/game/accounts/{account}/supporters/point", c => new { list = c.Account.List("composePoints") });
 			get("/game/accounts/{account}/pet", c => new { pet_list = c.Account.List("pets"), skills = c.Account.List("petSkills") });
-			get("/game/accounts/{account}/expeditions", c => new { expeditions = c.Account.List("expeditions") });
 			get("/game/accounts/{account}/event_quest", c => new { personal_list = c.Account.List("eventQuests"), common_list = c.Account.List("commonEventQuests") });
 			get("/game/accounts/{account}/relationship", c => new { list = c.Account.List("relationships") });
 			get("/game/accounts/{account}/fish_bowl", c => new { list = c.Account.List("fish") });
@@ -328,6 +327,7 @@ namespace GameServer
 				redKey = a.TowerKeyCount(),
 				maxRedKey = World.MaxTowerKeys,
 				redKeyUpdateTimeUTC = a.TowerKeysUTC,
+				clearedRegion = a.ClearedRegion,
 				attainmentList = a.List("attainments"),
 				guildCoin = a.GuildCoin,
 				raidTicket = a.RaidTicket,

@@ -1917,6 +1917,16 @@ namespace GameServer
 		public static readonly int TowerNotStarted = ErrorCode(8007);
 		public static readonly int TowerResetTooSoon = ErrorCode(8008);
 		public static readonly int NothingToReset = ErrorCode(8009);
+		public static readonly int UnknownExpedition = ErrorCode(8010);
+		public static readonly int NoExpeditionMember = ErrorCode(8011);
+		public static readonly int AlreadyOnExpedition = ErrorCode(8012);
+		public static readonly int RegionLocked = ErrorCode(8013);
+		public static readonly int TooManyExpeditions = ErrorCode(8014);
+		public static readonly int ExpeditionRunning = ErrorCode(8015);
+		public static readonly int NoSuchEvent = ErrorCode(8016);
+
+		// Expeditions an account may have at once (the client's register dialog counts to 10).
+		public const int MaxExpeditions = 10;
 
 		// The free (red) tower keys: at most this many, one more each recharge time of the property
 		// table while fewer (a new account has them all).
@@ -1967,6 +1977,84 @@ namespace GameServer
 		public int ChargedTowerKeys
 		{
 			get { return Item(World.TowerKeyItem) == null ? 0 : Item(World.TowerKeyItem).itemCount; }
+		}
+	}
+
+	public sealed partial class Account
+	{
+		private int _nextExpeditionKey = 1;
+
+		public IEnumerable<ExpeditionRecord> Expeditions
+		{
+			get { return List("expeditions").OfType<ExpeditionRecord>(); }
+		}
+
+		public ExpeditionRecord Expedition(int key)
+		{
+			ExpeditionRecord expedition = Expeditions.FirstOrDefault(e => e.Key == key);
+			if (expedition == null)
+			{
+				throw new Refused(World.UnknownExpedition);
+			}
+			return expedition;
+		}
+
+		public int NewExpeditionKey()
+		{
+			return _nextExpeditionKey++;
+		}
+
+		/// <summary>
+		/// The last region whose last stage (index 7) an avatar of the account cleared, as the client
+		/// counts it (Account.updateClearedRegion: nation * 256 + region).
+		/// </summary>
+		public int ClearedRegion
+		{
+			get
+			{
+				return Avatars.SelectMany(a => a.List("stages").OfType<StageClear>()).Where(s => (s.sceneCode & 0xF) >= 7)
+					.Select(s => (int)((s.sceneCode >> 16) & 0xFF) * 256 + (int)((s.sceneCode >> 8) & 0xFF)).DefaultIfEmpty(0).Max();
+			}
+		}
+	}
+
+	/// <summary>
+	/// An expedition of an account: its region, its member (an avatar or a supporter), its three
+	/// event slots (ExpeditionEventType; Unknown until the server draws it after its time) and its
+	/// time on the server clock.
+	/// </summary>
+	public sealed class ExpeditionRecord
+	{
+		public int Key;
+		public uint Code;
+		public ulong AvatarId;
+		public uint NpcCode;
+		public int Level;
+		public readonly byte[] Events = new byte[3];
+		public readonly DateTime[] EventTimesUTC = new DateTime[3];
+		public DateTime StartUTC;
+		public DateTime EndUTC;
+
+		/// <summary>
+		/// The client's ExpeditionInfo.
+		/// </summary>
+		public object Info()
+		{
+			return new
+			{
+				expeditionCode = (int)Code,
+				expeditionKey = Key,
+				avatarId = AvatarId,
+				npcCode = (int)NpcCode,
+				event1 = Events[0],
+				event1Time = EventTimesUTC[0],
+				event2 = Events[1],
+				event2Time = EventTimesUTC[1],
+				event3 = Events[2],
+				event3Time = EventTimesUTC[2],
+				startTime = StartUTC,
+				endTime = EndUTC,
+			};
 		}
 	}
 

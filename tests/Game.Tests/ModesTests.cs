@@ -128,5 +128,65 @@ namespace Game.Tests
                 Assert.False(SessionManager.isOK(Call<Rs2.Protocol.PublicResult>(game, cb => SessionManager.instance.resetTower(account.id, 1, cb), out _).Value));
             }
         }
+
+        // Battle menu -> expedition -> register: the avatar is sent to the region its clears opened;
+        // the expedition runs on the server clock (refused to be cleared before its end, or to be
+        // sent again, or sent without a member), is finished at once for gems and cleared: the
+        // reward popup shows the experience and gold the server gave. Its events are drawn when
+        // their time comes and taken once.
+        [Fact]
+        public void Expedition()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                GameServer.Account stored = Stored(game);
+                GameServer.Avatar avatar = stored.Avatars.Single();
+                // The first region's last stage cleared (as the world map's clears record it).
+                avatar.List("stages").Add(new GameServer.StageClear { sceneCode = 838926615, clearRank = 6 });
+                game.Do("tap DialogLobby gevBattle", "tap DialogBattleMenu gevOpenExpedition", "wait 30", "tap DialogExpeditionRegister gevAvatarTab",
+                    "tap ExpeditionSelectCardGridItem gevClicked", "tap DialogExpeditionRegister gevSendExpedition");
+                game.RunUntil(() => game.IsActive("ExpeditionItem"));
+                GameServer.ExpeditionRecord sent = stored.Expeditions.Single();
+                Assert.Equal(avatar.Id, sent.AvatarId);
+                Assert.Equal(600, (int)Math.Round((sent.EndUTC - sent.StartUTC).TotalSeconds));
+                Assert.Equal("Robin", game.Label("ExpeditionItem", "name"));
+
+                Account account = Account.instance;
+                DataCode.Value region = (DataCode.Value)218104065;
+                Assert.False(SessionManager.isOK(Call<Rs2.Protocol.ExpeditionStartInfo>(game, cb => SessionManager.instance.startExpeditionAvatar(account.id, region, avatar.Id, null, cb), out _).Value));
+                Assert.False(SessionManager.isOK(Call<Rs2.Protocol.ExpeditionStartInfo>(game, cb => SessionManager.instance.startExpeditionAvatar(account.id, region, 0, null, cb), out _).Value));
+                Assert.False(SessionManager.isOK(Call<Rs2.Protocol.ExpeditionClearInfo>(game, cb => SessionManager.instance.clearExpedition(account.id, sent.Key, cb), out _).Value));
+
+                // An event whose time came is drawn from the region's kinds; a gold box is taken once.
+                sent.Events[0] = 15;
+                sent.EventTimesUTC[0] = DateTime.UtcNow.AddSeconds(-1);
+                Rs2.ExpeditionEvent drawn;
+                Call<Rs2.ExpeditionEvent>(game, cb => SessionManager.instance.getExpeditionEvent(account.id, sent.Key, 1, cb), out drawn);
+                Assert.InRange((int)drawn.type, 1, 12);
+                sent.Events[0] = 6;
+                uint before = stored.Gold;
+                Rs2.Protocol.ExpeditionEventClearInfo box;
+                Call(game, cb => SessionManager.instance.clearExpeditionEvent(account.id, sent.Key, 1, cb), out box);
+                Assert.InRange(box.gold, 10u, 50u);
+                Assert.Equal(before + box.gold, stored.Gold);
+                Assert.False(SessionManager.isOK(Call<Rs2.Protocol.ExpeditionEventClearInfo>(game, cb => SessionManager.instance.clearExpeditionEvent(account.id, sent.Key, 1, cb), out _).Value));
+
+                // Finished at once for the region's 100 gems, then cleared: the reward popup shows
+                // what the server gave.
+                uint cash = stored.Cash, gold = stored.Gold;
+                game.Do("tap ExpeditionItem gevRightNow", "tap DialogPayBox gevPurchaseClicked");
+                game.RunUntil(() => game.Label("ExpeditionItem", "remainTime") == "txt_ui_complete");
+                Assert.Equal(cash - 100, stored.Cash);
+                game.Do("tap ExpeditionItem gevComplete");
+                if (CommonMessageBox.instance.isOpen) game.Do("tap DialogMessageBox gevYesClicked");
+                game.RunUntil(() => game.IsActive("DialogExpeditionReward"));
+                Assert.Equal("100", game.Label("DialogExpeditionReward", "exp"));
+                Assert.Equal("200", game.Label("DialogExpeditionReward", "gold"));
+                Assert.Equal(100ul, avatar.Experience);
+                Assert.Equal(gold + 200, stored.Gold);
+                Assert.Empty(stored.Expeditions);
+            }
+        }
     }
 }
