@@ -189,10 +189,18 @@ namespace GameServer
 
 		private static XElement ExpeditionRow(string code)
 		{
-			XElement row = GameData.Row("expedition_table", "expedition_code", code);
+			return TableRow("expedition_table", "expedition_code", code, World.UnknownExpedition);
+		}
+
+		/// <summary>
+		/// The row of a data table whose key holds code, or the refusal.
+		/// </summary>
+		private static XElement TableRow(string table, string key, string code, int refusal)
+		{
+			XElement row = GameData.Row(table, key, code);
 			if (row == null)
 			{
-				throw new Refused(World.UnknownExpedition);
+				throw new Refused(refusal);
 			}
 			return row;
 		}
@@ -369,12 +377,7 @@ namespace GameServer
 
 		private static XElement TowerRow(string code)
 		{
-			XElement row = GameData.Row("tower_table", "tower_code", code);
-			if (row == null)
-			{
-				throw new Refused(World.UnknownTower);
-			}
-			return row;
+			return TableRow("tower_table", "tower_code", code, World.UnknownTower);
 		}
 
 		/// <summary>
@@ -422,11 +425,7 @@ namespace GameServer
 		/// </summary>
 		private static XElement DailyDungeonRow(Call c)
 		{
-			XElement row = GameData.Row("daily_dungeon_table", "daily_dungeon_code", c["code"]);
-			if (row == null)
-			{
-				throw new Refused(World.UnknownDungeon);
-			}
+			XElement row = TableRow("daily_dungeon_table", "daily_dungeon_code", c["code"], World.UnknownDungeon);
 			if ((int)((uint)row.Attribute("daily_dungeon_code") >> 8 & 0xFFFF) != c.World.DailyDungeonElement(DateTime.UtcNow))
 			{
 				throw new Refused(World.NotTodaysDungeon);
