@@ -16,7 +16,7 @@ public static partial class Player
         Engine.RegisterPrefab(typeof(Rs2.PrefixItemSlot).Name, "Rs2.PrefixItemSlot", "Rs2.GridItemClick");
         Engine.RegisterPrefab(Rs2.GUIObject.avatarCardMini, "Rs2.AvatarCard");
         Engine.RegisterPrefab(Rs2.GUIObject.prefixController, "Rs2.PrefixController");
-        Engine.RegisterPrefab(Rs2.GUIObject.prefixCatalog, "Rs2.PrefixController");
+        Engine.RegisterPrefab(Rs2.GUIObject.prefixCatalog, "Rs2.PrefixController", "UIPanel");
         Engine.RegisterPrefab(Rs2.GUIObject.itemEnhance, "Rs2.ItemEnhance", "Rs2.GUIDepthObject");
         Engine.RegisterPrefab(Rs2.GUIObject.costumeEnhance, "Rs2.CostumeEnhance");
         Engine.RegisterPrefab(Rs2.GUIObject.sellDisassmbleTooltip, "Rs2.SellDisassembleTootip");

@@ -17,6 +17,12 @@ public static partial class Player
         // The popups of a supporter's info: the grade up's result, the cards' exchange for essence.
         Engine.RegisterPrefab(typeof(Rs2.DialogSupporterEvolutionResult).Name, "Rs2.DialogSupporterEvolutionResult", "Rs2.GUIDepthObject");
         Engine.RegisterPrefab(typeof(Rs2.ExchangeCardsToEssencePopup).Name, "Rs2.ExchangeCardsToEssencePopup", "Rs2.GUIDepthObject");
+        // The catalog: its menu, the supporter catalog's view of one supporter, and the cards of the
+        // supporter catalog.
+        Engine.RegisterPrefab("DialogCatalog", "Rs2.DialogCatalogMenu");
+        Engine.RegisterPrefab("DialogSupporterCatalogView", "Rs2.DialogSupporterDetail");
+        Engine.RegisterPrefab("SupporterCatalogCard", "Rs2.SupporterCardItem", "Rs2.GridItemClick");
+        Engine.RegisterPrefab(typeof(Rs2.EquipmentCatalogTypeIcon).Name, "Rs2.EquipmentCatalogTypeIcon", "Rs2.GridItemClick");
         // A card of the supporter list: dragged (a copy of it) into a party's slot, or touched to view.
         Engine.RegisterPrefab("SupporterCardItem", "Rs2.SupporterDragDropItem", "Rs2.GridItemClick", "UIWidget", "UIButtonScale", "TweenScale");
     }
@@ -59,13 +65,7 @@ public static partial class Player
         }
         if (c is Rs2.CharacterStatusView)
         {
-            // The ability texts: eight attack lines, seven basic and seven defence lines (as
-            // ContentHelper.Avatar fills them).
-            object status = GetMember(c, "characterStatusUI");
-            SetMember(status, "characterAttackAbility", Children<UILabel>(c, "attackAbility", 8));
-            SetMember(status, "characterBasicAbility", Children<UILabel>(c, "basicAbility", 7));
-            SetMember(status, "characterDefenceAbility", Children<UILabel>(c, "defenceAbility", 7));
-            SetMember(c, "characterStatusUI", status);
+            AbilityLabels(c, "characterStatusUI");
             return true;
         }
         if (c is Rs2.SupporterEvolView)
@@ -89,6 +89,38 @@ public static partial class Player
             SetMember(c, "essenceAmounts", Children<UILabel>(c, "essenceAmount", 7));
             return true;
         }
+        if (c is Rs2.DialogSupporterDetail)
+        {
+            AbilityLabels(c, "guiLinker");
+            return true;
+        }
+        if (c is Rs2.DialogEquipmentCatalog)
+        {
+            // The equipment catalog lists the types of its tab and the items of a type; a new-mark per
+            // tab (EquipmentTabType).
+            object gui = GetMember(c, "guiLinker");
+            SetGridItem((Rs2.GridController)GetMember(gui, "typeGridController"), typeof(Rs2.EquipmentCatalogTypeIcon).Name);
+            SetGridItem((Rs2.GridController)GetMember(gui, "itemGridController"), typeof(Rs2.EquipmentCatalogItemIcon).Name);
+            SetMember(gui, "newFlags", ChildObjects(c, "newFlag", 4));
+            // The tooltip of the selected item shows three option lines.
+            Component tooltip = (Component)GetMember(gui, "itemTooltip");
+            SetMember(GetMember(tooltip, "info"), "option", Children<UILabel>(tooltip, "option", 3));
+            foreach (string scroll in new[] { "typeScrollView", "itemScrollView" })
+            {
+                ((Component)GetMember(gui, scroll)).gameObject.AddComponent<UIPanel>();
+            }
+            SetMember(c, "guiLinker", gui);
+            return true;
+        }
+        if (c is Rs2.DialogSupporterCatalog)
+        {
+            // The catalog lists a card per supporter.
+            object gui = GetMember(c, "guiLinker");
+            SetGridItem((Rs2.GridController)GetMember(gui, "gridController"), "SupporterCatalogCard");
+            Component scroll = (Component)GetMember(gui, "scrollview");
+            if (scroll.GetComponent<UIPanel>() == null) scroll.gameObject.AddComponent<UIPanel>();
+            return true;
+        }
         if (c is Rs2.SupporterDragDropItem)
         {
             // A card of the list stays in it: a copy of it is dragged.
@@ -104,6 +136,17 @@ public static partial class Player
             return false;
         }
         return false;
+    }
+
+    /// <summary>The ability texts of the screen's group of widgets in that field, as ContentHelper.Avatar
+    /// fills them: eight attack lines, seven basic and seven defence lines.</summary>
+    private static void AbilityLabels(Component c, string field)
+    {
+        object gui = GetMember(c, field);
+        SetMember(gui, "characterAttackAbility", Children<UILabel>(c, "attackAbility", 8));
+        SetMember(gui, "characterBasicAbility", Children<UILabel>(c, "basicAbility", 7));
+        SetMember(gui, "characterDefenceAbility", Children<UILabel>(c, "defenceAbility", 7));
+        SetMember(c, field, gui);
     }
 
     /// <summary>The pages of a kind of party ("normal", "raid"): copies of the page prefab with that many

@@ -29,7 +29,7 @@ namespace Rs2
 
 		Supporter _focusSupporter;
 		bool setLevelByBtn = false;
-		int catalogLevel = 0;
+		int catalogLevel = 1;
 
 		int _currentGroupCode;
 		int _currentGrade;
@@ -124,8 +124,7 @@ namespace Rs2
 
 			update(_focusSupporter);			
 			// Reapplies the level last previewed, so changing grade or moving to another companion
-			// keeps the previewed level. catalogLevel starts at 0 and is not checked here; the
-			// experience table lookup is used as given.
+			// keeps the previewed level; the first preview is at level 1.
 			setCatalogLevel(catalogLevel);
 
 			gameObject.SetActive(true);

@@ -93,6 +93,43 @@ namespace GameServer
 				return new { cost = (int)cost, card = cards };
 			});
 
+			// The catalog: the entries the account has met, and each one's reward once (to the post box):
+			// an equipment's is the equip table's catalog reward, a supporter's that of the property table
+			// for its first grade.
+			get("/game/accounts/{account}/catalogs", c => new { list = c.Account.MetCatalog().Select(e => new { catalog_idx = e.Key, hasReward = e.Value }).ToList() });
+			put("/game/accounts/{account}/catalogs/{entry}/reward", c =>
+			{
+				Account account = c.Account;
+				uint entry = uint.Parse(c["entry"]);
+				byte reward;
+				if (!account.MetCatalog().TryGetValue(entry, out reward))
+				{
+					throw new Refused(World.NotInCatalog);
+				}
+				if (reward == 0)
+				{
+					throw new Refused(World.CatalogRewardReceived);
+				}
+				uint code;
+				int count;
+				if (Codes.Type(entry) == Codes.Equipment)
+				{
+					XElement equip = World.EquipRow(entry);
+					code = (uint?)equip.Attribute("catalog_reward") ?? 0;
+					count = (int?)equip.Attribute("catalog_reward_value") ?? 0;
+				}
+				else
+				{
+					string[] grades = { null, "normal", "masterpiece", "artifact", "legend", "mythic" };
+					string grade = grades[World.NpcGrade(World.BaseNpc(0x4000000u | entry << 8))];
+					code = uint.Parse(GameData.Property("code.catalog.supporter.reward." + grade));
+					count = World.PropertyNumber("count.catalog.supporter.reward." + grade);
+				}
+				account.Catalog[entry] = 0;
+				c.World.SendPost(account, code, count, string.Empty, 1, 0, string.Empty);
+				return new { item = new ItemRecord { itemCode = code, itemCount = count } };
+			});
+
 			// The parties: all of them, one, and a party's members set (one, two or five of them).
 			get("/game/accounts/{account}/parties", c => new { list = Parties(c.Account) });
 			get("/game/accounts/{account}/parties/{type}/{num}", c => Parties(c.Account).First(p => p.type == int.Parse(c["type"]) && p.partyNum == int.Parse(c["num"])));

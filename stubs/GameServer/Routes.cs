@@ -167,7 +167,6 @@ namespace GameServer
 				account.RepresentBattlePower = c.IntField("battle_power");
 				return new { result = 1 };
 			});
-			get("/game/accounts/{account}/catalogs", c => new { list = c.Account.List("catalogs") });
 
 			// Avatars.
 			post("/game/accounts/{account}/avatars", CreateAvatar);

@@ -2384,6 +2384,8 @@ namespace GameServer
 		public static readonly int NotEvolved = ErrorCode(7005);
 		public static readonly int NotEnoughEssence = ErrorCode(7006);
 		public static readonly int NoSuchParty = ErrorCode(7007);
+		public static readonly int NotInCatalog = ErrorCode(7008);
+		public static readonly int CatalogRewardReceived = ErrorCode(7009);
 
 		// The client's ConsumableItemType.ElementEssence: essences by element type, joker cards from
 		// index 301 (three roles a grade).
@@ -2454,6 +2456,25 @@ namespace GameServer
 
 	public sealed partial class Account
 	{
+		// The catalog: the equipment codes and supporter ids (npc groups) the account has met, each
+		// with whether its reward is still to be received (1) or was received (0).
+		public readonly Dictionary<uint, byte> Catalog = new Dictionary<uint, byte>();
+
+		/// <summary>
+		/// The catalog with what the account holds now (the bag's and worn equipment, its supporters)
+		/// met, a new entry's reward to be received.
+		/// </summary>
+		public Dictionary<uint, byte> MetCatalog()
+		{
+			IEnumerable<uint> held = Bag.Select(i => i.itemCode).Concat(Avatars.SelectMany(a => a.Equipments()).Select(i => i.itemCode))
+				.Concat(Supporters.SelectMany(s => s.equipments).Select(i => i.itemCode)).Concat(Supporters.Select(s => (uint)Codes.NpcGroup(s.npcCode)));
+			foreach (uint entry in held.Where(e => !Catalog.ContainsKey(e)).ToList())
+			{
+				Catalog[entry] = 1;
+			}
+			return Catalog;
+		}
+
 		// The parties by the client's PartyType: the supporter id (npc group) in each slot, 0 when empty.
 		public readonly Dictionary<int, int[]> Parties = new Dictionary<int, int[]>();
 

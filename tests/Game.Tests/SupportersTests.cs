@@ -26,7 +26,7 @@ namespace Game.Tests
             game.RunUntil(() => Account.instance.getSupporter(Lyra) != null && Account.instance.getSupporter(Lyra).cardCount == 9);
             game.Do("wait 60", "tap DialogSummonSupporterX10 gevOpencard");
             game.RunUntil(() => (bool)Player.GetMember(Player.Find("DialogSummonSupporterX10"), "allCardsOpened"));
-            game.Do("tap DialogSummonSupporterX10 gevClose", "tap DialogGameInfoUI gevClose");
+            game.Do("tap DialogSummonSupporterX10 gevClose", "tap DialogGameInfoUI#1 gevClose");
         }
 
         [Fact]
@@ -48,7 +48,7 @@ namespace Game.Tests
                 Assert.Contains(slot.GetComponentsInChildren<UILabel>(), l => l.name == "npcNameLabel" && l.text == "Lyra");
 
                 // Closing the screen saves the party; the server's parties (getPartyAll) hold it.
-                game.Do("tap DialogGameInfoUI gevClose");
+                game.Do("tap DialogGameInfoUI#1 gevClose");
                 game.RunUntil(() => Stored(game).Parties.ContainsKey(1));
                 Assert.Equal(new[] { NpcCode.getNpcGroupCode(Lyra), 0 }, Stored(game).Parties[1]);
                 SupporterManager.instance.getNormalParty(PartyType.NormalParty1).clearParty();
@@ -58,7 +58,7 @@ namespace Game.Tests
                 // Dragged out of the slot (dropped on nothing), it leaves the party on both sides.
                 game.Do("tap DialogLobby gevSupporter");
                 game.RunUntil(() => game.IsActive("TeamMemberDragDropItem#2"));
-                game.Do("drag TeamMemberDragDropItem#2", "tap DialogGameInfoUI gevClose");
+                game.Do("drag TeamMemberDragDropItem#2", "tap DialogGameInfoUI#1 gevClose");
                 game.RunUntil(() => Stored(game).Parties[1][0] == 0);
                 Assert.Equal(DataCode.Value.Invalid, SupporterManager.instance.getNormalParty(PartyType.NormalParty1).getMemberCode(0));
             }
@@ -104,6 +104,51 @@ namespace Game.Tests
                 Assert.StartsWith("Not enough supporter cards.", game.Label("DialogMessageBox", "bodyLabel"));
                 Assert.Equal((uint)Lyra + 1, Stored(game).Supporters.Single().npcCode);
                 Assert.NotNull(Account.instance.getSupporter(Lyra + 1));
+            }
+        }
+
+        [Fact]
+        public void CatalogRewardsOnce()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                SummonTenDealers(game);
+
+                // The supporter met is in the supporter catalog with its reward: received once, into
+                // the post box (the property table's reward of its grade); a second time is refused.
+                game.Do("tap DialogLobby gevCatalog", "tap DialogCatalogMenu gevSupporterCatalog");
+                game.RunUntil(() => game.IsActive("SupporterCardItem#1"));
+                game.Do("tap SupporterCardItem#1 OnClick");
+                game.RunUntil(() => game.IsActive("DialogSupporterDetail"));
+                game.Do("tap DialogSupporterDetail gevReceiveCatalogReward");
+                game.RunUntil(() => CommonMessageBox.instance.isOpen);
+                int supporterId = NpcCode.getNpcGroupCode(Lyra);
+                Assert.Equal(0, Account.instance.getSupporterCatalogData(supporterId).hasReward);
+                Assert.Equal(0, Stored(game).Catalog[(uint)supporterId]);
+                Assert.Contains(Stored(game).Posts, p => p.itemCode == 153616385 && p.itemCount == 1);
+                game.Do("tap DialogMessageBox gevOkClicked", "tap DialogSupporterDetail gevReceiveCatalogReward");
+                game.RunUntil(() => CommonMessageBox.instance.isOpen);
+                Assert.StartsWith("This catalog reward was already received.", game.Label("DialogMessageBox", "bodyLabel"));
+                Assert.Single(Stored(game).Posts, p => p.itemCode == 153616385);
+
+                // The equipment catalog: the bows' tab lists the bows held first, with the equip table's
+                // reward; an item never met has none to give.
+                game.Do("tap DialogMessageBox gevOkClicked", "tap DialogGameInfoUI#1 gevClose", "tap DialogGameInfoUI#1 gevClose",
+                    "tap DialogCatalogMenu gevWeaponCatalog");
+                Click(Shown<EquipmentCatalogTypeIcon>(i => ((UILabel)Player.GetMember(i, "typeLabelDeactivated")).text == "txt_ui_equiptype_71"));
+                var items = (System.Collections.Generic.List<DataCode.Value>)Player.GetMember(Player.Find("DialogEquipmentCatalog"), "filterdItemList");
+                // (The swordsman's sword: an archer never met it.)
+                uint held = (uint)items[0], unmet = 33685515;
+                game.Do("tap EquipmentCatalogItemIcon#1 gevReceiveNewReward");
+                game.RunUntil(() => CommonMessageBox.instance.isOpen);
+                Assert.Equal(0, Stored(game).Catalog[held]);
+                Assert.Contains(Stored(game).Posts, p => p.itemCode == (uint)EquipTable.instance.getTemplate((DataCode.Value)held).entry.catalog_reward);
+                RequestResultCode refused = default(RequestResultCode);
+                SessionManager.instance.getEquipmentCatalogReward(Account.instance.id, (DataCode.Value)unmet, (code, reward, retry) => refused = code);
+                game.RunUntil(() => refused.errorCode != 0);
+                Assert.Equal(GameServer.World.NotInCatalog, refused.errorCode);
+                Assert.False(Stored(game).Catalog.ContainsKey(unmet));
             }
         }
     }
