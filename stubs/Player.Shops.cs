@@ -23,6 +23,8 @@ public static partial class Player
         // The fishing net (the fish bowl's list) and the fishing effects of the lobby's player.
         Engine.RegisterPrefab("Fishing_List", "Rs2.FishingNetPopup");
         Engine.RegisterPrefab("fx_fishing", "Rs2.FishingFx");
+        // The sales popup of an offer (in the shop, and the lobby's sales popups).
+        Engine.RegisterPrefab("SalesPopup_Single", "Rs2.GUIDepthObject", "Rs2.SalesPopup");
         // The stall's menu.
         Engine.RegisterPrefab("DialogStall", "Rs2.DialogStallMenu");
         // The roulette dialog turns its own wheel.

@@ -60,10 +60,7 @@ namespace GameServer
 				}
 				if (Codes.Type(target) == Codes.PackageGroup)
 				{
-					foreach (XElement item in GameData.Rows("package_table").Where(r => (int)r.Attribute("package_group") == Codes.Index(target)))
-					{
-						c.World.SendPost(account, (uint)item.Attribute("package_item_code"), (int)item.Attribute("package_item_count"), "Shop", 3, code, string.Empty);
-					}
+					c.World.GivePackage(account, target, (uint)code);
 					return new { shopItemCode = code, items = new object[0] };
 				}
 				ItemRecord given = c.World.Grant(account, target, count);
@@ -205,6 +202,27 @@ namespace GameServer
 				ItemRecord paid = World.Spend(account, payment, (int)row.Attribute("shopitem_price"), World.NotEnoughItems);
 				c.World.SendPost(account, (uint)row.Attribute("shopitem_target_code"), (int)row.Attribute("shopitem_amount"), "Event shop", 1, 0, "An item bought in the event shop.");
 				return new { paymentCode = (int)payment, remainCount = paid.itemCount, itemCode = (int)(uint)row.Attribute("shopitem_target_code"), itemCount = (int)row.Attribute("shopitem_amount") };
+			});
+
+			// A season bundle's item of the day, to the post, while the bundle runs and its receipts
+			// are not used up (season bundle table).
+			put("/game/accounts/{account}/season_bundle/{bundle}", c =>
+			{
+				Account account = c.Account;
+				SeasonBundleRecord bundle = account.List("seasonBundles").OfType<SeasonBundleRecord>().FirstOrDefault(b => b.bundleId.ToString() == c["bundle"] && b.endTime > DateTime.UtcNow);
+				XElement row = GameData.Row("season_bundle_table", "season_bundle_code", c["bundle"]);
+				if (bundle == null || row == null || bundle.receivecount >= ((int?)row.Attribute("recv_limit_count") ?? 0))
+				{
+					throw new Refused(World.NoSuchBundle);
+				}
+				if (bundle.receiptTime.Date == DateTime.UtcNow.Date)
+				{
+					throw new Refused(World.BundleReceivedToday);
+				}
+				bundle.receivecount++;
+				bundle.receiptTime = DateTime.UtcNow;
+				c.World.SendPost(account, (uint)bundle.itemCode, bundle.itemCount, "Season bundle", 1, 0, "Today's item of your season bundle.");
+				return new { result = (int)bundle.receivecount };
 			});
 
 			// Carrot points: a step of the subcash reward table is exchanged for its sub gems once the
@@ -460,7 +478,13 @@ namespace GameServer
 			XElement product = GameData.Row("iap_table", "product_id", productId);
 			purchase.TransactionId = transaction;
 			c.World.Transactions.Add(transaction);
-			ItemRecord item = c.World.Grant(account, (uint)product.Attribute("item_code"), (int)product.Attribute("item_count"));
+			uint code = (uint)product.Attribute("item_code");
+			if (Codes.Type(code) == Codes.PackageGroup)
+			{
+				c.World.GivePackage(account, code, purchase.ShopItemCode);
+				return new { purchase_idx = purchase.Idx, items = new object[0], alreadyComplete = 0, recv_time_utc = DateTime.UtcNow };
+			}
+			ItemRecord item = c.World.Grant(account, code, (int)product.Attribute("item_count"));
 			return new { purchase_idx = purchase.Idx, items = new[] { item }, alreadyComplete = 0, recv_time_utc = DateTime.UtcNow };
 		}
 	}

@@ -666,6 +666,8 @@ namespace GameServer
 		public static readonly int PetSlotsFull = ErrorCode(3015);
 		public static readonly int FreeSummonNotReady = ErrorCode(3016);
 		public static readonly int NoEventShop = ErrorCode(3017);
+		public static readonly int NoSuchBundle = ErrorCode(3018);
+		public static readonly int BundleReceivedToday = ErrorCode(3019);
 
 		// The client's RequestResultCode.isUnrecoverablePurchase: a receipt that will never be accepted.
 		public const int UnrecoverablePurchase = 0x7D9;
@@ -796,8 +798,39 @@ namespace GameServer
 				case Codes.Npc:
 					account.AddSupporter(code);
 					break;
+				case Codes.SeasonBundle:
+					// A season bundle: its item every day, for its days (season bundle table).
+					XElement bundle = GameData.Row("season_bundle_table", "season_bundle_code", code.ToString());
+					account.List("seasonBundles").RemoveAll(b => ((SeasonBundleRecord)b).bundleId == (int)code);
+					account.List("seasonBundles").Add(new SeasonBundleRecord
+					{
+						bundleId = (int)code,
+						itemCode = (int)(uint)bundle.Attribute("bundle_item_code"),
+						itemCount = (int)bundle.Attribute("bundle_item_count"),
+						startTime = DateTime.UtcNow,
+						endTime = DateTime.UtcNow.AddDays((int)bundle.Attribute("bundle_duration")),
+					});
+					break;
 			}
 			return given;
+		}
+
+		/// <summary>
+		/// The items of a package group (package table): a season bundle starts running, the others
+		/// go to the post under the name of the shop item bought.
+		/// </summary>
+		public void GivePackage(Account account, uint group, uint shopItemCode)
+		{
+			foreach (XElement item in GameData.Rows("package_table").Where(r => (int)r.Attribute("package_group") == Codes.Index(group)))
+			{
+				uint code = (uint)item.Attribute("package_item_code");
+				if (Codes.Type(code) == Codes.SeasonBundle)
+				{
+					Grant(account, code, 1);
+					continue;
+				}
+				SendPost(account, code, (int)item.Attribute("package_item_count"), "Shop", 3, (int)shopItemCode, string.Empty);
+			}
 		}
 
 		/// <summary>
@@ -890,14 +923,14 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A play of the roulette: one of the goods, drawn with Dice, is given; the week's plays count
-		/// up and a weekly reward reached goes to the post (RouletteReward of the client).
+		/// A play of the roulette: one of the goods, drawn with Dice, goes to the post; the week's plays
+		/// count up and a weekly reward reached goes to the post too (RouletteReward of the client).
 		/// </summary>
 		public object PlayRoulette(Account account, int cashCost)
 		{
 			RouletteRecord r = Roulette(account);
 			ItemRecord goods = RouletteGoods[Dice.Next(RouletteGoods.Count)];
-			Grant(account, goods.itemCode, goods.itemCount);
+			SendPost(account, goods.itemCode, goods.itemCount, "Roulette", 1, 0, "The roulette's reward.");
 			r.WeeklyUseCount++;
 			ItemRecord weekly = RouletteWeekly.Where(m => m.Key == r.WeeklyUseCount).Select(m => m.Value).FirstOrDefault();
 			if (weekly != null)
@@ -1136,6 +1169,21 @@ namespace GameServer
 	}
 
 	/// <summary>
+	/// A season bundle bought, with the field names of the client's SeasonBundleInfo.
+	/// </summary>
+	public sealed class SeasonBundleRecord
+	{
+		public int bundleType;
+		public int bundleId;
+		public int itemCode;
+		public int itemCount;
+		public short receivecount;
+		public DateTime startTime;
+		public DateTime endTime;
+		public DateTime receiptTime;
+	}
+
+	/// <summary>
 	/// An account's roulette: the day's free plays and connection, the week's plays.
 	/// </summary>
 	public sealed class RouletteRecord
@@ -1217,6 +1265,7 @@ namespace GameServer
 		public const int Consumable = 9;
 		public const int Equipment = 2;
 		public const int PackageGroup = 72;
+		public const int SeasonBundle = 74;
 
 		// ConsumableItemType.
 		public const int ManaShard = 0x01;
@@ -1236,7 +1285,7 @@ namespace GameServer
 		public const int PayWeaponShard = 6;
 		public const int PayArmorShard = 7;
 		public const int PayAccessoryShard = 8;
-		public const int PayRaidCoin = 10;
+		public const int PayRaidCoin = 11;
 		// Fish are paid with the kinds between these (a fish's kind is its index).
 		public const int PayFish = 100;
 		public const int PayFishEnd = 500;

@@ -62,8 +62,24 @@ namespace Game.Tests
                 Assert.Equal(gold - 2000, Stored(game).Gold);
                 Assert.Equal(20, Account.instance.inventory.getItemAmount(HpPotion));
                 Assert.Equal(20, Stored(game).Item((uint)HpPotion).itemCount);
+                game.Do("tap DialogMessageBox gevOkClicked");
+
+                // The starter package for gems: its three items (package table) go to the post.
+                uint cash = Stored(game).Cash;
+                int posts = Stored(game).Posts.Count();
+                SelectShopTab(game, ShopCategory.Event);
+                Tap(Shown<ShopItemIcon>(i => i.thisItemCode == StarterPackage), "gevClicked");
+                game.Do("tap DialogPayBox gevPurchaseClicked");
+                game.RunUntil(() => CommonMessageBox.instance.isOpen);
+                Assert.Equal("Your purchase was sent to your mailbox.", game.Label("DialogMessageBox", "bodyLabel"));
+                Assert.Equal(cash - 500, Account.instance.cash);
+                Assert.Equal(cash - 500, Stored(game).Cash);
+                Assert.Equal(new[] { 155713537u, 152043521u, 156237825u }, Stored(game).Posts.Skip(posts).Select(p => p.itemCode).ToArray());
             }
         }
+
+        // The package of the Packages tab (package group 1).
+        const DataCode.Value StarterPackage = (DataCode.Value)1174470657;
 
         // A dealer summon card for 10000 gold; ten dealer cards for 2700 gems. The npc table's only
         // dealer supporter group (role_type 2) starts at this card.
@@ -122,6 +138,68 @@ namespace Game.Tests
                 game.Do("wait 30");
                 Assert.Equal(cash - 2700, Stored(game).Cash);
                 Assert.Equal(10, Stored(game).Supporters.Single().cardCount);
+                game.Do("tap DialogMessageBox gevOkClicked");
+
+                // The daily free summon costs nothing; the server gives it once a day.
+                Tap(Shown<ShopItemIcon>(i => i.thisItemCode == FreeSummon), "gevClicked");
+                Assert.Equal("0", game.Label("DialogPayBox", "itemCost"));
+                game.Do("tap DialogPayBox gevPurchaseClicked");
+                game.RunUntil(() => Stored(game).Supporters.Count() == 2 || Stored(game).Supporters.Single().cardCount == 11);
+                Assert.Equal(gold - 10000, Stored(game).Gold);
+                RequestResultCode refused = default(RequestResultCode);
+                bool answered = false;
+                SessionManager.instance.buyFreeCoupon(Account.instance.id, FreeSummon, (code, value, retry) => { refused = code; answered = true; });
+                game.RunUntil(() => answered);
+                Assert.Equal(GameServer.World.FreeSummonNotReady, refused.errorCode);
+            }
+        }
+
+        // The daily free summon of the summon shop (code.freeNormalSupporterSummon).
+        const DataCode.Value FreeSummon = (DataCode.Value)1175126025;
+
+        // The equipment shops of the summon shop: a normal cap for the equip shop price table's gold at
+        // the level chosen, a legendary one for armor shards (bought in the shop's mana shard tab);
+        // the raid shop's for raid coins, which a new account has none of.
+        [Fact]
+        public void EquipmentShops()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                uint gold = game.Server.World.StartGold;
+                game.RunUntil(() => Account.instance.shopVersion > 0);
+                game.Do("tap DialogLobby gevSummonShop", "tap DialogSummonShop gevTabNormalEquip", "tap DialogSummonShop gevEquipCategoryDefence");
+
+                // Level 5 (one step up): the table's row for level 10 or above it prices gear at 600.
+                game.Do("tap DialogSummonShop gevLevelUp", "tap EquipShopItemIcon#1 gevClicked");
+                Assert.Equal("Lv5 Iron Cap", game.Label("DialogPayBox", "titleLabel"));
+                game.Do("tap DialogPayBox gevPurchaseClicked");
+                game.RunUntil(() => Stored(game).Gold == gold - 600);
+                GameServer.ItemRecord cap = Stored(game).Bag.Last();
+                Assert.Equal((33816578u, (ushort)5), (cap.itemCode, cap.level));
+                game.RunUntil(() => Account.instance.inventory.getItemByItemId(cap.uid) != null);
+                Assert.Equal(gold - 600, Account.instance.gold);
+
+                // The legendary cap costs armor shards: none yet, the pay box says so.
+                game.Do("tap DialogItemboxGotcha gevClose", "tap DialogSummonShop gevLevelDown", "tap DialogSummonShop gevTabLegendEquip");
+                game.Do("tap EquipShopItemIcon#1 gevClicked", "tap DialogPayBox gevPurchaseClicked");
+                Assert.StartsWith("Not enough armor", game.Label("DialogMessageBox", "bodyLabel"));
+                game.Do("tap DialogMessageBox gevOkClicked", "tap DialogGameInfoUI gevClose");
+                OpenShopTab(game, ShopCategory.ManaShard);
+                Tap(Shown<ShopItemIcon>(i => i.thisItemCode == (DataCode.Value)1175388162), "gevClicked");
+                game.Do("tap DialogPayBox gevPurchaseClicked");
+                game.RunUntil(() => Stored(game).Item(151519234) != null);
+                game.Do("wait 5", "tap DialogMessageBox gevOkClicked", "tap DialogGameInfoUI gevClose", "tap DialogLobby gevSummonShop", "tap DialogSummonShop gevTabLegendEquip");
+                game.Do("tap EquipShopItemIcon#1 gevClicked", "tap DialogPayBox gevPurchaseClicked");
+                game.RunUntil(() => Stored(game).Bag.Any(i => i.itemCode == 33816579));
+                Assert.Equal(4, Stored(game).Item(151519234).itemCount);
+
+                // The raid shop: the client itself refuses without raid coins.
+                game.Do("tap DialogGameInfoUI gevClose", "tap DialogMenuManager openRaidEquipmentShop", "tap DialogRaidShop gevEquipCategoryDefence");
+                Tap(Shown<EquipShopItemIcon>(i => true), "gevClicked");
+                game.Do("tap DialogPayBox gevPurchaseClicked");
+                Assert.Equal("Not enough raid coins.", game.Label("DialogMessageBox", "bodyLabel"));
+                Assert.DoesNotContain(Stored(game).Bag, i => i.itemCode == 33882115);
             }
         }
 
@@ -190,6 +268,170 @@ namespace Game.Tests
                 game.RunUntil(() => CommonMessageBox.instance.isOpen);
                 Assert.Equal("The payment was declined.", game.Label("DialogMessageBox", "bodyLabel"));
                 Assert.Equal(cash + 100, Stored(game).Cash);
+            }
+        }
+
+        // The roulette: the day's first play is free (its wait, time.free.gacha.term, is 0 minutes);
+        // stopping the wheel shows the reward the server drew and gave. The next free play waits 30
+        // minutes, so the button offers a play for gems.
+        [Fact]
+        public void RoulettePlays()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                uint cash = game.Server.World.StartCash;
+                game.Do("tap DialogLobby gevRoulette");
+                game.RunUntil(() => game.Label("DialogRoulette", "rouletteBtnLabel") == "Play");
+                game.Do("tap DialogRoulette gevRouletteBtn");
+                game.RunUntil(() => game.Label("DialogRoulette", "rouletteBtnLabel") == "Stop");
+                game.Do("tap DialogRoulette gevRouletteBtn");
+                game.RunUntil(() => game.IsActive("DialogRouletteReward"));
+                Rs2.Protocol.ItemInfo reward = (Rs2.Protocol.ItemInfo)Player.GetMember(Player.Find("DialogRoulette"), "rewardItem");
+                Assert.Contains(game.Server.World.RouletteGoods, g => g.itemCode == reward.itemCode && g.itemCount == reward.itemCount);
+                Assert.Equal((reward.itemCode, reward.itemCount), (Stored(game).Posts.Last().itemCode, Stored(game).Posts.Last().itemCount));
+                Assert.Equal(1, Stored(game).Roulette.UseCount);
+                Assert.Equal(1, Stored(game).Roulette.WeeklyUseCount);
+
+                // A free play the server does not see ready is refused.
+                RequestResultCode refused = default(RequestResultCode);
+                bool answered = false;
+                SessionManager.instance.playRoulette(Account.instance.id, 1, (code, value, retry) => { refused = code; answered = true; });
+                game.RunUntil(() => answered);
+                Assert.Equal(GameServer.World.RouletteNotReady, refused.errorCode);
+
+                game.Do("tap DialogRouletteReward gevClose");
+                game.RunUntil(() => game.Label("DialogRoulette", "rouletteBtnLabel") == "Wait");
+                game.Do("tap DialogRoulette gevRouletteBtn", "tap DialogPayBox gevPurchaseClicked");
+                game.RunUntil(() => Stored(game).Roulette.WeeklyUseCount == 2);
+                game.RunUntil(() => Account.instance.cash == cash - 100);
+                Assert.Equal(cash - 100, Stored(game).Cash);
+                Assert.Equal(1, Stored(game).Roulette.UseCount);
+            }
+        }
+
+        // The carrot field: the first step of the subcash reward table (2 points, which the hours of
+        // the day always give) is exchanged for its sub gems; the next step's points are not there.
+        [Fact]
+        public void CarrotPointsForSubGems()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                game.Do("tap DialogLobby gevCashField", "tap DialogCarrotPointPopup gevPressedPointButton_1");
+                game.RunUntil(() => Account.instance.subCash == 10);
+                Assert.Equal(10u, Stored(game).SubCash);
+                game.RunUntil(() => game.Label("DialogLobby", "subCashText") == "10");
+
+                RequestResultCode refused = default(RequestResultCode);
+                bool answered = false;
+                SessionManager.instance.recvCashPoint(Account.instance.id, (code, value, retry) => { refused = code; answered = true; });
+                game.RunUntil(() => answered);
+                Assert.Equal(GameServer.World.NotEnoughCarrots, refused.errorCode);
+                Assert.Equal(10u, Stored(game).SubCash);
+            }
+        }
+
+        // Fishing: bait for the property table's gold gives a cast; the fish it hooks (drawn by the
+        // server) is in the bowl on both sides and in the fishing net. The fish shop takes it for an
+        // item; an offer of another fish is refused by the client.
+        [Fact]
+        public void FishingFillsTheBowl()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                uint gold = game.Server.World.StartGold;
+                game.Do("tap DialogLobby gevFish", "tap DialogPayBox gevPurchaseClicked");
+                game.RunUntil(() => Stored(game).Gold == gold - 1000 && Stored(game).Casts.Count == 1);
+                game.RunUntil(() => Account.instance.getFishList().Count == 1, 60000);
+                GameServer.FishRecord fish = Stored(game).List("fish").OfType<GameServer.FishRecord>().Single();
+                Assert.Equal((fish.type, 1), (Account.instance.getFishList()[0].type, fish.value));
+                Assert.Empty(Stored(game).Casts);
+                game.RunUntil(() => !FishingController.instance.isFishing);
+
+                game.Do("tap DialogLobby gevFishingNet");
+                string name = L10n.getDataCodeName(ContentHelper.Fish.getFishCode((PaymentMethod)fish.type));
+                Assert.Equal(name + " x 1", game.Label("FishingNetPopup", "itemNameAndAmount"));
+                game.Do("tap FishingNetPopup gevClose", "tap DialogLobby gevFishShop");
+                FishShopItem[] offers = Active<FishShopItem>().ToArray();
+                Tap(offers.First(o => ((ShopItemTemplate)Player.GetMember(o, "_shopItemTemp")).paymentMethod != (PaymentMethod)fish.type), "gevClicked");
+                game.Do("tap DialogPayBox gevPurchaseClicked");
+                Assert.Equal("Not enough fish.", game.Label("DialogMessageBox", "bodyLabel"));
+                game.Do("tap DialogMessageBox gevOkClicked");
+                ShopItemTemplate offer = offers.Select(o => (ShopItemTemplate)Player.GetMember(o, "_shopItemTemp")).First(t => t.paymentMethod == (PaymentMethod)fish.type);
+                Tap(offers.First(o => Player.GetMember(o, "_shopItemTemp") == offer), "gevClicked");
+                game.Do("tap DialogPayBox gevPurchaseClicked");
+                game.RunUntil(() => Account.instance.getFishList()[0].value == 0);
+                Assert.Equal(0, fish.value);
+            }
+        }
+
+        // The stall opens with its title. The event shop of the running season event sells its items
+        // for the energy potions bought in the shop; what is bought goes to the post, the potions
+        // paid leave both sides.
+        [Fact]
+        public void StallAndEventShop()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                game.Do("tap DialogLobby gevStallMenu");
+                Assert.Equal("Stall", game.Label("DialogLobby", "titleText"));
+                game.Do("tap DialogGameInfoUI gevClose");
+
+                OpenShopTab(game, ShopCategory.Item);
+                Tap(Shown<ShopItemIcon>(i => i.thisItemCode == (DataCode.Value)1175257090), "gevClicked");
+                game.Do("tap DialogPayBox gevPurchaseClicked");
+                game.RunUntil(() => Account.instance.inventory.getItemAmount((DataCode.Value)152567809) == 10);
+                game.Do("tap DialogMessageBox gevOkClicked", "tap DialogGameInfoUI gevClose");
+                game.RunUntil(() => Account.instance.seasonEventShopInfo != null);
+                game.Do("tap DialogLobby gevEventShop", "tap EventShopListItem gevClick", "tap EventShopItem#1 gevBuyItem", "tap DialogPayBox gevPurchaseClicked");
+                game.RunUntil(() => CommonMessageBox.instance.isOpen);
+                Assert.Equal("Your purchase was sent to your mailbox.", game.Label("DialogMessageBox", "bodyLabel"));
+                Assert.Equal(5, Stored(game).Item(152567809).itemCount);
+                Assert.Equal(5, Account.instance.inventory.getItemAmount((DataCode.Value)152567809));
+                Assert.Equal((152043521u, 5), (Stored(game).Posts.Last().itemCode, Stored(game).Posts.Last().itemCount));
+                Assert.Equal((short)1, Stored(game).ShopBuys[1526726657]);
+            }
+        }
+
+        // The season bundle of the shop's sales popup is bought for real money: unpaid, nothing; paid
+        // (the test's call), the server runs the bundle and gives its item of the day once.
+        [Fact]
+        public void SeasonBundleFromTheSalesPopup()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                OpenShopTab(game, ShopCategory.Event);
+                Tap(Shown<ShopItemIcon>(i => i.thisItemCode == (DataCode.Value)1174470658), "gevClicked");
+                Assert.Equal("Monthly Gem Pass", game.Label("SalesPopup", "titleLabel"));
+                game.Do("tap SalesPopup gevPurchaseItem");
+                game.RunUntil(() => CommonMessageBox.instance.isOpen);
+                Assert.Equal("The payment was declined.", game.Label("DialogMessageBox", "bodyLabel"));
+                Assert.Empty(Stored(game).List("seasonBundles"));
+                game.Do("tap DialogMessageBox gevOkClicked");
+
+                // Paid: a package of the bundle and 100 gems; the gems go to the post, the bundle runs.
+                UnityEngine.Purchasing.StandardPurchasingModule.TestMarkPaid("season_bundle");
+                game.Do("tap SalesPopup gevPurchaseItem");
+                game.RunUntil(() => CommonMessageBox.instance.isOpen);
+                Assert.Equal("Your purchase was sent to your mailbox.", game.Label("DialogMessageBox", "bodyLabel"));
+                Assert.Equal(1, Stored(game).Posts.Count(p => p.messageIdx == 1174470658 && p.itemCode == 156237825 && p.itemCount == 100));
+                game.RunUntil(() => Account.instance.seasonBundleController.seasonBundleList.Count == 1);
+                Assert.Equal(1241513985, Account.instance.seasonBundleController.seasonBundleList[0].bundleId);
+
+                // Today's 20 gems to the post, once.
+                RequestResultCode code = default(RequestResultCode);
+                int answers = 0;
+                for (int i = 0; i < 2; i++)
+                {
+                    SessionManager.instance.completeSeasonBundle(Account.instance.id, (DataCode.Value)1241513985, (c, value, retry) => { code = c; answers++; });
+                    game.RunUntil(() => answers == i + 1);
+                }
+                Assert.Equal(GameServer.World.BundleReceivedToday, code.errorCode);
+                Assert.Equal(1, Stored(game).Posts.Count(p => p.itemCode == 156237825 && p.itemCount == 20));
             }
         }
     }
