@@ -14,7 +14,8 @@ namespace Rs2
         private JobStepType.Value _focusStep;
         private JobStepType.Value _voiceFocusStep;
         private DataCode.Value _jobCode;
-        private DataCode.Value[] _curSkillGroupCode;
+        // The skill groups of the two skills shown for the job in focus.
+        private DataCode.Value[] _curSkillGroupCode = new DataCode.Value[2];
         private int _touchCount;
         private Coroutine _waitAndResetCooltimeCoroutine;
 
