@@ -195,7 +195,7 @@ namespace GameServer
 				int leftTime = World.RechargeFatigue(c.Avatar);
 				return new { fatigue = c.Avatar.Fatigue, fatigueUpdateTime = c.Avatar.FatigueUpdateTimeUTC, leftTime = leftTime };
 			});
-			get("/game/accounts/{account}/avatars/{avatar}/passive", c => new { list = c.Avatar.List("passive") });
+			get("/game/accounts/{account}/avatars/{avatar}/passive", c => new { list = c.Avatar.SkillList().Where(s => s.category == Avatar.PassiveSkill).ToList() });
 			get("/game/accounts/{account}/avatars/{avatar}/battle_power", c => new { result = c.Avatar.BattlePower });
 			put("/game/accounts/{account}/avatars/{avatar}/battle_power", c => { c.Avatar.BattlePower = c.IntField("battle_power"); return new { result = c.Avatar.BattlePower }; });
 			put("/game/accounts/{account}/avatars/{avatar}/tutorial/begin", c => new { result = c.Avatar.CompleteTutorial ? 0 : 1 });
@@ -353,7 +353,7 @@ namespace GameServer
 				level = v.Level,
 				experience = v.Experience,
 				equipments = v.List("equipments"),
-				skills = v.List("skills"),
+				skills = v.SkillList(),
 				lastPlayScene = v.LastPlayScene,
 				fatigue = v.Fatigue,
 				fatigueUpdateTimeUTC = v.FatigueUpdateTimeUTC,
@@ -361,6 +361,9 @@ namespace GameServer
 				completeTutorial = v.CompleteTutorial,
 				costumeGroup = v.CostumeGroup,
 				costume_view = v.CostumeView,
+				skillPoint = (ushort)v.SkillPoint,
+				transSkillPoint = (ushort)v.TransSkillPoint,
+				jobUnlock = v.JobUnlock,
 			};
 		}
 
