@@ -27,6 +27,8 @@ public static partial class Player
         Engine.RegisterPrefab(Rs2.GUIObject.autoSkillSettingPopup, "Rs2.DialogAutoSkillSetting");
         Engine.RegisterPrefab("Dialog_Costume_New", "Rs2.DialogCostume");
         Engine.RegisterPrefab(typeof(Rs2.CostumeGridItemSlot).Name, "Rs2.CostumeGridItemSlot");
+        Engine.RegisterPrefab("DialogSkill", "Rs2.DialogSkillEdit");
+        Engine.RegisterPrefab("DialogJobChange", "Rs2.DialogJobChange");
         // A costume's model: its skinned mesh, put on the character in place of its own.
         Engine.RegisterPrefab("costumes/", "Rs2.Costume", "UnityEngine.SkinnedMeshRenderer");
     }
@@ -163,6 +165,61 @@ public static partial class Player
             SetMember(c, "guiLinker", linker);
             // The equip button's sprite is its button's.
             Carry(((Component)GetMember(linker, "equipButtonSprite")).gameObject, typeof(UIButton));
+            return true;
+        }
+        if (c is Rs2.PlayerSkillInfoView)
+        {
+            // The normal and transform skill tabs, the stands of the six active skills and the combo;
+            // an icon is the skill icon prefab.
+            SetMember(c, "skillTypeBtns", Children<UIToggle>(c, "skillTypeBtn", 2));
+            SetMember(c, "skillIconStands", Children<Transform>(c, "skillIconStand", 7));
+            SetMember(c, "prefabPlayerSkillIcon", Resources.Load<GameObject>(typeof(Rs2.PlayerSkillIcon).Name));
+            return true;
+        }
+        if (c is Rs2.DialogJobChange)
+        {
+            // An icon and a focus toggle per job step (JobStepType: the basic job, then the first,
+            // second and third steps A and B), arrows between them, the two skills of the step in
+            // focus. The job's model shows in its window.
+            object linker = GetMember(c, "guiLinker");
+            int steps = (int)Rs2.JobStepType.Value.Boundary;
+            SetMember(linker, "job", DataObjects<Rs2.GUIJobIcon>(c, "job", steps));
+            SetMember(linker, "focuses", Children<UIToggle>(c, "focus", steps));
+            SetMember(linker, "arrows", Children<UISprite>(c, "arrow", steps - 1));
+            object info = GetMember(linker, "info");
+            SetMember(info, "skills", DataObjects<Rs2.GUIJobSkill>(c, "skill", 2));
+            SetMember(linker, "info", info);
+            SetMember(c, "guiLinker", linker);
+            return true;
+        }
+        if (c is Rs2.PlayerSkillIcon)
+        {
+            // Its button takes touches through its collider.
+            Carry(((Component)GetMember(GetMember(c, "skillIconUI"), "skillBtn")).gameObject, typeof(BoxCollider));
+            return true;
+        }
+        if (c is Rs2.DialogSkillEdit)
+        {
+            // Tabs and new-marks of the normal, transform and passive skills (and the lobby's);
+            // where the buttons of the combo and the six active skills, the sixteen passive ones
+            // and the transform combo and its six stand. The apply button takes touches through its
+            // collider.
+            SetMember(c, "skillEditTabBtns", Children<UIToggle>(c, "skillEditTab", 3));
+            SetMember(c, "skillEditNewIcon", ChildObjects(c, "skillEditNewIcon", 3));
+            SetMember(c, "activeSkillsTrans", Children<Transform>(c, "activeSkill", 7));
+            SetMember(c, "passiveSkillsTrans", Children<Transform>(c, "passiveSkill", 16));
+            SetMember(c, "transformedSkillsTrans", Children<Transform>(c, "transformedSkill", 7));
+            Carry(((Component)GetMember(c, "applyBtn")).gameObject, typeof(BoxCollider));
+            return true;
+        }
+        if (c is Rs2.SkillEditButton)
+        {
+            // Its buttons take touches through their colliders.
+            object linker = GetMember(c, "guiSkillBtn");
+            foreach (string button in new[] { "skillBtn", "addBtn", "subtractBtn" })
+            {
+                Carry(((Component)GetMember(linker, button)).gameObject, typeof(BoxCollider));
+            }
             return true;
         }
         if (c is Rs2.Costume)

@@ -19,6 +19,7 @@ namespace GameServer
 			var (_, put, _, delete) = Verbs(server);
 			RegisterPrefix(server);
 			RegisterCostume(server);
+			RegisterSkills(server);
 
 			put("/game/accounts/{account}/avatars/{avatar}/equipments/equip", Equip);
 			put("/game/accounts/{account}/equipments/{item}/unequip", c =>
@@ -625,6 +626,143 @@ namespace GameServer
 				PrefixRecord scroll = DetachPrefix(c, account, costume, slot, out cost);
 				return new { costume_code = costume.itemCode, slot = (sbyte)slot, prefix = scroll, cash = (int)cost };
 			});
+		}
+	}
+
+	public static partial class Routes
+	{
+		static void RegisterSkills(Server server)
+		{
+			var (_, put, _, _) = Verbs(server);
+
+			// Each "category/slot/level" of skill_list raises a skill of the avatar's job (the player
+			// table's active_n, passive_n) to the level, for its points (an active or transform level
+			// two, a passive one; up to 20, passives 10); the skills raised with the points they took.
+			put("/game/accounts/{account}/avatars/{avatar}/skills/levelup", c =>
+			{
+				Avatar avatar = c.Avatar;
+				XElement player = GameData.Row("player_table", "player_code", avatar.PlayerCode.ToString());
+				List<SkillRecord> raised = new List<SkillRecord>();
+				List<int> costs = new List<int>();
+				int points = avatar.SkillPoint;
+				int transformPoints = avatar.TransSkillPoint;
+				foreach (string entry in c.Fields("skill_list"))
+				{
+					string[] parts = entry.Split('/');
+					int category = int.Parse(parts[0]) == Avatar.TransformSkill ? Avatar.TransformActiveSkill : int.Parse(parts[0]);
+					short slot = short.Parse(parts[1]);
+					int level = int.Parse(parts[2]);
+					string column = category == Avatar.ActiveSkill ? "active_" : category == Avatar.PassiveSkill ? "passive_" : "t_active_";
+					if (player == null || slot < 0 || player.Attribute(column + (slot + 1)) == null)
+					{
+						throw new Refused(World.NoSuchSkill);
+					}
+					SkillRecord skill = avatar.Skills.FirstOrDefault(s => s.category == category && s.slotIndex == slot)
+						?? new SkillRecord { category = (byte)category, slotIndex = slot, level = 1 };
+					if (level <= skill.level || level > (category == Avatar.PassiveSkill ? 10 : 20))
+					{
+						throw new Refused(World.MaxLevelReached);
+					}
+					int cost = (level - skill.level) * Avatar.SkillCost(category);
+					if (category == Avatar.TransformActiveSkill ? (transformPoints -= cost) < 0 : (points -= cost) < 0)
+					{
+						throw new Refused(World.NotEnoughSkillPoints);
+					}
+					raised.Add(new SkillRecord { category = skill.category, slotIndex = slot, level = (byte)level });
+					costs.Add(cost);
+				}
+				foreach (SkillRecord skill in raised)
+				{
+					avatar.List("skills").RemoveAll(s => s is SkillRecord r && r.category == skill.category && r.slotIndex == skill.slotIndex);
+					avatar.List("skills").Add(skill);
+				}
+				return new { list = raised.Select((s, i) => new { s.category, s.slotIndex, s.level, usePoint = (byte)costs[i] }).ToList() };
+			});
+
+			// All skills back to the first level, for the sub gems or gems of the property table.
+			put("/game/accounts/{account}/avatars/{avatar}/skill_reset", c =>
+			{
+				Avatar avatar = c.Avatar;
+				bool cash = c.Field("payment_type") == "1";
+				c.World.Charge(c.Account, cash ? Codes.PayCash : Codes.PaySubCash, (uint)World.PropertyNumber(cash ? "cost.skillreset.cash" : "cost.skillreset.subcash"));
+				avatar.List("skills").Clear();
+				return new { result = 1 };
+			});
+
+			// The next job of the player table (job_change_code_a or _b of the avatar's job), from the
+			// job step's level (20, 50, 200) once its job quest is cleared. The worn weapons go to the
+			// bag, and the new job's start weapons come to it.
+			put("/game/accounts/{account}/avatars/{avatar}/jobs/change", c =>
+			{
+				Account account = c.Account;
+				Avatar avatar = c.Avatar;
+				uint target = uint.Parse(c.Field("player_code"));
+				XElement player = GameData.Row("player_table", "player_code", avatar.PlayerCode.ToString());
+				if (player == null || ((uint?)player.Attribute("job_change_code_a") != target && (uint?)player.Attribute("job_change_code_b") != target))
+				{
+					throw new Refused(World.CannotChangeJob);
+				}
+				// The step of a job code (its low byte: 1 and 2 the first, 3 and 4 the second, 5 and 6
+				// the third).
+				int step = ((int)(target & 0xFF) + 1) / 2;
+				int[] levels = { 0, 20, 50, 200 };
+				if (step >= levels.Length || avatar.Level < levels[step])
+				{
+					throw new Refused(World.LevelTooLow);
+				}
+				if (avatar.JobUnlock < step * 2)
+				{
+					throw new Refused(World.JobQuestNotCleared);
+				}
+				List<ItemRecord> supplied = ChangeJob(c.World, account, avatar, target);
+				return new { avatarId = avatar.Id, playerCode = target, supplyItems = supplied };
+			});
+
+			// Back to the job's first step, for the sub gems or gems of the property table; the skills
+			// start over.
+			put("/game/accounts/{account}/avatars/{avatar}/jobs/initialize", c =>
+			{
+				Account account = c.Account;
+				Avatar avatar = c.Avatar;
+				uint basic = avatar.PlayerCode & 0xFFFFFF00;
+				if (basic == avatar.PlayerCode)
+				{
+					throw new Refused(World.CannotChangeJob);
+				}
+				bool cash = c.Field("payment_type") == "1";
+				c.World.Charge(account, cash ? Codes.PayCash : Codes.PaySubCash, (uint)World.PropertyNumber(cash ? "cost.jobchange.cash" : "cost.jobchange.subcash"));
+				avatar.List("skills").Clear();
+				ChangeJob(c.World, account, avatar, basic);
+				return new { avatarId = avatar.Id, playerCode = basic, supplyItems = new List<ItemRecord>() };
+			});
+		}
+
+		/// <summary>
+		/// The avatar takes the job: its worn weapons go to the bag; a job change (not a reset) gives
+		/// the bag the new job's weapons of the player table, which are returned.
+		/// </summary>
+		private static List<ItemRecord> ChangeJob(World world, Account account, Avatar avatar, uint playerCode)
+		{
+			foreach (ItemRecord weapon in avatar.Equipments().Where(i => i.slot == World.MainWeapon || i.slot == World.SubWeapon).ToList())
+			{
+				account.TakeOff(avatar, weapon);
+			}
+			List<ItemRecord> supplied = new List<ItemRecord>();
+			XElement row = GameData.Row("player_table", "player_code", playerCode.ToString());
+			if (row != null && playerCode != (avatar.PlayerCode & 0xFFFFFF00))
+			{
+				foreach (string weapon in new[] { "main_weapon_code", "sub_weapon_code" })
+				{
+					uint code = (uint?)row.Attribute(weapon) ?? 0;
+					if (code != 0 && World.EquipRow(code) != null)
+					{
+						ItemRecord given = world.Grant(account, code, 1);
+						supplied.Add(account.BagItem(given.uid));
+					}
+				}
+			}
+			avatar.PlayerCode = playerCode;
+			return supplied;
 		}
 	}
 

@@ -280,6 +280,10 @@ namespace GameServer
 		public static readonly int InventoryFull = ErrorCode(5005);
 		public static readonly int MaxLevelReached = ErrorCode(5006);
 		public static readonly int NotEnoughItems = ErrorCode(5007);
+		public static readonly int NotEnoughSkillPoints = ErrorCode(5008);
+		public static readonly int NoSuchSkill = ErrorCode(5009);
+		public static readonly int CannotChangeJob = ErrorCode(5010);
+		public static readonly int JobQuestNotCleared = ErrorCode(5011);
 
 		// EquipSlot of the client.
 		public const int MainWeapon = 0;
@@ -635,6 +639,76 @@ namespace GameServer
 		// The costume group worn (0: none) and whether the costume is hidden (1).
 		public short CostumeGroup;
 		public short CostumeView;
+		// The job quests' state (the client's JobUnlockState: 2, 4, 6 once the first, second, third
+		// job quest is cleared).
+		public int JobUnlock;
+
+		// SkillCategory of the client.
+		public const int ActiveSkill = 1;
+		public const int PassiveSkill = 2;
+		public const int TransformSkill = 3;
+		public const int TransformActiveSkill = 4;
+
+		public IEnumerable<SkillRecord> Skills
+		{
+			get { return List("skills").OfType<SkillRecord>(); }
+		}
+
+		/// <summary>
+		/// The skill points left: one a level above the first, less what the skills took (a level of
+		/// an active skill two, of a passive one); transform skills take the transform points.
+		/// </summary>
+		public int SkillPoint
+		{
+			get { return Level - 1 - Skills.Where(s => s.category != TransformActiveSkill).Sum(s => (s.level - 1) * SkillCost(s.category)); }
+		}
+
+		public int TransSkillPoint
+		{
+			get { return Level - 1 - Skills.Where(s => s.category == TransformActiveSkill).Sum(s => (s.level - 1) * SkillCost(s.category)); }
+		}
+
+		public static int SkillCost(int category)
+		{
+			return category == PassiveSkill ? 1 : 2;
+		}
+
+		/// <summary>
+		/// The skills of the avatar's job (the player table's active_n, passive_n, t_active_n and
+		/// transform), each at its level (the first one unless raised).
+		/// </summary>
+		public List<SkillRecord> SkillList()
+		{
+			List<SkillRecord> list = new List<SkillRecord>();
+			XElement player = GameData.Row("player_table", "player_code", PlayerCode.ToString());
+			if (player == null)
+			{
+				return list;
+			}
+			foreach (var (category, column, slots) in new[] { (ActiveSkill, "active_", 6), (PassiveSkill, "passive_", 16), (TransformActiveSkill, "t_active_", 6), (TransformSkill, "transform", 1) })
+			{
+				for (short slot = 0; slot < slots; slot++)
+				{
+					if (player.Attribute(category == TransformSkill ? column : column + (slot + 1)) == null)
+					{
+						continue;
+					}
+					SkillRecord raised = Skills.FirstOrDefault(s => s.category == category && s.slotIndex == slot);
+					list.Add(new SkillRecord { category = (byte)category, slotIndex = slot, level = raised == null ? (byte)1 : raised.level });
+				}
+			}
+			return list;
+		}
+	}
+
+	/// <summary>
+	/// A skill of an avatar above the first level, with the field names of the client's SkillInfo.
+	/// </summary>
+	public sealed class SkillRecord
+	{
+		public byte category;
+		public short slotIndex;
+		public byte level;
 	}
 
 	public static class AvatarItems

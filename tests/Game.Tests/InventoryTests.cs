@@ -209,7 +209,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void DrinkExpPotions()
+        public void DrinkExpPotionsAndLearnSkills()
         {
             using (var game = new GameHost())
             {
@@ -235,6 +235,87 @@ namespace Game.Tests
                 Assert.Equal(2000ul, avatar.Experience);
                 Assert.Equal(1, stored.Item(ExpPotion).itemCount);
                 Assert.Equal("[FFED00]Lv6[-] Robin", game.Label("DialogMenuManager", "levelName"));
+
+                // Five levels up give five skill points. The info tab -> skills: Power Strike (the
+                // first active skill of the player table) +1 level for its two points -> learn.
+                Tap(Shown<DialogEquipment>(d => true), "gevCategoryInfo");
+                game.Do("tap PlayerSkillInfoView gevGotoSkillMenu");
+                Assert.Equal("5", game.Label("DialogSkillEdit", "normalSkillPointLabel"));
+                SkillEditButton strike = Shown<SkillEditButton>(b => b.slotIndex == 1);
+                Assert.Equal("Power Strike", ((UILabel)Player.GetMember(Player.GetMember(strike, "guiSkillBtn"), "skillName")).text);
+                Tap(strike, "gevAddPoint");
+                game.Do("tap DialogSkillEdit gevLearnSkill");
+                Assert.Equal("The skills were learned.", Message(game));
+                game.Do("tap DialogMessageBox gevOkClicked");
+                Assert.Equal(2, Account.instance.activeAvatar.activeSkills[0].level);
+                Assert.Equal("3", game.Label("DialogSkillEdit", "normalSkillPointLabel"));
+                Assert.Equal(2, avatar.Skills.Single(s => s.category == GameServer.Avatar.ActiveSkill && s.slotIndex == 0).level);
+                Assert.Equal(3, avatar.SkillPoint);
+
+                // More levels than the points pay for: the server refuses.
+                bool? learned = null;
+                SessionManager.instance.skillLevelUp(Account.instance.id, avatar.Id, new System.Collections.Generic.List<Rs2.Protocol.SkillInfo> { new Rs2.Protocol.SkillInfo(SkillCategory.Value.Active, 1, 5) },
+                    (code, result, retry) => learned = SessionManager.isOK(code));
+                game.RunUntil(() => learned != null);
+                Assert.False(learned.Value);
+                Assert.Equal(3, avatar.SkillPoint);
+
+                // Reset for the gems of the property table: every skill starts over, the points are back.
+                uint cash = stored.Cash;
+                game.Do("tap DialogSkillEdit gevResetSkillPoint");
+                game.RunUntil(() => CommonPayBox.instance.isOpen);
+                game.Do("tap DialogPayBox gevPayment2Clicked");
+                Assert.Equal("The skills were reset.", Message(game));
+                Assert.Equal(1, Account.instance.activeAvatar.activeSkills[0].level);
+                Assert.Equal("5", game.Label("DialogSkillEdit", "normalSkillPointLabel"));
+                Assert.Empty(avatar.Skills);
+                Assert.Equal(cash - 100, stored.Cash);
+            }
+        }
+
+        [Fact]
+        public void ChangeJob()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                GameServer.Account stored = Stored(game);
+                GameServer.Avatar avatar = stored.Avatars.Single();
+                game.RunUntil(() => SquareManager.instance.localPlayer != null);
+
+                // A level 1 archer cannot take the first job (level 20): the game says why.
+                game.Do("tap DialogLobby gevJobChange", "tap DialogJobChange gevFirstA", "tap DialogJobChange gevJobChange");
+                Assert.Equal("Your level is too low for that job.", Message(game));
+                game.Do("tap DialogMessageBox gevOkClicked");
+
+                // At level 20 with the first job quest cleared (the World as the quest leaves it),
+                // back to character select and in again: the first job A of the player table; the
+                // worn weapons go to the bag and the job's weapons come to it.
+                avatar.Level = 20;
+                avatar.Experience = 19000;
+                avatar.JobUnlock = 2;
+                game.Do("tap DialogGameInfoUI gevClose", "tap DialogLobby gevAvatarSelection");
+                game.RunUntil(() => game.scene == "CharacterSelect" && game.IsActive("CharacterSelectSceneController"));
+                game.Do("wait 60", "tap CharacterSelectSceneController gevGameStart");
+                game.RunUntil(() => game.scene == "Lobby" && MonoSingleton<SquareManager>.hasInstance() && SquareManager.instance.localPlayer != null);
+                int bag = stored.Bag.Count();
+                game.Do("tap DialogLobby gevJobChange", "tap DialogJobChange gevFirstA", "tap DialogJobChange gevJobChange");
+                Yes(game);
+                game.RunUntil(() => Account.instance.activeAvatar.dataCode == (DataCode.Value)17104897);
+                Assert.Equal(17104897u, avatar.PlayerCode);
+                Assert.Empty(avatar.List("equipments"));
+                Assert.Equal(bag + 4, stored.Bag.Count());
+                Assert.Null(Account.instance.activeAvatar.getEquippedItem(EquipSlot.Value.MainWeapon));
+                game.Do("tap DialogMessageBox gevOkClicked");
+
+                // Back to the basic job for gems (the property table's price).
+                uint cash = stored.Cash;
+                game.Do("tap DialogJobChange gevInitJob");
+                game.RunUntil(() => CommonPayBox.instance.isOpen);
+                game.Do("tap DialogPayBox gevPayment2Clicked");
+                game.RunUntil(() => Account.instance.activeAvatar.dataCode == (DataCode.Value)17104896);
+                Assert.Equal(17104896u, avatar.PlayerCode);
+                Assert.Equal(cash - 100, stored.Cash);
             }
         }
 
