@@ -443,7 +443,6 @@ namespace Game.Tests
                 Assert.Equal(cash - 50, stored.Cash);
             }
         }
-    
 
         [Fact]
         public void WearAndUpgradeCostume()
