@@ -22,6 +22,12 @@ public static partial class Player
         Engine.RegisterPrefab("GMMessagePopUp", "Rs2.GmMessagePopup");
         Engine.RegisterPrefab("SupporterSelectiontPopup", "Rs2.SupporterSelectionPopup", "Rs2.GUIDepthObject");
         Engine.RegisterPrefab("SelectionSupporterCard", "Rs2.SupporterCardItem", "Rs2.GridItemClick");
+        // The head marks of the square's NPCs, which follow their NPC.
+        Engine.RegisterPrefab("SquareNpcHeadMessage", "Rs2.SquareNpcHeadMessageHelper", "UIFollowTarget");
+        Engine.RegisterPrefab("SquareNpcHeadMessageAlwaysPop", "Rs2.SquareNpcHeadMessageHelperAlwaysPop", "UIFollowTarget");
+        // The quest boards' rows (a touch selects one), and the popup of a quest's rewards.
+        Engine.RegisterPrefab("QuestListItem", "Rs2.DialogQuestListItem", "Rs2.GridItemClick");
+        Engine.RegisterPrefab("QuestRewardPopup", "Rs2.GUIDepthObject", "Rs2.DialogQuestRewardPopup");
         // The settings that the play screen's pause menu opens (GUIObject.settingController).
         Engine.RegisterPrefab(Rs2.GUIObject.settingController, "Rs2.GUIDepthObject", "Rs2.SettingsController");
     }
@@ -115,6 +121,61 @@ public static partial class Player
             coupon.gameObject.SetActive(false);
             return true;
         }
+        if (c is Rs2.SquareNpcsController)
+        {
+            // An NPC per event of the square (quest boards, achievements, shops), standing around
+            // the square's middle, each with the area that runs its event when the player walks in;
+            // the NPCs' head marks are the prefabs carrying their helpers. The quest boards' NPCs
+            // are those of the npc table after QuestGiver, in the order of the events.
+            int count = (int)Rs2.SquareEventType.Boundary;
+            Rs2.SquareNpcGenInfo[] infos = new Rs2.SquareNpcGenInfo[count];
+            for (int i = 0; i < count; i++)
+            {
+                Rs2.SquareEventType type = (Rs2.SquareEventType)i;
+                GameObject place = Engine.NewChild(c.gameObject, "npc" + type);
+                float angle = i * 2f * Mathf.PI / count;
+                place.transform.position = new Vector3(8f * Mathf.Cos(angle), 0f, 8f * Mathf.Sin(angle));
+                GameObject area = Engine.NewChild(place, "area");
+                area.transform.localScale = new Vector3(3f, 3f, 3f);
+                infos[i] = new Rs2.SquareNpcGenInfo { eventType = type, prefabName = typeof(Rs2.SquareNpc).Name, scale = Vector3.one,
+                    generatePos = place, areaTrigger = area.AddComponent<Rs2.AreaTrigger>(),
+                    npcCode = type <= Rs2.SquareEventType.EventQuest ? QuestGiver + (uint)i : 0 };
+            }
+            SetMember(c, "npcGenInfos", infos);
+            SetMember(c, "squareNpcHeadMessagePrefab", Resources.Load<GameObject>("SquareNpcHeadMessage"));
+            SetMember(c, "squareNpcHeadMessageAlwaysPopPrefab", Resources.Load<GameObject>("SquareNpcHeadMessageAlwaysPop"));
+            return true;
+        }
+        if (c is Rs2.DialogQuestPopup)
+        {
+            // The quests are rows of the grid; the state button is a sprite.
+            object gui = GetMember(c, "guiLinker");
+            SetGridItem((Rs2.GridController)GetMember(gui, "gridCtrl"), "QuestListItem");
+            Carry(((Component)GetMember(gui, "stateButtonSprite")).gameObject, typeof(UIButton));
+            SetMember(c, "prefabRewardPopup", Resources.Load<GameObject>("QuestRewardPopup"));
+            return true;
+        }
+        if (c is Rs2.DialogQuestListItem)
+        {
+            // A row shows up to two rewards; its button is a sprite.
+            object gui = GetMember(c, "guiLinker");
+            Carry(((Component)GetMember(gui, "buttonSprite")).gameObject, typeof(UIButton));
+            SetMember(gui, "rewardSprites", Children<UISprite>(c, "rewardSprite", 2));
+            SetMember(gui, "rewardLabels", Children<UILabel>(c, "rewardLabel", 2));
+            return true;
+        }
+        if (c is Rs2.DialogQuestRewardPopup)
+        {
+            // Up to two rewards.
+            SetMember(GetMember(c, "guiLinker"), "rewardItems", Children<Rs2.DialogPostRewardItem>(c, "reward", 2));
+            return true;
+        }
+        if (c is Rs2.DialogLobby)
+        {
+            // The quest menu's new-mark is a sprite (SquareManager sets its sprite name).
+            Carry((GameObject)GetMember(GetMember(GetMember(c, "guiLinker"), "newFlags"), "questMenuNew"), typeof(UISprite));
+            return false;
+        }
         if (c is Rs2.SupporterSelectionPopup)
         {
             // The supporters to choose from are cards of the grid; the picked one's status shows once
@@ -134,6 +195,9 @@ public static partial class Player
         }
         return false;
     }
+
+    // The npc table's NPC of the town quests (the challenge, job and event quests' follow it).
+    private const uint QuestGiver = 67160065;
 
     private static string FriendRowPrefab(Rs2.DialogFriendsItem.FriendsItemType type)
     {

@@ -15,6 +15,7 @@ namespace GameServer
 			RegisterPost(server);
 			RegisterAttendance(server);
 			RegisterSettings(server);
+			RegisterQuests(server);
 
 			// Friends (FriendListInfo, FriendAccountInfo, PublicResult, FriendSendCashPoint(All)). The
 			// "new" lists hold what came since the last whole list.
@@ -428,6 +429,105 @@ namespace GameServer
 				c.World.SendPost(account, gift.Key, gift.Value, "GM", 1, 0, "Coupon " + code);
 				return new { result = 1 };
 			});
+		}
+	}
+
+	public static partial class Routes
+	{
+		static void RegisterQuests(Server server)
+		{
+			var (get, put, post, delete) = Verbs(server);
+
+			// The avatar's quests: the town quests on offer (new ones each hour), the challenges, and
+			// those accepted, with the progress the server knows.
+			get("/game/accounts/{account}/avatars/{avatar}/quests", c =>
+			{
+				c.World.OfferQuests(c.Account, c.Avatar);
+				return new { quest_list = c.Avatar.Quests().ToList() };
+			});
+			get("/game/accounts/{account}/avatars/{avatar}/quests/{quest}", c =>
+			{
+				c.World.OfferQuests(c.Account, c.Avatar);
+				return FindQuest(c, c.Id("quest"));
+			});
+			// New town quests in place of those on offer and not taken.
+			put("/game/accounts/{account}/avatars/{avatar}/quests/reset", c =>
+			{
+				Avatar avatar = c.Avatar;
+				avatar.List("quests").RemoveAll(q => q is QuestRecord && ((QuestRecord)q).quest_type == World.TownQuest && ((QuestRecord)q).is_accepted == 0);
+				c.World.OfferQuests(c.Account, avatar);
+				return new { quest_list = avatar.Quests().Where(q => q.quest_type == World.TownQuest).ToList() };
+			});
+			put("/game/accounts/{account}/avatars/{avatar}/quests/accept", c =>
+			{
+				QuestRecord quest = FindQuest(c, ulong.Parse(c.Field("quest_code") ?? "0"));
+				if (quest.is_accepted != 0 || quest.is_cleared != 0)
+				{
+					throw new Refused(World.QuestTaken);
+				}
+				quest.is_accepted = 1;
+				quest.currentCount = 0;
+				quest.currentCount = World.QuestCount(c.Account, c.Avatar, quest);
+				return new { quest_code = quest.quest_code };
+			});
+			put("/game/accounts/{account}/avatars/{avatar}/quests/retire", c =>
+			{
+				QuestRecord quest = FindQuest(c, ulong.Parse(c.Field("quest_code") ?? "0"));
+				if (quest.is_accepted == 0 || quest.is_cleared != 0)
+				{
+					throw new Refused(World.QuestNotTaken);
+				}
+				quest.is_accepted = 0;
+				quest.currentCount = 0;
+				return new { quest_code = quest.quest_code };
+			});
+			// A quest done: its rewards come by post (cash points at once), and the quest after it
+			// is offered.
+			put("/game/accounts/{account}/avatars/{avatar}/quests/clear", c =>
+			{
+				Account account = c.Account;
+				Avatar avatar = c.Avatar;
+				QuestRecord quest = FindQuest(c, ulong.Parse(c.Field("quest_code") ?? "0"));
+				if (quest.is_accepted == 0 || quest.is_cleared != 0)
+				{
+					throw new Refused(World.QuestNotTaken);
+				}
+				quest.currentCount = World.QuestCount(account, avatar, quest);
+				if (quest.currentCount < quest.target_value)
+				{
+					throw new Refused(World.QuestNotDone);
+				}
+				quest.is_cleared = 1;
+				List<ItemRecord> rewards = new List<ItemRecord>();
+				foreach (var reward in new[] { (quest.reward_item_1, quest.reward_amount_1), (quest.reward_item_2, quest.reward_amount_2) }.Where(r => r.Item1 != 0))
+				{
+					rewards.Add(c.World.SendReward(account, reward.Item1, (int)reward.Item2));
+				}
+				XElement row = GameData.Row("quest_table", "quest_code", quest.quest_code.ToString());
+				uint next = (uint?)row?.Attribute("next_quest") ?? 0;
+				if (next != 0)
+				{
+					c.World.Offer(avatar, next);
+				}
+				return new { quest_code = quest.quest_code, reward_list = rewards, next_quest_code = next };
+			});
+			// A transform in play counts for the transform quests.
+			put("/game/accounts/{account}/transform", c =>
+			{
+				Account account = c.Account;
+				World.QuestProgress(account.FindAvatar(account.CurrentAvatar), World.TransformCount, 1);
+				return new { result = 1 };
+			});
+		}
+
+		private static QuestRecord FindQuest(Call c, ulong code)
+		{
+			QuestRecord quest = c.Avatar.Quests().FirstOrDefault(q => q.quest_code == code);
+			if (quest == null)
+			{
+				throw new Refused(World.NoSuchQuest);
+			}
+			return quest;
 		}
 	}
 }

@@ -202,7 +202,6 @@ namespace GameServer
 			get("/game/accounts/{account}/avatars/{avatar}/stages", c => new { list = c.Avatar.List("stages") });
 			get("/game/accounts/{account}/avatars/{avatar}/hidden_stages", c => new { list = c.Avatar.List("hidden_stages") });
 			get("/game/accounts/{account}/avatars/{avatar}/worldclear", c => new { list = c.Avatar.List("worldclear") });
-			get("/game/accounts/{account}/avatars/{avatar}/quests", c => new { quest_list = c.Avatar.List("quests") });
 			get("/game/avatars/{avatar}", c => OtherUserInfo(c, c.World.FindAvatar(c.Id("avatar"))));
 			get("/game/avatars/{avatar}/battle_power", c => new { result = c.World.FindAvatar(c.Id("avatar")).BattlePower });
 

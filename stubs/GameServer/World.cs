@@ -1345,6 +1345,7 @@ namespace GameServer
 		public const int ManaShard = 0x01;
 		public const int Shoes = 0x07;
 		public const int RaidTicket = 0x08;
+		public const int CashPoint = 0x13;
 		public const int Gold = 0x09;
 		public const int Cash = 0x0A;
 		public const int SubCash = 0x0B;
@@ -1459,6 +1460,21 @@ namespace GameServer
 		public static readonly int AlreadySent = ErrorCode(2007);
 		public static readonly int NoSuchCoupon = ErrorCode(2008);
 		public static readonly int CouponUsed = ErrorCode(2009);
+		public static readonly int NoSuchQuest = ErrorCode(2010);
+		public static readonly int QuestTaken = ErrorCode(2011);
+		public static readonly int QuestNotTaken = ErrorCode(2012);
+		public static readonly int QuestNotDone = ErrorCode(2013);
+
+		// QuestType and QuestTargetType of the client.
+		public const byte TownQuest = 1;
+		public const byte ChallengeQuest = 2;
+		public const short TransformCount = 220;
+		public const short CharacterReachLevel = 200;
+		public const short OwnGoldAmount = 250;
+		public const short JobChangeOwnGoldAmount = 99;
+
+		// How many town quests are on offer at a time.
+		public int TownQuests = 3;
 
 		// The service coupons (a code of 16 characters: the gift it sends by post, item code and
 		// count), each usable once by an account.
@@ -1589,6 +1605,100 @@ namespace GameServer
 			return message;
 		}
 
+		/// <summary>
+		/// The quests on offer to the avatar (quest table, up to its level): town quests, renewed at
+		/// the hour those not taken end, and the first challenge of each line.
+		/// </summary>
+		public void OfferQuests(Account account, Avatar avatar)
+		{
+			avatar.List("quests").RemoveAll(q => q is QuestRecord && ((QuestRecord)q).quest_type == TownQuest && ((QuestRecord)q).is_accepted == 0
+				&& ((QuestRecord)q).end_Time <= DateTime.UtcNow);
+			List<XElement> rows = GameData.Rows("quest_table").Where(r => (int)r.Attribute("quest_level") <= avatar.Level).ToList();
+			HashSet<uint> following = new HashSet<uint>(GameData.Rows("quest_table").Select(r => (uint?)r.Attribute("next_quest") ?? 0));
+			foreach (XElement row in rows.Where(r => (int)r.Attribute("quest_type") == TownQuest))
+			{
+				if (avatar.Quests().Count(q => q.quest_type == TownQuest && q.is_cleared == 0) >= TownQuests)
+				{
+					break;
+				}
+				Offer(avatar, (uint)row.Attribute("quest_code"));
+			}
+			foreach (XElement row in rows.Where(r => (int)r.Attribute("quest_type") == ChallengeQuest && !following.Contains((uint)r.Attribute("quest_code"))))
+			{
+				Offer(avatar, (uint)row.Attribute("quest_code"));
+			}
+		}
+
+		/// <summary>
+		/// A quest of the table on offer to the avatar, unless it has it already; a town quest is
+		/// offered until the next hour.
+		/// </summary>
+		public void Offer(Avatar avatar, uint code)
+		{
+			XElement row = GameData.Row("quest_table", "quest_code", code.ToString());
+			if (row == null || avatar.Quests().Any(q => q.quest_code == code))
+			{
+				return;
+			}
+			DateTime now = DateTime.UtcNow;
+			avatar.List("quests").Add(new QuestRecord
+			{
+				quest_code = code,
+				quest_type = (byte)(int)row.Attribute("quest_type"),
+				target_type = (short)(int)row.Attribute("target_type"),
+				target_value = (uint)row.Attribute("target_value"),
+				reward_item_1 = (uint?)row.Attribute("reward_item_1") ?? 0,
+				reward_amount_1 = (uint?)row.Attribute("reward_amount_1") ?? 0,
+				reward_item_2 = (uint?)row.Attribute("reward_item_2") ?? 0,
+				reward_amount_2 = (uint?)row.Attribute("reward_amount_2") ?? 0,
+				end_Time = (int)row.Attribute("quest_type") == TownQuest ? new DateTime(now.Year, now.Month, now.Day, now.Hour, 0, 0, DateTimeKind.Utc).AddHours(1) : DateTime.MaxValue,
+			});
+		}
+
+		/// <summary>
+		/// A taken quest's progress: what the account holds for gold and level quests, else what was
+		/// counted since it was taken (up to its target).
+		/// </summary>
+		public static uint QuestCount(Account account, Avatar avatar, QuestRecord quest)
+		{
+			switch (quest.target_type)
+			{
+				case OwnGoldAmount:
+				case JobChangeOwnGoldAmount:
+					return account.Gold;
+				case CharacterReachLevel:
+					return avatar.Level;
+			}
+			return quest.currentCount;
+		}
+
+		/// <summary>
+		/// Counts for the avatar's taken quests of a target type.
+		/// </summary>
+		public static void QuestProgress(Avatar avatar, short targetType, uint count)
+		{
+			foreach (QuestRecord quest in avatar.Quests().Where(q => q.is_accepted != 0 && q.is_cleared == 0 && q.target_type == targetType))
+			{
+				quest.currentCount = Math.Min(quest.target_value, quest.currentCount + count);
+			}
+		}
+
+		/// <summary>
+		/// A reward: cash points at once, anything else by post; the record of what was given.
+		/// </summary>
+		public ItemRecord SendReward(Account account, uint code, int count)
+		{
+			if (Codes.ConsumableType(code) == Codes.CashPoint)
+			{
+				account.CashPoint += (uint)count;
+			}
+			else
+			{
+				SendPost(account, code, count, "GM", 2, RewardMessage, string.Empty);
+			}
+			return new ItemRecord { itemCode = code, itemCount = count };
+		}
+
 		// The group of the attendance reward tables that every account attends (the event's group
 		// is the running event's).
 		public const short AttendanceGroup = 1;
@@ -1656,6 +1766,33 @@ namespace GameServer
 		public string contents;
 		public byte isRead;
 		public DateTime expireDateUTC;
+	}
+
+	/// <summary>
+	/// A quest of an avatar, with the field names of the client's QuestData.
+	/// </summary>
+	public sealed class QuestRecord
+	{
+		public uint quest_code;
+		public byte quest_type;
+		public short target_type;
+		public uint target_value;
+		public uint reward_item_1;
+		public uint reward_amount_1;
+		public uint reward_item_2;
+		public uint reward_amount_2;
+		public uint currentCount;
+		public byte is_accepted;
+		public byte is_cleared;
+		public DateTime end_Time;
+	}
+
+	public static class AvatarQuests
+	{
+		public static IEnumerable<QuestRecord> Quests(this Avatar avatar)
+		{
+			return avatar.List("quests").OfType<QuestRecord>();
+		}
 	}
 
 	public sealed class Friendship

@@ -96,6 +96,10 @@ namespace Game.Tests
         const uint SelectionCoupon = 161480705;
         const uint Lyra = 67134977;
 
+        // The town quests of the quest table: clear a stage, hold 10,000 gold.
+        const uint FirstSteps = 587202561;
+        const uint Savings = 587202562;
+
         [Fact]
         public void PostRewardInMailbox()
         {
@@ -198,6 +202,48 @@ namespace Game.Tests
                 }
                 Assert.Equal(new[] { "There is no such coupon.\n(2008)", "txt_msg_coupon_complete", "You have already used this coupon.\n(2009)" }, messages);
                 Assert.Single(stored.Posts, p => p.itemCode == 156237825 && p.itemCount == 300);
+            }
+        }
+
+        [Fact]
+        public void QuestAcceptedAndCleared()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                GameServer.Avatar avatar = Stored(game).Avatars.Single();
+
+                // The quest menu sends the player to the town quests' NPC, whose board opens.
+                game.RunUntil(() => SquareManager.instance.squareNpcsController.getSquareNpc(SquareEventType.DailyQuest) != null);
+                game.Do("tap DialogLobby gevQuest");
+                if (!game.IsActive("DialogQuestMiniPopup")) game.Do("tap DialogLobby gevQuest");
+                game.Do("tap DialogQuestMiniPopup gevDailyQuest");
+                game.RunUntil(() => Active<DialogQuestListItem>().Count() == 2);
+                Assert.Equal("Elda", game.Label("DialogQuestPopup", "npcName"));
+
+                // "Savings" (hold 10,000 gold) is done as soon as it is taken; its reward comes by post.
+                game.Do("tap DialogQuestListItem#2 gevQuestItemPressed", "tap DialogQuestPopup gevQuestItemButtonPressed");
+                game.RunUntil(() => GameServer.AvatarQuests.Quests(avatar).Single(q => q.quest_code == Savings).is_accepted == 1);
+                game.RunUntil(() => Account.instance.questMgr.getQuestInfo((DataCode.Value)Savings).questState == QuestState.HasReward);
+                game.Do("tap DialogQuestPopup gevQuestItemButtonPressed");
+                game.RunUntil(() => game.IsActive("DialogQuestRewardPopup"));
+                Assert.Equal(1, GameServer.AvatarQuests.Quests(avatar).Single(q => q.quest_code == Savings).is_cleared);
+                Assert.Single(Stored(game).Posts, p => p.itemCode == GoldCode && p.itemCount == 800);
+                game.Do("tap DialogQuestRewardPopup gevConfirm");
+
+                // "First Steps" (clear a stage) is taken; the server refuses its reward before a stage is
+                // cleared, and it is given up.
+                Tap(Active<DialogQuestListItem>().Single(i => Player.GetMember(i, "questInfo") is QuestInfo q && q.questCode == (DataCode.Value)FirstSteps), "gevQuestItemPressed");
+                game.Do("tap DialogQuestPopup gevQuestItemButtonPressed");
+                game.RunUntil(() => GameServer.AvatarQuests.Quests(avatar).Single(q => q.quest_code == FirstSteps).is_accepted == 1);
+                RequestResultCode refusal = default(RequestResultCode);
+                MonoSingleton<SessionManager>.instance.clearQuest(Account.instance.id, Account.instance.activeAvatar.id, (DataCode.Value)FirstSteps, (code, value, retry) => refusal = code);
+                game.RunUntil(() => refusal.errorCode != 0);
+                Assert.Equal(GameServer.World.QuestNotDone, refusal.errorCode);
+                Assert.Equal("This quest is not done yet.\n(2013)", MonoSingleton<SessionManager>.instance.getErrorMessage(refusal));
+                game.Do("tap DialogQuestPopup gevQuestItemButtonPressed");
+                Yes(game);
+                game.RunUntil(() => GameServer.AvatarQuests.Quests(avatar).Single(q => q.quest_code == FirstSteps).is_accepted == 0);
             }
         }
 
