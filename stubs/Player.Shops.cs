@@ -23,6 +23,19 @@ public static partial class Player
         // The fishing net (the fish bowl's list) and the fishing effects of the lobby's player.
         Engine.RegisterPrefab("Fishing_List", "Rs2.FishingNetPopup");
         Engine.RegisterPrefab("fx_fishing", "Rs2.FishingFx");
+        // The pet summon's result, and its effect (the handler plays the summon's clip and skips it).
+        Engine.RegisterPrefab("SummonPet", "Rs2.GUIDepthObject", "Rs2.SummonPet");
+        // The pets' entities (npc type 5, by their asset names), which the pet summon shows: an npc
+        // with a pet's animation, skill and AI.
+        TextAsset npcs = Resources.Load<TextAsset>("tables/npc_table");
+        foreach (System.Xml.Linq.XElement row in System.Xml.Linq.XDocument.Parse(npcs.text).Root.Elements().Where(r => (int?)r.Attribute("npc_type") == 5))
+        {
+            Engine.RegisterPrefab((string)row.Attribute("asset_name"), "Rs2.PetEntity", "UnityEngine.CharacterController", "Rs2.NpcMovement", "Rs2.CharacterEquipment",
+                "Rs2.PetAnimation", "Rs2.CharacterNetwork", "Rs2.PetSkill", "Rs2.NpcFx", "Rs2.PetAI", "UnityEngine.Animator", "Rs2.MecanimEventCallback");
+        }
+        Engine.RegisterPrefab("PetGachaFx", "Rs2.GuiAnimationEventHandler", "Rs2.PetGacha");
+        // The choice of an equipment selection ticket (the fish shop's).
+        Engine.RegisterPrefab("EquipSummon_Popup", "Rs2.GUIDepthObject", "Rs2.EquipSelectionPopup");
         // The sales popup of an offer (in the shop, and the lobby's sales popups).
         Engine.RegisterPrefab("SalesPopup_Single", "Rs2.GUIDepthObject", "Rs2.SalesPopup");
         // The stall's menu.
@@ -151,6 +164,33 @@ public static partial class Player
             {
                 animation.AddClip(clip, clip.name);
             }
+            return true;
+        }
+        if (c is Rs2.EquipSelectionPopup)
+        {
+            // A tab (and its lock) per kind of equipment: weapon, sub weapon, gear, accessory; the
+            // choices are copies of the grid's item.
+            object gui = GetMember(c, "guiLinker");
+            SetMember(gui, "tabLock", ChildObjects(c, "tabLock", 4));
+            SetMember(c, "guiLinker", gui);
+            SetMember(c, "tabToggle", Children<UIToggle>(c, "tab", 4));
+            SetGridItem((Rs2.GridController)GetMember(c, "gridController"), typeof(Rs2.EquipSelectionItem).Name);
+            return true;
+        }
+        if (c is Rs2.SummonPet)
+        {
+            // The summon's effect is a copy of its prefab.
+            object gui = GetMember(c, "guiLinker");
+            SetMember(gui, "summonFx", Resources.Load<GameObject>("PetGachaFx"));
+            SetMember(c, "guiLinker", gui);
+            return true;
+        }
+        if (c is Rs2.PetGacha)
+        {
+            // Its clip shows the pet at its event.
+            SetMember(c, "animationName", "PetGacha");
+            AnimationClip clip = Clip("PetGacha", 2f, 1.5f);
+            c.GetComponent<Animation>().AddClip(clip, clip.name);
             return true;
         }
         if (c is Rs2.DialogEventShop)

@@ -151,6 +151,16 @@ namespace Game.Tests
                 SessionManager.instance.buyFreeCoupon(Account.instance.id, FreeSummon, (code, value, retry) => { refused = code; answered = true; });
                 game.RunUntil(() => answered);
                 Assert.Equal(GameServer.World.FreeSummonNotReady, refused.errorCode);
+
+                // The pet tab: a pet summoned for the last 300 gems joins the pets on both sides.
+                game.Do("tap DialogSummonShop gevTabPet");
+                Tap(Shown<ShopPetItem>(p => true), "gevClicked");
+                game.Do("tap DialogPayBox gevPurchaseClicked");
+                game.RunUntil(() => game.IsActive("SummonPet"));
+                Assert.Equal("Fox", game.Label("SummonPet", "petName"));
+                Assert.Equal(1, Account.instance.petInventory.petCount);
+                Assert.Equal(369099009u, 0x16000000u + (Stored(game).List("pets").OfType<GameServer.PetRecord>().Single().petCode << 8) + 1);
+                Assert.Equal(cash - 3000, Stored(game).Cash);
             }
         }
 
@@ -364,6 +374,17 @@ namespace Game.Tests
                 game.Do("tap DialogPayBox gevPurchaseClicked");
                 game.RunUntil(() => Account.instance.getFishList()[0].value == 0);
                 Assert.Equal(0, fish.value);
+
+                // Two carp (as two casts may hook them) buy the equipment selection ticket: the
+                // equipment chosen, at the level chosen, is in the bag.
+                Stored(game).Fish(101).value = 2;
+                bool bowl = false;
+                Account.instance.reqFishBowl(() => bowl = true);
+                game.RunUntil(() => bowl);
+                Tap(offers.Last(), "gevClicked");
+                game.Do("tap EquipSelectionItem#1 gevClicked", "tap EquipSelectionPopup gevSummonButton");
+                game.RunUntil(() => Stored(game).Bag.Any(i => i.itemCode == 33816577));
+                Assert.Equal(0, Stored(game).Fish(101).value);
             }
         }
 
