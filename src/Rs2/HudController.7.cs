@@ -207,6 +207,48 @@ namespace Rs2
             _clearResultMenu.updateRewardTower(result);
         }
 
+        /// <summary>
+        /// Applies an event dungeon clear's rewards to the account, then calls back and fills the
+        /// result menu with them.
+        /// </summary>
+        public void updateEventDungeonReward(Protocol.StageClearResultEx clearResultEx, System.Action callback, ClearRank clearRank, int clearTime)
+        {
+            StartCoroutine(doUpdateEventDungeonReward(clearResultEx, callback, clearRank, clearTime));
+        }
+
+        IEnumerator doUpdateEventDungeonReward(Protocol.StageClearResultEx clearResultEx, System.Action callback, ClearRank clearRank, int clearTime)
+        {
+            var instance = Singleton<Account>.instance;
+
+            instance.increaseGold(clearResultEx.reward.gold);
+
+            levelUpAvatar(instance, clearResultEx.reward.total_exp);
+
+            createResultMenus();
+
+            yield return null;
+
+            if (null != callback)
+            {
+                callback();
+            }
+
+            yield return null;
+
+            _clearResultMenu.updateRewardEventDungeon(clearResultEx.reward, clearRank, clearTime);
+
+            _clearResultMenu.storeLevel();
+        }
+
+        /// <summary>
+        /// Applies an expedition event battle's rewards to the account, then calls back and fills
+        /// the result menu with them.
+        /// </summary>
+        public void updateExpeditionClearReward(Protocol.StageClearResultEx clearResultEx, System.Action callback, ClearRank clearRank, int clearTime)
+        {
+            StartCoroutine(doUpdateExpeditionClearReward(clearResultEx, callback, clearRank, clearTime));
+        }
+
         IEnumerator doUpdateDailyDungeonReward(Protocol.StageClearResult result, SceneTemplate sceneTemplate, System.Action callback)
         {
             var instance = Singleton<Account>.instance;

@@ -343,7 +343,12 @@ namespace Rs2
                         this._clearTime,
                         (code, r, action) =>
                         {
-                            callback();
+                            if (!SessionManager.isOK(code))
+                            {
+                                MonoSingleton<SessionManager>.instance.requestErrorAction(code, action);
+                                return;
+                            }
+                            MonoSingleton<HudController>.instance.updateExpeditionClearReward(r, callback, scene.getClearRank(this._clearTime), this._clearTime);
                         });
                 }
             }
@@ -431,7 +436,12 @@ namespace Rs2
                 (int)eventDungeonTemp.eventGroupCode,
                 (code, result, action) =>
                 {
-                    callback();
+                    if (!SessionManager.isOK(code))
+                    {
+                        MonoSingleton<SessionManager>.instance.requestErrorAction(code, action);
+                        return;
+                    }
+                    MonoSingleton<HudController>.instance.updateEventDungeonReward(result, callback, scene.getClearRank(this._clearTime), this._clearTime);
                 });
             }
         }
