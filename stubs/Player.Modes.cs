@@ -21,6 +21,8 @@ public static partial class Player
         Engine.RegisterPrefab("ClearResultTower", "Rs2.ClearRankTower", "Rs2.GuiAnimationEventHandler");
         // The expedition's register dialog (DialogMenuManager loads it by this name).
         Engine.RegisterPrefab("DialogExpeditionRegister_N", "Rs2.DialogExpeditionRegister");
+        // An event dungeon's stage panel.
+        Engine.RegisterPrefab("DialogEventDungeonInfo", "Rs2.DialogEventdungeonBattleInfo");
     }
 
     /// <summary>The values the prefab files give the components of these screens; true when c was one
@@ -145,6 +147,23 @@ public static partial class Player
             SetMember(events, "events", items);
             SetMember(gui, "events", events);
             SetMember(c, "guiLinker", gui);
+            return true;
+        }
+        if (c is Rs2.DialogEventDungeon)
+        {
+            // The event's stages, the event's currencies and the stage's rewards.
+            Rows((Rs2.GridController)GetMember(c, "eventStageGrid"), typeof(Rs2.EventStageItem).Name);
+            Rows((Rs2.GridController)GetMember(c, "eventPaymentGrid"), typeof(Rs2.EventPaymentItem).Name);
+            Rows((Rs2.GridController)GetMember(c, "eventRewardGrid"), typeof(Rs2.EventStageRewardItem).Name);
+            return true;
+        }
+        if (c is Rs2.DialogEventdungeonBattleInfo)
+        {
+            // A card place per member of the raid party (RaidParty holds five); the auto skill
+            // button is a toggle.
+            Component party = (Component)GetMember(c, "dialogRaidParty");
+            SetMember(party, "transformAvatarCard", Children<Transform>(party, "avatarCard", 5));
+            Carry(((Component)GetMember(GetMember(c, "guiLinker"), "autoSkillButton")).gameObject, typeof(UIToggle));
             return true;
         }
         return false;

@@ -26,6 +26,15 @@ namespace GameServer
 				return ClearModeStage(c, scene);
 			});
 
+			// The event dungeons: a dungeon of a season event running, played as its scene.
+			put("/game/accounts/{account}/avatars/{avatar}/event/{scene}/start", c =>
+			{
+				XElement scene = EventDungeonScene(c);
+				StartStage(c.World, c.Avatar, scene);
+				return new { raidCode = 0, sceneCode = (int)(uint)scene.Attribute("scene_code"), pet = new object[0] };
+			});
+			put("/game/accounts/{account}/avatars/{avatar}/event/{scene}/clear", c => new { reward = ClearModeStage(c, EventDungeonScene(c)), supporter = new object[0] });
+
 			// The towers: keys (free ones recharging on the server clock, then charged ones), the
 			// avatar's cleared floors, a floor started with a key, cleared (the next floor opens and
 			// the floor's reward is given) or retired, and a tower's floors reset once a term.
@@ -368,6 +377,22 @@ namespace GameServer
 				gold,
 				item = item == null ? new object() : new { uid = item.uid, itemCode = item.itemCode, itemCount = (uint)item.itemCount, level = item.level },
 			};
+		}
+
+		/// <summary>
+		/// The scene {scene} of a dungeon of the event event_group, which must be running.
+		/// </summary>
+		private static XElement EventDungeonScene(Call c)
+		{
+			if (!c.World.SeasonEvents.Any(e => e.eventGroup.ToString() == c.Field("event_group") && e.startDateUTC <= DateTime.UtcNow && DateTime.UtcNow <= e.endDateUTC))
+			{
+				throw new Refused(World.EventNotRunning);
+			}
+			if (!GameData.Rows("event_dungeon_table").Any(r => (string)r.Attribute("scene_code") == c["scene"] && (string)r.Attribute("evnet_group_code") == c.Field("event_group")))
+			{
+				throw new Refused(World.UnknownDungeon);
+			}
+			return SceneRow(c["scene"]);
 		}
 
 		private static int TowerId(uint code)

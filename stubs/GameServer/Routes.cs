@@ -73,7 +73,7 @@ namespace GameServer
 			get("/chat_notices", c => new { list = c.World.List("chatNotices") });
 			get("/attendance_event", c => (object)c.World.AttendanceEvent ?? new { group = (short)0 });
 			get("/events", c => new { list = c.World.List("events") });
-			get("/season_event", c => new { list = c.World.List("seasonEvents") });
+			get("/season_event", c => new { list = c.World.SeasonEvents });
 			get("/daily_dungeon_day", c => new
 			{
 				start_day = c.World.DailyDungeonStartUTC,

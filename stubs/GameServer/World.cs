@@ -2184,9 +2184,25 @@ namespace GameServer
 		public static readonly int TooManyExpeditions = ErrorCode(8014);
 		public static readonly int ExpeditionRunning = ErrorCode(8015);
 		public static readonly int NoSuchEvent = ErrorCode(8016);
+		public static readonly int EventNotRunning = ErrorCode(8017);
 
 		// Expeditions an account may have at once (the client's register dialog counts to 10).
 		public const int MaxExpeditions = 10;
+
+		/// <summary>
+		/// The season events running: the events whose shop is open and the events of the event
+		/// dungeon table, for the week from the World's start.
+		/// </summary>
+		public List<SeasonEventRecord> SeasonEvents
+		{
+			get
+			{
+				return SeasonEventShops.Concat(GameData.Rows("event_dungeon_table").Select(r => (int)(uint)r.Attribute("evnet_group_code"))
+					.Where(g => !SeasonEventShops.Any(e => e.eventGroup == g)).Distinct()
+					.Select(g => new SeasonEventRecord { eventGroup = g, startDateUTC = SeasonEventShops.Select(e => e.startDateUTC).DefaultIfEmpty(DateTime.UtcNow.Date).First(),
+						endDateUTC = SeasonEventShops.Select(e => e.endDateUTC).DefaultIfEmpty(DateTime.UtcNow.Date.AddDays(7)).First() })).ToList();
+			}
+		}
 
 		// The free (red) tower keys: at most this many, one more each recharge time of the property
 		// table while fewer (a new account has them all).

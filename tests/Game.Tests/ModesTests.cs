@@ -22,18 +22,19 @@ namespace Game.Tests
         }
 
         // Battle menu -> daily dungeon -> today's map -> its stage -> start: the server refuses without
-        // the entry fatigue, then takes it and the dungeon's scene plays; only today's element opens,
-        // and its clear grants the scene's reward once, outside the world map's clears.
+        // the entry fatigue, then takes it; the dungeon is fought with auto on to its end, the server
+        // grants the scene's reward (outside the world map's clears) and the result shows its gold.
+        // Only today's element opens, and a clear is granted once a start.
         [Fact]
         public void DailyDungeon()
         {
             using (var game = new GameHost())
             {
                 game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
-                GameServer.Avatar avatar = Stored(game).Avatars.Single();
+                GameServer.Account stored = Stored(game);
+                GameServer.Avatar avatar = stored.Avatars.Single();
                 int element = game.Server.World.DailyDungeonElement(DateTime.UtcNow);
                 DataCode.Value today = (DataCode.Value)(905969665 | element << 8);
-                DataCode.Value scene = (DataCode.Value)(851312913 + element * 256);
 
                 game.Do("tap DialogLobby gevBattle", "tap DialogBattleMenu gevOpenDailyDungeon");
                 game.RunUntil(() => Account.instance.dailyDungeonData != null && (int)Account.instance.dailyDungeonData.elementType == element);
@@ -47,28 +48,58 @@ namespace Game.Tests
                 game.Do("tap DialogMessageBox gevOkClicked");
 
                 avatar.Fatigue = 100;
+                uint gold = stored.Gold;
                 game.Do("tap StageInfoController gevStart");
-                game.RunUntil(() => game.scene == "Stage_Daily_1" && PlayManager.hasInstance() && PlayManager.instance.currentGameMode != null);
+                game.RunUntil(() => game.scene == "Stage_Daily_1" && PlayManager.hasInstance() && PlayManager.instance.isPlaying);
                 Assert.Equal(95, avatar.Fatigue);
-                Assert.Equal((uint)scene, avatar.PlayingScene);
+                Assert.Equal((uint)851312913 + (uint)element * 256, avatar.PlayingScene);
                 Assert.Equal(StageType.Value.DailyDungeon, PlayManager.instance.currentGameMode.getType());
+                if (!PlayManager.instance.isAutoMoving) game.Do("tap HudController gevAutoClicked");
+                game.RunUntil(() => game.IsActive("ClearResultMenu") && !string.IsNullOrEmpty(game.Label("ClearResultMenu", "dailyGoldLabel")));
+                Assert.InRange(stored.Gold, gold + 50, gold + 100);
+                Assert.Equal((stored.Gold - gold).ToString(), game.Label("ClearResultMenu", "dailyGoldLabel"));
+                Assert.Equal(100ul, avatar.Experience);
+                Assert.Empty(avatar.List("stages"));
+                Assert.Equal(0u, avatar.LastPlayScene);
 
                 Account account = Account.instance;
+                Assert.False(SessionManager.isOK(Call<Rs2.Protocol.StageClearResult>(game, cb => SessionManager.instance.clearDailyDungeon(account.id, avatar.Id, today,
+                    1, 0, 10, 0, 50, false, false, cb), out _).Value));
                 DataCode.Value other = (DataCode.Value)(905969665 | (element + 1) % 7 << 8);
                 Assert.False(SessionManager.isOK(Call<Rs2.Protocol.StageStartResult>(game, cb => SessionManager.instance.startDailyDungeon(account.id, avatar.Id, other,
                     false, 1, 0, DataCode.Value.Invalid, cb), out _).Value));
+            }
+        }
 
-                Rs2.Protocol.StageClearResult reward;
-                uint gold = Stored(game).Gold;
-                Action<Action<RequestResultCode, Rs2.Protocol.StageClearResult, Action>> clear = cb => SessionManager.instance.clearDailyDungeon(account.id, avatar.Id, today,
-                    1, 0, 10, 0, 50, false, false, cb);
-                Assert.True(SessionManager.isOK(Call(game, clear, out reward).Value));
-                Assert.Equal(100ul, reward.stage_exp);
-                Assert.InRange(reward.gold, 50u, 100u);
-                Assert.Equal(gold + reward.gold, Stored(game).Gold);
-                Assert.Empty(avatar.List("stages"));
-                Assert.Equal(0u, avatar.LastPlayScene);
-                Assert.False(SessionManager.isOK(Call(game, clear, out reward).Value));
+        // Lobby -> the season event's dungeon -> its stage panel -> start (with an empty raid party,
+        // confirmed): fought with auto on to its end; the result shows the item the server gave. A
+        // dungeon of an event that is not running is refused.
+        [Fact]
+        public void EventDungeon()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                GameServer.Avatar avatar = Stored(game).Avatars.Single();
+                game.RunUntil(() => Account.instance.currentEventGroupCode == (DataCode.Value)1509949441);
+                game.Do("tap DialogLobby openEventDungeon");
+                Assert.Equal("Harvest Festival", game.Label("DialogEventDungeon", "eventName"));
+                Assert.Equal("Festival Grounds", game.Label("DialogEventDungeon", "stageName"));
+                game.Do("tap DialogEventDungeon gevEnter", "tap DialogEventdungeonBattleInfo gevStart", "tap DialogMessageBox gevYesClicked");
+                game.RunUntil(() => PlayManager.hasInstance() && PlayManager.instance.isPlaying);
+                Assert.Equal(StageType.Value.EventDungeon, PlayManager.instance.currentGameMode.getType());
+                Assert.Equal(846070033u, avatar.PlayingScene);
+                if (!PlayManager.instance.isAutoMoving) game.Do("tap HudController gevAutoClicked");
+                game.RunUntil(() => game.IsActive("DialogItemboxGotcha"));
+                GameServer.ItemRecord item = Stored(game).List("equipments").OfType<GameServer.ItemRecord>().Last();
+                Assert.Equal("[FFFFFF]" + L10n.getDataCodeName((DataCode.Value)item.itemCode) + "[-]", game.Label("ClearResultMenu", "getitem"));
+                Assert.Equal(100ul, avatar.Experience);
+
+                game.Server.World.SeasonEventShops.Clear();
+                game.Server.World.SeasonEventShops.Add(new GameServer.SeasonEventRecord { eventGroup = 1509949441, startDateUTC = DateTime.UtcNow.AddDays(-9), endDateUTC = DateTime.UtcNow.AddDays(-2) });
+                Account account = Account.instance;
+                Assert.False(SessionManager.isOK(Call<Rs2.Protocol.RaidStartInfo>(game, cb => SessionManager.instance.startEventStage(account.id, avatar.Id,
+                    (DataCode.Value)846070033, false, 1, 1509949441, cb), out _).Value));
             }
         }
 
