@@ -1,5 +1,6 @@
 // Stand-in for the Unity player: what the prefab files (not here) of the inventory, equipment, skill,
 // job change, costume and avatar info screens hold, as the code shows it.
+using System;
 using UnityEngine;
 
 public static partial class Player
@@ -176,6 +177,59 @@ public static partial class Player
             SetMember(c, "prefabPlayerSkillIcon", Resources.Load<GameObject>(typeof(Rs2.PlayerSkillIcon).Name));
             return true;
         }
+        if (c is Rs2.DialogCompose)
+        {
+            // The supporter compose rows of grades 5 to 2, the seven element essences; the equipment
+            // compose tab opens the dialog's own equipment compose popup, hidden until then.
+            object linker = GetMember(c, "guiLinker");
+            SetMember(linker, "composeInfo", DataObjects<Rs2.DialogCompose.GUIComposeInfo>(c, "composeInfo", 4));
+            SetMember(linker, "essenceInfo", DataObjects<Rs2.DialogCompose.GUIMaterialInfo>(c, "essenceInfo", 7));
+            SetMember(c, "guiLinker", linker);
+            Component popup = (Component)GetMember(c, "composeEquipPopup");
+            object equipment = GetMember(GetMember(c, "composeEquipment"), "guiLink");
+            SetReference(equipment, "composeEquipPopup", popup);
+            SetMember(GetMember(c, "composeEquipment"), "guiLink", equipment);
+            popup.gameObject.SetActive(false);
+            Carry(((Component)GetMember(c, "composePopup")).gameObject, typeof(Rs2.GUIDepthObject));
+            ((Component)GetMember(c, "composePopup")).gameObject.SetActive(false);
+            return true;
+        }
+        if (c is Rs2.UIComposeEquipment)
+        {
+            // The legend, artifact and masterpiece rows and the weapon, armor and accessory shards.
+            object linker = GetMember(c, "guiLink");
+            Array rows = MakeArray(linker, "composableItems", c, "composableItem", 3);
+            for (int i = 0; i < rows.Length; i++)
+            {
+                SetEntry(rows, i, "grade", Rs2.ItemGrade.Value.Legend - i);
+            }
+            Array shards = MakeArray(linker, "materialItems", c, "materialItem", 3);
+            for (int i = 0; i < shards.Length; i++)
+            {
+                SetEntry(shards, i, "shardType", Rs2.ConsumableItemType.ManaShardType.WeaponManaShard + i);
+            }
+            SetMember(c, "guiLink", linker);
+            return true;
+        }
+        if (c is Rs2.UIComposeEquipmentPopup)
+        {
+            // Two material slots, the weapon, armor and accessory shards, a tab per kind; the grid
+            // lists copies of the slot prefab; the effect plays a clip of its animation.
+            object linker = GetMember(c, "guiLink");
+            MakeArray(linker, "matItems", c, "matItem", 2);
+            Array shards = MakeArray(linker, "matShards", c, "matShard", 3);
+            for (int i = 0; i < shards.Length; i++)
+            {
+                SetEntry(shards, i, "shardType", Rs2.ConsumableItemType.ManaShardType.WeaponManaShard + i);
+            }
+            SetMember(linker, "tabs", Children<UIToggle>(c, "tab", 4));
+            SetMember(linker, "animationName", "ComposeEquipment");
+            Component handler = (Component)GetMember(linker, "animation");
+            PlayOnce(handler, "ComposeEquipment", "gavEvent");
+            SetGridItem((Rs2.GridController)GetMember(linker, "grid"), typeof(Rs2.NormalItemSlot).Name);
+            SetMember(c, "guiLink", linker);
+            return true;
+        }
         if (c is Rs2.DialogJobChange)
         {
             // An icon and a focus toggle per job step (JobStepType: the basic job, then the first,
@@ -270,6 +324,40 @@ public static partial class Player
         return false;
     }
 
+
+    /// <summary>count entries of the serializable (private) struct type of the holder's array field,
+    /// their object fields holding blank child objects of c that carry the field's component.</summary>
+    private static Array MakeArray(object holder, string field, Component c, string name, int count)
+    {
+        System.Type type = holder.GetType().GetField(field, Members).FieldType.GetElementType();
+        Array items = Array.CreateInstance(type, count);
+        for (int i = 0; i < count; i++)
+        {
+            object item = Activator.CreateInstance(type);
+            foreach (System.Reflection.FieldInfo f in type.GetFields(Members))
+            {
+                if (f.FieldType == typeof(GameObject))
+                {
+                    f.SetValue(item, Engine.NewChild(c.gameObject, name + i + "." + f.Name));
+                }
+                else if (typeof(Component).IsAssignableFrom(f.FieldType))
+                {
+                    f.SetValue(item, Carry(Engine.NewChild(c.gameObject, name + i + "." + f.Name), f.FieldType).GetComponent(f.FieldType));
+                }
+            }
+            items.SetValue(item, i);
+        }
+        SetMember(holder, field, items);
+        return items;
+    }
+
+    /// <summary>Sets a field of the array's entry (a struct: its boxed copy, stored back).</summary>
+    private static void SetEntry(Array items, int index, string field, object value)
+    {
+        object item = items.GetValue(index);
+        SetMember(item, field, value);
+        items.SetValue(item, index);
+    }
 
     /// <summary>An Animation on the object holding a clip of that name, one second long, whose event at
     /// its end calls the function (an animation clip of the prefab).</summary>

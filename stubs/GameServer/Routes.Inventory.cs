@@ -265,6 +265,56 @@ namespace GameServer
 				}
 				return MythResult(account, next, new { result = (byte)(taken ? 1 : 0), option = (int)item.mythOption, point = (byte)0, gold = (ulong)account.Gold, blessCode = 0, blessCount = 0 });
 			});
+			// Two bag items of a grade below legend, of one kind (main weapons, sub weapons, gear or
+			// accessories), both enchanted to the top, make an item of the next grade of one of their
+			// equip types (drawn with Dice) at the lower level, for the compose price of the equip shop
+			// price table's row of that level and the shards of each item's row and kind.
+			put("/game/accounts/{account}/equipments/compose", c =>
+			{
+				Account account = c.Account;
+				ItemRecord first = account.BagItem(ulong.Parse(c.Field("uid1")));
+				ItemRecord second = account.BagItem(ulong.Parse(c.Field("uid2")));
+				if (first == second || first.lockState != 0 || second.lockState != 0)
+				{
+					throw new Refused(first == second ? World.NoSuchItem : World.ItemLocked);
+				}
+				int grade = World.Grade(first);
+				if (grade != World.Grade(second) || grade >= 4 || ComposeKind(first.itemCode) != ComposeKind(second.itemCode)
+					|| first.enchant < World.MaxEnchant() || second.enchant < World.MaxEnchant())
+				{
+					throw new Refused(World.CannotCompose);
+				}
+				string[] columns = { null, "master", "relic", "legend" };
+				ushort level = Math.Min(first.level, second.level);
+				int[] types = { World.EquipType(first.itemCode), World.EquipType(second.itemCode) };
+				List<XElement> results = GameData.Rows("equip_table").Where(r => (int)r.Attribute("item_grade") == grade + 1 && types.Contains((int)r.Attribute("equip_type"))).ToList();
+				if (results.Count == 0)
+				{
+					throw new Refused(World.CannotCompose);
+				}
+				Dictionary<uint, int> shards = new Dictionary<uint, int>();
+				foreach (ItemRecord item in new[] { first, second })
+				{
+					uint shard = World.ShardCode(World.Category(item.itemCode));
+					int count;
+					shards.TryGetValue(shard, out count);
+					shards[shard] = count + (int)World.EquipShopPrice(item.level).Attribute("shard_" + columns[grade] + "_compose");
+				}
+				if (shards.Any(p => (account.Item(p.Key)?.itemCount ?? 0) < p.Value))
+				{
+					throw new Refused(World.NotEnoughShards);
+				}
+				c.World.Charge(account, Codes.PayGold, (uint)World.EquipShopPrice(level).Attribute("price_" + columns[grade] + "_compose"));
+				foreach (KeyValuePair<uint, int> shard in shards)
+				{
+					World.Spend(account, shard.Key, shard.Value, World.NotEnoughShards);
+				}
+				account.List("equipments").Remove(first);
+				account.List("equipments").Remove(second);
+				ItemRecord made = account.BagItem(c.World.Grant(account, (uint)results[c.World.Dice.Next(results.Count)].Attribute("equip_code"), 1, level).uid);
+				List<ItemRecord> stacks = shards.Keys.Select(account.Item).ToList();
+				return new { shard1 = stacks[0], shard2 = stacks[stacks.Count - 1], reward = made, cost = (int)account.Gold };
+			});
 			put("/game/accounts/{account}/equipments/{item}/lock", c =>
 			{
 				ItemRecord item = c.Account.AnyEquipment(c.Id("item"));
@@ -309,6 +359,16 @@ namespace GameServer
 				equips.Add(new { uid = (uint)item.uid, slot = item.slot });
 			}
 			return new { equips, unequips };
+		}
+
+		/// <summary>
+		/// The compose kind of an item (the compose tabs): 1 main weapons, 2 sub weapons, 3 gear, 4
+		/// accessories.
+		/// </summary>
+		private static int ComposeKind(uint code)
+		{
+			int slot = World.EquipSlotOf(code);
+			return slot == World.MainWeapon ? 1 : slot == World.SubWeapon ? 2 : World.Category(code) == 2 ? 3 : 4;
 		}
 
 		private static XElement MythOption(int code)

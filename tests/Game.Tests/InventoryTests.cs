@@ -18,8 +18,10 @@ namespace Game.Tests
         const uint TrainingBow = 33620019;
         const uint Bow2 = 33620020;
         const uint Cap2 = 33816578;
+        const uint Cap1 = 33816577;
         // The weapon mana shard of the consumable item table.
         const uint WeaponShard = 151519233;
+        const uint ArmorShard = 151519234;
         const uint ExpPotion = 153092097;
         const uint LightStone = 151519432;
         // A grade 1 prefix of the prefix table.
@@ -33,8 +35,8 @@ namespace Game.Tests
             return Shown<InventoryController>(c => true);
         }
 
-        // The inventory's bag tab, once the bag shows count items (the start's three at first).
-        static void OpenInventory(GameHost game, int count = 3)
+        // The inventory's bag tab, once the bag shows count items (the start's five at first).
+        static void OpenInventory(GameHost game, int count = 5)
         {
             // The lobby is ready once the player stands in the square.
             game.RunUntil(() => SquareManager.instance.localPlayer != null);
@@ -156,19 +158,19 @@ namespace Game.Tests
                 Assert.Equal(101, stored.Item(WeaponShard).itemCount);
 
                 // Sell the normal and masterpiece items at once: the locked cap and the legend bow
-                // stay; the gold of the start bow comes to both sides.
+                // stay; the gold of the start bow and the two level 1 caps comes to both sides.
                 Tap(Bag(), "gevCategoryDefence");
                 TouchItem(game, cap.uid);
                 Tap(Tooltip(cap.uid), "gevToggleLockItem");
                 game.RunUntil(() => ((EquipmentItem)Account.instance.inventory.getItemByItemId(cap.uid)).lockState == 1);
                 uint gold = stored.Gold;
                 Tap(Bag(), "gevOpenSellBundle");
-                Assert.Equal("10", game.Label("DialogBundle", "amountGoldLable"));
+                Assert.Equal("30", game.Label("DialogBundle", "amountGoldLable"));
                 Tap(Shown<DialogBundle>(b => true), "gevSell");
                 Yes(game);
                 game.RunUntil(() => Account.instance.inventory.getItemByItemId(worn) == null);
-                Assert.Equal(gold + 10, Account.instance.gold);
-                Assert.Equal(gold + 10, stored.Gold);
+                Assert.Equal(gold + 30, Account.instance.gold);
+                Assert.Equal(gold + 30, stored.Gold);
                 Assert.Equal(new[] { cap.uid, StartItem(game, Bow2, 4).uid }.OrderBy(u => u), stored.Bag.Select(i => i.uid).OrderBy(u => u));
                 Assert.NotNull(Account.instance.inventory.getItemByItemId(cap.uid));
             }
@@ -475,6 +477,38 @@ namespace Game.Tests
                 // Take it off.
                 game.Do("tap DialogCostume gevEquipCostume");
                 game.RunUntil(() => avatar.CostumeGroup == 0 && game.Label("DialogCostume", "equipButtonLable") == "Wear");
+            }
+        }
+
+        [Fact]
+        public void ComposeEquipment()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                GameServer.Account stored = Stored(game);
+                ulong[] caps = stored.Bag.Where(i => i.itemCode == Cap1).Select(i => i.uid).ToArray();
+                uint gold = stored.Gold;
+                game.RunUntil(() => SquareManager.instance.localPlayer != null);
+
+                // Compose -> equipment -> masterpiece -> armor: the start's two normal caps enchanted
+                // to the top, one to each slot; the price of the equip shop price table's row.
+                game.Do("tap DialogLobby gevCompose", "tap DialogCompose gevEquipmentTab", "tap UIComposeEquipment gevComposeMasterpiece",
+                    "tap UIComposeEquipmentPopup gevTabArmor", "wait 2",
+                    "tap GridItemClick#1 OnClick", "tap ItemTooltip gevPressedComposeBtn", "tap UIComposeEquipmentPopup gevPressedFirstItemSlot", "wait 2",
+                    "tap GridItemClick#1 OnClick", "tap ItemTooltip gevPressedComposeBtn", "tap UIComposeEquipmentPopup gevPressedSecondItemSlot");
+                Assert.Equal("2,000", game.Label("UIComposeEquipmentPopup", "costInComposeBtn"));
+                Assert.Equal("40/50", game.Label("UIComposeEquipmentPopup", "matShard1.amount"));
+
+                // They make a masterpiece cap of their level; the gold and the armor shards go.
+                game.Do("tap UIComposeEquipmentPopup gevComposeEquipment");
+                game.RunUntil(() => caps.All(c => Account.instance.inventory.getItemByItemId(c) == null));
+                Assert.DoesNotContain(stored.Bag, i => caps.Contains(i.uid));
+                Assert.Single(stored.Bag, i => i.itemCode == Cap2 && i.level == 1);
+                Assert.Equal(gold - 2000, stored.Gold);
+                Assert.Equal(gold - 2000, Account.instance.gold);
+                Assert.Equal(10, stored.Item(ArmorShard).itemCount);
+                Assert.Equal(10, Account.instance.inventory.getItemAmount((DataCode.Value)ArmorShard));
             }
         }
 }
