@@ -60,16 +60,15 @@ namespace GameServer
 		public string StartMessage = "Welcome! Your first gifts wait in the post box.";
 		// What a new account's bag, items, prefix scrolls and costumes hold (by data code; a count of
 		// equipment is that many items): a grade 2 bow and cap, a legend bow enchanted to the top,
-		// two grade 1 caps enchanted to the top, weapon and armor shards, light stones, exp potions,
+		// two normal bows enchanted to the top, weapon shards, light stones, exp potions,
 		// six grade 1 attack prefix scrolls, the archer's costume.
 		public readonly List<ItemRecord> StartItems = new List<ItemRecord>
 		{
 			new ItemRecord { itemCode = 33620020, itemCount = 1 },
 			new ItemRecord { itemCode = 33816578, itemCount = 1, level = 5 },
 			new ItemRecord { itemCode = 33620020, itemCount = 1, rarity = 4, enchant = 20 },
-			new ItemRecord { itemCode = 33816577, itemCount = 2, enchant = 20 },
+			new ItemRecord { itemCode = 33620019, itemCount = 2, enchant = 20 },
 			new ItemRecord { itemCode = 151519233, itemCount = 100 },
-			new ItemRecord { itemCode = 151519234, itemCount = 50 },
 			new ItemRecord { itemCode = 151519432, itemCount = 2 },
 			new ItemRecord { itemCode = 153092097, itemCount = 3 },
 			new ItemRecord { itemCode = 167772417, itemCount = 6 },

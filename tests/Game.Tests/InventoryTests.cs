@@ -18,10 +18,8 @@ namespace Game.Tests
         const uint TrainingBow = 33620019;
         const uint Bow2 = 33620020;
         const uint Cap2 = 33816578;
-        const uint Cap1 = 33816577;
         // The weapon mana shard of the consumable item table.
         const uint WeaponShard = 151519233;
-        const uint ArmorShard = 151519234;
         const uint ExpPotion = 153092097;
         const uint LightStone = 151519432;
         // A grade 1 prefix of the prefix table.
@@ -158,7 +156,7 @@ namespace Game.Tests
                 Assert.Equal(101, stored.Item(WeaponShard).itemCount);
 
                 // Sell the normal and masterpiece items at once: the locked cap and the legend bow
-                // stay; the gold of the start bow and the two level 1 caps comes to both sides.
+                // stay; the gold of the three level 1 normal bows comes to both sides.
                 Tap(Bag(), "gevCategoryDefence");
                 TouchItem(game, cap.uid);
                 Tap(Tooltip(cap.uid), "gevToggleLockItem");
@@ -487,29 +485,28 @@ namespace Game.Tests
             {
                 game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
                 GameServer.Account stored = Stored(game);
-                ulong[] caps = stored.Bag.Where(i => i.itemCode == Cap1).Select(i => i.uid).ToArray();
+                ulong[] bows = stored.Bag.Where(i => i.itemCode == TrainingBow).Select(i => i.uid).ToArray();
                 uint gold = stored.Gold;
                 game.RunUntil(() => SquareManager.instance.localPlayer != null);
 
-                // Compose -> equipment -> masterpiece -> armor: the start's two normal caps enchanted
+                // Compose -> equipment -> masterpiece (weapons): the start's two normal bows enchanted
                 // to the top, one to each slot; the price of the equip shop price table's row.
-                game.Do("tap DialogLobby gevCompose", "tap DialogCompose gevEquipmentTab", "tap UIComposeEquipment gevComposeMasterpiece",
-                    "tap UIComposeEquipmentPopup gevTabArmor", "wait 2",
+                game.Do("tap DialogLobby gevCompose", "tap DialogCompose gevEquipmentTab", "tap UIComposeEquipment gevComposeMasterpiece", "wait 2",
                     "tap GridItemClick#1 OnClick", "tap ItemTooltip gevPressedComposeBtn", "tap UIComposeEquipmentPopup gevPressedFirstItemSlot", "wait 2",
                     "tap GridItemClick#1 OnClick", "tap ItemTooltip gevPressedComposeBtn", "tap UIComposeEquipmentPopup gevPressedSecondItemSlot");
                 Assert.Equal("2,000", game.Label("UIComposeEquipmentPopup", "costInComposeBtn"));
-                Assert.Equal("40/50", game.Label("UIComposeEquipmentPopup", "matShard1.amount"));
+                Assert.Equal("40/100", game.Label("UIComposeEquipmentPopup", "matShard0.amount"));
 
-                // They make a masterpiece cap of their level; the gold and the armor shards go.
+                // They make a masterpiece bow of their level; the gold and the weapon shards go.
                 game.Do("tap UIComposeEquipmentPopup gevComposeEquipment");
-                game.RunUntil(() => caps.All(c => Account.instance.inventory.getItemByItemId(c) == null));
-                Assert.DoesNotContain(stored.Bag, i => caps.Contains(i.uid));
-                Assert.Single(stored.Bag, i => i.itemCode == Cap2 && i.level == 1);
+                game.RunUntil(() => bows.All(b => Account.instance.inventory.getItemByItemId(b) == null));
+                Assert.DoesNotContain(stored.Bag, i => bows.Contains(i.uid));
+                Assert.Equal(2, stored.Bag.Count(i => i.itemCode == Bow2 && i.rarity == 0));
                 Assert.Equal(gold - 2000, stored.Gold);
                 Assert.Equal(gold - 2000, Account.instance.gold);
-                Assert.Equal(10, stored.Item(ArmorShard).itemCount);
-                Assert.Equal(10, Account.instance.inventory.getItemAmount((DataCode.Value)ArmorShard));
+                Assert.Equal(60, stored.Item(WeaponShard).itemCount);
+                Assert.Equal(60, Account.instance.inventory.getItemAmount((DataCode.Value)WeaponShard));
             }
         }
-}
+    }
 }
