@@ -116,10 +116,36 @@ namespace UnityEngine
 
         public string name { get; set; }
         public AnimationClip clip { get; private set; }
-        public bool enabled { get; set; }
-        public float time { get; set; }
-        public float normalizedTime { get; set; }
-        public float speed { get; set; } = 1f;
+
+        // The state's time at the game time m_Since; while the state plays it runs on at its speed.
+        private float m_Time;
+        private float m_Since;
+        private float m_Speed = 1f;
+        private bool m_Enabled;
+
+        public bool enabled
+        {
+            get { return m_Enabled; }
+            set { time = time; m_Enabled = value; }
+        }
+
+        public float time
+        {
+            get { return m_Enabled ? m_Time + (Time.time - m_Since) * m_Speed : m_Time; }
+            set { m_Time = value; m_Since = Time.time; }
+        }
+
+        public float normalizedTime
+        {
+            get { return length > 0f ? time / length : 0f; }
+            set { time = value * length; }
+        }
+
+        public float speed
+        {
+            get { return m_Speed; }
+            set { time = time; m_Speed = value; }
+        }
         public float weight { get; set; }
         public WrapMode wrapMode { get; set; }
         public int layer { get; set; }
