@@ -332,9 +332,9 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// What one game tells the others of its entities. Results of hits on what another game
-		/// drives go to that game (toHost) when the host drives it, to answer for it; the ids of new
-		/// entities are the room's.
+		/// What one game tells the others of its entities. A game applies the results of its hits
+		/// when they come back to it, with everybody's; a hit on what the host drives goes to the host
+		/// first (toHost), which answers for it. The ids of new entities are the room's.
 		/// </summary>
 		private void Relay(Seat seat, string method, Reader args)
 		{
@@ -355,7 +355,7 @@ namespace GameServer
 						host.Connection.Send(GameRooms.Call("GameSyncRpc", name).Bytes(rest).Bool(true));
 						return;
 					}
-					Send(others, GameRooms.Call("GameSyncRpc", name).Bytes(rest).Bool(false));
+					Send(Present, GameRooms.Call("GameSyncRpc", name).Bytes(rest).Bool(false));
 					return;
 				}
 				case "c2g_syncSummonEntity":
@@ -372,7 +372,12 @@ namespace GameServer
 				}
 				case "c2g_syncSpawnWaveEntity":
 				{
-					// A wave's entity, spawned by the host's game for everybody.
+					// A wave's entity, spawned by the host's game for everybody (the others' games
+					// launch the wave too; their spawns are the host's).
+					if (seat.Avatar.Id != HostAvatarId)
+					{
+						return;
+					}
 					string wave = args.String();
 					args.Int();
 					uint id = _nextEntity++;
