@@ -19,6 +19,9 @@ public static partial class Player
         // The duels' screens on the play screen (HudPvPController.load adds them under its UI root).
         Engine.RegisterPrefab("hud_pvp", "Rs2.HudPvPController");
         Engine.RegisterPrefab("hud_raid", "Rs2.HudRaidController");
+        // The raid's result: the experience a player gained; the raid's ranking.
+        Engine.RegisterPrefab("Player_RaidExpgain", "Rs2.RaidExpGain");
+        Engine.RegisterPrefab("RaidRankpopup", "Rs2.DialogRaidRank", "Rs2.GUIDepthObject");
         Engine.prefabComponentMade += c =>
         {
             // The play screen's prefab is its own UI root.
@@ -64,6 +67,8 @@ public static partial class Player
             object play = GetMember(c, "guiPlay");
             SetMember(play, "remoteSupporters", StructArray(c, typeof(Rs2.SupporterPortrait), "remoteSupporter", 2));
             object result = GetMember(c, "guiResult");
+            // The result shows victory (a defeat's sprite is its name with Defeat).
+            ((UISprite)GetMember(result, "result")).spriteName = "Result_Victory";
             object bonus = GetMember(result, "winBonus");
             SetMember(bonus, "winBonusCups", ChildObjects(c, "winBonusCup", 5));
             SetMember(bonus, "winBonusCupFx", ChildObjects(c, "winBonusCupFx", 5));
@@ -114,6 +119,34 @@ public static partial class Player
             object play = GetMember(c, "guiPlay");
             SetMember(play, "playerPortraits", StructArray(c, typeof(Rs2.RemotePlayerPortrait), "playerPortrait", 4));
             return true;
+        }
+        if (c is Rs2.PlayerSpawnPoints && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name.StartsWith("Stage_"))
+        {
+            // A stage's two teams start a few steps apart, facing each other.
+            ((Component)GetMember(c, "blueTeamSpawnPoint")).transform.localPosition = new Vector3(0f, 0f, -2.5f);
+            Transform red = ((Component)GetMember(c, "redTeamSpawnPoint")).transform;
+            red.localPosition = new Vector3(0f, 0f, 2.5f);
+            red.localRotation = Quaternion.Euler(0f, 180f, 0f);
+            return true;
+        }
+        if (c is Rs2.ClearRankReport)
+        {
+            // The report shows its rank, then the gained experience (of a raid, or the daily gold),
+            // and at its end hands on to the result screen (gavEvent).
+            AnimationClip show = Clip("ClearRankShow", 2f, 2f);
+            show.AddEvent(new AnimationEvent { time = 0.3f, functionName = "showRankObject" });
+            show.AddEvent(new AnimationEvent { time = 1f, functionName = "showRaidExpGain" });
+            Animation animation = c.GetComponent<Animation>() ?? c.gameObject.AddComponent<Animation>();
+            animation.clip = show;
+            animation.AddClip(show, show.name);
+            return false;
+        }
+        if (c is Rs2.ClearResultMenu)
+        {
+            // The count down before going on (to the raid's lobby, or the stage again).
+            Animation countDown = (Animation)GetMember(c, "countDownAnimation");
+            countDown.AddClip(new AnimationClip { name = "CountDown", length = 3f }, "CountDown");
+            return false;
         }
         if (c is Rs2.ChatManager)
         {

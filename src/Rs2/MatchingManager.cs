@@ -584,6 +584,8 @@ namespace Rs2
 				return;
 			}
 			RaidReturnToLobby obj = new RaidReturnToLobby();
+			// Named as the other requests are, so the server knows what it is.
+			obj.method = "raid.lobby.return";
 			this._webSocket.Send(JsonUtil.toJson(obj));
 		}
 
