@@ -131,29 +131,42 @@ namespace Game.Tests
             }
         }
 
-        // Two games ask for a ranked duel: the match pairs them, each spends a ticket, and both enter
-        // the room's arena on their teams.
+        // Two games ask for a ranked duel: the match pairs them, each spends a ticket, both enter the
+        // room's arena on their teams and fight (with the HUD's auto on) until one falls. Each sees
+        // the result screen with the points the server recorded (the winner's); the server recorded
+        // the win and the loss; back in the PvP dialog the record shows.
         [Fact]
-        public void PvPMatchBetweenTwoGames()
+        public void PvPDuelBetweenTwoGames()
         {
             using (var game = new GameHost())
             using (var other = new OtherGame(game, "tester2", "Marian",
                 "tap DialogLobby gevBattle", "wait 30", "tap DialogBattleMenu gevOpenPVP", "wait 100",
                 "tap DialogPVP gevPlayMatch", "wait 5", "tap DialogMessageBox gevYesClicked",
-                "wait 300", "wait 300", "wait 300", "wait 300", "wait 300", "wait 300"))
+                "wait 300", "wait 300", "wait 300", "wait 300", "wait 300", "wait 300", "wait 300", "wait 300"))
             {
                 game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
                 game.RunUntil(() => other.Avatar != null && game.Server.Match.PvPQueue.Contains(other.Avatar.Id));
                 game.Do("tap DialogLobby gevBattle", "wait 30", "tap DialogBattleMenu gevOpenPVP", "wait 100", "tap DialogPVP gevPlayMatch");
                 Yes(game);
 
-                game.RunUntil(() => game.scene == "Stage_Colosseum" && PlayManager.hasInstance());
+                game.RunUntil(() => game.scene == "Stage_Colosseum" && PlayManager.hasInstance() && PlayManager.instance.isPlaying);
                 Assert.Equal(StageType.Value.MultiPlayDual, SceneManager.instance.currentStageType);
-                GameServer.Room room = game.Server.Rooms.Rooms.Single();
-                Assert.Equal(new[] { other.Avatar.Id, Account.instance.activeAvatar.id }, room.Seats.Select(s => s.Avatar.Id));
-                Assert.Equal(4, game.Server.World.PvP[Account.instance.activeAvatar.id].Tickets);
-                Assert.Equal(4, game.Server.World.PvP[other.Avatar.Id].Tickets);
-                game.RunUntil(() => other.Output.Contains("scene Stage_Colosseum"));
+                ulong me = Account.instance.activeAvatar.id;
+                Assert.Equal(new[] { other.Avatar.Id, me }, game.Server.Rooms.Rooms.Single().Seats.Select(s => s.Avatar.Id));
+                if (!PlayManager.instance.isAutoMoving) game.Do("tap HudController gevAutoClicked");
+
+                game.RunUntil(() => game.IsActive("HudPvPController") && !string.IsNullOrEmpty(game.Label("HudPvPController", "pointValue")));
+                GameServer.PvPRecord mine = game.Server.World.PvP[me], theirs = game.Server.World.PvP[other.Avatar.Id];
+                Assert.Equal((1, 1, 4, 4), (mine.Win + mine.Lose, mine.Win + theirs.Win, mine.Tickets, theirs.Tickets));
+                Assert.Equal(mine.Score.ToString(), game.Label("HudPvPController", "pointValue"));
+                Assert.Equal(10u, mine.Score + theirs.Score);
+                Assert.Equal(mine.Win == 1 ? "Result_Victory" : "Result_Defeat",
+                    ((UISprite)Player.GetMember(Player.GetMember(Player.Find("HudPvPController"), "guiResult"), "result")).spriteName);
+                game.RunUntil(() => other.Output.Contains("pointValue: " + theirs.Score));
+
+                game.Do("tap HudPvPController gevRetry");
+                game.RunUntil(() => game.IsActive("DialogPVP") && game.Label("DialogPVP", "winCount") == mine.Win.ToString());
+                Assert.Equal(mine.Lose.ToString(), game.Label("DialogPVP", "loseCount"));
             }
         }
 
@@ -178,10 +191,16 @@ namespace Game.Tests
                 game.Do("tap DialogEquipment gevFriendlyDual", "wait 5");
                 Assert.Contains("Inviting [5CFF29]tester2[-] to a friendly duel...", Player.Screens());
 
-                game.RunUntil(() => game.scene == "Stage_Colosseum" && PlayManager.hasInstance());
+                game.RunUntil(() => game.scene == "Stage_Colosseum" && PlayManager.hasInstance() && PlayManager.instance.isPlaying);
                 Assert.Equal(StageType.Value.MultiPlayFriendly, SceneManager.instance.currentStageType);
                 Assert.Contains("invites you to a friendly duel", other.Output);
-                game.RunUntil(() => other.Output.Contains("scene Stage_Colosseum"));
+                if (!PlayManager.instance.isAutoMoving) game.Do("tap HudController gevAutoClicked");
+
+                // They fight until one falls; both see the result, and a friendly duel is recorded
+                // nowhere.
+                game.RunUntil(() => game.IsActive("HudPvPController") && PlayManager.instance.isFinished
+                    && ((GameObject)Player.GetMember(Player.GetMember(Player.Find("HudPvPController"), "guiResult"), "root")).activeSelf);
+                Assert.Equal(0, game.Server.World.PvP.Values.Sum(r => r.Win + r.Lose));
             }
         }
 
@@ -217,10 +236,22 @@ namespace Game.Tests
                     Assert.Contains("invites you to the raid", other.Output);
                     game.Do("tap DialogMultiPlayRaidLobby gevMatching");
 
-                    game.RunUntil(() => game.scene == "Stage_Raid_1" && PlayManager.hasInstance());
+                    game.RunUntil(() => game.scene == "Stage_Raid_1" && PlayManager.hasInstance() && PlayManager.instance.isPlaying);
                     Assert.Equal(StageType.Value.MultiPlayRaid, SceneManager.instance.currentStageType);
                     Assert.Equal(2, game.Server.Rooms.Rooms.Single().Seats.Count);
-                    game.RunUntil(() => other.Output.Contains("scene Stage_Raid_1"));
+                    if (!PlayManager.instance.isAutoMoving) game.Do("tap HudController gevAutoClicked");
+
+                    // The party clears the raid (its last wave); each sees its reward: the raid's
+                    // points and coins, the scene's experience. The server recorded them and took a
+                    // ticket each; both go back to the party's lobby.
+                    game.RunUntil(() => game.IsActive("RaidExpGain") && game.Label("ClearResultMenu", "coinAmount") != null);
+                    Assert.Contains("100", game.Label("ClearResultMenu", "raidPoint"));
+                    GameServer.Account mine = Me(game);
+                    Assert.Equal((100, 1, (short)9), (mine.RaidScore, mine.RaidBattles, mine.RaidTicket));
+                    Assert.Equal(mine.RaidCoin.ToString(), game.Label("ClearResultMenu", "coinAmount"));
+                    Assert.Equal((100, (short)9), (second.RaidScore, second.RaidTicket));
+                    game.RunUntil(() => other.Output.Contains("[ClearResultMenu]") && other.Output.Contains("raidScore: 100"));
+                    game.RunUntil(() => game.IsActive("DialogMultiPlayRaidLobby"));
                 }
             }
         }
