@@ -449,8 +449,9 @@ namespace Rs2
                             recvParam.itemId,
                             recvParam.gold));
 
-                        // 판매 결과 반영
-                        sellItemResult(recvParam.itemId, recvParam.gold);
+                        // 판매 결과 반영 (the reply holds the balance after the sale; the result takes
+                        // the gold gained)
+                        sellItemResult(recvParam.itemId, recvParam.gold - Singleton<Account>.instance.gold);
                     }
                 }
             );
@@ -466,14 +467,13 @@ namespace Rs2
             // 아이템 인벤에서 제거
             removeItem(itemId);
 
-            // The amount is used differently by source: inventory and character slot push it as a
-            // WaxPiece count, while item box and clear result add it as gold.
+            // The amount is the gold gained: inventory and character slot push it to the gold shown,
+            // while item box and clear result add it to the account.
             switch (_tooltipSource)
             {
                 case TooltipSource.Inventory:
                 case TooltipSource.CharacterSlot:
-                    // 조각 아이템 갯수 푸시
-                    MonoSingleton<ContentManager>.instance.pushGameConfig(ConsumableItemType.Value.ManaShard, amount);
+                    MonoSingleton<ContentManager>.instance.pushGameConfig(ConsumableItemType.Value.Gold, amount);
                     break;
 
                 case TooltipSource.ItemBox:
