@@ -312,6 +312,8 @@ namespace GameServer
 				currentAvatar = a.CurrentAvatar,
 				charList = a.Avatars.Select(v => AvatarInfo(a, v)).ToList(),
 				costumeList = a.List("costumeList"),
+				inventoryExpand = (byte)a.EquipExpansions,
+				prefixBagExpand = (byte)a.PrefixExpansions,
 				achievements = a.List("achievements"),
 				achievementRecord = new { },
 				lastAttendanceRecord = AttendanceReward(a),
