@@ -315,6 +315,21 @@ namespace GameServer
 				List<ItemRecord> stacks = shards.Keys.Select(account.Item).ToList();
 				return new { shard1 = stacks[0], shard2 = stacks[stacks.Count - 1], reward = made, cost = (int)account.Gold };
 			});
+			// Shoes (consumable type 7) used by the account's avatar in play: its fatigue grows by the
+			// exp table's max fatigue of its level.
+			put("/game/accounts/{account}/items/{item}/use", c =>
+			{
+				Account account = c.Account;
+				ItemRecord stack = account.List("items").OfType<ItemRecord>().FirstOrDefault(i => i.uid == c.Id("item"));
+				if (stack == null || Codes.ConsumableType(stack.itemCode) != World.Shoes || c.Field("pet_id") != null)
+				{
+					throw new Refused(World.NoSuchItem);
+				}
+				Avatar avatar = account.FindAvatar(account.CurrentAvatar);
+				World.Spend(account, stack.itemCode, 1, World.NotEnoughItems);
+				avatar.Fatigue += (ushort)((int?)GameData.Row("exp_table", "level", avatar.Level.ToString())?.Attribute("max_fatigue") ?? 0);
+				return new { result = (int)avatar.Fatigue };
+			});
 			put("/game/accounts/{account}/equipments/{item}/lock", c =>
 			{
 				ItemRecord item = c.Account.AnyEquipment(c.Id("item"));
@@ -481,7 +496,7 @@ namespace GameServer
 	{
 		static void RegisterPrefix(Server server)
 		{
-			var (_, put, _, delete) = Verbs(server);
+			var (get, put, _, delete) = Verbs(server);
 
 			// A scroll on an empty prefix slot of an equipment of the account.
 			put("/game/accounts/{account}/prefixes/{prefix}/attach", c =>
@@ -504,6 +519,23 @@ namespace GameServer
 				uint cost;
 				PrefixRecord scroll = DetachPrefix(c, account, item, slot, out cost);
 				return new { equip_uid = (int)item.uid, slot = (sbyte)slot, prefix = scroll, cash = (int)cost };
+			});
+
+			get("/game/accounts/{account}/prefixes/{prefix}", c => c.Account.Prefix(c.Id("prefix")));
+
+			// More room for scrolls, for gems: the cost ratio times the expansion's number (as many
+			// expansions as the bag's); the cost times the bag's expansion amount.
+			put("/game/accounts/{account}/prefixes/expand", c =>
+			{
+				Account account = c.Account;
+				if (account.PrefixExpansions >= World.PropertyNumber("count.max.equip.expand.count"))
+				{
+					throw new Refused(World.MaxLevelReached);
+				}
+				uint cost = (uint)World.PropertyNumber("cost.prefix.expand.ratio") * (account.PrefixExpansions + 1);
+				c.World.Charge(account, Codes.PayCash, cost);
+				account.PrefixExpansions++;
+				return new { cost = cost * (uint)World.PropertyNumber("count.max.equip.expand.amount") };
 			});
 
 			// Selling a scroll: the price of its grade (the gold gained).

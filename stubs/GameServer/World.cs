@@ -293,6 +293,9 @@ namespace GameServer
 		public const int LeftRing = 8;
 		public const int RightRing = 9;
 
+		// ConsumableItemType of fatigue potions (shoes).
+		public const int Shoes = 7;
+
 		// Code types of prefix scrolls and costumes.
 		public const int PrefixType = 10;
 		public const int CostumeType = 25;
@@ -567,8 +570,9 @@ namespace GameServer
 
 	public sealed partial class Account
 	{
-		// Bag expansions bought.
+		// Bag and prefix bag expansions bought.
 		public uint EquipExpansions;
+		public uint PrefixExpansions;
 
 		/// <summary>
 		/// The equipment in the bag (worn equipment is the avatars').

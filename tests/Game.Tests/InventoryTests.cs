@@ -124,6 +124,8 @@ namespace Game.Tests
                 game.RunUntil(() => Account.instance.inventory.getItemByItemId(cap.uid) == null);
                 Assert.Equal(gold + 60, stored.Gold);
                 Assert.DoesNotContain(stored.Bag, i => i.uid == cap.uid);
+                Assert.Equal(gold + 60, Account.instance.gold);
+                game.RunUntil(() => game.Label("DialogLobby", "goldText") == (gold + 60).ToString("N0", System.Globalization.CultureInfo.InvariantCulture));
             }
         }
 
