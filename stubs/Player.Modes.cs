@@ -21,6 +21,8 @@ public static partial class Player
         Engine.RegisterPrefab("ClearResultTower", "Rs2.ClearRankTower", "Rs2.GuiAnimationEventHandler");
         // The expedition's register dialog (DialogMenuManager loads it by this name).
         Engine.RegisterPrefab("DialogExpeditionRegister_N", "Rs2.DialogExpeditionRegister");
+        // The total war's target rows (the lobby gets the click from them).
+        Engine.RegisterPrefab("TotalWarChallengerIcon", "Rs2.TotalWarChallengerIcon", "Rs2.GridItemClick");
         // An event dungeon's stage panel.
         Engine.RegisterPrefab("DialogEventDungeonInfo", "Rs2.DialogEventdungeonBattleInfo");
     }
@@ -164,6 +166,17 @@ public static partial class Player
             Component party = (Component)GetMember(c, "dialogRaidParty");
             SetMember(party, "transformAvatarCard", Children<Transform>(party, "avatarCard", 5));
             Carry(((Component)GetMember(GetMember(c, "guiLinker"), "autoSkillButton")).gameObject, typeof(UIToggle));
+            return true;
+        }
+        if (c is Rs2.DialogTotalWarLobby)
+        {
+            // A stand per team (three), the targets' rows.
+            SetMember(c, "_teamStand", Children<Transform>(c, "teamStand", 3));
+            Rows((Rs2.GridController)GetMember(c, "_gridController"), "TotalWarChallengerIcon");
+            // The target's popup shows its three teams and closes by its depth object.
+            Component popup = (Component)GetMember(c, "totalWarChallengerPopup");
+            SetMember(popup, "_teamStand", Children<Transform>(popup, "teamStand", 3));
+            Carry(popup.gameObject, typeof(Rs2.GUIDepthObject));
             return true;
         }
         return false;

@@ -503,7 +503,7 @@ namespace GameServer
 				upgradeEndTimeUTC = g.UpgradingObject == 0 ? DateTime.MinValue : g.UpgradeEndUTC,
 				notice = g.Notice,
 				reg_dateUTC = g.RegUTC,
-				totalPlayTime = 0,
+				totalPlayTime = g.TotalWarPlayTime,
 			};
 		}
 

@@ -1,6 +1,7 @@
 // Stand-in for the game's servers: the routes of the other battle modes (daily and event dungeons, towers, tutorial, expedition, total war, guild total war, wave defense), answering with the JSON of the
 // client's protocol classes, computed from the request and the World.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 
@@ -102,6 +103,204 @@ namespace GameServer
 				avatar.TowerFloors[tower] = 0;
 				avatar.TowerResetUTC = DateTime.UtcNow;
 				return new { result = 1, changedBalls = 0 };
+			});
+
+			// Total war: the account's three teams, the targets (accounts with three full teams, or
+			// the bots of the totalwar bot tables by the slot's difficulty), the day's free plays and
+			// then tickets, the end's adventure coins and experience by the target table, the target
+			// list's refreshes for gold, the shop for adventure coins.
+			get("/game/accounts/{account}/totalwar", c => new { result = 0, info = TotalWarInfo(c.Account) });
+			get("/game/accounts/{account}/totalwar/enemy", c =>
+			{
+				Account account = c.Account;
+				ulong target = ulong.Parse(c.Field("targetId") ?? "0");
+				if (target == 0 || !account.TotalWarTargets.Contains(target))
+				{
+					throw new Refused(World.NotATarget);
+				}
+				return TotalWarInfo(c.World.FindAccount(target));
+			});
+			get("/game/accounts/{account}/totalwar/list", c => new { totalwarList = TotalWarTargets(c.World, c.Account, false) });
+			get("/game/accounts/{account}/totalwar/refresh", c =>
+			{
+				Account account = c.Account;
+				int max = World.PropertyNumber("count.totalwar.challenge.refresh.count");
+				if (account.TotalWarRefreshDayUTC.Date != DateTime.UtcNow.Date)
+				{
+					account.TotalWarRefreshes = 0;
+				}
+				if (account.TotalWarRefreshes >= max)
+				{
+					throw new Refused(World.NoMoreRefresh);
+				}
+				uint cost = (uint)(World.PropertyNumber("cost.totalwar.matching.refresh") * (account.TotalWarRefreshes + 1));
+				c.World.Charge(account, Codes.PayGold, cost);
+				account.TotalWarRefreshes++;
+				account.TotalWarRefreshDayUTC = DateTime.UtcNow;
+				return new { cost = (int)cost, remainCount = max - account.TotalWarRefreshes, list = TotalWarTargets(c.World, account, true) };
+			});
+			post("/game/accounts/{account}/totalwar/save", c =>
+			{
+				Account account = c.Account;
+				List<int>[] teams = Enumerable.Range(1, 3).Select(i => c.Fields("team" + i + "[]").Select(int.Parse).ToList()).ToArray();
+				List<int> all = teams.SelectMany(t => t).ToList();
+				if (teams.Any(t => t.Count != World.TotalWarTeamSize) || all.Distinct().Count() != all.Count)
+				{
+					throw new Refused(World.TeamIncomplete);
+				}
+				if (all.Any(id => !account.Supporters.Any(s => Codes.NpcGroup(s.npcCode) == id)))
+				{
+					throw new Refused(World.NotOwnSupporter);
+				}
+				for (int i = 0; i < 3; i++)
+				{
+					account.TotalWarTeams[i].Clear();
+					account.TotalWarTeams[i].AddRange(teams[i]);
+				}
+				return new { result = 1, changedBalls = 0 };
+			});
+			put("/game/accounts/{account}/totalwar/start", c =>
+			{
+				Account account = c.Account;
+				ulong target = ulong.Parse(c.Field("targetId") ?? "0");
+				int slot = account.TotalWarTargets.IndexOf(target);
+				// A bot is named by its slot's difficulty plus one.
+				if (slot < 0 && (target == 0 || target > World.TotalWarTargets || account.TotalWarTargets[(int)target - 1] != 0))
+				{
+					throw new Refused(World.NotATarget);
+				}
+				if (!account.TotalWarReady)
+				{
+					throw new Refused(World.TeamIncomplete);
+				}
+				if (account.TotalWarChargeDayUTC.Date != DateTime.UtcNow.Date)
+				{
+					account.TotalWarChargesUsed = 0;
+				}
+				if (account.TotalWarChargesUsed < World.TotalWarCharges)
+				{
+					account.TotalWarChargesUsed++;
+				}
+				else if (account.TotalWarTickets > 0)
+				{
+					account.TotalWarTickets--;
+				}
+				else
+				{
+					throw new Refused(World.NoTotalWarTicket);
+				}
+				account.TotalWarChargeDayUTC = DateTime.UtcNow;
+				account.TotalWarPlaying = target;
+				return new { result = 1, changedBalls = 0 };
+			});
+			put("/game/accounts/{account}/totalwar/end", c =>
+			{
+				Account account = c.Account;
+				if (account.TotalWarPlaying == ulong.MaxValue)
+				{
+					throw new Refused(World.TotalWarNotStarted);
+				}
+				account.TotalWarPlaying = ulong.MaxValue;
+				bool win = c.IntField("is_win") == 1;
+				// The target table's row of the target's grade (its slot in the list, as the client's
+				// TotalWarTargetCode.makeCode counts it).
+				XElement row = TableRow("totalwar_target_table", "totalwar_target_code", (0x4C000000 + c.IntField("target_grade")).ToString(), World.NotATarget);
+				int exp = (int?)row.Attribute(win ? "win_exp" : "defeat_exp") ?? 0;
+				c.World.Grant(account, (uint)row.Attribute(win ? "win_reward_type" : "defeat_reward_type"), (int?)row.Attribute(win ? "win_reward_amount" : "defeat_reward_amount") ?? 0);
+				List<object> supporters = new List<object>();
+				foreach (SupporterRecord supporter in account.Supporters.Where(s => account.TotalWarTeams.Any(t => t.Contains(Codes.NpcGroup(s.npcCode)))))
+				{
+					supporter.experience += (ulong)exp;
+					supporters.Add(new { supporterId = Codes.NpcGroup(supporter.npcCode), exp = (long)supporter.experience });
+				}
+				List<object> targets = TotalWarTargets(c.World, account, win);
+				return new { coin = (int)account.AdventureCoins, exp, next_list = targets, totalwarList = targets, supporters };
+			});
+			put("/game/accounts/{account}/totalwar/shop/refresh", c =>
+			{
+				Account account = c.Account;
+				if (account.TotalWarShopRefreshDayUTC.Date != DateTime.UtcNow.Date)
+				{
+					account.TotalWarShopRefreshes = 0;
+				}
+				if (account.TotalWarShopRefreshes >= World.PropertyNumber("count.max.totalwar.store.refresh"))
+				{
+					throw new Refused(World.NoMoreRefresh);
+				}
+				int method = c.IntField("payment_method");
+				c.World.Charge(account, method, (uint)World.PropertyNumber(method == Codes.PaySubCash ? "cost.totalwar.shop.refresh.subcash" : "cost.totalwar.shop.refresh.cash"));
+				account.TotalWarShopRefreshes++;
+				account.TotalWarShopRefreshDayUTC = DateTime.UtcNow;
+				account.TotalWarShopBuys.Clear();
+				return new { result = 1, changedBalls = 0 };
+			});
+			put("/game/accounts/{account}/totalwar/shop/buy", c =>
+			{
+				Account account = c.Account;
+				XElement row = TableRow("totalwar_shop_table", "totalwar_shopitem_code", c.Field("shopitem_code"), World.NotForSale);
+				uint code = (uint)row.Attribute("totalwar_shopitem_code");
+				int bought = account.TotalWarShopBuys.TryGetValue(code, out bought) ? bought : 0;
+				if (bought >= ((int?)row.Attribute("shopitem_sell_count") ?? 0))
+				{
+					throw new Refused(World.SoldOut);
+				}
+				World.Spend(account, World.AdventureCoin, (int?)row.Attribute("shopitem_price") ?? 0, World.NotEnoughAdventureCoins);
+				ItemRecord item = c.World.Grant(account, (uint)row.Attribute("shopitem_target_index"), (int?)row.Attribute("shopitem_amount") ?? 1);
+				account.TotalWarShopBuys[code] = bought + 1;
+				return new { adventureCoin = (int)account.AdventureCoins, itemCode = item.itemCode, itemCount = item.itemCount, buycount = (uint)(bought + 1) };
+			});
+
+			// The guild total war's battle: a guild member plays the day's battle of the guild total
+			// war table (its day_type the server's weekday) with a ticket of the day; the clear
+			// records the damage and gives the battle's rewards.
+			put("/game/accounts/{account}/avatars/{avatar}/guild_totalwar/battle/{code}/start", c =>
+			{
+				Account account = c.Account;
+				XElement row = GuildTotalWarRow(c);
+				if (account.GuildTotalWarDayUTC.Date != DateTime.UtcNow.Date)
+				{
+					account.GuildTotalWarPlays = 0;
+				}
+				int tickets = World.PropertyNumber("count.max.guild.totalwar.ticket");
+				if (account.GuildTotalWarPlays >= tickets)
+				{
+					throw new Refused(World.NoGuildTotalWarTicket);
+				}
+				account.GuildTotalWarPlays++;
+				account.GuildTotalWarDayUTC = DateTime.UtcNow;
+				account.GuildTotalWarPlaying = (uint)row.Attribute("guild_totalwar_code");
+				return new { sceneCode = (int)(uint)row.Attribute("scene_code"), leftTicket = tickets - account.GuildTotalWarPlays, pet = new object[0] };
+			});
+			put("/game/accounts/{account}/avatars/{avatar}/guild_totalwar/battle/{code}/clear", c =>
+			{
+				Account account = c.Account;
+				XElement row = GuildTotalWarRow(c);
+				uint code = (uint)row.Attribute("guild_totalwar_code");
+				if (account.GuildTotalWarPlaying != code)
+				{
+					throw new Refused(World.StageNotStarted);
+				}
+				account.GuildTotalWarPlaying = 0;
+				GuildRecord guild = c.World.GuildOf(account, (int)account.GuildId);
+				long damage = long.Parse(c.Field("damage") ?? "0");
+				long best;
+				bool record = !guild.TotalWarDamage.TryGetValue(account.Id, out best) || damage > best;
+				if (record)
+				{
+					guild.TotalWarDamage[account.Id] = damage;
+				}
+				guild.TotalWarPlayTime += c.IntField("playtime");
+				List<object> rewards = new List<object>();
+				for (int i = 1; i <= 2; i++)
+				{
+					uint reward = (uint?)row.Attribute("reward" + i + "_type") ?? 0;
+					if (reward != 0)
+					{
+						ItemRecord item = c.World.Grant(account, reward, (int?)row.Attribute("reward" + i + "_amount") ?? 1);
+						rewards.Add(new { uid = item.uid, itemCode = item.itemCode, itemCount = (uint)item.itemCount, level = item.level });
+					}
+				}
+				return new { guildTotalWarCode = (int)code, newRecord = record ? 1 : 0, rewards, currentGuildInfo = GuildInfo(c.World, guild) };
 			});
 
 			// Expeditions: an avatar or a supporter sent to an opened region for the region's time on
@@ -377,6 +576,66 @@ namespace GameServer
 				gold,
 				item = item == null ? new object() : new { uid = item.uid, itemCode = item.itemCode, itemCount = (uint)item.itemCount, level = item.level },
 			};
+		}
+
+		/// <summary>
+		/// The client's TotalwarInfo of an account: its three teams (each member's group, grade,
+		/// level and skill level).
+		/// </summary>
+		private static object TotalWarInfo(Account account)
+		{
+			return new
+			{
+				accountId = account.Id,
+				supporters = account.TotalWarTeams.Select(t => new
+				{
+					teamInfo = t.Select(id => account.Supporters.First(s => Codes.NpcGroup(s.npcCode) == id)).Select(s => new
+					{
+						supporterId = Codes.NpcGroup(s.npcCode),
+						grade = (int)(s.npcCode & 0xFF),
+						lv = (int)s.level,
+						skillLevel = (short)s.skillLevel,
+					}).ToList(),
+				}).ToList(),
+				equip = new object[0],
+			};
+		}
+
+		/// <summary>
+		/// The account's total war targets (the client's TotalwarAccountInfo, null for a bot): kept
+		/// until a new list is asked for, which draws other accounts ready for total war into random
+		/// slots, the other slots bots.
+		/// </summary>
+		private static List<object> TotalWarTargets(World world, Account account, bool renew)
+		{
+			if (renew || account.TotalWarTargets.Count == 0)
+			{
+				List<ulong> others = world.Accounts.Values.Where(a => a != account && a.TotalWarReady).Select(a => a.Id).OrderBy(id => world.Dice.Next()).ToList();
+				account.TotalWarTargets.Clear();
+				account.TotalWarTargets.AddRange(Enumerable.Repeat(0UL, World.TotalWarTargets));
+				foreach (ulong other in others.Take(World.TotalWarTargets))
+				{
+					int slot;
+					while (account.TotalWarTargets[slot = world.Dice.Next(World.TotalWarTargets)] != 0)
+					{
+					}
+					account.TotalWarTargets[slot] = other;
+				}
+			}
+			return account.TotalWarTargets.Select(id => id == 0 ? null : (object)new { accountId = (int)id, nickname = world.FindAccount(id).Nickname }).ToList();
+		}
+
+		/// <summary>
+		/// The guild total war table's row of {code}, the battle of the server's weekday.
+		/// </summary>
+		private static XElement GuildTotalWarRow(Call c)
+		{
+			XElement row = TableRow("guild_totalwar_table", "guild_totalwar_code", c["code"], World.UnknownScene);
+			if ((int?)row.Attribute("day_type") != (int)DateTime.UtcNow.DayOfWeek)
+			{
+				throw new Refused(World.UnknownScene);
+			}
+			return row;
 		}
 
 		/// <summary>

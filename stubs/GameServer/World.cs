@@ -2040,7 +2040,7 @@ namespace GameServer
 		public DateTime DayUTC;
 	}
 
-	public sealed class GuildRecord
+	public sealed partial class GuildRecord
 	{
 		// The client's GuildHistory.HistoryType.
 		public const int Join = 1;
@@ -2200,6 +2200,20 @@ namespace GameServer
 		public static readonly int ExpeditionRunning = ErrorCode(8015);
 		public static readonly int NoSuchEvent = ErrorCode(8016);
 		public static readonly int EventNotRunning = ErrorCode(8017);
+		public static readonly int NoTotalWarTicket = ErrorCode(8018);
+		public static readonly int NoMoreRefresh = ErrorCode(8019);
+		public static readonly int TeamIncomplete = ErrorCode(8020);
+		public static readonly int NotATarget = ErrorCode(8021);
+		public static readonly int TotalWarNotStarted = ErrorCode(8022);
+		public static readonly int NotEnoughAdventureCoins = ErrorCode(8023);
+		public static readonly int NoGuildTotalWarTicket = ErrorCode(8024);
+
+		// Total war: the free plays a day, the targets offered, the members of a team; the
+		// adventure coin (the consumable the target table pays in).
+		public const int TotalWarCharges = 10;
+		public const int TotalWarTargets = 10;
+		public const int TotalWarTeamSize = 5;
+		public const uint AdventureCoin = 160432129;
 
 		// Expeditions an account may have at once (the client's register dialog counts to 10).
 		public const int MaxExpeditions = 10;
@@ -2307,6 +2321,46 @@ namespace GameServer
 					.Select(s => (int)((s.sceneCode >> 16) & 0xFF) * 256 + (int)((s.sceneCode >> 8) & 0xFF)).DefaultIfEmpty(0).Max();
 			}
 		}
+	}
+
+	public sealed partial class Account
+	{
+		// Total war: the three teams (supporter group ids), the targets offered (account ids; 0 a
+		// bot of the slot's difficulty), the target fought, the free plays and refreshes used on a
+		// day, the shop's buys since its refresh.
+		public readonly List<int>[] TotalWarTeams = { new List<int>(), new List<int>(), new List<int>() };
+		public readonly List<ulong> TotalWarTargets = new List<ulong>();
+		public ulong TotalWarPlaying = ulong.MaxValue;
+		public uint TotalWarTickets;
+		public short TotalWarChargesUsed;
+		public DateTime TotalWarChargeDayUTC;
+		public short TotalWarRefreshes;
+		public DateTime TotalWarRefreshDayUTC;
+		public short TotalWarShopRefreshes;
+		public DateTime TotalWarShopRefreshDayUTC;
+		public readonly Dictionary<uint, int> TotalWarShopBuys = new Dictionary<uint, int>();
+
+		// Guild total war: the battles fought today, and the day; the battle being played.
+		public int GuildTotalWarPlays;
+		public DateTime GuildTotalWarDayUTC;
+		public uint GuildTotalWarPlaying;
+
+		public uint AdventureCoins
+		{
+			get { return Item(World.AdventureCoin) == null ? 0 : (uint)Item(World.AdventureCoin).itemCount; }
+		}
+
+		public bool TotalWarReady
+		{
+			get { return TotalWarTeams.All(t => t.Count == World.TotalWarTeamSize); }
+		}
+	}
+
+	public sealed partial class GuildRecord
+	{
+		// The guild total war: each member's best damage, and the play time of its battles.
+		public readonly Dictionary<ulong, long> TotalWarDamage = new Dictionary<ulong, long>();
+		public int TotalWarPlayTime;
 	}
 
 	/// <summary>

@@ -219,5 +219,105 @@ namespace Game.Tests
                 Assert.Empty(stored.Expeditions);
             }
         }
+
+        // Battle menu -> total war: the lobby lists ten targets (bots of the bot tables, by their
+        // slot's difficulty, while no other account has its teams), a target's popup shows its
+        // teams, and going to war without three full teams is refused with the game's message. The
+        // server keeps the rules: teams of five different own supporters, ten free plays a day and
+        // then tickets, a win paid in adventure coins by the target's grade, refreshes of the target
+        // list for gold (three a day, other ready accounts drawn in), the shop bought with coins.
+        [Fact]
+        public void TotalWar()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                GameServer.Account stored = Stored(game);
+                game.Do("tap DialogLobby gevBattle", "tap DialogBattleMenu gevOpenTotalWar");
+                game.RunUntil(() => Active<TotalWarChallengerIcon>().Count() == 10);
+                game.Do("wait 1", "tap TotalWarChallengerIcon#1 gevOpenChallengerPopup");
+                Assert.Equal("Rookie Band", game.Label("TotalWarChallengerPopup", "challengerName"));
+                game.Do("tap TotalWarChallengerPopup gevGoTotalWar");
+                Assert.Equal("Fill the three teams with five supporters each first.", game.Label("DialogMessageBox", "bodyLabel"));
+
+                Account account = Account.instance;
+                Func<Action<Action<RequestResultCode, Rs2.Protocol.PublicResult, Action>>, bool> ok = request => SessionManager.isOK(Call(game, request, out _).Value);
+                Rs2.Protocol.TotalwarTeamInfo[] teams = Enumerable.Range(0, 3).Select(t => new Rs2.Protocol.TotalwarTeamInfo
+                {
+                    teamInfo = Enumerable.Range(0, 5).Select(m => new Rs2.Protocol.TotalwarSupporterInfo { supporterId = 0x6500 + t * 5 + m }).ToList(),
+                }).ToArray();
+                Assert.False(ok(cb => SessionManager.instance.saveTeamTotalwar(account.id, teams[0], teams[1], teams[2], cb)));
+                Assert.False(ok(cb => SessionManager.instance.startTotalwar(account.id, 1, cb)));
+                for (int i = 0; i < 15; i++) stored.List("supporters").Add(new GameServer.SupporterRecord { npcCode = (uint)(0x04000001 | (0x6500 + i) << 8), level = 1 });
+                Assert.True(ok(cb => SessionManager.instance.saveTeamTotalwar(account.id, teams[0], teams[1], teams[2], cb)));
+
+                // A win against the bot of slot 3 (difficulty 2) pays the target table's 30 coins.
+                for (int play = 0; play < 10; play++)
+                {
+                    Assert.True(ok(cb => SessionManager.instance.startTotalwar(account.id, 3, cb)));
+                }
+                Rs2.Protocol.EndTotalwarResult end;
+                Call(game, cb => SessionManager.instance.endTotalwar(account.id, 3, 1, "WW", 2, cb), out end);
+                Assert.Equal(30, end.coin);
+                Assert.Equal(300, end.exp);
+                Assert.False(ok(cb => SessionManager.instance.startTotalwar(account.id, 3, cb)));
+                stored.TotalWarTickets = 1;
+                Assert.True(ok(cb => SessionManager.instance.startTotalwar(account.id, 3, cb)));
+
+                // Another account with full teams is drawn into the refreshed list; refreshes cost
+                // 1000, 2000, 3000 gold and end after three.
+                GameServer.Account other = OtherPlayer(game, "rival", "Rival");
+                for (int t = 0; t < 3; t++) other.TotalWarTeams[t].AddRange(Enumerable.Range(0, 5));
+                uint gold = stored.Gold;
+                Rs2.Protocol.RefreshTotalwarListResult refreshed = null;
+                for (int r = 0; r < 3; r++) Call(game, cb => SessionManager.instance.refreshTargetList(account.id, cb), out refreshed);
+                Assert.Equal(gold - 6000, stored.Gold);
+                Assert.Equal("rival", refreshed.list.Single(t => t != null).nickname);
+                Assert.False(SessionManager.isOK(Call<Rs2.Protocol.RefreshTotalwarListResult>(game, cb => SessionManager.instance.refreshTargetList(account.id, cb), out _).Value));
+
+                // The shop: five HP potions for ten coins, five times until a refresh.
+                Rs2.Protocol.TotalwarShopBuyResult bought;
+                Call(game, cb => SessionManager.instance.buyTotalwarShopItem(account.id, (DataCode.Value)1291845633, cb), out bought);
+                Assert.Equal(20, bought.adventureCoin);
+                Assert.Equal(5, stored.Item(152043521).itemCount);
+                Call(game, cb => SessionManager.instance.buyTotalwarShopItem(account.id, (DataCode.Value)1291845634, cb), out bought);
+                Assert.False(SessionManager.isOK(Call<Rs2.Protocol.TotalwarShopBuyResult>(game, cb => SessionManager.instance.buyTotalwarShopItem(account.id, (DataCode.Value)1291845634, cb), out _).Value));
+            }
+        }
+
+        // The guild total war's battle as the server keeps it (its lobby and parties are the guild's):
+        // only the day's battle of the table starts, five times a day; its clear records the best
+        // damage of the member and gives the battle's two rewards.
+        [Fact]
+        public void GuildTotalWarBattle()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                GameServer.Account stored = Stored(game);
+                GameServer.GuildRecord guild = game.Server.World.MakeGuild(stored, "Knights", "mark", "hello");
+                Account account = Account.instance;
+                ulong avatar = stored.Avatars.Single().Id;
+                DataCode.Value today = (DataCode.Value)(1375731712 + (int)DateTime.UtcNow.DayOfWeek);
+                DataCode.Value tomorrow = (DataCode.Value)(1375731712 + ((int)DateTime.UtcNow.DayOfWeek + 1) % 7);
+                Func<DataCode.Value, RequestResultCode?> start = code => Call<Rs2.Protocol.GuildTotalWarStartResult>(game, cb => SessionManager.instance.startGuildTotalWar(account.id, avatar, code, false, false, cb), out _);
+                Assert.False(SessionManager.isOK(start(tomorrow).Value));
+
+                Rs2.Protocol.GuildTotalWarStartResult started;
+                Call(game, cb => SessionManager.instance.startGuildTotalWar(account.id, avatar, today, false, false, cb), out started);
+                Assert.Equal(852689169, (int)started.sceneCode);
+                Assert.Equal(4, started.leftTicket);
+                Rs2.Protocol.GuildTotalWarClearResult cleared;
+                Call(game, cb => SessionManager.instance.clearGuildTotalWar(account.id, avatar, today, 90, 12345, cb), out cleared);
+                Assert.True(cleared.isNewRecord);
+                Assert.Equal(2, cleared.rewards.Count);
+                Assert.Equal(90, cleared.currentGuildInfo.totalPlayTime);
+                Assert.Equal(12345, guild.TotalWarDamage[stored.Id]);
+                Assert.False(SessionManager.isOK(Call<Rs2.Protocol.GuildTotalWarClearResult>(game, cb => SessionManager.instance.clearGuildTotalWar(account.id, avatar, today, 90, 1, cb), out _).Value));
+
+                for (int i = 0; i < 4; i++) Assert.True(SessionManager.isOK(start(today).Value));
+                Assert.False(SessionManager.isOK(start(today).Value));
+            }
+        }
     }
 }
