@@ -194,6 +194,16 @@ public static partial class Player
             ((Component)GetMember(c, "composePopup")).gameObject.SetActive(false);
             return true;
         }
+        if (c is Rs2.ComposePopup)
+        {
+            // The seven element essences; both grids list copies of the compose card.
+            object linker = GetMember(c, "guiLinker");
+            SetMember(linker, "essenceInfo", DataObjects<Rs2.ComposePopup.GUIMaterialInfo>(c, "essenceInfo", 7));
+            SetMember(c, "guiLinker", linker);
+            SetGridItem((Rs2.GridController)GetMember(c, "haveSupporterGrid"), typeof(Rs2.ComposeCardItem).Name);
+            SetGridItem((Rs2.GridController)GetMember(c, "selectSupporterGrid"), typeof(Rs2.ComposeCardItem).Name);
+            return true;
+        }
         if (c is Rs2.UIComposeEquipment)
         {
             // The legend, artifact and masterpiece rows and the weapon, armor and accessory shards.

@@ -20,6 +20,7 @@ namespace GameServer
 			RegisterPrefix(server);
 			RegisterCostume(server);
 			RegisterSkills(server);
+			RegisterCompose(server);
 
 			put("/game/accounts/{account}/avatars/{avatar}/equipments/equip", Equip);
 			put("/game/accounts/{account}/equipments/{item}/unequip", c =>
@@ -858,8 +859,101 @@ namespace GameServer
 		}
 	}
 
+	public static partial class Routes
+	{
+		static void RegisterCompose(Server server)
+		{
+			var (_, put, _, _) = Verbs(server);
+
+			// Cards of supporters of a grade (their npc table origin grade: min_index / 5 + 1) go to
+			// that grade's compose stack, up to the supporter compose table's cards of the grade, for
+			// its gold a card and its essences of each card's element (npc table); the gold and the
+			// stack after it.
+			put("/game/accounts/{account}/supporters/compose", c =>
+			{
+				Account account = c.Account;
+				int grade = c.IntField("grade");
+				XElement row = World.ComposeRow(grade);
+				ComposePointRecord stack = account.ComposeStack(grade);
+				List<(SupporterRecord supporter, int count)> cards = new List<(SupporterRecord, int)>();
+				foreach (string material in c.Fields("material_list[]"))
+				{
+					JsonElement json = JsonDocument.Parse(material).RootElement;
+					uint code = json.GetProperty("npc_code").GetUInt32();
+					int count = json.GetProperty("value").GetInt32();
+					SupporterRecord supporter = account.Supporters.FirstOrDefault(s => Codes.NpcGroup(s.npcCode) == Codes.NpcGroup(code));
+					if (supporter == null || count <= 0 || supporter.cardCount < count || World.OriginGrade(supporter.npcCode) != grade)
+					{
+						throw new Refused(World.NotEnoughItems);
+					}
+					cards.Add((supporter, count));
+				}
+				int total = cards.Sum(p => p.count);
+				if (row == null || total == 0 || stack.point + total > (int)row.Attribute("need_supporter_card"))
+				{
+					throw new Refused(World.CannotCompose);
+				}
+				Dictionary<uint, int> essences = cards.GroupBy(p => World.Essence(p.supporter.npcCode))
+					.ToDictionary(g => g.Key, g => g.Sum(p => p.count) * (int)row.Attribute("need_attribute"));
+				if (essences.Any(e => (account.Item(e.Key)?.itemCount ?? 0) < e.Value))
+				{
+					throw new Refused(World.NotEnoughItems);
+				}
+				c.World.Charge(account, Codes.PayGold, (uint)(total * (int)row.Attribute("price_for_one_card")));
+				foreach (KeyValuePair<uint, int> essence in essences)
+				{
+					World.Spend(account, essence.Key, essence.Value, World.NotEnoughItems);
+				}
+				cards.ForEach(p => p.supporter.cardCount -= (ushort)p.count);
+				stack.point += total;
+				return new { gold = (long)account.Gold, point = stack.point, compose_event = (byte)0 };
+			});
+
+			// A full stack of a grade and the compose table's summon stones summon a supporter of the
+			// next grade (one of the npc table's supporters of that origin grade, drawn with Dice); the
+			// stack starts over; the stones left and the card.
+			put("/game/accounts/{account}/supporters/summon", c =>
+			{
+				Account account = c.Account;
+				int grade = c.IntField("grade");
+				XElement row = World.ComposeRow(grade);
+				ComposePointRecord stack = account.ComposeStack(grade);
+				if (row == null || stack.point < (int)row.Attribute("need_supporter_card"))
+				{
+					throw new Refused(World.CannotCompose);
+				}
+				List<uint> cards = GameData.Rows("npc_table").Where(r => (int?)r.Attribute("npc_type") == 2).Select(r => (uint)r.Attribute("npc_code"))
+					.Where(code => World.OriginGrade(code) == grade + 1).GroupBy(Codes.NpcGroup).Select(g => g.Min()).ToList();
+				if (cards.Count == 0)
+				{
+					throw new Refused(World.NoSupporterOfGrade);
+				}
+				uint stone = World.Consumable(World.ElementEssence, World.SummonStone);
+				World.Spend(account, stone, (int)row.Attribute("need_summons_stone"), World.NotEnoughItems);
+				uint card = cards[c.World.Dice.Next(cards.Count)];
+				account.AddSupporter(card);
+				stack.point = 0;
+				return new { summonStone = account.Item(stone)?.itemCount ?? 0, itemCode = (int)card, itemCount = 1 };
+			});
+		}
+	}
+
 	public sealed partial class Account
 	{
+		/// <summary>
+		/// The account's compose stack of a supporter grade.
+		/// </summary>
+		public ComposePointRecord ComposeStack(int grade)
+		{
+			ComposePointRecord stack = List("composePoints").OfType<ComposePointRecord>().FirstOrDefault(p => p.grade == grade);
+			if (stack == null)
+			{
+				stack = new ComposePointRecord { grade = grade };
+				List("composePoints").Add(stack);
+			}
+			return stack;
+		}
+
 		/// <summary>
 		/// The account's costume of that code.
 		/// </summary>
@@ -882,6 +976,15 @@ namespace GameServer
 			}
 			return scroll;
 		}
+	}
+
+	/// <summary>
+	/// The cards composed of a supporter grade, with the field names of the client's ComposePoint.
+	/// </summary>
+	public sealed class ComposePointRecord
+	{
+		public int grade;
+		public int point;
 	}
 
 	/// <summary>

@@ -60,8 +60,8 @@ namespace GameServer
 		public string StartMessage = "Welcome! Your first gifts wait in the post box.";
 		// What a new account's bag, items, prefix scrolls and costumes hold (by data code; a count of
 		// equipment is that many items): a grade 2 bow and cap, a legend bow enchanted to the top,
-		// two normal bows enchanted to the top, weapon shards, light stones, exp potions,
-		// six grade 1 attack prefix scrolls, the archer's costume.
+		// two normal bows enchanted to the top, weapon shards, light stones, exp potions, neutral
+		// essences and summon stones, six grade 1 attack prefix scrolls, the archer's costume.
 		public readonly List<ItemRecord> StartItems = new List<ItemRecord>
 		{
 			new ItemRecord { itemCode = 33620020, itemCount = 1 },
@@ -71,6 +71,8 @@ namespace GameServer
 			new ItemRecord { itemCode = 151519233, itemCount = 100 },
 			new ItemRecord { itemCode = 151519432, itemCount = 2 },
 			new ItemRecord { itemCode = 153092097, itemCount = 3 },
+			new ItemRecord { itemCode = 153616384, itemCount = 20 },
+			new ItemRecord { itemCode = 153616585, itemCount = 10 },
 			new ItemRecord { itemCode = 167772417, itemCount = 6 },
 			new ItemRecord { itemCode = 419431681, itemCount = 1 },
 		};
@@ -286,6 +288,7 @@ namespace GameServer
 		public static readonly int CannotChangeJob = ErrorCode(5010);
 		public static readonly int JobQuestNotCleared = ErrorCode(5011);
 		public static readonly int CannotCompose = ErrorCode(5012);
+		public static readonly int NoSupporterOfGrade = ErrorCode(5013);
 
 		// EquipSlot of the client.
 		public const int MainWeapon = 0;
@@ -359,6 +362,26 @@ namespace GameServer
 		public static XElement EquipShopPrice(int level)
 		{
 			return GameData.Rows("equipshop_price_table").FirstOrDefault(r => (int)r.Attribute("level") >= level);
+		}
+
+		// The summon stone's index among the element essences.
+		public const int SummonStone = 201;
+
+		/// <summary>
+		/// The supporter compose table's row of a grade (its rows run from grade 1 up).
+		/// </summary>
+		public static XElement ComposeRow(int grade)
+		{
+			List<XElement> rows = GameData.Rows("supporter_compose_table");
+			return grade >= 1 && grade <= rows.Count ? rows[grade - 1] : null;
+		}
+
+		/// <summary>
+		/// A supporter's origin grade (the client's npcOriginGrade: the npc table's min_index / 5 + 1).
+		/// </summary>
+		public static int OriginGrade(uint npcCode)
+		{
+			return ((int?)GameData.Row("npc_table", "npc_code", npcCode.ToString())?.Attribute("min_index") ?? 0) / 5 + 1;
 		}
 
 		public static XElement CostumeRow(uint code)

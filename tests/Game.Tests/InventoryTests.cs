@@ -510,5 +510,41 @@ namespace Game.Tests
                 Assert.Equal(60, Account.instance.inventory.getItemAmount((DataCode.Value)WeaponShard));
             }
         }
-    }
+    
+
+        [Fact]
+        public void ComposeSupporterCards()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                GameServer.Account stored = Stored(game);
+                game.RunUntil(() => Account.instance.shopVersion > 0 && SquareManager.instance.localPlayer != null);
+
+                // Ten supporter cards from the summon shop (its first item, for gems).
+                game.Do("tap DialogLobby gevSummonShop", "wait 30", "tap ShopItemIcon#1 gevClicked", "tap DialogPayBox gevPurchaseClicked");
+                game.RunUntil(() => stored.Supporters.Any() && stored.Supporters.Single().cardCount == 9);
+                game.Do("wait 60", "tap DialogSummonSupporterX10 gevOpencard", "wait 200", "tap DialogSummonSupporterX10 gevClose", "tap DialogGameInfoUI gevClose");
+                GameServer.SupporterRecord supporter = stored.Supporters.Single();
+                uint gold = stored.Gold;
+
+                // Compose -> normal cards -> auto select -> compose: three cards fill the stack of the
+                // compose table, for its gold a card and five neutral essences a card.
+                game.Do("tap DialogLobby gevCompose", "tap DialogCompose gevNormalCompose", "tap ComposePopup gevAutoSelect", "tap ComposePopup gevCompose");
+                game.RunUntil(() => Account.instance.getComposeStack(ItemGrade.Value.Normal) == 3);
+                Assert.Equal("3/3", game.Label("ComposePopup", "stackLabel"));
+                Assert.Equal(6, supporter.cardCount);
+                Assert.Equal(gold - 3000, stored.Gold);
+                Assert.Equal(gold - 3000, Account.instance.gold);
+                Assert.Equal(5, stored.Item(153616384).itemCount);
+                Assert.Equal(3, stored.List("composePoints").OfType<GameServer.ComposePointRecord>().Single(p => p.grade == 1).point);
+
+                // A full stack summons a supporter of the next grade for the summon stones; the npc
+                // table has none of grade 2, the server says so and keeps the stones.
+                game.Do("tap ComposePopup gevCompose");
+                Assert.Equal("No supporter of that grade can be summoned.\n(5013)", Message(game));
+                Assert.Equal(10, stored.Item(153616585).itemCount);
+            }
+        }
+}
 }
