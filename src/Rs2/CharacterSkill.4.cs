@@ -194,8 +194,9 @@ namespace Rs2
 			bool result = this.doAttack(skill, comboStep, false, false);
 			if (result)
 			{
-				// The wait coroutine starts only after doAttack reports success.
-				base.StartCoroutine(this.doWaitAttack());
+				// The wait coroutine starts only after doAttack reports success; it ends the attack
+				// once its animation has played.
+				base.StartCoroutine(this.stopComboSkillIfAnimationStopped());
 			}
 			return result;
 		}
