@@ -43,9 +43,9 @@ public static partial class Player
             if (!string.IsNullOrEmpty(asset) && (int?)row.Attribute("npc_type") != 5) Engine.RegisterPrefab(asset, npc);
         }
         // The stages' scenes, by the asset names of the scene table: the play camera, the players'
-        // spawn point, the marker of where the player moves to, the level's config and the menus that
-        // open over the stage (the world map after a retire) (its file is the scene's, so LevelConfigManager finds it
-        // in the scene).
+        // spawn point, the markers of the target and of where the player moves to, the menus that
+        // open over the stage (the world map after a retire) and the level's config (its file is the
+        // scene's, so LevelConfigManager finds it in the scene).
         TextAsset scenes = Resources.Load<TextAsset>("tables/scene_table");
         System.Collections.Generic.HashSet<string> assets = new System.Collections.Generic.HashSet<string>();
         foreach (System.Xml.Linq.XElement row in System.Xml.Linq.XDocument.Parse(scenes.text).Root.Elements())
@@ -53,7 +53,7 @@ public static partial class Player
             string asset = (string)row.Attribute("asset_name");
             if (!string.IsNullOrEmpty(asset) && assets.Add(asset))
             {
-                Engine.RegisterScene(asset, "Rs2.MainPlayCamera", "Rs2.PlayerSpawnPoints", "Rs2.PlayManager", "Rs2.LevelConfigManager", "Rs2.TargetIndicator", "Rs2.DestinationMarker", "Rs2.DialogMenuManager", "Rs2.ScenarioStageSceneController");
+                Engine.RegisterScene(asset, "Rs2.MainPlayCamera", "Rs2.PlayerSpawnPoints", "Rs2.PlayManager", "Rs2.LevelConfigManager", "Rs2.TargetIndicator", "Rs2.TargetManager", "Rs2.DestinationMarker", "Rs2.DialogMenuManager", "Rs2.ScenarioStageSceneController");
             }
         }
     }
@@ -272,6 +272,24 @@ public static partial class Player
             // The marker is a mesh on the ground.
             c.gameObject.AddComponent<MeshRenderer>();
             return true;
+        }
+        if (c is Rs2.TargetManager)
+        {
+            // The target's marker is a particle effect.
+            ((Rs2.TargetManager)c).targetMarkerName = "E_TargetMarker";
+            return true;
+        }
+        if (c is Rs2.EntityFx && ((Rs2.EntityFx)c).hitMaterial == null)
+        {
+            // A hit flashes the entity's renderer with the hit material.
+            ((Rs2.EntityFx)c).hitMaterial = new Material(Shader.Find("Unlit/Color"));
+            return false;
+        }
+        if (c is Rs2.NpcAI)
+        {
+            // The mark over a threatened npc is a mesh whose material fades.
+            ((Rs2.NpcAI)c).threatenedMark.AddComponent<MeshRenderer>();
+            return false;
         }
         if (c is Rs2.Npc)
         {
