@@ -98,7 +98,7 @@ namespace Game.Tests
             using (var game = new GameHost())
             {
                 game.Server.World.StartPvPTickets = 0;
-                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                EnterLobbyAtLevel(game, 15);
                 game.Do("tap DialogLobby gevBattle", "wait 30", "tap DialogBattleMenu gevOpenPVP");
                 game.RunUntil(() => game.Label("DialogPVP", "lblGrade") == "Bronze");
                 Assert.StartsWith("0/5 (", game.Label("DialogPVP", "joinCount"));
@@ -138,13 +138,14 @@ namespace Game.Tests
         [Fact]
         public void PvPDuelBetweenTwoGames()
         {
+            // Both are of the level that opens PvP (the battle menu's button).
             using (var game = new GameHost())
-            using (var other = new OtherGame(game, "tester2", "Marian",
+            using (var other = new OtherGame(game, PlayerOfLevel(game, "tester2", "Marian", 15),
                 "tap DialogLobby gevBattle", "wait 30", "tap DialogBattleMenu gevOpenPVP", "wait 100",
                 "tap DialogPVP gevPlayMatch", "wait 5", "tap DialogMessageBox gevYesClicked",
                 "wait 300", "wait 300", "wait 300", "wait 300", "wait 300", "wait 300", "wait 300", "wait 300"))
             {
-                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                EnterLobbyAtLevel(game, 15);
                 game.RunUntil(() => other.Avatar != null && game.Server.Match.PvPQueue.Contains(other.Avatar.Id));
                 game.Do("tap DialogLobby gevBattle", "wait 30", "tap DialogBattleMenu gevOpenPVP", "wait 100", "tap DialogPVP gevPlayMatch");
                 Yes(game);
@@ -212,17 +213,15 @@ namespace Game.Tests
         {
             using (var game = new GameHost())
             {
-                GameServer.World world = game.Server.World;
-                GameServer.Account second = world.Login("2:tester2");
-                second.Nickname = "tester2";
-                GameServer.Avatar marian = world.CreateAvatar(second, "Marian", (uint)AvatarJob.getPlayerDataCodeByJob(JobType.Value.Archer));
-                marian.Level = 5;
-                marian.Experience = 1000;
-                using (var other = new OtherGame(game, "tester2", "Marian",
+                GameServer.Avatar marian = PlayerOfLevel(game, "tester2", "Marian", 5);
+                GameServer.Account second = game.Server.World.FindAccount(marian.AccountId);
+                using (var other = new OtherGame(game, marian,
                     "wait 1500", "tap InvitationMark gevClicked", "wait 5", "tap DialogMessageBox gevYesClicked",
                     "wait 300", "wait 300", "wait 300", "wait 300", "wait 300"))
                 {
-                    game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                    // The master is of the raid's level too (the battle menu opens the raid from level 5).
+                    EnterLobbyAtLevel(game, 5);
+                    Assert.Equal("Lv5 Archer", game.Label("DialogLobby", "levelAndJob"));
                     game.RunUntil(() => SquareManager.instance.getPlayer(marian.Id) != null);
                     game.Do("tap DialogLobby gevBattle", "wait 30", "tap DialogBattleMenu gevOpenRaid", "wait 60");
                     Assert.Equal("10", game.Label("DialogMultiPlayRaid", "raidTicket"));
@@ -256,6 +255,48 @@ namespace Game.Tests
             }
         }
 
+        // A second player in the server's World, of that level: an account with a nickname and an
+        // archer (OtherGame logs in with it).
+        static GameServer.Avatar PlayerOfLevel(GameHost game, string id, string avatarName, int level)
+        {
+            GameServer.World world = game.Server.World;
+            lock (world)
+            {
+                GameServer.Account account = world.Login("2:" + id);
+                account.Nickname = id;
+                GameServer.Avatar avatar = world.CreateAvatar(account, avatarName, (uint)AvatarJob.getPlayerDataCodeByJob(JobType.Value.Archer));
+                avatar.Level = (ushort)level;
+                avatar.Experience = MinExperience(level);
+                return avatar;
+            }
+        }
+
+        // The game enters the lobby as tester1 with the archer Robin, made in the character screen and
+        // raised to that level (as if played there) before the game starts with it.
+        static void EnterLobbyAtLevel(GameHost game, int level)
+        {
+            game.LoginAsNewAccount("tester1");
+            game.Do("type CreateNickName mInput tester1", "tap CreateNickName gevOK_CreateNicName");
+            game.RunUntil(() => game.IsActive("UICharacterCreate"));
+            game.Do("tap UICharacterCreate gevArcher", "type UICharacterCreate inputName Robin",
+                "tap UICharacterCreate gevNext", "tap UICharacterCreate gevCreate");
+            game.RunUntil(() => game.scene == "CharacterSelect" && Rs2.Account.instance.alreadyHasAccountInfo);
+            lock (game.Server.World)
+            {
+                GameServer.Avatar robin = Me(game).Avatars.Single();
+                robin.Level = (ushort)level;
+                robin.Experience = MinExperience(level);
+            }
+            game.Do("tap CharacterSelectSceneController gevGameStart");
+            game.RunUntil(() => game.scene == "Lobby" && Rs2.DialogLobby.instance != null);
+            Assert.Equal("Lv" + level + " Archer", game.Label("DialogLobby", "levelAndJob"));
+        }
+
+        static ulong MinExperience(int level)
+        {
+            return (ulong)(long)GameServer.GameData.Rows("exp_table").Single(r => (int)r.Attribute("level") == level).Attribute("min_exp");
+        }
+
         static SimpleJson.JsonObject Json(params object[] pairs)
         {
             var json = new SimpleJson.JsonObject();
@@ -287,6 +328,12 @@ namespace Game.Tests
             readonly Process _process;
             readonly string _dataPath;
             readonly StringBuilder _output = new StringBuilder();
+
+            // The other game of a player the World holds already (it logs in with that account).
+            public OtherGame(GameHost game, GameServer.Avatar avatar, params string[] lines)
+                : this(game, game.Server.World.FindAccount(avatar.AccountId).Nickname, avatar.Name, lines)
+            {
+            }
 
             public OtherGame(GameHost game, string id, string avatarName, params string[] lines)
             {
