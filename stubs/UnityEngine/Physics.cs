@@ -307,9 +307,12 @@ namespace UnityEngine
             {
                 Tell(pair, previous.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter");
             }
+            // As Unity: a contact that ends because a collider was disabled, deactivated or destroyed
+            // tells no one.
+            HashSet<Collider> alive = new HashSet<Collider>(live);
             foreach ((Collider, Collider) pair in previous)
             {
-                if (!contacts.Contains(pair) && !pair.Item1.m_Destroyed && !pair.Item2.m_Destroyed) Tell(pair, "OnTriggerExit");
+                if (!contacts.Contains(pair) && alive.Contains(pair.Item1) && alive.Contains(pair.Item2)) Tell(pair, "OnTriggerExit");
             }
         }
 
