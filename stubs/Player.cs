@@ -115,7 +115,7 @@ public static partial class Player
                     "Rs2.DialogLobby", "Rs2.DialogMenuManager", "Rs2.ChatDialogManager", "Rs2.DestinationMarker" };
             case "GuildHall":
                 return new[] { "Rs2.MainPlayCamera", "Rs2.PlayerSpawnPoints", "Rs2.SquareManager", "Rs2.LobbySceneController",
-                    "Rs2.ChatDialogManager" };
+                    "Rs2.ChatDialogManager", "Rs2.DestinationMarker" };
             case "ScenarioStage":
             case "gymnasium_1":
             case "Tutorial":
