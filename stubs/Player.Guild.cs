@@ -45,6 +45,9 @@ public static partial class Player
         Engine.RegisterPrefab("AttendanceAndPvPReward", "Rs2.AttendanceAndPvPReward", "Rs2.GUIDepthObject");
         Engine.RegisterPrefab("GuildHallItemInfoPopup", "Rs2.GuildHallItemInfoPopup", "Rs2.GUIDepthObject");
         Engine.RegisterPrefab("GuildHallItemLevelUpPopup", "Rs2.GuildHallItemLevelUpPopup", "Rs2.GUIDepthObject");
+        Engine.RegisterPrefab("GuildhallItemDevelopmentListPopup", "Rs2.GuildHallItemDevelopmentList", "Rs2.GUIDepthObject");
+        Engine.RegisterPrefab("EmployGuildHallManagerPopup", "Rs2.EmployGuildHallManagerPopup", "Rs2.GUIDepthObject");
+        Engine.RegisterPrefab("GuildHallDetailInfoPopup", "Rs2.GuildHallDetailInfoPopup", "Rs2.GUIDepthObject");
         TextAsset hall = Resources.Load<TextAsset>("tables/guildhall_table");
         foreach (System.Xml.Linq.XElement row in System.Xml.Linq.XDocument.Parse(hall.text).Root.Elements())
         {
@@ -161,17 +164,28 @@ public static partial class Player
         if (c is Rs2.GuildHallItemController)
         {
             // A place per object of the guild hall (GuildHallItemType GuildHall to GuildManager), each
-            // with its spawn point, its trigger area (a collider) and its item; the items' menu
-            // head message is the prefab carrying GuildHallItemHeadMessageHelper.
+            // with its spawn point, its trigger area (its AreaTrigger makes the collider, scaled to
+            // the area) and its item, standing in a row 8 apart, 10 ahead of the players' spawn;
+            // the items' menu head message is the prefab carrying GuildHallItemHeadMessageHelper.
             int count = Rs2.GuildHallItemType.Boundary - Rs2.GuildHallItemType.GuildHall;
             Rs2.GuildItemGenInfo[] places = DataObjects<Rs2.GuildItemGenInfo>(c, "itemGenInfo", count);
             for (int i = 0; i < count; i++)
             {
                 places[i].itemType = Rs2.GuildHallItemType.GuildHall + i;
-                Carry(places[i].areaTrigger.gameObject, typeof(BoxCollider));
+                Vector3 place = new Vector3(8f * i - 24f, 0f, 10f);
+                places[i].generatePos.position = place;
+                places[i].areaTrigger.transform.position = place;
+                places[i].areaTrigger.transform.localScale = new Vector3(3f, 3f, 3f);
+                places[i].guildHallItem.transform.position = place;
             }
             SetMember(c, "_itemGenInfo", places);
             Carry((GameObject)GetMember(c, "menuHeadMessagePrefab"), typeof(Rs2.GuildHallItemHeadMessageHelper), typeof(UIFollowTarget));
+            return true;
+        }
+        if (c is Rs2.GuildHallItemDevelopmentList)
+        {
+            // A row per object of the hall.
+            Rows((Rs2.GridController)GetMember(c, "_gridContriller"), typeof(Rs2.GuildHallItemDevelopmentIcon).Name);
             return true;
         }
         if (c is Rs2.GuildBonFire)

@@ -303,7 +303,7 @@ namespace GameServer
 			});
 
 			// The guild hall's objects: an upgrade to the next level costs the guild points of the
-			// guild hall table's row and takes its time; one at a time.
+			// guild hall table's row and takes its time (minutes); one at a time.
 			get("/game/accounts/{account}/guild/{guild}/object", c => new
 			{
 				list = c.World.GuildOf(c.Account, int.Parse(c["guild"])).Objects.Select(o => new { objectId = o.Key, lv = o.Value }).ToList(),
@@ -330,7 +330,7 @@ namespace GameServer
 				guild.Point -= cost;
 				guild.UpgradeCost = cost;
 				guild.UpgradingObject = (byte)type;
-				guild.UpgradeEndUTC = DateTime.UtcNow.AddSeconds((int)row.Attribute("levelup_time"));
+				guild.UpgradeEndUTC = DateTime.UtcNow.AddMinutes((int)row.Attribute("levelup_time"));
 				return new { cost = (int)cost, point = guild.Point, upgradeEndTimeUTC = guild.UpgradeEndUTC };
 			});
 			// A cancelled upgrade gives its points back.

@@ -281,5 +281,71 @@ namespace Game.Tests
                 Assert.Equal(potionsBefore + 20, me.Item(152043521).itemCount);
             }
         }
+
+        // The player walks to the place of the guild hall's object that the n-th row of the
+        // development list shows.
+        static void WalkTo(GameHost game, int row)
+        {
+            game.Do("tap DialogLobby gevShowGuildHallItemDevelopmentList");
+            game.RunUntil(() => game.IsActive("GuildHallItemDevelopmentIcon"));
+            game.Do("tap GuildHallItemDevelopmentIcon#" + row + " gevGotoGuildItem");
+        }
+
+        [Fact]
+        public void GuildHallObjectUpgraded()
+        {
+            using (var game = new GameHost())
+            {
+                GameServer.GuildRecord lions = OpenOwnGuild(game, "Lions");
+
+                // The guild hall of the guild's level opens from the guild's dialog.
+                game.Do("tap DialogGuildMain gevGuildHall");
+                game.RunUntil(() => game.scene == "GH_Hall_1" && game.IsActive("DialogLobby") && SquareManager.instance.localPlayer != null);
+                Settle(game);
+                game.Do("tap DialogLobby gevGuildHallHelpPage");
+                Assert.True(game.IsActive("HelpPage"));
+                game.Do("tap HelpPage gevClose");
+
+                // The development list; the player walks to the bonfire, whose menu opens there, and
+                // starts its upgrade for the guild points of the guild hall table.
+                WalkTo(game, 2);
+                game.RunUntil(() => game.IsActive("GuildHallItemInfoPopup"));
+                game.Do("tap GuildHallItemInfoPopup gevLevelUp", "tap GuildHallItemLevelUpPopup gevLevelUp");
+                game.RunUntil(() => Account.instance.guild.guildInfo.objectId == 2);
+                Assert.Equal(game.Server.World.StartGuildPoint - 1000, lions.Point);
+                Assert.Equal(lions.Point, Account.instance.guild.guildInfo.guildPoint);
+
+                // Cancelled, the points come back.
+                game.Do("tap GuildHallItemLevelUpPopup gevCancel");
+                Yes(game);
+                game.RunUntil(() => Account.instance.guild.guildInfo.objectId == 0);
+                Assert.Equal(game.Server.World.StartGuildPoint, lions.Point);
+
+                // Started again, it keeps the next upgrade (the orb's) waiting.
+                game.Do("tap GuildHallItemLevelUpPopup gevLevelUp");
+                game.RunUntil(() => Account.instance.guild.guildInfo.objectId == 2);
+                game.Do("tap GuildHallItemLevelUpPopup gevClose");
+                WalkTo(game, 4);
+                game.RunUntil(() => game.IsActive("GuildHallItemInfoPopup"));
+                game.Do("tap GuildHallItemInfoPopup gevLevelUp", "tap GuildHallItemLevelUpPopup gevLevelUp");
+                Assert.StartsWith("An upgrade is already running.", Message(game));
+
+                // Its time passed, the bonfire's upgrade completes when the player comes to it again
+                // (the player goes to the lobby and back to the hall).
+                lions.UpgradeEndUTC = System.DateTime.UtcNow.AddSeconds(-1);
+                game.Do("tap GuildHallItemLevelUpPopup gevClose", "tap DialogLobby gevReturnToLobby");
+                game.RunUntil(() => game.scene == "Lobby" && game.IsActive("DialogLobby"));
+                game.Do("tap DialogLobby gevGuild");
+                game.RunUntil(() => game.IsActive("DialogGuildMain"));
+                game.Do("tap DialogGuildMain gevGuildHall");
+                game.RunUntil(() => game.scene == "GH_Hall_1" && game.IsActive("DialogLobby") && SquareManager.instance.localPlayer != null);
+                Settle(game);
+                WalkTo(game, 2);
+                game.RunUntil(() => Account.instance.guild.guildInfo.getGuildObjectLevel(GuildHallItemType.BonFire) == 2);
+                Assert.Equal(2, lions.Objects[2]);
+                Assert.Equal(0, lions.UpgradingObject);
+                Assert.Equal(game.Server.World.StartGuildPoint - 1000, lions.Point);
+            }
+        }
     }
 }
