@@ -34,7 +34,9 @@ namespace Rs2
         Coroutine _waitAndReqBuffListCoroutune;
         Coroutine _updateReqBuffListCoroutine;
         //---------------------------------------
-        float                  _requestBuffInterval;
+        // Nothing set it: the list was asked again as soon as it arrived. A minute apart, as the
+        // half-hour check below counts in minutes.
+        float                  _requestBuffInterval = 60f;
 
         public override void Init()
         {
