@@ -48,6 +48,7 @@ public static partial class Player
         Engine.RegisterPrefab("GuildhallItemDevelopmentListPopup", "Rs2.GuildHallItemDevelopmentList", "Rs2.GUIDepthObject");
         Engine.RegisterPrefab("EmployGuildHallManagerPopup", "Rs2.EmployGuildHallManagerPopup", "Rs2.GUIDepthObject");
         Engine.RegisterPrefab("GuildHallDetailInfoPopup", "Rs2.GuildHallDetailInfoPopup", "Rs2.GUIDepthObject");
+        Engine.RegisterPrefab(typeof(Rs2.SquareBonfire).Name, "Rs2.SquareBonfire");
         TextAsset hall = Resources.Load<TextAsset>("tables/guildhall_table");
         foreach (System.Xml.Linq.XElement row in System.Xml.Linq.XDocument.Parse(hall.text).Root.Elements())
         {
@@ -190,7 +191,26 @@ public static partial class Player
         }
         if (c is Rs2.GuildBonFire)
         {
-            Carry(((Component)GetMember(c, "_areaTrigger")).gameObject, typeof(BoxCollider));
+            // Its area (the AreaTrigger makes the collider) is four wide, as the square's lit fires.
+            ((Component)GetMember(c, "_areaTrigger")).transform.localScale = new Vector3(4f, 4f, 4f);
+            return true;
+        }
+        if (c is Rs2.SquareBonfireController)
+        {
+            // The lobby's campfires (slots 1 to 3) stand in a row 10 behind the players' spawn, each
+            // with its area; the fire is the prefab carrying SquareBonfire, its head message the
+            // prefab carrying SquareBonfireHeadMessageHelper.
+            Rs2.SquareBonfireGenInfo[] places = DataObjects<Rs2.SquareBonfireGenInfo>(c, "bonfireGenInfo", 3);
+            for (int i = 0; i < places.Length; i++)
+            {
+                Vector3 place = new Vector3(8f * i - 8f, 0f, -10f);
+                places[i].prefabName = typeof(Rs2.SquareBonfire).Name;
+                places[i].scale = Vector3.one;
+                places[i].generatePos.transform.position = place;
+                places[i].areaTrigger.transform.position = place;
+            }
+            SetMember(c, "bonfireGenInfos", places);
+            Carry((GameObject)GetMember(c, "bonfireHeadMessagePrefab"), typeof(Rs2.SquareBonfireHeadMessageHelper), typeof(UIFollowTarget));
             return true;
         }
         if (c is Rs2.GuildFlag)
@@ -217,6 +237,17 @@ public static partial class Player
             object help = GetMember(c, "guiGuildHallHelpPage");
             SetMember(help, "prefabName", typeof(Rs2.HelpPage).Name);
             SetMember(c, "guiGuildHallHelpPage", help);
+            // The lobby's buff icons (five; the icon stand is what a touch opens the buffs' list
+            // with, a row per buff).
+            GameObject buffs = Engine.NewChild(c.gameObject, "buffIconList");
+            Rs2.BuffIconListInLobby list = buffs.AddComponent<Rs2.BuffIconListInLobby>();
+            Engine.FillInspectorFields(buffs);
+            Carry((GameObject)GetMember(list, "iconstand"), typeof(BoxCollider));
+            SetMember(list, "buffIcons", Children<Rs2.BuffIconInLobby>(list, "buffIcon", 5));
+            SetMember(list, "buffIconsInScenario", Children<Rs2.BuffIconInLobby>(list, "buffIconInScenario", 5));
+            Component buffInfos = (Component)GetMember(list, "dialogBuffInfoList");
+            Rows((Rs2.GridController)GetMember(buffInfos, "gridIconController"), typeof(Rs2.BuffInfoIcon).Name);
+            buffInfos.gameObject.SetActive(false);
             return false;
         }
         if (c is Rs2.DialogGuildShop)

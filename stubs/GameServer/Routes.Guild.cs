@@ -390,7 +390,7 @@ namespace GameServer
 				{
 					throw new Refused(World.NoCampfireBurning);
 				}
-				c.Account.CampfireBuffs[guild.CampfireBuff] = guild.CampfireEndUTC;
+				c.World.GiveBuff(c.Account, c.Account.CurrentAvatar, guild.CampfireBuff, guild.CampfireEndUTC);
 				return new { buffCode = guild.CampfireBuff, endTimeUTC = guild.CampfireEndUTC };
 			});
 
@@ -431,10 +431,10 @@ namespace GameServer
 				}
 				uint small = uint.Parse(GameData.Property("code.campfire.smallbuff"));
 				uint big = fire.Size == 1 ? uint.Parse(GameData.Property("code.campfire.bigbuff")) : 0U;
-				c.Account.CampfireBuffs[(int)small] = fire.EndUTC;
+				c.World.GiveBuff(c.Account, ulong.Parse(c["avatar"]), (int)small, fire.EndUTC);
 				if (big != 0)
 				{
-					c.Account.CampfireBuffs[(int)big] = fire.EndUTC;
+					c.World.GiveBuff(c.Account, ulong.Parse(c["avatar"]), (int)big, fire.EndUTC);
 				}
 				return new { isValid = true, buffCode1 = small, buffCode2 = big };
 			});

@@ -2031,6 +2031,16 @@ namespace GameServer
 			return buff == null ? 0 : (int)(uint)buff.Attribute("code");
 		}
 
+		/// <summary>
+		/// A campfire's buff for the account until the fire's end, in place of the same buff and of
+		/// the ended ones.
+		/// </summary>
+		public void GiveBuff(Account account, ulong avatarId, int buffCode, DateTime endUTC)
+		{
+			account.List("buffs").RemoveAll(b => b is BuffRecord r && (r.buffCode == buffCode || r.endTimeUTC <= DateTime.UtcNow));
+			account.List("buffs").Add(new BuffRecord { avatarId = avatarId, buffCode = buffCode, startTimeUTC = DateTime.UtcNow, endTimeUTC = endUTC });
+		}
+
 		public Dictionary<byte, SquareCampfire> ChannelCampfires(int channel)
 		{
 			Dictionary<byte, SquareCampfire> fires;
@@ -2053,8 +2063,17 @@ namespace GameServer
 		public DateTime GuildShopRefreshUTC;
 		// Guild shop items bought today, by shop item code (with the day).
 		public readonly Dictionary<uint, ShopBuys> GuildShopBuys = new Dictionary<uint, ShopBuys>();
-		// The buffs of campfires the account received, by buff code, with their end.
-		public readonly Dictionary<int, DateTime> CampfireBuffs = new Dictionary<int, DateTime>();
+	}
+
+	/// <summary>
+	/// The client's BuffInfo: a buff of the account (its List("buffs")) and when it ends.
+	/// </summary>
+	public sealed class BuffRecord
+	{
+		public ulong avatarId;
+		public int buffCode;
+		public DateTime startTimeUTC;
+		public DateTime endTimeUTC;
 	}
 
 	public sealed class ShopBuys

@@ -347,5 +347,53 @@ namespace Game.Tests
                 Assert.Equal(game.Server.World.StartGuildPoint - 1000, lions.Point);
             }
         }
+
+        [Fact]
+        public void CampfiresLitAndWarmedAt()
+        {
+            using (var game = new GameHost())
+            {
+                GameServer.World world = game.Server.World;
+                GameServer.GuildRecord lions = world.MakeGuild(world.Login("2:tester1"), "Lions", "Guildmark01", "Brave ones");
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                GameServer.Account me = Me(game);
+
+                // The lobby's first campfire: the player walks there, lights it for gold, sits by it
+                // and after its charge has its buff.
+                game.RunUntil(() => Active<SquareBonfireHeadMessageHelper>().Count() == 3);
+                game.Do("wait 1", "tap SquareBonfireHeadMessageHelper#1 gevGotoBonfire");
+                game.RunUntil(() => CommonPayBox.instance.isOpen);
+                game.Do("tap DialogPayBox gevPurchaseClicked");
+                game.RunUntil(() => me.List("buffs").Count > 0);
+                Assert.Equal(world.StartGold - 1000, me.Gold);
+                Assert.Equal("tester1", world.ChannelCampfires(ChatManager.instance.currentChannelId)[1].Nickname);
+                Assert.Contains(me.List("buffs"), b => ((GameServer.BuffRecord)b).buffCode == 268435969);
+                // The lobby's buff icons list it by name.
+                game.RunUntil(() => Account.instance.buffList.Count == 1);
+                game.Do("tap BuffIconListInLobby gevOpenBuffInfoList");
+                Assert.Equal(L10n.getDataCodeName((DataCode.Value)268435969), game.Label("DialogBuffInfoList", "nameLabel"));
+                game.Do("tap DialogBuffInfoList gevClose");
+
+                // The guild's campfire in the guild hall, lit at its bonfire for gold less the orb's
+                // discount; sitting by it gives the bonfire's buff.
+                game.Do("tap DialogLobby gevGuild");
+                game.RunUntil(() => game.IsActive("DialogGuildMain"));
+                game.Do("tap DialogGuildMain gevGuildHall");
+                game.RunUntil(() => game.scene == "GH_Hall_1" && game.IsActive("DialogLobby") && SquareManager.instance.localPlayer != null);
+                Settle(game);
+                game.RunUntil(() => (bool)Player.GetMember(ChatManager.instance, "_isGuildChannelEntered"));
+                WalkTo(game, 2);
+                game.RunUntil(() => game.IsActive("GuildHallItemInfoPopup"));
+                game.Do("tap GuildHallItemInfoPopup gevAdditionalction");
+                game.RunUntil(() => CommonPayBox.instance.isOpen);
+                game.Do("tap DialogPayBox gevPurchaseClicked");
+                GuildHallItemController hall = SquareManager.instance.guildHallItemController;
+                game.RunUntil(() => hall.guildBonFire != null && hall.guildBonFire.isOnFire);
+                Assert.Equal("tester1", lions.CampfireNickname);
+                Assert.Equal(world.StartGold - 1000 - 950, me.Gold);
+                game.RunUntil(() => me.List("buffs").Any(b => ((GameServer.BuffRecord)b).endTimeUTC == lions.CampfireEndUTC));
+                Assert.Equal(lions.CampfireBuff, ((GameServer.BuffRecord)me.List("buffs").Single()).buffCode);
+            }
+        }
     }
 }
