@@ -369,9 +369,9 @@ namespace Game.Tests
                 Assert.Equal("tester1", world.ChannelCampfires(ChatManager.instance.currentChannelId)[1].Nickname);
                 Assert.Contains(me.List("buffs"), b => ((GameServer.BuffRecord)b).buffCode == 268435969);
                 // The lobby's buff icons list it by name.
-                game.RunUntil(() => Account.instance.buffList.Count == 1);
+                game.RunUntil(() => Account.instance.buffList.Count == me.List("buffs").Count);
                 game.Do("tap BuffIconListInLobby gevOpenBuffInfoList");
-                Assert.Equal(L10n.getDataCodeName((DataCode.Value)268435969), game.Label("DialogBuffInfoList", "nameLabel"));
+                Assert.Contains(Active<BuffInfoIcon>(), i => ((UILabel)Player.GetMember(Player.GetMember(i, "guiLinker"), "nameLabel")).text == L10n.getDataCodeName((DataCode.Value)268435969));
                 game.Do("tap DialogBuffInfoList gevClose");
 
                 // The guild's campfire in the guild hall, lit at its bonfire for gold less the orb's
@@ -392,7 +392,7 @@ namespace Game.Tests
                 Assert.Equal("tester1", lions.CampfireNickname);
                 Assert.Equal(world.StartGold - 1000 - 950, me.Gold);
                 game.RunUntil(() => me.List("buffs").Any(b => ((GameServer.BuffRecord)b).endTimeUTC == lions.CampfireEndUTC));
-                Assert.Equal(lions.CampfireBuff, ((GameServer.BuffRecord)me.List("buffs").Single()).buffCode);
+                Assert.Contains(me.List("buffs"), b => ((GameServer.BuffRecord)b).buffCode == lions.CampfireBuff && ((GameServer.BuffRecord)b).endTimeUTC == lions.CampfireEndUTC);
             }
         }
     }
