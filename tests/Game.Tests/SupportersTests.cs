@@ -136,7 +136,7 @@ namespace Game.Tests
                 // reward; an item never met has none to give.
                 game.Do("tap DialogMessageBox gevOkClicked", "tap DialogGameInfoUI#1 gevClose", "tap DialogGameInfoUI#1 gevClose",
                     "tap DialogCatalogMenu gevWeaponCatalog");
-                Click(Shown<EquipmentCatalogTypeIcon>(i => ((UILabel)Player.GetMember(i, "typeLabelDeactivated")).text == "txt_ui_equiptype_71"));
+                Click(Shown<EquipmentCatalogTypeIcon>(i => ((UILabel)Player.GetMember(i, "typeLabelDeactivated")).text == L10n.getText("txt_ui_equiptype_71")));
                 var items = (System.Collections.Generic.List<DataCode.Value>)Player.GetMember(Player.Find("DialogEquipmentCatalog"), "filterdItemList");
                 // (The swordsman's sword: an archer never met it.)
                 uint held = (uint)items[0], unmet = 33685515;
