@@ -179,6 +179,13 @@ public static partial class Player
             Carry(popup.gameObject, typeof(Rs2.GUIDepthObject));
             return true;
         }
+        if (c is Rs2.ScenarioStageSceneController && MonoSingleton<Rs2.SceneManager>.instance.currentStageType == Rs2.StageType.Value.Tutorial)
+        {
+            // The tutorial stage's scene holds the tutorial's controller (TutorialManager finds it
+            // there).
+            Carry(Engine.NewChild(c.gameObject, "TutorialController"), typeof(Rs2.TutorialController));
+            return true;
+        }
         return false;
     }
 }

@@ -36,6 +36,40 @@ namespace GameServer
 			});
 			put("/game/accounts/{account}/avatars/{avatar}/event/{scene}/clear", c => new { reward = ClearModeStage(c, EventDungeonScene(c)), supporter = new object[0] });
 
+			// The tutorial: the stage's end gives the tutorial scene's clear reward once; a skip only
+			// marks it done; each other tutorial (by its category) is done once.
+			put("/game/accounts/{account}/avatars/{avatar}/tutorial/end", c =>
+			{
+				Avatar avatar = c.Avatar;
+				if (avatar.CompleteTutorial)
+				{
+					throw new Refused(World.TutorialDone);
+				}
+				XElement scene = SceneRow(GameData.Property("code.tutorial_scene_code"));
+				avatar.PlayingScene = (uint)scene.Attribute("scene_code");
+				object reward = ClearModeStage(c, scene);
+				avatar.CompleteTutorial = true;
+				c.Account.Tutorial |= 1L << World.BasicTutorial;
+				return reward;
+			});
+			put("/game/accounts/{account}/avatars/{avatar}/tutorial/skip", c =>
+			{
+				c.Avatar.CompleteTutorial = true;
+				c.Account.Tutorial |= 1L << World.BasicTutorial;
+				return new { result = 1, changedBalls = 0 };
+			});
+			put("/game/accounts/{account}/tutorial/{category}/end", c =>
+			{
+				Account account = c.Account;
+				long bit = 1L << int.Parse(c["category"]);
+				if ((account.Tutorial & bit) != 0)
+				{
+					throw new Refused(World.TutorialDone);
+				}
+				account.Tutorial |= bit;
+				return new { result = 1, rewards = new { } };
+			});
+
 			// The towers: keys (free ones recharging on the server clock, then charged ones), the
 			// avatar's cleared floors, a floor started with a key, cleared (the next floor opens and
 			// the floor's reward is given) or retired, and a tower's floors reset once a term.

@@ -2249,6 +2249,10 @@ namespace GameServer
 		public static readonly int TotalWarNotStarted = ErrorCode(8022);
 		public static readonly int NotEnoughAdventureCoins = ErrorCode(8023);
 		public static readonly int NoGuildTotalWarTicket = ErrorCode(8024);
+		public static readonly int TutorialDone = ErrorCode(8025);
+
+		// TutorialCategory.Basic: the tutorial stage's bit of the account's tutorials.
+		public const int BasicTutorial = 1;
 
 		// Total war: the free plays a day, the targets offered, the members of a team; the
 		// adventure coin (the consumable the target table pays in).

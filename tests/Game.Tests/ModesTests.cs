@@ -319,5 +319,41 @@ namespace Game.Tests
                 Assert.False(SessionManager.isOK(start(today).Value));
             }
         }
+
+        // World map -> the training ground's button -> retry the tutorial: the tutorial stage plays
+        // in its game mode; quitting it skips the tutorial on the server and goes back to the lobby.
+        // The server gives the tutorial stage's reward at its end once, and each other tutorial is
+        // done once.
+        [Fact]
+        public void Tutorial()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                GameServer.Account stored = Stored(game);
+                GameServer.Avatar avatar = stored.Avatars.Single();
+                game.Do("tap DialogLobby gevScenario", "wait 30");
+                Click(Shown<WorldMapStageButton>(b => b.sceneCode == PropertyTable.tutorialSceneCode));
+                Assert.Equal("txt_ui_tutorial_retry", game.Label("DialogMessageBox", "bodyLabel"));
+                game.Do("tap DialogMessageBox gevYesClicked");
+                game.RunUntil(() => game.scene == "Stage_Tutorial" && game.IsActive("HudController") && PlayManager.instance.currentGameMode != null);
+                Assert.Equal(StageType.Value.Tutorial, PlayManager.instance.currentGameMode.getType());
+                game.Do("tap HudController gevPauseClicked", "tap HudController gevQuitClicked");
+                game.RunUntil(() => game.scene == "Lobby" && avatar.CompleteTutorial);
+                Assert.Equal(2L, stored.Tutorial & 2L);
+
+                avatar.CompleteTutorial = false;
+                Account account = Account.instance;
+                Rs2.Protocol.StageClearResult reward;
+                Call(game, cb => SessionManager.instance.endTutorial(account.id, avatar.Id, cb), out reward);
+                Assert.Equal(100ul, reward.stage_exp);
+                Assert.Equal(100ul, avatar.Experience);
+                Assert.False(SessionManager.isOK(Call<Rs2.Protocol.StageClearResult>(game, cb => SessionManager.instance.endTutorial(account.id, avatar.Id, cb), out _).Value));
+                Func<RequestResultCode?> tower = () => Call<Rs2.Protocol.TutorialEndCategoryResult>(game, cb => SessionManager.instance.clearTutorial(account.id,
+                    Rs2.Protocol.TutorialCategory.tower, TutorialOrderType.Tutorial, 0, cb), out _);
+                Assert.True(SessionManager.isOK(tower().Value));
+                Assert.False(SessionManager.isOK(tower().Value));
+            }
+        }
     }
 }
