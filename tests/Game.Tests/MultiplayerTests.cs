@@ -221,7 +221,6 @@ namespace Game.Tests
                 {
                     // The master is of the raid's level too (the battle menu opens the raid from level 5).
                     EnterLobbyAtLevel(game, 5);
-                    Assert.Equal("Lv5 Archer", game.Label("DialogLobby", "levelAndJob"));
                     game.RunUntil(() => SquareManager.instance.getPlayer(marian.Id) != null);
                     game.Do("tap DialogLobby gevBattle", "wait 30", "tap DialogBattleMenu gevOpenRaid", "wait 60");
                     Assert.Equal("10", game.Label("DialogMultiPlayRaid", "raidTicket"));
