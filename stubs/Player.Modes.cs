@@ -159,7 +159,7 @@ public static partial class Player
             Rows((Rs2.GridController)GetMember(c, "eventRewardGrid"), typeof(Rs2.EventStageRewardItem).Name);
             return true;
         }
-        if (c is Rs2.DialogEventdungeonBattleInfo)
+        if (c is Rs2.DialogEventdungeonBattleInfo || c is Rs2.DialogExpeditionBattleInfo)
         {
             // A card place per member of the raid party (RaidParty holds five); the auto skill
             // button is a toggle.

@@ -203,6 +203,24 @@ namespace Game.Tests
                 Assert.Equal(before + box.gold, stored.Gold);
                 Assert.False(SessionManager.isOK(Call<Rs2.Protocol.ExpeditionEventClearInfo>(game, cb => SessionManager.instance.clearExpeditionEvent(account.id, sent.Key, 1, cb), out _).Value));
 
+                // A battle event: its button opens the battle panel; the region's first stage is
+                // fought with auto on to its end, the server grants its reward and ends the event.
+                sent.Events[1] = 1;
+                sent.EventTimesUTC[1] = DateTime.UtcNow.AddSeconds(-1);
+                game.Do("tap DialogExpedition doUpdateExpeditionInfo");
+                game.RunUntil(() => Shown<ButtonIndexer>(b => b.index == 2) != null);
+                Tap(Shown<ButtonIndexer>(b => b.index == 2), "doAction");
+                game.Do("tap DialogExpeditionBattleInfo gevStart", "tap DialogMessageBox gevYesClicked");
+                game.RunUntil(() => PlayManager.hasInstance() && PlayManager.instance.isPlaying);
+                Assert.Equal(StageType.Value.ExpeditionBattle, PlayManager.instance.currentGameMode.getType());
+                if (!PlayManager.instance.isAutoMoving) game.Do("tap HudController gevAutoClicked");
+                game.RunUntil(() => sent.Events[1] == 17 && game.IsActive("ClearResultMenu"));
+                Assert.Equal(100ul, avatar.Experience);
+                game.Do("tap ClearResultMenu gevLobby");
+                game.RunUntil(() => game.scene == "Lobby" && Rs2.DialogLobby.instance != null);
+                game.Do("tap DialogLobby gevBattle", "tap DialogBattleMenu gevOpenExpedition");
+                game.RunUntil(() => game.IsActive("ExpeditionItem"));
+
                 // Finished at once for the region's 100 gems, then cleared: the reward popup shows
                 // what the server gave.
                 uint cash = stored.Cash, gold = stored.Gold;
@@ -214,7 +232,7 @@ namespace Game.Tests
                 game.RunUntil(() => game.IsActive("DialogExpeditionReward"));
                 Assert.Equal("100", game.Label("DialogExpeditionReward", "exp"));
                 Assert.Equal("200", game.Label("DialogExpeditionReward", "gold"));
-                Assert.Equal(100ul, avatar.Experience);
+                Assert.Equal(200ul, avatar.Experience);
                 Assert.Equal(gold + 200, stored.Gold);
                 Assert.Empty(stored.Expeditions);
             }
