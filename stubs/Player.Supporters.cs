@@ -23,6 +23,9 @@ public static partial class Player
         Engine.RegisterPrefab("DialogSupporterCatalogView", "Rs2.DialogSupporterDetail");
         Engine.RegisterPrefab("SupporterCatalogCard", "Rs2.SupporterCardItem", "Rs2.GridItemClick");
         Engine.RegisterPrefab(typeof(Rs2.EquipmentCatalogTypeIcon).Name, "Rs2.EquipmentCatalogTypeIcon", "Rs2.GridItemClick");
+        // Pets: the pet screen and a pet of its list.
+        Engine.RegisterPrefab("DialogPet", "Rs2.DialogPetManagement");
+        Engine.RegisterPrefab("PetListItem", "Rs2.PetDragDropItem", "Rs2.GridItemClick", "UIWidget");
         // A card of the supporter list: dragged (a copy of it) into a party's slot, or touched to view.
         Engine.RegisterPrefab("SupporterCardItem", "Rs2.SupporterDragDropItem", "Rs2.GridItemClick", "UIWidget", "UIButtonScale", "TweenScale");
     }
@@ -119,6 +122,38 @@ public static partial class Player
             SetGridItem((Rs2.GridController)GetMember(gui, "gridController"), "SupporterCatalogCard");
             Component scroll = (Component)GetMember(gui, "scrollview");
             if (scroll.GetComponent<UIPanel>() == null) scroll.gameObject.AddComponent<UIPanel>();
+            return true;
+        }
+        if (c is Rs2.DialogPetManagement)
+        {
+            // The main and the sub pet's slots (a pet dropped on one is equipped there), the list of
+            // pets (a copy of one is dragged), a label per passive skill of the selected pet.
+            Rs2.PetDragDropItem[] slots = Children<Rs2.PetDragDropItem>(c, "petSlot", 2);
+            for (int i = 0; i < slots.Length; i++)
+            {
+                slots[i].gameObject.AddComponent<Rs2.ButtonIndexer>().index = i;
+                slots[i].petSlot.slotIndex = i + 1;
+            }
+            SetMember(c, "guiPetSlot", slots);
+            Rows(((Rs2.DialogPetManagement)c).petListGridController, "PetListItem");
+            ((Rs2.DialogPetManagement)c).petListScrollview.gameObject.AddComponent<UIPanel>();
+            object gui = GetMember(c, "guiLinker");
+            SetMember(gui, "option", Children<UILabel>(c, "option", 5));
+            SetMember(c, "guiLinker", gui);
+            return true;
+        }
+        if (c is Rs2.PetToolTip)
+        {
+            // A line and its effect per passive skill (five).
+            object info = GetMember(c, "petInfo");
+            SetMember(info, "option", Children<UILabel>(c, "option", 5));
+            SetMember(info, "optionScale", Children<TweenScale>(c, "optionScale", 5));
+            return true;
+        }
+        if (c is Rs2.PetDragDropItem)
+        {
+            // A pet of the list stays in it: a copy of it is dragged.
+            ((UIDragDropItem)c).cloneOnDrag = c.transform.parent == null;
             return true;
         }
         if (c is Rs2.SupporterDragDropItem)

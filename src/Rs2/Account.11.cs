@@ -96,6 +96,19 @@ namespace Rs2
             {
                 if (SessionManager.isOK(requestResultCode))
                 {
+                    // The pets (slot 1 is the main pet, 2 the sub pet), then their passive skills.
+                    foreach (PetInfo info in value.pet_list)
+                    {
+                        PetData pet = new PetData(info);
+                        petInventory.addPet(pet);
+                        if (info.slot == 1) mainPet = pet;
+                        else if (info.slot == 2) subPet = pet;
+                    }
+                    foreach (PetPassiveSkill skill in value.skills)
+                    {
+                        PetData pet = petInventory.getPetByPetId(skill.petId);
+                        if (pet != null) pet.setPassiveSkill(skill);
+                    }
                     callback?.Invoke();
                 }
                 else

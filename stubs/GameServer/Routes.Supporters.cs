@@ -130,6 +130,130 @@ namespace GameServer
 				return new { item = new ItemRecord { itemCode = code, itemCount = count } };
 			});
 
+			// Pets: the list, a pet with the avatar (slot 1 main, 2 sub, -1 none) in an open slot, locked,
+			// given up for light stones, evolved with light stones (a new passive skill), grown with
+			// another pet (its passive skills drawn anew, or its skill a level up by the table's
+			// chance); the slots and the bag bought.
+			get("/game/accounts/{account}/pet", c => new { pet_list = c.Account.Pets.ToList(), skills = c.Account.List("petSkills") });
+			put("/game/accounts/{account}/pet/equip/{pet}", c =>
+			{
+				Account account = c.Account;
+				PetRecord pet = account.Pet(c["pet"]);
+				int slot = c.IntField("slot");
+				if (slot != -1 && (slot < 1 || slot > 2 || slot > account.PetSlots))
+				{
+					throw new Refused(World.PetSlotClosed);
+				}
+				foreach (PetRecord other in account.Pets.Where(p => slot > 0 && p.slot == slot))
+				{
+					other.slot = -1;
+				}
+				pet.slot = (sbyte)slot;
+				return new { result = 1 };
+			});
+			put("/game/accounts/{account}/pet/lock/{pet}", c => { c.Account.Pet(c["pet"]).lockState = (byte)c.IntField("lockState"); return new { result = 1 }; });
+			put("/game/accounts/{account}/pet/farewell/{pet}", c =>
+			{
+				Account account = c.Account;
+				PetRecord pet = account.Material(c["pet"]);
+				ItemRecord stones = c.World.Grant(account, World.LightStone, World.ByGrade("count.pet.delete.get.material", pet.grade));
+				return new { uid = stones.uid, itemCode = stones.itemCode, itemCount = account.Item(World.LightStone).itemCount };
+			});
+			put("/game/accounts/{account}/pet/evolution", c =>
+			{
+				Account account = c.Account;
+				PetRecord pet = account.Pet(c.Field("pet_id"));
+				if (pet.grade != c.IntField("grade"))
+				{
+					throw new Refused(World.WrongGrade);
+				}
+				if (GameData.Row("pet_table", "pet_code", (0x16000000u | pet.petCode << 8 | (uint)pet.grade + 1).ToString()) == null)
+				{
+					throw new Refused(World.TopPetGrade);
+				}
+				World.Spend(account, World.LightStone, World.ByGrade("count.pet.evolve.material", pet.grade), World.NotEnoughLightStones);
+				pet.grade++;
+				List<PetSkillRecord> skills = account.PetSkills(pet);
+				uint option = c.World.PetOption();
+				if (skills.Count < 5)
+				{
+					account.List("petSkills").Add(new PetSkillRecord { petId = pet.petId, slot = (byte)(Enumerable.Range(1, 5).First(i => skills.All(s => s.slot != i))), skillCode = option });
+				}
+				return new { skillCode = (int)option, brightener = 0 };
+			});
+			put("/game/accounts/{account}/pet/combine_skill", c =>
+			{
+				Account account = c.Account;
+				PetRecord pet = account.Pet(c.Field("pet_id"));
+				uint[] locks = { uint.Parse(c.Field("lock_skill1") ?? "0"), uint.Parse(c.Field("lock_skill2") ?? "0") };
+				int lockCount = locks.Count(l => l != 0);
+				XElement price = GameData.Rows("pet_skill_combine_table").FirstOrDefault(r => (int)r.Attribute("LockCount") == lockCount && (int)r.Attribute("PetGrade") == pet.grade);
+				if (pet.petId.ToString() == c.Field("target_id"))
+				{
+					throw new Refused(World.NoSuchPet);
+				}
+				c.World.Charge(account, Codes.PayGold, (uint?)price?.Attribute("LockPrice") ?? 0);
+				account.Material(c.Field("target_id"));
+				foreach (PetSkillRecord skill in account.PetSkills(pet).Where(s => !locks.Contains(s.skillCode)))
+				{
+					skill.skillCode = c.World.PetOption();
+				}
+				return new { gold = (long)account.Gold, skills = account.PetSkills(pet) };
+			});
+			put("/game/accounts/{account}/pet/level_up_skill", c =>
+			{
+				Account account = c.Account;
+				PetRecord pet = account.Pet(c.Field("pet_id"));
+				if (pet.skillLevel != c.IntField("skill_level") || pet.petId.ToString() == c.Field("target_id"))
+				{
+					throw new Refused(World.WrongGrade);
+				}
+				PetRecord material = account.Material(c.Field("target_id"));
+				XElement chance = GameData.Rows("pet_skill_lvup_table").FirstOrDefault(r => (int)r.Attribute("PetGrade") == material.grade && (int)r.Attribute("FromLevel") == pet.skillLevel);
+				bool success = c.World.Dice.NextDouble() < ((double?)chance?.Attribute("success_prob") ?? 0);
+				if (success)
+				{
+					pet.skillLevel++;
+				}
+				return new { result = success ? 1 : 0 };
+			});
+			put("/game/accounts/{account}/pet/buy_slot", c =>
+			{
+				// The first slot for gold, the second for gems or sub gems.
+				Account account = c.Account;
+				if (account.PetSlots >= 2)
+				{
+					throw new Refused(World.PetSlotClosed);
+				}
+				if (account.PetSlots == 0)
+				{
+					c.World.Charge(account, Codes.PayGold, (uint)World.PropertyNumber("cost.pet.first.slot.open.gold"));
+				}
+				else if (c.IntField("payment_type") == 1)
+				{
+					c.World.Charge(account, Codes.PayCash, (uint)World.PropertyNumber("cost.pet.slot.open.cash"));
+				}
+				else
+				{
+					c.World.Charge(account, Codes.PaySubCash, (uint)World.PropertyNumber("cost.pet.slot.open.subcash"));
+				}
+				account.PetSlots++;
+				return new { result = 1 };
+			});
+			put("/game/accounts/{account}/pet/inventory_expand", c =>
+			{
+				// Gems, more for each expansion.
+				Account account = c.Account;
+				if (account.PetExpansions >= World.PropertyNumber("count.pet.inventory.expand.count"))
+				{
+					throw new Refused(World.PetBagAtMost);
+				}
+				uint cost = (uint)(World.PropertyNumber("cost.pet.expand.ratio") * (account.PetExpansions + 1));
+				c.World.Charge(account, Codes.PayCash, cost);
+				account.PetExpansions++;
+				return new { cost };
+			});
+
 			// The parties: all of them, one, and a party's members set (one, two or five of them).
 			get("/game/accounts/{account}/parties", c => new { list = Parties(c.Account) });
 			get("/game/accounts/{account}/parties/{type}/{num}", c => Parties(c.Account).First(p => p.type == int.Parse(c["type"]) && p.partyNum == int.Parse(c["num"])));

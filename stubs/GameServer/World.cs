@@ -1095,11 +1095,11 @@ namespace GameServer
 
 		/// <summary>
 		/// A pet summoned with a pet coupon: one of the pet table's groups, drawn with Dice, at its
-		/// first grade. It joins the account's pets, unless their slots are full.
+		/// first grade. It joins the account's pets, unless the pet bag is full.
 		/// </summary>
 		public PetRecord SummonPet(Account account)
 		{
-			if (account.List("pets").Count >= account.PetSlots)
+			if (account.List("pets").Count >= account.PetBagSize)
 			{
 				throw new Refused(PetSlotsFull);
 			}
@@ -2777,6 +2777,13 @@ namespace GameServer
 		public static readonly int NoSuchParty = ErrorCode(7007);
 		public static readonly int NotInCatalog = ErrorCode(7008);
 		public static readonly int CatalogRewardReceived = ErrorCode(7009);
+		public static readonly int NoSuchPet = ErrorCode(7010);
+		public static readonly int PetLocked = ErrorCode(7011);
+		public static readonly int PetEquipped = ErrorCode(7012);
+		public static readonly int PetSlotClosed = ErrorCode(7013);
+		public static readonly int TopPetGrade = ErrorCode(7014);
+		public static readonly int NotEnoughLightStones = ErrorCode(7015);
+		public static readonly int PetBagAtMost = ErrorCode(7016);
 
 		// The client's ConsumableItemType.ElementEssence: essences by element type, joker cards from
 		// index 301 (three roles a grade).
@@ -2809,6 +2816,27 @@ namespace GameServer
 		public static uint BaseNpc(uint code)
 		{
 			return GameData.Rows("npc_table").Select(r => (uint)r.Attribute("npc_code")).Where(n => Codes.NpcGroup(n) == Codes.NpcGroup(code)).Min();
+		}
+
+		// The light stones a pet is given for and evolves with (the mana shard of index 200).
+		public static readonly uint LightStone = Consumable(Codes.ManaShard, 200);
+
+		/// <summary>
+		/// A value of a "1/2/3" list of the property table, by the pet's grade (from 1).
+		/// </summary>
+		public static int ByGrade(string key, int grade)
+		{
+			string[] values = GameData.Property(key).Split('/');
+			return grade >= 1 && grade <= values.Length ? int.Parse(values[grade - 1]) : 0;
+		}
+
+		/// <summary>
+		/// A passive skill for a pet: an option of the equip option table, drawn with Dice.
+		/// </summary>
+		public uint PetOption()
+		{
+			List<XElement> options = GameData.Rows("equip_option_table");
+			return (uint)options[Dice.Next(options.Count)].Attribute("equip_option_code");
 		}
 
 		public static uint Consumable(int type, int index)
@@ -2866,6 +2894,59 @@ namespace GameServer
 			return Catalog;
 		}
 
+		// Pet bag expansions bought.
+		public byte PetExpansions;
+
+		/// <summary>
+		/// The pets the bag holds (the client's PetInventory.getMaxInvenSlotCount).
+		/// </summary>
+		public int PetBagSize
+		{
+			get { return World.PropertyNumber("count.pet.first.inventory") + PetExpansions * World.PropertyNumber("cost.pet.first.expand"); }
+		}
+
+		public IEnumerable<PetRecord> Pets
+		{
+			get { return List("pets").OfType<PetRecord>(); }
+		}
+
+		public PetRecord Pet(string id)
+		{
+			PetRecord pet = Pets.FirstOrDefault(p => p.petId.ToString() == id);
+			if (pet == null)
+			{
+				throw new Refused(World.NoSuchPet);
+			}
+			return pet;
+		}
+
+		/// <summary>
+		/// The passive skills of a pet (the client's PetPassiveSkill: slot 1 to 5).
+		/// </summary>
+		public List<PetSkillRecord> PetSkills(PetRecord pet)
+		{
+			return List("petSkills").OfType<PetSkillRecord>().Where(s => s.petId == pet.petId).ToList();
+		}
+
+		/// <summary>
+		/// A pet given up for another (the material of a growth): neither locked nor with the avatar.
+		/// </summary>
+		public PetRecord Material(string id)
+		{
+			PetRecord pet = Pet(id);
+			if (pet.lockState != 0)
+			{
+				throw new Refused(World.PetLocked);
+			}
+			if (pet.slot > 0)
+			{
+				throw new Refused(World.PetEquipped);
+			}
+			List("pets").Remove(pet);
+			List("petSkills").RemoveAll(s => ((PetSkillRecord)s).petId == pet.petId);
+			return pet;
+		}
+
 		// The parties by the client's PartyType: the supporter id (npc group) in each slot, 0 when empty.
 		public readonly Dictionary<int, int[]> Parties = new Dictionary<int, int[]>();
 
@@ -2882,5 +2963,12 @@ namespace GameServer
 			}
 			return supporter;
 		}
+	}
+
+	public sealed class PetSkillRecord
+	{
+		public ulong petId;
+		public byte slot;
+		public uint skillCode;
 	}
 }

@@ -237,7 +237,8 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(Declared))
                 {
-                    if (!IsSerialized(f)) continue;
+                    // A field hidden from the inspector holds nothing that a file could give it.
+                    if (!IsSerialized(f) || f.IsDefined(typeof(HideInInspector), true)) continue;
                     object current = f.GetValue(target);
                     if (current == null)
                     {

@@ -151,5 +151,74 @@ namespace Game.Tests
                 Assert.False(Stored(game).Catalog.ContainsKey(unmet));
             }
         }
+
+        // A pet from the summon shop's pet tab (300 gems), offered when the account has none.
+        static void SummonPet(GameHost game)
+        {
+            int pets = Account.instance.petInventory.petCount;
+            game.Do("tap DialogLobby gevPetManegement");
+            if (pets == 0) Yes(game);
+            else game.Do("tap DialogLobby gevSummonShop", "tap DialogSummonShop gevTabPet");
+            game.RunUntil(() => game.IsActive("ShopPetItem"));
+            game.Do("tap ShopPetItem#1 gevClicked", "tap DialogPayBox gevPurchaseClicked");
+            game.RunUntil(() => Account.instance.petInventory.petCount == pets + 1);
+            game.Do("tap DialogGameInfoUI#1 gevClose");
+        }
+
+        [Fact]
+        public void Pets()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                SummonPet(game);
+                SummonPet(game);
+
+                // A pet of the list dropped on the main slot is the avatar's pet on both sides.
+                game.Do("tap DialogLobby gevPetManegement");
+                game.RunUntil(() => game.IsActive("PetDragDropItem#4"));
+                game.Do("drag PetDragDropItem#3 PetDragDropItem#1");
+                game.RunUntil(() => Account.instance.mainPet != null);
+                ulong main = Account.instance.mainPet.petId;
+                Assert.Equal(1, Stored(game).Pets.Single(p => p.petId == main).slot);
+
+                // Locked, the pet with the avatar is kept from being given up (the game's check);
+                // the server holds the lock.
+                game.Do("tap DialogPetManagement gevManagement", "tap PetToolTip gevLock");
+                game.RunUntil(() => Stored(game).Pets.Single(p => p.petId == main).lockState == 1);
+                game.Do("tap PetToolTip gevFarewell");
+                Assert.True(CommonMessageBox.instance.isOpen);
+                game.Do("tap DialogMessageBox gevOkClicked", "tap PetToolTip gevClose");
+
+                // The other pet given up: it leaves, its light stones come (the property table's for
+                // its grade); the stone evolves the main pet a grade, with a passive skill.
+                PetData other = Account.instance.petInventory.getPets().Single(p => p.petId != main);
+                int stones = Stored(game).Item(GameServer.World.LightStone)?.itemCount ?? 0;
+                RequestResultCode done = default(RequestResultCode);
+                SessionManager.instance.farewell(Account.instance.id, other.petId, other.grade, (code, item, retry) => done = code);
+                game.RunUntil(() => done.statusCode != 0);
+                Assert.Single(Stored(game).Pets);
+                Assert.Equal(stones + 1, Stored(game).Item(GameServer.World.LightStone).itemCount);
+                done = default(RequestResultCode);
+                SessionManager.instance.evolution(Account.instance.id, main, 1, (code, result, retry) => done = code);
+                game.RunUntil(() => done.statusCode != 0);
+                Assert.Equal(2, Stored(game).Pets.Single().grade);
+                Assert.Single(Stored(game).PetSkills(Stored(game).Pets.Single()));
+                Assert.Equal(stones, Stored(game).Item(GameServer.World.LightStone).itemCount);
+
+                // Without the stones, the next evolution is refused.
+                Stored(game).Item(GameServer.World.LightStone).itemCount = 0;
+                done = default(RequestResultCode);
+                SessionManager.instance.evolution(Account.instance.id, main, 2, (code, result, retry) => done = code);
+                game.RunUntil(() => done.statusCode != 0);
+                Assert.Equal(GameServer.World.NotEnoughLightStones, done.errorCode);
+
+                // The bag grows for gems.
+                uint cash = Stored(game).Cash;
+                game.Do("tap DialogPetManagement gevPetInventoryExpand", "tap DialogPayBox gevPurchaseClicked");
+                game.RunUntil(() => Stored(game).PetExpansions == 1);
+                Assert.Equal(cash - 5, Stored(game).Cash);
+            }
+        }
     }
 }
