@@ -156,11 +156,14 @@ namespace Game.Tests
         static void SummonPet(GameHost game)
         {
             int pets = Account.instance.petInventory.petCount;
+            game.RunUntil(() => Account.instance.shopVersion > 0);
             game.Do("tap DialogLobby gevPetManegement");
             if (pets == 0) Yes(game);
             else game.Do("tap DialogLobby gevSummonShop", "tap DialogSummonShop gevTabPet");
-            game.RunUntil(() => game.IsActive("ShopPetItem"));
-            game.Do("tap ShopPetItem#1 gevClicked", "tap DialogPayBox gevPurchaseClicked");
+            game.RunUntil(() => game.IsActive("ShopPetItem") && Player.GetMember(Player.Find("ShopPetItem#1"), "_shopItemInfo") != null);
+            game.Do("tap ShopPetItem#1 gevClicked");
+            game.RunUntil(() => CommonPayBox.instance.isOpen);
+            game.Do("tap DialogPayBox gevPurchaseClicked");
             game.RunUntil(() => Account.instance.petInventory.petCount == pets + 1);
             game.Do("tap DialogGameInfoUI#1 gevClose");
         }
