@@ -184,6 +184,19 @@ public static partial class Player
             // The drag attack target selectors carry the DragAttackController.
             SetMember(c, "_dragTargetSelectorPrefab", Resources.Load<GameObject>(typeof(Rs2.DragAttackController).Name));
             SetMember(c, "supporterDragAttackPrefab", Resources.Load<GameObject>(typeof(Rs2.DragAttackController).Name));
+            // The boss's entrance is the GUI prefab carrying DialogBossEncounter.
+            SetMember(c, "bossEncounterPrefabName", typeof(Rs2.DialogBossEncounter).Name);
+            return true;
+        }
+        if (c is Rs2.DialogBossEncounter)
+        {
+            // The camera turns to the boss in half a second; its name shows for two seconds (the
+            // blackout a half), and the play goes on half a second later.
+            SetMember(c, "tweenDuration", 0.5f);
+            SetMember(c, "playTime", 1f);
+            SetMember(c, "keepTime", 2f);
+            SetMember(c, "blackOutKeepTime", 0.5f);
+            SetMember(c, "resumeTime", 0.5f);
             return true;
         }
         if (c is Rs2.PortraitEffect)
@@ -334,9 +347,11 @@ public static partial class Player
     }
 
     /// <summary>A stage's level config (tagged Level_Config), one child per ConfigList entry: the way
-    /// point the players move to, and one wave started with the play and ending it (the last), that
-    /// spawns the scene table's minionCount of its appearing monsters (appearance_moster_1..5, taken in
-    /// turn) a few steps ahead of the players, at the scene's normal monster level.</summary>
+    /// point the players move to; a wave started with the play that spawns the scene table's
+    /// minionCount of its appearing monsters (appearance_moster_1..5, taken in turn) a few steps ahead
+    /// of the players, at the scene's normal monster level; and where the scene has a boss
+    /// (boss_npc_code), the last wave, its boss's entrance, launched by a trigger once the first wave's
+    /// monsters are all dead (at the start, if the scene has none). The last wave ends the play.</summary>
     private static void MakeLevelConfig(GameObject owner)
     {
         Rs2.SceneTemplate scene = MonoSingleton<Rs2.SceneManager>.instance.currentSceneTemplate;
@@ -352,14 +367,7 @@ public static partial class Player
         wayPoint.transform.localPosition = ahead;
         Carry(wayPoint, typeof(Rs2.WayPoint));
 
-        GameObject waveObject = Engine.NewChild(root.transform.Find("Waves").gameObject, "Wave1");
-        Rs2.Wave wave = (Rs2.Wave)Carry(waveObject, typeof(Rs2.Wave)).GetComponent<Rs2.Wave>();
-        GameObject point = Engine.NewChild(waveObject, "SpawnPoint1");
-        point.transform.localPosition = ahead;
-        Rs2.SpawnPoint spawnPoint = (Rs2.SpawnPoint)Carry(point, typeof(Rs2.SpawnPoint)).GetComponent<Rs2.SpawnPoint>();
-        spawnPoint.entityType = Rs2.EntityType.Value.Monster;
-        wave.spawnPoints = new System.Collections.Generic.List<Rs2.SpawnPoint> { spawnPoint };
-        wave.spawnInfos = new System.Collections.Generic.List<Rs2.SpawnInfo>();
+        System.Collections.Generic.List<Rs2.SpawnInfo> minions = new System.Collections.Generic.List<Rs2.SpawnInfo>();
         System.Collections.Generic.List<Rs2.DataCode.Value> monsters = new System.Collections.Generic.List<Rs2.DataCode.Value>();
         for (int i = 0; i < 5; i++)
         {
@@ -369,11 +377,38 @@ public static partial class Player
         {
             int count = (int)scene.minionCount / monsters.Count + (i < (int)scene.minionCount % monsters.Count ? 1 : 0);
             if (count <= 0) continue;
-            wave.spawnInfos.Add(new Rs2.SpawnInfo { entityType = Rs2.EntityType.Value.Monster, entityCode = (int)monsters[i], entityCount = count, entityLevel = (int)scene.levelNormalMonster });
+            minions.Add(new Rs2.SpawnInfo { entityType = Rs2.EntityType.Value.Monster, entityCode = (int)monsters[i], entityCount = count, entityLevel = (int)scene.levelNormalMonster });
         }
+        bool hasBoss = scene.bossNpcCode != Rs2.DataCode.Value.Invalid;
+        Rs2.Wave first = minions.Count > 0 || !hasBoss ? MakeWave(root, "Wave1", ahead, minions, !hasBoss) : null;
+        if (!hasBoss) return;
+        Rs2.SpawnInfo boss = new Rs2.SpawnInfo { entityType = Rs2.EntityType.Value.Monster, entityCode = (int)scene.bossNpcCode, entityCount = 1, entityLevel = (int)scene.levelBossMonster };
+        Rs2.Wave last = MakeWave(root, "Wave2", ahead, new System.Collections.Generic.List<Rs2.SpawnInfo> { boss }, true);
+        last.launchAtStart = false;
+        last.isBossEncounter = true;
+        Rs2.WaveTriggerByMonsterPopulation trigger = Engine.NewChild(root.transform.Find("TriggerConditions").gameObject, "BossTrigger").AddComponent<Rs2.WaveTriggerByMonsterPopulation>();
+        trigger.waveToObserve = first;
+        trigger.monsterCount = 0;
+        trigger.waveToLaunch = last;
+        trigger.isOneTime = true;
+    }
+
+    /// <summary>A wave of the level config, started with the play, spawning its monsters at a point
+    /// ahead of the players.</summary>
+    private static Rs2.Wave MakeWave(GameObject root, string name, Vector3 ahead, System.Collections.Generic.List<Rs2.SpawnInfo> spawnInfos, bool isLast)
+    {
+        GameObject waveObject = Engine.NewChild(root.transform.Find("Waves").gameObject, name);
+        Rs2.Wave wave = (Rs2.Wave)Carry(waveObject, typeof(Rs2.Wave)).GetComponent<Rs2.Wave>();
+        GameObject point = Engine.NewChild(waveObject, "SpawnPoint1");
+        point.transform.localPosition = ahead;
+        Rs2.SpawnPoint spawnPoint = (Rs2.SpawnPoint)Carry(point, typeof(Rs2.SpawnPoint)).GetComponent<Rs2.SpawnPoint>();
+        spawnPoint.entityType = Rs2.EntityType.Value.Monster;
+        wave.spawnPoints = new System.Collections.Generic.List<Rs2.SpawnPoint> { spawnPoint };
+        wave.spawnInfos = spawnInfos;
         wave.dependantWaves = new Rs2.Wave[0];
         wave.launchAtStart = true;
-        wave.isLastWave = true;
+        wave.isLastWave = isLast;
+        return wave;
     }
 
     /// <summary>The animator controller of a character's model (by its asset name in the player or npc

@@ -118,6 +118,50 @@ namespace Game.Tests
             }
         }
 
+        // Stage 1-5 (its previous stages cleared on the server) has a boss: its wave comes when the
+        // first wave's monsters are all dead, with the boss's entrance, and the boss's death ends the
+        // stage in a win.
+        [Fact]
+        public void BossComesAfterTheFirstWave()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                GameServer.Avatar avatar = Stored(game).Avatars.Single();
+                for (uint stage = 838926609; stage < 838926613; stage++)
+                {
+                    avatar.List("stages").Add(new GameServer.StageClear { sceneCode = stage, clearRank = 6 });
+                }
+                Account.instance.activeAvatar.reqClearStateList();
+                game.RunUntil(() => Account.instance.activeAvatar.clearedStagesManager.stageClearList.Count == 4);
+                game.Do("tap DialogLobby gevScenario", "wait 30");
+                UICamera.Notify(StageButton(1, 5).gameObject, "OnClick", null);
+                game.Do("wait 10");
+                Assert.True(game.IsActive("StageInfoController"), Player.Screens());
+                game.Do("tap StageInfoController gevStart");
+                game.RunUntil(() => PlayManager.hasInstance() && PlayManager.instance.isPlaying);
+                if (!PlayManager.instance.isAutoMoving) game.Do("tap HudController gevAutoClicked");
+
+                var minions = new System.Collections.Generic.HashSet<Npc>();
+                game.RunUntil(() =>
+                {
+                    var monsters = PlayManager.instance.monsters;
+                    while (monsters.MoveNext()) if (!monsters.Current.Value.isBoss) minions.Add(monsters.Current.Value);
+                    return PlayManager.instance.currentBoss != null;
+                });
+                Npc boss = PlayManager.instance.currentBoss;
+                Assert.Equal((DataCode.Value)67109633, boss.npcTemplate.npcCode);
+                Assert.Equal(5, minions.Count);
+                Assert.All(minions, m => Assert.True(m == null || m.isDead()));
+                game.RunUntil(() => game.Label("DialogBossEncounter", "bossName") != null);
+                Assert.Equal("Goblin Chief", game.Label("DialogBossEncounter", "bossName"));
+
+                game.RunUntil(() => PlayManager.instance.isFinished);
+                Assert.True(boss.isDead());
+                game.RunUntil(() => avatar.List("stages").Count == 5);
+            }
+        }
+
         // Retiring from the HUD's quit: the server ends the stage it started (the fatigue stays
         // spent), the world map opens over the stage, and its close leads back to the lobby with no
         // reward; a clear of the retired stage is refused.
