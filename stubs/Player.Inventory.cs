@@ -120,6 +120,12 @@ public static partial class Player
             SetMember(c, "guiHelpPage", help);
             return true;
         }
+        if (c is Rs2.DialogMythOptionPopup)
+        {
+            // The change tab's grid lists copies of the option item.
+            SetGridItem((Rs2.GridController)GetMember(c, "gridCtrlr"), typeof(Rs2.MythOptionItem).Name);
+            return true;
+        }
         if (c is Rs2.DialogExpPotion)
         {
             // The potions' grid lists copies of the potion item; the grow effect is an animation.

@@ -207,6 +207,30 @@ namespace Game.Tests
                 Assert.Equal(gold - 1000, stored.Gold);
                 Assert.Equal(99, stored.Item(WeaponShard).itemCount);
                 Assert.Equal(1, stored.Item(LightStone).itemCount);
+
+                // Its myth option -> amplify: the group's next step for the step's materials and gold,
+                // taken with the myth option enhance table's chance (80 in 100; dice that take it).
+                game.Server.World.Dice = new System.Random(1);
+                Tap(Tooltip(bow.uid), "gevMythOption");
+                DialogMythOptionPopup option = Shown<DialogMythOptionPopup>(p => true);
+                Tap(option, "gevAmplification");
+                game.RunUntil(() => item.options[3] == (DataCode.Value)469762049 && !Tooltip(bow.uid).mythOptionEffect.isPlaying);
+                Assert.Equal(469762049u, bow.mythOption);
+                Assert.Equal(gold - 2000, Account.instance.gold);
+                Assert.Equal(94, stored.Item(WeaponShard).itemCount);
+                Assert.Equal(0, Account.instance.getManaShard((DataCode.Value)LightStone));
+
+                // Change option: the other group's option for the property table's gems and its
+                // shards.
+                uint cash = stored.Cash;
+                Tap(option, "gevOptionChangeTab");
+                Tap(option, "gevOptionChange");
+                Yes(game);
+                game.RunUntil(() => item.options[3] == (DataCode.Value)469762052);
+                Assert.Equal(469762052u, bow.mythOption);
+                Assert.Equal(cash - 100, stored.Cash);
+                Assert.Equal(cash - 100, Account.instance.cash);
+                Assert.Equal(89, Account.instance.getManaShard((DataCode.Value)WeaponShard));
             }
         }
 
