@@ -15,6 +15,9 @@ public static partial class Player
         // The items of grids: the slot and what the grid's owner gets from it.
         Engine.RegisterPrefab(typeof(Rs2.NormalItemSlot).Name, "Rs2.NormalItemSlot", "Rs2.GridItemClick");
         Engine.RegisterPrefab(typeof(Rs2.PrefixItemSlot).Name, "Rs2.PrefixItemSlot", "Rs2.GridItemClick");
+        // The prefix bag's blank places under its scrolls.
+        Engine.RegisterPrefab(PrefixPlace, "UIWidget");
+        Engine.RegisterPrefab(typeof(Rs2.PrefixRankUpField).Name, "Rs2.PrefixRankUpField", "Rs2.GUIDepthObject");
         Engine.RegisterPrefab(Rs2.GUIObject.avatarCardMini, "Rs2.AvatarCard");
         Engine.RegisterPrefab(Rs2.GUIObject.prefixController, "Rs2.PrefixController");
         Engine.RegisterPrefab(Rs2.GUIObject.prefixCatalog, "Rs2.PrefixController", "UIPanel");
@@ -90,6 +93,36 @@ public static partial class Player
         {
             // The scrolls' grid lists copies of the scroll slot.
             SetGridItem((Rs2.GridController)GetMember(GetMember(c, "guiLinker"), "controllerTotalPrefixList"), typeof(Rs2.PrefixItemSlot).Name);
+            return true;
+        }
+        if (c is Rs2.PrefixRankUp)
+        {
+            // The scrolls' grid lists copies of the scroll slot, over a grid of the bag's places; the
+            // rank up button takes touches through its collider.
+            SetGridItem((Rs2.GridController)GetMember(c, "gridController"), typeof(Rs2.PrefixItemSlot).Name);
+            SetGridItem((Rs2.GridController)GetMember(c, "emptyGridController"), PrefixPlace);
+            Carry(((Component)GetMember(c, "openRankUpButton")).gameObject, typeof(BoxCollider));
+            return true;
+        }
+        if (c is Rs2.PrefixRankUpField)
+        {
+            // Five places for the scrolls; the buttons take touches through their colliders, the
+            // rank up button shows its caption. The effect plays on the object of its event handler.
+            // The result popup opens over it (a part of it, which stays open), scaling up and
+            // brightening.
+            SetMember(c, "rankUpSlots", Children<Rs2.PrefixRankUpSlot>(c, "rankUpSlot", 5));
+            GameObject rankUp = ((Component)GetMember(c, "rankUpBtn")).gameObject;
+            Carry(rankUp, typeof(BoxCollider));
+            Carry(Engine.NewChild(rankUp, "label"), typeof(UILabel));
+            Carry(((Component)GetMember(c, "closeBtn")).gameObject, typeof(BoxCollider));
+            Component handler = (Component)GetMember(c, "animationEventHandler");
+            SetReference(c, "effectAnimation", PlayOnce(handler, "Prefix_EnhancementAni", "gavEvent"));
+            Rs2.PrefixResult result = (Rs2.PrefixResult)GetMember(c, "prefixResult");
+            Carry(result.gameObject, typeof(Rs2.GUIDepthObject), typeof(TweenScale), typeof(TweenAlpha));
+            result.GetComponent<Rs2.GUIDepthObject>().doNotClosePrevObject = true;
+            result.resultSlot.scaleFX = result.GetComponent<TweenScale>();
+            result.resultSlot.brightFX = result.GetComponent<TweenAlpha>();
+            result.gameObject.SetActive(false);
             return true;
         }
         if (c is Rs2.PrefixManager)
@@ -340,6 +373,8 @@ public static partial class Player
         return false;
     }
 
+
+    private const string PrefixPlace = "PrefixPlace";
 
     /// <summary>count entries of the serializable (private) struct type of the holder's array field,
     /// their object fields holding blank child objects of c that carry the field's component.</summary>

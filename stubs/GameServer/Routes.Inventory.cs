@@ -564,8 +564,9 @@ namespace GameServer
 				{
 					throw new Refused(World.NotEnoughItems);
 				}
-				int[] prices = { 0, 1000, 2000, 5000, 10000 };
-				int gold = grade < prices.Length ? prices[grade] : 0;
+				// The price of a scroll of the grade (5000 times the grade's rate) for each of the five.
+				double[] rates = { 0, 0.5, 2, 8, 20 };
+				int gold = grade < rates.Length ? (int)(5000 * rates[grade] * 5) : 0;
 				c.World.Charge(account, Codes.PayGold, (uint)gold);
 				spent.ForEach(s => account.List("prefixes").Remove(s));
 				PrefixRecord scroll = new PrefixRecord { uid = c.World.NewItemId(), itemCode = (uint)promoted[c.World.Dice.Next(promoted.Count)].Attribute("prefix_code"), itemCount = 1 };

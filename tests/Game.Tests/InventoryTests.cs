@@ -103,6 +103,13 @@ namespace Game.Tests
                 Assert.Equal(Bow2, avatar.List("equipments").OfType<GameServer.ItemRecord>().Single(i => i.slot == 0).itemCode);
                 Assert.Contains(stored.Bag, i => i.itemCode == TrainingBow);
 
+                // Take off all: the bow and the quiver go to the bag, the power falls back.
+                game.Do("tap DialogEquipment gevAllUnEquip", "tap DialogMessageBox gevYesClicked");
+                game.RunUntil(() => game.Label("InventoryController", "itemsCount") == "7/100");
+                Assert.Null(Account.instance.activeAvatar.getEquippedItem(EquipSlot.Value.MainWeapon));
+                Assert.Empty(avatar.List("equipments"));
+                Assert.Equal(power, game.Label("DialogMenuManager", "battlePower"));
+
                 // Lock the cap: it cannot be sold, the game says why.
                 Tap(Bag(), "gevCategoryDefence");
                 TouchItem(game, cap.uid);
@@ -467,6 +474,63 @@ namespace Game.Tests
                 Assert.Equal(0u, storedBow.prefixCode1);
                 Assert.Equal(6, stored.List("prefixes").OfType<GameServer.PrefixRecord>().Count(p => p.itemCode == AttackPrefix));
                 Assert.Equal(cash - 50, stored.Cash);
+
+                // Sell a scroll of the list for the price of its grade.
+                uint gold = stored.Gold;
+                Tap(Shown<PrefixItemSlot>(s => true), "gevSellPrefix");
+                Yes(game);
+                game.RunUntil(() => Account.instance.prefixInventory.getScrollCount() == 5);
+                Assert.Equal(5, stored.List("prefixes").Count);
+                Assert.Equal(gold + 100, stored.Gold);
+                game.RunUntil(() => Account.instance.gold == gold + 100);
+            }
+        }
+
+        // The prefix tab's count of scrolls and places.
+        static string PrefixCount()
+        {
+            return ((UILabel)Player.GetMember(Shown<PrefixRankUp>(p => true), "itemCount")).text;
+        }
+
+        [Fact]
+        public void RankUpPrefixes()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                game.RunUntil(() => SquareManager.instance.localPlayer != null);
+                GameServer.Account stored = Stored(game);
+                uint gold = stored.Gold, cash = stored.Cash;
+
+                // The prefix tab -> rank up: five of the six grade 1 scrolls for the promote price of
+                // their grade make a grade 2 scroll.
+                game.Do("tap DialogLobby gevAvatarInventory", "tap DialogEquipment gevCategoryPrefix", "wait 5", "tap PrefixRankUp gevOpenRankUp",
+                    "tap GridItemClick#1 OnClick", "tap GridItemClick#2 OnClick", "tap GridItemClick#3 OnClick", "tap GridItemClick#4 OnClick", "tap GridItemClick#5 OnClick");
+                Assert.Equal("12,500", game.Label("PrefixRankUpField", "rankUpCostLabel"));
+                game.Do("tap PrefixRankUpField gevRankUpPrefix");
+                game.RunUntil(() => game.IsActive("PrefixResult"));
+                Assert.Equal(gold - 12500, stored.Gold);
+                Assert.Equal(gold - 12500, Account.instance.gold);
+                GameServer.PrefixRecord promoted = stored.List("prefixes").OfType<GameServer.PrefixRecord>().Single(p => p.itemCode != AttackPrefix);
+                Assert.Equal(2, stored.List("prefixes").Count);
+
+                // Reroll for the gems of its grade (property table): the other grade 2 prefix; keep it.
+                uint drawn = promoted.itemCode;
+                game.Do("tap PrefixResult gvalraLixllPrefix", "tap DialogPayBox gevPurchaseClicked");
+                game.RunUntil(() => Account.instance.cash == cash - 2000 && game.IsActive("PrefixResult"));
+                Assert.NotEqual(drawn, promoted.itemCode);
+                Assert.Equal(cash - 2000, stored.Cash);
+                game.Do("tap PrefixResult gevConfirmPromotedPrefix", "tap DialogMessageBox gevYesClicked");
+                game.RunUntil(() => !game.IsActive("PrefixResult"));
+                Assert.Equal((DataCode.Value)promoted.itemCode, Account.instance.prefixInventory.getScrollsData().Single(p => p.itemId == promoted.uid).prefixCode);
+                game.RunUntil(() => PrefixCount() == "2/100");
+
+                // Ten more places for the gems of the first expansion.
+                game.Do("tap PrefixRankUp gevBuyInvenSlot", "tap DialogPayBox gevPurchaseClicked");
+                game.RunUntil(() => PrefixCount() == "2/110");
+                Assert.Equal(1u, stored.PrefixExpansions);
+                Assert.Equal(cash - 2005, stored.Cash);
+                Assert.Equal(cash - 2005, Account.instance.cash);
             }
         }
 
