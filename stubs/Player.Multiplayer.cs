@@ -91,6 +91,17 @@ public static partial class Player
             Rows((Rs2.GridController)GetMember(GetMember(c, "guiLinker"), "stageBtnGridCtrl"), typeof(Rs2.MultiPlayRaidStageButtonItem).Name);
             return true;
         }
+        if (c is Rs2.DialogRaidRank)
+        {
+            // The rank rows (RaidRankItem) in a clipped scroll view that keeps its scroll; the rows of
+            // the reward bands (RaidRankRewardItem).
+            UIScrollView scroll = (UIScrollView)GetMember(c, "scrollview");
+            Rows((Rs2.GridController)GetMember(c, "gridController"), typeof(Rs2.RaidRankItem).Name).transform.SetParent(scroll.transform, false);
+            scroll.gameObject.AddComponent<UIPanel>();
+            scroll.gameObject.AddComponent<Rs2.SaveScrollAmount>();
+            Rows((Rs2.GridController)GetMember(c, "rewardGridController"), typeof(Rs2.RaidRankRewardItem).Name);
+            return true;
+        }
         if (c is Rs2.DialogMultiPlayRaidLobby)
         {
             // The leader's slot and four more, each a button labelled with what it does; the

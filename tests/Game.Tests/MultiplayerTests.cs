@@ -131,6 +131,57 @@ namespace Game.Tests
             }
         }
 
+        // The season ended (the server settles it): the PvP dialog offers the ranking reward of the
+        // avatar's rank, which the server gives once. The raid dialog's ranking lists the accounts by
+        // this season's points (its first page, the page around the player), and its rank reward gives
+        // the raid coins of the last season's rank once; a second claim is refused with the game's
+        // message.
+        [Fact]
+        public void LastSeasonRewards()
+        {
+            using (var game = new GameHost())
+            {
+                GameServer.World world = game.Server.World;
+                GameServer.Account second = world.FindAccount(PlayerOfLevel(game, "tester2", "Marian", 15).AccountId);
+                (second.RaidScore, second.RaidBattles) = (300, 3);
+                EnterLobbyAtLevel(game, 15, (me, robin) =>
+                {
+                    GameServer.PvPRecord record = world.PvPOf(robin);
+                    (record.Win, record.Score) = (1, 10);
+                    (me.RaidScore, me.RaidBattles) = (100, 1);
+                    world.SeasonStartUTC = world.SeasonStartUTC.AddDays(-7);
+                });
+                uint gems = Me(game).Cash;
+                game.Do("tap DialogLobby gevBattle", "wait 30", "tap DialogBattleMenu gevOpenPVP");
+                game.RunUntil(() => ((UIButton)Player.GetMember(Player.GetMember(Player.GetMember(Player.Find("DialogPVP"), "guiLinkMatch"), "guiMyInfo"), "rewardButton")).isEnabled);
+                game.Do("tap DialogPVP gevReceiveReward");
+                game.RunUntil(() => game.IsActive("PvPRewardPopup"));
+                Assert.Equal("Rank 1", game.Label("PvPRewardPopup", "rankTitle"));
+                Assert.Equal(gems + 10, Me(game).Cash);
+                Assert.Null(world.PvP[Rs2.Account.instance.activeAvatar.id].Reward);
+                game.Do("tap PvPRewardPopup gevConfirm", "tap DialogGameInfoUI gevClose", "wait 30");
+
+                // This season's raid points (the last season's were settled).
+                lock (world)
+                {
+                    (second.RaidScore, second.RaidBattles, Me(game).RaidScore, Me(game).RaidBattles) = (200, 2, 100, 1);
+                }
+
+                if (!game.IsActive("DialogBattleMenu")) game.Do("tap DialogLobby gevBattle", "wait 30");
+                game.Do("tap DialogBattleMenu gevOpenRaid", "wait 60", "tap DialogMultiPlayRaid gevRaidRank", "wait 30");
+                Assert.Equal("Rank 2(100.00%)", game.Label("DialogMultiPlayRaid", "raidRank"));
+                Assert.Equal(new[] { "tester2", "tester1" }, Active<RaidRankItem>().Select(r => r.GetComponentsInChildren<UILabel>().Single(l => l.name == "name").text));
+                game.Do("tap DialogRaidRank gevMyRankPage", "wait 30");
+                Assert.Equal(2, Active<RaidRankItem>().Count());
+                game.Do("tap DialogRaidRank gevClose");
+                game.Do("tap DialogMultiPlayRaid gevRaidRankReward");
+                game.RunUntil(() => game.IsActive("AttendanceAndPvPReward"));
+                Assert.Equal((50u, 0), (Me(game).RaidCoin, Me(game).RaidRewardRank));
+                game.Do("tap AttendanceAndPvPReward gevClose", "wait 30", "tap DialogMultiPlayRaid gevRaidRankReward");
+                Assert.Contains("There is no raid rank reward to receive.", Player.Screens());
+            }
+        }
+
         // Two games ask for a ranked duel: the match pairs them, each spends a ticket, both enter the
         // room's arena on their teams and fight (with the HUD's auto on) until one falls. Each sees
         // the result screen with the points the server recorded (the winner's); the server recorded
@@ -271,8 +322,9 @@ namespace Game.Tests
         }
 
         // The game enters the lobby as tester1 with the archer Robin, made in the character screen and
-        // raised to that level (as if played there) before the game starts with it.
-        static void EnterLobbyAtLevel(GameHost game, int level)
+        // raised to that level (as if played there) before the game starts with it; what the server
+        // holds for them then (atStart).
+        static void EnterLobbyAtLevel(GameHost game, int level, Action<GameServer.Account, GameServer.Avatar> atStart = null)
         {
             game.LoginAsNewAccount("tester1");
             game.Do("type CreateNickName mInput tester1", "tap CreateNickName gevOK_CreateNicName");
@@ -285,6 +337,7 @@ namespace Game.Tests
                 GameServer.Avatar robin = Me(game).Avatars.Single();
                 robin.Level = (ushort)level;
                 robin.Experience = MinExperience(level);
+                atStart?.Invoke(Me(game), robin);
             }
             game.Do("tap CharacterSelectSceneController gevGameStart");
             game.RunUntil(() => game.scene == "Lobby" && Rs2.DialogLobby.instance != null);
