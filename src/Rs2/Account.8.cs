@@ -204,10 +204,8 @@ namespace Rs2
 							return;
 						}
 
-						gyn = info;
-						noticeAfterClearAnimation = noticeAfterClearAni;
-						if ( callback != null )
-							callback();
+						// The info, and the win bonus the server gave since the last one.
+						onPvPMyInfo( result, info, cb, noticeAfterClearAni, callback );
 
 						if ( cb != null )
 							cb();
