@@ -22,6 +22,8 @@ public static partial class Player
         // The raid's result: the experience a player gained; the raid's ranking.
         Engine.RegisterPrefab("Player_RaidExpgain", "Rs2.RaidExpGain");
         Engine.RegisterPrefab("RaidRankpopup", "Rs2.DialogRaidRank", "Rs2.GUIDepthObject");
+        // The notice of a reward sent to the post box (the PvP win bonus).
+        Engine.RegisterPrefab("CommonPostRewardNoticeBox", "Rs2.DialogPostRewardNoticeBox");
         Engine.prefabComponentMade += c =>
         {
             // The play screen's prefab is its own UI root.
@@ -73,6 +75,10 @@ public static partial class Player
             SetMember(bonus, "winBonusCups", ChildObjects(c, "winBonusCup", 5));
             SetMember(bonus, "winBonusCupFx", ChildObjects(c, "winBonusCupFx", 5));
             SetMember(result, "winBonus", bonus);
+            // The result's showing calls its event handler (the win bonus's alert and notice) on the way.
+            AnimationClip show = new AnimationClip { name = "ResultShow", length = 2f };
+            show.AddEvent(new AnimationEvent { time = 1.5f, functionName = "guiSimpleAnimationEvent" });
+            ((Component)GetMember(result, "animEventHandler")).gameObject.AddComponent<Animation>().clip = show;
             foreach (object screen in new[] { ready, play, result })
             {
                 GameObject root = (GameObject)GetMember(screen, "root");
@@ -89,6 +95,15 @@ public static partial class Player
         {
             // A button per raid of the raid table.
             Rows((Rs2.GridController)GetMember(GetMember(c, "guiLinker"), "stageBtnGridCtrl"), typeof(Rs2.MultiPlayRaidStageButtonItem).Name);
+            return true;
+        }
+        if (c is Rs2.DialogPostRewardNoticeBox)
+        {
+            // Each button is labelled with what it does.
+            foreach (string button in new[] { "okButton", "gotoMenuButton", "closeButton" })
+            {
+                Carry(Engine.NewChild(((UIButton)GetMember(c, button)).gameObject, "label"), typeof(UILabel));
+            }
             return true;
         }
         if (c is Rs2.DialogRaidRank)

@@ -281,7 +281,7 @@ namespace GameServer
 		/// <summary>
 		/// The win bonus of the avatar's league: the first item of the league's ranking reward.
 		/// </summary>
-		private static KeyValuePair<uint, int> WinReward(PvPRecord record)
+		internal static KeyValuePair<uint, int> WinReward(PvPRecord record)
 		{
 			XElement row = GameData.Rows("pvp_reward_table").FirstOrDefault(r => (uint)r.Attribute("league") == record.League);
 			return row == null ? default(KeyValuePair<uint, int>) : RewardItems(row).First();

@@ -2541,7 +2541,8 @@ namespace GameServer
 
 		/// <summary>
 		/// A win or a loss of a ranked match: the winner gets the points and the gold of the PvP
-		/// scene's clear; a loss ends the streak (kept to be bought back). Returns gold and points.
+		/// scene's clear, and the win bonus at its count; a loss ends the streak (kept to be bought
+		/// back). Returns gold and points.
 		/// </summary>
 		public (uint gold, uint points) RecordPvP(PvPRecord record, bool win, XElement scene)
 		{
@@ -2554,7 +2555,13 @@ namespace GameServer
 			}
 			record.Win++;
 			record.WinContinue++;
-			record.WinRewardCount = Math.Min(record.WinRewardCount + 1, PvPWinRewardWins);
+			// The win bonus goes to the post box at its count of wins, and the count starts again.
+			if (++record.WinRewardCount >= PvPWinRewardWins)
+			{
+				KeyValuePair<uint, int> bonus = Routes.WinReward(record);
+				SendPost(FindAccount(record.AccountId), bonus.Key, bonus.Value, "PvP", 0, 0, string.Empty);
+				record.WinRewardCount = 0;
+			}
 			record.Score += PvPWinPoints;
 			uint gold = (uint)Dice.Next((int)scene.Attribute("clear_gold_min"), (int)scene.Attribute("clear_gold_max") + 1);
 			FindAccount(record.AccountId).Gold += gold;

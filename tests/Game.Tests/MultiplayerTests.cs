@@ -185,18 +185,19 @@ namespace Game.Tests
         // Two games ask for a ranked duel: the match pairs them, each spends a ticket, both enter the
         // room's arena on their teams and fight (with the HUD's auto on) until one falls. Each sees
         // the result screen with the points the server recorded (the winner's); the server recorded
-        // the win and the loss; back in the PvP dialog the record shows.
+        // the win and the loss; the winner's fifth win sent the win bonus to its post box, and its
+        // game tells so; back in the PvP dialog the record shows.
         [Fact]
         public void PvPDuelBetweenTwoGames()
         {
-            // Both are of the level that opens PvP (the battle menu's button).
+            // Both are of the level that opens PvP (the battle menu's button), four wins from the bonus.
             using (var game = new GameHost())
-            using (var other = new OtherGame(game, PlayerOfLevel(game, "tester2", "Marian", 15),
+            using (var other = new OtherGame(game, FourWinsFromBonus(game, PlayerOfLevel(game, "tester2", "Marian", 15)),
                 "tap DialogLobby gevBattle", "wait 30", "tap DialogBattleMenu gevOpenPVP", "wait 100",
                 "tap DialogPVP gevPlayMatch", "wait 5", "tap DialogMessageBox gevYesClicked",
                 "wait 300", "wait 300", "wait 300", "wait 300", "wait 300", "wait 300", "wait 300", "wait 300"))
             {
-                EnterLobbyAtLevel(game, 15);
+                EnterLobbyAtLevel(game, 15, (me, robin) => FourWinsFromBonus(game, robin));
                 game.RunUntil(() => other.Avatar != null && game.Server.Match.PvPQueue.Contains(other.Avatar.Id));
                 game.Do("tap DialogLobby gevBattle", "wait 30", "tap DialogBattleMenu gevOpenPVP", "wait 100", "tap DialogPVP gevPlayMatch");
                 Yes(game);
@@ -215,6 +216,11 @@ namespace Game.Tests
                 Assert.Equal(mine.Win == 1 ? "Result_Victory" : "Result_Defeat",
                     ((UISprite)Player.GetMember(Player.GetMember(Player.Find("HudPvPController"), "guiResult"), "result")).spriteName);
                 game.RunUntil(() => other.Output.Contains("pointValue: " + theirs.Score));
+                GameServer.PvPRecord won = mine.Win == 1 ? mine : theirs, lost = mine.Win == 1 ? theirs : mine;
+                Assert.Equal((0, 4), (won.WinRewardCount, lost.WinRewardCount));
+                Assert.Single(game.Server.World.FindAccount(won.AccountId).Posts, p => p.senderName == "PvP");
+                if (mine.Win == 1) game.RunUntil(() => Player.Screens().Contains("The reward was sent to your mailbox."));
+                else game.RunUntil(() => other.Output.Contains("The reward was sent to your mailbox."));
 
                 game.Do("tap HudPvPController gevRetry");
                 game.RunUntil(() => game.IsActive("DialogPVP") && game.Label("DialogPVP", "winCount") == mine.Win.ToString());
@@ -231,8 +237,9 @@ namespace Game.Tests
             using (var game = new GameHost())
             using (var other = new OtherGame(game, "tester2", "Marian",
                 "wait 1000",
-                "tap DialogGameInfoUI gevOpenChatDialog", "type ChatInput _input duel me", "tap ChatInput onSubmit", "tap ChatDlgCtrl gevClose",
-                "wait 1200",
+                "tap DialogGameInfoUI gevOpenChatDialog", "type ChatInput _input duel me", "tap ChatInput onSubmit",
+                "wait 600", "type ChatInput _input duel me", "tap ChatInput onSubmit", "tap ChatDlgCtrl gevClose",
+                "wait 600",
                 "tap InvitationMark gevClicked", "wait 5", "tap DialogMessageBox gevYesClicked",
                 "wait 300", "wait 300", "wait 300", "wait 300", "wait 300"))
             {
@@ -342,6 +349,16 @@ namespace Game.Tests
             game.Do("tap CharacterSelectSceneController gevGameStart");
             game.RunUntil(() => game.scene == "Lobby" && Rs2.DialogLobby.instance != null);
             Assert.Equal("Lv" + level + " Archer", game.Label("DialogLobby", "levelAndJob"));
+        }
+
+        // Four wins counted towards the avatar's win bonus.
+        static GameServer.Avatar FourWinsFromBonus(GameHost game, GameServer.Avatar avatar)
+        {
+            lock (game.Server.World)
+            {
+                game.Server.World.PvPOf(avatar).WinRewardCount = 4;
+            }
+            return avatar;
         }
 
         static ulong MinExperience(int level)
