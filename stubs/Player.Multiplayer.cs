@@ -22,6 +22,9 @@ public static partial class Player
         // The raid's result: the experience a player gained; the raid's ranking.
         Engine.RegisterPrefab("Player_RaidExpgain", "Rs2.RaidExpGain");
         Engine.RegisterPrefab("RaidRankpopup", "Rs2.DialogRaidRank", "Rs2.GUIDepthObject");
+        // The raid's boss is an npc whose AI is its raid AI (its phases by its health).
+        Engine.RegisterPrefab("Npc_Merrnander", "Rs2.Npc", "UnityEngine.CharacterController", "Rs2.NpcMovement", "Rs2.CharacterEquipment",
+            "Rs2.NpcAnimation", "Rs2.CharacterNetwork", "Rs2.NpcSkill", "Rs2.NpcFx", "Rs2.MerrnanderRaidAI", "UnityEngine.Animator", "Rs2.MecanimEventCallback");
         // The notice of a reward sent to the post box (the PvP win bonus).
         Engine.RegisterPrefab("CommonPostRewardNoticeBox", "Rs2.DialogPostRewardNoticeBox");
         Engine.prefabComponentMade += c =>

@@ -265,7 +265,7 @@ namespace Game.Tests
 
         // A raid party of two: the player makes the lobby of the raid and invites a player of the
         // square (of the raid's level); the other game accepts the invitation and joins; the
-        // master starts and both enter the raid's stage.
+        // master starts, both enter the raid's stage and fight its minions, then its boss.
         [Fact]
         public void RaidPartyOfTwo()
         {
@@ -273,9 +273,8 @@ namespace Game.Tests
             {
                 GameServer.Avatar marian = PlayerOfLevel(game, "tester2", "Marian", 5);
                 GameServer.Account second = game.Server.World.FindAccount(marian.AccountId);
-                using (var other = new OtherGame(game, marian,
-                    "wait 1500", "tap InvitationMark gevClicked", "wait 5", "tap DialogMessageBox gevYesClicked",
-                    "wait 300", "wait 300", "wait 300", "wait 300", "wait 300"))
+                using (var other = new OtherGame(game, marian, new[] { "wait 1500", "tap InvitationMark gevClicked", "wait 5", "tap DialogMessageBox gevYesClicked" }
+                    .Concat(Enumerable.Repeat("wait 300", 30)).ToArray()))
                 {
                     // The master is of the raid's level too (the battle menu opens the raid from level 5).
                     EnterLobbyAtLevel(game, 5);
@@ -297,7 +296,14 @@ namespace Game.Tests
                     Assert.Equal(2, game.Server.Rooms.Rooms.Single().Seats.Count);
                     if (!PlayManager.instance.isAutoMoving) game.Do("tap HudController gevAutoClicked");
 
-                    // The party clears the raid (its last wave); each sees its reward: the raid's
+                    // The boss comes after the minions, with its warning in both games; its raid AI
+                    // fights on into its second phase (from half its health) until it falls.
+                    game.RunUntil(() => Active<MerrnanderRaidAI>().Any());
+                    MerrnanderRaidAI boss = Active<MerrnanderRaidAI>().Single();
+                    Assert.Contains("Merrnander appears!", Player.Screens());
+                    game.RunUntil(() => boss.phase == 1 && other.Output.Contains("Merrnander appears!"));
+
+                    // The boss's death clears the raid (its last wave); each sees its reward: the raid's
                     // points and coins, the scene's experience. The server recorded them and took a
                     // ticket each; both go back to the party's lobby.
                     game.RunUntil(() => game.IsActive("RaidExpGain") && game.Label("ClearResultMenu", "coinAmount") != null);
