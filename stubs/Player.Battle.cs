@@ -167,10 +167,12 @@ public static partial class Player
             Under(Engine.NewChild(c.gameObject, "targetHpBar"), GetMember(GetMember(c, "targetPortrait"), "hpBar"), "bar", "label");
             // The gold label shows in its own group (hidden in the stages that give no gold).
             Under(Engine.NewChild(c.gameObject, "gold"), c, "goldLabel");
-            // The death popup's countdown plays under its root, hidden until the player dies.
+            // The death popup's countdown, its message, the revive's price and the revive and quit
+            // buttons show under its root, hidden until the player dies.
             object death = GetMember(c, "deathPopup");
             GameObject deathRoot = (GameObject)GetMember(death, "root");
             Under(deathRoot, death, "animationPlayer");
+            Under(deathRoot, c, "deathLabel", "revivePotionCount", "reviveTowerMent", "useReviveButton", "deathPopupQuitButton");
             deathRoot.SetActive(false);
             // The combo and overkill counters show under the HUD, their digits animated.
             foreach (System.Type counter in new[] { typeof(Rs2.ComboCounter), typeof(Rs2.OverkillCounter) })

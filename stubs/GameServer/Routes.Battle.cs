@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the routes of the stages (start, retire, clear), answering with the JSON of
+// Stand-in for the game's servers: the routes of the stages (start, retire, clear, revive), answering with the JSON of
 // the client's protocol classes (StageStartResult, StageClearResultEx), computed from the request, the
 // World and the scene, exp and npc tables: the server takes the entry fatigue, and on a clear of the
 // stage it started it records the clear and grants the experience, gold and item itself.
@@ -39,6 +39,20 @@ namespace GameServer
 				Avatar avatar = c.Avatar;
 				XElement scene = SceneRow(c["scene"]);
 				return new { reward = ClearStage(c, account, avatar, scene), supporter = new object[0] };
+			});
+			put("/game/accounts/{account}/stage_revive", c =>
+			{
+				// The revive's price (the property table's cost.revive.cash_n or subcash_n, the n-th
+				// revive, the last price beyond them) in gems or the other currency.
+				bool payCash = c.IntField("payCash") == 1;
+				string key = payCash ? "cost.revive.cash_" : "cost.revive.subcash_";
+				int count = Math.Max(c.IntField("revive_count"), 1);
+				while (count > 1 && GameData.Property(key + count) == null)
+				{
+					count--;
+				}
+				c.World.Charge(c.Account, payCash ? Codes.PayCash : Codes.PaySubCash, uint.Parse(GameData.Property(key + count)));
+				return new { result = 0, changedBalls = 0 };
 			});
 		}
 

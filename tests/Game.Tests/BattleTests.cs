@@ -16,6 +16,16 @@ namespace Game.Tests
             return Object.FindObjectsOfType<WorldMapStageButton>().Single(b => b.sceneCode == code);
         }
 
+        // The lobby's scenario button, the stage's button on the first nation's map, its panel's start:
+        // the stage plays.
+        static void StartStage(GameHost game, byte stage)
+        {
+            game.Do("tap DialogLobby gevScenario", "wait 30");
+            UICamera.Notify(StageButton(1, stage).gameObject, "OnClick", null);
+            game.Do("wait 10", "tap StageInfoController gevStart");
+            game.RunUntil(() => PlayManager.hasInstance() && PlayManager.instance.isPlaying);
+        }
+
         // The text the screen shows in its label of that name (the lobby has blank copies of some).
         static string Text(string component, string label)
         {
@@ -134,12 +144,7 @@ namespace Game.Tests
                 }
                 Account.instance.activeAvatar.reqClearStateList();
                 game.RunUntil(() => Account.instance.activeAvatar.clearedStagesManager.stageClearList.Count == 4);
-                game.Do("tap DialogLobby gevScenario", "wait 30");
-                UICamera.Notify(StageButton(1, 5).gameObject, "OnClick", null);
-                game.Do("wait 10");
-                Assert.True(game.IsActive("StageInfoController"), Player.Screens());
-                game.Do("tap StageInfoController gevStart");
-                game.RunUntil(() => PlayManager.hasInstance() && PlayManager.instance.isPlaying);
+                StartStage(game, 5);
                 if (!PlayManager.instance.isAutoMoving) game.Do("tap HudController gevAutoClicked");
 
                 var minions = new System.Collections.Generic.HashSet<Npc>();
@@ -162,6 +167,50 @@ namespace Game.Tests
             }
         }
 
+        // The player dies in stage 1-1 (a monster's blow): the death popup offers a revive, paid in
+        // gems (the server takes cost.revive.cash_1, and refuses one paid in the other currency the
+        // account lacks); revived at full health, the player dies again and at the end of the
+        // popup's countdown the stage fails: the world map opens, the stage ends with no reward.
+        [Fact]
+        public void DeadPlayerRevivesOrFails()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                StartStage(game, 1);
+                game.RunUntil(() => PlayManager.instance.monsterCount > 0);
+                GameServer.Account stored = Stored(game);
+                Rs2.Player player = PlayManager.instance.localPlayer;
+                var monsters = PlayManager.instance.monsters;
+                monsters.MoveNext();
+                BaseCharacter monster = (BaseCharacter)monsters.Current.Value;
+
+                monster.kill(player, true);
+                game.Do("wait 5");
+                Assert.Equal("You were defeated.", game.Label("HudController", "deathLabel"));
+                Assert.Equal("20", game.Label("HudController", "revivePotionCount"));
+                game.Do("tap HudController gevReviveClicked", "tap DialogPayBox gevPayment2Clicked");
+                game.RunUntil(() => !player.isDead());
+                Assert.Equal((int)player.avatarStats.maxHp, (int)player.avatarStats.currentHp);
+                Assert.Null(game.Label("HudController", "deathLabel"));
+                Assert.Equal(game.Server.World.StartCash - 20, stored.Cash);
+                Assert.Equal(game.Server.World.StartCash - 20, Account.instance.cash);
+
+                RequestResultCode? code = null;
+                SessionManager.instance.stageRevive(Account.instance.id, false, 1, (c, r, retry) => code = c);
+                game.RunUntil(() => code != null);
+                Assert.Equal(GameServer.World.NotEnoughSubCash, code.Value.errorCode);
+                Assert.Equal(game.Server.World.StartCash - 20, stored.Cash);
+
+                monster.kill(player, true);
+                game.RunUntil(() => game.IsActive("DialogWorldMap"));
+                Assert.True(player.isDead());
+                GameServer.Avatar avatar = stored.Avatars.Single();
+                game.RunUntil(() => avatar.PlayingScene == 0);
+                Assert.Empty(avatar.List("stages"));
+            }
+        }
+
         // Retiring from the HUD's quit: the server ends the stage it started (the fatigue stays
         // spent), the world map opens over the stage, and its close leads back to the lobby with no
         // reward; a clear of the retired stage is refused.
@@ -171,10 +220,7 @@ namespace Game.Tests
             using (var game = new GameHost())
             {
                 game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
-                game.Do("tap DialogLobby gevScenario", "wait 30");
-                UICamera.Notify(StageButton(1, 1).gameObject, "OnClick", null);
-                game.Do("wait 10", "tap StageInfoController gevStart");
-                game.RunUntil(() => game.scene == "Stage_1_1_1" && PlayManager.hasInstance() && PlayManager.instance.isPlaying);
+                StartStage(game, 1);
                 GameServer.Avatar avatar = Stored(game).Avatars.Single();
                 Assert.Equal(838926609u, avatar.PlayingScene);
 
