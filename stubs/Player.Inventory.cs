@@ -153,6 +153,12 @@ public static partial class Player
             SetMember(c, "guiHelpPage", help);
             return true;
         }
+        if (c is Rs2.ItemTooltip && ((Array)GetMember(GetMember(c, "info"), "option")).Length == 0)
+        {
+            // Four option lines (the last a mythic item's myth option), where the holder set none.
+            SetMember(GetMember(c, "info"), "option", Children<UILabel>(c, "option", 4));
+            return true;
+        }
         if (c is Rs2.DialogMythOptionPopup)
         {
             // The change tab's grid lists copies of the option item.

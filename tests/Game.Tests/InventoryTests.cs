@@ -562,9 +562,38 @@ namespace Game.Tests
                 game.Do("tap CostumeEnhance gevClose");
                 Assert.Equal(cash - 50, Account.instance.cash);
 
+                // Its first prefix slot -> the scroll -> attach; then off again for the gems of its
+                // grade, the scroll back.
+                GameServer.ItemRecord costume = stored.List("costumeList").OfType<GameServer.ItemRecord>().Single();
+                game.Do("tap DialogCostume gevPrefixFirst");
+                ItemTooltip tooltip = Shown<ItemTooltip>(t => true);
+                Tap(tooltip, "gevPrefixSlot1");
+                game.RunUntil(() => Shown<PrefixItemSlot>(s => true) != null);
+                Shown<PrefixController>(p => true).eventItemClick(0);
+                Engine.RunFrame();
+                Tap(tooltip, "gevSelectPrefixSlotFirst");
+                Yes(game);
+                game.RunUntil(() => Account.instance.prefixInventory.getScrollCount() == 5);
+                Assert.Equal(AttackPrefix, costume.prefixCode1);
+                Tap(tooltip, "gevSelectPrefixSlotFirst");
+                game.RunUntil(() => CommonPayBox.instance.isOpen);
+                game.Do("tap DialogPayBox gevPayment2Clicked");
+                game.RunUntil(() => Account.instance.prefixInventory.getScrollCount() == 6);
+                Assert.Equal(0u, costume.prefixCode1);
+                Assert.Equal(cash - 100, stored.Cash);
+
                 // Take it off.
                 game.Do("tap DialogCostume gevEquipCostume");
                 game.RunUntil(() => avatar.CostumeGroup == 0 && game.Label("DialogCostume", "equipButtonLable") == "Wear");
+
+                // Hide costumes: the server learns it as the costumes close.
+                DialogCostume costumes = Shown<DialogCostume>(d => true);
+                UIToggle hide = (UIToggle)Player.GetMember(Player.GetMember(costumes, "guiLinker"), "costumeHideToggle");
+                UICamera.Notify(hide.gameObject, "OnClick", null);
+                game.Do("tap DialogCostume gevCheckHideCostume");
+                Tap((Component)Player.GetMember(costumes, "dialogUI"), "gevClose");
+                game.RunUntil(() => avatar.CostumeView == 1);
+                Assert.True(Account.instance.activeAvatar.isCostumeHide);
             }
         }
 
