@@ -104,9 +104,10 @@ namespace Game.Tests
         }
 
         // Battle menu -> towers -> the first tower: a floor is entered with a key (the server refuses
-        // without one, the game refuses a floor above the next one), fought with auto on to its end;
-        // the server records the floor and gives its reward, the result names the floor cleared. The
-        // server's keys recharge on its clock; a floor opens only after the one below, once.
+        // without one, the game refuses a floor above the next one), quit (retired), entered again and
+        // fought with auto on to its end; the server records the floor and gives its reward, the
+        // result names the floor cleared and opens the next one. The server's keys recharge on its
+        // clock; a floor opens only after the one below, once; a tower is reset once a term.
         [Fact]
         public void Tower()
         {
@@ -133,17 +134,36 @@ namespace Game.Tests
                 Assert.Equal("Clear the floor below first.", game.Label("DialogMessageBox", "bodyLabel"));
                 game.Do("tap DialogMessageBox gevOkClicked");
                 Tap(Shown<TowerFloorItem>(f => ((UILabel)Player.GetMember(Player.GetMember(f, "guiLinker"), "floorLabel")).text == "1"), "gevSelectFloor");
-                uint gold = stored.Gold;
                 game.Do("tap DialogTowerMenu gevPressedEnter");
                 game.RunUntil(() => PlayManager.hasInstance() && PlayManager.instance.isPlaying);
                 Assert.Equal(872416257u, avatar.PlayingTower);
                 Assert.Equal(2, stored.TowerKeyCount());
+
+                // Quit: the floor is retired on the server (its key spent), back to the lobby.
+                game.Do("tap HudController gevPauseClicked", "tap HudController gevQuitClicked");
+                game.RunUntil(() => game.scene == "Lobby" && Rs2.DialogLobby.instance != null);
+                Assert.Equal(0u, avatar.PlayingTower);
+                Assert.False(avatar.TowerFloors.ContainsKey(1));
+
+                uint gold = stored.Gold;
+                game.Do("tap DialogLobby gevBattle", "tap DialogBattleMenu gevOpenFiveTower", "wait 10", "tap FiveTowerItem gevEnterTower", "tap DialogTowerMenu gevPressedEnter");
+                game.RunUntil(() => PlayManager.hasInstance() && PlayManager.instance.isPlaying);
+                Assert.Equal(1, stored.TowerKeyCount());
                 if (!PlayManager.instance.isAutoMoving) game.Do("tap HudController gevAutoClicked");
                 game.RunUntil(() => game.IsActive("ClearRankTower"));
                 Assert.Equal("Moliner Tower: floor 1 cleared!", game.Label("ClearRankTower", "clearMessage"));
                 Assert.Equal(1, avatar.TowerFloors[1]);
                 Assert.InRange(stored.Gold, gold + 100, gold + 200);
                 Assert.Equal(1, Account.instance.clearedTowersManager.getClearedList()[1]);
+
+                // The next floor opens over the stage; it asks for level 5.
+                game.Do("tap ClearResultMenu gevTryNext");
+                Assert.Equal("Moliner Tower 2ndF", game.Label("DialogTowerMenu", "floorName"));
+                game.Do("tap DialogTowerMenu gevPressedEnter");
+                Assert.Equal("Your level is too low to enter.", game.Label("DialogMessageBox", "bodyLabel"));
+                game.Do("tap DialogMessageBox gevOkClicked", "tap DialogGameInfoUI gevClose", "tap FiveTowerItem gevResetFloor");
+                Assert.Equal("Only a tower climbed past its first floor can be reset.", game.Label("DialogMessageBox", "bodyLabel"));
+                game.Do("tap DialogMessageBox gevOkClicked");
 
                 Account account = Account.instance;
                 Func<uint, RequestResultCode?> start = code => Call<Rs2.Protocol.StartTowerResult>(game, cb => SessionManager.instance.startTowerScene(account.id, avatar.Id,
@@ -153,9 +173,21 @@ namespace Game.Tests
                 Assert.False(SessionManager.isOK(start(872416257).Value));
                 Assert.False(SessionManager.isOK(start(872416259).Value));
                 Assert.False(SessionManager.isOK(start(872416258).Value));
-                Assert.Equal(2, stored.TowerKeyCount());
+                Assert.Equal(1, stored.TowerKeyCount());
                 stored.TowerKeysUTC -= TimeSpan.FromSeconds(3600);
-                Assert.Equal(3, stored.TowerKeyCount());
+                Assert.Equal(2, stored.TowerKeyCount());
+
+                // With two floors cleared (as the lobby's list brings them), the tower is reset to its
+                // first floor; not again within the term.
+                avatar.TowerFloors[1] = 2;
+                game.Do("tap DialogGameInfoUI gevClose", "tap DialogGameInfoUI gevClose");
+                game.RunUntil(() => game.scene == "Lobby" && Rs2.DialogLobby.instance != null && Account.instance.clearedTowersManager.getClearedList()[1] == 2);
+                game.Do("tap DialogLobby gevBattle", "tap DialogBattleMenu gevOpenFiveTower", "wait 10", "tap FiveTowerItem gevResetFloor");
+                Assert.Equal("Reset the climb of Moliner Tower?", game.Label("DialogMessageBox", "bodyLabel"));
+                game.Do("tap DialogMessageBox gevYesClicked");
+                game.RunUntil(() => Account.instance.clearedTowersManager.getClearedList()[1] == 0);
+                Assert.Equal(0, avatar.TowerFloors[1]);
+                avatar.TowerFloors[1] = 2;
                 Assert.False(SessionManager.isOK(Call<Rs2.Protocol.PublicResult>(game, cb => SessionManager.instance.resetTower(account.id, 1, cb), out _).Value));
             }
         }
