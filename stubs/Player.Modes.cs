@@ -123,13 +123,15 @@ public static partial class Player
             // The running expeditions' rows, in a scroll view.
             Rows(((Rs2.DialogExpedition)c).gridController, typeof(Rs2.ExpeditionItem).Name).gameObject.AddComponent<UIScrollView>();
             // The reward popup and its popup to send the member again close by their depth objects,
-            // hidden until shown.
+            // hidden until shown; the second opens over the first, which stays.
             Rs2.DialogExpeditionReward reward = ((Rs2.DialogExpedition)c).dialogExpeditionReward;
             object rewardGui = reward.guiLinker;
             SetMember(rewardGui, "brightFx", Carry(Engine.NewChild(reward.gameObject, "brightFx"), typeof(TweenScale)).GetComponent<TweenScale>());
             SetMember(rewardGui, "scaleFx", Carry(Engine.NewChild(reward.gameObject, "scaleFx"), typeof(TweenScale)).GetComponent<TweenScale>());
             SetMember(reward, "guiLinker", rewardGui);
-            Carry(((Component)GetMember(reward, "reentryPopup")).gameObject, typeof(Rs2.GUIDepthObject)).SetActive(false);
+            GameObject reentry = Carry(((Component)GetMember(reward, "reentryPopup")).gameObject, typeof(Rs2.GUIDepthObject));
+            reentry.GetComponent<Rs2.GUIDepthObject>().doNotClosePrevObject = true;
+            reentry.SetActive(false);
             Carry(reward.gameObject, typeof(Rs2.GUIDepthObject)).SetActive(false);
             return true;
         }

@@ -192,11 +192,13 @@ namespace Game.Tests
             }
         }
 
-        // Battle menu -> expedition -> register: the avatar is sent to the region its clears opened;
-        // the expedition runs on the server clock (refused to be cleared before its end, or to be
-        // sent again, or sent without a member), is finished at once for gems and cleared: the
-        // reward popup shows the experience and gold the server gave. Its events are drawn when
-        // their time comes and taken once.
+        // Battle menu -> expedition -> register: the avatar and a supporter (from the summon shop) are
+        // sent to the region the avatar's clears opened; they run on the server clock (refused to be
+        // cleared before their end, or to be sent again, or sent without a member: the game's message
+        // says so). The avatar's events come when their time does: a gold box taken once, a battle
+        // fought with auto on to its end; then it is finished at once for gems and cleared: the reward
+        // popup shows the experience and gold the server gave. The supporter's time runs out and it
+        // is cleared, sent again from the reward popup and called back (retired).
         [Fact]
         public void Expedition()
         {
@@ -207,32 +209,47 @@ namespace Game.Tests
                 GameServer.Avatar avatar = stored.Avatars.Single();
                 // The first region's last stage cleared (as the world map's clears record it).
                 avatar.List("stages").Add(new GameServer.StageClear { sceneCode = 838926615, clearRank = 6 });
+                game.RunUntil(() => Account.instance.shopVersion > 0);
+                game.Do("tap DialogLobby gevSummonShop");
+                game.RunUntil(() => Shown<ShopItemIcon>(i => i.thisItemCode == (DataCode.Value)1175126017) != null);
+                Tap(Shown<ShopItemIcon>(i => i.thisItemCode == (DataCode.Value)1175126017), "gevClicked");
+                game.Do("tap DialogPayBox gevPurchaseClicked");
+                game.RunUntil(() => Account.instance.supporterCount == 1);
+                game.Do("tap DialogGameInfoUI#1 gevClose");
                 game.Do("tap DialogLobby gevBattle", "tap DialogBattleMenu gevOpenExpedition", "wait 30", "tap DialogExpeditionRegister gevAvatarTab",
-                    "tap ExpeditionSelectCardGridItem gevClicked", "tap DialogExpeditionRegister gevSendExpedition");
-                game.RunUntil(() => game.IsActive("ExpeditionItem"));
-                GameServer.ExpeditionRecord sent = stored.Expeditions.Single();
-                Assert.Equal(avatar.Id, sent.AvatarId);
+                    "tap ExpeditionSelectCardGridItem gevClicked", "tap DialogExpeditionRegister gevSupporterTab", "tap ExpeditionSelectCardGridItem gevClicked",
+                    "tap DialogExpeditionRegister gevSendExpedition");
+                game.RunUntil(() => Active<ExpeditionItem>().Count() == 2);
+                GameServer.ExpeditionRecord sent = stored.Expeditions.Single(e => e.AvatarId == avatar.Id);
+                GameServer.ExpeditionRecord helper = stored.Expeditions.Single(e => e.NpcCode != 0);
                 Assert.Equal(600, (int)Math.Round((sent.EndUTC - sent.StartUTC).TotalSeconds));
-                Assert.Equal("Robin", game.Label("ExpeditionItem", "name"));
+
+                // A row's event button, and the row of a member.
+                Func<ulong, ExpeditionItem> row = id => Shown<ExpeditionItem>(i => ((Rs2.Expedition)Player.GetMember(i, "itemData")).avatarId == id);
+                Func<int, ButtonIndexer> robins = n => Shown<ButtonIndexer>(b => b.index == n && b.GetComponentInParent<ExpeditionItem>() == row(avatar.Id));
 
                 Account account = Account.instance;
                 DataCode.Value region = (DataCode.Value)218104065;
                 Assert.False(SessionManager.isOK(Call<Rs2.Protocol.ExpeditionStartInfo>(game, cb => SessionManager.instance.startExpeditionAvatar(account.id, region, avatar.Id, null, cb), out _).Value));
-                Assert.False(SessionManager.isOK(Call<Rs2.Protocol.ExpeditionStartInfo>(game, cb => SessionManager.instance.startExpeditionAvatar(account.id, region, 0, null, cb), out _).Value));
                 Assert.False(SessionManager.isOK(Call<Rs2.Protocol.ExpeditionClearInfo>(game, cb => SessionManager.instance.clearExpedition(account.id, sent.Key, cb), out _).Value));
+                SessionManager.instance.startExpeditionAvatar(account.id, region, 0, null, (code, info, retry) => SessionManager.instance.requestErrorAction(code, retry));
+                game.RunUntil(() => CommonMessageBox.instance.isOpen);
+                Assert.StartsWith("Choose a member for the expedition.", game.Label("DialogMessageBox", "bodyLabel"));
+                game.Do("tap DialogMessageBox gevOkClicked");
 
-                // An event whose time came is drawn from the region's kinds; a gold box is taken once.
+                // An event whose time came is drawn when the list asks for it (a gold box, by the
+                // dice); its button takes it once, the gold the server gave shown in a box.
+                game.Server.World.Dice = new System.Random(15);
                 sent.Events[0] = 15;
                 sent.EventTimesUTC[0] = DateTime.UtcNow.AddSeconds(-1);
-                Rs2.ExpeditionEvent drawn;
-                Call<Rs2.ExpeditionEvent>(game, cb => SessionManager.instance.getExpeditionEvent(account.id, sent.Key, 1, cb), out drawn);
-                Assert.InRange((int)drawn.type, 1, 12);
-                sent.Events[0] = 6;
                 uint before = stored.Gold;
-                Rs2.Protocol.ExpeditionEventClearInfo box;
-                Call(game, cb => SessionManager.instance.clearExpeditionEvent(account.id, sent.Key, 1, cb), out box);
-                Assert.InRange(box.gold, 10u, 50u);
-                Assert.Equal(before + box.gold, stored.Gold);
+                game.Do("tap DialogExpedition doUpdateExpeditionInfo");
+                game.RunUntil(() => ((Rs2.Expedition)Player.GetMember(row(avatar.Id), "itemData")).events[0].type == Rs2.Protocol.ExpeditionEventType.Goldbox1);
+                Assert.Equal(6, sent.Events[0]);
+                Tap(robins(1), "doAction");
+                game.RunUntil(() => game.IsActive("DialogItemboxGotcha"));
+                Assert.InRange(stored.Gold, before + 10, before + 50);
+                Assert.Equal(22, sent.Events[0]);
                 Assert.False(SessionManager.isOK(Call<Rs2.Protocol.ExpeditionEventClearInfo>(game, cb => SessionManager.instance.clearExpeditionEvent(account.id, sent.Key, 1, cb), out _).Value));
 
                 // A battle event: its button opens the battle panel; the region's first stage is
@@ -240,8 +257,8 @@ namespace Game.Tests
                 sent.Events[1] = 1;
                 sent.EventTimesUTC[1] = DateTime.UtcNow.AddSeconds(-1);
                 game.Do("tap DialogExpedition doUpdateExpeditionInfo");
-                game.RunUntil(() => Shown<ButtonIndexer>(b => b.index == 2) != null);
-                Tap(Shown<ButtonIndexer>(b => b.index == 2), "doAction");
+                game.RunUntil(() => robins(2) != null);
+                Tap(robins(2), "doAction");
                 game.Do("tap DialogExpeditionBattleInfo gevStart", "tap DialogMessageBox gevYesClicked");
                 game.RunUntil(() => PlayManager.hasInstance() && PlayManager.instance.isPlaying);
                 Assert.Equal(StageType.Value.ExpeditionBattle, PlayManager.instance.currentGameMode.getType());
@@ -255,18 +272,38 @@ namespace Game.Tests
 
                 // Finished at once for the region's 100 gems, then cleared: the reward popup shows
                 // what the server gave.
+                Func<ulong, string> remain = id => ((UILabel)Player.GetMember(Player.GetMember(Player.GetMember(row(id), "guiLinker"), "card"), "remainTime")).text;
                 uint cash = stored.Cash, gold = stored.Gold;
-                game.Do("tap ExpeditionItem gevRightNow", "tap DialogPayBox gevPurchaseClicked");
-                game.RunUntil(() => game.Label("ExpeditionItem", "remainTime") == "txt_ui_complete");
+                Tap(row(avatar.Id), "gevRightNow");
+                game.Do("tap DialogPayBox gevPurchaseClicked");
+                game.RunUntil(() => remain(avatar.Id) == "txt_ui_complete");
                 Assert.Equal(cash - 100, stored.Cash);
-                game.Do("tap ExpeditionItem gevComplete");
+                Tap(row(avatar.Id), "gevComplete");
                 if (CommonMessageBox.instance.isOpen) game.Do("tap DialogMessageBox gevYesClicked");
                 game.RunUntil(() => game.IsActive("DialogExpeditionReward"));
                 Assert.Equal("100", game.Label("DialogExpeditionReward", "exp"));
                 Assert.Equal("200", game.Label("DialogExpeditionReward", "gold"));
                 Assert.Equal(200ul, avatar.Experience);
                 Assert.Equal(gold + 200, stored.Gold);
-                Assert.Empty(stored.Expeditions);
+                game.Do("tap DialogExpeditionReward gevConfirm");
+
+                // The supporter's ten minutes pass on the server clock: the list shows it done, and
+                // its clear gives the supporter the region's experience. Sent again from the reward
+                // popup, it is called back.
+                helper.StartUTC -= TimeSpan.FromSeconds(600);
+                helper.EndUTC -= TimeSpan.FromSeconds(600);
+                game.Do("tap DialogExpedition doUpdateExpeditionInfo");
+                game.RunUntil(() => row(0) != null && remain(0) == "txt_ui_complete");
+                Tap(row(0), "gevComplete");
+                if (CommonMessageBox.instance.isOpen) game.Do("tap DialogMessageBox gevYesClicked");
+                game.RunUntil(() => game.IsActive("DialogExpeditionReward"));
+                Assert.Equal("100", game.Label("DialogExpeditionReward", "exp"));
+                Assert.Equal(100ul, stored.Supporters.Single().experience);
+                game.Do("tap DialogExpeditionReward gevReentryExpedition", "tap ExpeditionReentryPopup gevReentryExpedition");
+                game.RunUntil(() => stored.Expeditions.Count() == 1 && row(0) != null && ((Rs2.Expedition)Player.GetMember(row(0), "itemData")).expeditionKey == stored.Expeditions.Single().Key);
+                Tap(row(0), "gevCancel");
+                game.Do("tap DialogMessageBox gevYesClicked");
+                game.RunUntil(() => !stored.Expeditions.Any() && row(0) == null);
             }
         }
 
