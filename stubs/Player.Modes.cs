@@ -23,6 +23,8 @@ public static partial class Player
         Engine.RegisterPrefab("DialogExpeditionRegister_N", "Rs2.DialogExpeditionRegister");
         // The total war's target rows (the lobby gets the click from them).
         Engine.RegisterPrefab("TotalWarChallengerIcon", "Rs2.TotalWarChallengerIcon", "Rs2.GridItemClick");
+        // The total war's shop (the lobby shows it by this name).
+        Engine.RegisterPrefab("DialogTotalwarShop(Popup)", "Rs2.DialogTotalwarShop");
         // An event dungeon's stage panel.
         Engine.RegisterPrefab("DialogEventDungeonInfo", "Rs2.DialogEventdungeonBattleInfo");
     }
@@ -179,6 +181,25 @@ public static partial class Player
             Component popup = (Component)GetMember(c, "totalWarChallengerPopup");
             SetMember(popup, "_teamStand", Children<Transform>(popup, "teamStand", 3));
             Carry(popup.gameObject, typeof(Rs2.GUIDepthObject));
+            return true;
+        }
+        if (c is Rs2.DialogTotalWarEditParty)
+        {
+            // A tab and a page per team (the page prefab with five member slots).
+            SetMember(c, "_toggles", Children<UIToggle>(c, "toggle", 3));
+            Rs2.TeamInfoView[] teams = new Rs2.TeamInfoView[3];
+            for (int i = 0; i < teams.Length; i++)
+            {
+                teams[i] = Object.Instantiate(Resources.Load<GameObject>("NormalPartyPage"), c.transform).GetComponent<Rs2.TeamInfoView>();
+                SetMember(teams[i], "membersTransform", Children<Transform>(teams[i], "member", 5));
+            }
+            SetMember(c, "_totalWarTeams", teams);
+            return true;
+        }
+        if (c is Rs2.DialogTotalwarShop)
+        {
+            // The shop's rows.
+            Rows((Rs2.GridController)GetMember(c, "gridCtrlr"), typeof(Rs2.TotalwarShopItem).Name);
             return true;
         }
         if (c is Rs2.ScenarioStageSceneController && MonoSingleton<Rs2.SceneManager>.instance.currentStageType == Rs2.StageType.Value.Tutorial)

@@ -261,12 +261,14 @@ namespace GameServer
 				{
 					throw new Refused(World.NoMoreRefresh);
 				}
+				// Each refresh of the day costs twice the one before; the reply holds the refreshes of
+				// the day (DialogTotalwarShop counts from both).
 				int method = c.IntField("payment_method");
-				c.World.Charge(account, method, (uint)World.PropertyNumber(method == Codes.PaySubCash ? "cost.totalwar.shop.refresh.subcash" : "cost.totalwar.shop.refresh.cash"));
+				c.World.Charge(account, method, (uint)World.PropertyNumber(method == Codes.PaySubCash ? "cost.totalwar.shop.refresh.subcash" : "cost.totalwar.shop.refresh.cash") << account.TotalWarShopRefreshes);
 				account.TotalWarShopRefreshes++;
 				account.TotalWarShopRefreshDayUTC = DateTime.UtcNow;
 				account.TotalWarShopBuys.Clear();
-				return new { result = 1, changedBalls = 0 };
+				return new { result = (int)account.TotalWarShopRefreshes, changedBalls = 0 };
 			});
 			put("/game/accounts/{account}/totalwar/shop/buy", c =>
 			{

@@ -308,11 +308,13 @@ namespace Game.Tests
         }
 
         // Battle menu -> total war: the lobby lists ten targets (bots of the bot tables, by their
-        // slot's difficulty, while no other account has its teams), a target's popup shows its
-        // teams, and going to war without three full teams is refused with the game's message. The
-        // server keeps the rules: teams of five different own supporters, ten free plays a day and
-        // then tickets, a win paid in adventure coins by the target's grade, refreshes of the target
-        // list for gold (three a day, other ready accounts drawn in), the shop bought with coins.
+        // slot's difficulty, while no other account has its teams) and refreshes them for gold, its
+        // shop opens, a target's popup shows its teams, and going to war without three full teams is
+        // refused with the game's message (its OK opens the teams' editor). The server keeps the
+        // rules: teams of five different own supporters, ten free plays a day and then tickets (none
+        // left: the game's message), a win paid in adventure coins by the target's grade, refreshes
+        // of the target list for gold (three a day, other ready accounts drawn in), the shop bought
+        // with coins and refreshed for gems, twice the price each time.
         [Fact]
         public void TotalWar()
         {
@@ -322,10 +324,22 @@ namespace Game.Tests
                 GameServer.Account stored = Stored(game);
                 game.Do("tap DialogLobby gevBattle", "tap DialogBattleMenu gevOpenTotalWar");
                 game.RunUntil(() => Active<TotalWarChallengerIcon>().Count() == 10);
+
+                // The list is refreshed for 1000 gold from its button; the shop opens, its coins too
+                // few for a row.
+                uint gold = stored.Gold;
+                game.Do("tap DialogTotalWarLobby gevRefreshChallengerList", "tap DialogPayBox gevPurchaseClicked");
+                game.RunUntil(() => stored.TotalWarRefreshes == 1 && Account.instance.totalwarRefreshCount == 1);
+                Assert.Equal(gold - 1000, stored.Gold);
+                game.Do("tap DialogTotalWarLobby gevOpenTotalWarShop", "tap TotalwarShopItem gevClicked", "tap DialogPayBox gevPurchaseClicked");
+                Assert.Equal("Not enough adventure coins.", game.Label("DialogMessageBox", "bodyLabel"));
+                game.Do("tap DialogMessageBox gevOkClicked", "tap DialogTotalwarShop gevClose");
+
                 game.Do("wait 1", "tap TotalWarChallengerIcon#1 gevOpenChallengerPopup");
                 Assert.Equal("Rookie Band", game.Label("TotalWarChallengerPopup", "challengerName"));
                 game.Do("tap TotalWarChallengerPopup gevGoTotalWar");
                 Assert.Equal("Fill the three teams with five supporters each first.", game.Label("DialogMessageBox", "bodyLabel"));
+                game.Do("tap DialogMessageBox gevOkClicked");
 
                 Account account = Account.instance;
                 Func<Action<Action<RequestResultCode, Rs2.Protocol.PublicResult, Action>>, bool> ok = request => SessionManager.isOK(Call(game, request, out _).Value);
@@ -347,7 +361,9 @@ namespace Game.Tests
                 Call(game, cb => SessionManager.instance.endTotalwar(account.id, 3, 1, "WW", 2, cb), out end);
                 Assert.Equal(30, end.coin);
                 Assert.Equal(300, end.exp);
-                Assert.False(ok(cb => SessionManager.instance.startTotalwar(account.id, 3, cb)));
+                SessionManager.instance.startTotalwar(account.id, 3, (code, result, retry) => SessionManager.instance.requestErrorAction(code, retry));
+                game.RunUntil(() => CommonMessageBox.instance.isOpen);
+                Assert.StartsWith("You have no total war ticket.", game.Label("DialogMessageBox", "bodyLabel"));
                 stored.TotalWarTickets = 1;
                 Assert.True(ok(cb => SessionManager.instance.startTotalwar(account.id, 3, cb)));
 
@@ -355,20 +371,33 @@ namespace Game.Tests
                 // 1000, 2000, 3000 gold and end after three.
                 GameServer.Account other = OtherPlayer(game, "rival", "Rival");
                 for (int t = 0; t < 3; t++) other.TotalWarTeams[t].AddRange(Enumerable.Range(0, 5));
-                uint gold = stored.Gold;
+                gold = stored.Gold;
                 Rs2.Protocol.RefreshTotalwarListResult refreshed = null;
-                for (int r = 0; r < 3; r++) Call(game, cb => SessionManager.instance.refreshTargetList(account.id, cb), out refreshed);
-                Assert.Equal(gold - 6000, stored.Gold);
+                for (int r = 0; r < 2; r++) Call(game, cb => SessionManager.instance.refreshTargetList(account.id, cb), out refreshed);
+                Assert.Equal(gold - 5000, stored.Gold);
                 Assert.Equal("rival", refreshed.list.Single(t => t != null).nickname);
                 Assert.False(SessionManager.isOK(Call<Rs2.Protocol.RefreshTotalwarListResult>(game, cb => SessionManager.instance.refreshTargetList(account.id, cb), out _).Value));
 
-                // The shop: five HP potions for ten coins, five times until a refresh.
+                // The shop: five HP potions for ten coins (five times until a refresh); the coins left
+                // are too few for the next row.
                 Rs2.Protocol.TotalwarShopBuyResult bought;
                 Call(game, cb => SessionManager.instance.buyTotalwarShopItem(account.id, (DataCode.Value)1291845633, cb), out bought);
                 Assert.Equal(20, bought.adventureCoin);
                 Assert.Equal(5, stored.Item(152043521).itemCount);
                 Call(game, cb => SessionManager.instance.buyTotalwarShopItem(account.id, (DataCode.Value)1291845634, cb), out bought);
                 Assert.False(SessionManager.isOK(Call<Rs2.Protocol.TotalwarShopBuyResult>(game, cb => SessionManager.instance.buyTotalwarShopItem(account.id, (DataCode.Value)1291845634, cb), out _).Value));
+
+                // A refresh of the shop opens its rows again; each refresh of the day costs twice the
+                // one before, and the reply counts them.
+                uint cash = stored.Cash;
+                for (int r = 1; r <= 2; r++)
+                {
+                    Rs2.Protocol.PublicResult count;
+                    Call(game, cb => SessionManager.instance.refreshTotalwarShop(account.id, PaymentMethod.Cash, cb), out count);
+                    Assert.Equal(r, count.result);
+                }
+                Assert.Equal(cash - 300, stored.Cash);
+                Assert.Empty(stored.TotalWarShopBuys);
             }
         }
 
