@@ -63,7 +63,7 @@ namespace GameServer
 					c.World.GivePackage(account, target, (uint)code);
 					return new { shopItemCode = code, items = new object[0] };
 				}
-				ItemRecord given = c.World.Grant(account, target, count);
+				ItemRecord given = Bought(c, c.World.Grant(account, target, count));
 				return new { shopItemCode = code, item = given, totalCount = TotalCount(account, given) };
 			});
 
@@ -131,7 +131,7 @@ namespace GameServer
 				{
 					return new { info = c.World.SummonPet(account), skills = new object[0] };
 				}
-				ItemRecord item = c.World.Grant(account, target, (int?)row.Attribute("item_count") ?? 1);
+				ItemRecord item = Bought(c, c.World.Grant(account, target, (int?)row.Attribute("item_count") ?? 1));
 				return new { shopItemCode = code, item, totalCount = TotalCount(account, item) };
 			});
 
@@ -412,6 +412,19 @@ namespace GameServer
 			CountBuy(account, row, check: true);
 			c.World.Charge(account, method, price);
 			CountBuy(account, row);
+		}
+
+		/// <summary>
+		/// A balance bought (gold, gems, sub gems) is no record of the inventory, but the shop's
+		/// reply gives it an id: the client adds what it bought as an item, and one of id 0 to nothing.
+		/// </summary>
+		private static ItemRecord Bought(Call c, ItemRecord item)
+		{
+			if (item.uid == 0)
+			{
+				item.uid = c.World.NewItemId();
+			}
+			return item;
 		}
 
 		/// <summary>

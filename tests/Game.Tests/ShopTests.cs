@@ -31,6 +31,14 @@ namespace Game.Tests
             game.RunUntil(() => Shown<ShopItemIcon>(i => ShopItemTable.instance.getTemplate(i.thisItemCode).shopCategoty == category) != null);
         }
 
+        // The lobby's gold, gems and sub gems labels come to the account's values (the server's).
+        static void PurseShown(GameHost game)
+        {
+            GameServer.Account stored = Stored(game);
+            Func<string, uint, bool> shows = (label, value) => game.Label("DialogGameInfoLobby", label) == value.ToString("N0", System.Globalization.CultureInfo.InvariantCulture);
+            game.RunUntil(() => shows("goldText", stored.Gold) && shows("cashText", stored.Cash) && shows("subCashText", stored.SubCash));
+        }
+
         [Fact]
         public void BuyWithGold()
         {
@@ -52,7 +60,6 @@ namespace Game.Tests
                 Assert.Equal(gold - 1000, Stored(game).Gold);
                 Assert.Equal(10, Account.instance.inventory.getItemAmount(HpPotion));
                 Assert.Equal(10, Stored(game).Item((uint)HpPotion).itemCount);
-                game.RunUntil(() => game.Label("DialogLobby", "goldText") == (gold - 1000).ToString("N0", System.Globalization.CultureInfo.InvariantCulture));
                 game.Do("tap DialogMessageBox gevOkClicked");
 
                 // A second pack stacks on the first.
@@ -75,6 +82,16 @@ namespace Game.Tests
                 Assert.Equal(cash - 500, Account.instance.cash);
                 Assert.Equal(cash - 500, Stored(game).Cash);
                 Assert.Equal(new[] { 155713537u, 152043521u, 156237825u }, Stored(game).Posts.Skip(posts).Select(p => p.itemCode).ToArray());
+                game.Do("tap DialogMessageBox gevOkClicked");
+
+                // 10000 gold for 100 gems (Gold tab): both balances move, on both sides and in the lobby.
+                SelectShopTab(game, ShopCategory.Gold);
+                Tap(Shown<ShopItemIcon>(i => i.thisItemCode == (DataCode.Value)1175191553), "gevClicked");
+                game.Do("tap DialogPayBox gevPurchaseClicked");
+                game.RunUntil(() => CommonMessageBox.instance.isOpen);
+                Assert.Equal((gold + 8000, cash - 600), (Account.instance.gold, Account.instance.cash));
+                Assert.Equal((gold + 8000, cash - 600), (Stored(game).Gold, Stored(game).Cash));
+                PurseShown(game);
             }
         }
 
@@ -161,6 +178,7 @@ namespace Game.Tests
                 Assert.Equal(1, Account.instance.petInventory.petCount);
                 Assert.Equal(369099009u, 0x16000000u + (Stored(game).List("pets").OfType<GameServer.PetRecord>().Single().petCode << 8) + 1);
                 Assert.Equal(cash - 3000, Stored(game).Cash);
+                PurseShown(game);
             }
         }
 
@@ -210,6 +228,7 @@ namespace Game.Tests
                 game.Do("tap DialogPayBox gevPurchaseClicked");
                 Assert.Equal("Not enough raid coins.", game.Label("DialogMessageBox", "bodyLabel"));
                 Assert.DoesNotContain(Stored(game).Bag, i => i.itemCode == 33882115);
+                PurseShown(game);
             }
         }
 
@@ -278,6 +297,7 @@ namespace Game.Tests
                 game.RunUntil(() => CommonMessageBox.instance.isOpen);
                 Assert.Equal("The payment was declined.", game.Label("DialogMessageBox", "bodyLabel"));
                 Assert.Equal(cash + 100, Stored(game).Cash);
+                PurseShown(game);
             }
         }
 
@@ -317,6 +337,7 @@ namespace Game.Tests
                 game.RunUntil(() => Account.instance.cash == cash - 100);
                 Assert.Equal(cash - 100, Stored(game).Cash);
                 Assert.Equal(1, Stored(game).Roulette.UseCount);
+                PurseShown(game);
             }
         }
 
@@ -331,7 +352,7 @@ namespace Game.Tests
                 game.Do("tap DialogLobby gevCashField", "tap DialogCarrotPointPopup gevPressedPointButton_1");
                 game.RunUntil(() => Account.instance.subCash == 10);
                 Assert.Equal(10u, Stored(game).SubCash);
-                game.RunUntil(() => game.Label("DialogLobby", "subCashText") == "10");
+                PurseShown(game);
 
                 RequestResultCode refused = default(RequestResultCode);
                 bool answered = false;
@@ -385,6 +406,7 @@ namespace Game.Tests
                 game.Do("tap EquipSelectionItem#1 gevClicked", "tap EquipSelectionPopup gevSummonButton");
                 game.RunUntil(() => Stored(game).Bag.Any(i => i.itemCode == 33816577));
                 Assert.Equal(0, Stored(game).Fish(101).value);
+                PurseShown(game);
             }
         }
 
@@ -414,6 +436,7 @@ namespace Game.Tests
                 Assert.Equal(5, Account.instance.inventory.getItemAmount((DataCode.Value)152567809));
                 Assert.Equal((152043521u, 5), (Stored(game).Posts.Last().itemCode, Stored(game).Posts.Last().itemCount));
                 Assert.Equal((short)1, Stored(game).ShopBuys[1526726657]);
+                PurseShown(game);
             }
         }
 
