@@ -50,6 +50,8 @@ namespace GameServer
 		public uint StartCash = 3000;
 		public int StartPvPTickets = 5;
 		public short StartRaidTickets = 10;
+		// The raid coins a new account starts with (none: the raids and their rank rewards give them).
+		public uint StartRaidCoin;
 		// The welcome gift a new account finds in its post box (item code, count: shoes, gems, health
 		// potions, a supporter selection coupon), and the operator's welcome message.
 		public List<KeyValuePair<uint, int>> StartPosts = new List<KeyValuePair<uint, int>>
@@ -119,7 +121,7 @@ namespace GameServer
 			{
 				id = _nextAccountId++;
 				Logins[platformKey] = id;
-				Accounts[id] = new Account { Id = id, Slot = StartSlots, Gold = StartGold, Cash = StartCash, RaidTicket = StartRaidTickets, GuildCoin = StartGuildCoin };
+				Accounts[id] = new Account { Id = id, Slot = StartSlots, Gold = StartGold, Cash = StartCash, RaidTicket = StartRaidTickets, RaidCoin = StartRaidCoin, GuildCoin = StartGuildCoin };
 				Welcome(Accounts[id]);
 				GiveStartItems(Accounts[id]);
 			}
