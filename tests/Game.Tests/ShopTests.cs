@@ -187,12 +187,13 @@ namespace Game.Tests
 
         // The equipment shops of the summon shop: a normal cap for the equip shop price table's gold at
         // the level chosen, a legendary one for armor shards (bought in the shop's mana shard tab);
-        // the raid shop's for raid coins, which a new account has none of.
+        // the raid shop's for raid coins (a new account starts with the price of one level 1 cap).
         [Fact]
         public void EquipmentShops()
         {
             using (var game = new GameHost())
             {
+                game.Server.World.StartRaidCoin = 3;
                 game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
                 uint gold = game.Server.World.StartGold;
                 game.RunUntil(() => Account.instance.shopVersion > 0);
@@ -222,12 +223,19 @@ namespace Game.Tests
                 game.RunUntil(() => Stored(game).Bag.Any(i => i.itemCode == 33816579));
                 Assert.Equal(4, Stored(game).Item(151519234).itemCount);
 
-                // The raid shop: the client itself refuses without raid coins.
+                // The raid shop: a cap at the avatar's level for the price table's 3 raid coins; a
+                // second one the client itself refuses, the coins spent.
                 game.Do("tap DialogGameInfoUI gevClose", "tap DialogMenuManager openRaidEquipmentShop", "tap DialogRaidShop gevEquipCategoryDefence");
                 Tap(Shown<EquipShopItemIcon>(i => true), "gevClicked");
                 game.Do("tap DialogPayBox gevPurchaseClicked");
+                game.RunUntil(() => Account.instance._raidCoin == 0);
+                Assert.Single(Stored(game).Bag, i => i.itemCode == 33882115);
+                Assert.Equal(0u, Stored(game).RaidCoin);
+                game.Do("tap DialogItemboxGotcha gevClose");
+                Tap(Shown<EquipShopItemIcon>(i => true), "gevClicked");
+                game.Do("tap DialogPayBox gevPurchaseClicked");
                 Assert.Equal("Not enough raid coins.", game.Label("DialogMessageBox", "bodyLabel"));
-                Assert.DoesNotContain(Stored(game).Bag, i => i.itemCode == 33882115);
+                Assert.Single(Stored(game).Bag, i => i.itemCode == 33882115);
                 PurseShown(game);
             }
         }
