@@ -191,6 +191,13 @@ namespace GameServer
 				{
 					return Reply.Json(200, JsonSerializer.Serialize(new { errorCode = refused.ErrorCode }));
 				}
+				catch (Exception e)
+				{
+					// A fault of a route is the server's error of that call (it ended the whole process,
+					// and with it a test run that hosts the server).
+					Console.Error.WriteLine("GameServer: {0} {1} failed: {2}", request.Method, request.Path, e);
+					return Reply.Json(500, "{}");
+				}
 			}
 			Console.Error.WriteLine("GameServer: no route for {0} {1}", request.Method, request.Path);
 			return Reply.Json(404, "{}");
