@@ -866,9 +866,10 @@ namespace GameServer
 
 		/// <summary>
 		/// Gives the account count of the item of that code, as the client's inventory takes it:
-		/// gold, gems and sub gems go to the account's balance, an equipment is a new item, a supporter
-		/// card joins the supporters, any other consumable stacks on the account's one item of that
-		/// code. The record of what was given (the stack's id, the code, the count given).
+		/// gold, gems, sub gems and guild coins go to the account's balance, guild points to its guild's,
+		/// an equipment is a new item, a supporter card joins the supporters, any other consumable stacks
+		/// on the account's one item of that code. The record of what was given (the stack's id, the code,
+		/// the count given).
 		/// </summary>
 		public ItemRecord Grant(Account account, uint code, int count, ushort level = 1)
 		{
@@ -888,6 +889,18 @@ namespace GameServer
 					else if (type == Codes.SubCash)
 					{
 						account.SubCash += (uint)count;
+					}
+					else if (type == Codes.Gold && Codes.Index(code) == Codes.GuildCoin)
+					{
+						account.GuildCoin += (uint)count;
+					}
+					else if (type == Codes.Gold && Codes.Index(code) == Codes.GuildPoint)
+					{
+						GuildRecord guild;
+						if (Guilds.TryGetValue((int)account.GuildId, out guild))
+						{
+							guild.Point += count;
+						}
 					}
 					else
 					{
@@ -1391,6 +1404,9 @@ namespace GameServer
 		public const int SubCash = 0x0B;
 		public const int ItemCoupon = 0x0C;
 		public const int ItemCoupon10 = 0x0D;
+		// Indexes of the gold type: guild coins, guild points.
+		public const int GuildCoin = 101;
+		public const int GuildPoint = 102;
 
 		// PaymentMethod.
 		public const int PayGold = 1;
