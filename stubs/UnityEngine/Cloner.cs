@@ -158,7 +158,8 @@ namespace UnityEngine
         {
             if (value == null) return null;
             Object o = value as Object;
-            if (o != null)
+            // A reference to a destroyed object stays a missing reference.
+            if (!ReferenceEquals(o, null))
             {
                 Object mapped;
                 return map.TryGetValue(o, out mapped) ? mapped : o;
