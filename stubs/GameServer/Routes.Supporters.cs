@@ -268,13 +268,14 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The account's parties (PartyInfo): normal parties 1 to 9, raid parties 11 to 19; each member
-		/// with its slot (from 1), its supporter id and the grade it has now.
+		/// The account's parties (PartyInfo): normal parties 1 to 9, raid parties 11 to 19, the guild total
+		/// war's teams 201 to 203; each member with its slot (from 1), its supporter id and the grade it
+		/// has now.
 		/// </summary>
 		private static List<PartyReply> Parties(Account account)
 		{
 			List<PartyReply> parties = new List<PartyReply>();
-			foreach (int partyType in Enumerable.Range(1, 9).Concat(Enumerable.Range(11, 9)))
+			foreach (int partyType in Enumerable.Range(1, 9).Concat(Enumerable.Range(11, 9)).Concat(Enumerable.Range(201, 3)))
 			{
 				int[] members;
 				account.Parties.TryGetValue(partyType, out members);
