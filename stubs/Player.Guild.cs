@@ -83,8 +83,16 @@ public static partial class Player
             // The info, history and recommend tabs; the members' rows, the history's and the
             // recommended guilds'; the popups by their prefabs.
             SetMember(c, "tabButtons", Children<UIToggle>(c, "tabButton", 3));
-            Rows((Rs2.GridController)GetMember(GetMember(c, "guiGuildHistory"), "gridCtrl"), typeof(Rs2.DialogGuildMemberListItem).Name + Rs2.DialogGuildMemberListItem.ShowType.History,
-                "_showType", Rs2.DialogGuildMemberListItem.ShowType.History);
+            Rs2.GridController history = Rows((Rs2.GridController)GetMember(GetMember(c, "guiGuildHistory"), "gridCtrl"),
+                typeof(Rs2.DialogGuildMemberListItem).Name + Rs2.DialogGuildMemberListItem.ShowType.History, "_showType", Rs2.DialogGuildMemberListItem.ShowType.History);
+            // A history row has no level and name label, manager icon or attendance mark (their fields
+            // are missing references, as destroyed objects).
+            object row = GetMember(history.item.GetComponent<Rs2.DialogGuildMemberListItem>(), "guiLinker");
+            foreach (string field in new[] { "levelAndAvatarName", "managerIcon", "attendance" })
+            {
+                Object part = (Object)GetMember(row, field);
+                Object.DestroyImmediate(part is Component ? ((Component)part).gameObject : part);
+            }
             Rows((Rs2.GridController)GetMember(GetMember(c, "guiRecommend"), "recommendedGridCtrl"), typeof(Rs2.DialogGuildListItem).Name);
             SetMember(c, "guildInfoPopupName", typeof(Rs2.DialogGuildInfoPopup).Name);
             SetMember(c, "guildManagingPopupName", typeof(Rs2.DialogGuildManagingPopup).Name);
@@ -253,6 +261,68 @@ public static partial class Player
         if (c is Rs2.DialogGuildShop)
         {
             Rows((Rs2.GridController)GetMember(c, "gridCtrlr"), typeof(Rs2.GuildShopItem).Name);
+            return true;
+        }
+        if (c is Rs2.DialogGuildTotalWarLobby)
+        {
+            // A stand per team (three); the cooperation and competition tabs, each with its new icon.
+            SetMember(c, "_teamStand", Children<Transform>(c, "teamStand", 3));
+            SetMember(c, "_guildTab", Children<UIToggle>(c, "guildTab", 2));
+            SetMember(c, "_guildTabNewIcon", ChildObjects(c, "guildTabNewIcon", 2));
+            return true;
+        }
+        if (c is Rs2.DialogGuildTotalWarEditParty)
+        {
+            // The three teams' tabs, and a page of five slots per team.
+            SetMember(c, "_toggles", Children<UIToggle>(c, "toggle", 3));
+            Rs2.TeamInfoView[] pages = Children<Rs2.TeamInfoView>(c, "teamPage", 3);
+            foreach (Rs2.TeamInfoView page in pages)
+            {
+                SetMember(page, "membersTransform", Children<Transform>(page, "member", 5));
+            }
+            SetMember(c, "_guildTotalWarTeams", pages);
+            return true;
+        }
+        if (c is Rs2.GuildTotalWarCooperation)
+        {
+            // A box per row of the cooperation's reward table; its ranking, reward list and reward
+            // popups are closed until opened; its lobby is the dialog it stands in.
+            SetReference(c, "_dialogGuildTotalWarLobby", c.GetComponentInParent<Rs2.DialogGuildTotalWarLobby>());
+            int boxes = System.Linq.Enumerable.Count(System.Xml.Linq.XDocument.Parse(Resources.Load<TextAsset>("tables/guild_totalwar_coop_reward_table").text).Root.Elements());
+            SetMember(c, "_rewardBoxInfo", DataObjects<Rs2.GuildTotalWarRewardBoxInfo>(c, "rewardBox", boxes));
+            GuildPopups(c, "_guildTotalWarRankInfo", "_guildTotalWarRewardInfo", "_guildTotalWarReward");
+            return true;
+        }
+        if (c is Rs2.GuildTotalWarCompetition)
+        {
+            SetReference(c, "_dialogGuildTotalWarLobby", c.GetComponentInParent<Rs2.DialogGuildTotalWarLobby>());
+            GuildPopups(c, "_guildTotalWarRankInfo", "_guildTotalWarRewardInfo", "_guildTotalWarReward");
+            return true;
+        }
+        if (c is Rs2.GuildTotalWarRankInfo)
+        {
+            // The cooperation and competition tabs, this week's and last week's; the rows of both
+            // lists; closed by its depth object.
+            Carry(c.gameObject, typeof(Rs2.GUIDepthObject));
+            SetMember(c, "_rankingToggle", Children<UIToggle>(c, "rankingToggle", 2));
+            SetMember(c, "_weeklyRankingToggle", Children<UIToggle>(c, "weeklyRankingToggle", 2));
+            Rows((Rs2.GridController)GetMember(c, "_coopGridController"), typeof(Rs2.GuildTotalWarRankInfoItem).Name);
+            Rows((Rs2.GridController)GetMember(c, "_competeGridController"), typeof(Rs2.GuildTotalWarRankInfoItem).Name);
+            return true;
+        }
+        if (c is Rs2.GuildTotalWarRewardInfo)
+        {
+            // The cooperation and competition tabs (GuildTotalWarRewardMenuState), a row per reward.
+            Carry(c.gameObject, typeof(Rs2.GUIDepthObject));
+            SetMember(c, "_toggle", Children<UIToggle>(c, "toggle", 2));
+            Rows((Rs2.GridController)GetMember(c, "_gridController"), typeof(Rs2.GuildTotalWarRewardInfoItem).Name);
+            return true;
+        }
+        if (c is Rs2.GuildTotalWarReward)
+        {
+            // The rewards received, a row each.
+            Carry(c.gameObject, typeof(Rs2.GUIDepthObject));
+            Rows((Rs2.GridController)GetMember(c, "_gridController"), typeof(Rs2.DialogPostRewardItem).Name);
             return true;
         }
         return false;

@@ -1,6 +1,6 @@
 // Stand-in for the game's servers: the routes of the guilds (make, join, manage, attendance, shop,
-// guild hall objects and campfire) and of the square's campfires, answering with the JSON of the
-// client's protocol classes, computed from the request and the World.
+// guild hall objects and campfire), of the square's campfires and of guild total war's lobby,
+// answering with the JSON of the client's protocol classes, computed from the request and the World.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -438,6 +438,157 @@ namespace GameServer
 				}
 				return new { isValid = true, buffCode1 = small, buffCode2 = big };
 			});
+
+			// The guild total war's lobby (its battle is the modes'): the day's battle, the boxes of
+			// the cooperation taken today, the tickets left today, whether the guild fought last week.
+			get("/game/accounts/{account}/guild_totalwar/info", c =>
+			{
+				Account account = c.Account;
+				GuildRecord guild = c.World.GuildOf(account, (int)account.GuildId);
+				c.World.EndTotalWarWeek();
+				int played = account.GuildTotalWarDayUTC.Date == DateTime.UtcNow.Date ? account.GuildTotalWarPlays : 0;
+				return new
+				{
+					guildTotalWarCode = (int)(uint)GameData.Rows("guild_totalwar_table").First(r => (int)r.Attribute("day_type") == (int)DateTime.UtcNow.DayOfWeek).Attribute("guild_totalwar_code"),
+					rewardCount = CoopRewardsToday(account),
+					ticket = World.PropertyNumber("count.max.guild.totalwar.ticket") - played,
+					hasPrevBattle = guild.TotalWarPrevRank > 0 ? 1 : 0,
+				};
+			});
+			// The cooperation: the members' damage of the week.
+			get("/game/accounts/{account}/guild_totalwar/coop", c => new
+			{
+				totalDamageList = c.World.GuildOf(c.Account, (int)c.Account.GuildId).TotalWarDamage.Select(d => new { accountId = d.Key, totalDamage = d.Value }).ToList(),
+			});
+			// The competition: the guilds ranked by their damage of the week, or of the week before.
+			get("/game/accounts/{account}/guild_totalwar/compet/info", c =>
+			{
+				GuildRecord g = c.World.GuildOf(c.Account, (int)c.Account.GuildId);
+				int rank = c.World.TotalWarRanking().IndexOf(g) + 1;
+				return new { rank, totalDamage = g.TotalWarWeekDamage, guildId = g.Id, guildName = g.Name, guildEmblem = g.Emblem, prevRank = g.TotalWarPrevRank };
+			});
+			get("/game/accounts/{account}/guild_totalwar/compet/list", c =>
+			{
+				bool prev = c.Field("isPrev") == "1";
+				List<GuildRecord> ranked = c.World.TotalWarRanking();
+				if (prev)
+				{
+					ranked = c.World.Guilds.Values.Where(g => g.TotalWarPrevRank > 0).OrderBy(g => g.TotalWarPrevRank).ToList();
+				}
+				return new
+				{
+					list = ranked.Select((g, i) => new { totalDamage = prev ? g.TotalWarPrevDamage : g.TotalWarWeekDamage, rank = prev ? g.TotalWarPrevRank : i + 1,
+						guildId = g.Id, guildName = g.Name, guildEmblem = g.Emblem }).ToList(),
+				};
+			});
+			// The three teams (parties 201 to 203) of five: each member {supporterId, grade, slot},
+			// a supporter of the account at the grade it has, in one team only.
+			put("/game/accounts/{account}/parties/guild_totalwar/{party}", c =>
+			{
+				Account account = c.Account;
+				int[][] teams = new int[3][];
+				for (int t = 0; t < 3; t++)
+				{
+					teams[t] = new int[5];
+					foreach (string member in c.Fields("team" + (t + 1) + "[]"))
+					{
+						int slot = Number(member, "slot"), id = Number(member, "supporterId");
+						if (slot < 1 || slot > 5)
+						{
+							throw new Refused(World.NoSuchParty);
+						}
+						if ((account.Supporter(id.ToString()).npcCode & 0xFF) != Number(member, "grade"))
+						{
+							throw new Refused(World.WrongGrade);
+						}
+						teams[t][slot - 1] = id;
+					}
+				}
+				List<int> all = teams.SelectMany(t => t).Where(id => id != 0).ToList();
+				if (all.Distinct().Count() != all.Count)
+				{
+					throw new Refused(World.NoSuchParty);
+				}
+				for (int t = 0; t < 3; t++)
+				{
+					account.Parties[201 + t] = teams[t];
+				}
+				return new { result = 1 };
+			});
+			// A ticket more for today, for the gems or the sub gems of cost.guild.totalwar.retry.
+			put("/game/accounts/{account}/guild_totalwar/buy_ticket", c =>
+			{
+				Account account = c.Account;
+				c.World.GuildOf(account, (int)account.GuildId);
+				int method = c.IntField("paymentMethod");
+				c.World.Charge(account, method, (uint)World.PropertyNumber(method == Codes.PaySubCash ? "cost.guild.totalwar.retry.subcash" : "cost.guild.totalwar.retry.cash"));
+				if (account.GuildTotalWarDayUTC.Date != DateTime.UtcNow.Date)
+				{
+					account.GuildTotalWarPlays = 0;
+					account.GuildTotalWarDayUTC = DateTime.UtcNow;
+				}
+				account.GuildTotalWarPlays--;
+				return new { result = 1 };
+			});
+			// The cooperation's boxes (the rows of its reward table), taken in order once a day each,
+			// when the guild's damage of the week reaches the box's: the n-th, or the start-th to the
+			// end-th.
+			put("/game/accounts/{account}/guild_totalwar/reward/coop/{count}", c => CoopRewards(c, int.Parse(c["count"]), int.Parse(c["count"])));
+			put("/game/accounts/{account}/guild_totalwar/reward/coop_all", c => CoopRewards(c, c.IntField("start"), c.IntField("end")));
+			// The competition's reward: the reward table's row of the guild's rank of last week, once a
+			// week.
+			put("/game/accounts/{account}/guild_totalwar/reward/compet", c =>
+			{
+				Account account = c.Account;
+				GuildRecord guild = c.World.GuildOf(account, (int)account.GuildId);
+				c.World.EndTotalWarWeek();
+				XElement row = GameData.Rows("guild_totalwar_compete_reward_table").FirstOrDefault(r => (int)r.Attribute("rank_min") <= guild.TotalWarPrevRank
+					&& ((int?)r.Attribute("rank_max") ?? int.MaxValue) >= guild.TotalWarPrevRank);
+				if (guild.TotalWarPrevRank == 0 || row == null || account.GuildTotalWarCompetRewardUTC >= World.TotalWarWeek(DateTime.UtcNow))
+				{
+					throw new Refused(World.NoGuildTotalWarReward);
+				}
+				account.GuildTotalWarCompetRewardUTC = DateTime.UtcNow;
+				return new { recvDate = account.GuildTotalWarCompetRewardUTC, rank = guild.TotalWarPrevRank, rewards = Rewards(c.World, account, row) };
+			});
+		}
+
+		private static int CoopRewardsToday(Account account)
+		{
+			return account.GuildTotalWarCoopRewardDayUTC.Date == DateTime.UtcNow.Date ? account.GuildTotalWarCoopRewards : 0;
+		}
+
+		private static object CoopRewards(Call c, int start, int end)
+		{
+			Account account = c.Account;
+			GuildRecord guild = c.World.GuildOf(account, (int)account.GuildId);
+			List<XElement> boxes = GameData.Rows("guild_totalwar_coop_reward_table");
+			if (start != CoopRewardsToday(account) + 1 || end < start || end > boxes.Count || (long)boxes[end - 1].Attribute("total_damage") > guild.TotalWarWeekDamage)
+			{
+				throw new Refused(World.NoGuildTotalWarReward);
+			}
+			List<object> rewards = boxes.Skip(start - 1).Take(end - start + 1).SelectMany(row => Rewards(c.World, account, row)).ToList();
+			account.GuildTotalWarCoopRewards = end;
+			account.GuildTotalWarCoopRewardDayUTC = DateTime.UtcNow;
+			return new { recvDate = DateTime.UtcNow, rewardCount = end, rewards };
+		}
+
+		/// <summary>
+		/// The rewards of a reward table's row (reward1 to reward3), given to the account, as ItemInfo.
+		/// </summary>
+		private static List<object> Rewards(World world, Account account, XElement row)
+		{
+			List<object> rewards = new List<object>();
+			for (int i = 1; i <= 3; i++)
+			{
+				uint code = (uint?)row.Attribute("reward" + i + "_type") ?? 0;
+				if (code != 0)
+				{
+					ItemRecord item = world.Grant(account, code, (int?)row.Attribute("reward" + i + "_amount") ?? 1);
+					rewards.Add(new { uid = item.uid, itemCode = item.itemCode, itemCount = (uint)item.itemCount, level = item.level });
+				}
+			}
+			return rewards;
 		}
 
 		/// <summary>

@@ -1884,6 +1884,7 @@ namespace GameServer
 		public static readonly int NoMoreRefreshes = ErrorCode(4020);
 		public static readonly int NoCampfireBurning = ErrorCode(4021);
 		public static readonly int GuildShopLocked = ErrorCode(4022);
+		public static readonly int NoGuildTotalWarReward = ErrorCode(4023);
 
 		// How long a campfire burns, and the chance that a fire of the square is a big one.
 		public TimeSpan CampfireDuration = TimeSpan.FromHours(1);
@@ -1935,6 +1936,7 @@ namespace GameServer
 				Master = master.Id,
 				Point = StartGuildPoint,
 				RegUTC = DateTime.UtcNow,
+				TotalWarWeekUTC = TotalWarWeek(DateTime.UtcNow),
 			};
 			// Every object of the guild hall stands at level 1.
 			for (int type = 1; type <= 7; type++)
@@ -2059,6 +2061,46 @@ namespace GameServer
 			account.List("buffs").Add(new BuffRecord { avatarId = avatarId, buffCode = buffCode, startTimeUTC = DateTime.UtcNow, endTimeUTC = endUTC });
 		}
 
+		/// <summary>
+		/// The Monday (0:00) that begins the guild total war's week of the time.
+		/// </summary>
+		public static DateTime TotalWarWeek(DateTime utc)
+		{
+			return utc.Date.AddDays(-(((int)utc.DayOfWeek + 6) % 7));
+		}
+
+		/// <summary>
+		/// The guilds by their guild total war damage of the week, the most first (those that fought).
+		/// </summary>
+		public List<GuildRecord> TotalWarRanking()
+		{
+			EndTotalWarWeek();
+			return Guilds.Values.Where(g => g.TotalWarWeekDamage > 0).OrderByDescending(g => g.TotalWarWeekDamage).ThenBy(g => g.Id).ToList();
+		}
+
+		/// <summary>
+		/// A new week of the guild total war: the guilds that fought in the week before keep their rank
+		/// and damage of it, and the damage starts again.
+		/// </summary>
+		public void EndTotalWarWeek()
+		{
+			DateTime week = TotalWarWeek(DateTime.UtcNow);
+			List<GuildRecord> ended = Guilds.Values.Where(g => g.TotalWarWeekUTC < week).ToList();
+			if (ended.Count == 0)
+			{
+				return;
+			}
+			List<GuildRecord> ranked = ended.Where(g => g.TotalWarWeekUTC == week.AddDays(-7) && g.TotalWarWeekDamage > 0)
+				.OrderByDescending(g => g.TotalWarWeekDamage).ThenBy(g => g.Id).ToList();
+			foreach (GuildRecord guild in ended)
+			{
+				guild.TotalWarPrevRank = ranked.IndexOf(guild) + 1;
+				guild.TotalWarPrevDamage = guild.TotalWarPrevRank == 0 ? 0 : guild.TotalWarWeekDamage;
+				guild.TotalWarDamage.Clear();
+				guild.TotalWarWeekUTC = week;
+			}
+		}
+
 		public Dictionary<byte, SquareCampfire> ChannelCampfires(int channel)
 		{
 			Dictionary<byte, SquareCampfire> fires;
@@ -2081,6 +2123,11 @@ namespace GameServer
 		public DateTime GuildShopRefreshUTC;
 		// Guild shop items bought today, by shop item code (with the day).
 		public readonly Dictionary<uint, ShopBuys> GuildShopBuys = new Dictionary<uint, ShopBuys>();
+		// The guild total war's rewards: the cooperation's boxes taken today (and the day), when the
+		// competition's reward was taken last.
+		public int GuildTotalWarCoopRewards;
+		public DateTime GuildTotalWarCoopRewardDayUTC;
+		public DateTime GuildTotalWarCompetRewardUTC;
 	}
 
 	/// <summary>
@@ -2145,6 +2192,16 @@ namespace GameServer
 		public byte UpgradingObject;
 		public DateTime UpgradeEndUTC;
 		public long UpgradeCost;
+
+		// The guild total war's week (its Monday), and the rank and damage of the week before.
+		public DateTime TotalWarWeekUTC;
+		public int TotalWarPrevRank;
+		public long TotalWarPrevDamage;
+
+		public long TotalWarWeekDamage
+		{
+			get { return TotalWarDamage.Values.Sum(); }
+		}
 
 		// The campfire of the guild hall.
 		public string CampfireNickname;

@@ -193,6 +193,10 @@ namespace Game.Tests
                 game.RunUntil(() => !game.IsActive("DialogGuildManagingPopup"));
                 Assert.Equal(rival.Id, lions.Master);
                 Assert.Equal(game.Server.World.StartCash - 200, me.Cash);
+
+                // The history lists it, a row each (the member sent away among them).
+                game.Do("tap DialogGuildMain gevTabHistory");
+                game.RunUntil(() => Active<UILabel>().Any(l => l.name == "historicDesc" && l.text == L10n.getText("txt_msg_guild_history_deport")));
                 game.Do("tap DialogGuildMain gevLeaveGuild");
                 Yes(game);
                 game.RunUntil(() => !Account.instance.isGuildJoined());
@@ -393,6 +397,77 @@ namespace Game.Tests
                 Assert.Equal(world.StartGold - 1000 - 950, me.Gold);
                 game.RunUntil(() => me.List("buffs").Any(b => ((GameServer.BuffRecord)b).endTimeUTC == lions.CampfireEndUTC));
                 Assert.Contains(me.List("buffs"), b => ((GameServer.BuffRecord)b).buffCode == lions.CampfireBuff && ((GameServer.BuffRecord)b).endTimeUTC == lions.CampfireEndUTC);
+            }
+        }
+
+        [Fact]
+        public void GuildTotalWarLobbyPartiesAndRewards()
+        {
+            using (var game = new GameHost())
+            {
+                // Two supporters; the day's five battles played, 60,000 damage of the week (the battles
+                // are the modes').
+                GameServer.World world = game.Server.World;
+                GameServer.Account me = world.Login("2:tester1");
+                me.AddSupporter(67134721);
+                me.AddSupporter(67134977);
+                me.GuildTotalWarPlays = 5;
+                me.GuildTotalWarDayUTC = System.DateTime.UtcNow;
+                GameServer.GuildRecord lions = OpenOwnGuild(game, "Lions");
+                lions.TotalWarDamage[me.Id] = 60000;
+                // From 23:30 the lobby lets no battle start: the device's clock stands two hours earlier then.
+                if (TimeManager.serverTime.Hour == 23)
+                {
+                    typeof(TimeManager).GetField("_timezoneOffset", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 2);
+                }
+
+                // The lobby: no ticket left; the guild's damage reaches the first two boxes of the
+                // cooperation, taken one, then all the rest, each for guild coins and guild points.
+                game.Do("tap DialogGuildMain gevTotlaWar");
+                Component lobby = Player.Find("DialogGuildTotalWarLobby");
+                game.RunUntil(() => (int)Player.GetMember(lobby, "_maxReceivableReward") == 1);
+                Assert.Equal(0, (int)Player.GetMember(lobby, "_remainTicketCount"));
+                Tap(Shown<GuildTotalWarRewardBoxButton>(b => true), "gevOpenRewardPopup");
+                game.RunUntil(() => Account.instance.guildCoin == world.StartGuildCoin + 10);
+                game.RunUntil(() => Active<DialogPostRewardItem>().Count() == 2);
+                game.Do("tap GuildTotalWarReward gevClose", "tap GuildTotalWarCooperation gevReceiveAll");
+                game.RunUntil(() => Account.instance.guildCoin == world.StartGuildCoin + 30);
+                Assert.Equal(world.StartGuildCoin + 30, me.GuildCoin);
+                Assert.Equal(world.StartGuildPoint + 15, lions.Point);
+                game.Do("tap GuildTotalWarReward gevClose", "tap GuildTotalWarCooperation gevReceiveAll");
+                Assert.Equal(L10n.getText("txt_msg_guildtotalwar_no_reward"), Message(game));
+
+                // The first team filled by the party editor; leaving the lobby saves the teams.
+                game.Do("tap DialogGuildTotalWarLobby gevEditGuildTotalWarParty", "tap DialogGuildTotalWarEditParty gevAutoSet",
+                    "tap DialogGameInfoUI#1 gevClose", "tap DialogGameInfoUI#1 gevClose");
+                game.RunUntil(() => me.Parties.ContainsKey(201));
+                Assert.Equal(2, me.Parties[201].Count(id => id != 0));
+
+                // The week over, the guild ranked first (the lobby, opened again, asks when its tab is
+                // touched): the competition's reward once.
+                lions.TotalWarWeekUTC = lions.TotalWarWeekUTC.AddDays(-7);
+                game.Do("tap DialogGuildMain gevTotlaWar", "tap DialogGuildTotalWarLobby gevShowGuildCooperation");
+                game.RunUntil(() => (int)Player.GetMember(lobby, "_hasPrevBattle") == 1);
+                game.Do("tap DialogGuildTotalWarLobby gevShowGuildCompetition");
+                game.RunUntil(() => (int)Player.GetMember(lobby, "_prevRank") == 1);
+                Assert.Empty(lions.TotalWarDamage);
+                game.Do("tap GuildTotalWarCompetition gevShowRanking", "tap GuildTotalWarRankInfo gevShowPrevWeeklyRanking");
+                game.RunUntil(() => Active<GuildTotalWarRankInfoItem>().Count() == 2);
+                game.Do("tap GuildTotalWarRankInfo gevClose");
+                game.Do("tap GuildTotalWarCompetition gevReceiveReward");
+                game.RunUntil(() => Account.instance.guildCoin == world.StartGuildCoin + 130);
+                Assert.Equal(world.StartGuildPoint + 65, lions.Point);
+                game.Do("tap GuildTotalWarReward gevClose", "tap GuildTotalWarCompetition gevReceiveReward");
+                Assert.StartsWith("There is no guild total war reward to receive.", Message(game));
+
+                // A ticket bought for gems, the battle starts with it.
+                game.Do("tap DialogGuildTotalWarLobby gevGotoGuildTotalWar");
+                game.RunUntil(() => CommonPayBox.instance.isOpen);
+                game.Do("tap DialogPayBox gevPayment2Clicked");
+                game.RunUntil(() => game.scene == "Stage_GuildTotalWar" && game.IsActive("HudController"));
+                Assert.NotEqual(0U, me.GuildTotalWarPlaying);
+                Assert.Equal(world.StartCash - 100, me.Cash);
+                Assert.Equal(5, me.GuildTotalWarPlays);
             }
         }
     }
