@@ -1236,7 +1236,7 @@ namespace GameServer
 				same.cardCount++;
 				return;
 			}
-			List("supporters").Add(new SupporterRecord { npcCode = npcCode, level = 1, skillLevel = 1 });
+			List("supporters").Add(new SupporterRecord { npcCode = npcCode, level = 1, skillLevel = 0 });
 		}
 	}
 
