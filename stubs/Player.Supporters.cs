@@ -80,6 +80,8 @@ public static partial class Player
             object skills = GetMember(c, "supporterSkillUI");
             Carry(((Component)GetMember(skills, "activeSkillBtn")).gameObject, typeof(BoxCollider));
             Carry(((Component)GetMember(skills, "passiveSkillBtn")).gameObject, typeof(BoxCollider));
+            // It stands in the status view that shows it.
+            SetMember(c, "characterStatusView", c.GetComponentInParent<Rs2.CharacterStatusView>());
             SetMember(c, "prefabEssenceExchangeBundleName", typeof(Rs2.ExchangeCardsToEssencePopup).Name);
             SetMember(c, "prefabSupporterSkillLevelUpBundleName", typeof(Rs2.SupporterSkillLevelUpPopup).Name);
             SetPrefab(c, "prefabDialogSupporterEvolutionResult", typeof(Rs2.DialogSupporterEvolutionResult).Name);

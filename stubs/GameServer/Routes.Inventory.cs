@@ -175,13 +175,15 @@ namespace GameServer
 				item.enchant = 0;
 				return new { uid = item.uid, cost, level = (int)item.level };
 			});
-			// Exp potions drunk by an avatar: the experience of the consumable table's row (effect_code_2)
+			// Exp potions drunk: the experience of the consumable table's row (effect_code_2)
 			// for each, up to the level cap.
 			put("/game/accounts/{account}/items/use_exp", c =>
 			{
+				// Drunk by an avatar, or by a supporter (supporter_id: its npc group).
 				Account account = c.Account;
-				Avatar avatar = account.FindAvatar(ulong.Parse(c.Field("avatar_id")));
-				if (avatar.Level >= World.PropertyNumber("max.avatar.level"))
+				SupporterRecord supporter = c.Field("supporter_id") == null ? null : account.Supporter(c.Field("supporter_id"));
+				Avatar avatar = supporter == null ? account.FindAvatar(ulong.Parse(c.Field("avatar_id"))) : null;
+				if ((supporter?.level ?? avatar.Level) >= World.PropertyNumber("max.avatar.level"))
 				{
 					throw new Refused(World.MaxLevelReached);
 				}
@@ -201,6 +203,12 @@ namespace GameServer
 					World.Spend(account, stack.itemCode, count, World.NotEnoughItems);
 					added += (long)(int)row.Attribute("effect_code_2") * count;
 					used.Add(new { uid = stack.uid, use = count });
+				}
+				if (supporter != null)
+				{
+					supporter.experience += (ulong)added;
+					supporter.level = LevelOf(supporter.experience);
+					return new { avatarId = 0L, supporterId = Codes.NpcGroup(supporter.npcCode), useList = used, level = (int)supporter.level, addExp = added, resultExp = (long)supporter.experience };
 				}
 				avatar.Experience += (ulong)added;
 				avatar.Level = LevelOf(avatar.Experience);
@@ -321,8 +329,12 @@ namespace GameServer
 			put("/game/accounts/{account}/items/{item}/use", c =>
 			{
 				Account account = c.Account;
+				if (c.Field("pet_id") != null)
+				{
+					return FeedPet(c);
+				}
 				ItemRecord stack = account.List("items").OfType<ItemRecord>().FirstOrDefault(i => i.uid == c.Id("item"));
-				if (stack == null || Codes.ConsumableType(stack.itemCode) != World.Shoes || c.Field("pet_id") != null)
+				if (stack == null || Codes.ConsumableType(stack.itemCode) != World.Shoes)
 				{
 					throw new Refused(World.NoSuchItem);
 				}

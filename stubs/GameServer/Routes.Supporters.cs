@@ -93,6 +93,86 @@ namespace GameServer
 				return new { cost = (int)cost, card = cards };
 			});
 
+			// Cards given up for the essence of the supporter's element: the property table's amount for
+			// the grade of its group's first npc, a card.
+			put("/game/accounts/{account}/supporters/{supporter}/extract_element_essence", c =>
+			{
+				Account account = c.Account;
+				SupporterRecord supporter = account.Supporter(c["supporter"]);
+				int cards = c.IntField("card_count");
+				if (cards <= 0 || cards > supporter.cardCount)
+				{
+					throw new Refused(World.NotEnoughCards);
+				}
+				string[] grades = { null, "normal", "masterpiece", "artifact", "legend", "mythic" };
+				int added = World.PropertyNumber("count.supporter.card.essence.amount." + grades[World.NpcGrade(World.BaseNpc(supporter.npcCode))]) * cards;
+				ItemRecord essence = c.World.Grant(account, World.Essence(supporter.npcCode), added);
+				supporter.cardCount -= (ushort)cards;
+				return new { cost = 0, addCount = added, item = essence, leftCard = supporter.cardCount };
+			});
+
+			// The active skill levelled up from its level now to the level wanted, for the essence of
+			// the supporter skill table's levels on the way.
+			put("/game/accounts/{account}/supporters/{supporter}/skill/levelup", c =>
+			{
+				Account account = c.Account;
+				SupporterRecord supporter = account.Supporter(c["supporter"]);
+				int origin = c.IntField("origin_level"), target = c.IntField("target_level");
+				List<XElement> levels = GameData.Rows("supporter_skill_table");
+				if (origin != supporter.skillLevel || target <= origin || target > levels.Count)
+				{
+					throw new Refused(World.WrongGrade);
+				}
+				int essence = levels.Where(r => (int)r.Attribute("skill_level") > origin && (int)r.Attribute("skill_level") <= target).Sum(r => (int)r.Attribute("value"));
+				World.Spend(account, World.Essence(supporter.npcCode), essence, World.NotEnoughEssence);
+				supporter.skillLevel = (ushort)target;
+				return new { consumptionCount = essence, level = target };
+			});
+
+			// Bag equipment worn by a supporter, each at the slot of its kind (a ring at either ring
+			// slot) and not above the supporter's level; what the slot held goes back to the bag.
+			put("/game/accounts/{account}/supporters/{supporter}/equip", c =>
+			{
+				Account account = c.Account;
+				SupporterRecord supporter = account.Supporter(c["supporter"]);
+				List<object> equips = new List<object>();
+				List<ulong> unequips = new List<ulong>();
+				foreach (string request in c.Fields("requests"))
+				{
+					System.Text.Json.JsonElement json = System.Text.Json.JsonDocument.Parse(request).RootElement;
+					ItemRecord item = account.BagItem(json.GetProperty("uid").GetUInt64());
+					int slot = json.GetProperty("slot").GetInt32();
+					int own = World.EquipSlotOf(item.itemCode);
+					if (!(slot == own || own == World.LeftRing && slot == World.RightRing))
+					{
+						throw new Refused(World.CannotEquip);
+					}
+					if (item.level > supporter.level)
+					{
+						throw new Refused(World.LevelTooLow);
+					}
+					ItemRecord old = supporter.equipments.FirstOrDefault(i => i.slot == slot);
+					if (old != null)
+					{
+						supporter.equipments.Remove(old);
+						account.List("equipments").Add(old);
+						unequips.Add(old.uid);
+					}
+					account.List("equipments").Remove(item);
+					item.slot = (sbyte)slot;
+					supporter.equipments.Add(item);
+					equips.Add(new { uid = (uint)item.uid, slot = item.slot });
+				}
+				return new { equips, unequips };
+			});
+
+			// What a supporter of an account (another user's too) wears.
+			get("/game/accounts/{account}/supporters/{supporter}/equipments", c =>
+			{
+				SupporterRecord supporter = c.Account.Supporter(c["supporter"]);
+				return new { npcCode = supporter.npcCode, equipments = supporter.equipments };
+			});
+
 			// The catalog: the entries the account has met, and each one's reward once (to the post box):
 			// an equipment's is the equip table's catalog reward, a supporter's that of the property table
 			// for its first grade.
@@ -238,7 +318,7 @@ namespace GameServer
 					c.World.Charge(account, Codes.PaySubCash, (uint)World.PropertyNumber("cost.pet.slot.open.subcash"));
 				}
 				account.PetSlots++;
-				return new { result = 1 };
+				return new { result = (int)account.PetSlots };
 			});
 			put("/game/accounts/{account}/pet/inventory_expand", c =>
 			{
@@ -265,6 +345,24 @@ namespace GameServer
 				List<string> members = c.Fields("memberList[]");
 				return SetParty(c, members.Select((m, i) => (i + 1, Number(m, "supporterId"), Number(m, "grade"))).ToArray());
 			});
+		}
+
+		/// <summary>
+		/// A brightener (shoes of index 101) given to a pet: its energy grows by the pet table's max_ap.
+		/// </summary>
+		internal static object FeedPet(Call c)
+		{
+			Account account = c.Account;
+			PetRecord pet = account.Pet(c.Field("pet_id"));
+			ItemRecord stack = account.List("items").OfType<ItemRecord>().FirstOrDefault(i => i.uid == c.Id("item"));
+			if (stack == null || stack.itemCode != World.Consumable(World.Shoes, 101))
+			{
+				throw new Refused(World.NoSuchItem);
+			}
+			World.Spend(account, stack.itemCode, 1, World.NotEnoughItems);
+			XElement row = GameData.Row("pet_table", "pet_code", (0x16000000u | pet.petCode << 8 | pet.grade).ToString());
+			pet.activePoint += (ushort)((int?)row?.Attribute("max_ap") ?? 0);
+			return new { result = (int)pet.activePoint };
 		}
 
 		/// <summary>
