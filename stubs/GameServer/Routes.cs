@@ -156,7 +156,9 @@ namespace GameServer
 				return new
 				{
 					list = supporters,
-					allianceSupporterList = supporters.Where(s => me.GuildId != 0 && c.World.FindAccount(s.accountId).GuildId == me.GuildId).ToList(),
+					// The alliance: the guild's name with its members' supporters.
+					allianceSupporterList = supporters.Where(s => me.GuildId != 0 && c.World.FindAccount(s.accountId).GuildId == me.GuildId).GroupBy(s => me.GuildId)
+						.Select(g => new { guildName = c.World.FindGuild((int)g.Key).Name, supporterInfo = g.ToArray() }).ToList(),
 					muteSupporterList = supporters.Where(s => me.GuildId == 0 || c.World.FindAccount(s.accountId).GuildId != me.GuildId).ToList(),
 				};
 			});
