@@ -104,6 +104,54 @@ namespace Game.Tests
                 Assert.StartsWith("Not enough supporter cards.", game.Label("DialogMessageBox", "bodyLabel"));
                 Assert.Equal((uint)Lyra + 1, Stored(game).Supporters.Single().npcCode);
                 Assert.NotNull(Account.instance.getSupporter(Lyra + 1));
+
+                // Back to its first grade for the revert gold of its grade: the card spent comes back.
+                GameServer.SupporterRecord stored = Stored(game).Supporters.Single();
+                stored.cardCount = 8;
+                uint gold = Stored(game).Gold;
+                game.Do("tap DialogMessageBox gevOkClicked", "tap SupporterEvolView gevRevertEvolvedCards", "tap DialogPayBox gevPurchaseClicked");
+                game.RunUntil(() => game.Label("SupporterEvolView", "supporterCardAmount") == "9 / 1");
+                Assert.Equal((uint)Lyra, stored.npcCode);
+                Assert.Equal(9, stored.cardCount);
+                Assert.Equal(gold - 1000, Stored(game).Gold);
+
+                // The representative supporter, on both sides.
+                game.Do("tap SupporterEvolView gevSetRepresentative");
+                game.RunUntil(() => Account.instance.representativeSupporterCode == Lyra);
+                Assert.Equal((uint)Lyra, Stored(game).RepresentSupporter);
+
+                // All nine cards given up for 90 of its element's essence (10 a normal card); ten of it
+                // take its active skill to level 1 (the supporter skill table).
+                uint essence = GameServer.World.Essence((uint)Lyra);
+                int essences = Stored(game).Item(essence).itemCount;
+                game.Do("tap SupporterEvolView gevExchangeToEssence", "tap ExchangeCardsToEssencePopup gevExchange");
+                game.RunUntil(() => CommonMessageBox.instance.isOpen);
+                Assert.Equal(0, stored.cardCount);
+                Assert.Equal(essences + 90, Account.instance.inventory.getConsumeItemAmount((DataCode.Value)essence));
+                game.Do("tap DialogMessageBox gevOkClicked", "tap ExchangeCardsToEssencePopup gevClose", "tap SupporterEvolView gevShowSkillLevelUpUI",
+                    "tap SupporterSkillLevelUpPopup gevAddition", "tap SupporterSkillLevelUpPopup gevApplyLevelUp", "tap DialogPayBox gevPurchaseClicked");
+                game.RunUntil(() => Account.instance.getSupporter(Lyra).activeSkill.level == 1);
+                Assert.Equal(1, stored.skillLevel);
+                Assert.Equal(essences + 80, Stored(game).Item(essence).itemCount);
+
+                // An exp potion (1000 experience) takes it to level 5.
+                game.Do("tap SupporterSkillLevelUpPopup gevClose", "tap CharacterStatusView gevOpenExpPotionDialog", "tap ExpPotionItem gevPlusButton",
+                    "tap DialogExpPotion gevUsePotion");
+                game.RunUntil(() => game.Label("DialogMenuManager", "levelName") == "[FFED00]Lv5[-] Lyra");
+                Assert.Equal(1000ul, stored.experience);
+
+                // The bag's auto equip dresses it; another user sees what it wears.
+                game.Do("tap DialogExpPotion gevCloseDialog", "tap DialogEquipment gevCategoryBag");
+                game.RunUntil(() => game.IsActive("InventoryController"));
+                game.Do("tap InventoryController gevAutoEquip");
+                game.RunUntil(() => stored.equipments.Count == 1);
+                ulong worn = stored.equipments.Single().uid;
+                game.RunUntil(() => Account.instance.getSupporter(Lyra).getEquippedItemByItemId(worn) != null);
+                Assert.DoesNotContain(Stored(game).Bag, i => i.uid == worn);
+                Rs2.Protocol.OtherUserSupporterEquips seen = null;
+                SessionManager.instance.getOtherUserSupporterEquips(Account.instance.id, (uint)Lyra, (code, equips, retry) => seen = equips);
+                game.RunUntil(() => seen != null);
+                Assert.Equal(worn, seen.equipments.Single().uid);
             }
         }
 
@@ -221,6 +269,30 @@ namespace Game.Tests
                 game.Do("tap DialogPetManagement gevPetInventoryExpand", "tap DialogPayBox gevPurchaseClicked");
                 game.RunUntil(() => Stored(game).PetExpansions == 1);
                 Assert.Equal(cash - 5, Stored(game).Cash);
+
+                // The closed sub slot touched is bought for gems (the property table's 100).
+                game.Do("tap PetDragDropItem#2 gevSelect", "tap DialogPayBox gevPayment2Clicked");
+                game.RunUntil(() => Account.instance.petSlot == 2);
+                Assert.Equal(2, Stored(game).PetSlots);
+                Assert.Equal(cash - 105, Stored(game).Cash);
+
+                // Two more pets grow the main one: its passive skill drawn anew for the combine table's
+                // gold, then its skill levelled by the table's chance; each material pet leaves.
+                game.Do("tap DialogGameInfoUI#1 gevClose");
+                SummonPet(game);
+                SummonPet(game);
+                GameServer.PetRecord[] materials = Stored(game).Pets.Where(p => p.petId != main).ToArray();
+                done = default(RequestResultCode);
+                SessionManager.instance.combineSkillPet(Account.instance.id, main, materials[0].petId, 0, 0, 2, (code, result, retry) => done = code);
+                game.RunUntil(() => done.statusCode != 0);
+                Assert.Equal(0, done.errorCode);
+                Assert.Equal(2, Stored(game).Pets.Count());
+                Assert.Single(Stored(game).PetSkills(Stored(game).Pets.Single(p => p.petId == main)));
+                done = default(RequestResultCode);
+                SessionManager.instance.levelUpSkillPet(Account.instance.id, main, materials[1].petId, 1, materials[1].grade, (code, result, retry) => done = code);
+                game.RunUntil(() => done.statusCode != 0);
+                Assert.Equal(0, done.errorCode);
+                Assert.Single(Stored(game).Pets);
             }
         }
     }
