@@ -17,6 +17,9 @@ public static partial class Player
         // The popups of a supporter's info: the grade up's result, the cards' exchange for essence.
         Engine.RegisterPrefab(typeof(Rs2.DialogSupporterEvolutionResult).Name, "Rs2.DialogSupporterEvolutionResult", "Rs2.GUIDepthObject");
         Engine.RegisterPrefab(typeof(Rs2.ExchangeCardsToEssencePopup).Name, "Rs2.ExchangeCardsToEssencePopup", "Rs2.GUIDepthObject");
+        // The party screen's exp change and its pay box.
+        Engine.RegisterPrefab("EXP_Transfer_Popup", "Rs2.ExpChangePopup", "Rs2.GUIDepthObject");
+        Engine.RegisterPrefab("EXP_Transfer_PayBox", "Rs2.ExpChangePayBox");
         // The catalog: its menu, the supporter catalog's view of one supporter, and the cards of the
         // supporter catalog.
         Engine.RegisterPrefab("DialogCatalog", "Rs2.DialogCatalogMenu");
@@ -85,6 +88,18 @@ public static partial class Player
             SetMember(c, "prefabEssenceExchangeBundleName", typeof(Rs2.ExchangeCardsToEssencePopup).Name);
             SetMember(c, "prefabSupporterSkillLevelUpBundleName", typeof(Rs2.SupporterSkillLevelUpPopup).Name);
             SetPrefab(c, "prefabDialogSupporterEvolutionResult", typeof(Rs2.DialogSupporterEvolutionResult).Name);
+            return true;
+        }
+        if (c is Rs2.ExpChangePopup)
+        {
+            // The two supporters of the exchange and of the movement: a card, a name, the exp bars.
+            Rs2.ExpChangePopup.GUIExpChange[] avatars = DataObjects<Rs2.ExpChangePopup.GUIExpChange>(c, "avatar", 4);
+            Rs2.ExpChangePopup.GUIExpProgressbar[] bars = DataObjects<Rs2.ExpChangePopup.GUIExpProgressbar>(c, "bar", 4);
+            for (int i = 0; i < avatars.Length; i++)
+            {
+                avatars[i].progressbar = bars[i];
+            }
+            SetMember(c, "avatarinfo", avatars);
             return true;
         }
         if (c is Rs2.ExchangeCardsToEssencePopup)

@@ -173,6 +173,12 @@ namespace GameServer
 				return new { npcCode = supporter.npcCode, equipments = supporter.equipments };
 			});
 
+			// The experience of two supporters (supporter_id and target_id: their npc groups) exchanged,
+			// or all of the first's moved to the second (up to the exp table's top), for the property
+			// table's gems or an exp exchange (mana shard 401) or movement (402) potion.
+			put("/game/accounts/{account}/supporters/change_exp", c => ChangeExp(c, true));
+			put("/game/accounts/{account}/supporters/metastasize_exp", c => ChangeExp(c, false));
+
 			// The catalog: the entries the account has met, and each one's reward once (to the post box):
 			// an equipment's is the equip table's catalog reward, a supporter's that of the property table
 			// for its first grade.
@@ -345,6 +351,32 @@ namespace GameServer
 				List<string> members = c.Fields("memberList[]");
 				return SetParty(c, members.Select((m, i) => (i + 1, Number(m, "supporterId"), Number(m, "grade"))).ToArray());
 			});
+		}
+
+		private static object ChangeExp(Call c, bool exchange)
+		{
+			Account account = c.Account;
+			SupporterRecord from = account.Supporter(c.Field("supporter_id")), to = account.Supporter(c.Field("target_id"));
+			if (from == to)
+			{
+				throw new Refused(World.NoSuchSupporter);
+			}
+			if (c.IntField("payment_method") == Codes.PayCash)
+			{
+				c.World.Charge(account, Codes.PayCash, (uint)World.PropertyNumber(exchange ? "cost.expchange.exchange" : "cost.expchange.movement"));
+			}
+			else
+			{
+				World.Spend(account, World.Consumable(Codes.ManaShard, exchange ? 401 : 402), 1, World.NotEnoughItems);
+			}
+			ulong top = GameData.Rows("exp_table").Max(r => (ulong?)(long?)r.Attribute("min_exp") ?? 0);
+			ulong moved = exchange ? to.experience : Math.Min(top, from.experience + to.experience) - to.experience;
+			to.experience = exchange ? from.experience : to.experience + moved;
+			from.experience = exchange ? moved : from.experience - moved;
+			from.level = LevelOf(from.experience);
+			to.level = LevelOf(to.experience);
+			var list = new[] { from, to }.Select(s => new { supporterId = Codes.NpcGroup(s.npcCode), exp = (long)s.experience }).ToList();
+			return new { goods = (long)account.Cash, list };
 		}
 
 		/// <summary>
