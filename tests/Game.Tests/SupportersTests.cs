@@ -14,6 +14,7 @@ namespace Game.Tests
         // Ten dealer cards for 2700 gems: the npc table's only dealer group (Lyra), at its first grade.
         const DataCode.Value TenDealerCards = (DataCode.Value)1175126017;
         const DataCode.Value Lyra = (DataCode.Value)67134977;
+        const DataCode.Value Garrick = (DataCode.Value)67134721;
 
         // The ten cards of the summon shop: one supporter holding nine more cards of itself.
         static void SummonTenDealers(GameHost game)
@@ -68,8 +69,8 @@ namespace Game.Tests
         static SupporterEvolView OpenSupporterInfo(GameHost game)
         {
             game.Do("tap DialogLobby gevSupporter");
-            game.RunUntil(() => game.IsActive("SupporterDragDropItem"));
-            game.Do("tap SupporterDragDropItem OnClick");
+            game.RunUntil(() => Shown<SupporterDragDropItem>(i => i.supporterCode == Lyra) != null);
+            Click(Shown<SupporterDragDropItem>(i => i.supporterCode == Lyra));
             game.RunUntil(() => game.IsActive("SupporterEvolView") && game.Label("SupporterEvolView", "supporterCardAmount") != "");
             return (SupporterEvolView)Player.Find("SupporterEvolView");
         }
@@ -79,8 +80,12 @@ namespace Game.Tests
         {
             using (var game = new GameHost())
             {
+                // A tank (Garrick) from the start and gems, for the exp change.
+                game.Server.World.StartItems.Add(new GameServer.ItemRecord { itemCode = (uint)Garrick, itemCount = 1 });
+                game.Server.World.StartCash = 4000;
                 game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
                 SummonTenDealers(game);
+                GameServer.SupporterRecord stored = Stored(game).Supporters.Single(s => s.npcCode >> 8 == (uint)Lyra >> 8);
                 OpenSupporterInfo(game);
 
                 // Grade 1 to 2 spends the npc table's one card: the supporter is the next npc of its
@@ -92,21 +97,20 @@ namespace Game.Tests
                 game.Do("tap DialogSupporterEvolutionResult gevClose");
                 game.RunUntil(() => game.Label("SupporterEvolView", "supporterCardAmount") == "8 / 2");
                 Assert.Equal(Lyra + 1, Account.instance.getSupporter(Lyra + 1).dataCode);
-                Assert.Equal((uint)Lyra + 1, Stored(game).Supporters.Single().npcCode);
-                Assert.Equal(8, Stored(game).Supporters.Single().cardCount);
+                Assert.Equal((uint)Lyra + 1, stored.npcCode);
+                Assert.Equal(8, stored.cardCount);
 
                 // The server counts the cards itself: with none left there, it refuses and says why;
                 // nothing changes.
-                Stored(game).Supporters.Single().cardCount = 0;
+                stored.cardCount = 0;
                 game.Do("tap SupporterEvolView gevEvolveSupporter");
                 Yes(game);
                 game.RunUntil(() => CommonMessageBox.instance.isOpen);
                 Assert.StartsWith("Not enough supporter cards.", game.Label("DialogMessageBox", "bodyLabel"));
-                Assert.Equal((uint)Lyra + 1, Stored(game).Supporters.Single().npcCode);
+                Assert.Equal((uint)Lyra + 1, stored.npcCode);
                 Assert.NotNull(Account.instance.getSupporter(Lyra + 1));
 
                 // Back to its first grade for the revert gold of its grade: the card spent comes back.
-                GameServer.SupporterRecord stored = Stored(game).Supporters.Single();
                 stored.cardCount = 8;
                 uint gold = Stored(game).Gold;
                 game.Do("tap DialogMessageBox gevOkClicked", "tap SupporterEvolView gevRevertEvolvedCards", "tap DialogPayBox gevPurchaseClicked");
@@ -152,6 +156,20 @@ namespace Game.Tests
                 SessionManager.instance.getOtherUserSupporterEquips(Account.instance.id, (uint)Lyra, (code, equips, retry) => seen = equips);
                 game.RunUntil(() => seen != null);
                 Assert.Equal(worn, seen.equipments.Single().uid);
+
+                // The party screen's exp change: Lyra's experience all moved to Garrick for gems (the
+                // property table's 1000); both are undressed first.
+                uint cash = Stored(game).Cash;
+                game.Do("tap DialogGameInfoUI#1 gevClose", "tap DialogGameInfoUI#1 gevClose", "tap DialogLobby gevSupporter", "tap DialogPartyManagement gevCategoryExpChange");
+                game.RunUntil(() => game.IsActive("SupporterDragDropItem#2"));
+                int lyra = ((SupporterDragDropItem)Player.Find("SupporterDragDropItem#1")).supporterCode == Lyra ? 1 : 2;
+                game.Do("drag SupporterDragDropItem#" + lyra + " TeamMemberInfo#1", "drag SupporterDragDropItem#" + (3 - lyra) + " TeamMemberInfo#2",
+                    "tap DialogPartyManagement gevExpMovement", "tap ExpChangePopup gevPaymentCash", "tap ExpChangePayBox gevReqExpChange");
+                game.RunUntil(() => Account.instance.getSupporter(Garrick).currentExperience == 1000);
+                Assert.Equal(0ul, stored.experience);
+                Assert.Equal(1000ul, Stored(game).Supporters.Single(s => s != stored).experience);
+                Assert.Empty(stored.equipments);
+                Assert.Equal(cash - 1000, Stored(game).Cash);
             }
         }
 
