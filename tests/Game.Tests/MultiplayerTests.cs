@@ -235,13 +235,10 @@ namespace Game.Tests
         public void FriendlyDuelInvitationAccepted()
         {
             using (var game = new GameHost())
-            using (var other = new OtherGame(game, "tester2", "Marian",
-                "wait 1000",
+            using (var other = new OtherGame(game, "tester2", "Marian", new[] { "wait 1000",
                 "tap DialogGameInfoUI gevOpenChatDialog", "type ChatInput _input duel me", "tap ChatInput onSubmit",
                 "wait 600", "type ChatInput _input duel me", "tap ChatInput onSubmit", "tap ChatDlgCtrl gevClose",
-                "wait 600",
-                "tap InvitationMark gevClicked", "wait 5", "tap DialogMessageBox gevYesClicked",
-                "wait 300", "wait 300", "wait 300", "wait 300", "wait 300"))
+                "wait 600" }.Concat(AcceptingInvitations(6)).ToArray()))
             {
                 game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
                 game.Do("tap DialogGameInfoUI gevOpenChatDialog");
@@ -273,8 +270,8 @@ namespace Game.Tests
             {
                 GameServer.Avatar marian = PlayerOfLevel(game, "tester2", "Marian", 5);
                 GameServer.Account second = game.Server.World.FindAccount(marian.AccountId);
-                using (var other = new OtherGame(game, marian, new[] { "wait 1500", "tap InvitationMark gevClicked", "wait 5", "tap DialogMessageBox gevYesClicked" }
-                    .Concat(Enumerable.Repeat("wait 300", 30)).ToArray()))
+                using (var other = new OtherGame(game, marian, new[] { "wait 1500" }.Concat(AcceptingInvitations(6))
+                    .Concat(Enumerable.Repeat("wait 300", 24)).ToArray()))
                 {
                     // The master is of the raid's level too (the battle menu opens the raid from level 5).
                     EnterLobbyAtLevel(game, 5);
@@ -355,6 +352,13 @@ namespace Game.Tests
             game.Do("tap CharacterSelectSceneController gevGameStart");
             game.RunUntil(() => game.scene == "Lobby" && Rs2.DialogLobby.instance != null);
             Assert.Equal("Lv" + level + " Archer", game.Label("DialogLobby", "levelAndJob"));
+        }
+
+        // The other game's taps on the mark of an invitation and yes to it, tried that many times a few
+        // seconds apart (the invitation comes when the player's game sends it).
+        static IEnumerable<string> AcceptingInvitations(int times)
+        {
+            return Enumerable.Repeat(new[] { "tap InvitationMark gevClicked", "wait 5", "tap DialogMessageBox gevYesClicked", "wait 300" }, times).SelectMany(l => l);
         }
 
         // Four wins counted towards the avatar's win bonus.
