@@ -90,8 +90,9 @@ namespace Game.Tests
 
         // The PvP dialog from the battle menu shows the server's record of the avatar (league, record,
         // tickets) and its league's ranking. Without a ticket the game offers one for sub cash (refused:
-        // none held) or gems (the server takes them); the match then waits, and with no opponent it is
-        // cancelled with the game's message and the server's queue is left.
+        // none held) or gems (the server takes them); the match then waits until the player cancels
+        // it, and asked again, with no opponent it is cancelled with the game's message; each time the
+        // server's queue is left.
         [Fact]
         public void PvPTicketAndMatchWithoutOpponent()
         {
@@ -125,6 +126,14 @@ namespace Game.Tests
                 Assert.Equal(1, game.Server.World.PvP[avatarId].Tickets);
                 Assert.True(game.IsActive("PvPMatcher"));
 
+                // The player cancels the match: the server's queue is left, the ticket kept. Asked
+                // again, with no opponent in time, the game cancels it with its message.
+                game.Do("tap DialogPVP gevCancelMatch");
+                game.RunUntil(() => game.Server.Match.PvPQueue.Count == 0 && !game.IsActive("PvPMatcher"));
+                Assert.Equal(1, game.Server.World.PvP[avatarId].Tickets);
+                game.Do("tap DialogPVP gevPlayMatch");
+                Yes(game);
+                game.RunUntil(() => game.Server.Match.PvPQueue.Contains(avatarId));
                 game.RunUntil(() => CommonMessageBox.instance.isOpen && Player.Screens().Contains("No opponent was found in time"));
                 game.RunUntil(() => game.Server.Match.PvPQueue.Count == 0);
                 Assert.False(game.IsActive("PvPMatcher"));
