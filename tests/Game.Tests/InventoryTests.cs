@@ -353,6 +353,32 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AvatarInfoAndCharacterSelect()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                game.RunUntil(() => SquareManager.instance.localPlayer != null);
+
+                // The leader info shows the avatar; a touch hides it, another shows it again.
+                Assert.Equal("Lv1 Archer", game.Label("DialogLobby", "levelAndJob"));
+                game.Do("tap DialogLobby gevToggleLeaderInfo");
+                Assert.Null(game.Label("DialogLobby", "levelAndJob"));
+                game.Do("tap DialogLobby gevShowLeaderInfo");
+                Assert.Equal("Robin", game.Label("DialogLobby", "avatarName"));
+
+                // The avatar's info: its job and the stats of the player table with its equipment.
+                game.Do("tap DialogLobby gevAvatarInfo");
+                Assert.Equal("Archer", game.Label("DialogMenuManager", "playerJobNameLabel"));
+                Assert.Equal("1,121", game.Label("DialogMenuManager", "hpLabelValue"));
+
+                // Back to character select, which lists the account's avatar.
+                game.Do("tap DialogLobby gevAvatarSelection");
+                game.RunUntil(() => game.scene == "CharacterSelect" && game.Label("CharacterSelectSceneController", "name") == "Robin");
+            }
+        }
+
+        [Fact]
         public void LevelUpForGems()
         {
             using (var game = new GameHost())
