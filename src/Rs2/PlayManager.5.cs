@@ -308,8 +308,10 @@ namespace Rs2
                             MonoSingleton<SessionManager>.instance.requestErrorAction(code, action);
                             return;
                         }
-                        // The rewards the server computed are applied and shown.
-                        MonoSingleton<HudController>.instance.updateStageClearReward(result, scene, callback, scene.getClearRank(this._clearTime), this._clearTime, result.reward.hiddenStage != 0);
+                        // The rewards the server computed are applied and shown; a hidden stage it
+                        // opened joins the avatar's (an open one is kept).
+                        bool hiddenStage = avatar.hasActiveHiddenStage ? true : avatar.checkAndAddHiddenStage(result.reward, scene.sceneCode);
+                        MonoSingleton<HudController>.instance.updateStageClearReward(result, scene, callback, scene.getClearRank(this._clearTime), this._clearTime, hiddenStage);
                     });
             }
             else if (type == StageType.Value.ExpeditionBattle)
