@@ -92,8 +92,12 @@ public static partial class Player
                 locks[i] = Engine.NewChild(c.gameObject, "difficultyButtonLock" + i);
             }
             SetMember(ex, "difficultyButtonLocks", locks);
+            // The hidden stages' list popup, its rows HiddenStageListItem prefabs.
+            GameObject hidden = (GameObject)GetMember(gui, "hiddenStageList");
+            Carry(hidden, typeof(Rs2.HiddenStageListPopup));
+            Rows((Rs2.GridController)GetMember(hidden.GetComponent<Rs2.HiddenStageListPopup>(), "gridCtrl"), typeof(Rs2.HiddenStageListItem).Name);
             // The popups open only when the code shows them.
-            ((GameObject)GetMember(gui, "hiddenStageList")).SetActive(false);
+            hidden.SetActive(false);
             ((GameObject)GetMember(ex, "difficultyPopupRoot")).SetActive(false);
             ((GameObject)GetMember(list, "listPopup")).SetActive(false);
             return true;

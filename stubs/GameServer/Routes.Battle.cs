@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the routes of the stages (start, retire, clear, revive), answering with the JSON of
+// Stand-in for the game's servers: the routes of the stages (start, retire, clear, revive, hidden stages), answering with the JSON of
 // the client's protocol classes (StageStartResult, StageClearResultEx), computed from the request, the
 // World and the scene, exp and npc tables: the server takes the entry fatigue, and on a clear of the
 // stage it started it records the clear and grants the experience, gold and item itself.
@@ -22,23 +22,48 @@ namespace GameServer
 				StartStage(c.World, avatar, scene);
 				return new { sceneCode = (uint)scene.Attribute("scene_code"), lastUseTimeUTC = DateTime.UtcNow, pet = new object[0] };
 			});
-			put("/game/accounts/{account}/avatars/{avatar}/stages/{scene}/retire", c =>
+			foreach (string retire in new[] { "retire", "retire_hidden" })
 			{
-				// The stage started ends with no reward.
-				Avatar avatar = c.Avatar;
-				if (avatar.PlayingScene != (uint)SceneRow(c["scene"]).Attribute("scene_code"))
+				put("/game/accounts/{account}/avatars/{avatar}/stages/{scene}/" + retire, c =>
 				{
-					throw new Refused(World.StageNotStarted);
-				}
-				avatar.PlayingScene = 0;
-				return new { };
-			});
+					// The stage started (a hidden one stays open) ends with no reward.
+					Avatar avatar = c.Avatar;
+					if (avatar.PlayingScene != (uint)SceneRow(c["scene"]).Attribute("scene_code"))
+					{
+						throw new Refused(World.StageNotStarted);
+					}
+					avatar.PlayingScene = 0;
+					return new { };
+				});
+			}
 			put("/game/accounts/{account}/avatars/{avatar}/stages/{scene}/clear", c =>
 			{
 				Account account = c.Account;
 				Avatar avatar = c.Avatar;
 				XElement scene = SceneRow(c["scene"]);
 				return new { reward = ClearStage(c, account, avatar, scene), supporter = new object[0] };
+			});
+			put("/game/accounts/{account}/avatars/{avatar}/stages/{scene}/start_hidden", c =>
+			{
+				// An open hidden stage of the avatar's, started as a stage.
+				Avatar avatar = c.Avatar;
+				XElement scene = SceneRow(c["scene"]);
+				uint sceneCode = (uint)scene.Attribute("scene_code");
+				if (!avatar.List("hidden_stages").OfType<HiddenStage>().Any(h => h.fromSceneCode == sceneCode && h.expireTimeUTC > DateTime.UtcNow))
+				{
+					throw new Refused(World.HiddenStageExpired);
+				}
+				StartStage(c.World, avatar, scene);
+				return new { raidCode = 0, sceneCode = sceneCode, pet = new object[0] };
+			});
+			put("/game/accounts/{account}/avatars/{avatar}/stages/{scene}/clear_hidden", c =>
+			{
+				// The clear of the hidden stage started closes it.
+				Avatar avatar = c.Avatar;
+				XElement scene = SceneRow(c["scene"]);
+				object reward = ClearStage(c, c.Account, avatar, scene);
+				avatar.List("hidden_stages").RemoveAll(h => ((HiddenStage)h).fromSceneCode == (uint)scene.Attribute("scene_code"));
+				return new { reward = reward, supporter = new object[0] };
 			});
 			put("/game/accounts/{account}/stage_revive", c =>
 			{
@@ -133,17 +158,23 @@ namespace GameServer
 				item = new { uid = given.uid, itemCode = given.itemCode, itemCount = (uint)given.itemCount, level = given.level };
 			}
 
-			byte rank = ClearRank(scene, c.IntField("playtime"));
-			StageClear clear = avatar.List("stages").OfType<StageClear>().FirstOrDefault(s => s.sceneCode == sceneCode);
-			if (clear == null)
+			// A mission stage's clear is one of the world map's, and may open its region's hidden stage.
+			HiddenStage hidden = null;
+			if (((int?)scene.Attribute("stage_type") ?? 0) == 0)
 			{
-				avatar.List("stages").Add(new StageClear { sceneCode = sceneCode, clearRank = rank });
+				byte rank = ClearRank(scene, c.IntField("playtime"));
+				StageClear clear = avatar.List("stages").OfType<StageClear>().FirstOrDefault(s => s.sceneCode == sceneCode);
+				if (clear == null)
+				{
+					avatar.List("stages").Add(new StageClear { sceneCode = sceneCode, clearRank = rank });
+				}
+				else
+				{
+					clear.clearRank = Math.Max(clear.clearRank, rank);
+				}
+				avatar.LastPlayScene = sceneCode;
+				hidden = OpenHiddenStage(world, avatar, sceneCode);
 			}
-			else
-			{
-				clear.clearRank = Math.Max(clear.clearRank, rank);
-			}
-			avatar.LastPlayScene = sceneCode;
 
 			return new
 			{
@@ -158,9 +189,37 @@ namespace GameServer
 				level = avatar.Level,
 				isRecycled = false,
 				originItemCode = 0,
-				hiddenStage = (byte)0,
-				hiddenStageExpireTimeUTC = DateTime.MinValue,
+				hiddenStage = hidden == null ? (byte)0 : hidden.hiddenType,
+				hiddenStageExpireTimeUTC = hidden == null ? DateTime.MinValue : hidden.expireTimeUTC,
 			};
+		}
+
+		/// <summary>
+		/// With the World's chance, opens the hidden stage of the cleared stage's region (its scene
+		/// among the region's hidden indices, 10 on, in the hidden stage table) for its time_limit
+		/// seconds, when the avatar has none open.
+		/// </summary>
+		private static HiddenStage OpenHiddenStage(World world, Avatar avatar, uint sceneCode)
+		{
+			if (avatar.List("hidden_stages").OfType<HiddenStage>().Any(h => h.expireTimeUTC > DateTime.UtcNow))
+			{
+				return null;
+			}
+			avatar.List("hidden_stages").Clear();
+			XElement row = GameData.Rows("hidden_stage_table").FirstOrDefault(r => ((uint)r.Attribute("scene_code") & ~0xFFu) == (sceneCode & ~0xFFu));
+			if (row == null || world.Dice.NextDouble() >= world.HiddenStageChance)
+			{
+				return null;
+			}
+			uint hiddenScene = (uint)row.Attribute("scene_code");
+			HiddenStage hidden = new HiddenStage
+			{
+				fromSceneCode = hiddenScene,
+				hiddenType = (byte)((hiddenScene & 0xF) - 9),
+				expireTimeUTC = DateTime.UtcNow.AddSeconds((int)row.Attribute("time_limit")),
+			};
+			avatar.List("hidden_stages").Add(hidden);
+			return hidden;
 		}
 
 		/// <summary>

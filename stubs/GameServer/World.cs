@@ -2256,6 +2256,11 @@ namespace GameServer
 		public static readonly int UnknownScene = ErrorCode(6001);
 		public static readonly int NotEnoughFatigue = ErrorCode(6002);
 		public static readonly int StageNotStarted = ErrorCode(6003);
+		// The client's code of an expired hidden stage (the property table's code.error.expired.hidden.stage).
+		public const int HiddenStageExpired = 1005;
+
+		// The chance that a mission stage's clear opens its region's hidden stage (when none is open).
+		public double HiddenStageChance = 0.2;
 
 		// Minutes a point of fatigue takes to come back (the client's updateFatigue counts the same).
 		public const int FatigueRechargeMinutes = 10;
@@ -2294,6 +2299,17 @@ namespace GameServer
 			avatar.FatigueUpdateTimeUTC += TimeSpan.FromTicks(period.Ticks * points);
 			return (int)Math.Ceiling((avatar.FatigueUpdateTimeUTC + period - now).TotalSeconds);
 		}
+	}
+
+	/// <summary>
+	/// An avatar's open hidden stage, with the field names of the client's HiddenStageInfo: the hidden
+	/// stage's scene, its index among the region's hidden stages and when it closes.
+	/// </summary>
+	public sealed class HiddenStage
+	{
+		public uint fromSceneCode;
+		public byte hiddenType;
+		public DateTime expireTimeUTC;
 	}
 
 	// ---- Modes: daily and event dungeons, towers, tutorial, expedition, total war, guild total war ----

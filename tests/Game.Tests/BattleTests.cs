@@ -211,6 +211,46 @@ namespace Game.Tests
             }
         }
 
+        // A clear of 1-1 opens its region's hidden stage (the server's chance made certain): the
+        // result offers it, the world map's hidden stage list shows it, its row opens its panel,
+        // whose start plays it; its clear (no stage of the map) grants its rewards and closes it.
+        [Fact]
+        public void HiddenStageOpensAndIsCleared()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                game.Server.World.HiddenStageChance = 1;
+                GameServer.Avatar avatar = Stored(game).Avatars.Single();
+                StartStage(game, 1);
+                if (!PlayManager.instance.isAutoMoving) game.Do("tap HudController gevAutoClicked");
+                game.RunUntil(() => game.IsActive("ClearResultMenu")
+                    && ((GameObject)Player.GetMember(Player.GetMember(Player.Find("ClearResultMenu"), "guiBtns"), "hiddenStageBtn")).activeSelf);
+                GameServer.HiddenStage hidden = avatar.List("hidden_stages").OfType<GameServer.HiddenStage>().Single();
+                Assert.Equal(838926621u, hidden.fromSceneCode);
+
+                game.Do("tap ClearResultMenu gevHiddenWorldMap");
+                game.RunUntil(() => game.IsActive("DialogWorldMap"));
+                game.Do("wait 30", "tap DialogWorldMap gevShowHiddenStageList", "wait 5");
+                Assert.Equal("Goblin Chief", game.Label("HiddenStageListItem", "bossName"));
+                game.Do("tap HiddenStageListItem gevButtonPressed", "wait 10");
+                Assert.Equal("Goblin Chief's Den", game.Label("DialogExpeditionBattleInfo", "title"));
+                game.Do("tap DialogExpeditionBattleInfo gevStart", "tap DialogMessageBox gevYesClicked");
+                game.RunUntil(() => PlayManager.hasInstance() && PlayManager.instance.isPlaying && game.scene == "Stage_1_1_1");
+                Assert.Equal(838926621u, avatar.PlayingScene);
+                if (!PlayManager.instance.isAutoMoving) game.Do("tap HudController gevAutoClicked");
+                game.RunUntil(() => avatar.List("hidden_stages").Count == 0);
+                Assert.Equal(400ul, avatar.Experience);
+                Assert.Single(avatar.List("stages"));
+
+                // Closed, it starts no more.
+                RequestResultCode? code = null;
+                SessionManager.instance.startHiddenStage(Account.instance.id, Account.instance.activeAvatar.id, (DataCode.Value)838926621, false, 1, (c, r, retry) => code = c);
+                game.RunUntil(() => code != null);
+                Assert.Equal(GameServer.World.HiddenStageExpired, code.Value.errorCode);
+            }
+        }
+
         // Retiring from the HUD's quit: the server ends the stage it started (the fatigue stays
         // spent), the world map opens over the stage, and its close leads back to the lobby with no
         // reward; a clear of the retired stage is refused.
