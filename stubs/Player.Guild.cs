@@ -250,7 +250,7 @@ public static partial class Player
             GameObject buffs = Engine.NewChild(c.gameObject, "buffIconList");
             Rs2.BuffIconListInLobby list = buffs.AddComponent<Rs2.BuffIconListInLobby>();
             Engine.FillInspectorFields(buffs);
-            Carry((GameObject)GetMember(list, "iconstand"), typeof(BoxCollider));
+            Carry((GameObject)GetMember(list, "iconstand"), typeof(BoxCollider), typeof(UIWidget));
             SetMember(list, "buffIcons", Children<Rs2.BuffIconInLobby>(list, "buffIcon", 5));
             SetMember(list, "buffIconsInScenario", Children<Rs2.BuffIconInLobby>(list, "buffIconInScenario", 5));
             Component buffInfos = (Component)GetMember(list, "dialogBuffInfoList");
