@@ -15,6 +15,7 @@ namespace Game.Tests
         const DataCode.Value TenDealerCards = (DataCode.Value)1175126017;
         const DataCode.Value Lyra = (DataCode.Value)67134977;
         const DataCode.Value Garrick = (DataCode.Value)67134721;
+        const uint Brightener = 154665061;
 
         // The ten cards of the summon shop: one supporter holding nine more cards of itself.
         static void SummonTenDealers(GameHost game)
@@ -239,6 +240,8 @@ namespace Game.Tests
         {
             using (var game = new GameHost())
             {
+                // A brightener (shoes of index 101) from the start.
+                game.Server.World.StartItems.Add(new GameServer.ItemRecord { itemCode = Brightener, itemCount = 1 });
                 game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
                 SummonPet(game);
                 SummonPet(game);
@@ -250,6 +253,14 @@ namespace Game.Tests
                 game.RunUntil(() => Account.instance.mainPet != null);
                 ulong main = Account.instance.mainPet.petId;
                 Assert.Equal(1, Stored(game).Pets.Single(p => p.petId == main).slot);
+
+                // The brightener given to the pet shown: its energy grows by the pet table's 100.
+                PetData shown = (PetData)Player.GetMember(Player.Find("DialogPetManagement"), "_curSelectPetData");
+                game.Do("tap DialogPetManagement gevBrightener");
+                Yes(game);
+                game.RunUntil(() => Account.instance.inventory.getConsumeItemAmount((DataCode.Value)Brightener) == 0);
+                Assert.Equal(100, Stored(game).Pets.Single(p => p.petId == shown.petId).activePoint);
+                Assert.Equal(0, Stored(game).Item(Brightener).itemCount);
 
                 // Locked, the pet with the avatar is kept from being given up (the game's check);
                 // the server holds the lock.
