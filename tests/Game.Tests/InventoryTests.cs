@@ -22,6 +22,7 @@ namespace Game.Tests
         const uint WeaponShard = 151519233;
         const uint ExpPotion = 153092097;
         const uint LightStone = 151519432;
+        const uint Shoes = 154664961;
         // A grade 1 prefix of the prefix table.
         const uint AttackPrefix = 167772417;
         // The archer's costume of the costume table (group 0x00016, grade 1), the new account's.
@@ -246,14 +247,25 @@ namespace Game.Tests
         {
             using (var game = new GameHost())
             {
+                // An account that starts tired, with shoes.
+                game.Server.World.StartFatigue = 10;
+                game.Server.World.StartItems.Add(new GameServer.ItemRecord { itemCode = Shoes, itemCount = 1 });
                 game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
                 GameServer.Account stored = Stored(game);
                 ulong potions = stored.Item(ExpPotion).uid;
                 OpenInventory(game);
 
-                // Consumables -> the potions -> use: two of the start's three, 1000 experience each
-                // (the consumable table), take the avatar from level 1 to 6 (the exp table).
+                // Consumables -> the shoes -> use: the fatigue grows by the level's most (the exp
+                // table's 51).
                 Tap(Bag(), "gevCategoryCosummerable");
+                TouchItem(game, stored.Item(Shoes).uid);
+                Tap(Tooltip(stored.Item(Shoes).uid), "gevConsumableItemUse");
+                game.RunUntil(() => Account.instance.activeAvatar.fatigue == 61);
+                Assert.Equal(61, stored.Avatars.Single().Fatigue);
+                Assert.Equal(0, stored.Item(Shoes).itemCount);
+
+                // The potions -> use: two of the start's three, 1000 experience each (the consumable
+                // table), take the avatar from level 1 to 6 (the exp table).
                 TouchItem(game, potions);
                 Tap(Tooltip(potions), "gevConsumableItemUse");
                 ExpPotionItem potion = Shown<ExpPotionItem>(p => true);
