@@ -196,6 +196,13 @@ public static partial class Player
             SetMember(c, "_totalWarTeams", teams);
             return true;
         }
+        if (c is Rs2.EquipablePartyMemberList)
+        {
+            // The members who may wear a reward of the dungeons' item box are avatar battle power
+            // icons.
+            SetGridItem((Rs2.GridController)GetMember(c, "partyGridController"), Rs2.GUIObject.avatarBattlePowerIcon);
+            return true;
+        }
         if (c is Rs2.DialogTotalwarShop)
         {
             // The shop's rows.

@@ -331,6 +331,7 @@ namespace Game.Tests
                 game.Do("tap DialogTotalWarLobby gevRefreshChallengerList", "tap DialogPayBox gevPurchaseClicked");
                 game.RunUntil(() => stored.TotalWarRefreshes == 1 && Account.instance.totalwarRefreshCount == 1);
                 Assert.Equal(gold - 1000, stored.Gold);
+                Assert.Equal("Refreshes 2/3", game.Label("DialogTotalWarLobby", "totalWarRefreshCount"));
                 game.Do("tap DialogTotalWarLobby gevOpenTotalWarShop", "tap TotalwarShopItem gevClicked", "tap DialogPayBox gevPurchaseClicked");
                 Assert.Equal("Not enough adventure coins.", game.Label("DialogMessageBox", "bodyLabel"));
                 game.Do("tap DialogMessageBox gevOkClicked", "tap DialogTotalwarShop gevClose");
