@@ -109,6 +109,12 @@ public static partial class Player
             }
             return true;
         }
+        if (c is Rs2.DialogAchievement)
+        {
+            // The achievements are rows of the grid.
+            SetGridItem((Rs2.GridController)GetMember(GetMember(c, "guiLinker"), "gridCtrl"), typeof(Rs2.AchievementItem).Name);
+            return true;
+        }
         if (c is Rs2.SettingsController && c.GetComponent<Rs2.GUIDepthObject>() != null)
         {
             // The low resolution toggle has a row of its own (initGraphicOptions hides the row). The

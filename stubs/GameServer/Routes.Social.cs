@@ -511,6 +511,27 @@ namespace GameServer
 				}
 				return new { quest_code = quest.quest_code, reward_list = rewards, next_quest_code = next };
 			});
+			// An achievement done gives its bonus once.
+			put("/game/accounts/{account}/achievements/{achievement}", c =>
+			{
+				Account account = c.Account;
+				uint code = (uint)c.Id("achievement");
+				XElement row = GameData.Row("achievement_table", "achievement_code", code.ToString());
+				if (row == null)
+				{
+					throw new Refused(World.NoSuchAchievement);
+				}
+				if (account.List("achievements").Contains(code))
+				{
+					throw new Refused(World.AchievementRewarded);
+				}
+				if (!World.AchievementDone(account, row))
+				{
+					throw new Refused(World.AchievementNotDone);
+				}
+				account.List("achievements").Add(code);
+				return new { achievementCode = code, buffCode = 0 };
+			});
 			// A transform in play counts for the transform quests.
 			put("/game/accounts/{account}/transform", c =>
 			{

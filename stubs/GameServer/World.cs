@@ -1520,6 +1520,9 @@ namespace GameServer
 		public static readonly int QuestTaken = ErrorCode(2011);
 		public static readonly int QuestNotTaken = ErrorCode(2012);
 		public static readonly int QuestNotDone = ErrorCode(2013);
+		public static readonly int NoSuchAchievement = ErrorCode(2014);
+		public static readonly int AchievementNotDone = ErrorCode(2015);
+		public static readonly int AchievementRewarded = ErrorCode(2016);
 
 		// QuestType and QuestTargetType of the client.
 		public const byte TownQuest = 1;
@@ -1754,6 +1757,45 @@ namespace GameServer
 			}
 			return new ItemRecord { itemCode = code, itemCount = count };
 		}
+
+		/// <summary>
+		/// The client's AccountAchievementRecord of what the server counts: the stages the avatars
+		/// cleared, and whether the account is in a guild.
+		/// </summary>
+		public static object AchievementRecord(Account account)
+		{
+			return new
+			{
+				stage = account.Avatars.Sum(v => v.List("stages").Count),
+				guildJoin = account.GuildId != 0 ? 1 : 0,
+			};
+		}
+
+		/// <summary>
+		/// Whether the account did what the achievement (its row of the achievement table) asks: a
+		/// count of the record reaches its value, or so many characters (check_value2) reach its level.
+		/// </summary>
+		public static bool AchievementDone(Account account, XElement row)
+		{
+			uint value = (uint?)row.Attribute("check_value1") ?? 0;
+			switch ((int)row.Attribute("target_type"))
+			{
+				case StageClearCount:
+					return account.Avatars.Sum(v => v.List("stages").Count) >= value;
+				case GuildJoin:
+					return account.GuildId != 0;
+				case AvatarsLevelCount:
+				case AvatarLevelTowerFreeKey:
+					return account.Avatars.Count(v => v.Level >= value) >= ((uint?)row.Attribute("check_value2") ?? 0);
+			}
+			return false;
+		}
+
+		// AchievementTargetType of the client (those the server counts).
+		public const int StageClearCount = 1;
+		public const int AvatarsLevelCount = 5;
+		public const int GuildJoin = 8;
+		public const int AvatarLevelTowerFreeKey = 10;
 
 		// The group of the attendance reward tables that every account attends (the event's group
 		// is the running event's).

@@ -284,6 +284,42 @@ namespace Game.Tests
             }
         }
 
+        // The achievements: a character made (done at once), five stages cleared.
+        const uint Newcomer = 318767107;
+        const uint Adventurer = 318767105;
+
+        [Fact]
+        public void AchievementRewardedOnce()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+
+                // The one done is listed first; its reward is taken, and it moves to the end.
+                game.Do("tap DialogLobby gevAchievement");
+                Assert.Equal(new[] { "Newcomer", "Adventurer", "Veteran" }, Active<AchievementItem>().Select(i => Row(i, "title")));
+                Assert.Equal("1 / 1", Row(Active<AchievementItem>().First(), "progressText"));
+                game.Do("tap AchievementItem#1 gevAcquire");
+                game.RunUntil(() => CommonMessageBox.instance.isOpen);
+                Assert.Equal("You received the achievement's reward.", game.Label("DialogMessageBox", "bodyLabel"));
+                Assert.Contains(Newcomer, Stored(game).List("achievements").OfType<uint>());
+                Assert.True(Account.instance.achieveMgr.getAchievementInfo((DataCode.Value)Newcomer).isRewarded);
+                Assert.Equal("Newcomer", Row(Active<AchievementItem>().Last(), "title"));
+                game.Do("tap DialogMessageBox gevOkClicked");
+
+                // The server refuses one not done and one rewarded, with their messages.
+                var messages = new System.Collections.Generic.List<string>();
+                foreach (uint code in new[] { Adventurer, Newcomer })
+                {
+                    RequestResultCode refusal = default(RequestResultCode);
+                    MonoSingleton<SessionManager>.instance.clearAchievement(Account.instance.id, (DataCode.Value)code, (r, value, retry) => refusal = r);
+                    game.RunUntil(() => refusal.errorCode != 0);
+                    messages.Add(MonoSingleton<SessionManager>.instance.getErrorMessage(refusal));
+                }
+                Assert.Equal(new[] { "This achievement is not done yet.\n(2015)", "You have already received this achievement's reward.\n(2016)" }, messages);
+            }
+        }
+
         // The settings of the play screen's pause menu, in the first stage.
         static void OpenSettings(GameHost game)
         {
@@ -298,6 +334,12 @@ namespace Game.Tests
             game.Do("tap DialogLobby gevPost");
             game.RunUntil(() => (DialogPost.PostTabType)Player.GetMember(Player.Find("DialogPost"), "tabType") == DialogPost.PostTabType.Shoes
                 && Shown<PostItem>(p => true) != null);
+        }
+
+        // A label of a row.
+        static string Row(UnityEngine.Component row, string label)
+        {
+            return ((UILabel)Player.GetMember(Player.GetMember(row, "guiLinker"), label)).text;
         }
 
         // What the player types in the search popup's name field.
