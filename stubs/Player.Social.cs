@@ -28,6 +28,8 @@ public static partial class Player
         // The quest boards' rows (a touch selects one), and the popup of a quest's rewards.
         Engine.RegisterPrefab("QuestListItem", "Rs2.DialogQuestListItem", "Rs2.GridItemClick");
         Engine.RegisterPrefab("QuestRewardPopup", "Rs2.GUIDepthObject", "Rs2.DialogQuestRewardPopup");
+        // The supporters' bonds.
+        Engine.RegisterPrefab("DialogRelationship", "Rs2.DialogRelationShip");
         // The settings that the play screen's pause menu opens (GUIObject.settingController).
         Engine.RegisterPrefab(Rs2.GUIObject.settingController, "Rs2.GUIDepthObject", "Rs2.SettingsController");
     }
@@ -113,6 +115,25 @@ public static partial class Player
         {
             // The achievements are rows of the grid.
             SetGridItem((Rs2.GridController)GetMember(GetMember(c, "guiLinker"), "gridCtrl"), typeof(Rs2.AchievementItem).Name);
+            return true;
+        }
+        if (c is Rs2.DialogRelationShip)
+        {
+            // The bonds are rows of a wrapped list inside the scroll view's panel.
+            Component scroll = (Component)GetMember(c, "_scrollView");
+            Carry(scroll.gameObject, typeof(UIPanel));
+            Under(scroll.gameObject, c, "_wrapController");
+            Rs2.WrapController wrap = (Rs2.WrapController)GetMember(c, "_wrapController");
+            Carry(wrap.gameObject, typeof(UIWrapContent));
+            wrap.item = Resources.Load<GameObject>(typeof(Rs2.RelationshipItem).Name);
+            return true;
+        }
+        if (c is Rs2.RelationshipItem)
+        {
+            // Five supporter cards, each with its place, its effect and its hold.
+            SetMember(c, "_avatarCardTransforms", ChildObjects(c, "card", 5).Select(o => o.transform).ToArray());
+            SetMember(c, "_activatedEffect", ChildObjects(c, "effect", 5));
+            SetMember(c, "_holdControl", Children<Rs2.UI_HoldController>(c, "hold", 5));
             return true;
         }
         if (c is Rs2.SettingsController && c.GetComponent<Rs2.GUIDepthObject>() != null)

@@ -532,6 +532,32 @@ namespace GameServer
 				account.List("achievements").Add(code);
 				return new { achievementCode = code, buffCode = 0 };
 			});
+			// A bond of supporters (relationship table) is made active once the account holds a
+			// supporter of each of its groups.
+			put("/game/accounts/{account}/relationship/{code}", c =>
+			{
+				Account account = c.Account;
+				XElement row = GameData.Row("relationship_table", "relationship_code", c["code"]);
+				if (row == null)
+				{
+					throw new Refused(World.NoSuchBond);
+				}
+				int code = (int)row.Attribute("relationship_code");
+				if (account.List("relationships").OfType<BondRecord>().Any(r => r.relationshipCode == code))
+				{
+					throw new Refused(World.BondActive);
+				}
+				for (int i = 1; i <= (int)row.Attribute("npc_count"); i++)
+				{
+					int group = (int)row.Attribute("npc_group_" + i);
+					if (!account.Supporters.Any(s => Codes.NpcGroup(s.npcCode) == group))
+					{
+						throw new Refused(World.BondIncomplete);
+					}
+				}
+				account.List("relationships").Add(new BondRecord { relationshipCode = code });
+				return new { result = 1 };
+			});
 			// A transform in play counts for the transform quests.
 			put("/game/accounts/{account}/transform", c =>
 			{

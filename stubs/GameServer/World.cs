@@ -1523,6 +1523,9 @@ namespace GameServer
 		public static readonly int NoSuchAchievement = ErrorCode(2014);
 		public static readonly int AchievementNotDone = ErrorCode(2015);
 		public static readonly int AchievementRewarded = ErrorCode(2016);
+		public static readonly int NoSuchBond = ErrorCode(2017);
+		public static readonly int BondActive = ErrorCode(2018);
+		public static readonly int BondIncomplete = ErrorCode(2019);
 
 		// QuestType and QuestTargetType of the client.
 		public const byte TownQuest = 1;
@@ -1891,6 +1894,14 @@ namespace GameServer
 		{
 			return avatar.List("quests").OfType<QuestRecord>();
 		}
+	}
+
+	/// <summary>
+	/// A bond of supporters the account made active, with the field name of the client's Relationship.
+	/// </summary>
+	public sealed class BondRecord
+	{
+		public int relationshipCode;
 	}
 
 	public sealed class Friendship

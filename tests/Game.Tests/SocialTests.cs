@@ -320,6 +320,37 @@ namespace Game.Tests
             }
         }
 
+        // The supporters of the bond "Old Friends".
+        const uint Garrick = 67134721;
+        const int OldFriends = 285212673;
+
+        [Fact]
+        public void BondActivatedWithItsSupporters()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                GameServer.Account stored = Stored(game);
+
+                // Without its supporters the server refuses the bond, with its message.
+                game.Do("tap DialogLobby gevRelationshipMenu");
+                Assert.Equal("Old Friends", game.Label("RelationshipItem", "titleLabel"));
+                game.Do("tap RelationshipItem gevActivateRelationship");
+                game.RunUntil(() => CommonMessageBox.instance.isOpen);
+                Assert.Equal("You do not have all the supporters of this bond.\n(2019)", game.Label("DialogMessageBox", "bodyLabel"));
+                game.Do("tap DialogMessageBox gevOkClicked");
+
+                // With Garrick and Lyra it is made active, on the server and on the device.
+                game.Server.World.Grant(stored, Garrick, 1);
+                game.Server.World.Grant(stored, Lyra, 1);
+                game.Do("tap RelationshipItem gevActivateRelationship");
+                game.RunUntil(() => CommonMessageBox.instance.isOpen);
+                Assert.Equal("The bond is active.", game.Label("DialogMessageBox", "bodyLabel"));
+                Assert.Equal(OldFriends, stored.List("relationships").OfType<GameServer.BondRecord>().Single().relationshipCode);
+                Assert.True(Account.instance.relationshipMgr.relationships[(DataCode.Value)OldFriends].isActivated);
+            }
+        }
+
         // The settings of the play screen's pause menu, in the first stage.
         static void OpenSettings(GameHost game)
         {
