@@ -213,7 +213,6 @@ namespace GameServer
 			get("/game/accounts/{account}/costumes", c => new { list = c.Account.List("costumeList") });
 			get("/game/accounts/{account}/message", c => new { list = c.Account.List("messages") });
 			get("/game/accounts/{account}/supporters/point", c => new { list = c.Account.List("composePoints") });
-			get("/game/accounts/{account}/event_quest", c => new { personal_list = c.Account.List("eventQuests"), common_list = c.Account.List("commonEventQuests") });
 			get("/game/accounts/{account}/relationship", c => new { list = c.Account.List("relationships") });
 			get("/game/accounts/{account}/fish_bowl", c => new { list = c.Account.List("fish") });
 		}
