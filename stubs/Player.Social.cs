@@ -28,6 +28,8 @@ public static partial class Player
         // The quest boards' rows (a touch selects one), and the popup of a quest's rewards.
         Engine.RegisterPrefab("QuestListItem", "Rs2.DialogQuestListItem", "Rs2.GridItemClick");
         Engine.RegisterPrefab("QuestRewardPopup", "Rs2.GUIDepthObject", "Rs2.DialogQuestRewardPopup");
+        // The event quests' popup.
+        Engine.RegisterPrefab("DialogEventQuest", "Rs2.GUIDepthObject", "Rs2.DialogEventQuestPopup");
         // The supporters' bonds.
         Engine.RegisterPrefab("DialogRelationship", "Rs2.DialogRelationShip");
         // The settings that the play screen's pause menu opens (GUIObject.settingController).
@@ -115,6 +117,12 @@ public static partial class Player
         {
             // The achievements are rows of the grid.
             SetGridItem((Rs2.GridController)GetMember(GetMember(c, "guiLinker"), "gridCtrl"), typeof(Rs2.AchievementItem).Name);
+            return true;
+        }
+        if (c is Rs2.DialogEventQuestPopup)
+        {
+            // The event quests are rows of the grid.
+            SetGridItem((Rs2.GridController)GetMember(c, "gridCtrlr"), typeof(Rs2.EventQuestItem).Name);
             return true;
         }
         if (c is Rs2.DialogRelationShip)

@@ -558,6 +558,33 @@ namespace GameServer
 				account.List("relationships").Add(new BondRecord { relationshipCode = code });
 				return new { result = 1 };
 			});
+			// The event quests running, and the account's progress in each; a quest done gives its
+			// reward by post, once.
+			get("/game/accounts/{account}/event_quest", c => new
+			{
+				personal_list = c.World.RunningEventQuests.Select(q => World.EventQuestProgress(c.Account, q)).ToList(),
+				common_list = c.World.RunningEventQuests.ToList(),
+			});
+			put("/game/accounts/{account}/event_quest/{quest}", c =>
+			{
+				Account account = c.Account;
+				EventQuestRecord quest = c.World.RunningEventQuests.FirstOrDefault(q => q.quest_code.ToString() == c["quest"]);
+				if (quest == null)
+				{
+					throw new Refused(World.NoSuchEventQuest);
+				}
+				if (account.EventQuestsRewarded.Contains(quest.quest_code))
+				{
+					throw new Refused(World.EventQuestRewarded);
+				}
+				if (World.EventQuestCount(account, quest) < quest.target_value)
+				{
+					throw new Refused(World.EventQuestNotDone);
+				}
+				account.EventQuestsRewarded.Add(quest.quest_code);
+				c.World.SendReward(account, (uint)quest.itemCode, quest.itemCount);
+				return new { itemCode = quest.itemCode, itemCount = quest.itemCount };
+			});
 			// A transform in play counts for the transform quests.
 			put("/game/accounts/{account}/transform", c =>
 			{

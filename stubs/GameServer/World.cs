@@ -1526,6 +1526,9 @@ namespace GameServer
 		public static readonly int NoSuchBond = ErrorCode(2017);
 		public static readonly int BondActive = ErrorCode(2018);
 		public static readonly int BondIncomplete = ErrorCode(2019);
+		public static readonly int NoSuchEventQuest = ErrorCode(2020);
+		public static readonly int EventQuestNotDone = ErrorCode(2021);
+		public static readonly int EventQuestRewarded = ErrorCode(2022);
 
 		// QuestType and QuestTargetType of the client.
 		public const byte TownQuest = 1;
@@ -1544,6 +1547,46 @@ namespace GameServer
 		{
 			{ "WELCOMEGIFT00001", new KeyValuePair<uint, int>(156237825, 300) },
 		};
+
+		// The event quests the World runs, for a week from its start: a supporter of Lyra's group
+		// raised to level 1, for 50 gems.
+		public List<EventQuestRecord> EventQuests = new List<EventQuestRecord>
+		{
+			new EventQuestRecord { quest_code = 1, target_type = SupporterLevel, target_value = 1, condition_value1 = 102, itemCode = 156237825, itemCount = 50,
+				s_timeUTC = DateTime.UtcNow.Date, e_timeUTC = DateTime.UtcNow.Date.AddDays(7) },
+		};
+
+		// The client's EventQuestType that the server counts.
+		public const int SupporterLevel = 202;
+
+		/// <summary>
+		/// An event quest's count for the account (up to its target): for a supporter's quest, the
+		/// highest level of the account's supporters of its group.
+		/// </summary>
+		public static int EventQuestCount(Account account, EventQuestRecord quest)
+		{
+			int count = quest.target_type == SupporterLevel
+				? account.Supporters.Where(s => Codes.NpcGroup(s.npcCode) == quest.condition_value1).Select(s => (int)s.level).DefaultIfEmpty(0).Max() : 0;
+			return Math.Min(count, quest.target_value);
+		}
+
+		/// <summary>
+		/// An event quest's progress for the account, as the client's EventQuestInfo.
+		/// </summary>
+		public static object EventQuestProgress(Account account, EventQuestRecord quest)
+		{
+			return new
+			{
+				accountId = account.Id, quest_code = quest.quest_code, target_type = quest.target_type, target_value = quest.target_value,
+				currentCount = EventQuestCount(account, quest), is_cleared = (byte)(account.EventQuestsRewarded.Contains(quest.quest_code) ? 1 : 0),
+				s_timeUTC = quest.s_timeUTC, e_timeUTC = quest.e_timeUTC,
+			};
+		}
+
+		public IEnumerable<EventQuestRecord> RunningEventQuests
+		{
+			get { return EventQuests.Where(q => q.s_timeUTC <= DateTime.UtcNow && DateTime.UtcNow < q.e_timeUTC); }
+		}
 
 		// The limits of the property table (count.max.friend.count, count.max.propose.friend.count,
 		// count.max.proposed.friend.count) and the cash points a gift to a friend earns.
@@ -1849,6 +1892,9 @@ namespace GameServer
 		// The service coupons the account used.
 		public readonly HashSet<string> UsedCoupons = new HashSet<string>();
 
+		// The event quests whose reward the account took.
+		public readonly HashSet<int> EventQuestsRewarded = new HashSet<int>();
+
 		// When the client last fetched its whole friend list and its whole list of requests to it
 		// (the "new" lists hold what came after).
 		public DateTime FriendsFetchedUTC;
@@ -1902,6 +1948,22 @@ namespace GameServer
 	public sealed class BondRecord
 	{
 		public int relationshipCode;
+	}
+
+	/// <summary>
+	/// An event quest of the World, with the field names of the client's CommonEventQuestInfo (those
+	/// of a supporter's quest: its group is the first condition).
+	/// </summary>
+	public sealed class EventQuestRecord
+	{
+		public int quest_code;
+		public int target_type;
+		public int target_value;
+		public int condition_value1;
+		public int itemCode;
+		public int itemCount;
+		public DateTime s_timeUTC;
+		public DateTime e_timeUTC;
 	}
 
 	public sealed class Friendship

@@ -145,6 +145,12 @@ namespace Game.Tests
                 game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
                 GameServer.Account stored = Stored(game);
                 uint cash = stored.Cash;
+
+                // The event quest (Lyra raised to level 1) is refused before she joins.
+                game.Do("tap DialogLobby gevEventQuest", "wait 10", "tap EventQuestItem gevClicked");
+                game.RunUntil(() => CommonMessageBox.instance.isOpen);
+                Assert.Equal("This event quest is not done yet.\n(2021)", game.Label("DialogMessageBox", "bodyLabel"));
+                game.Do("tap DialogMessageBox gevOkClicked", "tap DialogEventQuestPopup gevClose");
                 OpenPost(game);
 
                 // Shoes (the avatar's claim) go to the inventory's stack.
@@ -176,6 +182,15 @@ namespace Game.Tests
                 game.Do("tap DialogSummonSupporter gevClose", "tap DialogPost gevGmMsgTab", "tap GmMessageItem gevRead");
                 Assert.Equal("Welcome! Your first gifts wait in the post box.", game.Label("GmMessagePopup", "message"));
                 game.RunUntil(() => stored.List("messages").OfType<GameServer.GmMessageRecord>().Single().isRead == 1);
+
+                // With Lyra, the event quest's gems come by post, once.
+                game.Do("tap DialogLobby gevEventQuest", "wait 10");
+                Assert.Equal("Raise Lyra to level 1.", game.Label("EventQuestItem", "type"));
+                game.Do("tap EventQuestItem gevClicked");
+                game.RunUntil(() => CommonMessageBox.instance.isOpen);
+                Assert.Equal("The reward was sent to your post box.", game.Label("DialogMessageBox", "bodyLabel"));
+                Assert.Single(stored.Posts, p => p.itemCode == 156237825 && p.itemCount == 50);
+                game.RunUntil(() => game.Label("DialogEventQuestPopup", "count") == "1/1");
             }
         }
 
