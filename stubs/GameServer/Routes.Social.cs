@@ -585,6 +585,28 @@ namespace GameServer
 				c.World.SendReward(account, (uint)quest.itemCode, quest.itemCount);
 				return new { itemCode = quest.itemCode, itemCount = quest.itemCount };
 			});
+			// A world clear reward whose count the avatar's stages reach, by post, once.
+			put("/game/accounts/{account}/avatars/{avatar}/worldclear/clear", c =>
+			{
+				Avatar avatar = c.Avatar;
+				XElement row = GameData.Row("world_reward_table", "world_reward_code", c.Field("world_reward_code") ?? string.Empty);
+				if (row == null)
+				{
+					throw new Refused(World.NoSuchWorldReward);
+				}
+				int code = (int)row.Attribute("world_reward_code");
+				if (avatar.List("worldclear").OfType<WorldClearRecord>().Any(r => r.worldRewardCode == code))
+				{
+					throw new Refused(World.WorldRewardTaken);
+				}
+				if (World.WorldClearCount(avatar, row) < (int)row.Attribute("target_count"))
+				{
+					throw new Refused(World.WorldRewardNotReached);
+				}
+				avatar.List("worldclear").Add(new WorldClearRecord { worldRewardCode = code });
+				c.World.SendReward(c.Account, (uint)row.Attribute("reward"), (int)row.Attribute("amount"));
+				return new { itemCode = (int)(uint)row.Attribute("reward"), itemCount = (int)row.Attribute("amount") };
+			});
 			// A transform in play counts for the transform quests.
 			put("/game/accounts/{account}/transform", c =>
 			{

@@ -1529,6 +1529,9 @@ namespace GameServer
 		public static readonly int NoSuchEventQuest = ErrorCode(2020);
 		public static readonly int EventQuestNotDone = ErrorCode(2021);
 		public static readonly int EventQuestRewarded = ErrorCode(2022);
+		public static readonly int NoSuchWorldReward = ErrorCode(2023);
+		public static readonly int WorldRewardNotReached = ErrorCode(2024);
+		public static readonly int WorldRewardTaken = ErrorCode(2025);
 
 		// QuestType and QuestTargetType of the client.
 		public const byte TownQuest = 1;
@@ -1843,6 +1846,22 @@ namespace GameServer
 		public const int GuildJoin = 8;
 		public const int AvatarLevelTowerFreeKey = 10;
 
+		/// <summary>
+		/// What a world clear reward (its row of the world reward table) counts for the avatar: the
+		/// stages of its nation cleared on very hard (triple stars: 1), those of them with the SSS
+		/// rank (triple S: 2), or all those cleared (clear stars: 3).
+		/// </summary>
+		public static int WorldClearCount(Avatar avatar, XElement row)
+		{
+			int type = (int)row.Attribute("rewardType");
+			return avatar.List("stages").OfType<StageClear>().Count(s => ((s.sceneCode >> 16) & 0xFF) == (int)row.Attribute("nation")
+				&& (type == 3 || ((s.sceneCode >> 4) & 0xF) == VeryHard) && (type != 2 || s.clearRank == SSSRank));
+		}
+
+		// The client's StageDifficulty.VeryHard and ClearRank SSS.
+		public const int VeryHard = 3;
+		public const int SSSRank = 6;
+
 		// The group of the attendance reward tables that every account attends (the event's group
 		// is the running event's).
 		public const short AttendanceGroup = 1;
@@ -1964,6 +1983,14 @@ namespace GameServer
 		public int itemCount;
 		public DateTime s_timeUTC;
 		public DateTime e_timeUTC;
+	}
+
+	/// <summary>
+	/// A world clear reward an avatar took, with the field name of the client's WorldClearRewardInfo.
+	/// </summary>
+	public sealed class WorldClearRecord
+	{
+		public int worldRewardCode;
 	}
 
 	public sealed class Friendship

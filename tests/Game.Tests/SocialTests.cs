@@ -256,6 +256,12 @@ namespace Game.Tests
                 game.RunUntil(() => refusal.errorCode != 0);
                 Assert.Equal(GameServer.World.QuestNotDone, refusal.errorCode);
                 Assert.Equal("This quest is not done yet.\n(2013)", MonoSingleton<SessionManager>.instance.getErrorMessage(refusal));
+
+                // So is the first nation's triple star reward, before its seven very hard stages.
+                RequestResultCode early = default(RequestResultCode);
+                MonoSingleton<SessionManager>.instance.recvWorldClearReward(Account.instance.id, Account.instance.activeAvatar.id, 989921543, (code, value, retry) => early = code);
+                game.RunUntil(() => early.errorCode != 0);
+                Assert.Equal("Not enough stages are cleared for this reward yet.\n(2024)", MonoSingleton<SessionManager>.instance.getErrorMessage(early));
                 game.Do("tap DialogQuestPopup gevQuestItemButtonPressed");
                 Yes(game);
                 game.RunUntil(() => GameServer.AvatarQuests.Quests(avatar).Single(q => q.quest_code == FirstSteps).is_accepted == 0);
