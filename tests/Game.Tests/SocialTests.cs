@@ -42,6 +42,22 @@ namespace Game.Tests
                 Assert.Equal("1/50", game.Label("DialogFriend", "friendsCount"));
                 Assert.Equal("Marian", game.Server.World.FindAvatar(Account.instance.friends[other.Id].avatarId).Name);
 
+                // A cash point to all friends; then no second gift today, to one or to all.
+                game.Do("tap DialogFriend gevSendAll");
+                Yes(game);
+                game.RunUntil(() => CommonMessageBox.instance.isOpen);
+                Assert.Equal("You sent your friends 1 cash points.", game.Label("DialogMessageBox", "bodyLabel"));
+                Assert.Equal(1u, me.CashPoint);
+                Assert.NotEqual(System.DateTime.MinValue, me.Friends[other.Id].SentUTC);
+                game.Do("tap DialogMessageBox gevOkClicked", "tap DialogFriend gevSendAll");
+                Assert.Equal("You have already sent cash points to all your friends today.", game.Label("DialogMessageBox", "bodyLabel"));
+                game.Do("tap DialogMessageBox gevOkClicked", "tap DialogFriendsItem gevSendFatigue");
+                Yes(game);
+                game.RunUntil(() => CommonMessageBox.instance.isOpen);
+                Assert.Equal("You have already sent a gift today.\n(2007)", game.Label("DialogMessageBox", "bodyLabel"));
+                game.Do("tap DialogMessageBox gevOkClicked");
+                Assert.Equal(1u, me.CashPoint);
+
                 // Removing the friend ends it for both.
                 game.Do("tap DialogFriendsItem gevDeleteOrReject");
                 Yes(game);
@@ -61,15 +77,17 @@ namespace Game.Tests
                 game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
                 game.Do("tap DialogLobby gevFriends", "tap DialogFriend gevSearchFriends");
 
-                // Oneself and too short a name are refused on the device; an unknown name by the
+                // Oneself and an empty name are refused on the device; an unknown name by the
                 // server, with its message.
-                foreach (string name in new[] { "tester1", "t" })
+                var messages = new System.Collections.Generic.List<string>();
+                foreach (string name in new[] { "tester1", "" })
                 {
                     SetSearchName(name);
                     game.Do("tap DialogFriendsSearch gevSearchFriends");
-                    Assert.True(CommonMessageBox.instance.isOpen);
+                    messages.Add(game.Label("DialogMessageBox", "bodyLabel"));
                     game.Do("tap DialogMessageBox gevOkClicked");
                 }
+                Assert.Equal(new[] { "You cannot search for yourself.", "Enter at least 2 characters." }, messages);
                 SetSearchName("nobody");
                 game.Do("tap DialogFriendsSearch gevSearchFriends");
                 game.RunUntil(() => CommonMessageBox.instance.isOpen);
@@ -86,6 +104,28 @@ namespace Game.Tests
                 game.RunUntil(() => Account.instance.requestFriendsByMe.ContainsKey(other.Id));
                 Assert.True(Me(game).FriendRequests.ContainsKey(other.Id));
                 Assert.Equal(new[] { Me(game).Id }, game.Server.World.FriendRequestsTo(other).Select(a => a.Id));
+
+                // The request is withdrawn from the list of those sent; the other player's own
+                // request is rejected.
+                game.Do("tap DialogFriend gevTabAcceepFriends", "tap DialogFriend gevSubTabMyRequests", "tap DialogFriendsItem gevDeleteOrReject");
+                Yes(game);
+                game.RunUntil(() => Me(game).FriendRequests.Count == 0 && Account.instance.requestFriendsByMe.Count == 0);
+                game.Server.World.RequestFriend(other, Me(game));
+                game.Do("tap DialogFriend gevSubTabOtherReuqests");
+                game.RunUntil(() => Account.instance.requestedFriends.ContainsKey(other.Id) && game.IsActive("DialogFriendsItem"));
+                game.Do("tap DialogFriendsItem gevDeleteOrReject");
+                Yes(game);
+                game.RunUntil(() => other.FriendRequests.Count == 0 && Account.instance.requestedFriends.Count == 0);
+                Assert.Empty(Me(game).Friends);
+
+                // Now the other player is recommended; its row shows the info of its character.
+                game.Do("tap DialogFriend gevRefresh");
+                System.Func<DialogFriendsItem> recommended = () => Shown<DialogFriendsItem>(i => i.GetComponentInParent<DialogFriendsSearch>() == null
+                    && ((UILabel)Player.GetMember(Player.GetMember(i, "guiCommon"), "levelAndName")).text == "tester2");
+                game.RunUntil(() => recommended() != null);
+                Tap(recommended(), "gevFriendDetail");
+                game.RunUntil(() => game.IsActive("DialogEquipment") && game.Label("DialogEquipment", "levelName") == "[FFED00]Lv1[-] Marian");
+                Assert.Equal("[5CFF29]tester2[-]", game.Label("DialogEquipment", "exName"));
             }
         }
 
