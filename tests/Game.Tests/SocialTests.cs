@@ -235,7 +235,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SettingsCoupon()
+        public void SettingsCouponPushAndLogout()
         {
             using (var game = new GameHost())
             {
@@ -255,8 +255,21 @@ namespace Game.Tests
                     game.Do("tap DialogMessageBox gevOkClicked");
                     if (!game.IsActive("SettingsCouponPopup")) game.Do("tap SettingsController gevCoupon");
                 }
-                Assert.Equal(new[] { "There is no such coupon.\n(2008)", "txt_msg_coupon_complete", "You have already used this coupon.\n(2009)" }, messages);
+                Assert.Equal(new[] { "There is no such coupon.\n(2008)", "The coupon was used; its gift is in your post box.", "You have already used this coupon.\n(2009)" }, messages);
                 Assert.Single(stored.Posts, p => p.itemCode == 156237825 && p.itemCount == 300);
+
+                // The notifications turned off (day and night) reach the server when the settings
+                // close.
+                game.Do("tap SettingsCouponPopup gevClose", "tap SettingsController gevPushOffClicked");
+                Assert.StartsWith("Notifications are off since ", game.Label("DialogMessageBox", "bodyLabel"));
+                ((UIToggle)Player.GetMember(Player.Find("SettingsController"), "pushOn")).value = false;
+                game.Do("tap DialogMessageBox gevOkClicked", "tap SettingsController gevClose");
+                game.RunUntil(() => stored.PushOption == 0);
+
+                // A logout, confirmed, ends the session and goes back to the title.
+                game.Do("tap HudController gevOptionButtonClicked", "tap SettingsController gevLogout", "tap AndroidDialog onYes");
+                game.RunUntil(() => game.scene == "Title");
+                Assert.Empty(game.Server.World.Sessions);
             }
         }
 
