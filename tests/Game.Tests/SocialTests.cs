@@ -439,6 +439,31 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void WithdrawnAccountRestored()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                GameServer.Account stored = Stored(game);
+
+                // The account withdrawn from the settings; the game logs out to the title.
+                OpenSettings(game);
+                game.Do("tap SettingsController gevWithdrawAccount", "tap DialogMessageBox gevYesClicked");
+                game.RunUntil(() => stored.Withdrawn && CommonMessageBox.instance.isOpen);
+                game.Do("tap DialogMessageBox gevOkClicked");
+                game.RunUntil(() => game.scene == "Title");
+
+                // Its next login asks to restore it; restored, the game starts again.
+                game.Do("wait 1500", "tap TitleSceneController gevLanrotoLogin", "type TitleSceneController id tester1", "tap TitleSceneController gevLogin");
+                game.RunUntil(() => UnityEngine.Object.FindObjectOfType<AndroidDialog>() != null);
+                game.Do("tap AndroidDialog onYes");
+                game.RunUntil(() => !stored.Withdrawn && UnityEngine.Object.FindObjectOfType<AndroidMessage>() != null);
+                game.Do("tap AndroidMessage onOk");
+                Assert.Equal("Start", game.scene);
+            }
+        }
+
         // The settings of the play screen's pause menu, in the first stage.
         static void OpenSettings(GameHost game)
         {
