@@ -28,6 +28,9 @@ public static partial class Player
         // The quest boards' rows (a touch selects one), and the popup of a quest's rewards.
         Engine.RegisterPrefab("QuestListItem", "Rs2.DialogQuestListItem", "Rs2.GridItemClick");
         Engine.RegisterPrefab("QuestRewardPopup", "Rs2.GUIDepthObject", "Rs2.DialogQuestRewardPopup");
+        // The level up and adventure packages' popups.
+        Engine.RegisterPrefab("DialogLvPackage", "Rs2.AttainmentPackagePopup");
+        Engine.RegisterPrefab("DialogADVPackage", "Rs2.AttainmentPackagePopup");
         // The event quests' popup.
         Engine.RegisterPrefab("DialogEventQuest", "Rs2.GUIDepthObject", "Rs2.DialogEventQuestPopup");
         // The supporters' bonds.
@@ -117,6 +120,13 @@ public static partial class Player
         {
             // The achievements are rows of the grid.
             SetGridItem((Rs2.GridController)GetMember(GetMember(c, "guiLinker"), "gridCtrl"), typeof(Rs2.AchievementItem).Name);
+            return true;
+        }
+        if (c is Rs2.AttainmentPackagePopup)
+        {
+            // The package's rewards are rows of the grid; the level up package's file sets its type.
+            SetGridItem((Rs2.GridController)GetMember(c, "gridController"), typeof(Rs2.PackageGridItem).Name);
+            if (c.name.StartsWith("DialogLvPackage")) ((Rs2.AttainmentPackagePopup)c)._curType = Rs2.AttainmentPackage.LevelUp;
             return true;
         }
         if (c is Rs2.DialogEventQuestPopup)

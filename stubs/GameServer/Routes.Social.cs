@@ -607,6 +607,37 @@ namespace GameServer
 				c.World.SendReward(c.Account, (uint)row.Attribute("reward"), (int)row.Attribute("amount"));
 				return new { itemCode = (int)(uint)row.Attribute("reward"), itemCount = (int)row.Attribute("amount") };
 			});
+			// A reward of an attainment package (attainment table), for the package bought (its shop
+			// item is the package_type), once its target is reached (a character of its level, or its
+			// scene's region cleared): by post, once.
+			put("/game/accounts/{account}/attainments/{package}", c =>
+			{
+				Account account = c.Account;
+				XElement row = GameData.Row("attainment_table", "package_code", c["package"]);
+				if (row == null)
+				{
+					throw new Refused(World.NoSuchPackage);
+				}
+				uint code = (uint)row.Attribute("package_code");
+				if (!account.ShopBuys.ContainsKey(uint.Parse(c.Field("package_type") ?? "0")))
+				{
+					throw new Refused(World.PackageNotBought);
+				}
+				if (account.List("attainments").Contains(code))
+				{
+					throw new Refused(World.PackageRewarded);
+				}
+				uint target = (uint)row.Attribute("target_value");
+				bool reached = (int)row.Attribute("package_type") == 1 ? account.Avatars.Any(v => v.Level >= target)
+					: account.ClearedRegion >= (int)((target >> 8) & 0xFFFF);
+				if (!reached)
+				{
+					throw new Refused(World.PackageNotReached);
+				}
+				account.List("attainments").Add(code);
+				ItemRecord item = c.World.SendReward(account, (uint)row.Attribute("reward_code"), (int)row.Attribute("reward_value"));
+				return new { packageCode = code, item };
+			});
 			// A transform in play counts for the transform quests.
 			put("/game/accounts/{account}/transform", c =>
 			{

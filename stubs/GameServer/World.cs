@@ -1532,6 +1532,10 @@ namespace GameServer
 		public static readonly int NoSuchWorldReward = ErrorCode(2023);
 		public static readonly int WorldRewardNotReached = ErrorCode(2024);
 		public static readonly int WorldRewardTaken = ErrorCode(2025);
+		public static readonly int NoSuchPackage = ErrorCode(2026);
+		public static readonly int PackageNotBought = ErrorCode(2027);
+		public static readonly int PackageNotReached = ErrorCode(2028);
+		public static readonly int PackageRewarded = ErrorCode(2029);
 
 		// QuestType and QuestTargetType of the client.
 		public const byte TownQuest = 1;

@@ -391,6 +391,15 @@ namespace Game.Tests
                     messages.Add(MonoSingleton<SessionManager>.instance.getErrorMessage(refusal));
                 }
                 Assert.Equal(new[] { "This achievement is not done yet.\n(2015)", "You have already received this achievement's reward.\n(2016)" }, messages);
+
+                // The level up package's reward is refused while the package is not bought (the
+                // store stand-in sells nothing).
+                game.Do("tap DialogLobby openLevelupPackage");
+                Assert.Equal("Not bought", game.Label("PackageGridItem", "stateLabel"));
+                game.Do("tap PackageGridItem gevClicked");
+                game.RunUntil(() => CommonMessageBox.instance.isOpen);
+                Assert.Equal("You have not bought this package.\n(2027)", game.Label("DialogMessageBox", "bodyLabel"));
+                Assert.Empty(Stored(game).List("attainments"));
             }
         }
 
