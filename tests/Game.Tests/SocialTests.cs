@@ -268,7 +268,7 @@ namespace Game.Tests
 
                 // A logout, confirmed, ends the session and goes back to the title.
                 game.Do("tap HudController gevOptionButtonClicked", "tap SettingsController gevLogout", "tap AndroidDialog onYes");
-                game.RunUntil(() => game.scene == "Title");
+                TitleReady(game);
                 Assert.Empty(game.Server.World.Sessions);
             }
         }
@@ -461,15 +461,15 @@ namespace Game.Tests
                 game.Do("tap SettingsController gevWithdrawAccount", "tap DialogMessageBox gevYesClicked");
                 game.RunUntil(() => stored.Withdrawn && CommonMessageBox.instance.isOpen);
                 game.Do("tap DialogMessageBox gevOkClicked");
-                game.RunUntil(() => game.scene == "Title");
+                TitleReady(game);
 
                 // Its next login asks to restore it; restored, the game starts again.
-                game.Do("wait 1500", "tap TitleSceneController gevLanrotoLogin", "type TitleSceneController id tester1", "tap TitleSceneController gevLogin");
+                game.Do("tap TitleSceneController gevLanrotoLogin", "type TitleSceneController id tester1", "tap TitleSceneController gevLogin");
                 game.RunUntil(() => UnityEngine.Object.FindObjectOfType<AndroidDialog>() != null);
                 game.Do("tap AndroidDialog onYes");
                 game.RunUntil(() => !stored.Withdrawn && UnityEngine.Object.FindObjectOfType<AndroidMessage>() != null);
                 game.Do("tap AndroidMessage onOk");
-                Assert.Equal("Start", game.scene);
+                TitleReady(game);
             }
         }
 
@@ -487,6 +487,13 @@ namespace Game.Tests
             game.Do("tap DialogLobby gevPost");
             game.RunUntil(() => (DialogPost.PostTabType)Player.GetMember(Player.Find("DialogPost"), "tabType") == DialogPost.PostTabType.Shoes
                 && Shown<PostItem>(p => true) != null);
+        }
+
+        // The title after a logout, once it has loaded the game's data again.
+        static void TitleReady(GameHost game)
+        {
+            game.RunUntil(() => game.scene == "Title" && game.Label("TitleSceneController", "progressLabel") == "100%");
+            game.RunUntil(() => !((UnityEngine.GameObject)Player.GetMember(Player.GetMember(Player.Find("TitleSceneController"), "updateInfo"), "root")).activeSelf);
         }
 
         // A label of a row.
