@@ -266,6 +266,15 @@ namespace Game.Tests
                 game.Do("tap DialogMessageBox gevOkClicked", "tap SettingsController gevClose");
                 game.RunUntil(() => stored.PushOption == 0);
 
+                // The platform link: the sign-in stand-in is not signed in, so the account stays
+                // unlinked.
+                int platforms = stored.LinkedPlatforms.Count;
+                game.Do("tap HudController gevOptionButtonClicked", "tap SettingsController gevDefaultPlatformLink");
+                game.RunUntil(() => CommonMessageBox.instance.isOpen);
+                Assert.Equal("The Google Play link was cancelled.", game.Label("DialogMessageBox", "bodyLabel"));
+                Assert.Equal(platforms, stored.LinkedPlatforms.Count);
+                game.Do("tap DialogMessageBox gevOkClicked", "tap SettingsController gevClose");
+
                 // A logout, confirmed, ends the session and goes back to the title.
                 game.Do("tap HudController gevOptionButtonClicked", "tap SettingsController gevLogout", "tap AndroidDialog onYes");
                 TitleReady(game);
@@ -309,15 +318,15 @@ namespace Game.Tests
                 game.RunUntil(() => refusal.errorCode != 0);
                 Assert.Equal(GameServer.World.QuestNotDone, refusal.errorCode);
                 Assert.Equal("This quest is not done yet.\n(2013)", MonoSingleton<SessionManager>.instance.getErrorMessage(refusal));
-
-                // So is the first nation's triple star reward, before its seven very hard stages.
-                RequestResultCode early = default(RequestResultCode);
-                MonoSingleton<SessionManager>.instance.recvWorldClearReward(Account.instance.id, Account.instance.activeAvatar.id, 989921543, (code, value, retry) => early = code);
-                game.RunUntil(() => early.errorCode != 0);
-                Assert.Equal("Not enough stages are cleared for this reward yet.\n(2024)", MonoSingleton<SessionManager>.instance.getErrorMessage(early));
                 game.Do("tap DialogQuestPopup gevQuestItemButtonPressed");
                 Yes(game);
                 game.RunUntil(() => GameServer.AvatarQuests.Quests(avatar).Single(q => q.quest_code == FirstSteps).is_accepted == 0);
+
+                // The world map's triple star reward is refused before the nation's seven very hard
+                // stages.
+                game.Do("tap DialogLobby gevScenario", "wait 30", "tap DialogWorldMap gevReceiveTripleStarReward");
+                game.RunUntil(() => CommonMessageBox.instance.isOpen);
+                Assert.Equal("Not enough stages are cleared for this reward yet.\n(2024)", game.Label("DialogMessageBox", "bodyLabel"));
             }
         }
 
