@@ -516,11 +516,7 @@ namespace GameServer
 			{
 				Account account = c.Account;
 				uint code = (uint)c.Id("achievement");
-				XElement row = GameData.Row("achievement_table", "achievement_code", code.ToString());
-				if (row == null)
-				{
-					throw new Refused(World.NoSuchAchievement);
-				}
+				XElement row = TableRow("achievement_table", "achievement_code", code.ToString(), World.NoSuchAchievement);
 				if (account.List("achievements").Contains(code))
 				{
 					throw new Refused(World.AchievementRewarded);
@@ -537,11 +533,7 @@ namespace GameServer
 			put("/game/accounts/{account}/relationship/{code}", c =>
 			{
 				Account account = c.Account;
-				XElement row = GameData.Row("relationship_table", "relationship_code", c["code"]);
-				if (row == null)
-				{
-					throw new Refused(World.NoSuchBond);
-				}
+				XElement row = TableRow("relationship_table", "relationship_code", c["code"], World.NoSuchBond);
 				int code = (int)row.Attribute("relationship_code");
 				if (account.List("relationships").OfType<BondRecord>().Any(r => r.relationshipCode == code))
 				{
@@ -589,11 +581,7 @@ namespace GameServer
 			put("/game/accounts/{account}/avatars/{avatar}/worldclear/clear", c =>
 			{
 				Avatar avatar = c.Avatar;
-				XElement row = GameData.Row("world_reward_table", "world_reward_code", c.Field("world_reward_code") ?? string.Empty);
-				if (row == null)
-				{
-					throw new Refused(World.NoSuchWorldReward);
-				}
+				XElement row = TableRow("world_reward_table", "world_reward_code", c.Field("world_reward_code") ?? string.Empty, World.NoSuchWorldReward);
 				int code = (int)row.Attribute("world_reward_code");
 				if (avatar.List("worldclear").OfType<WorldClearRecord>().Any(r => r.worldRewardCode == code))
 				{
@@ -613,11 +601,7 @@ namespace GameServer
 			put("/game/accounts/{account}/attainments/{package}", c =>
 			{
 				Account account = c.Account;
-				XElement row = GameData.Row("attainment_table", "package_code", c["package"]);
-				if (row == null)
-				{
-					throw new Refused(World.NoSuchPackage);
-				}
+				XElement row = TableRow("attainment_table", "package_code", c["package"], World.NoSuchPackage);
 				uint code = (uint)row.Attribute("package_code");
 				if (!account.ShopBuys.ContainsKey(uint.Parse(c.Field("package_type") ?? "0")))
 				{
