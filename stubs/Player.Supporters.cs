@@ -157,11 +157,21 @@ public static partial class Player
             object gui = GetMember(c, "guiLinker");
             SetMember(gui, "option", Children<UILabel>(c, "option", 5));
             SetMember(c, "guiLinker", gui);
+            // The shop of brighteners, opened when the pet has none.
+            SetPrefab(c, "shopConsumableItemsPrefab", typeof(Rs2.ShopConsumableItemsPopup).Name);
+            return true;
+        }
+        if (c is Rs2.ShopConsumableItemsPopup)
+        {
+            // A row per item of the shop, the shop screen's.
+            SetGridItem((Rs2.GridController)GetMember(c, "gridController"), typeof(Rs2.ShopItemIcon).Name);
+            ((Component)GetMember(c, "scrollView")).gameObject.AddComponent<UIPanel>();
             return true;
         }
         if (c is Rs2.PetToolTip)
         {
-            // A line and its effect per passive skill (five).
+            // A line and its effect per passive skill (five); the shop of brighteners.
+            SetPrefab(c, "shopConsumableItemsPrefab", typeof(Rs2.ShopConsumableItemsPopup).Name);
             object info = GetMember(c, "petInfo");
             SetMember(info, "option", Children<UILabel>(c, "option", 5));
             SetMember(info, "optionScale", Children<TweenScale>(c, "optionScale", 5));
