@@ -240,8 +240,6 @@ namespace Game.Tests
         {
             using (var game = new GameHost())
             {
-                // A brightener (shoes of index 101) from the start.
-                game.Server.World.StartItems.Add(new GameServer.ItemRecord { itemCode = Brightener, itemCount = 1 });
                 game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
                 SummonPet(game);
                 SummonPet(game);
@@ -254,9 +252,14 @@ namespace Game.Tests
                 ulong main = Account.instance.mainPet.petId;
                 Assert.Equal(1, Stored(game).Pets.Single(p => p.petId == main).slot);
 
-                // The brightener given to the pet shown: its energy grows by the pet table's 100.
+                // Without a brightener (shoes of index 101) the pet screen's shop of them opens: one bought
+                // for gems is given to the pet shown, whose energy grows by the pet table's 100.
                 PetData shown = (PetData)Player.GetMember(Player.Find("DialogPetManagement"), "_curSelectPetData");
                 game.Do("tap DialogPetManagement gevBrightener");
+                game.RunUntil(() => game.IsActive("ShopItemIcon"));
+                game.Do("tap ShopItemIcon gevClicked", "tap DialogPayBox gevPurchaseClicked");
+                game.RunUntil(() => Account.instance.inventory.getConsumeItemAmount((DataCode.Value)Brightener) == 1);
+                game.Do("tap DialogMessageBox gevOkClicked", "tap ShopConsumableItemsPopup gevClose", "tap DialogPetManagement gevBrightener");
                 Yes(game);
                 game.RunUntil(() => Account.instance.inventory.getConsumeItemAmount((DataCode.Value)Brightener) == 0);
                 Assert.Equal(100, Stored(game).Pets.Single(p => p.petId == shown.petId).activePoint);
