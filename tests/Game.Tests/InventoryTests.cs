@@ -181,6 +181,14 @@ namespace Game.Tests
                 Assert.Equal(gold + 30, stored.Gold);
                 Assert.Equal(new[] { cap.uid, StartItem(game, Bow2, 4).uid }.OrderBy(u => u), stored.Bag.Select(i => i.uid).OrderBy(u => u));
                 Assert.NotNull(Account.instance.inventory.getItemByItemId(cap.uid));
+
+                // Ten more places in the bag for the gems of the first expansion.
+                uint cash = stored.Cash;
+                game.Do("tap InventoryController gevBuyInvenSlot", "tap DialogPayBox gevPurchaseClicked");
+                game.RunUntil(() => game.Label("InventoryController", "itemsCount") == "2/110");
+                Assert.Equal(1u, stored.EquipExpansions);
+                Assert.Equal(cash - 5, stored.Cash);
+                Assert.Equal(cash - 5, Account.instance.cash);
             }
         }
 
