@@ -444,20 +444,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TakenNicknameRefused()
-        {
-            using (var game = new GameHost())
-            {
-                OtherPlayer(game, "tester2", "Marian");
-                game.LoginAsNewAccount("tester1");
-                game.Do("type CreateNickName mInput tester2", "tap CreateNickName gevOK_CreateNicName");
-                game.RunUntil(() => CommonMessageBox.instance.isOpen);
-                Assert.Equal("That name is already taken.\n(4)", game.Label("DialogMessageBox", "bodyLabel"));
-                Assert.Equal(string.Empty, Me(game).Nickname);
-            }
-        }
-
-        [Fact]
         public void WithdrawnAccountRestored()
         {
             using (var game = new GameHost())

@@ -53,6 +53,7 @@ namespace Game.Tests
                 // the dialog open; the account has no nickname yet.
                 game.Do("type CreateNickName mInput tester1", "tap CreateNickName gevOK_CreateNicName");
                 game.RunUntil(() => CommonMessageBox.instance.isOpen);
+                Assert.Equal("That name is already taken.\n(4)", game.Label("DialogMessageBox", "bodyLabel"));
                 Assert.True(game.IsActive("CreateNickName"));
                 GameServer.Account mine = game.Server.World.Accounts.Values.Single(a => a != other);
                 Assert.Equal("", mine.Nickname);
