@@ -22,7 +22,7 @@ namespace Rs2
             MonoSingleton<AudioManager>.instance.stopVoices();
 
             // If a reward popup is shown, finishing waits for its close button.
-            if (rewardEvent())
+            if (rewardEvent != null && rewardEvent())
                 return;
 
             finishDialog();

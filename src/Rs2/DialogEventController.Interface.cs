@@ -19,7 +19,7 @@ namespace Rs2
 
         /// <summary>
         /// Returns true when a reward is being shown and finishing must wait for the reward popup
-        /// to close. Only subscribed for rewarded dialogs; calling it with no subscriber throws.
+        /// to close. Only subscribed for rewarded dialogs; without a subscriber there is none.
         /// </summary>
         public event System.Func<bool> rewardEvent;
 
@@ -189,7 +189,7 @@ namespace Rs2
             else if (MonoSingleton<SceneManager>.instance.currentStageType == StageType.Value.Tutorial)
                 finishDialog();
 
-            else if (rewardEvent())
+            else if (rewardEvent != null && rewardEvent())
                 return;
 
             else
