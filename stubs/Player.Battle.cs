@@ -21,6 +21,8 @@ public static partial class Player
         }
         // The projectiles (ResourceManager loads them from their folder): a small trigger sphere.
         Engine.RegisterPrefab("projectiles/", "Rs2.Projectile", "UnityEngine.SphereCollider");
+        // The stages' dialogs (DialogEventManager loads them by this name).
+        Engine.RegisterPrefab("NPCTalk_N", "Rs2.DialogEventController");
         // The play screen (HudController.load loads it by this name).
         Engine.RegisterPrefab("hud", "Rs2.HudController");
         // The players' transformed models, by the transform asset names of the player table.
@@ -192,6 +194,23 @@ public static partial class Player
             SetMember(c, "supporterDragAttackPrefab", Resources.Load<GameObject>(typeof(Rs2.DragAttackController).Name));
             // The boss's entrance is the GUI prefab carrying DialogBossEncounter.
             SetMember(c, "bossEncounterPrefabName", typeof(Rs2.DialogBossEncounter).Name);
+            return true;
+        }
+        if (c is Rs2.DialogEventController)
+        {
+            // One talk box; its text's line break tag; the reward popup (its rows the post's reward
+            // items) opens under its root.
+            object gui = GetMember(c, "guiLinkers");
+            SetMember(gui, "objTalkBox", new[] { Engine.NewChild(c.gameObject, "talkBox") });
+            SetMember(gui, "rewardPopupName", typeof(Rs2.DialogEventRewardPopup).Name);
+            SetMember(c, "guiLinkers", gui);
+            SetMember(c, "newLineTag", "<br>");
+            SetMember(c, "playerTag", "<pc_name>");
+            return true;
+        }
+        if (c is Rs2.DialogEventRewardPopup)
+        {
+            Rows((Rs2.GridController)GetMember(c, "guiGrid"), typeof(Rs2.DialogPostRewardItem).Name);
             return true;
         }
         if (c is Rs2.DialogBossEncounter)

@@ -1,7 +1,8 @@
-// Stand-in for the game's servers: the routes of the stages (start, retire, clear, revive, hidden stages), answering with the JSON of
-// the client's protocol classes (StageStartResult, StageClearResultEx), computed from the request, the
-// World and the scene, exp and npc tables: the server takes the entry fatigue, and on a clear of the
-// stage it started it records the clear and grants the experience, gold and item itself.
+// Stand-in for the game's servers: the routes of the stages (start, retire, clear, revive, hidden stages, the
+// dialogs' rewards), answering with the JSON of the client's protocol classes (StageStartResult,
+// StageClearResultEx, ...), computed from the request, the World and the scene, exp and npc tables: the
+// server takes the entry fatigue, and on a clear of the stage it started it records the clear and grants
+// the experience, gold and item itself.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -65,6 +66,26 @@ namespace GameServer
 				avatar.List("hidden_stages").RemoveAll(h => ((HiddenStage)h).fromSceneCode == (uint)scene.Attribute("scene_code"));
 				return new { reward = reward, supporter = new object[0] };
 			});
+			put("/game/accounts/{account}/avatars/{avatar}/stages/{scene}/dialog/clear", c =>
+			{
+				// The reward of the scene's end dialog, once an avatar: the rows of its dialog_reward_group
+				// in the dialog event reward table for any job or the avatar's.
+				Avatar avatar = c.Avatar;
+				XElement scene = SceneRow(c["scene"]);
+				uint sceneCode = (uint)scene.Attribute("scene_code");
+				if (avatar.List("dialog_rewards").Contains(sceneCode))
+				{
+					throw new Refused(World.AlreadyReceived);
+				}
+				int group = (int?)scene.Attribute("dialog_reward_group") ?? 0;
+				int job = (int)((avatar.PlayerCode >> 16) & 0xFF);
+				List<ItemRecord> rewards = GameData.Rows("dialog_event_reward_table")
+					.Where(r => (int)r.Attribute("group") == group && ((int)r.Attribute("job_type") == 0 || (int)r.Attribute("job_type") == job))
+					.Select(r => c.World.Grant(c.Account, (uint)r.Attribute("item_code"), (int)r.Attribute("item_count")))
+					.ToList();
+				avatar.List("dialog_rewards").Add(sceneCode);
+				return new { sceneCode = sceneCode, rewards = rewards };
+			});
 			put("/game/accounts/{account}/stage_revive", c =>
 			{
 				// The revive's price (the property table's cost.revive.cash_n or subcash_n, the n-th
@@ -83,7 +104,9 @@ namespace GameServer
 
 		private static XElement SceneRow(string code)
 		{
-			XElement scene = GameData.Row("scene_table", "scene_code", code);
+			// The client writes a code by its data code's name where its DataCode enum names it
+			// (stage 1-2), else by its number.
+			XElement scene = GameData.Row("scene_table", "scene_code", code == "SceneCode_1_2" ? "838926610" : code);
 			if (scene == null)
 			{
 				throw new Refused(World.UnknownScene);

@@ -26,6 +26,21 @@ namespace Game.Tests
             game.RunUntil(() => PlayManager.hasInstance() && PlayManager.instance.isPlaying);
         }
 
+        // The lobby's game with the stages of the first nation's map before that one cleared on the
+        // server (as earlier plays would have), the avatar's list of clears asked again.
+        static GameServer.Avatar LobbyWithStagesCleared(GameHost game, byte before)
+        {
+            game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+            GameServer.Avatar avatar = Stored(game).Avatars.Single();
+            for (byte stage = 1; stage < before; stage++)
+            {
+                avatar.List("stages").Add(new GameServer.StageClear { sceneCode = 838926608u + stage, clearRank = 6 });
+            }
+            Account.instance.activeAvatar.reqClearStateList();
+            game.RunUntil(() => Account.instance.activeAvatar.clearedStagesManager.stageClearList.Count == before - 1);
+            return avatar;
+        }
+
         // The text the screen shows in its label of that name (the lobby has blank copies of some).
         static string Text(string component, string label)
         {
@@ -136,14 +151,7 @@ namespace Game.Tests
         {
             using (var game = new GameHost())
             {
-                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
-                GameServer.Avatar avatar = Stored(game).Avatars.Single();
-                for (uint stage = 838926609; stage < 838926613; stage++)
-                {
-                    avatar.List("stages").Add(new GameServer.StageClear { sceneCode = stage, clearRank = 6 });
-                }
-                Account.instance.activeAvatar.reqClearStateList();
-                game.RunUntil(() => Account.instance.activeAvatar.clearedStagesManager.stageClearList.Count == 4);
+                GameServer.Avatar avatar = LobbyWithStagesCleared(game, 5);
                 StartStage(game, 5);
                 if (!PlayManager.instance.isAutoMoving) game.Do("tap HudController gevAutoClicked");
 
@@ -248,6 +256,44 @@ namespace Game.Tests
                 SessionManager.instance.startHiddenStage(Account.instance.id, Account.instance.activeAvatar.id, (DataCode.Value)838926621, false, 1, (c, r, retry) => code = c);
                 game.RunUntil(() => code != null);
                 Assert.Equal(GameServer.World.HiddenStageExpired, code.Value.errorCode);
+            }
+        }
+
+        // Stage 1-2 (1-1 cleared on the server) has dialogs: its opening talk holds the play until
+        // its lines are paged through; its end talk's last line brings the dialog's reward, which
+        // the server grants once (the scene's dialog reward group).
+        [Fact]
+        public void StageDialogsAndTheirReward()
+        {
+            using (var game = new GameHost())
+            {
+                LobbyWithStagesCleared(game, 2);
+                GameServer.Account stored = Stored(game);
+                game.Do("tap DialogLobby gevScenario", "wait 30");
+                UICamera.Notify(StageButton(1, 2).gameObject, "OnClick", null);
+                game.Do("wait 10", "tap StageInfoController gevStart");
+                game.RunUntil(() => game.IsActive("DialogEventController") && game.Label("DialogEventController", "dialogText") != "");
+                Assert.Equal("Goblins have been seen past the forest's edge.", game.Label("DialogEventController", "dialogText"));
+                game.Do("tap DialogEventController gevNext");
+                Assert.Equal("Drive them out before they reach the village.", game.Label("DialogEventController", "dialogText"));
+                game.Do("tap DialogEventController gevNext", "wait 5");
+                Assert.False(game.IsActive("DialogEventController"));
+                game.RunUntil(() => PlayManager.instance.isPlaying);
+                if (!PlayManager.instance.isAutoMoving) game.Do("tap HudController gevAutoClicked");
+
+                game.RunUntil(() => game.IsActive("DialogEventController") && game.Label("DialogEventController", "dialogText") != "");
+                Assert.Equal("The villagers thank you with what they can spare.", game.Label("DialogEventController", "dialogText"));
+                game.Do("tap DialogEventController gevNext");
+                game.RunUntil(() => game.IsActive("DialogEventRewardPopup"));
+                Assert.Equal(3, stored.Item(152043521).itemCount);
+                Assert.Equal("Health Potion x 3", game.Label("DialogEventRewardPopup", "itemName"));
+                game.Do("tap DialogEventRewardPopup gevClose", "tap DialogEventController gevRewardClose");
+                game.RunUntil(() => game.IsActive("ClearResultMenu"));
+
+                RequestResultCode? code = null;
+                SessionManager.instance.dialogEventReward(Account.instance.id, Account.instance.activeAvatar.id, (DataCode.Value)838926610, (c, r, retry) => code = c);
+                game.RunUntil(() => code != null);
+                Assert.Equal(GameServer.World.AlreadyReceived, code.Value.errorCode);
             }
         }
 
