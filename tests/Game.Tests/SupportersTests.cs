@@ -43,7 +43,7 @@ namespace Game.Tests
                 // The party screen lists the supporter; its card dropped on the first party's first
                 // supporter slot (the avatar's is the page's first) shows there.
                 game.Do("tap DialogLobby gevSupporter");
-                game.RunUntil(() => game.Label("DialogPartyManagement", "hasCardCount") == "txt_ui_supporter_count : 1");
+                game.RunUntil(() => game.Label("DialogPartyManagement", "hasCardCount") == "Supporters : 1");
                 game.Do("drag SupporterDragDropItem TeamMemberInfo#2");
                 TeamMemberInfo slot = (TeamMemberInfo)Player.Find("TeamMemberInfo#2");
                 Assert.Equal(Lyra, slot.avatarCode);
