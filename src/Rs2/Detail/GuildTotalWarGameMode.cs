@@ -21,7 +21,8 @@ namespace Rs2.Detail
         /// </summary>
         private int maxRoundCount { get { return (roundLimitTimes.Length) + 1; } }
 
-        private GuildTotalWarDeck[] _decks;
+        // A deck per party slot (GuildTotalWarUserInfo numbers a team's five slots 0 to 4).
+        private GuildTotalWarDeck[] _decks = new GuildTotalWarDeck[5];
         private int _roundIndex;
         private ulong _totalDamage;
         private bool _isRetreatBoss;
