@@ -25,6 +25,8 @@ public static partial class Player
         Engine.RegisterPrefab("TotalWarChallengerIcon", "Rs2.TotalWarChallengerIcon", "Rs2.GridItemClick");
         // The total war's shop (the lobby shows it by this name).
         Engine.RegisterPrefab("DialogTotalwarShop(Popup)", "Rs2.DialogTotalwarShop");
+        // The guild total war's HUD (HudGuildTotalWarController loads it by this name).
+        Engine.RegisterPrefab("hud_guild_totalwar", "Rs2.HudGuildTotalWarController");
         // An event dungeon's stage panel.
         Engine.RegisterPrefab("DialogEventDungeonInfo", "Rs2.DialogEventdungeonBattleInfo");
     }
@@ -201,6 +203,19 @@ public static partial class Player
             // The members who may wear a reward of the dungeons' item box are avatar battle power
             // icons.
             SetGridItem((Rs2.GridController)GetMember(c, "partyGridController"), Rs2.GUIObject.avatarBattlePowerIcon);
+            return true;
+        }
+        if (c is Rs2.HudGuildTotalWarController)
+        {
+            // The boss's portrait and its phase animation; a portrait per slot of the five (the
+            // supporter fighting, the one tagging in next).
+            Rs2.GUIGuildTotalWarPlay play = (Rs2.GUIGuildTotalWarPlay)StructArray(c, typeof(Rs2.GUIGuildTotalWarPlay), "play", 1).GetValue(0);
+            play.supporters = (Rs2.GuildTotalWarSupporterPortrait[])StructArray(c, typeof(Rs2.GuildTotalWarSupporterPortrait), "supporter", 5);
+            play.nextSupporters = (Rs2.GuildTotalWarTagSupporterPortrait[])StructArray(c, typeof(Rs2.GuildTotalWarTagSupporterPortrait), "nextSupporter", 5);
+            SetMember(c, "guiPlay", play);
+            Rs2.GUIGuildTotalWarReady ready = new Rs2.GUIGuildTotalWarReady();
+            SetMember(ready, "gameObjectsToToggle", new GameObject[0]);
+            SetMember(c, "guiReady", ready);
             return true;
         }
         if (c is Rs2.DialogTotalwarShop)

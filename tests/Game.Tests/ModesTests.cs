@@ -402,17 +402,37 @@ namespace Game.Tests
             }
         }
 
-        // The guild total war's battle as the server keeps it (its lobby and parties are the guild's):
-        // only the day's battle of the table starts, five times a day; its clear records the best
-        // damage of the member and gives the battle's two rewards.
+        // Guild -> guild total war lobby -> battle (with an empty party, confirmed): the day's battle
+        // plays in its mode with auto on against the boss; quitting it sends the damage done, which
+        // the server records for the member. The server keeps the rules: only the day's battle of the
+        // table starts, five times a day; its clear records the best damage of the member and gives
+        // the battle's two rewards.
         [Fact]
         public void GuildTotalWarBattle()
         {
             using (var game = new GameHost())
             {
+                GameServer.Account stored = game.Server.World.Login("2:tester1");
+                GameServer.GuildRecord guild = game.Server.World.MakeGuild(stored, "Knights", "Guildmark01", "hello");
                 game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
-                GameServer.Account stored = Stored(game);
-                GameServer.GuildRecord guild = game.Server.World.MakeGuild(stored, "Knights", "mark", "hello");
+                // From 23:30 the lobby lets no battle start: the device's clock stands two hours earlier then.
+                if (TimeManager.serverTime.Hour == 23)
+                {
+                    typeof(TimeManager).GetField("_timezoneOffset", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 2);
+                }
+                game.Do("tap DialogLobby gevGuild");
+                game.RunUntil(() => game.IsActive("DialogGuildMain") && (int)Player.GetMember(SessionManager.instance, "_lockCount") == 0);
+                game.Do("tap DialogGuildMain gevTotlaWar", "tap DialogGuildTotalWarLobby gevGotoGuildTotalWar", "tap DialogMessageBox gevYesClicked");
+                game.RunUntil(() => PlayManager.hasInstance() && PlayManager.instance.isPlaying);
+                Assert.Equal(StageType.Value.GuildTotalWar, PlayManager.instance.currentGameMode.getType());
+                if (!PlayManager.instance.isAutoMoving) game.Do("tap HudController gevAutoClicked");
+                var mode = (Rs2.Detail.GuildTotalWarGameMode)PlayManager.instance.currentGameMode;
+                game.RunUntil(() => mode.totalDamage > 0);
+                game.Do("tap HudController gevPauseClicked", "tap HudController gevQuitClicked", "tap DialogMessageBox gevYesClicked");
+                game.RunUntil(() => guild.TotalWarDamage.ContainsKey(stored.Id));
+                Assert.Equal(mode.totalDamage, guild.TotalWarDamage[stored.Id]);
+                int playTime = guild.TotalWarPlayTime;
+
                 Account account = Account.instance;
                 ulong avatar = stored.Avatars.Single().Id;
                 DataCode.Value today = (DataCode.Value)(1375731712 + (int)DateTime.UtcNow.DayOfWeek);
@@ -423,16 +443,16 @@ namespace Game.Tests
                 Rs2.Protocol.GuildTotalWarStartResult started;
                 Call(game, cb => SessionManager.instance.startGuildTotalWar(account.id, avatar, today, false, false, cb), out started);
                 Assert.Equal(852689169, (int)started.sceneCode);
-                Assert.Equal(4, started.leftTicket);
+                Assert.Equal(3, started.leftTicket);
                 Rs2.Protocol.GuildTotalWarClearResult cleared;
                 Call(game, cb => SessionManager.instance.clearGuildTotalWar(account.id, avatar, today, 90, 12345, cb), out cleared);
                 Assert.True(cleared.isNewRecord);
                 Assert.Equal(2, cleared.rewards.Count);
-                Assert.Equal(90, cleared.currentGuildInfo.totalPlayTime);
+                Assert.Equal(playTime + 90, cleared.currentGuildInfo.totalPlayTime);
                 Assert.Equal(12345, guild.TotalWarDamage[stored.Id]);
                 Assert.False(SessionManager.isOK(Call<Rs2.Protocol.GuildTotalWarClearResult>(game, cb => SessionManager.instance.clearGuildTotalWar(account.id, avatar, today, 90, 1, cb), out _).Value));
 
-                for (int i = 0; i < 4; i++) Assert.True(SessionManager.isOK(start(today).Value));
+                for (int i = 0; i < 3; i++) Assert.True(SessionManager.isOK(start(today).Value));
                 Assert.False(SessionManager.isOK(start(today).Value));
             }
         }
