@@ -124,6 +124,11 @@ namespace Game.Tests
                 game.Do("tap SupporterEvolView gevSetRepresentative");
                 game.RunUntil(() => Account.instance.representativeSupporterCode == Lyra);
                 Assert.Equal((uint)Lyra, Stored(game).RepresentSupporter);
+                // As the account info popup reads it (getRepresentSupporter).
+                Rs2.Protocol.RepresentSupporterInfo represent = null;
+                SessionManager.instance.getRepresentSupporter(Account.instance.id, Account.instance.id, (code, info, retry) => represent = info);
+                game.RunUntil(() => represent != null);
+                Assert.Equal(Lyra, represent.supporterNpcCode);
 
                 // All nine cards given up for 90 of its element's essence (10 a normal card); ten of it
                 // take its active skill to level 1 (the supporter skill table).
