@@ -42,7 +42,10 @@ namespace GameServer
 				Account account = c.Account;
 				Avatar avatar = c.Avatar;
 				XElement scene = SceneRow(c["scene"]);
-				return new { reward = ClearStage(c, account, avatar, scene), supporter = new object[0] };
+				object reward = ClearStage(c, account, avatar, scene);
+				// A mission stage's clear counts for the avatar's stage clear quests (the same target type as the achievement's), as the game counts it.
+				World.QuestProgress(avatar, World.StageClearCount, 1);
+				return new { reward = reward, supporter = new object[0] };
 			});
 			put("/game/accounts/{account}/avatars/{avatar}/stages/{scene}/start_hidden", c =>
 			{

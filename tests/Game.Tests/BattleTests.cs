@@ -88,6 +88,9 @@ namespace Game.Tests
                 GameServer.Account stored = Stored(game);
                 GameServer.Avatar avatar = stored.Avatars.Single();
                 var bag = stored.List("equipments").ToList();
+                game.Server.World.OfferQuests(stored, avatar);
+                GameServer.QuestRecord firstSteps = GameServer.AvatarQuests.Quests(avatar).Single(q => q.target_type == GameServer.World.StageClearCount);
+                firstSteps.is_accepted = 1;
                 Assert.Equal(46, avatar.Fatigue);
                 Assert.Equal(838926609u, avatar.PlayingScene);
                 Assert.Equal(46, Account.instance.activeAvatar.fatigue);
@@ -119,6 +122,7 @@ namespace Game.Tests
                 uint gold = stored.Gold - game.Server.World.StartGold;
                 Assert.InRange(gold, 50u, 100u);
                 Assert.Equal(100ul, avatar.Experience);
+                Assert.Equal(1u, firstSteps.currentCount);
                 GameServer.ItemRecord item = stored.List("equipments").Except(bag).OfType<GameServer.ItemRecord>().Single();
 
                 // The result screen shows the rewards the server computed: the item out of its box,
