@@ -63,6 +63,13 @@ namespace Game.Tests
                 game.Do("drag TeamMemberDragDropItem#2", "tap DialogGameInfoUI#1 gevClose");
                 game.RunUntil(() => Stored(game).Parties[1][0] == 0);
                 Assert.Equal(DataCode.Value.Invalid, SupporterManager.instance.getNormalParty(PartyType.NormalParty1).getMemberCode(0));
+
+                // The raid tab's first party (five supporters) takes it too; closing saves the five.
+                game.Do("tap DialogLobby gevSupporter", "tap DialogPartyManagement gevCategoryRaidParty");
+                game.RunUntil(() => game.IsActive("TeamMemberInfo#2"));
+                game.Do("drag SupporterDragDropItem TeamMemberInfo#2", "tap DialogGameInfoUI#1 gevClose");
+                game.RunUntil(() => Stored(game).Parties.ContainsKey(11));
+                Assert.Equal(new[] { NpcCode.getNpcGroupCode(Lyra), 0, 0, 0, 0 }, Stored(game).Parties[11]);
             }
         }
 
