@@ -117,9 +117,13 @@ public static partial class Player
                 return new[] { "Rs2.MainPlayCamera", "Rs2.PlayerSpawnPoints", "Rs2.SquareManager", "Rs2.LobbySceneController",
                     "Rs2.ChatDialogManager", "Rs2.DestinationMarker" };
             case "ScenarioStage":
-            case "gymnasium_1":
             case "Tutorial":
                 return new[] { "Rs2.ScenarioStageSceneController" };
+            case "gymnasium_1":
+                // The job experience stage: a stage's scene (as Player.Battle.cs registers the scene
+                // table's), its level config its own (Player.Modes.cs).
+                return new[] { "Rs2.MainPlayCamera", "Rs2.PlayerSpawnPoints", "Rs2.PlayManager", "Rs2.LevelConfigManager", "Rs2.TargetIndicator",
+                    "Rs2.TargetManager", "Rs2.DestinationMarker", "Rs2.DialogMenuManager", "Rs2.ScenarioStageSceneController" };
             case "CharacterSelect":
             case "CharacterCreate":
                 // HomeRotate, on the models shown, turns them with the play camera.
