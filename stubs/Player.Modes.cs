@@ -231,6 +231,35 @@ public static partial class Player
             Carry(Engine.NewChild(c.gameObject, "TutorialController"), typeof(Rs2.TutorialController));
             return true;
         }
+        // ---- Job experience ----
+        if (c is Rs2.PlayManager && MonoSingleton<Rs2.SceneManager>.instance.isJobPreview)
+        {
+            // The stage's level config (a scene object, found by its tag when LevelConfigManager
+            // starts).
+            MakeJobExperienceLevelConfig(c.gameObject);
+            return true;
+        }
+        // ---- end of job experience ----
         return false;
+    }
+
+    // ---- Job experience: its stage's level config ----
+    /// <summary>The job experience stage's level config (gymnasium_1 has no row of the scene table):
+    /// tagged Level_Config, a child per ConfigList entry, a way point and a wave started with the play
+    /// of three of the npc table's first monster to try the job on. No wave is the last: the stage ends
+    /// when the player leaves it for the job change menu.</summary>
+    private static void MakeJobExperienceLevelConfig(GameObject owner)
+    {
+        GameObject config = Engine.NewChild(owner, "LevelConfig");
+        config.tag = Rs2.Tags.levelConfigTag;
+        foreach (Rs2.ConfigList list in System.Enum.GetValues(typeof(Rs2.ConfigList)))
+        {
+            Engine.NewChild(config, list.ToString());
+        }
+        Vector3 front = new Vector3(0f, 0f, 3f);
+        Carry(Engine.NewChild(config.transform.Find("WayPoints").gameObject, "WayPoint1"), typeof(Rs2.WayPoint)).transform.localPosition = front;
+        int monster = (int)TableRow("npc_table", "npc_type", "1").Attribute("npc_code");
+        MakeWave(config, "Wave1", front, new System.Collections.Generic.List<Rs2.SpawnInfo> {
+            new Rs2.SpawnInfo { entityType = Rs2.EntityType.Value.Monster, entityCode = monster, entityCount = 3, entityLevel = 1 } }, false);
     }
 }

@@ -492,5 +492,38 @@ namespace Game.Tests
                 Assert.False(SessionManager.isOK(tower().Value));
             }
         }
+
+        // Lobby -> job change -> the first job A's preview: the job experience stage opens with a
+        // level one character of that job (its passives of both steps), whom the goblins of the
+        // stage's level config meet with auto on; leaving it opens the job change menu over the
+        // stage, and closing the menus goes back to the lobby.
+        [Fact]
+        public void JobExperience()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                game.Do("tap DialogLobby gevJobChange", "tap DialogJobChange gevFirstA", "tap DialogJobChange gevPreview");
+                game.RunUntil(() => game.scene == "gymnasium_1" && PlayManager.hasInstance() && PlayManager.instance.isPlaying);
+                Assert.Equal(StageType.Value.JobExperience, PlayManager.instance.currentGameMode.getType());
+                Rs2.Player player = PlayManager.instance.localPlayer;
+                Assert.Equal(JobStepType.Value.FirstA, player.playerTemplate.jobStepType);
+                Assert.Equal(4, player.avatar.passiveSkills.Count(s => s != null));
+                if (!PlayManager.instance.isAutoMoving) game.Do("tap HudController gevAutoClicked");
+                var seen = new System.Collections.Generic.HashSet<Npc>();
+                game.RunUntil(() =>
+                {
+                    var monsters = PlayManager.instance.monsters;
+                    while (monsters.MoveNext()) seen.Add(monsters.Current.Value);
+                    return seen.Count == 3 && PlayManager.instance.monsterCount == 0;
+                });
+                Assert.False(PlayManager.instance.isFinished);
+
+                game.Do("tap HudController gevQuitToJobChange");
+                Assert.Equal("Veteran Archer", game.Label("DialogJobChange", "name"));
+                game.Do("tap DialogJobChange closeDialogMenu", "tap DialogEquipment closeDialogMenu");
+                game.RunUntil(() => game.scene == "Lobby");
+            }
+        }
     }
 }
