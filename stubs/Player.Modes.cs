@@ -1,5 +1,6 @@
 // Stand-in for the Unity player: what the prefab files (not here) of the screens of the other battle modes (daily and event dungeons, towers, tutorial, expedition, total war, guild total war, wave defense)
 // hold, as the code shows it.
+using System.Linq;
 using UnityEngine;
 
 public static partial class Player
@@ -27,6 +28,10 @@ public static partial class Player
         Engine.RegisterPrefab("DialogTotalwarShop(Popup)", "Rs2.DialogTotalwarShop");
         // The guild total war's HUD (HudGuildTotalWarController loads it by this name).
         Engine.RegisterPrefab("hud_guild_totalwar", "Rs2.HudGuildTotalWarController");
+        // The total war's HUD (HudTotalWarController loads it by this name).
+        Engine.RegisterPrefab("hud_totalwar", "Rs2.HudTotalWarController");
+        // The total war's result (ClearResultMenu shows it by this name).
+        Engine.RegisterPrefab("ClearResultTotalWar", "Rs2.ClearResultTotalWar", "Rs2.GuiAnimationEventHandler");
         // An event dungeon's stage panel.
         Engine.RegisterPrefab("DialogEventDungeonInfo", "Rs2.DialogEventdungeonBattleInfo");
     }
@@ -216,6 +221,47 @@ public static partial class Player
             Rs2.GUIGuildTotalWarReady ready = new Rs2.GUIGuildTotalWarReady();
             SetMember(ready, "gameObjectsToToggle", new GameObject[0]);
             SetMember(c, "guiReady", ready);
+            return true;
+        }
+        if (c is Rs2.HudTotalWarController)
+        {
+            // Each side's name, health bar and a mark per round of the three; a portrait per
+            // supporter of the five a side; the round's result sprites.
+            Rs2.GUITotalWarPlay play = (Rs2.GUITotalWarPlay)StructArray(c, typeof(Rs2.GUITotalWarPlay), "play", 1).GetValue(0);
+            foreach (string side in new[] { "allyInfo", "enemyInfo" })
+            {
+                Rs2.GUITotalWarPlay.GUITotalWarPlayer player = (Rs2.GUITotalWarPlay.GUITotalWarPlayer)StructArray(c, typeof(Rs2.GUITotalWarPlay.GUITotalWarPlayer), side, 1).GetValue(0);
+                player.winFlash = Enumerable.Range(0, 3).Select(i => Engine.NewChild(c.gameObject, side + "Flash" + i)).ToArray();
+                player.winSprite = Children<UISprite>(c, side + "Win", 3);
+                SetMember(play, side, player);
+            }
+            play.allies = (Rs2.SupporterPortrait[])StructArray(c, typeof(Rs2.SupporterPortrait), "ally", 5);
+            play.enemies = (Rs2.SupporterPortrait[])StructArray(c, typeof(Rs2.SupporterPortrait), "enemy", 5);
+            SetMember(play, "roundResultSprites", new UISprite[0]);
+            SetMember(c, "guiPlay", play);
+            Rs2.GUITotalWarReady ready = (Rs2.GUITotalWarReady)StructArray(c, typeof(Rs2.GUITotalWarReady), "ready", 1).GetValue(0);
+            SetMember(ready, "gameObjectsToToggle", new GameObject[0]);
+            SetMember(c, "guiReady", ready);
+            return true;
+        }
+        if (c is Rs2.ClearResultTotalWar)
+        {
+            // The war's result plays once shown, then hands on (gavEvent) to the report.
+            Animation animation = PlayOnce(c, "TotalWarResultAni", "gavEvent");
+            animation.clip = animation.GetClip("TotalWarResultAni");
+            return true;
+        }
+        if (c is Rs2.ClearResultMenu)
+        {
+            // Once shown, the menu opens a total war's result (none in the other modes).
+            Animation animation = PlayOnce(c, "ShowTotalWarResult", "showTotalWarClear");
+            animation.clip = animation.GetClip("ShowTotalWarResult");
+            return false;
+        }
+        if (c is Rs2.BattleResultMenuTotalWar)
+        {
+            // A card per supporter of the three teams.
+            SetMember(c, "avatarInfos", Children<Rs2.ResultMenuAvatarCardInfo>(c, "avatarInfo", 15));
             return true;
         }
         if (c is Rs2.DialogTotalwarShop)

@@ -184,6 +184,18 @@ namespace Rs2
         }
 
         /// <summary>
+        /// Applies a total war's end (the supporters' experience, the adventure coins) to the
+        /// account and shows it in the result menu.
+        /// </summary>
+        public void updateTotalWarReward(bool isWin, Protocol.EndTotalwarResult result)
+        {
+            createResultMenus();
+            levelUpTotalWarSupporters(Singleton<Account>.instance, result);
+            _clearResultMenu.updateRewardTotalWar(isWin, result);
+            showCompletion(StageType.Value.TotalWar);
+        }
+
+        /// <summary>
         /// Applies a daily dungeon clear's rewards to the account, then calls back and fills the
         /// result menu with them.
         /// </summary>

@@ -170,18 +170,19 @@ namespace Rs2 {
         }
 
         /// <summary>
-        /// Reports the total-war outcome with a win count of 1 or 0. The continuation then() runs
-        /// only on a win, so a loss stops after the report.
+        /// Reports the total-war outcome with a win count of 1 or 0, then shows what the server
+        /// computed.
         /// </summary>
         private void clearTotalWar(bool isWin, String rountResult) {
             SupporterManager sm = SupporterManager.instance;
             var winCount = (isWin) ? 1 : 0;
             MonoSingleton<SessionManager>.instance.endTotalwar(Account.instance.id, sm.targetTotalWarInfo.accountId, winCount, rountResult, sm.targetTotalWarInfo.difficulty, delegate(RequestResultCode code, EndTotalwarResult result, Action then) {
-                if (!isWin) {
+                if (!SessionManager.isOK(code)) {
+                    MonoSingleton<SessionManager>.instance.requestErrorAction(code, then);
                     return;
                 }
 
-                then();
+                MonoSingleton<HudController>.instance.updateTotalWarReward(isWin, result);
             });
         }
 
@@ -297,6 +298,17 @@ namespace Rs2 {
         /// The bullet-time cut scene at the end of play hands over to the clear sequence.
         /// </summary>
         private void onBulletTimeCutSceneFinished() {
+            // A total war's round ends in the next round, or, when none remains, in the war's end.
+            if (currentGameMode.getType() == StageType.Value.TotalWar) {
+                _roundResult += (_playResult == PlayResult.win) ? "W" : "L";
+                if (currentGameMode.isNextRoundRemained()) {
+                    prepareRound(false, delegate { startPlay(); });
+                } else {
+                    clearTotalWar(_playResult == PlayResult.win, _roundResult);
+                }
+                return;
+            }
+
             base.StartCoroutine(playClearSequence());
         }
 

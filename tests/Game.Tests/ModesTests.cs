@@ -402,6 +402,42 @@ namespace Game.Tests
             }
         }
 
+        // Battle menu -> total war -> the teams' editor, each of the three teams filled by its auto
+        // set -> the target that is another account with its three teams -> go to war: its rounds
+        // fought with auto on to the war's end, won; the result shows the adventure coins the server
+        // paid for it.
+        [Fact]
+        public void TotalWarBattle()
+        {
+            using (var game = new GameHost())
+            {
+                GameServer.Account me = game.Server.World.Login("2:tester1");
+                GameServer.Account rival = OtherPlayer(game, "rival", "Rival");
+                for (int group = 0; group < 15; group++)
+                {
+                    me.AddSupporter((uint)(0x04000001 | (0x65 + group) << 8));
+                    rival.AddSupporter((uint)(0x04000001 | (0x65 + group) << 8));
+                    rival.TotalWarTeams[group / 5].Add(0x65 + group);
+                }
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                game.Do("tap DialogLobby gevBattle", "tap DialogBattleMenu gevOpenTotalWar");
+                game.RunUntil(() => Active<TotalWarChallengerIcon>().Count() == 10);
+                game.Do("tap DialogTotalWarLobby gevEditTotalWarParty", "tap DialogTotalWarEditParty gevAutoSet",
+                    "tap DialogTotalWarEditParty gevSelectNextTeam", "wait 30", "tap DialogTotalWarEditParty gevAutoSet",
+                    "tap DialogTotalWarEditParty gevSelectNextTeam", "wait 30", "tap DialogTotalWarEditParty gevAutoSet",
+                    "tap DialogGameInfoUI#1 gevClose", "wait 5");
+                game.Do("tap TotalWarChallengerIcon#" + (me.TotalWarTargets.IndexOf(rival.Id) + 1) + " gevOpenChallengerPopup", "wait 5", "tap TotalWarChallengerPopup gevGoTotalWar");
+                game.RunUntil(() => PlayManager.hasInstance() && PlayManager.instance.isPlaying);
+                Assert.Equal(StageType.Value.TotalWar, PlayManager.instance.currentGameMode.getType());
+                if (!PlayManager.instance.isAutoMoving) game.Do("tap HudController gevAutoClicked");
+                game.RunUntil(() => game.IsActive("ClearResultTotalWar"));
+                Assert.Equal(PlayResult.win, Player.GetMember(PlayManager.instance, "_playResult"));
+                Assert.True(me.TotalWarTeams.All(team => team.Count == 5));
+                Assert.Equal(me.AdventureCoins.ToString(), game.Label("ClearResultTotalWar", "adventureCoin"));
+                Assert.Equal(me.AdventureCoins, Account.instance.adventureCoin);
+            }
+        }
+
         // Guild -> guild total war lobby -> battle (with an empty party, confirmed): the day's battle
         // plays in its mode with auto on against the boss; quitting it sends the damage done, which
         // the server records for the member. The server keeps the rules: only the day's battle of the

@@ -21,7 +21,7 @@ namespace Rs2.Detail
         public HashSet<BaseCharacter> allies { get { return _allies; } }
         public HashSet<BaseCharacter> enemies { get { return _enemies; } }
 
-        private int _roundIndex = 0;
+        private int _roundIndex = -1;
         private PlayResult _roundPlayResult;
         private int _roundWonCount = 0;
 
