@@ -280,7 +280,7 @@ namespace Game.Tests
                 GameServer.Avatar marian = PlayerOfLevel(game, "tester2", "Marian", 5);
                 GameServer.Account second = game.Server.World.FindAccount(marian.AccountId);
                 using (var other = new OtherGame(game, marian, new[] { "wait 1500" }.Concat(AcceptingInvitations(6))
-                    .Concat(Enumerable.Repeat("wait 300", 24)).ToArray()))
+                    .Concat(Enumerable.Repeat("wait 30", 240)).ToArray()))
                 {
                     // The master is of the raid's level too (the battle menu opens the raid from level 5).
                     EnterLobbyAtLevel(game, 5);
@@ -367,7 +367,8 @@ namespace Game.Tests
         // seconds apart (the invitation comes when the player's game sends it).
         static IEnumerable<string> AcceptingInvitations(int times)
         {
-            return Enumerable.Repeat(new[] { "tap InvitationMark gevClicked", "wait 5", "tap DialogMessageBox gevYesClicked", "wait 300" }, times).SelectMany(l => l);
+            // The waits are short, so that a screen shown for a moment (a raid's result) is printed.
+            return Enumerable.Repeat(new[] { "tap InvitationMark gevClicked", "wait 5", "tap DialogMessageBox gevYesClicked" }.Concat(Enumerable.Repeat("wait 30", 10)), times).SelectMany(l => l);
         }
 
         // Four wins counted towards the avatar's win bonus.
