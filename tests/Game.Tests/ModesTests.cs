@@ -419,6 +419,13 @@ namespace Game.Tests
                     rival.AddSupporter((uint)(0x04000001 | (0x65 + group) << 8));
                     rival.TotalWarTeams[group / 5].Add(0x65 + group);
                 }
+                // The player's supporters are of the exp table's last level, the rival's of its first,
+                // so the war is won.
+                foreach (GameServer.SupporterRecord supporter in me.Supporters)
+                {
+                    supporter.level = 30;
+                    supporter.experience = 43500;
+                }
                 game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
                 game.Do("tap DialogLobby gevBattle", "tap DialogBattleMenu gevOpenTotalWar");
                 game.RunUntil(() => Active<TotalWarChallengerIcon>().Count() == 10);
