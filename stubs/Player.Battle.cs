@@ -32,22 +32,15 @@ public static partial class Player
             string asset = (string)row.Attribute("transform_asset_name");
             if (!string.IsNullOrEmpty(asset)) Engine.RegisterPrefab(asset, "Rs2.Transformation");
         }
-        // The npcs' prefabs, by the asset names of the npc table: the parts that BaseEntity,
-        // BaseCharacter and Npc get from their object and use.
-        string[] npc = { "Rs2.Npc", "UnityEngine.CharacterController", "Rs2.NpcMovement", "Rs2.CharacterEquipment",
-            "Rs2.NpcAnimation", "Rs2.CharacterNetwork", "Rs2.NpcSkill", "Rs2.NpcFx", "Rs2.NpcAI", "UnityEngine.Animator",
-            "Rs2.MecanimEventCallback" };
+        // The npcs' prefabs, by the asset names of the npc table.
         TextAsset npcs = Resources.Load<TextAsset>("tables/npc_table");
         foreach (System.Xml.Linq.XElement row in System.Xml.Linq.XDocument.Parse(npcs.text).Root.Elements())
         {
             string asset = (string)row.Attribute("asset_name");
             // (Pets, npc type 5, are the pets' own entities.)
-            if (!string.IsNullOrEmpty(asset) && (int?)row.Attribute("npc_type") != 5) Engine.RegisterPrefab(asset, npc);
+            if (!string.IsNullOrEmpty(asset) && (int?)row.Attribute("npc_type") != 5) Engine.RegisterPrefab(asset, NpcObjects);
         }
-        // The stages' scenes, by the asset names of the scene table: the play camera, the players'
-        // spawn point, the markers of the target and of where the player moves to, the menus that
-        // open over the stage (the world map after a retire) and the level's config (its file is the
-        // scene's, so LevelConfigManager finds it in the scene).
+        // The stages' scenes, by the asset names of the scene table.
         TextAsset scenes = Resources.Load<TextAsset>("tables/scene_table");
         System.Collections.Generic.HashSet<string> assets = new System.Collections.Generic.HashSet<string>();
         foreach (System.Xml.Linq.XElement row in System.Xml.Linq.XDocument.Parse(scenes.text).Root.Elements())
@@ -55,10 +48,24 @@ public static partial class Player
             string asset = (string)row.Attribute("asset_name");
             if (!string.IsNullOrEmpty(asset) && assets.Add(asset))
             {
-                Engine.RegisterScene(asset, "Rs2.MainPlayCamera", "Rs2.PlayerSpawnPoints", "Rs2.PlayManager", "Rs2.LevelConfigManager", "Rs2.TargetIndicator", "Rs2.TargetManager", "Rs2.DestinationMarker", "Rs2.DialogMenuManager", "Rs2.ScenarioStageSceneController");
+                Engine.RegisterScene(asset, StageSceneObjects);
             }
         }
     }
+
+    /// <summary>What an npc's prefab holds: the parts that BaseEntity, BaseCharacter and Npc get from
+    /// their object and use.</summary>
+    private static readonly string[] NpcObjects = { "Rs2.Npc", "UnityEngine.CharacterController", "Rs2.NpcMovement",
+        "Rs2.CharacterEquipment", "Rs2.NpcAnimation", "Rs2.CharacterNetwork", "Rs2.NpcSkill", "Rs2.NpcFx", "Rs2.NpcAI",
+        "UnityEngine.Animator", "Rs2.MecanimEventCallback" };
+
+    /// <summary>What a stage's scene holds: the play camera, the players' spawn point, the markers of the
+    /// target and of where the player moves to, the menus that open over the stage (the world map
+    /// after a retire) and the level's config (its file is the scene's, so LevelConfigManager finds it
+    /// in the scene).</summary>
+    private static readonly string[] StageSceneObjects = { "Rs2.MainPlayCamera", "Rs2.PlayerSpawnPoints", "Rs2.PlayManager",
+        "Rs2.LevelConfigManager", "Rs2.TargetIndicator", "Rs2.TargetManager", "Rs2.DestinationMarker", "Rs2.DialogMenuManager",
+        "Rs2.ScenarioStageSceneController" };
 
     /// <summary>The values the prefab and scene files give the components of the world map, the stage
     /// panel and the stages; true when c was one of them.</summary>

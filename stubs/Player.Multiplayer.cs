@@ -23,8 +23,7 @@ public static partial class Player
         Engine.RegisterPrefab("Player_RaidExpgain", "Rs2.RaidExpGain");
         Engine.RegisterPrefab("RaidRankpopup", "Rs2.DialogRaidRank", "Rs2.GUIDepthObject");
         // The raid's boss is an npc whose AI is its raid AI (its phases by its health).
-        Engine.RegisterPrefab("Npc_Merrnander", "Rs2.Npc", "UnityEngine.CharacterController", "Rs2.NpcMovement", "Rs2.CharacterEquipment",
-            "Rs2.NpcAnimation", "Rs2.CharacterNetwork", "Rs2.NpcSkill", "Rs2.NpcFx", "Rs2.MerrnanderRaidAI", "UnityEngine.Animator", "Rs2.MecanimEventCallback");
+        Engine.RegisterPrefab("Npc_Merrnander", System.Array.ConvertAll(NpcObjects, t => t == "Rs2.NpcAI" ? "Rs2.MerrnanderRaidAI" : t));
         // The notice of a reward sent to the post box (the PvP win bonus).
         Engine.RegisterPrefab("CommonPostRewardNoticeBox", "Rs2.DialogPostRewardNoticeBox");
         Engine.prefabComponentMade += c =>

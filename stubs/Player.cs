@@ -120,10 +120,8 @@ public static partial class Player
             case "Tutorial":
                 return new[] { "Rs2.ScenarioStageSceneController" };
             case "gymnasium_1":
-                // The job experience stage: a stage's scene (as Player.Battle.cs registers the scene
-                // table's), its level config its own (Player.Modes.cs).
-                return new[] { "Rs2.MainPlayCamera", "Rs2.PlayerSpawnPoints", "Rs2.PlayManager", "Rs2.LevelConfigManager", "Rs2.TargetIndicator",
-                    "Rs2.TargetManager", "Rs2.DestinationMarker", "Rs2.DialogMenuManager", "Rs2.ScenarioStageSceneController" };
+                // The job experience stage: a stage's scene, its level config its own (Player.Modes.cs).
+                return StageSceneObjects;
             case "CharacterSelect":
             case "CharacterCreate":
                 // HomeRotate, on the models shown, turns them with the play camera.
