@@ -326,17 +326,7 @@ namespace GameServer
 					guild.TotalWarDamage[account.Id] = damage;
 				}
 				guild.TotalWarPlayTime += c.IntField("playtime");
-				List<object> rewards = new List<object>();
-				for (int i = 1; i <= 2; i++)
-				{
-					uint reward = (uint?)row.Attribute("reward" + i + "_type") ?? 0;
-					if (reward != 0)
-					{
-						ItemRecord item = c.World.Grant(account, reward, (int?)row.Attribute("reward" + i + "_amount") ?? 1);
-						rewards.Add(new { uid = item.uid, itemCode = item.itemCode, itemCount = (uint)item.itemCount, level = item.level });
-					}
-				}
-				return new { guildTotalWarCode = (int)code, newRecord = record ? 1 : 0, rewards, currentGuildInfo = GuildInfo(c.World, guild) };
+				return new { guildTotalWarCode = (int)code, newRecord = record ? 1 : 0, rewards = Rewards(c.World, account, row), currentGuildInfo = GuildInfo(c.World, guild) };
 			});
 
 			// Expeditions: an avatar or a supporter sent to an opened region for the region's time on
