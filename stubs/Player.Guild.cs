@@ -273,14 +273,7 @@ public static partial class Player
         }
         if (c is Rs2.DialogGuildTotalWarEditParty)
         {
-            // The three teams' tabs, and a page of five slots per team.
-            SetMember(c, "_toggles", Children<UIToggle>(c, "toggle", 3));
-            Rs2.TeamInfoView[] pages = Children<Rs2.TeamInfoView>(c, "teamPage", 3);
-            foreach (Rs2.TeamInfoView page in pages)
-            {
-                SetMember(page, "membersTransform", Children<Transform>(page, "member", 5));
-            }
-            SetMember(c, "_guildTotalWarTeams", pages);
+            TeamPages(c, "_guildTotalWarTeams");
             return true;
         }
         if (c is Rs2.GuildTotalWarCooperation)

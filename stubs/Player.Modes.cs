@@ -192,15 +192,7 @@ public static partial class Player
         }
         if (c is Rs2.DialogTotalWarEditParty)
         {
-            // A tab and a page per team (the page prefab with five member slots).
-            SetMember(c, "_toggles", Children<UIToggle>(c, "toggle", 3));
-            Rs2.TeamInfoView[] teams = new Rs2.TeamInfoView[3];
-            for (int i = 0; i < teams.Length; i++)
-            {
-                teams[i] = Object.Instantiate(Resources.Load<GameObject>("NormalPartyPage"), c.transform).GetComponent<Rs2.TeamInfoView>();
-                SetMember(teams[i], "membersTransform", Children<Transform>(teams[i], "member", 5));
-            }
-            SetMember(c, "_totalWarTeams", teams);
+            TeamPages(c, "_totalWarTeams");
             return true;
         }
         if (c is Rs2.EquipablePartyMemberList)

@@ -223,4 +223,17 @@ public static partial class Player
         Component page = grid.item.GetComponent<Rs2.TeamInfoView>();
         SetMember(page, "membersTransform", Children<Transform>(page, "member", slots));
     }
+
+    /// <summary>A total war's party editor (the total war's, the guild total war's): a tab per team of the
+    /// three, and a page of five member slots per team, in the field of the pages.</summary>
+    private static void TeamPages(Component editor, string pagesField)
+    {
+        SetMember(editor, "_toggles", Children<UIToggle>(editor, "toggle", 3));
+        Rs2.TeamInfoView[] pages = Children<Rs2.TeamInfoView>(editor, "teamPage", 3);
+        foreach (Rs2.TeamInfoView page in pages)
+        {
+            SetMember(page, "membersTransform", Children<Transform>(page, "member", 5));
+        }
+        SetMember(editor, pagesField, pages);
+    }
 }
