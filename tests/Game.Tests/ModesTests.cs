@@ -276,7 +276,7 @@ namespace Game.Tests
                 uint cash = stored.Cash, gold = stored.Gold;
                 Tap(row(avatar.Id), "gevRightNow");
                 game.Do("tap DialogPayBox gevPurchaseClicked");
-                game.RunUntil(() => remain(avatar.Id) == "txt_ui_complete");
+                game.RunUntil(() => remain(avatar.Id) == "Complete");
                 Assert.Equal(cash - 100, stored.Cash);
                 Tap(row(avatar.Id), "gevComplete");
                 if (CommonMessageBox.instance.isOpen) game.Do("tap DialogMessageBox gevYesClicked");
@@ -293,7 +293,7 @@ namespace Game.Tests
                 helper.StartUTC -= TimeSpan.FromSeconds(600);
                 helper.EndUTC -= TimeSpan.FromSeconds(600);
                 game.Do("tap DialogExpedition doUpdateExpeditionInfo");
-                game.RunUntil(() => row(0) != null && remain(0) == "txt_ui_complete");
+                game.RunUntil(() => row(0) != null && remain(0) == "Complete");
                 Tap(row(0), "gevComplete");
                 if (CommonMessageBox.instance.isOpen) game.Do("tap DialogMessageBox gevYesClicked");
                 game.RunUntil(() => game.IsActive("DialogExpeditionReward"));
@@ -514,7 +514,7 @@ namespace Game.Tests
                 GameServer.Avatar avatar = stored.Avatars.Single();
                 game.Do("tap DialogLobby gevScenario", "wait 30");
                 Click(Shown<WorldMapStageButton>(b => b.sceneCode == PropertyTable.tutorialSceneCode));
-                Assert.Equal("txt_ui_tutorial_retry", game.Label("DialogMessageBox", "bodyLabel"));
+                Assert.Equal("Play the tutorial again?", game.Label("DialogMessageBox", "bodyLabel"));
                 game.Do("tap DialogMessageBox gevYesClicked");
                 game.RunUntil(() => game.scene == "Stage_Tutorial" && game.IsActive("HudController") && PlayManager.instance.currentGameMode != null);
                 Assert.Equal(StageType.Value.Tutorial, PlayManager.instance.currentGameMode.getType());
