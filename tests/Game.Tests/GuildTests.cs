@@ -415,9 +415,15 @@ namespace Game.Tests
                 me.GuildTotalWarDayUTC = System.DateTime.UtcNow;
                 GameServer.GuildRecord lions = OpenOwnGuild(game, "Lions");
                 lions.TotalWarDamage[me.Id] = 60000;
-                // From 23:30 the lobby lets no battle start: the device's clock stands two hours earlier then.
+                // From 23:30 the lobby lets no battle start: the device's clock stands two hours earlier then,
+                // and the guild's screen reads an attendance received the day before (the least date, never
+                // received, cannot be taken two hours back).
                 if (TimeManager.serverTime.Hour == 23)
                 {
+                    lions.RewardReceived[me.Id] = System.DateTime.UtcNow.AddDays(-1);
+                    game.Do("tap DialogGuildMain closeDialogMenu", "tap DialogLobby gevGuild");
+                    game.RunUntil(() => game.IsActive("DialogGuildMain"));
+                    Settle(game);
                     typeof(TimeManager).GetField("_timezoneOffset", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 2);
                 }
 
