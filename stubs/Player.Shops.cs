@@ -89,6 +89,8 @@ public static partial class Player
             animation.AddClip(animation.clip, animation.clip.name);
             AnimationClip shortClip = Clip("SummonSuporter_Short", 1f, 0.5f, 0.75f);
             animation.AddClip(shortClip, shortClip.name);
+            // It opens as a part of the popup that shows it (the compose popup's summon), which stays open.
+            c.GetComponent<Rs2.GUIDepthObject>().doNotClosePrevObject = true;
             return true;
         }
         if (c is Rs2.DialogSummonSupporterX10)

@@ -702,11 +702,15 @@ namespace Game.Tests
                 Assert.Equal(5, stored.Item(153616384).itemCount);
                 Assert.Equal(3, stored.List("composePoints").OfType<GameServer.ComposePointRecord>().Single(p => p.grade == 1).point);
 
-                // A full stack summons a supporter of the next grade for the summon stones; the npc
-                // table has none of grade 2, the server says so and keeps the stones.
+                // A full stack summons a supporter of the next grade (the npc table's one of grade 2,
+                // Nell) for the summon stones; the stack starts over, the summon shows the card.
                 game.Do("tap ComposePopup gevCompose");
-                Assert.Equal("No supporter of that grade can be summoned.\n(5013)", Message(game));
-                Assert.Equal(10, stored.Item(153616585).itemCount);
+                game.RunUntil(() => game.IsActive("DialogSummonSupporter"));
+                Assert.Equal(67138566u, stored.Supporters.Single(s => s != supporter).npcCode);
+                Assert.NotNull(Account.instance.getSupporter((DataCode.Value)67138566));
+                Assert.EndsWith("Nell", game.Label("DialogSummonSupporter", "nameLabel"));
+                Assert.Equal(0, stored.Item(153616585).itemCount);
+                Assert.Equal("0/3", game.Label("ComposePopup", "stackLabel"));
             }
         }
 }
