@@ -168,11 +168,13 @@ namespace UnityEngine
 
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
-            if (!includeInactive && !activeInHierarchy && !m_IsAsset) return null;
+            // The object's own component is found in any state (a copy made under a hidden parent
+            // finds the component it carries); its children's only when they are active.
             Component c = GetComponent(type);
             if (c != null) return c;
             foreach (Transform child in m_Transform.m_Children)
             {
+                if (!includeInactive && !child.m_GameObject.activeInHierarchy && !child.m_GameObject.m_IsAsset) continue;
                 c = child.m_GameObject.GetComponentInChildren(type, includeInactive);
                 if (c != null) return c;
             }
