@@ -265,8 +265,21 @@ public static partial class Player
         if (c is Rs2.ScenarioStageSceneController && MonoSingleton<Rs2.SceneManager>.instance.currentStageType == Rs2.StageType.Value.Tutorial)
         {
             // The tutorial stage's scene holds the tutorial's controller (TutorialManager finds it
-            // there).
-            Carry(Engine.NewChild(c.gameObject, "TutorialController"), typeof(Rs2.TutorialController));
+            // there) and the camera its overlays show on (found by its tag); the overlays are the
+            // tutorial prefabs carrying their components.
+            Engine.NewChild(c.gameObject, "TutorialCamera").tag = "TutorialCamera";
+            Rs2.TutorialController tutorial = Carry(Engine.NewChild(c.gameObject, "TutorialController"), typeof(Rs2.TutorialController)).GetComponent<Rs2.TutorialController>();
+            foreach (string overlay in new[] { "Dim", "Arrow", "Input", "Popup", "Guide", "SkipBtn", "Message" })
+            {
+                SetMember(tutorial, "prefabName" + overlay, overlay == "SkipBtn" ? typeof(Rs2.TutorialSkip).Name : "Tutorial" + overlay);
+            }
+            return true;
+        }
+        if (c is Rs2.TutorialMessage)
+        {
+            // The message's label shows with its message object, played by its animation.
+            Under((GameObject)GetMember(c, "message"), c, "lblMessage");
+            c.gameObject.AddComponent<Animation>();
             return true;
         }
         // ---- Job experience ----

@@ -15,8 +15,8 @@ namespace Rs2
 		}
 
 		private List<SupporterInfo> tutorialSceneSupporterInfos = new List<SupporterInfo>();
-		private NormalParty originalNormalParty;
-		private RaidParty originalRaidParty;
+		private NormalParty originalNormalParty = new NormalParty();
+		private RaidParty originalRaidParty = new RaidParty();
 		private Dictionary<DataCode.Value, Supporter> originalSupporters;
 
 		public TutorialOrderType currOrder { get; private set; }
@@ -467,8 +467,6 @@ namespace Rs2
 				// The snapshot must be taken before any party member is removed below, because the
 				// restore branch copies these back as they stand.
 				originalSupporters = account.copySupporters();
-				// copyFrom is called on originalNormalParty and originalRaidParty here, so both
-				// must already exist when the start branch runs.
 				originalNormalParty.copyFrom(supporterManager.getCurrentNormalParty());
 				originalRaidParty.copyFrom(supporterManager.getCurrentRaidParty());
 

@@ -500,8 +500,10 @@ namespace Game.Tests
             }
         }
 
-        // World map -> the training ground's button -> retry the tutorial: the tutorial stage plays
-        // in its game mode; quitting it skips the tutorial on the server and goes back to the lobby.
+        // World map -> the training ground's button -> retry the tutorial: the tutorial stage plays its
+        // steps with the tutorial's supporters in place of the player's: the welcome, the auto button
+        // (the step presses it when its highlight is touched), the fight; the fight's end finishes the
+        // replay without a server call, puts the player's supporters back and goes to the lobby.
         // The server gives the tutorial stage's reward at its end once, and each other tutorial is
         // done once.
         [Fact]
@@ -516,13 +518,20 @@ namespace Game.Tests
                 Click(Shown<WorldMapStageButton>(b => b.sceneCode == PropertyTable.tutorialSceneCode));
                 Assert.Equal("Play the tutorial again?", game.Label("DialogMessageBox", "bodyLabel"));
                 game.Do("tap DialogMessageBox gevYesClicked");
-                game.RunUntil(() => game.scene == "Stage_Tutorial" && game.IsActive("HudController") && PlayManager.instance.currentGameMode != null);
+                game.RunUntil(() => game.IsActive("TutorialPopup") && game.Label("TutorialPopup", "title") == "Training Ground");
                 Assert.Equal(StageType.Value.Tutorial, PlayManager.instance.currentGameMode.getType());
-                game.Do("tap HudController gevPauseClicked", "tap HudController gevQuitClicked");
-                game.RunUntil(() => game.scene == "Lobby" && avatar.CompleteTutorial);
-                Assert.Equal(2L, stored.Tutorial & 2L);
+                Assert.Equal((DataCode.Value)67134721, Account.instance.mainSupporter.dataCode);
+                game.Do("tap TutorialPopup gevPressPopup", "wait 5");
+                Assert.Equal("Auto Move", game.Label("TutorialPopup", "title"));
+                Assert.False(PlayManager.instance.isAutoMoving);
+                game.Do("tap TutorialDim gevPressButton");
+                Assert.True(PlayManager.instance.isAutoMoving);
+                Assert.Equal("Fight", game.Label("TutorialPopup", "title"));
+                game.RunUntil(() => game.scene == "Lobby");
+                Assert.False(TutorialController.isPlaying);
+                Assert.Null(Account.instance.mainSupporter);
+                Assert.False(avatar.CompleteTutorial);
 
-                avatar.CompleteTutorial = false;
                 Account account = Account.instance;
                 Rs2.Protocol.StageClearResult reward;
                 Call(game, cb => SessionManager.instance.endTutorial(account.id, avatar.Id, cb), out reward);
