@@ -80,6 +80,7 @@ namespace Rs2 {
         private void prepareRound(bool isFirst, Action callback)
         {
             this._playState = PlayManager.PlayState.Waiting;
+            this._playStartTime = TimeManager.gameTime;
             this._isBulletTimeCutSceneStarted = false;
             // Entities are only cleared from the second round on; the first round keeps what was
             // spawned before it.

@@ -446,10 +446,10 @@ namespace Game.Tests
         }
 
         // Guild -> guild total war lobby -> battle (with an empty party, confirmed): the day's battle
-        // plays in its mode with auto on against the boss; quitting it sends the damage done, which
-        // the server records for the member. The server keeps the rules: only the day's battle of the
-        // table starts, five times a day; its clear records the best damage of the member and gives
-        // the battle's two rewards.
+        // plays in its mode with auto on against the boss, its clock from zero; quitting it sends the
+        // damage done, which the server records for the member. The server keeps the rules: only the
+        // day's battle of the table starts, five times a day; its clear records the best damage of the
+        // member and gives the battle's two rewards.
         [Fact]
         public void GuildTotalWarBattle()
         {
@@ -466,7 +466,10 @@ namespace Game.Tests
                 game.Do("tap DialogLobby gevGuild");
                 game.RunUntil(() => game.IsActive("DialogGuildMain") && (int)Player.GetMember(SessionManager.instance, "_lockCount") == 0);
                 game.Do("tap DialogGuildMain gevTotlaWar", "tap DialogGuildTotalWarLobby gevGotoGuildTotalWar", "tap DialogMessageBox gevYesClicked");
-                game.RunUntil(() => PlayManager.hasInstance() && PlayManager.instance.isPlaying);
+                // The clock's first value, shown while the battle starts, is the battle's.
+                game.RunUntil(() => HudController.hasInstance() && !string.IsNullOrEmpty(HudController.instance.playTime.text));
+                Assert.Equal("00:00", HudController.instance.playTime.text);
+                game.RunUntil(() => PlayManager.instance.isPlaying);
                 Assert.Equal(StageType.Value.GuildTotalWar, PlayManager.instance.currentGameMode.getType());
                 if (!PlayManager.instance.isAutoMoving) game.Do("tap HudController gevAutoClicked");
                 var mode = (Rs2.Detail.GuildTotalWarGameMode)PlayManager.instance.currentGameMode;
