@@ -416,12 +416,20 @@ public static partial class Player
         if (!hasBoss) return;
         Rs2.SpawnInfo boss = new Rs2.SpawnInfo { entityType = Rs2.EntityType.Value.Monster, entityCode = (int)scene.bossNpcCode, entityCount = 1, entityLevel = (int)scene.levelBossMonster };
         Rs2.Wave last = MakeWave(root, "Wave2", ahead, new System.Collections.Generic.List<Rs2.SpawnInfo> { boss }, true);
-        last.launchAtStart = false;
         last.isBossEncounter = true;
-        Rs2.WaveTriggerByMonsterPopulation trigger = Engine.NewChild(root.transform.Find("TriggerConditions").gameObject, "BossTrigger").AddComponent<Rs2.WaveTriggerByMonsterPopulation>();
-        trigger.waveToObserve = first;
+        LaunchAfter(root, "BossTrigger", first, last);
+        if (MonoSingleton<Rs2.SceneManager>.instance.isGuildTotalWar) MakeGuildTotalWarBossPhases(root, last);
+    }
+
+    /// <summary>A one-time trigger of the level config that launches wave (not started with the play)
+    /// once the observed wave has no monster left (at the start, if there is none).</summary>
+    private static void LaunchAfter(GameObject root, string name, Rs2.Wave observed, Rs2.Wave wave)
+    {
+        wave.launchAtStart = false;
+        Rs2.WaveTriggerByMonsterPopulation trigger = Engine.NewChild(root.transform.Find("TriggerConditions").gameObject, name).AddComponent<Rs2.WaveTriggerByMonsterPopulation>();
+        trigger.waveToObserve = observed;
         trigger.monsterCount = 0;
-        trigger.waveToLaunch = last;
+        trigger.waveToLaunch = wave;
         trigger.isOneTime = true;
     }
 

@@ -294,6 +294,23 @@ public static partial class Player
         return false;
     }
 
+    /// <summary>The guild total war's boss (GuildTotalWarGameMode) stands through the war's five
+    /// phases (its rounds): an immortal boss in a wave per phase; the game mode force-completes a
+    /// phase's wave, which takes its boss away, and the next phase's wave then brings the boss back.
+    /// The play ends with the boss's retreat or the player's death, not with a wave.</summary>
+    private static void MakeGuildTotalWarBossPhases(GameObject root, Rs2.Wave phase)
+    {
+        phase.isLastWave = false;
+        phase.isImmortal = true;
+        for (int i = 2; i <= 5; i++)
+        {
+            Rs2.Wave next = MakeWave(root, "BossPhase" + i, phase.spawnPoints[0].transform.localPosition, phase.spawnInfos, false);
+            next.isImmortal = true;
+            LaunchAfter(root, "BossPhaseTrigger" + i, phase, next);
+            phase = next;
+        }
+    }
+
     // ---- Job experience: its stage's level config ----
     /// <summary>The job experience stage's level config (gymnasium_1 has no row of the scene table):
     /// tagged Level_Config, a child per ConfigList entry, a way point and a wave started with the play

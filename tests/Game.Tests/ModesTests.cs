@@ -446,10 +446,10 @@ namespace Game.Tests
         }
 
         // Guild -> guild total war lobby -> battle (with an empty party, confirmed): the day's battle
-        // plays in its mode with auto on against the boss, its clock from zero; quitting it sends the
-        // damage done, which the server records for the member. The server keeps the rules: only the
-        // day's battle of the table starts, five times a day; its clear records the best damage of the
-        // member and gives the battle's two rewards.
+        // plays in its mode with auto on against the boss, its clock from zero, into the boss's next
+        // phase; quitting it sends the damage done, which the server records for the member. The
+        // server keeps the rules: only the day's battle of the table starts, five times a day; its
+        // clear records the best damage of the member and gives the battle's two rewards.
         [Fact]
         public void GuildTotalWarBattle()
         {
@@ -473,7 +473,10 @@ namespace Game.Tests
                 Assert.Equal(StageType.Value.GuildTotalWar, PlayManager.instance.currentGameMode.getType());
                 if (!PlayManager.instance.isAutoMoving) game.Do("tap HudController gevAutoClicked");
                 var mode = (Rs2.Detail.GuildTotalWarGameMode)PlayManager.instance.currentGameMode;
-                game.RunUntil(() => mode.totalDamage > 0);
+                // The boss's first phase ends at a minute; the boss of the next phase is hit too.
+                game.RunUntil(() => PlayManager.instance.getPlayTime() > 60 && mode.totalDamage > 0);
+                long firstPhase = mode.totalDamage;
+                game.RunUntil(() => mode.totalDamage > firstPhase);
                 game.Do("tap HudController gevPauseClicked", "tap HudController gevQuitClicked", "tap DialogMessageBox gevYesClicked");
                 game.RunUntil(() => guild.TotalWarDamage.ContainsKey(stored.Id));
                 Assert.Equal(mode.totalDamage, guild.TotalWarDamage[stored.Id]);
