@@ -450,6 +450,7 @@ namespace Rs2
 			LangRaidTable					= Raid,
 			LangTowerTable					= Tower,
 			LangTutorialTable				= Tutorial,
+			LangDailyDungeonTable			= DailyDungeon,
 			LangRaidRankRewardTable			= RaidRankReward,
 			LangMessageTable				= StageEventWords,
 			LangShopItemTable				= ShopItem,

@@ -63,6 +63,7 @@ namespace Rs2 {
                 {CodeType.Value.LangAttainmentTable, "lang_attainment_table"},
                 {CodeType.Value.LangEventGroupTable, "lang_event_group_table"},
                 {CodeType.Value.LangEventDungeonTable, "lang_event_dungeon_table"},
+                {CodeType.Value.LangDailyDungeonTable, "lang_daily_dungeon_table"},
             };
 
             dataTables = new[] {
