@@ -460,6 +460,7 @@ namespace GameServer
 			});
 			put("/game/accounts/{account}/avatars/{avatar}/quests/accept", c =>
 			{
+				c.World.OfferQuests(c.Account, c.Avatar);
 				QuestRecord quest = FindQuest(c, ulong.Parse(c.Field("quest_code") ?? "0"));
 				if (quest.is_accepted != 0 || quest.is_cleared != 0)
 				{
@@ -468,6 +469,7 @@ namespace GameServer
 				quest.is_accepted = 1;
 				quest.currentCount = 0;
 				quest.currentCount = World.QuestCount(c.Account, c.Avatar, quest);
+				JobQuestState(c.Avatar, quest, 1);
 				return new { quest_code = quest.quest_code };
 			});
 			put("/game/accounts/{account}/avatars/{avatar}/quests/retire", c =>
@@ -479,6 +481,7 @@ namespace GameServer
 				}
 				quest.is_accepted = 0;
 				quest.currentCount = 0;
+				JobQuestState(c.Avatar, quest, 0);
 				return new { quest_code = quest.quest_code };
 			});
 			// A quest done: its rewards come by post (cash points at once), and the quest after it
@@ -496,6 +499,12 @@ namespace GameServer
 				if (quest.currentCount < quest.target_value)
 				{
 					throw new Refused(World.QuestNotDone);
+				}
+				// A job quest takes the gold it asks for, and leaves the quest list.
+				if (JobQuestState(avatar, quest, 2))
+				{
+					c.World.Charge(account, Codes.PayGold, quest.target_value);
+					avatar.List("quests").Remove(quest);
 				}
 				quest.is_cleared = 1;
 				List<ItemRecord> rewards = new List<ItemRecord>();
@@ -629,6 +638,20 @@ namespace GameServer
 				World.QuestProgress(account.FindAvatar(account.CurrentAvatar), World.TransformCount, 1);
 				return new { result = 1 };
 			});
+		}
+
+		/// <summary>
+		/// A job quest moves the avatar's job quest state to its step's (0: not taken, 1: taken,
+		/// 2: cleared); false for other quests.
+		/// </summary>
+		private static bool JobQuestState(Avatar avatar, QuestRecord quest, int state)
+		{
+			if (quest.quest_type < World.JobQuest1 || quest.quest_type > World.JobQuest3)
+			{
+				return false;
+			}
+			avatar.JobUnlock = (quest.quest_type - World.JobQuest1) * 2 + state;
+			return true;
 		}
 
 		private static QuestRecord FindQuest(Call c, ulong code)

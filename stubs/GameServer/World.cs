@@ -679,8 +679,8 @@ namespace GameServer
 		// The costume group worn (0: none) and whether the costume is hidden (1).
 		public short CostumeGroup;
 		public short CostumeView;
-		// The job quests' state (the client's JobUnlockState: 2, 4, 6 once the first, second, third
-		// job quest is cleared).
+		// The job quests' state (the client's JobUnlockState: 1, 3, 5 once the first, second, third
+		// job quest is taken, 2, 4, 6 once it is cleared).
 		public int JobUnlock;
 
 		// SkillCategory of the client.
@@ -1540,6 +1540,8 @@ namespace GameServer
 		// QuestType and QuestTargetType of the client.
 		public const byte TownQuest = 1;
 		public const byte ChallengeQuest = 2;
+		public const byte JobQuest1 = 4;
+		public const byte JobQuest3 = 6;
 		public const short TransformCount = 220;
 		public const short CharacterReachLevel = 200;
 		public const short OwnGoldAmount = 250;
@@ -1719,7 +1721,8 @@ namespace GameServer
 
 		/// <summary>
 		/// The quests on offer to the avatar (quest table, up to its level): town quests, renewed at
-		/// the hour those not taken end, and the first challenge of each line.
+		/// the hour those not taken end, the first challenge of each line, and the job quest of the
+		/// step after the last cleared.
 		/// </summary>
 		public void OfferQuests(Account account, Avatar avatar)
 		{
@@ -1735,7 +1738,8 @@ namespace GameServer
 				}
 				Offer(avatar, (uint)row.Attribute("quest_code"));
 			}
-			foreach (XElement row in rows.Where(r => (int)r.Attribute("quest_type") == ChallengeQuest && !following.Contains((uint)r.Attribute("quest_code"))))
+			foreach (XElement row in rows.Where(r => (int)r.Attribute("quest_type") == ChallengeQuest && !following.Contains((uint)r.Attribute("quest_code"))
+				|| (int)r.Attribute("quest_type") == JobQuest1 + avatar.JobUnlock / 2))
 			{
 				Offer(avatar, (uint)row.Attribute("quest_code"));
 			}

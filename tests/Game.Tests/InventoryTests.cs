@@ -331,26 +331,58 @@ namespace Game.Tests
         {
             using (var game = new GameHost())
             {
+                // An account with sixteen exp potions more than the start's three.
+                game.Server.World.StartItems.Add(new GameServer.ItemRecord { itemCode = ExpPotion, itemCount = 16 });
                 game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
                 GameServer.Account stored = Stored(game);
                 GameServer.Avatar avatar = stored.Avatars.Single();
+                ulong potions = stored.Item(ExpPotion).uid;
                 game.RunUntil(() => SquareManager.instance.localPlayer != null);
 
                 // A level 1 archer cannot take the first job (level 20): the game says why.
                 game.Do("tap DialogLobby gevJobChange", "tap DialogJobChange gevFirstA", "tap DialogJobChange gevJobChange");
                 Assert.Equal("Your level is too low for that job.", Message(game));
-                game.Do("tap DialogMessageBox gevOkClicked");
+                game.Do("tap DialogMessageBox gevOkClicked", "tap DialogJobChange closeDialogMenu");
 
-                // At level 20 with the first job quest cleared (the World as the quest leaves it),
-                // back to character select and in again: the first job A of the player table; the
-                // worn weapons go to the bag and the job's weapons come to it.
-                avatar.Level = 20;
-                avatar.Experience = 19000;
-                avatar.JobUnlock = 2;
-                game.Do("tap DialogGameInfoUI gevClose", "tap DialogLobby gevAvatarSelection");
-                game.RunUntil(() => game.scene == "CharacterSelect" && game.IsActive("CharacterSelectSceneController"));
-                game.Do("wait 60", "tap CharacterSelectSceneController gevGameStart");
-                game.RunUntil(() => game.scene == "Lobby" && MonoSingleton<SquareManager>.hasInstance() && SquareManager.instance.localPlayer != null);
+                // The nineteen potions, ten at a time (the most the potion dialog takes), give the
+                // 19,000 experience of level 20 (the exp table).
+                OpenInventory(game);
+                Tap(Bag(), "gevCategoryCosummerable");
+                TouchItem(game, potions);
+                Tap(Tooltip(potions), "gevConsumableItemUse");
+                foreach (int level in new[] { 14, 20 })
+                {
+                    Tap(Shown<ExpPotionItem>(p => true), "gevMaximumButton");
+                    Tap(Shown<DialogExpPotion>(d => true), "gevUsePotion");
+                    game.RunUntil(() => Account.instance.activeAvatar.currentLevel == level);
+                }
+                Assert.Equal(20, avatar.Level);
+                game.Do("tap DialogExpPotion gevCloseDialog", "tap DialogEquipment closeDialogMenu");
+
+                // The job quest's NPC offers the first job quest (hold 10,000 gold); taken, it is done
+                // at once, and cleared it takes the gold and leaves the avatar's state at ClearFirst
+                // on the server, as the client holds it.
+                uint gold = stored.Gold;
+                game.RunUntil(() => SquareManager.instance.squareNpcsController.getSquareNpc(SquareEventType.JobChangeQuest) != null);
+                game.Do("tap DialogLobby gevQuest");
+                if (!game.IsActive("DialogQuestMiniPopup")) game.Do("tap DialogLobby gevQuest");
+                game.Do("tap DialogQuestMiniPopup gevJobChangeQuest");
+                game.RunUntil(() => Active<DialogQuestListItem>().Count() == 1);
+                Assert.Equal("A New Path", game.Label("DialogQuestPopup", "questTitle"));
+                game.Do("tap DialogQuestListItem gevQuestItemPressed", "tap DialogQuestPopup gevQuestItemButtonPressed");
+                game.RunUntil(() => Account.instance.activeAvatar.getJobLockState() == Rs2.Protocol.JobUnlockState.AcceptFirst
+                    && Account.instance.questMgr.hasClearQuest(QuestType.JobQuest1));
+                Assert.Equal((int)Rs2.Protocol.JobUnlockState.AcceptFirst, avatar.JobUnlock);
+                game.Do("tap DialogQuestPopup gevQuestItemButtonPressed");
+                game.RunUntil(() => game.IsActive("DialogQuestRewardPopup"));
+                Assert.Equal((int)Rs2.Protocol.JobUnlockState.ClearFirst, avatar.JobUnlock);
+                Assert.Equal(Rs2.Protocol.JobUnlockState.ClearFirst, Account.instance.activeAvatar.getJobLockState());
+                Assert.Equal(gold - 10000, stored.Gold);
+                Assert.Equal(gold - 10000, Account.instance.gold);
+                game.Do("tap DialogQuestRewardPopup gevConfirm", "tap DialogQuestPopup closeDialogMenu");
+
+                // The first job A of the player table; the worn weapons go to the bag and the job's
+                // weapons come to it.
                 int bag = stored.Bag.Count();
                 game.Do("tap DialogLobby gevJobChange", "tap DialogJobChange gevFirstA", "tap DialogJobChange gevJobChange");
                 Yes(game);
