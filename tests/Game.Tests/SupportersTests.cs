@@ -157,18 +157,20 @@ namespace Game.Tests
                 game.RunUntil(() => game.Label("DialogMenuManager", "levelName") == "[FFED00]Lv5[-] Lyra");
                 Assert.Equal(1000ul, stored.experience);
 
-                // The bag's auto equip dresses it; another user sees what it wears.
+                // The bag's auto equip dresses it: the cap of its level and the bow of its weapon type;
+                // another user sees what it wears.
                 game.Do("tap DialogExpPotion gevCloseDialog", "tap DialogEquipment gevCategoryBag");
                 game.RunUntil(() => game.IsActive("InventoryController"));
                 game.Do("tap InventoryController gevAutoEquip");
-                game.RunUntil(() => stored.equipments.Count == 1);
-                ulong worn = stored.equipments.Single().uid;
-                game.RunUntil(() => Account.instance.getSupporter(Lyra).getEquippedItemByItemId(worn) != null);
-                Assert.DoesNotContain(Stored(game).Bag, i => i.uid == worn);
+                game.RunUntil(() => stored.equipments.Count == 2);
+                ulong[] worn = stored.equipments.Select(e => e.uid).OrderBy(uid => uid).ToArray();
+                Assert.Equal(new uint[] { 33620020, 33816578 }, stored.equipments.Select(e => e.itemCode).OrderBy(c => c));
+                game.RunUntil(() => worn.All(uid => Account.instance.getSupporter(Lyra).getEquippedItemByItemId(uid) != null));
+                Assert.DoesNotContain(Stored(game).Bag, i => worn.Contains(i.uid));
                 Rs2.Protocol.OtherUserSupporterEquips seen = null;
                 SessionManager.instance.getOtherUserSupporterEquips(Account.instance.id, (uint)Lyra, (code, equips, retry) => seen = equips);
                 game.RunUntil(() => seen != null);
-                Assert.Equal(worn, seen.equipments.Single().uid);
+                Assert.Equal(worn, seen.equipments.Select(e => e.uid).OrderBy(uid => uid));
 
                 // The party screen's exp change: Lyra's experience all moved to Garrick for gems (the
                 // property table's 1000); both are undressed first.
