@@ -554,7 +554,8 @@ namespace Game.Tests
         // Lobby -> job change -> the first job A's preview: the job experience stage opens with a
         // level one character of that job (its passives of both steps), whom the goblins of the
         // stage's level config meet with auto on; leaving it opens the job change menu over the
-        // stage, and closing the menus goes back to the lobby.
+        // stage; a third job's preview gives the passives of its later steps too, and closing the
+        // menus goes back to the lobby.
         [Fact]
         public void JobExperience()
         {
@@ -579,6 +580,11 @@ namespace Game.Tests
 
                 game.Do("tap HudController gevQuitToJobChange");
                 Assert.Equal("Veteran Archer", game.Label("DialogJobChange", "name"));
+                game.Do("tap DialogJobChange gevThirdB", "tap DialogJobChange gevPreview");
+                game.RunUntil(() => PlayManager.hasInstance() && PlayManager.instance.isPlaying
+                    && PlayManager.instance.localPlayer?.playerTemplate.jobStepType == JobStepType.Value.ThirdB);
+                Assert.Equal(6, PlayManager.instance.localPlayer.avatar.passiveSkills.Count(s => s != null));
+                game.Do("tap HudController gevQuitToJobChange");
                 game.Do("tap DialogJobChange closeDialogMenu", "tap DialogEquipment closeDialogMenu");
                 game.RunUntil(() => game.scene == "Lobby");
             }
