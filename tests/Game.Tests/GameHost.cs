@@ -77,6 +77,16 @@ namespace Game.Tests
             RunUntil(() => scene == "Lobby" && Rs2.DialogLobby.instance != null);
         }
 
+        // A quest board: the lobby's quest button toggles the quest menu's mini popup, whose button (e.g.
+        // gevDailyQuest) sends the player to that board's NPC once it stands in the square.
+        public void OpenQuestBoard(Rs2.SquareEventType npc, string button)
+        {
+            RunUntil(() => Rs2.SquareManager.instance.squareNpcsController.getSquareNpc(npc) != null);
+            Do("tap DialogLobby gevQuest");
+            if (!IsActive("DialogQuestMiniPopup")) Do("tap DialogLobby gevQuest");
+            Do("tap DialogQuestMiniPopup " + button);
+        }
+
         public string scene
         {
             get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; }

@@ -363,10 +363,7 @@ namespace Game.Tests
                 // at once, and cleared it takes the gold and leaves the avatar's state at ClearFirst
                 // on the server, as the client holds it.
                 uint gold = stored.Gold;
-                game.RunUntil(() => SquareManager.instance.squareNpcsController.getSquareNpc(SquareEventType.JobChangeQuest) != null);
-                game.Do("tap DialogLobby gevQuest");
-                if (!game.IsActive("DialogQuestMiniPopup")) game.Do("tap DialogLobby gevQuest");
-                game.Do("tap DialogQuestMiniPopup gevJobChangeQuest");
+                game.OpenQuestBoard(SquareEventType.JobChangeQuest, "gevJobChangeQuest");
                 game.RunUntil(() => Active<DialogQuestListItem>().Count() == 1);
                 Assert.Equal("A New Path", game.Label("DialogQuestPopup", "questTitle"));
                 game.Do("tap DialogQuestListItem gevQuestItemPressed", "tap DialogQuestPopup gevQuestItemButtonPressed");

@@ -291,10 +291,7 @@ namespace Game.Tests
                 GameServer.Avatar avatar = Stored(game).Avatars.Single();
 
                 // The quest menu sends the player to the town quests' NPC, whose board opens.
-                game.RunUntil(() => SquareManager.instance.squareNpcsController.getSquareNpc(SquareEventType.DailyQuest) != null);
-                game.Do("tap DialogLobby gevQuest");
-                if (!game.IsActive("DialogQuestMiniPopup")) game.Do("tap DialogLobby gevQuest");
-                game.Do("tap DialogQuestMiniPopup gevDailyQuest");
+                game.OpenQuestBoard(SquareEventType.DailyQuest, "gevDailyQuest");
                 game.RunUntil(() => Active<DialogQuestListItem>().Count() == 2);
                 Assert.Equal("Elda", game.Label("DialogQuestPopup", "npcName"));
 
