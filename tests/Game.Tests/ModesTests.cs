@@ -405,7 +405,8 @@ namespace Game.Tests
         // Battle menu -> total war -> the teams' editor, each of the three teams filled by its auto
         // set -> the target that is another account with its three teams -> go to war: its rounds
         // fought with auto on to the war's end, won; the result shows the adventure coins the server
-        // paid for it.
+        // paid for it. Its retry goes back to the targets, and the war against a bot is won too, in
+        // two won rounds of the best of three.
         [Fact]
         public void TotalWarBattle()
         {
@@ -442,6 +443,20 @@ namespace Game.Tests
                 Assert.True(me.TotalWarTeams.All(team => team.Count == 5));
                 Assert.Equal(me.AdventureCoins.ToString(), game.Label("ClearResultTotalWar", "adventureCoin"));
                 Assert.Equal(me.AdventureCoins, Account.instance.adventureCoin);
+
+                // The result's retry leads back to the lobby's list; the war against a bot (its five
+                // a team of the bot tables) is won too.
+                uint coins = me.AdventureCoins;
+                game.Do("tap ClearResultMenu gevReTry");
+                game.RunUntil(() => Active<TotalWarChallengerIcon>().Count() == 10);
+                game.Do("tap TotalWarChallengerIcon#" + (me.TotalWarTargets.IndexOf(0) + 1) + " gevOpenChallengerPopup", "wait 5", "tap TotalWarChallengerPopup gevGoTotalWar");
+                game.RunUntil(() => PlayManager.hasInstance() && PlayManager.instance.isPlaying);
+                if (!PlayManager.instance.isAutoMoving) game.Do("tap HudController gevAutoClicked");
+                game.RunUntil(() => game.IsActive("ClearResultTotalWar"));
+                Assert.Equal(PlayResult.win, Player.GetMember(PlayManager.instance, "_playResult"));
+                Assert.Equal(2, ((string)Player.GetMember(PlayManager.instance, "_roundResult")).Count(round => round == 'W'));
+                Assert.True(me.AdventureCoins > coins);
+                Assert.Equal((me.AdventureCoins - coins).ToString(), game.Label("ClearResultTotalWar", "adventureCoin"));
             }
         }
 
