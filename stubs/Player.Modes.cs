@@ -32,6 +32,8 @@ public static partial class Player
         Engine.RegisterPrefab("hud_totalwar", "Rs2.HudTotalWarController");
         // The total war's result (ClearResultMenu shows it by this name).
         Engine.RegisterPrefab("ClearResultTotalWar", "Rs2.ClearResultTotalWar", "Rs2.GuiAnimationEventHandler");
+        // The guild total war's result (ClearResultMenu shows it by this name).
+        Engine.RegisterPrefab("ClearResult_GuildTotalwar", "Rs2.ClearResultGuildTotalWar", "Rs2.GuiAnimationEventHandler");
         // An event dungeon's stage panel.
         Engine.RegisterPrefab("DialogEventDungeonInfo", "Rs2.DialogEventdungeonBattleInfo");
     }
@@ -243,11 +245,22 @@ public static partial class Player
             animation.clip = animation.GetClip("TotalWarResultAni");
             return true;
         }
+        if (c is Rs2.ClearResultGuildTotalWar)
+        {
+            // A reward icon per reward of the battle (two); the result plays once shown, then hands
+            // on (gavEvent) to the menu's buttons.
+            SetMember(c, "_rewardIcons", StructArray(c, typeof(Rs2.GuildTotalWarClearRewardInfo), "rewardIcon", 2));
+            Animation animation = PlayOnce(c, "GuildTotalwar_Result", "gavEvent");
+            animation.clip = animation.GetClip("GuildTotalwar_Result");
+            return true;
+        }
         if (c is Rs2.ClearResultMenu)
         {
-            // Once shown, the menu opens a total war's result (none in the other modes).
+            // Once shown, the menu opens a total war's or a guild total war's result (none in the
+            // other modes).
             Animation animation = PlayOnce(c, "ShowTotalWarResult", "showTotalWarClear");
             animation.clip = animation.GetClip("ShowTotalWarResult");
+            animation.clip.AddEvent(new AnimationEvent { time = 1f, functionName = "showGuildTotalWarClear" });
             return false;
         }
         if (c is Rs2.BattleResultMenuTotalWar)

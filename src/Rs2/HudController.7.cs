@@ -196,6 +196,18 @@ namespace Rs2
         }
 
         /// <summary>
+        /// Applies a guild total war battle's rewards to the account and shows them in the result
+        /// menu with the damage and the play time.
+        /// </summary>
+        public void updateGuildTotalWarReward(long totalDamage, int clearTime, List<Protocol.ItemInfo> rewards)
+        {
+            createResultMenus();
+            rewards.ForEach(ContentHelper.Item.addItemInfo);
+            _clearResultMenu.updateRewardGuildTotalWar(totalDamage, clearTime, rewards);
+            showCompletion(StageType.Value.GuildTotalWar);
+        }
+
+        /// <summary>
         /// Applies a daily dungeon clear's rewards to the account, then calls back and fills the
         /// result menu with them.
         /// </summary>

@@ -189,12 +189,12 @@ namespace Rs2 {
         public void clearGuildTotalWar(long totalDamage) {
             var account = Account.instance;
             var clearTime = getPlayTime();
-            // The guild's total play time is refreshed from the server result before the
-            // continuation runs. result and currentGuildInfo must be non-null for this to work.
+            // The guild's total play time is refreshed from the server result before the result
+            // is shown. result and currentGuildInfo must be non-null for this to work.
             MonoSingleton<SessionManager>.instance.clearGuildTotalWar(account.id, account.activeAvatar.id, MonoSingleton<GameManager>.instance.currentGuildTotalWarCode, clearTime, totalDamage, delegate(RequestResultCode code, GuildTotalWarClearResult result, Action then) {
                 account.guild.refreshTotalPlayTime(result.currentGuildInfo.totalPlayTime);
 
-                then();
+                MonoSingleton<HudController>.instance.updateGuildTotalWarReward(totalDamage, clearTime, result.rewards);
             });
         }
 

@@ -462,9 +462,11 @@ namespace Game.Tests
 
         // Guild -> guild total war lobby -> battle (with an empty party, confirmed): the day's battle
         // plays in its mode with auto on against the boss, its clock from zero, into the boss's next
-        // phase; quitting it sends the damage done, which the server records for the member. The
-        // server keeps the rules: only the day's battle of the table starts, five times a day; its
-        // clear records the best damage of the member and gives the battle's two rewards.
+        // phase; quitting it sends the damage done, which the server records for the member, and the
+        // result shows it with the rewards; a battle that ends with the player's death shows its
+        // result too, and the result's buttons lead back. The server keeps the rules: only the day's
+        // battle of the table starts, five times a day; its clear records the best damage of the
+        // member and gives the battle's two rewards.
         [Fact]
         public void GuildTotalWarBattle()
         {
@@ -493,9 +495,29 @@ namespace Game.Tests
                 long firstPhase = mode.totalDamage;
                 game.RunUntil(() => mode.totalDamage > firstPhase);
                 game.Do("tap HudController gevPauseClicked", "tap HudController gevQuitClicked", "tap DialogMessageBox gevYesClicked");
-                game.RunUntil(() => guild.TotalWarDamage.ContainsKey(stored.Id));
+                game.RunUntil(() => guild.TotalWarDamage.ContainsKey(stored.Id) && game.IsActive("ClearResultGuildTotalWar"));
                 Assert.Equal(mode.totalDamage, guild.TotalWarDamage[stored.Id]);
                 int playTime = guild.TotalWarPlayTime;
+
+                // The result shows the damage the server recorded, the play time and the two
+                // rewards; its retry leads back to the guild total war lobby.
+                Assert.Equal(L10n.toIntString(guild.TotalWarDamage[stored.Id]), game.Label("ClearResultGuildTotalWar", "totalDamage"));
+                Assert.Equal(GUITime.elapsedTimeToString(playTime), game.Label("ClearResultGuildTotalWar", "clearTime"));
+                Assert.Equal(2, Active<UISprite>().Count(sprite => sprite.name == "rewardSprite"));
+                game.Do("tap ClearResultMenu gevReTry");
+                game.RunUntil(() => game.IsActive("DialogGuildTotalWarLobby"));
+
+                // A battle that ends by itself (the player's death) shows its result too; its lobby
+                // button leads to the lobby.
+                game.Do("tap DialogGuildTotalWarLobby gevGotoGuildTotalWar", "tap DialogMessageBox gevYesClicked");
+                game.RunUntil(() => PlayManager.instance.isPlaying && PlayManager.instance.currentGameMode != mode);
+                mode = (Rs2.Detail.GuildTotalWarGameMode)PlayManager.instance.currentGameMode;
+                PlayManager.instance.localPlayer.suicide();
+                game.RunUntil(() => game.IsActive("ClearResultGuildTotalWar"));
+                Assert.Equal(L10n.toIntString(mode.totalDamage), game.Label("ClearResultGuildTotalWar", "totalDamage"));
+                game.Do("tap ClearResultMenu gevLobby");
+                game.RunUntil(() => game.scene == "Lobby" && DialogLobby.instance != null);
+                playTime = guild.TotalWarPlayTime;
 
                 Account account = Account.instance;
                 ulong avatar = stored.Avatars.Single().Id;
@@ -507,7 +529,7 @@ namespace Game.Tests
                 Rs2.Protocol.GuildTotalWarStartResult started;
                 Call(game, cb => SessionManager.instance.startGuildTotalWar(account.id, avatar, today, false, false, cb), out started);
                 Assert.Equal(852689169, (int)started.sceneCode);
-                Assert.Equal(3, started.leftTicket);
+                Assert.Equal(2, started.leftTicket);
                 Rs2.Protocol.GuildTotalWarClearResult cleared;
                 Call(game, cb => SessionManager.instance.clearGuildTotalWar(account.id, avatar, today, 90, 12345, cb), out cleared);
                 Assert.True(cleared.isNewRecord);
@@ -516,7 +538,7 @@ namespace Game.Tests
                 Assert.Equal(12345, guild.TotalWarDamage[stored.Id]);
                 Assert.False(SessionManager.isOK(Call<Rs2.Protocol.GuildTotalWarClearResult>(game, cb => SessionManager.instance.clearGuildTotalWar(account.id, avatar, today, 90, 1, cb), out _).Value));
 
-                for (int i = 0; i < 3; i++) Assert.True(SessionManager.isOK(start(today).Value));
+                for (int i = 0; i < 2; i++) Assert.True(SessionManager.isOK(start(today).Value));
                 Assert.False(SessionManager.isOK(start(today).Value));
             }
         }
