@@ -293,9 +293,9 @@ namespace ContentHelper
             {
                 TowerTemplate template = totalTemplates[i];
 
-                // This is an exact match, not "at or below", so it lists only towers that open at
-                // exactly this level, such as towers newly unlocked on a level-up.
-                if (template.levelLimit == avatarLevel)
+                // This is an "at or below" match, so it lists every tower whose opening level the
+                // avatar has reached.
+                if (template.levelLimit <= avatarLevel)
                     templates.Add(template);
             }
 
