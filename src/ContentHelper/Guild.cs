@@ -137,7 +137,7 @@ namespace ContentHelper
                 case GuildHistory.HistoryType.ChangeEmblem:
                 case GuildHistory.HistoryType.Dissolution:
                 {
-                    messages = message.Split(',');
+                    messages = (type == GuildHistory.HistoryType.ChangeNotice || type == GuildHistory.HistoryType.ChangeIntroduction) ? message.Split(new char[] { ',' }, 2) : message.Split(',');
                     int.TryParse(messages[0], out guildId);
                     updateGuildGUIMessage(type, guildId, messages[1]);
                 } break;
