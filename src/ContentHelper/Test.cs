@@ -650,10 +650,10 @@ namespace Rs2
 		public static DataCode.Value makeDialogGroupCode(ushort groupId, byte order)
 		{
 			DataCode.Value dialogCode = DataCode.getMinDataCode(CodeType.Value.StageEvent);
-			// groupId is shifted into bits 16–23 next to the StageEvent type byte (12).
-			// makeDialogGroupCode(0x12, 3) = 0x0C120003. groupId must stay below 0x100, or it
-			// overwrites the type byte.
-			return (DataCode.Value)((uint)dialogCode + (groupId << 16) + order);
+			// groupId is shifted into bits 8–23 below the StageEvent type byte (12).
+			// makeDialogGroupCode(0x12, 3) = 0x0C001203. Any ushort groupId fits without
+			// reaching the type byte.
+			return (DataCode.Value)((uint)dialogCode + (groupId << 8) + order);
 		}
 	}
 
