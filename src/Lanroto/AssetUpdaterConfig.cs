@@ -29,7 +29,7 @@ namespace Lanroto
 			{
 				try
 				{
-					return System.DateTime.Parse(lastBuildTime);
+					return System.DateTime.Parse(lastBuildTime ?? string.Empty);
 				}
 				catch (System.FormatException)
 				{
