@@ -302,6 +302,11 @@ namespace Rs2
             // for the same music twice does not restart it.
             if (isBgmPlaying(playlistName))
             {
+                var playingController = getOldestPlaylistController();
+                if (playingController != null)
+                {
+                    MasterAudio.FadePlaylistToVolume(playingController.ControllerName, 1.0f, 0.0f);
+                }
                 return;
             }
 
