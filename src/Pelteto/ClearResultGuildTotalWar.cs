@@ -60,11 +60,15 @@ namespace Rs2
                 {
                     break;
                 }
-                // Slots past the reward count are not hidden here and keep whatever state they had
-                // before.
+                // Slots past the reward count are hidden after this loop.
                 _rewardIcons[i].baseObject.SetActive(true);
                 _rewardIcons[i].rewardSprite.spriteName = ContentHelper.Item.getIconName(rewards[i].itemDataCode);
                 _rewardIcons[i].rewardAmount.text = rewards[i].itemCount.toIntString();
+            }
+
+            for (int i = rewards.Count, count = _rewardIcons.Length; i < count; i++)
+            {
+                _rewardIcons[i].baseObject.SetActive(false);
             }
 
             return;
