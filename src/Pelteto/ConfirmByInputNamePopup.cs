@@ -60,11 +60,13 @@ namespace Rs2
                 MonoSingleton<CommonMessageBox>.instance.showOk(L10n.getText("txt_msg_input_empty"));
                 return;
             }
-            // The callback runs before the popup hides, so it can open another popup or reuse this
-            // one.
-            if (_confirmCallback != null)
-                _confirmCallback(guiLinker.inputs.value);
+            // The popup hides before the callback runs, so the callback can open another popup or
+            // reuse this one.
+            string value = guiLinker.inputs.value;
+            Action<string> confirmCallback = _confirmCallback;
             gameObject.SetActive(false);
+            if (confirmCallback != null)
+                confirmCallback(value);
         }
 
         public void gevCancel()
