@@ -65,13 +65,16 @@ namespace Rs2
             resultPopup.SetActive(false);
 
             // Null means the costume has no next grade; the menu then stays open with the previous
-            // icon, labels and button state left as they were.
+            // icon and labels left as they were, and the first payment button disabled.
             _upgradedItem = costume.getNextGradeItem();
             // The second payment button stays hidden even after setButton fills it in below.
             payment2Btn.button.gameObject.SetActive(false);
 
             if (_upgradedItem == null)
             {
+                payment1Btn.button.enabled = false;
+                payment1Btn.button.normalSprite = payment1Btn.disableButtonSprite;
+                payment1Btn.button.gameObject.GetComponent<Collider>().enabled = false;
                 return;
             }
 
