@@ -264,6 +264,9 @@ namespace Rs2
                     break;
             }
 
+            if (currentAnimState == CritterAnimState.Idle2 && _critterAnimation.GetClip("idle2") == null)
+                currentAnimState = CritterAnimState.Idle;
+
             changeAnimationClip(currentAnimState);
 
             _changeAnimationNextTimeCoroutine = StartCoroutine(changeAnimationNextTime(waitTime));
@@ -391,15 +394,17 @@ namespace Rs2
         // 캐릭터를 등지도록 회전
         private void setDirectionAgainstPlayer()
         {
-            // While fleeing, a rate near zero (within +/-10) is snapped to 0 and is never re-aimed
-            // from there; any larger rate is replaced by the negated angle to the fleeing target.
-            if (_lendulet < 10f && _lendulet > -10f)
+            // While fleeing, the rate is the negated angle to the fleeing target; an angle near
+            // zero (within +/-10) gives a rate of 0.
+            float angle = -getAngle(_characterTransform);
+
+            if (angle < 10f && angle > -10f)
             {
                 _lendulet = 0f;
             }
             else
             {
-                _lendulet = -getAngle(_characterTransform);
+                _lendulet = angle;
             }
         }
 
