@@ -50,9 +50,9 @@ namespace Rs2
 		//OnEnable	-------------------------------------------------
 		private void OnEnable()
 		{
-			// The map is rebuilt only when the account's element differs from the last one shown,
-			// so re-enabling on the same element keeps the existing buttons.
-			if( currElementalType != Singleton<Account>.instance.dailyDungeonData.elementType )
+			// The map is rebuilt when nothing has been built yet or the account's element differs
+			// from the last one shown, so re-enabling on the same element keeps the existing buttons.
+			if( stageButtons.Count == 0 || currElementalType != Singleton<Account>.instance.dailyDungeonData.elementType )
 			{
 				currElementalType = Singleton<Account>.instance.dailyDungeonData.elementType;
 				updateContents();
