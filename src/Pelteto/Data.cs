@@ -26,6 +26,8 @@ namespace Rs2
         private Dictionary<ulong /*account id*/,
             Dictionary<ulong /*avatar id*/,
             Dictionary<AutoValueType /*type*/, bool /*value*/>>> autoMoveList;
+        private bool autoSkillLoaded;
+        private bool autoMoveLoaded;
 
         public AutoValues()
         {
@@ -157,20 +159,66 @@ namespace Rs2
             {
                 // Loading happens lazily, on first use. If nothing was stored, the list stays null
                 // and isUseAuto returns false.
-                if (autoSkillList == null)
-                    loadAutoList(autoType);
+                ensureLoaded(autoType);
 
                 return autoSkillList;
             }
             else if (autoType == AutoType.Move)
             {
-                if (autoMoveList == null)
-                    loadAutoList(autoType);
+                ensureLoaded(autoType);
 
                 return autoMoveList;
             }
 
             return null;
+        }
+
+        private void ensureLoaded(AutoType autoType)
+        {
+            bool loaded = autoType == AutoType.Skill ? autoSkillLoaded : autoMoveLoaded;
+            if (loaded || !MonoSingleton<GameManager>.instance.isOnline)
+                return;
+
+            Dictionary<ulong, Dictionary<ulong, Dictionary<AutoValueType, bool>>> pending;
+            if (autoType == AutoType.Skill)
+            {
+                autoSkillLoaded = true;
+                pending = autoSkillList;
+                autoSkillList = null;
+            }
+            else
+            {
+                autoMoveLoaded = true;
+                pending = autoMoveList;
+                autoMoveList = null;
+            }
+
+            loadAutoList(autoType);
+            if (pending == null)
+                return;
+
+            Dictionary<ulong, Dictionary<ulong, Dictionary<AutoValueType, bool>>> target = autoType == AutoType.Skill ? autoSkillList : autoMoveList;
+            if (target == null)
+            {
+                if (autoType == AutoType.Skill)
+                    autoSkillList = pending;
+                else
+                    autoMoveList = pending;
+                return;
+            }
+
+            foreach (var accountData in pending)
+            {
+                if (!target.ContainsKey(accountData.Key))
+                    target.Add(accountData.Key, new Dictionary<ulong, Dictionary<AutoValueType, bool>>());
+                foreach (var avatarData in accountData.Value)
+                {
+                    if (!target[accountData.Key].ContainsKey(avatarData.Key))
+                        target[accountData.Key].Add(avatarData.Key, new Dictionary<AutoValueType, bool>(new AutoValueTypeComparer()));
+                    foreach (var volume in avatarData.Value)
+                        target[accountData.Key][avatarData.Key][volume.Key] = volume.Value;
+                }
+            }
         }
 
         private void saveAutoValue(AutoType autoType, AutoValueType valueType, bool value)
@@ -187,6 +235,7 @@ namespace Rs2
 
             // Created here as well as on load, so a first save works even when loading found
             // nothing or was skipped offline.
+            ensureLoaded(autoType);
             if (autoType == AutoType.Skill && autoSkillList == null)
                 autoSkillList = new Dictionary<ulong, Dictionary<ulong, Dictionary<AutoValueType, bool>>>();
             if (autoType == AutoType.Move && autoMoveList == null)
@@ -276,7 +325,7 @@ namespace Rs2
         private void loadAutoList(AutoType autoType)
         {
             // When offline nothing is loaded, so the list stays null. getAutoList will try to load
-            // again on every later call until a save creates the list.
+            // again on later calls until one of them runs online.
             if (!MonoSingleton<GameManager>.instance.isOnline)
                 return;
 
