@@ -17,9 +17,9 @@ namespace Rs2 {
 		Animation							_animNumber10;
 		Animation							_animNumber1;
 
-		int									_prevDigit100;
-		int									_prevDigit10;
-		int									_prevDigit1;
+		int									_prevDigit100 = -1;
+		int									_prevDigit10 = -1;
+		int									_prevDigit1 = -1;
 
 		bool                                _isShaking;        
 
@@ -104,6 +104,7 @@ namespace Rs2 {
 					number100.enabled = false;
 					number10.enabled = false;
 					number1.enabled = false;
+					resetDigits();
 				}
 
 				setDigit(count, bigNumber1, _animBigNumber1);
