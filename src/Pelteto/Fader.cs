@@ -71,7 +71,7 @@ namespace Rs2
 			if(!doFading)
 				return;
 
-			if(currentOverlayColor != targetOverlayColor)
+			if(Event.current.type == EventType.Repaint && currentOverlayColor != targetOverlayColor)
 			{
 				// Snaps to the target once the remaining alpha gap is smaller than one frame's
 				// step, so the fade stops instead of overshooting.

@@ -1,7 +1,19 @@
 // Stand-in for the Unity engine's immediate-mode GUI: nothing is drawn (the frame loop calls no
-// OnGUI).
+// OnGUI, so no GUI event is current).
 namespace UnityEngine
 {
+    public enum EventType
+    {
+        Repaint = 7
+    }
+
+    public class Event
+    {
+        public static Event current { get; set; }
+
+        public EventType type { get; set; }
+    }
+
     public class GUIStyleState
     {
         public Texture2D background { get; set; }
