@@ -778,6 +778,8 @@ namespace Rs2
             // An empty list starts nothing: isFishing stays false and the camera is not zoomed.
             if (value.list.Count > 0)
             {
+                bool wasFishing = isFishing;
+
                 // isFishing has to be true before changeState, or the Waiting state is ignored.
                 isFishing = true;
 
@@ -785,7 +787,8 @@ namespace Rs2
 
                 changeState(FishingState.Waiting);
 
-                fishingCameraContorol(true);
+                if (!wasFishing)
+                    fishingCameraContorol(true);
             }
         }
 
