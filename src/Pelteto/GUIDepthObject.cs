@@ -72,9 +72,12 @@ namespace Rs2
 					base.transform.localScale = _oldLocalScale;
 					return;
 				}
-				// The current scale is saved before shrinking, so a later activate(true) restores
-				// whatever scale was set while visible.
-				_oldLocalScale = base.transform.localScale;
+				// The current scale is saved before shrinking, unless already shrunk, so a later
+				// activate(true) restores whatever scale was set while visible.
+				if (base.transform.localScale != Vector.zero3)
+				{
+					_oldLocalScale = base.transform.localScale;
+				}
 				base.transform.localScale = Vector.zero3;
 			}
 			else
