@@ -224,10 +224,10 @@ public partial class ItemTooltip : MonoBehaviour
                     EquipmentItem leftRingItem = avatar.getEquippedItem(EquipSlot.Value.LeftRing);
                     EquipmentItem rightRingItem = avatar.getEquippedItem(EquipSlot.Value.RightRing);
 
-                    // With both ring slots empty the left slot is used; with only the right one
+                    // With the left ring slot empty the left slot is used; with only the right one
                     // empty the right slot is filled, so a free slot is taken before anything is
                     // replaced.
-                    if (leftRingItem == null && rightRingItem == null)
+                    if (leftRingItem == null)
                     {
                         setTargetEquipSlot(EquipSlot.Value.LeftRing);
                     }
