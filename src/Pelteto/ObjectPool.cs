@@ -111,9 +111,14 @@ namespace Rs2
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void releaseAll()
 		{
-			// release always removes index 0 from _acquired, so this loop ends.
+			// Each pass removes index 0 from _acquired, so this loop ends.
 			while (_acquired.Count > 0)
 			{
+				if (null == _acquired[0])
+				{
+					_acquired.RemoveAt(0);
+					continue;
+				}
 				release(_acquired[0]);
 			}
 		}
