@@ -49,17 +49,17 @@ namespace Rs2
         /// <returns> Returns the template associated with the given stat point. If there is no template to associate returns null.</returns>
         public PlayerStatTemplate getTemplateByStat( int statPoint)
         {
-            // Stat points start at 1, so point 1 maps to index 0.
-            int index = statPoint - 1;
+            // The array is indexed by the stat point itself, so point 0 maps to index 0.
+            int index = statPoint;
 
-            // Points below 1 or past the array length return null rather than throwing.
+            // Points below 0 or past the array length return null rather than throwing.
             if (
             index < 0 || 
             index >= _templatesByStatPoint.Length)
             {
                 return null;
             }
-            return _templatesByStatPoint[statPoint];
+            return _templatesByStatPoint[index];
         }
     }
 }
