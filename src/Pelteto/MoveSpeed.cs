@@ -7,13 +7,13 @@ namespace Rs2
 
         /// <summary>
         /// Expects "base/rate", as in "5/1.2". Input with no '/' throws on splitArgs[1], and null
-        /// args throws. The parse uses the current culture's decimal separator.
+        /// args throws. The parse uses the invariant culture's decimal separator, '.'.
         /// </summary>
         public MoveSpeed(string args)
         {
             var splitArgs = args.Split('/');
-            baseSpeed = System.Convert.ToSingle (splitArgs[0]);
-            rate = System.Convert.ToSingle(splitArgs[1]);
+            baseSpeed = System.Convert.ToSingle (splitArgs[0], System.Globalization.CultureInfo.InvariantCulture);
+            rate = System.Convert.ToSingle(splitArgs[1], System.Globalization.CultureInfo.InvariantCulture);
         }
 
 		/// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 namespace Rs2
@@ -177,7 +178,7 @@ namespace Rs2
 		public const string PVP_EXACT_CALCULATION_END_TIME = "time.end.time.pvp.exact.calculation";
 
 		/// <summary>
-		/// The stat limits are floats and are parsed with the current culture.
+		/// The stat limits are floats and are parsed with the invariant culture.
 		/// </summary>
 		public const string RATE_AVATARSTAT_MAX_CRITICAL = "rate.avatarstat.maxcritical";
 		public const string RATE_AVATARSTAT_MAX_BLOW		= "rate.avatarstat.maxblow";
@@ -490,8 +491,8 @@ namespace Rs2
 			countMaxGuildCoin				= getUint32(COUNT_MAX_GUILDCOIN);
 			countMaxGuildPoint				= getUint32(COUNT_MAX_GUILDPOINT);
 			countMaxReflectingShard			= getUint32(COUNT_MAX_REFLECTINGSHARD);
-			// getFloat parses with the current culture. A table written with '.' as the decimal
-			// separator can fail or misread on a device whose culture uses ','. The same holds for
+			// getFloat parses with the invariant culture, so the table must use '.' as the decimal
+			// separator whatever the device culture is. The same holds for
 			// every getFloat and getDecimal call.
 			fpsLowWaterMark					= getFloat(COUNT_FPS_LWM);
 			maxNationCount					= (int)getUint32(MAX_NATION_COUNT);
@@ -603,15 +604,15 @@ namespace Rs2
 
 		public static decimal getDecimal(string key)
 		{
-			// Convert.ToDecimal follows the current culture's number format, like getFloat.
-			return Convert.ToDecimal(getValue(key));
+			// Convert.ToDecimal follows the invariant culture's number format, like getFloat.
+			return Convert.ToDecimal(getValue(key), CultureInfo.InvariantCulture);
 		}
 
 		public static float getFloat(string key)
 		{
-			// Convert.ToSingle follows the current culture's number format. This is why the
+			// Convert.ToSingle follows the invariant culture's number format. This is why the
 			// decimal separator in the table matters.
-			return Convert.ToSingle(getValue(key));
+			return Convert.ToSingle(getValue(key), CultureInfo.InvariantCulture);
 		}
 
 		/// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 
@@ -434,11 +435,11 @@ namespace Rs2
 			float effectScale;
 			if( isForGui && effectInfos.Length > 3 )
 			{
-				effectScale = Convert.ToSingle( effectInfos[3] );
+				effectScale = Convert.ToSingle( effectInfos[3], CultureInfo.InvariantCulture );
 			}
 			else
 			{
-				effectScale = Convert.ToSingle( effectInfos[2] );
+				effectScale = Convert.ToSingle( effectInfos[2], CultureInfo.InvariantCulture );
 			}
 
 			ObjectPool effectPool = null;

@@ -127,7 +127,7 @@ namespace Rs2
             _waittimePerText = 0.1f;
             // TryParse writes 0 on failure, so an unparsable text makes text-based auto-play waits
             // zero.
-            float.TryParse(L10n.getText("txt_value_dialog_wait"), out _waittimePerText);
+            float.TryParse(L10n.getText("txt_value_dialog_wait"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out _waittimePerText);
         }
 
         private void OnEnable()

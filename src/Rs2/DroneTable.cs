@@ -28,8 +28,8 @@ namespace Rs2
 				return;
 
 			var values = value.Split('/');
-			normal = System.Convert.ToSingle(values[0]);
-			transformed = System.Convert.ToSingle(values[values.Length - 1]);
+			normal = System.Convert.ToSingle(values[0], System.Globalization.CultureInfo.InvariantCulture);
+			transformed = System.Convert.ToSingle(values[values.Length - 1], System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		public DataCode.Value droneCode

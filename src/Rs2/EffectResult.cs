@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 
@@ -259,7 +260,7 @@ namespace Rs2
                 var parameters = args.Split('/');
                 this.name = parameters[0];
                 if (parameters.Length > 1)
-                    this.scale = Convert.ToSingle(parameters[1]);
+                    this.scale = Convert.ToSingle(parameters[1], CultureInfo.InvariantCulture);
             }
         }
 
@@ -293,9 +294,9 @@ namespace Rs2
 
             if (parameters.Length > 2)
             {
-                this.offset.x = Convert.ToSingle(parameters[2]);
-                this.offset.y = Convert.ToSingle(parameters[3]);
-                this.offset.z = Convert.ToSingle(parameters[4]);
+                this.offset.x = Convert.ToSingle(parameters[2], CultureInfo.InvariantCulture);
+                this.offset.y = Convert.ToSingle(parameters[3], CultureInfo.InvariantCulture);
+                this.offset.z = Convert.ToSingle(parameters[4], CultureInfo.InvariantCulture);
             }
             else
             {
@@ -315,10 +316,10 @@ namespace Rs2
         public CameraZoomInfo(string args)
         {
             string[] parameters = args.Split('/');
-            this.speed = Convert.ToSingle(parameters[0]);
+            this.speed = Convert.ToSingle(parameters[0], CultureInfo.InvariantCulture);
 
             if (parameters.Length > 1)
-                this.distance = Convert.ToSingle(parameters[1]);
+                this.distance = Convert.ToSingle(parameters[1], CultureInfo.InvariantCulture);
             else
                 this.distance = 0f;
         }
@@ -333,10 +334,10 @@ namespace Rs2
         public CameraShakeInfo(string args)
         {
             string[] parameters = args.Split('/');
-            this.amount = Convert.ToSingle(parameters[0]);
+            this.amount = Convert.ToSingle(parameters[0], CultureInfo.InvariantCulture);
 
             if (parameters.Length > 1)
-                this.duration = Convert.ToSingle(parameters[1]);
+                this.duration = Convert.ToSingle(parameters[1], CultureInfo.InvariantCulture);
             else
                 this.duration = 0f;
         }

@@ -370,8 +370,8 @@ namespace Rs2
                 {
                     try
                     {
-                        float baseValue = Convert.ToSingle(arrStr[1]);
-                        float upgrade = Convert.ToSingle(arrStr[2]);
+                        float baseValue = Convert.ToSingle(arrStr[1], System.Globalization.CultureInfo.InvariantCulture);
+                        float upgrade = Convert.ToSingle(arrStr[2], System.Globalization.CultureInfo.InvariantCulture);
                         // Example: "<10/2.5>" at level 3 gives 10 + 3 * 2.5 = 17.5, which has a
                         // fraction and goes through getFixedText.
                         float value = baseValue + level * upgrade;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 namespace Rs2 {
@@ -106,12 +107,12 @@ namespace Rs2 {
             get {
                 // scale_lobby is "showWindow/lobby[/transformLobby]", e.g. "1.2/0.9/1.1" gives 1.2
                 // here; a value without a slash throws on index 1 for the lobby scales.
-                return Convert.ToSingle(entry.scale_lobby.Split('/')[0]);
+                return Convert.ToSingle(entry.scale_lobby.Split('/')[0], CultureInfo.InvariantCulture);
             }
         }
         public float scaleForLobby {
             get {
-                return Convert.ToSingle(entry.scale_lobby.Split('/')[1]);
+                return Convert.ToSingle(entry.scale_lobby.Split('/')[1], CultureInfo.InvariantCulture);
             }
         }
         public float transformScaleForLobby {
@@ -120,8 +121,8 @@ namespace Rs2 {
                 // normal lobby scale, so "1.2/0.9" yields 0.9.
                 var scales = entry.scale_lobby.Split('/');
                 if (scales.Length > 2)
-                    return Convert.ToSingle(scales[2]);
-                return Convert.ToSingle(scales[1]);
+                    return Convert.ToSingle(scales[2], CultureInfo.InvariantCulture);
+                return Convert.ToSingle(scales[1], CultureInfo.InvariantCulture);
             }
         }
         public float inventoryStandAngle {
@@ -168,15 +169,15 @@ namespace Rs2 {
             // "distance/speed", e.g. "6/20".
             if (!string.IsNullOrEmpty(entry.max_dash_distance)) {
                 effectRadius = entry.max_dash_distance.Split('/');
-                maxDashDistance = Convert.ToSingle(effectRadius[0]);
-                dashSpeed = Convert.ToSingle(effectRadius[1]);
+                maxDashDistance = Convert.ToSingle(effectRadius[0], CultureInfo.InvariantCulture);
+                dashSpeed = Convert.ToSingle(effectRadius[1], CultureInfo.InvariantCulture);
             }
 
             // Unlike the normal dash, the grab dash entry has no empty check and must always hold
             // "distance/speed".
             effectRadius = entry.max_grab_dash_distance.Split('/');
-            grabMaxDashDistance = Convert.ToSingle(effectRadius[0]);
-            grabDashSpeed = Convert.ToSingle(effectRadius[1]);
+            grabMaxDashDistance = Convert.ToSingle(effectRadius[0], CultureInfo.InvariantCulture);
+            grabDashSpeed = Convert.ToSingle(effectRadius[1], CultureInfo.InvariantCulture);
 
             // portrait_name must hold "normal/transform"; without a slash, index 1 throws.
             var portraitName = entry.portrait_name.Split('/');

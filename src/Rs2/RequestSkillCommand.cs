@@ -134,8 +134,7 @@ namespace Rs2 {
 
 		/// <summary>
 		/// Parses the '/'-separated row fields into typed settings. System.Convert.ToSingle uses
-		/// the current culture, so a locale with ',' as its decimal mark reads these strings
-		/// differently.
+		/// the invariant culture, so '.' is the decimal mark whatever the device's locale is.
 		/// </summary>
 		private void initialize()
 		{
@@ -173,15 +172,15 @@ namespace Rs2 {
 			if (string.IsNullOrEmpty(this.entry.projectile_speed) == false) {
 				string[] projectileSpeedParams = this.entry.projectile_speed.Split('/');
 				if (projectileSpeedParams.Length >= 1) {
-					this.projectileSpeed = System.Convert.ToSingle(projectileSpeedParams[0]);
+					this.projectileSpeed = System.Convert.ToSingle(projectileSpeedParams[0], System.Globalization.CultureInfo.InvariantCulture);
 				}
 
 				if (projectileSpeedParams.Length >= 2) {
-					this.projectileDuration = System.Convert.ToSingle(projectileSpeedParams[1]);
+					this.projectileDuration = System.Convert.ToSingle(projectileSpeedParams[1], System.Globalization.CultureInfo.InvariantCulture);
 				}
 
 				if (projectileSpeedParams.Length >= 3) {
-					this.projectileDelay = System.Convert.ToSingle(projectileSpeedParams[2]);
+					this.projectileDelay = System.Convert.ToSingle(projectileSpeedParams[2], System.Globalization.CultureInfo.InvariantCulture);
 				}
 			}
 
@@ -192,11 +191,11 @@ namespace Rs2 {
 				string[] aoeRangeParams = this.entry.aoe_range.Split('/');
 
 				if (aoeRangeParams.Length >= 1) {
-					this.aoeRangeX = System.Convert.ToSingle(aoeRangeParams[0]);
+					this.aoeRangeX = System.Convert.ToSingle(aoeRangeParams[0], System.Globalization.CultureInfo.InvariantCulture);
 				}
 
 				if (aoeRangeParams.Length >= 2) {
-					this.aoeRangeZ = System.Convert.ToSingle(aoeRangeParams[1]);
+					this.aoeRangeZ = System.Convert.ToSingle(aoeRangeParams[1], System.Globalization.CultureInfo.InvariantCulture);
 					this.aoeType = SkillAoeType.Value.Rectangle;
 				}
 			}
@@ -205,14 +204,14 @@ namespace Rs2 {
 			// IndexOutOfRangeException when the second part is read.
 			if (string.IsNullOrEmpty(this.entry.caster_stiffen) == false) {
 				string[] stiffenParams = this.entry.caster_stiffen.Split('/');
-				this.casterStiffenDelay = System.Convert.ToSingle(stiffenParams[0]);
-				this.casterStiffenSpeed = System.Convert.ToSingle(stiffenParams[1]);
+				this.casterStiffenDelay = System.Convert.ToSingle(stiffenParams[0], System.Globalization.CultureInfo.InvariantCulture);
+				this.casterStiffenSpeed = System.Convert.ToSingle(stiffenParams[1], System.Globalization.CultureInfo.InvariantCulture);
 			}
 
 			if (string.IsNullOrEmpty(this.entry.castee_stiffen) == false) {
 				string[] stiffenParams = this.entry.castee_stiffen.Split('/');
-				this.casteeStiffenDelay = System.Convert.ToSingle(stiffenParams[0]);
-				this.casteeStiffenSpeed = System.Convert.ToSingle(stiffenParams[1]);
+				this.casteeStiffenDelay = System.Convert.ToSingle(stiffenParams[0], System.Globalization.CultureInfo.InvariantCulture);
+				this.casteeStiffenSpeed = System.Convert.ToSingle(stiffenParams[1], System.Globalization.CultureInfo.InvariantCulture);
 			}
 
 			// Format is "condition/amount/duration". Amount and duration are read only when the
@@ -222,8 +221,8 @@ namespace Rs2 {
 
 				this.shakeCondition = (CameraShakeCondition.Value)System.Convert.ToByte(cameraShakeParams[0]);
 				if (CameraShakeCondition.shouldShake(this.shakeCondition)) {
-					this.shakeAmount = System.Convert.ToSingle(cameraShakeParams[1]);
-					this.shakeDuration = System.Convert.ToSingle(cameraShakeParams[2]);
+					this.shakeAmount = System.Convert.ToSingle(cameraShakeParams[1], System.Globalization.CultureInfo.InvariantCulture);
+					this.shakeDuration = System.Convert.ToSingle(cameraShakeParams[2], System.Globalization.CultureInfo.InvariantCulture);
 				}
 			}
 
@@ -231,11 +230,11 @@ namespace Rs2 {
 			if (string.IsNullOrEmpty(this.entry.projectile_angle) == false) {
 				string[] projectileAngleParams = this.entry.projectile_angle.Split('/');
 				if (projectileAngleParams.Length >= 1) {
-					this.projectileAngleDelta = System.Convert.ToSingle(projectileAngleParams[0]);
+					this.projectileAngleDelta = System.Convert.ToSingle(projectileAngleParams[0], System.Globalization.CultureInfo.InvariantCulture);
 				}
 
 				if (projectileAngleParams.Length >= 2) {
-					this.projectileBaseAngle = System.Convert.ToSingle(projectileAngleParams[1]);
+					this.projectileBaseAngle = System.Convert.ToSingle(projectileAngleParams[1], System.Globalization.CultureInfo.InvariantCulture);
 				}
 			}
 		}
@@ -326,10 +325,10 @@ namespace Rs2 {
 			if (string.IsNullOrEmpty(skillTemplate.entry.blackout) == false) {
 				string[] blackoutArray = skillTemplate.entry.blackout.Split('/');
 
-				this.delay = System.Convert.ToSingle(blackoutArray[0]);
-				this.duration = System.Convert.ToSingle(blackoutArray[1]);
+				this.delay = System.Convert.ToSingle(blackoutArray[0], System.Globalization.CultureInfo.InvariantCulture);
+				this.duration = System.Convert.ToSingle(blackoutArray[1], System.Globalization.CultureInfo.InvariantCulture);
 				if (blackoutArray.Length > 2) {
-					this.maxFadeoutTime = System.Convert.ToSingle(blackoutArray[2]);
+					this.maxFadeoutTime = System.Convert.ToSingle(blackoutArray[2], System.Globalization.CultureInfo.InvariantCulture);
 				} else {
 					this.maxFadeoutTime = 0f;
 				}

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace Rs2.Detail
@@ -13,8 +14,8 @@ namespace Rs2.Detail
             string[] parts = scriptTemplate.getEffectString(0).Split('/');
             DataCode.Value entityCode = (DataCode.Value)(int)Convert.ToUInt32(parts[0]);
             EntityPart.Value entityPart = (EntityPart.Value)Convert.ToInt16(parts[1]);
-            float minKeepDistance = Convert.ToSingle(parts[2]);
-            float maxKeepDistance = Convert.ToSingle(parts[3]);
+            float minKeepDistance = Convert.ToSingle(parts[2], CultureInfo.InvariantCulture);
+            float maxKeepDistance = Convert.ToSingle(parts[3], CultureInfo.InvariantCulture);
             // Formation count stays zero when the optional fifth part is absent.
             byte formationCount = 0;
             if (parts.Length > 4)
