@@ -112,9 +112,10 @@ namespace Rs2.Protocol
         {
           int supporterId = totalWarSupporterInfo.supporterId;
           List<ItemInfo> equipments = (List<ItemInfo>) null;
-          // If the map is null this call throws, which happens when the server's equip list was
-          // null. On a miss, equipments stays null and is replaced later.
-          equipmentsClassifyBySupporter.TryGetValue(supporterId, out equipments);
+          // The map is null when the server's equip list was null, and then the lookup is
+          // skipped. On a miss, equipments stays null and is replaced later.
+          if (equipmentsClassifyBySupporter != null)
+            equipmentsClassifyBySupporter.TryGetValue(supporterId, out equipments);
           BaseSupporterInfo otherUserDataToSupporterInfo = this.makeOtherUserDataToSupporterInfo(totalWarSupporterInfo, equipments);
           baseSupporterInfoList.Add(otherUserDataToSupporterInfo);
         }
