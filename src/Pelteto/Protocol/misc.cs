@@ -48,15 +48,13 @@ public class DailyDungeonInitData {
 	public	byte type;
 	public	ElementType elementType {
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]get {
-			// Exact zero only when the current time equals today to the tick, so in practice the
-			// stored type is rarely returned and the rotation below is used.
-			TimeSpan timespan = DateTime.Now - today;
-			double totalDays = timespan.TotalDays;
-			if(totalDays == 0) {
+			// The stored type is returned during the calendar day of today; on any other day the
+			// rotation below is used.
+			if(DateTime.Now.Date == today.Date) {
 				return (ElementType)type;
 			}
 			TimeSpan timespan_react = System.DateTime.Now - start_day;
-			totalDays = timespan_react.TotalDays;
+			double totalDays = timespan_react.TotalDays;
 			// Day index d since start_day gives (d / 7 + d % 7) % 7; for example d = 10 gives week
 			// 1, remainder 3, element 4, and d = 14 gives element 2. A DateTime.Now earlier than
 			// start_day gives a negative d and a negative result.
