@@ -555,6 +555,12 @@ namespace Rs2
 					StopCoroutine(_updatePreparedItemsCoroutine);
 					_updatePreparedItemsCoroutine = null;
 				}
+
+				if (_updateTimeLimitedItemsCoroutine != null)
+				{
+					StopCoroutine(_updateTimeLimitedItemsCoroutine);
+					_updateTimeLimitedItemsCoroutine = null;
+				}
 				
 				// Rebuilding the list moves every prepared item whose start time has passed into
 				// the grid, and leaves the rest in a newly filled _preparedItems.
