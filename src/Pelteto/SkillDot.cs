@@ -85,6 +85,8 @@ namespace Rs2
 				target = this._target.GetComponent<BaseEntity>();
 			}
 
+			bool hasTarget = target != null;
+
 			WaitForSeconds tickInterval = new WaitForSeconds(skillStepTemplate.entry.dot_tick);
 
 			float endTime = TimeManager.gameTime + skillStepTemplate.entry.dot_duration;
@@ -93,14 +95,14 @@ namespace Rs2
 			// that gives roughly five ticks, at 0, 1, 2, 3 and 4 seconds.
 			while (!_shouldStop && TimeManager.gameTime < endTime)
 			{
-				if (_owner == null || target == null)
+				if (_owner == null || (hasTarget && target == null))
 				{
-					yield break;
+					break;
 				}
 
 				// A plain break leaves the loop and still reports dotStopped. The yield break
-				// exits above and below end without calling the callback.
-				if (target.isDead())
+				// below ends without calling the callback.
+				if (target != null && target.isDead())
 				{
 					break;
 				}
