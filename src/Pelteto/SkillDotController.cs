@@ -24,8 +24,8 @@ namespace Rs2
 				return;
 			}
 
-			// getDot returns only the first dot for this step, so the same-target check compares
-			// against that one dot alone.
+			// getDot returns only the first dot for this step, so the same-target check scans
+			// every dot of this step.
 			SkillDot existingDot = getDot(skillStepTemplate);
 			if (existingDot != null)
 			{
@@ -35,9 +35,12 @@ namespace Rs2
 					return;
 				}
 
-				if (existingDot.target == target)
+				for (int i = 0; i < _dots.Count; i++)
 				{
-					return;
+					if (_dots[i].skillStepTemplate == skillStepTemplate && _dots[i].target == target)
+					{
+						return;
+					}
 				}
 			}
 
@@ -50,8 +53,8 @@ namespace Rs2
 			}
 
 			SkillDot dot = new SkillDot(_owner, skillTemplate, skillStepTemplate, target, targetPosition, this);
-			dot.start();
 			_dots.Add(dot);
+			dot.start();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
