@@ -106,9 +106,10 @@ namespace Rs2
 
 			byte[] imageBytes = System.IO.File.ReadAllBytes(url);
 
-			while (!texture.LoadImage(imageBytes))
+			if (!texture.LoadImage(imageBytes))
 			{
-				yield return null;
+				callback(false);
+				yield break;
 			}
 
 			if (_bannerImage.ContainsKey(getFileName(url)))
