@@ -62,6 +62,8 @@ namespace Rs2
         private bool enableCheckInputType;
         private int _dashCount;
         private bool enableCheckNextStep;
+        private Coroutine stepRoutine;
+        private Coroutine lifeTimeRoutine;
         public TutorialOrderType currOrder
         {
             get { return _currOrder; }
@@ -101,7 +103,7 @@ namespace Rs2
 
         public event MoveByTouchDelegate eventMoveByTouch;
 
-        private void OnDestory()
+        private void OnDestroy()
         {
             this.deinitialize(true);
         }
@@ -247,8 +249,9 @@ namespace Rs2
                 this.guide.eventGuidePressed -= new System.Action(this.pressedGuide);
             }
             // This must match the category rule used in initialize, or the InputManager would keep
-            // delegates to a destroyed controller.
-            if (this._currCategory == TutorialCategory.Basic)
+            // delegates to a destroyed controller. When a scene change has already destroyed the
+            // InputManager, none is made here just to unhook from it.
+            if (this._currCategory == TutorialCategory.Basic && MonoSingleton<InputManager>.hasInstance())
             {
                 InputManager instance = MonoSingleton<InputManager>.instance;
                 instance.eventTouch -= new InputManager.TouchDelegate(this.onTouchDelegate);
@@ -480,6 +483,16 @@ namespace Rs2
                 HedgehogTeam.EasyTouch.EasyTouch.SetEnabled(true);
             }
 
+            if (null != this.stepRoutine)
+            {
+                this.StopCoroutine(this.stepRoutine);
+                this.stepRoutine = null;
+            }
+            if (null != this.lifeTimeRoutine)
+            {
+                this.StopCoroutine(this.lifeTimeRoutine);
+                this.lifeTimeRoutine = null;
+            }
             this.currStep = null;
 
             if (MonoSingleton<PlayManager>.hasInstance())
@@ -513,7 +526,7 @@ namespace Rs2
             this.showTutorialStepGUIs();
             // The step is set up in a coroutine because it may wait over several frames for its
             // target objects to exist.
-            this.StartCoroutine(this.runTutorialStep(this.currStep));
+            this.stepRoutine = this.StartCoroutine(this.runTutorialStep(this.currStep));
         }
 
         private bool shouldTerminate()
@@ -691,7 +704,7 @@ namespace Rs2
                 // of input.
                 if (0.0f < step.commonData.lifeTime)
                 {
-                    this.StartCoroutine(this.tryNextStep(step.commonData.lifeTime));
+                    this.lifeTimeRoutine = this.StartCoroutine(this.tryNextStep(step.commonData.lifeTime));
                 }
             }
 
@@ -1047,7 +1060,7 @@ namespace Rs2
             if (null == rootObj)
             {
                 targetObj = GameObject.Find(pathes[pathes.Count - 1]);
-                if (2 <= pathes.Count)
+                if (null != targetObj && 2 <= pathes.Count)
                 {
                     pathes.RemoveAt(pathes.Count - 1);
                     return TutorialController.getTargetObject(targetObj, pathes);
