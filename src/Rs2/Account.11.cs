@@ -83,10 +83,10 @@ namespace Rs2
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void reqPetList(Action callback = null)
         {
-            // When any pet is already loaded, no request is sent and the callback is not called.
-            // Callers that wait on the callback will not continue in that case.
+            // When any pet is already loaded, no request is sent and the callback is called at once.
             if (petInventory.petCount > 0)
             {
+                callback?.Invoke();
                 return;
             }
 
