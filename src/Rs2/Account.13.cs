@@ -39,9 +39,7 @@ namespace Rs2
 		{
 			MonoSingleton<SessionManager>.instance.reqPvpMyInfo(this.uid, (requestResultCode, result, retryCallback) =>
 			{
-				// The callback runs before the result is handled, on error as well. Callers
-				// therefore must not read pvpRankInfo in it expecting fresh data.
-				if (null != callback) callback.Invoke();
+				// The callback runs after the result is handled, on success only.
 
 				switch (requestResultCode)
 				{ 
@@ -50,6 +48,7 @@ namespace Rs2
 						pvpRankInfo.score = result.score;
 						pvpRankInfo.setTicket(result.ticket);
 						pvpRankInfo.setTicketUpdateTime(result.ticketUpdateTime);
+						if (null != callback) callback.Invoke();
 						break;
 
 					default:
@@ -403,6 +402,8 @@ namespace Rs2
 									DialogPVP.refresh(true);
 								});
 							}
+
+							if (null != rewardCallback) rewardCallback.Invoke();
 						} break;
 
 					default:
