@@ -374,7 +374,7 @@ namespace Rs2
         {
             int count = getManaShard(type);
 
-            if (count > n)
+            if (count >= n)
             {
                 return true;
             }
