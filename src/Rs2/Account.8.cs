@@ -309,8 +309,6 @@ namespace Rs2
 			// 버프 아이콘 알림 갱신
 			if ( MonoSingleton<BuffIconListInLobby>.hasInstance() )
 				MonoSingleton<BuffIconListInLobby>.instance.refreshBuffList();
-			else
-				MonoSingleton<BuffIconListInLobby>.instance.initBuffList();
 		}
 
 		/// <summary>
