@@ -244,6 +244,8 @@ namespace Rs2
 
             ShopItemTemplate shopItem;
 
+            List<DataCode.Value> returnerCodes = new List<DataCode.Value>();
+
             while (enumerator.MoveNext())
             {
                 salesPopTemplatesEnumerator = enumerator.Current;
@@ -254,12 +256,15 @@ namespace Rs2
 
                 if(shopItem.displayInShop == ShopDisplayType.Returner)
                 {
-                    salesPopups.Remove(temp.shopItemCode);
-                    // Returning right after the removal is required: removing from a Dictionary
-                    // while its enumerator is live makes the next MoveNext throw, so at most one
-                    // returner entry goes per call.
-                    return;
+                    returnerCodes.Add(temp.shopItemCode);
                 }
+            }
+
+            // Removal waits until the enumeration ends, since a Dictionary cannot change while its
+            // enumerator is live.
+            for (int i = 0; i < returnerCodes.Count; i++)
+            {
+                salesPopups.Remove(returnerCodes[i]);
             }
         }
 
