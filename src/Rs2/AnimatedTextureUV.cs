@@ -53,6 +53,7 @@ namespace Rs2
 				for (loopCnt = 0; loopCnt < loopCount; ++loopCnt)
 				{
 					_currentTime = 0;
+					_currentIndex = 0;
 					isFinalCell = false;
 
 					while (true)
