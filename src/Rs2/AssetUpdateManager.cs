@@ -88,6 +88,7 @@ namespace Rs2
         public void start(string updateUrl = null)
         {
             _startTime = System.DateTime.Now;
+            isUpdatingExtraBundles = false;
 
             _callback.onUpdateStarted();
 
@@ -192,8 +193,7 @@ namespace Rs2
         private void updateCompleted()
         {
             // Required bundles are preloaded only after the main update; extra-bundle updates skip
-            // it. isUpdatingExtraBundles is never reset here, so after one extra-bundle update
-            // later completions also skip preloading.
+            // it.
             if (!isUpdatingExtraBundles)
                 preload();
 
