@@ -296,9 +296,14 @@ namespace Rs2
                 }
                 // 3차 전직
                 else if( JobStepType.isThird( stepType ) ) {
-                    // Third job is the last step. Second job also ends up false because it matches
-                    // no branch.
+                    // Third job is the last step.
                     return false;
+                }
+                // 2차 전직
+                else {
+                    if( Rs2.Protocol.JobUnlockState.ClearThird == _jobUnlockState ) {
+                        return true;
+                    }
                 }
                 
                 return false;
