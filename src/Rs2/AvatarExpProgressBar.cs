@@ -160,7 +160,7 @@ namespace Rs2 {
 					MonoSingleton<AudioManager>.instance.playEffectSound("UI_Benefit_001");
 				}
 
-				bool isLevelUp = prevLevel != avatar.currentLevel;
+				bool isLevelUp = prevLevel != avatar.prevLevel;
 				if (isLevelUp)
 				{
 					// Tracking the level reached so far makes each further level-up during the
