@@ -21,8 +21,9 @@ namespace Rs2
     {
       if(this._lookAtTarget != null)
       {
-        // Only the head (0.5) and eyes (0.6) turn; body weight stays 0.
-        this._animator.SetLookAtWeight(0.0f, 0.0f, 0.5f, 0.0f, 0.6f);
+        // Full look-at weight, of which only the head turns (0.5), clamped at 0.6; body and eyes
+        // stay 0.
+        this._animator.SetLookAtWeight(1.0f, 0.0f, 0.5f, 0.0f, 0.6f);
         this._animator.SetLookAtPosition(this._lookAtTarget.position);
         return;
       }
