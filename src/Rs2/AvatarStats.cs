@@ -60,6 +60,7 @@ namespace Rs2
             this.baseStats.copyFromBaseStats(other.baseStats);
             this.extraStats.copyFromExtraStats(other.extraStats);
             this.defaultStats = other.defaultStats;
+            this.currentLevel = other.currentLevel;
 
             this._apByEquips = other._apByEquips;
             this._defenseByEquips = other._defenseByEquips;
@@ -539,7 +540,10 @@ namespace Rs2
             if (!skillTemplate.groupTemplate.shouldApplyCooldownTimeRate())
                 return skillTemplate.entry.cooldown_time;
 
-            return skillTemplate.entry.cooldown_time * (1f + cooldownTimeRate);
+            // Cooldown reduction is capped only from below. Example: with a cap of 0.5, -0.7
+            // becomes -0.5, so a cooldown is never shorter than half. Positive values are
+            // unbounded.
+            return skillTemplate.entry.cooldown_time * (1f + clampCoolTime(cooldownTimeRate));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -735,10 +739,8 @@ namespace Rs2
 
             maxHp = getFinalMaxHp();
             maxCp = getFinalMaxCp();
-            // Cooldown reduction is capped only from below. Example: with a cap of 0.5, -0.7
-            // becomes -0.5, so a cooldown is never shorter than half. Positive values are
-            // unbounded.
-            cooldownTimeRate = clampCoolTime(cooldownTimeRate);
+            // The cooldown rate accumulator is kept unclamped so buffs unapply exactly; the
+            // cap is applied where the rate is used.
         }
 
         //캐릭터 능력치 증감치 적용
