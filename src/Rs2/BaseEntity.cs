@@ -212,6 +212,8 @@ namespace Rs2
             if (summoner != null)
                 summoner.summoneeDespawned(this);
 
+            cancelLifeTime();
+
             // Only forgets this entity's summonees; it does not despawn them.
             if (summonees != null)
                 summonees.Clear();
@@ -816,6 +818,7 @@ namespace Rs2
             // The coroutine runs on the PlayManager rather than on this entity, so it keeps
             // running when this object is deactivated; a time of zero or less never starts one, so
             // the entity has no timed lifetime.
+            cancelLifeTime();
             if (time > 0)
                 _lifeTimeCoroutine = MonoSingleton<PlayManager>.instance.StartCoroutine(doWaitForLifeTime(time));
         }
@@ -831,6 +834,13 @@ namespace Rs2
             // Always runs lifeTimeFinished, even when no lifetime coroutine was running, so
             // calling this despawns a live entity at once.
             lifeTimeFinished();
+        }
+
+        private void cancelLifeTime()
+        {
+            if (_lifeTimeCoroutine != null && MonoSingleton<PlayManager>.hasInstance())
+                MonoSingleton<PlayManager>.instance.StopCoroutine(_lifeTimeCoroutine);
+            _lifeTimeCoroutine = null;
         }
 
         private IEnumerator doWaitForLifeTime(float duration)
