@@ -60,9 +60,10 @@ namespace Rs2 {
             length = avatarInfos.Length;
             for (; i < length; i++) {
                 if (!avatarInfos[i].gameObject.activeInHierarchy) continue;
-                // Only slot 0 receives the callback so it runs once, not per supporter; if slot 0
-                // is inactive no callback is passed.
-                avatarInfos[i].gainExpSupporterInfo(gainExp, i == 0 ? callBack : null);
+                // Only the first active slot receives the callback so it runs once, not per
+                // supporter.
+                avatarInfos[i].gainExpSupporterInfo(gainExp, callBack);
+                callBack = null;
             }
         }
     }
