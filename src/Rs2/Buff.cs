@@ -458,7 +458,7 @@ namespace Rs2 {
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void calculateReflectDamage(EffectResult actEffectResult, EffectStats effectStats) {
 			// Nothing is reflected unless the triggering hit did damage.
-			if (!actEffectResult.isDamaged()) {
+			if ((actEffectResult == null) || !actEffectResult.isDamaged()) {
 				return;
 			}
 			// The reflected part of the incoming hit, e.g. 100 physical damage at a 0.2 reflect
