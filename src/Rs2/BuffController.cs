@@ -266,8 +266,8 @@ namespace Rs2
             for (int i = 0, tempCount = targetBuffs.Count; i < tempCount; i++)
             {
                 var buff = targetBuffs[i];
-                // stop(true) runs before removeBuff; removing a passive buff drops every passive
-                // entry that shares its group code, not only this one.
+                // stop(true) runs before removeBuff; removing a passive buff drops only that
+                // entry, not others that share its group code.
                 buff.stop(true);
                 removeBuff(buff);
             }
@@ -785,14 +785,14 @@ namespace Rs2
 
             if (structCapture.buff.isActive)
             {
-                // Active removal drops the group key; passive removal drops every entry with that
-                // group code, which can include duplicates added without Overlap.
+                // Active removal drops the group key; passive removal drops only this entry, so
+                // duplicates added without Overlap stay.
                 _activeBuffMap.Remove(structCapture.buff.buffGroupCode);
                 _owner.buffRemoved(structCapture.buff);
             }
             else
             {
-                _passiveBuffs.RemoveAll((b) => b.buffGroupCode == structCapture.buff.buffGroupCode);
+                _passiveBuffs.Remove(structCapture.buff);
             }
         }
 
