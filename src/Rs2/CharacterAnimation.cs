@@ -148,6 +148,10 @@ public class CharacterAnimation : MonoBehaviour, ITickable
         // Cached state is cleared so checks made before the first tick do not see state from a
         // previous enable.
         _baseLayerStateInfo = new AnimatorStateInfo();
+        if (_stiffenCoroutine != null)
+        {
+            setSpeed(1.0f);
+        }
         _stiffenCoroutine = null;
 
         resetSkillState();
