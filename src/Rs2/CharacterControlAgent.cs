@@ -131,7 +131,7 @@ namespace Rs2
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void makeMove()
         {
-            if (null != _character)
+            if (null != _character && null != pointOption)
             {
                 Vector3 position = pointOption.cachedTransform.position;
                 Vector3 offset = position - _character.cachedTransform.position;
@@ -484,7 +484,7 @@ namespace Rs2
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void teleport()
         {
-            if (null != _character)
+            if (null != _character && null != pointOption)
             {
                 CharacterMovement characterMovement = _character.cachedCharacterMovement;
                 _character.stopAction();
