@@ -661,9 +661,8 @@ namespace Rs2
 					equipItem.equipped();
 					_equippedItems[idx] = equipItem;
 				}
-				// The template is recorded even when the item is null. However, itemUnequipped
-				// exits early when the item is null, so effects attached for gear and accessories
-				// stay in the dictionary until removeAllEquipmentEffect runs.
+				// The template is recorded even when the item is null, so itemUnequipped can
+				// still release the effects attached for gear and accessories.
 				_equippedTemplate[idx] = equipTemplate;
 
 				attachEffect(equipTemplate.equipCode, equipTemplate.entry.loopeffect_1, equipItem);
@@ -714,15 +713,17 @@ namespace Rs2
 				return;
 
 			var equipItem = _equippedItems[idx];
-			if (equipItem == null)
-				return;
+			if (equipItem != null)
+			{
+				equipItem.unequipped();
 
-			equipItem.unequipped();
-
-			_equippedItems[idx] = null;
+				_equippedItems[idx] = null;
+			}
 
 
 			var equipTemplate = _equippedTemplate[idx];
+			if (equipTemplate == null)
+				return;
 
 			_equippedTemplate[idx] = null;
 
