@@ -202,6 +202,10 @@ namespace Rs2
 			}
 
 			ObjectPool tempPool = ObjectPoolManager.getParticlePool(effectName);
+			if( tempPool == null )
+			{
+				return null;
+			}
 
 			Particle buffActParticle = tempPool.acquire<Particle>();
 			AttachableParticle attachableParticle = buffActParticle as AttachableParticle;
