@@ -157,9 +157,13 @@ namespace Rs2
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public bool isAvailableSkill(int skillNumber)
 		{
-			// getActiveSkill returns null for an out-of-range number, and the next line reads
-			// skillCode from that result without checking it.
+			// getActiveSkill returns null for an out-of-range number, which counts as not
+			// available.
 			SkillTemplate activeSkill = this.getActiveSkill(skillNumber);
+			if (activeSkill == null)
+			{
+				return false;
+			}
 			return this.isAvailableSkill(activeSkill.skillCode);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
