@@ -345,11 +345,11 @@ namespace Rs2
 			// Format is "forward/right", where right is optional. For example, "3/-1.5" moves the
 			// point 3 forward and 1.5 to the left.
 			string[] offsets = offsetString.Split('/');
-			aoeOffset.z = System.Convert.ToSingle(offsets[0]);
+			aoeOffset.z = System.Convert.ToSingle(offsets[0], System.Globalization.CultureInfo.InvariantCulture);
 
 			if (offsets.Length > 1)
 			{
-				aoeOffset.x = System.Convert.ToSingle(offsets[1]);
+				aoeOffset.x = System.Convert.ToSingle(offsets[1], System.Globalization.CultureInfo.InvariantCulture);
 			}
 
 			return aoeOffset;
