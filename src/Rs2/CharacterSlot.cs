@@ -100,6 +100,8 @@ namespace Rs2
 					showWindowAvatar.loadNpc(this._avatarBase.dataCode, true, eventType, false, -1000f, 30, 1);
 				}
 			}
+			_avatarBase = avatarBase;
+			isMine = myInfo;
 			updateSlot();
 			return true;
 		}
