@@ -423,6 +423,7 @@ namespace Rs2
 		//
 		public void confirmChatMessage(string text,ChatInput chatInput)
 		{
+			_chatInput						=	chatInput;
 			sendChatMessage(text);
 		}
 
