@@ -294,6 +294,9 @@ namespace Rs2
         return;
       }
 
+      if (!isConnected)
+        return;
+
       _chatSession.sendWhisperMessage(accountId, accountName, avatarId, avatarCode, toNickname, msg);
 
       StartCoroutine(checkWhisperTarget(toNickname));
@@ -646,8 +649,8 @@ namespace Rs2
     }
 
     /// <summary>
-    /// Polls every 2 seconds and repeats the "unavailable" notice until a whisper response adds the
-    /// target, or until PlayManager goes away.
+    /// Waits 2 seconds and shows the "unavailable" notice once if no whisper response has added the
+    /// target, unless PlayManager has gone away.
     /// </summary>
     IEnumerator checkWhisperTarget(string toNickname)
     {
@@ -660,6 +663,7 @@ namespace Rs2
 
         addSystemMessage(string.Format(L10n.getText("txt_msg_chat_unavailable_whisper_target"),
           string.Format(Colors.accountNameColor, toNickname)), true);
+        break;
       }
     }
 
@@ -756,19 +760,20 @@ namespace Rs2
     {
       lock (_lockObject)
       {
-        try
+        for (int i = 0, iMax = _pendingCallbacks.Count; i < iMax; ++i)
         {
-          for (int i = 0, iMax = _pendingCallbacks.Count; i < iMax; ++i)
+          var callback = _pendingCallbacks[i];
+          try
           {
-            var callback = _pendingCallbacks[i];
             callback();
           }
+          catch (Exception e)
+          {
+            Debug.LogException(e);
+          }
         }
-        catch (Exception)
-        {
-        }
-        // The whole queue is cleared even when a callback throws. Callbacks after the failing one
-        // in the same pass never run.
+        // The whole queue is cleared after the pass. A callback that throws is logged, and the
+        // callbacks after it in the same pass still run.
         _pendingCallbacks.Clear();
       }
     }
@@ -885,7 +890,7 @@ namespace Rs2
 
     void updateWhisperTargets()
     {
-      _whisperTargets.Clear();
+      _whisperTargets = new List<string>();
 
       var whisperTargets = Singleton<AccountSettingManager>.instance.setting.whisperTargets;
       if (whisperTargets != null)
@@ -1488,6 +1493,8 @@ namespace Rs2
       addPendingCallback(() =>
       {
         addSystemMessage(L10n.getText("txt_msg_chat_guild_connected"), true);
+
+        clearGuildMembers();
 
         int i = 0;
         int iMax = channelInfo.users.Count;
