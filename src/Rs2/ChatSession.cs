@@ -1109,13 +1109,12 @@ namespace Rs2
         }
 
         /// <summary>
-        /// Only reacts once the enter handshake has completed; drops during querying or connecting
-        /// are ignored here and leave _currentState as it was, so the caller sees neither
-        /// isConnected nor chatDisconnected.
+        /// Reacts whenever the session is not idle; a drop while querying, connecting or connected
+        /// closes the client, resets _currentState to none and reports chatDisconnected.
         /// </summary>
         private void onNetworkStateChanged(NetWorkState state)
         {
-            if (_currentState != State.connectedToConnector)
+            if (_currentState == State.none)
                 return;
 
             if (state == NetWorkState.DISCONNECTED)
@@ -1123,6 +1122,7 @@ namespace Rs2
                 // The client is closed before the callback runs, so isConnected is already false
                 // if the callback tries to send or inspect the session.
                 closeClient();
+                _currentState = State.none;
                 _callback.chatDisconnected();
             }
         }
