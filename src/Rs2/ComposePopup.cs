@@ -53,6 +53,7 @@ namespace Rs2
 
 			updateSortArrowUI();
 			updateHaveSupporterList();
+			updateSelectSupporterList();
 			updateStack();
 		}
 		RoleType.Value _currentSortTab;
