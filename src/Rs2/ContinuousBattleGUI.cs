@@ -27,13 +27,13 @@ namespace Rs2
 
 		public void setCount(int currCount, int maxCount)
 		{
-			if (null != this.lblCount)
+			// A missing label is skipped; otherwise it is shown or hidden by stage type.
+			if (null == this.lblCount)
 			{
-				this.lblCount.text = string.Format("{0} / {1}", currCount, maxCount);
+				return;
 			}
+			this.lblCount.text = string.Format("{0} / {1}", currCount, maxCount);
 
-			// The null check above covers only the text; this line still dereferences lblCount, so
-			// a missing label throws here.
 			if (MonoSingleton<SceneManager>.instance.currentStageType != StageType.Value.MultiPlayRaid)
 			{
 				this.lblCount.gameObject.SetActive(true);
