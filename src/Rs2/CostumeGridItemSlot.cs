@@ -39,6 +39,8 @@ namespace Rs2
 
         private Vector3 _priceInitPos;
 
+        private bool _priceInitPosCaptured = false;
+
         public ShopItemTemplate shopItemTemplate
         {
             get
@@ -53,9 +55,14 @@ namespace Rs2
 
             shopIteminfo = shopitem;
 
-            // Captured on every apply, so a slot reused after an in-app item records the already
-            // shifted position and the next shift doubles it again.
-            _priceInitPos = guiLinker.itemCost.gameObject.transform.localPosition;
+            // Captured once on the first apply and restored on every apply, so a slot reused after
+            // an in-app item starts again from the original position.
+            if (!_priceInitPosCaptured)
+            {
+                _priceInitPos = guiLinker.itemCost.gameObject.transform.localPosition;
+                _priceInitPosCaptured = true;
+            }
+            guiLinker.itemCost.gameObject.transform.localPosition = _priceInitPos;
 
             // A worn costume renames the slot to CostumeGridItemSlot0 so it can be found by that
             // name.
@@ -74,6 +81,9 @@ namespace Rs2
             bool isHotCoustume = false;
             bool isLimitedObject = false;
 
+
+            guiLinker.saleObject.SetActive(false);
+            guiLinker.limitObject.SetActive(false);
 
             guiLinker.itemImage.atlas = ContentHelper.Item.getAtlas(_costumeItem.itemCode);
             guiLinker.itemImage.spriteName = ContentHelper.Item.getIconName(_costumeItem.itemCode);
@@ -209,8 +219,7 @@ namespace Rs2
                 return false;
             }
 
-            // Labels are only switched on here, never off, so a reused slot can keep a label from
-            // its previous item.
+            // Labels are switched on here; updateItem switches them off before each refresh.
             guiLinker.limitObject.SetActive(true);
             // 기간 한정 표시 
             guiLinker.limitSprite.spriteName = "Label_Limitid";
