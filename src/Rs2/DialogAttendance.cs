@@ -194,13 +194,14 @@ namespace Rs2 {
                 return;
             }
 
-            // A day past the last template has no reward entry, so no popup is started. The dialog
-            // stays open with no book set, and the next close finishes it.
+            // A day past the last template has no reward entry, so no popup is started and the
+            // main book is shown directly.
             if(_accruedAttendanceDay > _rewardTemplates.Count) {
+                showMainAttendanceBook();
                 return;
             }
 
-            // When no popup starts here, the main book is never shown after the event book.
+            // The popup's close shows the main book after the event book.
             _popAttendanceRewardCoroutine = StartCoroutine(popAttendanceEventReward(_accruedAttendanceDay));
         }
 
@@ -216,8 +217,10 @@ namespace Rs2 {
             }
 
             // A day greater than the group's template count has no reward to show. _popupDisplayed
-            // stays false, so every later close returns here and the dialog does not close.
+            // is set and the dialog closes at once.
             if(_accruedAttendanceDay > _rewardTemplates.Count) {
+                _popupDisplayed = true;
+                closeDialogMenu();
                 return;
             }
 
