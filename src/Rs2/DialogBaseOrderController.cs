@@ -224,9 +224,9 @@ namespace Rs2
 
       MonoSingleton<InputManager>.instance.setEventHandlers(true, isSquare);
 
-      SquareManager instance = MonoSingleton<SquareManager>.instance;
+      SquareManager instance = isSquare ? MonoSingleton<SquareManager>.instance : null;
 
-      if(instance.isGuildHall)
+      if(instance != null && instance.isGuildHall)
       {
         instance.guildHallItemController.refreshAllItems();
       }
