@@ -36,12 +36,12 @@ namespace Rs2
 		}
 		public void gevSkip()
 		{
-			// Never reset here, so once set, later encounters on this instance skip right after
-			// their first frame.
+			// Never reset here; startBossEncounter clears it before each new intro.
 			_shouldSkip = true;
 		}
 		public void startBossEncounter(SceneTemplate sceneTemplate, Vector3 cameraOffset)
 		{
+			_shouldSkip = false;
 			var playMgr = MonoSingleton<PlayManager>.instance;
 			playMgr.bossEncountered(true);
 			// Only the latest handle is kept; a second start while one runs leaves the first
