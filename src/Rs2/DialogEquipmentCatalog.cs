@@ -617,6 +617,8 @@ namespace Rs2
             init(L10n.getText("txt_ui_equipment_catalog"), gameObject);
             updateRewardNewFlagsForTabs();
 
+            _typeList.Sort(sortTypes);
+
             for (int i = 0, count = _typeList.Count; i < count; ++i)
             {
                 EquipType.Value type = _typeList[i];
