@@ -507,6 +507,11 @@ namespace Rs2
 
             gevCandy();
 
+            if (null == avatar)
+            {
+                return;
+            }
+
             int amount = account.inventory.getItemAmount(PropertyTable.fatigueCode);
 
             // Refusal order matters: having no candy is reported before a full gauge, and only
