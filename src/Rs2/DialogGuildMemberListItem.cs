@@ -62,6 +62,12 @@ namespace Rs2 {
         private GuildHistory _history;
         private bool _attendanced;
         private string managerIconName;
+        // 레이아웃 기본값
+        private bool _layoutSaved;
+        private int _deportBaseWidth;
+        private Vector3 _timeLogPos;
+        private int _timeLogBaseWidth;
+        private Vector3 _attendancePos;
 
         // 버튼 핸들러들
         public event Action<ulong> eventShowUserInfo = avatarId => { };
@@ -135,6 +141,9 @@ namespace Rs2 {
             // 버튼들을 모두 끕니다.
             updateButtons(false);
 
+            // 레이아웃을 기본값으로 되돌립니다.
+            resetLayout();
+
             // 매니저 아이콘을 끕니다.
             if (null != guiLinker.managerIcon) {
                 // 매니저를 관리하는 스프라이트가 없다면...
@@ -154,6 +163,39 @@ namespace Rs2 {
                 guiLinker.attendance.SetActive(false);
             }
 
+        }
+
+        private void resetLayout() {
+            // 처음에는 기본값을 저장하고, 그 뒤로는 되돌립니다.
+            if (!_layoutSaved) {
+                if (null != guiLinker.deportBaseWidget) {
+                    _deportBaseWidth = guiLinker.deportBaseWidget.width;
+                }
+                if (null != guiLinker.timeLogTransform) {
+                    _timeLogPos = guiLinker.timeLogTransform.localPosition;
+                }
+                if (null != guiLinker.timeLogBaseWidget) {
+                    _timeLogBaseWidth = guiLinker.timeLogBaseWidget.width;
+                }
+                if (null != guiLinker.attendanceTransform) {
+                    _attendancePos = guiLinker.attendanceTransform.localPosition;
+                }
+                _layoutSaved = true;
+                return;
+            }
+
+            if (null != guiLinker.deportBaseWidget) {
+                guiLinker.deportBaseWidget.width = _deportBaseWidth;
+            }
+            if (null != guiLinker.timeLogTransform) {
+                guiLinker.timeLogTransform.localPosition = _timeLogPos;
+            }
+            if (null != guiLinker.timeLogBaseWidget) {
+                guiLinker.timeLogBaseWidget.width = _timeLogBaseWidth;
+            }
+            if (null != guiLinker.attendanceTransform) {
+                guiLinker.attendanceTransform.localPosition = _attendancePos;
+            }
         }
 
         /// <summary>
@@ -193,12 +235,12 @@ namespace Rs2 {
                 guiLinker.portrait.mainTexture = ResourceManager.instance.loadCardIconTexture(playerTemplate.portraitName);
                 guiLinker.jobName.text = L10n.getDataCodeName(playerTemplate.playerCode);
                 guiLinker.accountName.text = accountName;
-                if (null != guiLinker.levelAndAvatarName) {
+                if (null != guiLinker.levelAndAvatarName && null != _memberInfo) {
                     guiLinker.levelAndAvatarName.text = string.Format("Lv{0} {1}", _memberInfo.level, _memberInfo.name);
                 }
 
                 // 추가 정보가 있따면...
-                if (null != guiLinker.managerIcon) {
+                if (null != guiLinker.managerIcon && null != _memberInfo) {
                     managerIcon = string.Empty;
                     // This compares raw ids without the zero guards used in isManager. A member
                     // matching the master gets the base sprite and one matching the sub-master
@@ -322,9 +364,8 @@ namespace Rs2 {
                         if (isActivationDeport) {
                             // Showing the Deport button widens its base by 58 and moves the time
                             // log and attendance marks left by about 68. Each of these is an
-                            // offset from the current size or position, not an absolute value.
-                            // Every time this branch runs, the shift is applied again on top of
-                            // the last one.
+                            // offset from the base size or position, which initialize restores
+                            // before every fill.
                             setButtonActivation(ButtonType.Deport, true);
 
                             if (null != guiLinker.deportBaseWidget) {
