@@ -395,7 +395,10 @@ namespace Rs2
                 _curTooltip.updateItemInfo(_displayItem);
 		    }
 
-            setAmplificationInfo();
+            if (MythPopupTabType.EnhanceOption == _tapType)
+            {
+                setAmplificationInfo();
+            }
 	    }
 	    
 	    private void reqOptionChange()
