@@ -350,7 +350,7 @@ public class DialogPVP : DialogBase
         GameObject    item;
         DialogPVPItem controller;
 
-        for (i = 0; i < rankList.Count; i++)
+        for (i = 0; rankList != null && i < rankList.Count; i++)
         {
             rankInfo = rankList[i];
             item     = gridCtrl.addItem(false);
@@ -511,7 +511,7 @@ public class DialogPVP : DialogBase
 		DateTime showEndTime;
 		// Moves to the Monday of the current week, since DayOfWeek counts Sunday as 0. On a
 		// Wednesday (3) this adds -2 days.
-		DateTime currentWeekStart = now.AddDays(1 - (int)now.DayOfWeek);
+		DateTime currentWeekStart = now.AddDays(-(((int)now.DayOfWeek + 6) % 7));
 		// Drops the time of day so the week starts at midnight on Monday.
 		currentWeekStart = new DateTime(currentWeekStart.Year, currentWeekStart.Month, currentWeekStart.Day, 0, 0, 0);
 		// The league result may show again once this point is reached, one week after the current
