@@ -23,6 +23,7 @@ namespace Rs2
         private QuestMiniPopupType currType;
         private DataCode.Value currQuestCode;
         private QuestTabType _curQuestTabType;
+        private bool _isBundleSelected;
         private Coroutine updateTimeAndRefreshCoroutine;
 
 
@@ -590,6 +591,7 @@ namespace Rs2
         {
             if (isValidQuest(questCode))
             {
+                _isBundleSelected = false;
                 currQuestCode = questCode;
                 setButtonState(enable);
             }
@@ -601,10 +603,11 @@ namespace Rs2
 
         /// <summary>
         /// The bundle code is stored in the same field as quest codes. gevQuestItemButtonPressed
-        /// sends it as a bundle only because the event tab is active.
+        /// sends it as a bundle because the event tab is active and a bundle is selected.
         /// </summary>
         private void bundleItemPressed(DataCode.Value questCode, bool enable)
         {
+            _isBundleSelected = true;
             currQuestCode = questCode;
             setBundleButton();
         }
@@ -851,13 +854,13 @@ namespace Rs2
         }
 
         /// <summary>
-        /// On the event tab the button always completes the selected season bundle. Otherwise it
+        /// On the event tab the button completes the selected season bundle. Otherwise it
         /// acts on the quest's state: Cleared does nothing, Accepted asks before giving up, and
         /// HasReward claims the reward.
         /// </summary>
         public void gevQuestItemButtonPressed()
         {
-            if (_curQuestTabType == QuestTabType.EventQuest)
+            if (_curQuestTabType == QuestTabType.EventQuest && _isBundleSelected)
             {
                 reqSeasonBundelComplete();
                 return;
