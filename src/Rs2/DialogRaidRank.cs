@@ -95,7 +95,10 @@ namespace Rs2
 				// the top.
 				if (myRankPostion == true)
 				{
-					savedScroll.forceScrollPostion(new Vector2(0f, scrollPosition));
+					if (null != savedScroll)
+					{
+						savedScroll.forceScrollPostion(new Vector2(0f, scrollPosition));
+					}
 				}
 				else
 				{
