@@ -905,10 +905,10 @@ namespace Rs2
 			// The passive indices are joined in the same job order that setPassiveSkills fills
 			// them: base, first, second, then third. A button's position in this loop is then read
 			// as a position in this joined list.
-			indices.AddRange(_avatar.baseJobPassiveSkillsIndices);
-			indices.AddRange(_avatar.firstJobPassiveSkillsIndices);
-			indices.AddRange(_avatar.secondJobPassiveSkillsIndices);
-			indices.AddRange(_avatar.thirdJobPassiveSkillsIndices);
+			addPassiveBlock(indices, _avatar.baseJobPassiveSkillsIndices, 6);
+			addPassiveBlock(indices, _avatar.firstJobPassiveSkillsIndices, 6);
+			addPassiveBlock(indices, _avatar.secondJobPassiveSkillsIndices, 3);
+			addPassiveBlock(indices, _avatar.thirdJobPassiveSkillsIndices, 1);
 
 			for (int passives = 0; passives < _passiveSkillBtns.Length; passives++)
 			{
@@ -942,6 +942,14 @@ namespace Rs2
 
 			// Req 업데이트 서버통신.
 			reqSkillLevelUp(list);
+		}
+
+		private void addPassiveBlock(List<int> indices, List<int> jobIndices, int blockSize)
+		{
+			for (int i = 0; i < blockSize; i++)
+			{
+				indices.Add(i < jobIndices.Count ? jobIndices[i] : -1);
+			}
 		}
 		#endregion
 
