@@ -182,6 +182,11 @@ namespace Rs2
                 {
                     guiLinker.scrollRoot.ResetPosition();
                 }
+
+                if (null != guiLinker.gridRoot)
+                {
+                    guiLinker.gridRoot.Reposition();
+                }
             }
         }
 
