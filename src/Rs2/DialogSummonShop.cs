@@ -97,13 +97,13 @@ namespace Rs2
             _maxEquipmentLevelInCatalog = PropertyTable.maxAvatarLevel / 5;
 
             // With pet content turned off, the tabs after index 1 each move one slot to the left
-            // and the last tab is hidden. The gap left by tab 1 closes and no empty slot remains
+            // and tab 1 is hidden. The gap left by tab 1 closes and no empty slot remains
             // at the end.
             if (!PropertyTable.enablePetContent)
             {
-                tabButtons[1].transform.localPosition = tabButtons[2].transform.localPosition;
-                tabButtons[2].transform.localPosition = tabButtons[3].transform.localPosition;
-                tabButtons[3].SetActive(false);
+                tabButtons[3].transform.localPosition = tabButtons[2].transform.localPosition;
+                tabButtons[2].transform.localPosition = tabButtons[1].transform.localPosition;
+                tabButtons[1].SetActive(false);
             }
         }
 
