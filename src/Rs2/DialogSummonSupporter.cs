@@ -272,7 +272,7 @@ namespace Rs2
 
             guiLinker.activeSkillName.text = string.Empty;
 
-            if (DataCode.isValid(itemTemplate.getSupportersActiveSkill()))
+            if (itemTemplate != null && DataCode.isValid(itemTemplate.getSupportersActiveSkill()))
             {
                 activeSkill = BaseDataTable<SkillGroupTable, SkillGroupTemplate, DataCode.Value>.instance.getTemplate(itemTemplate.getSupportersActiveSkill());
                 if (activeSkill != null)
@@ -283,7 +283,7 @@ namespace Rs2
 
             guiLinker.passiveSkillName.text = string.Empty;
 
-            if (DataCode.isValid(itemTemplate.getSupportersPassiveSkill()))
+            if (itemTemplate != null && DataCode.isValid(itemTemplate.getSupportersPassiveSkill()))
             {
                 passiveSkill = BaseDataTable<SkillGroupTable, SkillGroupTemplate, DataCode.Value>.instance.getTemplate(itemTemplate.getSupportersPassiveSkill());
                 if (passiveSkill != null)
