@@ -442,7 +442,7 @@ namespace Rs2
 		}
 		public void gevCloseDescription()
 		{
-			guiLinker.descriptionBtn.SetActive(false);
+			guiLinker.descriptionBtn.SetActive(true);
 			guiLinker.descriptionWindow.SetActive(false);
 		}
 		public void gevOpenComboSkillTooltip()
