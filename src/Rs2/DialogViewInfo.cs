@@ -92,7 +92,7 @@ namespace Rs2
 				{
 					dicSupporters.Add(NormalPartySlot.Main, new Supporter(userInfo.supporterList[0]));
 				}
-				if( userInfo.supporterList[1] != null )
+				if( userInfo.supporterList.Count > 1 && userInfo.supporterList[1] != null )
 				{
 					dicSupporters.Add(NormalPartySlot.Sub, new Supporter(userInfo.supporterList[1]));
 				}
