@@ -197,7 +197,7 @@ namespace Rs2 {
                 // Once mode summons up to maxCount drones in one pass and never refills after
                 // losses.
                 case DroneLoopType.once: {
-                    for (int count = 0; count < droneTemplate.maxCount; count++) {
+                    for (int count = droneIndex; count < droneTemplate.maxCount; count++) {
                         if (MonoSingleton<PlayManager>.instance.isFinished) {
                             yield break;
                         }
