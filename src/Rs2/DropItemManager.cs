@@ -17,6 +17,7 @@ public class DropItemManager : MonoSingleton<DropItemManager>
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void spawnDropItem(DropItem dropItem, DropItemInfo dropItemInfo, BaseEntity owner)
     {
+        dropItem.name = generateGuid();
         // Registers doTake as the pickup callback before tracking, so the item reports back here
         // when a player takes it.
         dropItem.dropped(dropItemInfo, owner, doTake);
