@@ -241,10 +241,9 @@ namespace Rs2
                 EffectScript effect = getEffect(effectScript, includeServerBuff);
                 if (effect == null)
                 {
-                    // A missing or server-only script ends the whole loop here, so scripts listed
-                    // after it in the same template are not applied either; it is not skipped like
-                    // an element mismatch.
-                    return;
+                    // A missing or server-only script is skipped like an element mismatch, so
+                    // scripts listed after it in the same template are still applied.
+                    continue;
                 }
                 
                 effect.apply(effectStats, effectLevelRate, skillLevel, caster, castee, isToCaster);
