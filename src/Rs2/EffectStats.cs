@@ -182,6 +182,7 @@ namespace Rs2
 			shouldReleaseBuff = other.shouldReleaseBuff;
 			pauseDuration = other.pauseDuration;
 			isAbilityRateChanged = other.isAbilityRateChanged;
+			isDamageDownChanged = other.isDamageDownChanged;
 			healRate = other.healRate;
 			magicCriticalDamage = other.magicCriticalDamage;
 			cpUseRate = other.cpUseRate;
