@@ -477,7 +477,7 @@ namespace Rs2
 				if(index >= 0)
 				{
 					partStr = effect.Substring(0, index);
-					delay = System.Convert.ToSingle(effect.Substring(index + 1));
+					delay = System.Convert.ToSingle(effect.Substring(index + 1), System.Globalization.CultureInfo.InvariantCulture);
 				}
 
 				Vector3 pos = this._entity.effectPosition.position;
@@ -570,7 +570,7 @@ namespace Rs2
 			Particle particle = this.playEffectAt(effectName, at, lifeTime, scale);
 			// Ally and hostile colours are judged from the local player's view of this entity,
 			// which needs a PlayManager instance.
-			ThreatMarker tm = particle.GetComponent<ThreatMarker>();
+			ThreatMarker tm = (particle != null) ? particle.GetComponent<ThreatMarker>() : null;
 			if(tm != null)
 			{
 				bool isHostile = MonoSingleton<PlayManager>.instance.localPlayer.isHostileTo(this._entity);
@@ -624,9 +624,14 @@ namespace Rs2
 				return null;
 			}
 
-			// Unlike the Transform overload, this one has no null-pool check. The particle takes
+			// As in the Transform overload, a missing pool yields null. The particle takes
 			// this entity's facing, not the target's.
 			ObjectPool objectPool = ObjectPoolManager.getParticlePool(effectName);
+			if(objectPool == null)
+			{
+				return null;
+			}
+
 			Particle particle = objectPool.acquire<Particle>();
 			particle.setPosition(position);
 			particle.setRotation(this._transform.rotation);
