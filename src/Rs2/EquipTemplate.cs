@@ -157,6 +157,8 @@ namespace Rs2
         public int getDefensePoint(int enchant, int level, ItemGrade.Value grade)
         {
             EquipEnhanceTemplate enhanceData = EquipEnhanceTable.instance.getTemplate((DataCode.Value)(enchant + 100));
+            if (enhanceData == null)
+                return 0;
 
             float levelRate = (level - 1 + (int)enhanceData.additionBase) * entry.defence_point_level_rate;             // 防御力  = 基本値          + 素材レベル  * レベル補正値
             float gradeRate = (entry.defence_point + levelRate) * getDefenceGradeLevelRate(grade);                      // グレード = 基本値＋レベル * レベル補正値 * グレード補正値
