@@ -207,16 +207,18 @@ namespace Rs2 {
 			// Top up to the global potion limit, counting this item's current pick as already in
 			// the total. Example: limit 10, total 7, this item 2 gives 10+2-7 = 5, then capped by
 			// stock.
+			ulong baseExp = _selectAvatar.currentExperience + _virtualExp() - ExpValue;
+
 			_selectAmount = Mathf.Min( PropertyTable.maxExpPotionAmount + _selectAmount - _totalPotionCount(), MaxAmount);
 
-			ulong totalExp = _selectAvatar.currentExperience + _virtualExp() + (uint)(_expValue * _selectAmount);
+			ulong totalExp = baseExp + (uint)(_expValue * _selectAmount);
 
 			if (isMaxExp(totalExp)) {
 				// Picks the smallest count that reaches the top level, so no potion past that
 				// point is selected. The loop starts at 0 and runs through the capped count, which
 				// reached the top level above, so the break always fires.
 				for(int i = 0; i <= _selectAmount; i++) {
-					ulong currentExp = _selectAvatar.currentExperience + _virtualExp() + (uint)(_expValue * i);
+					ulong currentExp = baseExp + (uint)(_expValue * i);
 
 					if (isMaxExp(currentExp)) {
 						_selectAmount = i;
