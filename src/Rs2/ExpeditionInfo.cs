@@ -159,6 +159,7 @@ namespace Rs2
             dodgeRate += other.dodgeRate;
             criticalResistRate += other.criticalResistRate;
             mezResistRate += other.mezResistRate;
+            rareDropRate += other.rareDropRate;
             moveSpeed += other.moveSpeed;
             attackSpeed += other.attackSpeed;
         }
