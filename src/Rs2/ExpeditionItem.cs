@@ -161,6 +161,7 @@ namespace Rs2
         private void init()
         {
             _totalTimeTick = 0;
+            isComplete = false;
 
             guiLinker.card.regionName.text = "-";
             guiLinker.card.name.text = "-";
@@ -193,8 +194,8 @@ namespace Rs2
                 guiLinker.events.progressbar.value = 1;
                 guiLinker.events.immeComplete.gameObject.SetActive(false);
 
-                // isComplete is only ever set true here and never reset, even when init runs
-                // again.
+                // isComplete is only ever set true here; init and updateContents set it back to
+                // false.
                 isComplete = true;
             }
         }
@@ -245,6 +246,10 @@ namespace Rs2
 
                 guiLinker.events.immeComplete.gameObject.SetActive(true);
                 guiLinker.events.complete.gameObject.SetActive(false);
+                guiLinker.events.cancelButton.gameObject.SetActive(true);
+                guiLinker.events.spriteAnimation.Play();
+                guiLinker.events.progressbar.value = 0;
+                isComplete = false;
                 
                 for (var i = 0; i < itemData.events.Length; ++i)
                 {
