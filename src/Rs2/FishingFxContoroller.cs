@@ -39,6 +39,7 @@ namespace Rs2 {
 				if (!fishingFx.isReleased ()) {
 					fishingFx.release ();
 				}
+				fishingFx = null;
 			}
 		}
 
@@ -70,9 +71,9 @@ namespace Rs2 {
 
 		public void releaseFishModel() {
 			if (null != _fishObject) {
-				// The model is not cleared here, so a later call to getFishModel releases it again
-				// unless a new one replaces it first.
+				// The model is cleared here, so a later call to getFishModel does not release it again.
 				_fishObjectPool.release(_fishObject);
+				_fishObject = null;
 			}
 		}
 		#endregion
