@@ -17,9 +17,9 @@ namespace Rs2
 				{
 					var modalCollider = this.gameObject.AddComponent<BoxCollider>();
 					modalCollider.center = uiRoot.gameObject.transform.position;
-					// Height is manualHeight scaled by the screen aspect ratio, e.g. 720 *
+					// Width is manualHeight scaled by the screen aspect ratio, e.g. 720 *
 					// (1920/1080) = 1280; zero depth gives a flat blocking plane.
-					modalCollider.size = new Vector3(uiRoot.manualWidth, uiRoot.manualHeight * ((float)Screen.width / (float)Screen.height), 0f);
+					modalCollider.size = new Vector3(uiRoot.manualHeight * ((float)Screen.width / (float)Screen.height), uiRoot.manualHeight, 0f);
 				}
 			}
 		}
