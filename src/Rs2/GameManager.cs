@@ -437,7 +437,7 @@ namespace Rs2
             var lastUpdateTime = TimeManager.toServerLocalTime(avatar.fatigueUpdateTime);
             var elapsedTime = TimeManager.serverTime - lastUpdateTime;
 
-            if (10 > elapsedTime.Minutes) {
+            if (10 > elapsedTime.TotalMinutes) {
                 var leftMinute = 10 - elapsedTime.Minutes - 1;
                 var leftSecond = 60 - elapsedTime.Seconds - 1;
                 return string.Format("{0:D2}:{1:D2}", leftMinute, leftSecond);
