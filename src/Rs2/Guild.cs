@@ -226,6 +226,9 @@ namespace Rs2
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void addToGuildMember(GuildMemberInfo info)
         {
+            if (guildMembers == null)
+                guildMembers = new List<GuildMemberInfo>();
+
             for (int i = 0; i < guildMembers.Count; i++)
             {
                 if (guildMembers[i].accountId == info.accountId)
@@ -279,7 +282,7 @@ namespace Rs2
             // rewardTime starts at the current server time. A member with no attendance record
             // therefore counts as already rewarded today, and the method returns false.
             var rewardTime = TimeManager.serverTime;
-			for(int i=0; i<guildAttendanceList.Count; i++)
+			for(int i=0; guildAttendanceList != null && i<guildAttendanceList.Count; i++)
             {
                 var info = guildAttendanceList[i];
                 if (info.accountId != id)
