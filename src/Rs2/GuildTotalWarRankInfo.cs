@@ -89,10 +89,14 @@ public class GuildTotalWarRankInfo : MonoBehaviour
             }
             else
             {
-                // The request callback starts the coroutine later. If the window closes or the tab
-                // changes first, that coroutine is not stopped here and can still fill the grid.
+                // The request callback starts the coroutine later, only if the window is still
+                // shown on this tab, and it stops any list build still running first.
                 reqGetGuildTotalWarCoopInfo(() =>
                     {
+                        if (!gameObject.activeInHierarchy || _currentState != state)
+                            return;
+                        if (_updateRankListCoroutine != null)
+                            StopCoroutine(_updateRankListCoroutine);
                         _updateRankListCoroutine = StartCoroutine(updateCoopRankList(_coopInfoList));
                     });
             }
@@ -109,6 +113,10 @@ public class GuildTotalWarRankInfo : MonoBehaviour
             {
                 reqGetGuildTotalWarWeeklyRanking(() =>
                     {
+                        if (!gameObject.activeInHierarchy || _currentState != state)
+                            return;
+                        if (_updateRankListCoroutine != null)
+                            StopCoroutine(_updateRankListCoroutine);
                         _updateRankListCoroutine = StartCoroutine(updateCompeteRankList(_weeklyRankingList));
                     });
             }
@@ -125,6 +133,10 @@ public class GuildTotalWarRankInfo : MonoBehaviour
             {
                 reqGetGuildTotalWarPrevWeeklyRanking(() =>
                     {
+                        if (!gameObject.activeInHierarchy || _currentState != state)
+                            return;
+                        if (_updateRankListCoroutine != null)
+                            StopCoroutine(_updateRankListCoroutine);
                         _updateRankListCoroutine = StartCoroutine(updateCompeteRankList(_prevWeeklyRankingList));
                     });
             }
