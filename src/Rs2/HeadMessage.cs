@@ -29,9 +29,10 @@ namespace Rs2
             initialize();
 
             updateHpBar();
-            // The balloon takes the status message from the Account singleton, whichever character
-            // this HUD belongs to.
-            updateMessageBalloon(Singleton<Account>.instance.statusMessage);
+            // The balloon takes the status message from the Account singleton, only for the local
+            // player's own character.
+            if (_character != null && _character.isLocalPlayer())
+                updateMessageBalloon(Singleton<Account>.instance.statusMessage);
             updateAccoutNickname();
             updateGuildInfo();
         }
