@@ -361,6 +361,9 @@ public class InputManager : MonoSingleton<InputManager> {
 			// A true result from any touch-down handler consumes the touch, so neither a touch
 			// move nor the hold state below is started.
 			bool handled = null != _touchDown && _touchDown ( hit.point );
+			if ( handled ) {
+				return;
+			}
 			if ( !handled && null != _moveByTouch ) {
 				int layer = hit.transform.gameObject.layer;
 				// A start on one of these layers moves at once and returns without setting
