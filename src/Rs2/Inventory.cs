@@ -394,10 +394,9 @@ namespace Rs2 {
       if (14 <= (byte)type && 32 > (byte)type) return;
       ConsumableItemTemplate template = BaseDataTable<ConsumableItemTable, ConsumableItemTemplate, DataCode.Value>.instance.getTemplate(itemDataCode);
       InventoryItem item2 = getItem(itemDataCode);
-      // Stacks only when the stored item has the same id as well as the same code; a new id for an
-      // existing code falls to the branch below, and addItem then drops it because the code
-      // already exists.
-      if (item2 != null && item2.itemId == itemId) {
+      // Stacks onto the stored item whenever the code already exists, whatever its id; only a code
+      // not yet held falls to the branch below.
+      if (item2 != null) {
         item2.increaseAmount(itemCount);
       } else if (type == ConsumableItemType.Value.CP || type == ConsumableItemType.Value.EXP || type == ConsumableItemType.Value.HP || type == ConsumableItemType.Value.ManaShard || type == ConsumableItemType.Value.Shoes || type == ConsumableItemType.Value.ElementEssence) {
         // Caps a new stack at PropertyTable.maxConsumableAmount; increaseAmount above applies no
