@@ -17,7 +17,7 @@ namespace Rs2
         public enum Value
         {
             /// <summary>
-            /// normal counts as outside the valid range, even though it is value 0.
+            /// normal is the first valid value, 0.
             /// </summary>
             normal,      // 하단_정사       //0
             small,       // 하단_우측_멀리      //1
@@ -28,8 +28,8 @@ namespace Rs2
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static bool isValid(Value value)
         {
-            // Both normal and boundary are rejected, so only small, middle and big pass.
-            if (value <= Value.normal || Value.boundary <= value)
+            // Values below normal and from boundary upward are rejected, so normal, small, middle and big pass.
+            if (value < Value.normal || Value.boundary <= value)
             {
                 return false;
             }
@@ -41,9 +41,9 @@ namespace Rs2
         {
             if (isValid(value))
             {
-                // Shifted down by one so that the valid presets map to 0, 1 and 2. An invalid
-                // value, including normal, also returns 0, so it looks the same as small.
-                return (int)value - 1;
+                // The valid presets map to 0, 1, 2 and 3. An invalid
+                // value also returns 0, so it looks the same as normal.
+                return (int)value;
             }
 
             return 0;
