@@ -71,6 +71,7 @@ namespace Rs2
             }
 
             _guiLinker.enchantLabel.text = string.Empty;
+            _guiLinker.mythEffect.SetActive(false);
             _guiLinker.prefix1.gameObject.SetActive(false);
             _guiLinker.prefix2.gameObject.SetActive(false);
             ((Behaviour)_guiLinker.itemCount).enabled = false;
