@@ -283,13 +283,19 @@ namespace Rs2
 		private static void rejectRaid(object info, InvitationRejectReason reason)
 		{
 			MonoSingleton<ChatManager>.instance.sendRaidPartyRejectMessage(((Protocol.InvitationMessageInfo)info).asRaidCode, ((Protocol.InvitationMessageInfo)info).asFromAccountId, reason);
-			invitedTime = DateTime.MinValue;
+			if (reason != InvitationRejectReason.AlreadyInviting)
+			{
+				invitedTime = DateTime.MinValue;
+			}
 		}
 
 		private static void rejectDual(object info, InvitationRejectReason reason)
 		{
 			MonoSingleton<ChatManager>.instance.sendFriendlyDualRejectMessage(((Protocol.InvitationMessageInfo)info).asFromAccountId, reason);
-			invitedTime = DateTime.MinValue;
+			if (reason != InvitationRejectReason.AlreadyInviting)
+			{
+				invitedTime = DateTime.MinValue;
+			}
 		}
 
 		private void acceptRaid()
