@@ -364,13 +364,14 @@ namespace Rs2
 				return closeupPlayer;
 			}
 
-			// Input is limited before loading. If loading fails it stays limited, and
+			// Input is limited before loading. If loading fails it is released again here, since
 			// hideCloseupPlayer returns early without undoing it while closeupPlayer is null.
 			limitPlayerInput(true);
 
 			closeupPlayer = MonoSingleton<ResourceManager>.instance.loadPlayer(avatar);
 			if (null == closeupPlayer)
 			{
+				limitPlayerInput(false);
 				return closeupPlayer;
 			}
 
