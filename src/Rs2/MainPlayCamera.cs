@@ -163,6 +163,16 @@ namespace Rs2
 		public void setTarget(Transform t)
 		{
 			target = t;
+			createFollowPoint();
+		}
+
+		private void createFollowPoint()
+		{
+			if (_smoothFollowTarget == null && target != null)
+			{
+				_smoothFollowTarget = new GameObject("CameraFollowPoint").transform;
+				_smoothFollowTarget.position = target.position;
+			}
 		}
 
 		public void lockOn(Transform t)
@@ -304,8 +314,9 @@ namespace Rs2
 			}
 			target = MonoSingleton<PlayerSpawnPoints>.instance.defaultSpawnPoint.transform;
 			currentDistance = distance + extraDistance;
-			// The follow point is set here; until then updateCameraTransform returns early.
-			_smoothFollowTarget = target;
+			// The follow point is created here or in setTarget; until then updateCameraTransform
+			// returns early.
+			createFollowPoint();
 			updateCameraTransform();
 		}
 
