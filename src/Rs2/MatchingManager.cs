@@ -622,11 +622,21 @@ namespace Rs2
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void disconnect()
 		{
-			// Close is called only while open; a socket still connecting is just dropped, and its
-			// later callbacks still target this instance.
+			// Close is called while open; a socket still connecting has its request aborted. The
+			// socket's callbacks are detached first so they no longer target this instance.
+			if (this._webSocket != null)
+			{
+				this._webSocket.OnOpen -= new OnWebSocketOpenDelegate(OnOpen);
+				this._webSocket.OnMessage -= new OnWebSocketMessageDelegate(OnMessageReceived);
+				this._webSocket.OnError -= new OnWebSocketErrorDelegate(OnError);
+			}
 			if (this.isConnected())
 			{
 				this._webSocket.Close();
+			}
+			else if (this._webSocket != null)
+			{
+				this._webSocket.InternalRequest.Abort();
 			}
 			this._isOpened = false;
 			// Nulling the field makes isConnected false, which drives reconnects from

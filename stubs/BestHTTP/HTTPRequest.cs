@@ -59,6 +59,12 @@ namespace BestHTTP
 		private readonly Dictionary<string, List<string>> _headers = new Dictionary<string, List<string>>(StringComparer.OrdinalIgnoreCase);
 		private List<KeyValuePair<string, string>> _fields;
 		private CancellationTokenSource _cancellation;
+		private readonly CancellationTokenSource _abort = new CancellationTokenSource();
+
+		internal CancellationToken abortToken
+		{
+			get { return _abort.Token; }
+		}
 
 		public HTTPRequest(Uri uri)
 			: this(uri, HTTPMethods.Get, null)
@@ -113,9 +119,17 @@ namespace BestHTTP
 		{
 			HTTPUpdateDelegator.CheckInstance();
 			State = HTTPRequestStates.Queued;
-			_cancellation = new CancellationTokenSource();
+			_cancellation = CancellationTokenSource.CreateLinkedTokenSource(_abort.Token);
 			Task.Run(Run);
 			return this;
+		}
+
+		/// <summary>
+		/// Stops the request (or the WebSocket's connect that it stands for); a running one finishes as Aborted.
+		/// </summary>
+		public void Abort()
+		{
+			_abort.Cancel();
 		}
 
 		private HttpRequestMessage BuildMessage()
@@ -199,7 +213,11 @@ namespace BestHTTP
 			}
 			catch (Exception ex)
 			{
-				if (connectTimedOut)
+				if (_abort.IsCancellationRequested)
+				{
+					Finish(HTTPRequestStates.Aborted, null, null);
+				}
+				else if (connectTimedOut)
 				{
 					Finish(HTTPRequestStates.ConnectionTimedOut, null, null);
 				}

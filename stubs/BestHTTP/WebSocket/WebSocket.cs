@@ -96,7 +96,7 @@ namespace BestHTTP.WebSocket
 		{
 			try
 			{
-				using (CancellationTokenSource cts = new CancellationTokenSource())
+				using (CancellationTokenSource cts = CancellationTokenSource.CreateLinkedTokenSource(InternalRequest.abortToken))
 				{
 					if (InternalRequest.ConnectTimeout > TimeSpan.Zero)
 					{
