@@ -47,8 +47,8 @@ namespace Rs2
             owner.grabbee.cachedTransform.parent = _prevMountedParent;
             owner.grabbee.setPosition(wPos);
 
-            // Restores the local rotation saved at attach time, applied through the owner.
-            owner.setLocalRotation(_prevLocalRotation);
+            // Restores the enemy's local rotation saved at attach time.
+            owner.grabbee.setLocalRotation(_prevLocalRotation);
 
             owner.grabbee.cachedCharacterMovement.lookAtNow(parent.position);
 
