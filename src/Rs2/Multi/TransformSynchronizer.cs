@@ -68,8 +68,8 @@ namespace Rs2.Multi
             _transform = transform;
             _entity = GetComponent<BaseEntity>();
 
-            // Only characters get a controller and agent; updateTransform and CharacterController
-            // mode use both without a null check.
+            // Only characters get a controller and agent; CharacterController mode uses the
+            // controller without a null check.
             if (_entity.isCharacter)
             {
                 var character = _entity as BaseCharacter;
@@ -203,7 +203,8 @@ namespace Rs2.Multi
 
             // The agent is turned off so it does not fight the controller moves that follow the
             // received position.
-            _navMeshAgent.enabled = false;
+            if (_navMeshAgent != null)
+                _navMeshAgent.enabled = false;
 
             if (_transformSyncMode == TransformSyncMode.CharacterController)
             {
