@@ -963,7 +963,7 @@ namespace Rs2
 				// only by its own client. A non-player entity with no summoner, such as a wave
 				// monster, is driven by the host. A summoned entity takes authority from the
 				// nearest summoner in its chain that has it.
-				if (character.isPlayer)
+				if (character != null && character.isPlayer)
 				{
 					ulong avatarId = (character as Player).avatar.id;
 					bool isLocal = avatarId == _localAvatarId;
@@ -1006,7 +1006,10 @@ namespace Rs2
 					}
 				}
 
-				character.cachedCharacterNetwork.spawned(hasAuthority, isHostAiReplaced, _gameSyncRpcController, isBot);
+				if (character != null)
+				{
+					character.cachedCharacterNetwork.spawned(hasAuthority, isHostAiReplaced, _gameSyncRpcController, isBot);
+				}
 
 				MonoSingleton<PlayManager>.instance.remoteEntitySpawned(entity, entityId);
 			}
