@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Rs2
 {
@@ -188,13 +189,13 @@ namespace Rs2
                 // "6/12/0.5" gives distance 6, speed 12, rate 0.5.
                 var split = entry.max_dash_distance_and_speed.Split('/');
 
-                // Convert.ToSingle uses the current culture, and a missing second field or
+                // Convert.ToSingle uses the invariant culture, and a missing second field or
                 // non-numeric text throws instead of falling back to zero.
-                maxDashDistance = Convert.ToSingle(split[0]);
-                dashSpeed = Convert.ToSingle(split[1]);
+                maxDashDistance = Convert.ToSingle(split[0], CultureInfo.InvariantCulture);
+                dashSpeed = Convert.ToSingle(split[1], CultureInfo.InvariantCulture);
                 // With only two fields the rate defaults to 1, so "6/12" gives distance 6, speed
                 // 12, rate 1.
-                dashRate = split.Length > 2 ? Convert.ToSingle(split[2]) : 1.0f;
+                dashRate = split.Length > 2 ? Convert.ToSingle(split[2], CultureInfo.InvariantCulture) : 1.0f;
             }
         }
 
