@@ -25,13 +25,13 @@ namespace Rs2 {
             if (entity == null) {
                 return entity2 != null ? 1 : 0;
             }
-            // A player compares by distance only against another player and sorts after any other
+            // A player compares by distance only against another player and sorts before any other
             // entity.
             if (entity.isPlayer) {
                 if (entity2 != null && entity2.isPlayer) {
                     return this.compareDistance(entity, entity2);
                 }
-                return 1;
+                return -1;
             }
             // An NPC sorts after players, before any non-NPC, non-player entity, and by distance
             // among NPCs.
