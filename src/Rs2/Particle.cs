@@ -19,6 +19,7 @@ namespace Rs2
 
         private ParticleSystem[]    _particles;
         private TrailRenderer       _trailRenderer;
+        private float               _trailTime;
         private ParticleScaler      _scaler;
         private float               _scale;
 
@@ -238,7 +239,9 @@ namespace Rs2
         [MethodImpl(MethodImplOptions.NoInlining)]
         private IEnumerator enableTrailLater()
         {
-            float   trailTime = _trailRenderer.time;
+            if ( _trailRenderer.time >= 0.0f )
+                _trailTime = _trailRenderer.time;
+            float   trailTime = _trailTime;
 
             // Setting time negative makes Unity drop existing trail points, so the trail does not
             // draw a streak from the pooled object's previous position to the new spawn point.
