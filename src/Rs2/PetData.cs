@@ -353,10 +353,11 @@ namespace Rs2
             System.DateTime lastTime = TimeManager.toServerLocalTime(this.lastApUpdateTIme);
             System.TimeSpan distTimeSpan = TimeManager.serverTime - lastTime;
 
-            // A full pet stops here before the timestamp changes, so time spent at the maximum
+            // A full pet refreshes the timestamp and stops here, so time spent at the maximum
             // earns nothing once points are spent.
             if (this._petTemplate.maxActivePoint <= this.activePoint)
             {
+                this.lastApUpdateTIme = TimeManager.serverTimeUTC;
                 return;
             }
 
