@@ -252,11 +252,12 @@ namespace Rs2
             var           targetTriggerPosition = targetPetStand.cachedTransform.position - cachedTransform.position;
 
             targetTriggerPosition.y = 0f;
+            float triggerSqrDistance = UnityEngine.Vector3.SqrMagnitude(targetTriggerPosition);
             targetTriggerPosition   = targetTriggerPosition.normalized;
 
             float rotationStartDistance = petMovementTemplate.floatingTypeRotationStartDistance * petMovementTemplate.floatingTypeRotationStartDistance;
             
-            if (UnityEngine.Vector3.SqrMagnitude(targetTriggerPosition) > rotationStartDistance)
+            if (triggerSqrDistance > rotationStartDistance)
             {
                 setRotation(targetTriggerPosition);
 
