@@ -71,7 +71,6 @@ namespace Rs2 {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void hostMigrated() {
             isHost = true;
-            CharacterNetwork cachedCharacterNetwork = localPlayer.cachedCharacterNetwork;
             List<BaseEntity> list = new List<BaseEntity>(_entities.Count);
             foreach (var entity in _entities) {
                 list.Add(entity.Value);
@@ -106,8 +105,8 @@ namespace Rs2 {
                 }
                 // The death is sent to the other clients before it is applied locally, so they
                 // hear of it from the new host.
-                if (cachedCharacterNetwork.shouldSynchronize()) {
-                    cachedCharacterNetwork.reqSyncCharacterDeath(localPlayer);
+                if (baseCharacter.cachedCharacterNetwork.shouldSynchronize()) {
+                    baseCharacter.cachedCharacterNetwork.reqSyncCharacterDeath(localPlayer);
                 }
                 baseCharacter.diedByAttack(localPlayer);
             }
