@@ -89,13 +89,17 @@ namespace Rs2
 			}
 			ResourceRequest request = Resources.LoadAsync<GameObject>(filename);
 			yield return request;
-			// On a fresh load, the callback passed in is never invoked; only the local player
-			// reference is set.
+			// On a fresh load, the local player reference is set first and then the callback
+			// passed in is invoked.
 			this.onLoadedPlayer(request.asset as GameObject, delegate(Player loadedPlayer)
 			{
 				if (isLocalPlayer)
 				{
 					this.localPlayer = loadedPlayer;
+				}
+				if (callback != null)
+				{
+					callback();
 				}
 			});
 			yield break;
