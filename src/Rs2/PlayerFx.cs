@@ -6,6 +6,10 @@ namespace Rs2 {
         private Particle _transformEffect;
         private Particle _comboRangeEffect;
         private Particle _transformComboRangeEffect;
+        private string _comboRangeEffectName;
+        private bool _comboRangeEffectFollowRotation;
+        private string _transformComboRangeEffectName;
+        private bool _transformComboRangeEffectFollowRotation;
         
         protected override void Awake() {
             base.Awake();
@@ -159,22 +163,29 @@ namespace Rs2 {
         }
 
         public void showComboRangeEffect() {
-            if(_comboRangeEffect != null) {
-                // The stored indicator is not replaced: the replayed copy is a new effect, and the
-                // field keeps the original.
-                playAttachableEffect(_comboRangeEffect.name, _comboRangeEffect.shouldFollowRotation);
+            if(_comboRangeEffectName != null) {
+                // The replayed copy is a new effect, and the field now holds it.
+                if(_comboRangeEffect != null) {
+                    _comboRangeEffect.release();
+                }
+                _comboRangeEffect = playAttachableEffect(_comboRangeEffectName, _comboRangeEffectFollowRotation);
             }
             if(_transformComboRangeEffect != null) {
                 _transformComboRangeEffect.release();
+                _transformComboRangeEffect = null;
             }
         }
 
         public void showTransformComboRangeEffect() {
-            if(_transformComboRangeEffect != null) {
-                playAttachableEffect(_transformComboRangeEffect.name, _transformComboRangeEffect.shouldFollowRotation);
+            if(_transformComboRangeEffectName != null) {
+                if(_transformComboRangeEffect != null) {
+                    _transformComboRangeEffect.release();
+                }
+                _transformComboRangeEffect = playAttachableEffect(_transformComboRangeEffectName, _transformComboRangeEffectFollowRotation);
             }
             if(_comboRangeEffect != null) {
                 _comboRangeEffect.release();
+                _comboRangeEffect = null;
             }
         }
 
@@ -188,16 +199,21 @@ namespace Rs2 {
             var effect = attachEffect(comboRange, null, false);
             if(effect != null) {
                 _comboRangeEffect = effect;
+                _comboRangeEffectName = effect.name;
+                _comboRangeEffectFollowRotation = effect.shouldFollowRotation;
                 chagneLayersInChildren(_comboRangeEffect.cachedTransform, _character.gameObject.layer);
             }
 
             effect = attachEffect(transformComboRange, null, false);
             if(effect != null) {
                 _transformComboRangeEffect = effect;
+                _transformComboRangeEffectName = effect.name;
+                _transformComboRangeEffectFollowRotation = effect.shouldFollowRotation;
                 chagneLayersInChildren(_transformComboRangeEffect.cachedTransform, _character.gameObject.layer);
                 // The transform indicator is attached up front and released at once, so only the
                 // normal indicator shows until showTransformComboRangeEffect replays it.
                 _transformComboRangeEffect.release();
+                _transformComboRangeEffect = null;
             }
         }
     }
