@@ -123,6 +123,7 @@ namespace Rs2
             base.StopAllCoroutines();
 
             _coroutine = null;
+            currentCoolTime = coolDownDuration;
 
             cooledDown(true);
         }
