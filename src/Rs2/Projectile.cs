@@ -479,6 +479,7 @@ namespace Rs2
 					}
 				}
 				this.endPosition = this.startPosition + forward * this.speed * 10f * factor;
+				this._isHitted = false;
 				return;
 			}
 			if (this.isDot)
