@@ -127,8 +127,8 @@ namespace Rs2.Protocol
         }
 
         /// <summary>
-        /// Outside the first window from getStartTime to getEndTime this returns false before the
-        /// cycle is ever looked at; both bounds are inclusive because only a positive gap rejects.
+        /// Before getStartTime, and for a once event after getEndTime, this returns false before the
+        /// cycle is looked at; both bounds are inclusive because only a positive gap rejects.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool isEnabled()
@@ -141,7 +141,7 @@ namespace Rs2.Protocol
                 return false;
             }
             TimeSpan sinceEnd = now.Subtract(this.getEndTime);
-            if (sinceEnd.TotalSeconds > 0.0)
+            if ((this.cycleType == GameEventCycleType.Once) && (sinceEnd.TotalSeconds > 0.0))
             {
                 return false;
             }
@@ -160,9 +160,9 @@ namespace Rs2.Protocol
             }
             if (cycle == GameEventCycleType.Daily)
             {
-                // dayDiff is the day count from startDay that the time manager computes; zero or
-                // less falls back to the first day's window.
-                int dayDiff = TimeManager.dateDiffWithServerTime(this.startDay);
+                // dayDiff is the day count since startDay (the time manager counts from today to
+                // startDay); zero or less falls back to the first day's window.
+                int dayDiff = -TimeManager.dateDiffWithServerTime(this.startDay);
                 if ((dayDiff == 1) && (DateTime.Now.Subtract(this.getStartTime) <= this.durationAtOnce))
                 {
                     return true;
@@ -183,9 +183,9 @@ namespace Rs2.Protocol
             // cycleValue is a weekday bitmask with Sunday as bit 0, so Monday and Wednesday give 2
             // + 8 = 10.
             short dayFlag = (short) (1 << ((int) now.DayOfWeek));
-            if ((this.cycleValue & dayFlag) != 0)
+            if (((this.cycleValue & dayFlag) != 0) && this.isEnableTime(now))
             {
-                return this.isEnableTime(now);
+                return true;
             }
             // A window that began on a flagged day may run past midnight; subtracting the duration
             // finds that earlier weekday, e.g. a 23:00 start with 2 hours of duration still counts
@@ -194,20 +194,19 @@ namespace Rs2.Protocol
             dayFlag = (short) (1 << ((int) shifted.DayOfWeek));
             if ((this.cycleValue & dayFlag) != 0)
             {
-                return this.isEnableTime(now);
+                return this.isEnableTime(shifted);
             }
             return false;
         }
 
         /// <summary>
-        /// targetDay is not used; the window is always built on today's server date, so the half of
-        /// a window carried over from yesterday is not matched here.
+        /// The window is built on the date of targetDay, so a window carried over from yesterday is
+        /// matched when yesterday's time is passed.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected bool isEnableTime(DateTime targetDay)
         {
-            DateTime serverNow = TimeManager.serverTime;
-            DateTime start = serverNow.Date + this.startTimeInDay;
+            DateTime start = targetDay.Date + this.startTimeInDay;
             DateTime end = start + this.durationAtOnce;
             // Start is inclusive and end exclusive, compared in UTC.
             if (start.ToUniversalTime() <= DateTime.UtcNow)
