@@ -195,6 +195,7 @@ namespace Rs2
 		public void setData(PvPReward result)
 		{
 			this._rewards = result;
+			this._rankRewards = null;
 			this.updateContents(this._rewards);
 		}
 
@@ -232,8 +233,12 @@ namespace Rs2
 				rankTitle.enabled = false;
 				return;
 			}
-			// Reads _rankRewards even when the popup was filled from a PvPReward, so the rank
-			// shown is the last one set through setData(PvPRankReward).
+			// A popup filled from a PvPReward has no rank reward, so the label is hidden.
+			if (this._rankRewards == null)
+			{
+				rankTitle.enabled = false;
+				return;
+			}
 			rankTitle.text = string.Format(L10n.getText("txt_ui_pvp_rank_ordinal"), this._rankRewards.leagueRank);
 			rankTitle.enabled = true;
 		}
