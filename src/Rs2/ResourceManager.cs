@@ -808,8 +808,7 @@ namespace Rs2 {
 			string assetFolderPath = string.Empty;
 			string assetName = null;
 			string bundleName = null;
-			// Ranges are checked in order. The 3600–7100 range also covers 7000–7099, so the
-			// tutorial folder only receives 7100–7999.
+			// Ranges are checked in order. The tutorial folder receives 7000–7999.
 			if (groupId >= 100 && groupId < 600) {
 				assetFolderPath = assetFolderPath + "sfx_dialogs_dameld/";
 			} else if (groupId >= 600 && groupId < 1100) {
@@ -824,7 +823,7 @@ namespace Rs2 {
 				assetFolderPath = assetFolderPath + "sfx_dialogs_Eript/";
 			} else if (groupId >= 3100 && groupId < 3600) {
 				assetFolderPath = assetFolderPath + "sfx_dialogs_Augusta/";
-			} else if (groupId >= 3600 && groupId < 7100) {
+			} else if (groupId >= 3600 && groupId < 7000) {
 				assetFolderPath = assetFolderPath + "sfx_dialogs_sorund_a/";
 			} else if (groupId >= 7000 && groupId < 8000) {
 				assetFolderPath = assetFolderPath + "sfx_dialogs_tutorial/";
