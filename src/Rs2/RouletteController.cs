@@ -37,6 +37,7 @@ namespace Rs2
         private bool isSkip = false;
 
         private IEnumerator syncIndexCoroutine;
+        private Coroutine waitStopCoroutine;
 
         private ItemInfo rewardInfo;
 
@@ -300,7 +301,7 @@ namespace Rs2
             targetIndex += loopCount;
             targetIndex = rewindIndex(targetIndex);
 
-            StartCoroutine(waitAndStopRoulette(targetIndex));
+            waitStopCoroutine = StartCoroutine(waitAndStopRoulette(targetIndex));
         }
 
         /// <summary>
@@ -313,6 +314,11 @@ namespace Rs2
 
             isLooping = false;
             StopCoroutine(syncIndexCoroutine);
+            if (waitStopCoroutine != null)
+            {
+                StopCoroutine(waitStopCoroutine);
+                waitStopCoroutine = null;
+            }
             rouletteAnimation.Play("Roulette_End");
             rouletteAnimation["Roulette_End"].normalizedTime = 1.0f;
 
@@ -347,7 +353,7 @@ namespace Rs2
 
             if ((step + startIndex) % rewardListCount != targetIndex || isLooping == false)
             {
-                StartCoroutine(waitAndStopRoulette(targetIndex));
+                waitStopCoroutine = StartCoroutine(waitAndStopRoulette(targetIndex));
                 yield break;
             }
 
