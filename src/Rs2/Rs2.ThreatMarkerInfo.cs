@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Runtime.CompilerServices;
 
 namespace Rs2
@@ -23,16 +24,16 @@ namespace Rs2
 		public ThreatMarkerInfo(string args)
 		{
 			// Fewer than five fields throws IndexOutOfRangeException; Convert.ToSingle parses with
-			// the current culture.
+			// the invariant culture.
 			string[] array = args.Split(new char[]
 			{
 				'/'
 			});
 			this.effectName = array[0];
-			this.scale = Convert.ToSingle(array[1]);
-			this.offsetX = Convert.ToSingle(array[2]);
-			this.offsetZ = Convert.ToSingle(array[3]);
-			this.duration = Convert.ToSingle(array[4]);
+			this.scale = Convert.ToSingle(array[1], CultureInfo.InvariantCulture);
+			this.offsetX = Convert.ToSingle(array[2], CultureInfo.InvariantCulture);
+			this.offsetZ = Convert.ToSingle(array[3], CultureInfo.InvariantCulture);
+			this.duration = Convert.ToSingle(array[4], CultureInfo.InvariantCulture);
 		}
 	}
 }
