@@ -128,8 +128,8 @@ namespace Rs2
                 return;
             }
 
-            // Holds the old count minus the new count, so it is negative when items were added.
-            int addedCount 			= prevChildCount - childCount;
+            // Holds the new count minus the old count, so it is positive when items were added.
+            int addedCount 			= childCount - prevChildCount;
 
             if( scrollView.movement == UIScrollView.Movement.Horizontal)
             {
