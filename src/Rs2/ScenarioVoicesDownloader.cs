@@ -123,7 +123,8 @@ namespace Rs2
 			var alreadyDownloaded = Settings.wasScenarioVoicesDownloaded();
 			if (alreadyDownloaded)
 			{
-				// Nothing is registered or started, and the popup stays in the scene.
+				// Nothing is registered or started, and the popup is removed from the scene.
+				close();
 				return;
 			}
 
