@@ -165,7 +165,7 @@ namespace Rs2
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public bool hasStep(int step)
 		{
-			return step <= _stepTemplates.Count;
+			return step >= 1 && step <= _stepTemplates.Count;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
