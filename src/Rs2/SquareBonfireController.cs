@@ -24,6 +24,7 @@ namespace Rs2
         public List<SquareBonfire> squareBonfires { get { return _squareBonfires; } }
 
         private Coroutine _doSpawnSquareEventBonfiresCoroutine = null;
+        private CampfireList _pendingCampfireList = null;
 
 
         void OnDisable()
@@ -56,7 +57,9 @@ namespace Rs2
             }
             else
             {
-                _doSpawnSquareEventBonfiresCoroutine = StartCoroutine(doSpawnSquareEventBonfires(campfireList));
+                _pendingCampfireList = campfireList;
+                if (_doSpawnSquareEventBonfiresCoroutine == null)
+                    _doSpawnSquareEventBonfiresCoroutine = StartCoroutine(doSpawnSquareEventBonfires(campfireList));
             }
         }
 
@@ -164,7 +167,8 @@ namespace Rs2
                     _squareBonfires.Add(squareBonfire);
                 }
             }
-            setFireList(campfireList);
+            _doSpawnSquareEventBonfiresCoroutine = null;
+            setFireList(_pendingCampfireList);
         }
     }
 }
