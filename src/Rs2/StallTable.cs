@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Runtime.CompilerServices;
+using System.Globalization;
 
 using Schemas;
 
@@ -37,9 +38,13 @@ namespace Rs2
 				if(values.Length != 3)
 					return Vector.zero3;
 
-				// Convert.ToSingle uses the current culture, so a non-numeric part throws
-				// FormatException.
-				return new Vector3(System.Convert.ToSingle(values[0]), System.Convert.ToSingle(values[1]), System.Convert.ToSingle(values[2]));
+				// Parts are parsed with the invariant culture; a non-numeric part falls back to zero.
+				float x, y, z;
+				if(!float.TryParse(values[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+					|| !float.TryParse(values[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y)
+					|| !float.TryParse(values[2], NumberStyles.Float, CultureInfo.InvariantCulture, out z))
+					return Vector.zero3;
+				return new Vector3(x, y, z);
 			}
 		}
 
