@@ -26,7 +26,10 @@ namespace Rs2
             // that agent spawned nothing.
             if (null != targetFromAgent)
             {
-                targetFromAgent.baseCharacter.trigger(triggerId);
+                if (null != targetFromAgent.baseCharacter)
+                {
+                    targetFromAgent.baseCharacter.trigger(triggerId);
+                }
             }
             else if (targetType == TransitTargetType.SpawnedAll)
             {
@@ -108,7 +111,10 @@ namespace Rs2
                     // agent's character.
                     if (null != targetFromAgent)
                     {
-                        targetFromAgent.baseCharacter.trigger(CharacterTriggerId.stop);
+                        if (null != targetFromAgent.baseCharacter)
+                        {
+                            targetFromAgent.baseCharacter.trigger(CharacterTriggerId.stop);
+                        }
                     }
                 }
             }
