@@ -188,9 +188,9 @@ namespace Rs2
 				}
 			}
 
-			// Only the normal-party record is cleared here. Raid entries stay, so a second enable
-			// with the same data code would make Add throw.
+			// Both records are cleared here, so a second enable starts from empty records.
 			aliveNormalSupporters.Clear();
+			aliveRaidSupporters.Clear();
 		}
 
 		private void addAliveSupporter( NormalPartySlot slot, AvatarStats stats )
