@@ -115,7 +115,7 @@ namespace Rs2
 			{
 				TeamMemberInfo teamMemberInfo = NGUITools.FindInParents<TeamMemberInfo>(surface);
 				// Slots holding the player's own avatar never take a supporter.
-				if (DataCode.getCodeType(teamMemberInfo.avatarCode) != CodeType.Value.Player)
+				if (teamMemberInfo != null && DataCode.getCodeType(teamMemberInfo.avatarCode) != CodeType.Value.Player)
 				{
 					teamMemberInfo.registMember(this._supporterCode);
 				}
@@ -195,7 +195,10 @@ namespace Rs2
 			if (uIDragDropContainer != null)
 			{
 				this._targetMemberInfo = NGUITools.FindInParents<TeamMemberInfo>(hoveredObject);
-				this._targetMemberInfo.setToggle(true);
+				if (null != this._targetMemberInfo)
+				{
+					this._targetMemberInfo.setToggle(true);
+				}
 			}
 			else if (null != this._targetMemberInfo)
 			{

@@ -196,7 +196,10 @@ namespace Rs2
 
 				// Every hovered slot is highlighted, but only the last target is remembered, so
 				// moving straight from one slot to another leaves the earlier one highlighted.
-				_targetMemberInfo.setToggle(true);
+				if(null != _targetMemberInfo)
+				{
+					_targetMemberInfo.setToggle(true);
+				}
 			}
 			else if(null != _targetMemberInfo)
 			{
@@ -259,7 +262,7 @@ namespace Rs2
 			}
 
 			///////////////////// 다이렉트 드롭.
-			else if(surface.gameObject != _teamMemberInfo.gameObject)
+			else if(surface.gameObject != _teamMemberInfo.gameObject && null != NGUITools.FindInParents<TeamMemberInfo>(surface))
 			{
 				TeamMemberInfo targetMemberInfo = NGUITools.FindInParents<TeamMemberInfo>(surface);
 
@@ -271,8 +274,8 @@ namespace Rs2
 			//////////////////////////////////////// 체인지
 			else
 			{
-				// A drop back on the own slot returns the card to its parent, so the grid can lay
-				// it out again.
+				// A drop back on the own slot, or on a container with no slot, returns the card to
+				// its parent, so the grid can lay it out again.
 				mTrans.parent = mParent;
 
 				// Toggling the card object off and on makes its widgets refresh after the
