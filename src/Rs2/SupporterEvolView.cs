@@ -164,9 +164,9 @@ namespace Rs2
             bool IsActiveEmpty = string.IsNullOrEmpty(supporterSkillUI.activeSkillName.text);
             supporterSkillUI.activeSkillBtn.enabled = !IsActiveEmpty;
             supporterSkillUI.activeSkillBtn.GetComponent<Collider>().enabled = !IsActiveEmpty;
-            // Reads activeSkill.level without a null check, unlike the tooltip and
-            // evolutionResult, which fall back to level 1.
-            supporterSkillUI.activeSkillLevel.text = "Lv" + _supporter.activeSkill.level;
+            // Falls back to level 1 when there is no active skill, like the tooltip and
+            // evolutionResult.
+            supporterSkillUI.activeSkillLevel.text = "Lv" + (_supporter.activeSkill == null ? 1 : _supporter.activeSkill.level);
 
             // passive
             _passiveTempate = null;
@@ -192,12 +192,13 @@ namespace Rs2
         }
 
         /// <summary>
-        /// Unlike active and passive, the combo name is not cleared and its button is never
-        /// toggled, so a supporter without a combo skill keeps the previous one's icon and name.
+        /// The combo name is cleared and the icon hidden first, so a supporter without a combo
+        /// skill does not keep the previous one's icon and name.
         /// </summary>
         private void setSupporterSkillComboInfo()
         {
             _comboTemplate = null;
+            supporterSkillUI.comboSkillName.text = string.Empty;
 
             if (DataCode.isValid(_supporter.npcTemplate.getSupportersComboSkill()))
             {
@@ -210,6 +211,8 @@ namespace Rs2
                     supporterSkillUI.comboSkillName.text = L10n.getDataCodeName(_comboTemplate.skillGroupCode);
                 }
             }
+
+            supporterSkillUI.comboSkillSprite.gameObject.SetActive(_comboTemplate != null);
         }
 
         /// <summary>
@@ -596,6 +599,10 @@ namespace Rs2
         {
             // For combo skills the supporter level is passed as the skill level and the current
             // level is fixed at 1, the reverse order from the active tooltip.
+            if (_comboTemplate == null)
+            {
+                return;
+            }
             int currentLv = 1;
             int skillLv = _supporter.currentLevel;
             skillToolTip.displaySupporterSkill(SkillCategory.Value.Combo, _comboTemplate, skillLv, currentLv);
