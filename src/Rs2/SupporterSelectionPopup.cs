@@ -93,14 +93,19 @@ namespace Rs2
             gridController.removeAllItem();
             yield return null;
 
-	        for (int i = 0; i < _selectionSupporters.Count; ++i)
+            // The group list is the table's own, so the shown entries go to a new list.
+            List<SelectionTemplate> groupSupporters = _selectionSupporters;
+            List<SelectionTemplate> shownSupporters = new List<SelectionTemplate>();
+            _selectionSupporters = shownSupporters;
+
+	        for (int i = 0; i < groupSupporters.Count; ++i)
 	        {
-	            NpcTemplate npcTemplate    = NpcTable.instance.getTemplate(_selectionSupporters[i].targetItemCode);
-	            // Skipping a missing template makes grid indices differ from list indices for
-	            // every later entry, because fillSupporterInfo indexes the list with the grid
-	            // index.
+	            NpcTemplate npcTemplate    = NpcTable.instance.getTemplate(groupSupporters[i].targetItemCode);
+	            // Entries with a missing template get no card and are left out of the list, so
+	            // grid indices keep matching list indices in fillSupporterInfo.
 	            if (null == npcTemplate) continue;
 
+	            shownSupporters.Add(groupSupporters[i]);
 	            GameObject	contentsGObj = gridController.addItem(true);
 	            SupporterCardItem	supporterCardItem = contentsGObj.GetComponent<SupporterCardItem>();
 	            supporterCardItem.updateSupporterContents(npcTemplate, null, true);
