@@ -37,6 +37,9 @@ namespace Rs2 {
             if (entity == null) {
                 return entity2 != null ? 1 : 0;
             }
+            if (entity2 == null) {
+                return -1;
+            }
             return this.compareDistance(entity, entity2);
         }
         
