@@ -142,9 +142,9 @@ namespace Rs2 {
 			members = normalParty.getMembers();
 			size = _membersInfo.Length;
 			for (int i = 0; i < members.Length; i++) {
-				// The null check indexes _membersInfo[i + 1] before the bounds test, so a member
-				// list longer than the slot count throws instead of being skipped.
-				if (null != _membersInfo[i + 1] && i + 1 < size) {
+				// The bounds test runs before the null check indexes _membersInfo[i + 1], so a
+				// member list longer than the slot count is skipped.
+				if (i + 1 < size && null != _membersInfo[i + 1]) {
 					_membersInfo[i + 1].updateAvatarLevel(members[i]);
 				}
 			}
