@@ -283,7 +283,7 @@ namespace Rs2
                 if (SessionManager.isOK(requestResultCode))
                 {
                     var clientProcessTime = (DateTime.Now - reqTime);
-                    _diffTime = DateTime.UtcNow - result.time - clientProcessTime;
+                    _diffTime = DateTime.UtcNow - result.timeUTC - clientProcessTime;
                     updateDayEndTime();
                     _timezoneOffset = result.offset;
                 }
