@@ -273,6 +273,7 @@ namespace Rs2
 				else if (Singleton<Account>.instance.isPlayedTutorial(TutorialCategory.Basic))
 				{
 					MonoSingleton<TutorialController>.instance.tryNextStep((StageClearResult) null);
+					setTemporaryPartyForBasicTutorial(false, BasicTutorialSupporterType.None);
 				}
 				else
 				{
@@ -294,6 +295,7 @@ namespace Rs2
 					stageClearResult.item = itemInfo;
 
 					MonoSingleton<TutorialController>.instance.tryNextStep(stageClearResult);
+					setTemporaryPartyForBasicTutorial(false, BasicTutorialSupporterType.None);
 				}
 			}
 			else if (isPlaying(TutorialCategory.transformSkill))
