@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using Schemas;
 
@@ -138,13 +139,13 @@ namespace Rs2
 			}
 
 			string[] pos = strVector.Split(new char[] { ',' });
-			vector = new UnityEngine.Vector2(float.Parse(pos[0]), float.Parse(pos[1]));
+			vector = new UnityEngine.Vector2(float.Parse(pos[0], CultureInfo.InvariantCulture), float.Parse(pos[1], CultureInfo.InvariantCulture));
 		}
 
 		/// <summary>
 		/// Parses "x,y[,z]" groups separated by '/', e.g. "1,2/3,4,5" gives (1,2,0) and (3,4,5); z
-		/// defaults to 0. A group with fewer than two numbers throws, and float.Parse follows the
-		/// current culture's decimal separator.
+		/// defaults to 0. A group with fewer than two numbers throws, and numbers are parsed with
+		/// the invariant culture, so '.' is the decimal separator.
 		/// </summary>
 		void convertToVectors(string strVectors, out UnityEngine.Vector3[] vectors)
 		{
@@ -163,9 +164,9 @@ namespace Rs2
 			{
 				string[] pos = devideStrings[i].Split(new char[] { ',' });
 
-				x = float.Parse(pos[0]);
-				y = float.Parse(pos[1]);
-				z = pos.Length < 3 ? 0.0f : float.Parse(pos[2]);
+				x = float.Parse(pos[0], CultureInfo.InvariantCulture);
+				y = float.Parse(pos[1], CultureInfo.InvariantCulture);
+				z = pos.Length < 3 ? 0.0f : float.Parse(pos[2], CultureInfo.InvariantCulture);
 
 				temp.Add(new UnityEngine.Vector3(x, y, z));
 			}
