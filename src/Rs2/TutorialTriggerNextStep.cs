@@ -46,15 +46,14 @@ namespace Rs2
                 return;
             }
 
-            // Set before the local-player check, so a non-local character entering first blocks
-            // later entries.
-            enterProcessing = true;
-
             Player player = target as Player;
-            if (player.isLocalPlayer() == false)
+            if (player == null || player.isLocalPlayer() == false)
             {
                 return ;
             }
+
+            // Set once the local player has entered, so later entries are ignored.
+            enterProcessing = true;
 
             // Unless justNextStep is set, gates open and the report fires after waitTime instead
             // of right away.
