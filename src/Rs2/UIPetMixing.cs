@@ -28,6 +28,7 @@ public class UIPetMixing : UIPetBase
 			/* Material Pet, */ { guiLink.uiMaterial.petIcon.OnCardPressed = new PetCardGridItem.onCardPressed(this.showMaterialPetTooltip); }
 
 			// Start with no skill locked before any base pet is chosen.
+			_optionLocks = new bool[guiLink.uiBase.options.Length];
 			clearUnlock();
 		}
 
