@@ -30,7 +30,7 @@ namespace Rs2
         private StageNation _nation;
 
 
-        private WorldRewardTable.RewardType currTabType;
+        private WorldRewardTable.RewardType currTabType = WorldRewardTable.RewardType.tripleSGrade;
 
 
         private void Start()
