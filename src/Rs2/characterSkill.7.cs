@@ -293,7 +293,8 @@ namespace Rs2
 
 			case EntityPart.Value.Shove: {
 					weaponItem = _equipment.shoveWeaponItem;
-					weaponItem.isShoveable = true;
+					if (weaponItem != null)
+						weaponItem.isShoveable = true;
 					break;
 				}
 
