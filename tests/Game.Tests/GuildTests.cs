@@ -156,6 +156,15 @@ namespace Game.Tests
                 game.RunUntil(() => game.Label("DialogGuildManagingPopup", "guildInfoContents") == "Bold ones");
                 Assert.Equal("Bold ones", lions.Introduction);
 
+                // A notice with a comma: the guild chat brings the game's own broadcast of it back
+                // (before the line sent after it), and all of the notice stays.
+                game.Do("tap DialogGuildManagingPopup gevSubTabNotice", "tap DialogGuildManagingPopup gevEditContents",
+                    "type DialogGuildManagingPopup guiGuildInfo.editInput Meet at nine, at the gate", "tap DialogGuildManagingPopup gevEditContents");
+                game.RunUntil(() => lions.Notice == "Meet at nine, at the gate" && Account.instance.guild.guildInfo.notice == lions.Notice);
+                ChatManager.instance.sendGuildChatMessage("see you");
+                game.RunUntil(() => ChatManager.instance.getChatRecordsBack().Any(r => r.message == "see you"));
+                Assert.Equal("Meet at nine, at the gate", Account.instance.guild.guildInfo.notice);
+
                 // Who applies joins at once.
                 game.Do("tap DialogGuildManagingPopup gevToggleAutoAccept");
                 game.RunUntil(() => Account.instance.guild.guildInfo.applyType == 1);
