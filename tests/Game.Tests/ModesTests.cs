@@ -71,6 +71,24 @@ namespace Game.Tests
             }
         }
 
+        // On a day of the first element (the element type's default value), today's map is set up
+        // on its first opening: its stage buttons lead to the stage panel.
+        [Fact]
+        public void DailyDungeonOfTheFirstElement()
+        {
+            using (var game = new GameHost())
+            {
+                game.Server.World.DailyDungeonStartUTC = DateTime.UtcNow.Date;
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+
+                game.Do("tap DialogLobby gevBattle", "tap DialogBattleMenu gevOpenDailyDungeon");
+                game.RunUntil(() => Account.instance.dailyDungeonData != null);
+                Assert.Equal(0, (int)Account.instance.dailyDungeonData.elementType);
+                game.Do("wait 10", "tap DialogDailyDungeon gevPressed", "wait 10", "tap WorldMapStageButton OnClick");
+                Assert.True(game.IsActive("StageInfoController"));
+            }
+        }
+
         // Lobby -> the season event's dungeon -> its stage panel -> start (with an empty raid party,
         // confirmed): fought with auto on to its end; the result shows the item the server gave. A
         // dungeon of an event that is not running is refused.
