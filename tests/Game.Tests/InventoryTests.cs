@@ -327,6 +327,40 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void MostExpPotionsStopAtTheTopLevel()
+        {
+            using (var game = new GameHost())
+            {
+                // An account with forty-three exp potions more than the start's three.
+                game.Server.World.StartItems.Add(new GameServer.ItemRecord { itemCode = ExpPotion, itemCount = 43 });
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                ulong potions = Stored(game).Item(ExpPotion).uid;
+                OpenInventory(game);
+
+                // Forty potions, ten at a time, give the 40,000 experience of level 28 (the exp table).
+                Tap(Bag(), "gevCategoryCosummerable");
+                TouchItem(game, potions);
+                Tap(Tooltip(potions), "gevConsumableItemUse");
+                foreach (int level in new[] { 14, 20, 25, 28 })
+                {
+                    Tap(Shown<ExpPotionItem>(p => true), "gevMaximumButton");
+                    Tap(Shown<DialogExpPotion>(d => true), "gevUsePotion");
+                    game.RunUntil(() => Account.instance.activeAvatar.currentLevel == level);
+                }
+
+                // Two picked, the most takes the four that reach the top level's 43,500.
+                ExpPotionItem potion = Shown<ExpPotionItem>(p => true);
+                Tap(potion, "gevPlusButton");
+                Tap(potion, "gevPlusButton");
+                Tap(potion, "gevMaximumButton");
+                Assert.Equal(4, potion.SelectAmount);
+                Tap(Shown<DialogExpPotion>(d => true), "gevUsePotion");
+                game.RunUntil(() => Account.instance.activeAvatar.currentLevel == 30);
+                Assert.Equal(2, Account.instance.inventory.getItemAmount((DataCode.Value)ExpPotion));
+            }
+        }
+
+        [Fact]
         public void ChangeJob()
         {
             using (var game = new GameHost())
