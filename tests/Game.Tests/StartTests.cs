@@ -1,6 +1,8 @@
+using System;
 using System.Linq;
 using Rs2;
 using Xunit;
+using static Game.Tests.GameHost;
 
 namespace Game.Tests
 {
@@ -31,6 +33,30 @@ namespace Game.Tests
 
                 // The lobby shows the avatar's level and job name from the data tables.
                 Assert.Equal("Lv1 Archer", game.Label("DialogLobby", "levelAndJob"));
+            }
+        }
+
+        // The server's game events that began three days ago, each on all day: a daily one and a
+        // weekly one of every weekday are on today, so the lobby's buff list shows their buffs; a
+        // one-time one is over.
+        [Fact]
+        public void EventBuffsShowOnTheirDays()
+        {
+            using (var game = new GameHost())
+            {
+                DateTime start = DateTime.Now.Date.AddDays(-3).ToUniversalTime();
+                var events = game.Server.World.List("events");
+                events.Add(new { eventId = 1, type = 1, cycleType = 2, cycleValue = 0, startDayUTC = start, endDayUTC = start.AddDays(7), startTimeInDay = "00:00:00", durationAtOnce = "23:59:59", value = 268436225 });
+                events.Add(new { eventId = 2, type = 1, cycleType = 3, cycleValue = 127, startDayUTC = start, endDayUTC = start.AddDays(7), startTimeInDay = "00:00:00", durationAtOnce = "23:59:59", value = 268436737 });
+                events.Add(new { eventId = 3, type = 1, cycleType = 1, cycleValue = 0, startDayUTC = start, endDayUTC = start, startTimeInDay = "00:00:00", durationAtOnce = "23:59:59", value = 268436993 });
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                game.RunUntil(() => Account.instance.gameEventInfoList.Count == 3);
+
+                game.Do("tap BuffIconListInLobby gevOpenBuffInfoList");
+                var names = Active<BuffInfoIcon>().Select(i => ((UILabel)Player.GetMember(Player.GetMember(i, "guiLinker"), "nameLabel")).text).ToList();
+                Assert.Contains("Defense Up", names);
+                Assert.Contains("Training", names);
+                Assert.DoesNotContain("Vitality", names);
             }
         }
 
