@@ -147,6 +147,26 @@ namespace Game.Tests
             }
         }
 
+        // In stage 1-1 the camera follows the player, who walks off from the spawn point to the
+        // monsters with auto on; the spawn point stays where it is.
+        [Fact]
+        public void CameraFollowsThePlayer()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                StartStage(game, 1);
+                Transform spawn = PlayerSpawnPoints.instance.defaultSpawnPoint.transform;
+                Vector3 spawnAt = spawn.position;
+                Rs2.Player player = PlayManager.instance.localPlayer;
+                if (!PlayManager.instance.isAutoMoving) game.Do("tap HudController gevAutoClicked");
+                game.RunUntil(() => Vector3.Distance(player.cachedTransform.position, spawnAt) > 2f);
+
+                Assert.Equal(spawnAt, spawn.position);
+                Assert.True(Vector3.Distance(MainPlayCamera.instance.cachedTransform.position, player.cachedTransform.position) < 0.5f);
+            }
+        }
+
         // Stage 1-5 (its previous stages cleared on the server) has a boss: its wave comes when the
         // first wave's monsters are all dead, with the boss's entrance, and the boss's death ends the
         // stage in a win.
