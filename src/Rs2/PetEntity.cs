@@ -1,328 +1,409 @@
-using System;
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.AI;
 
 namespace Rs2
 {
-    public class PetAI : NpcAI
+    public class PetEntity : Npc
     {
-        public int currentSkillIndex { get; private set; }
+        [SerializeField] private Transform _rootMesh;
 
-        public PetEntity pet { get; private set; }
+        public PetData petData { get; private set; }
+        public PetMovementTemplate petMovementTemplate => petData.petMovementTemplate;
+        public PetAI petAI => cachedNpcAI as PetAI;
+        public PetStand targetPetStand { get; private set; }
+        public bool isReturned { get; private set; }
 
-        private bool _needTarget;
+        public Player owner => _owner;
 
-        private bool _isSummonerLocalPlayer;
-
-        private bool _isSkillLocked
-        {
-            get
-            {
-                // Pet slots are 1-based, so slot 1 maps to index 0 of autoPetSkill.
-                return MonoSingleton<AutoSkillSettingController>.instance.autoPetSkill[pet.getSlot() - 1];
-            }
-        }
+        
+        private Player             _owner;
+        private Coroutine          _followStandCoroutine;
+        private PetAnimation       _petAnimation;
+        private PetSkill           _petSkill;
+        private Transform          _targetTransform;
+        private float              _waitTime;
+        private float              _currentWaitTime;
+        private bool               _moveToggle;
+        private float              _chaseTime;
+        private Vector3            _cahseStartPosition;
 
         protected override void Awake()
         {
             base.Awake();
-            pet = npc as PetEntity;
+            _petSkill      = cachedSkill as PetSkill;
+            _petAnimation =  cachedCharacterAnimation as PetAnimation;
+        }
+        
+        public override void spawned()
+        {
+            base.spawned();
+
+            if (MonoSingleton<PlayManager>.hasInstance())
+            {
+                //skill setting
+                _petSkill.activatePetPassiveSkills();
+            }
+
+            if (headMessage != null)
+            {
+                headMessage.hide();
+            }
+
+            // Collider and NavMeshAgent stay off because the follow logic places the pet directly
+            // with setPosition every frame.
+            enableCollider(false, false);
+            cachedCharacterMovement.enableNavMeshAgent(false);
         }
 
-        public override bool checkTarget()
+        public override void despawned()
         {
-            if (!_needTarget)
-            {
-                return true;
-            }
-            return base.checkTarget();
-        }
+            base.despawned();
 
-        protected override IEnumerator doDetectEnemy()
-        {
-            _enemies.Clear();
-            SkillTemplate petSkill = BaseDataTable<SkillTable, SkillTemplate, DataCode.Value>.instance.getTemplate(pet.petData.activeSkill);
-            // When the active skill never targets an enemy, checkTarget always passes and the
-            // detection loop below never runs.
-            _needTarget = petSkill.hasTargetToEnemySkillStep();
-            _isSummonerLocalPlayer = isSummonerLocalPlayer();
-            // The lock flag is reloaded from saved settings each time detection restarts, so the
-            // in-memory array follows what was last saved.
-            MonoSingleton<AutoSkillSettingController>.instance.autoPetSkill[pet.getSlot() - 1] = Settings.getPetAutoSkillIsLocked(pet.getSlot());
-            if (!_needTarget)
-            {
-                yield break;
-            }
-            // The first wait is near zero so a target is picked up almost at once; after that the
-            // loop polls every 0.5 s, or every 0.2 s right after a target is lost.
-            float interval = 0.001f;
-            while (true)
-            {
-                yield return new WaitForSeconds(interval);
-                // A target that fails checkTarget is dropped first, so the search below can
-                // replace it in the same pass.
-                if (!checkTarget())
-                {
-                    _currentTarget = null;
-                    interval = 0.2f;
-                }
-                if (_currentTarget != null)
-                {
-                    interval = 0.5f;
-                    continue;
-                }
-                BaseEntity baseEntity = findEnemy();
-                if (baseEntity != null)
-                {
-                    _currentTarget = baseEntity;
-                    interval = 0.5f;
-                }
-            }
-        }
-
-        public void setSkillIndex(int index)
-        {
-            currentSkillIndex = index;
-        }
-
-        public void castActiveSkill()
-        {
-            // An idle or returning pet is switched to combat first, so the reserved skill is cast
-            // from the combat state.
-            if (currentState.isIdling() || currentState.isReturningToHome())
-            {
-                trigger(NpcAiTriggerId.angried);
-            }
-            currentState.sevReserveActiveSkill(1);
-        }
-
-        public bool isSummonerLocalPlayer()
-        {
-            if (!pet.hasSummoner())
-            {
-                return false;
-            }
-            return pet.summoner.isLocalPlayer();
+            stopFollowStand();
         }
 
         /// <summary>
-        /// Auto casting needs all three: the local player owns the pet, auto casting is on
-        /// globally, and this slot's skill is not locked.
+        /// A pet never counts as dead, so death checks elsewhere never remove or end it.
         /// </summary>
-        public bool shouldCastAutoSkill()
+        public override bool isDead()
         {
-            if (!_isSummonerLocalPlayer)
+            return false;
+        }
+        
+        public override void summonerRevived()
+        {
+            base.summonerRevived();
+
+            cachedCharacterSkill.resetCooldownTime(DataCode.Value.Invalid);
+            
+            if (isPet)
             {
-                return false;
+                MonoSingleton<HudController>.instance.resetCooldownTime(this);
             }
-            if (!MonoSingleton<PlayManager>.instance.isAutoCasting)
+        }
+        
+        public void initialize(PetData petData, BaseEntity summoner)
+        {
+            this.petData = petData;
+
+            //pet template
+            entityCode = (int) petData.petTemplate.npcCode;
+            // npcTemplate must be loaded before getDefaultEquipments and base.initialize, which
+            // both depend on it.
+            npcTemplate = BaseDataTable<NpcTable, NpcTemplate, DataCode.Value>.instance.getTemplate(petData.petTemplate.npcCode);
+
+            _owner   = summoner as Player;
+
+            // entityType must be set here, because setLayer and base.initialize both read it.
+            setEntityType(EntityType.Value.Pet);
+
+            setLayer(entityType, summoner);
+
+            _equipments = getDefaultEquipments(npcTemplate);
+
+            base.initialize(entityType, summoner);
+
+            // Stats are copied into a new AvatarStats, so later changes to the pet's stats leave
+            // the owner's instance alone.
+            var avatarStats = new AvatarStats();
+            avatarStats.copyFromAvatarStats((summoner as BaseCharacter).avatarStats);
+
+            setAvatarStats(avatarStats);
+
+            this.npcLevel = summoner.getLevel();
+
+            // This lifts only the visual mesh; the entity's own transform keeps following the
+            // stand.
+            _rootMesh.localPosition = new Vector3(0, petMovementTemplate.spawnHeight, 0);
+        }
+
+        public void attachTo(PetStand petStand)
+        {
+            // The old coroutine is stopped first so two follow loops never move the pet at once.
+            stopFollowStand();
+
+            targetPetStand    = petStand;
+
+            _followStandCoroutine = StartCoroutine(follow());
+        }
+
+        public void stopFollowStand()
+        {
+            if (_followStandCoroutine != null)
             {
-                return false;
-            }
-            return !_isSkillLocked;
-        }
+                StopCoroutine(_followStandCoroutine);
 
-        private BaseEntity findEnemy()
-        {
-            // The cast to UnityEngine.Object uses Unity's overloaded equality, which also treats a
-            // destroyed owner as null.
-            if ((UnityEngine.Object)pet.owner == (UnityEngine.Object)null)
-            {
-                return null;
-            }
-            if (pet.owner.isDead())
-            {
-                return null;
-            }
-            if (!pet.owner.radar.hasTarget)
-            {
-                return null;
-            }
-            BaseEntity currentTarget = pet.owner.radar.currentTarget;
-            // Breakable targets are never adopted, so the pet only attacks what the owner targets
-            // and can damage.
-            if (currentTarget.isBreakable)
-            {
-                return null;
-            }
-            return currentTarget;
-        }
-
-        protected override NpcAiState createIdleNpcAiState()
-        {
-            return new PetIdleNpcAiState();
-        }
-
-        protected override NpcAiState createThreatenedNpcAiState()
-        {
-            return new PetThreatenedNpcAiState();
-        }
-
-        protected override NpcAiState createCombatNpcAiState()
-        {
-            return new PetCombatNpcAiState();
-        }
-
-        protected override NpcAiState createReturnToHomeNpcAiState()
-        {
-            return new PetReturnToHomeNpcAiState();
-        }
-
-        protected override NpcAiState createDeadNpcAiState()
-        {
-            return new PetDeadNpcAiState();
-        }
-    }
-
-    public class PetIdleNpcAiState : IdleNpcAiState
-    {
-        private PetAI _petAI;
-
-        public override void onEnter()
-        {
-            base.onEnter();
-            _petAI = owner as PetAI;
-        }
-
-        public override void onUpdate()
-        {
-            if (_petAI.shouldCastAutoSkill())
-            {
-                updateWhenAutoSkillCastable();
+                _followStandCoroutine = null;
             }
         }
 
-        private void updateWhenAutoSkillCastable()
+        public void petSkillFinished()
         {
-            if (owner.castLimitedSkill())
-            {
-                _petAI.trigger(NpcAiTriggerId.angried);
-                return;
-            }
-            // Without a valid target the pet stays idle unless a reserved skill can still fire.
-            if (!owner.checkTarget() && !isReservedSkillAvailable())
-            {
-                return;
-            }
-            if (canSkill())
-            {
-                _petAI.trigger(NpcAiTriggerId.angried);
-            }
+            // A dead or already-returning pet is not re-triggered, so the return state is not
+            // restarted.
+            if (_ai.currentState.isDead())                return;
+            if (_ai.currentState.isReturningToHome()) return;
+            
+            _ai.trigger(NpcAiTriggerId.returnTo);
+        }
+        
+        public float getChaseTime()
+        {
+            return _chaseTime;
         }
 
-        private bool canSkill()
+        public void resetChaseTime()
         {
-            if (!npc.currentState.canAttack())
-            {
-                return false;
-            }
-            // A return of 0 means nothing is ready; a return of n means skill index n-1 is ready,
-            // so a ready first skill gives 1.
-            int skillNumber = getAvailableSkillNumber();
-            // The number is stored even when it is 0, and the combat state reads it back from
-            // currentSkillIndex.
-            _petAI.setSkillIndex(skillNumber);
-            if (owner.isLimitedSkill(skillNumber - 1))
-            {
-                return false;
-            }
-            return skillNumber > 0;
+            _chaseTime = 0f;
         }
 
-        private int getAvailableSkillNumber()
+        public void setChaseStartPosition()
         {
-            // Only the first skill slot (index 0) is checked for cooldown.
-            int num = 0;
-            if (skill.isSkillCooldownTimeOver(num))
-            {
-                return num + 1;
-            }
-            return 0;
-        }
-    }
-
-    public class PetThreatenedNpcAiState : ThreatenedNpcAiState
-    {
-        public override void onEnter()
-        {
-        }
-    }
-
-    public class PetCombatNpcAiState : CombatNpcAiState
-    {
-        private PetAI _petAI;
-
-        public override void onEnter()
-        {
-            _petAI = owner as PetAI;
-            (npc as PetEntity).lookAtTarget();
+            _cahseStartPosition = cachedTransform.position;
         }
 
-        public override void onUpdate()
+        public sbyte getSlot()
         {
-            if (owner.castLimitedSkill())
+            // -1 means the pet has no data yet.
+            if (petData == null)
+                return -1;
+            return petData.slot;
+        }
+        
+        private IEnumerator follow()
+        {
+            while (true)
             {
-                return;
-            }
-            // Without a target or a reserved skill, the pet goes home only while its own state
-            // reports idle.
-            if (!owner.checkTarget() && !isReservedSkillAvailable())
-            {
-                if (_petAI.pet.currentState.isIdling())
+                // The yield comes first, so the first step runs on the next frame and then once
+                // per frame.
+                yield return null;
+
+                if (shouldControl())
                 {
-                    _petAI.trigger(NpcAiTriggerId.returnTo);
+                    followAct();
                 }
-                return;
             }
-            int num = getAvailableActiveSkillIndex();
-            if (num == 0)
+        }
+
+        private void followAct()
+        {
+            var currentState = _ai.currentState.getCode();
+
+            switch (currentState)
+            {
+                case NpcAiState.Code.idle:
+                    followStand();
+                    break;
+                // Only projectile pets turn during combat; other skill types leave the rotation to
+                // other code.
+                case NpcAiState.Code.combat:
+                    if (petMovementTemplate.skillType == PetSkillType.Projectile)
+                        lookAtTarget();
+                    break;
+                case NpcAiState.Code.returnToHome:
+                    returnToStand();
+                    break;
+                default:
+                    break;
+            }
+        }
+
+        private void followStand()
+        {
+            float distance = 0;
+
+            if (targetPetStand == null) return;
+
+            // This is a squared distance, and every threshold it is compared with is squared too.
+            distance = UnityEngine.Vector3.SqrMagnitude(targetPetStand.cachedTransform.position - cachedTransform.position);
+
+            switch (petMovementTemplate.moveType)
+            {
+                case PetMoveType.Ground:
+                    moveTypeGroundObject(distance);
+                    break;
+
+                case PetMoveType.Floating:
+                    moveTypeFloatingObject(distance);
+                    break;
+            }
+        }
+
+        private void setNavigatablePosition( float distance, Vector3 position)
+        {
+            // Beyond spawnDistance the position is set as-is; closer in, it is moved onto a
+            // navigable point within 5 units.
+            if (distance > petMovementTemplate.spawnDistance * petMovementTemplate.spawnDistance)
+            {
+                setPosition(position);
+            }
+            else
+            {
+                setPosition(Position.navigatablePosition(position, 5f));
+            }
+        }
+        
+        private void moveTypeFloatingObject(float distance)
+        {
+            // Each frame the pet covers connectionStrength of the remaining gap, e.g. 0.1 closes
+            // 10% of it, so it slows down as it gets closer.
+            setPosition(Vector3.Lerp(cachedTransform.position, targetPetStand.cachedTransform.position,petMovementTemplate.connectionStrength));
+
+            var           targetTriggerPosition = targetPetStand.cachedTransform.position - cachedTransform.position;
+
+            targetTriggerPosition.y = 0f;
+            float triggerSqrDistance = UnityEngine.Vector3.SqrMagnitude(targetTriggerPosition);
+            targetTriggerPosition   = targetTriggerPosition.normalized;
+
+            float rotationStartDistance = petMovementTemplate.floatingTypeRotationStartDistance * petMovementTemplate.floatingTypeRotationStartDistance;
+            
+            if (triggerSqrDistance > rotationStartDistance)
+            {
+                setRotation(targetTriggerPosition);
+
+                _petAnimation.setPetRunAnimation();
+            }
+            else
+            {
+                var rotation = Quaternion.Lerp(cachedTransform.rotation,
+                    _owner.cachedTransform.rotation, petMovementTemplate.rotationStrength);
+
+                setRotation(rotation);
+                _petAnimation.setPetIdleAnimation();
+            }
+        }
+
+        private void moveTypeGroundObject(float distance)
+        {
+            var targetTriggerPosition = targetPetStand.cachedTransform.position - cachedTransform.position;
+
+            targetTriggerPosition.y = 0f;
+            targetTriggerPosition   = targetTriggerPosition.normalized;
+            
+            Vector2 targetDir         = new Vector2(targetTriggerPosition.x, targetTriggerPosition.z);
+            Vector2 currentDir        = new Vector2(cachedTransform.forward.x, cachedTransform.forward.z);
+
+            float pupDir              = Vector2.Dot(currentDir,  targetDir);
+
+            float rotationStartDistance = petMovementTemplate.groundTypePassedbyRotationStartDistance * petMovementTemplate.groundTypePassedbyRotationStartDistance;
+            
+            // Both sides are squared. For a setting of 2 the threshold is 4 * 2 = 8, which is a
+            // real distance of about 2.83.
+            if (distance > rotationStartDistance * 2f)
+            {
+                setPosition(Vector3.Lerp(cachedTransform.position, targetPetStand.cachedTransform.position,
+                    petMovementTemplate.connectionStrength));
+
+                _petAnimation.setPetRunAnimation();
+                _moveToggle = true;
+            }
+            else
+            {
+                // Near the stand, the pet switches between wandering and idling at random
+                // intervals.
+                _currentWaitTime += Time.deltaTime;
+
+                if (_currentWaitTime >= _waitTime)
+                {
+                    _currentWaitTime = 0f;
+                    // The next switch comes after 0 to 3 seconds.
+                    _waitTime        = Random.Range(0f, 3f);
+
+                    _moveToggle = !_moveToggle;
+                }
+
+                if (_moveToggle)
+                {
+                    _petAnimation.setPetRunAnimation();
+
+                    // Speed grows with the squared distance. For example, moveSpeed 1 at distance
+                    // 2 (squared 4) gives 5 units per second along the pet's forward direction.
+                    setNavigatablePosition(distance,cachedTransform.position + cachedTransform.forward * (petMovementTemplate.groundTypeMoveSpeed + distance) * Time.deltaTime);
+                }
+                else
+                {
+                    _petAnimation.setPetIdleAnimation();
+                }
+            }
+
+            // A positive dot product means the pet already faces within 90 degrees of the stand.
+            // Even then, it only turns while it is wandering.
+            if (pupDir > 0f || distance > rotationStartDistance)
+            {
+                if (_moveToggle)
+                {
+                    // A random sideways offset of ±0.1, chosen each frame, makes the heading
+                    // wobble instead of staying fixed.
+                    float dirValue = Random.Range(0, 2) == 0 ? 0.1f : -0.1f;
+                    var   rotation = Quaternion.Lerp(cachedTransform.rotation,
+                        Quaternion.LookRotation(targetTriggerPosition + cachedTransform.right * dirValue)
+                        , petMovementTemplate.rotationStrength * 2);
+                    setRotation(rotation);
+                }
+            }
+        }
+
+        private void rotateToTarget()
+        {
+            var direction = _targetTransform.position - cachedTransform.position;
+            direction.y = 0;
+            var normalized = direction.normalized;
+            
+            setRotation(normalized);
+        }
+
+        public void lookAtTarget()
+        {
+            if (_ai.currentTarget != null)
+            {
+                _targetTransform = _ai.currentTarget.cachedTransform;
+                rotateToTarget();
+            }
+            else
+            {
+                // With no target, the pet faces its stand. This path needs a stand to be attached.
+                _targetTransform = targetPetStand.cachedTransform;
+                rotateToTarget();
+            }
+        }
+
+        private void returnToStand()
+        {
+            if (targetPetStand == null)
             {
                 return;
             }
-            (npc as PetEntity).lookAtTarget();
-            // After a cast, the stored index and the reservation are both cleared so the same
-            // skill does not fire again on the next update.
-            skill.castActiveSkill(num, false, false);
-            _petAI.setSkillIndex(0);
-            resetReservedSkill();
-        }
+            var targetTriggerPosition = targetPetStand.cachedTransform.position - cachedTransform.position;
 
-        private int getAvailableActiveSkillIndex()
-        {
-            // A reserved skill takes priority over the one picked by the idle state.
-            if (isSkillReserved())
+            targetTriggerPosition.y = 0;
+
+            var normalized = targetTriggerPosition.normalized;
+
+            // A squared 0.1 is about 0.32 units of horizontal distance; at that point the pet
+            // snaps exactly onto the stand.
+            if (UnityEngine.Vector3.SqrMagnitude(targetTriggerPosition) < 0.1f)
             {
-                return _reservedSkillNumber;
+                setPosition(targetPetStand.cachedTransform.position);
+
+                isReturned = true;
+
+                _petAnimation.setPetIdleAnimation();
+
+                return;
             }
-            return _petAI.currentSkillIndex;
-        }
-    }
 
-    public class PetReturnToHomeNpcAiState : ReturnToHomeNpcAiState
-    {
-        private PetEntity _petEntity;
+            // Returning uses twice the follow strength, so it closes the gap faster than normal
+            // following does.
+            setPosition(Vector3.Lerp(cachedTransform.position, targetPetStand.cachedTransform.position,
+                petMovementTemplate.connectionStrength * 2));
 
-        public override void onEnter()
-        {
-            _petEntity = (owner.npc as PetEntity);
-        }
+            setRotation(normalized);
 
-        public override void onUpdate()
-        {
-            // The pet rests once it reports that it is home.
-            if (_petEntity.isReturned)
-            {
-                owner.trigger(NpcAiTriggerId.rest);
-            }
-        }
-    }
+            // This is cleared every frame the pet is still moving, so it stays true only once the
+            // pet has arrived.
+            isReturned = false;
 
-    public class PetDeadNpcAiState : DeadNpcAiState
-    {
-        public override void onEnter()
-        {
+            _petAnimation.setPetRunAnimation();
         }
     }
 }

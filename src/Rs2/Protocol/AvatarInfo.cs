@@ -1,93 +1,125 @@
 using System;
 using System.Collections.Generic;
-using sne;
+using System.Runtime.CompilerServices;
 
 namespace Rs2.Protocol
 {
+    /// <summary>
+    /// Character record exchanged with the server; times are stored as UTC fields with local-time
+    /// properties that convert on each get and set.
+    /// </summary>
     [Serializable]
-    public class AvatarCreateInfo : IStreamable
+    public class AvatarInfo : BaseAvatarInfo
     {
-        public string name;
-        public UInt64 avatarId;
-        public Int32 gold;
-        public Int32 cash;
-        public Int32 subcash;
+        public int state;
+        public int stateCode;
+        public ushort skillPoint;
+        public ushort transSkillPoint;
+        public ushort continuousBattleCount;
+        public DateTime continuousBattleUseTimeUTC;
+        public uint lastPlayScene;
+        public ushort fatigue;
+        public DateTime fatigueUpdateTimeUTC;
 
-        public UInt64 asAvatarId { get { return avatarId; } }
-        public virtual void serialize(ByteStream stream)
-        {
-            // Reads and writes must follow the same order: name, then avatarId. gold, cash and
-            // subcash are never streamed.
-            if (stream.isInput())
-            {
-                InputStream reader = stream as InputStream;
-                name = reader.readString();
-                avatarId = reader.readUInt64();
-            }
-            else
-            {
-                OutputStream writer = stream as OutputStream;
-                writer.write(name);
-                writer.write(avatarId);
-            }
-        }
-    }
+        public AvatarMissionRecord missionRecord;
 
+        public bool completeTutorial;
 
-    [Serializable]
-    public class BaseAvatarInfo : AvatarCreateInfo
-    {
-        public UInt64 accountId;
-        public UInt32 playerCode;
-        public UInt16 level;
-        public UInt64 experience;
-        public List<ItemInfo> equipments;
-        public List<SkillInfo> skills;
+        public JobUnlockState jobUnlock;
 
-        public UInt64 asAccountId { get { return accountId; } }
+        public short costumeGroup;
+        public short costume_view;
+
         /// <summary>
-        /// The unchecked cast through Int32 turns a playerCode above Int32.MaxValue into a negative
-        /// code.
+        /// Converts on every access, so a default zero UTC value comes back shifted by the local
+        /// offset rather than as zero.
         /// </summary>
-        public DataCode.Value playerDataCode { get { return (DataCode.Value)(Int32)playerCode; } }
-        public override void serialize(ByteStream stream)
+        public DateTime fatigueUpdateTime
         {
-            // Base fields go first, so the stream holds name, avatarId, accountId, playerCode,
-            // level, experience, equipments, then skills. Reordering any step breaks the other
-            // side's reads.
-            base.serialize(stream);
-            if (stream.isInput())
+            get { return fatigueUpdateTimeUTC.ToLocalTime(); }
+            set { fatigueUpdateTimeUTC = value.ToUniversalTime(); }
+        }
+
+        public DataCode.Value lastPlaySceneCode
+        {
+            get { return (DataCode.Value)lastPlayScene; }
+        }
+
+        public DateTime continuousBattleUseTime
+        {
+            get { return continuousBattleUseTimeUTC.ToLocalTime(); }
+            set { continuousBattleUseTimeUTC = value.ToUniversalTime(); }
+        }
+
+        /// <summary>
+        /// Builds a level 1 character for the given player code, with its name and skill set taken
+        /// from the template.
+        /// </summary>
+        public static Avatar createForJobChange(DataCode.Value playerCode)
+        {
+            PlayerTemplate playerTemplate = PlayerTable.instance.getTemplate(playerCode);
+            AvatarInfo info = new AvatarInfo();
+
+            info.playerCode = (uint) playerCode;
+            info.level = 1;
+            info.initSkills(playerTemplate);
+            info.name = playerTemplate.portraitName;
+
+            // Passes null as the second argument; this avatar is built on the client and not
+            // loaded from the server.
+            return new Avatar(info, null);
+        }
+
+        /// <summary>
+        /// Replaces any existing skill list and grants skills cumulatively by job step. FirstA adds
+        /// eight more, SecondA four more and ThirdA three more, so a ThirdA template gets 24 skills
+        /// in all.
+        /// </summary>
+        void initSkills(PlayerTemplate playerTemplate)
+        {
+            JobStepType.Value jobStepType = playerTemplate.jobStepType;
+
+            skills = new List<SkillInfo>();
+
+            skills.Add(new SkillInfo(SkillCategory.Value.Passive, 0, 1));
+            skills.Add(new SkillInfo(SkillCategory.Value.Passive, 1, 1));
+            skills.Add(new SkillInfo(SkillCategory.Value.RaceSkill, 0, 1));
+            skills.Add(new SkillInfo(SkillCategory.Value.RaceSkill, 1, 1));
+            skills.Add(new SkillInfo(SkillCategory.Value.CreatureCard, 0, 1));
+            skills.Add(new SkillInfo(SkillCategory.Value.CreatureCard, 1, 1));
+            skills.Add(new SkillInfo(SkillCategory.Value.CreatureCard, 5, 1));
+            skills.Add(new SkillInfo(SkillCategory.Value.CreatureCard, 6, 1));
+
+            // Relies on JobStepType values being ordered so that a higher step compares greater.
+            if (jobStepType >= JobStepType.Value.FirstA)
             {
-                InputStream reader = stream as InputStream;
-                accountId = reader.readUInt64();
-                playerCode = reader.readUInt32();
-                level = reader.readUInt16();
-                experience = reader.readUInt64();
-
-                // Gives StreamExtension.serialize a list to fill, because it receives the list
-                // rather than returning one.
-                if (equipments == null) equipments = new List<ItemInfo>();
-                StreamExtension.serialize(equipments, stream);
-
-                if (skills == null) skills = new List<SkillInfo>();
-                StreamExtension.serialize(skills, stream);
-
+                skills.Add(new SkillInfo(SkillCategory.Value.Passive, 2, 1));
+                skills.Add(new SkillInfo(SkillCategory.Value.Passive, 3, 1));
+                skills.Add(new SkillInfo(SkillCategory.Value.RaceSkill, 2, 1));
+                skills.Add(new SkillInfo(SkillCategory.Value.RaceSkill, 3, 1));
+                skills.Add(new SkillInfo(SkillCategory.Value.CreatureCard, 2, 1));
+                skills.Add(new SkillInfo(SkillCategory.Value.CreatureCard, 3, 1));
+                skills.Add(new SkillInfo(SkillCategory.Value.CreatureCard, 7, 1));
+                skills.Add(new SkillInfo(SkillCategory.Value.CreatureCard, 8, 1));
             }
-            else
+
+            if (jobStepType >= JobStepType.Value.SecondA)
             {
-                OutputStream writer = stream as OutputStream;
-                writer.write(accountId);
-                writer.write(playerCode);
-                writer.write(level);
-                writer.write(experience);
-                // A null list is replaced by an empty one before writing, so it goes out as empty
-                // and the field is non-null afterwards.
-                if (equipments == null) equipments = new List<ItemInfo>();
-                StreamExtension.serialize(equipments, stream);
-
-                if (skills == null) skills = new List<SkillInfo>();
-                StreamExtension.serialize(skills, stream);
+                skills.Add(new SkillInfo(SkillCategory.Value.Passive, 4, 1));
+                skills.Add(new SkillInfo(SkillCategory.Value.RaceSkill, 4, 1));
+                skills.Add(new SkillInfo(SkillCategory.Value.CreatureCard, 4, 1));
+                skills.Add(new SkillInfo(SkillCategory.Value.CreatureCard, 9, 1));
             }
+
+            if (jobStepType >= JobStepType.Value.ThirdA)
+            {
+                skills.Add(new SkillInfo(SkillCategory.Value.Passive, 5, 1));
+                skills.Add(new SkillInfo(SkillCategory.Value.RaceSkill, 5, 1));
+                skills.Add(new SkillInfo(SkillCategory.Value.CreatureCard, 10, 1));
+            }
+
+            // The command skill is always added last, whatever the job step.
+            skills.Add(new SkillInfo(SkillCategory.Value.CommandSkill, 0, 1));
         }
     }
 }
