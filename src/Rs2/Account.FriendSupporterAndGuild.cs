@@ -160,17 +160,17 @@ namespace Rs2 {
 			_friendSupporterList.Sort(FriendSupporterData.sortSupporters);
 		}
 		
-		private int gyd;
+		private int _myGuildId;
 		
 		public int myGuildId {
 			[MethodImplAttribute(MethodImplOptions.NoInlining)]
 			get {
-				return gyd;
+				return _myGuildId;
 			}
 			
 			[MethodImplAttribute(MethodImplOptions.NoInlining)]
 			private set {
-				gyd = value;
+				_myGuildId = value;
 			}
 		}
 		
@@ -179,17 +179,17 @@ namespace Rs2 {
 			myGuildId = guildID;
 		}
 		
-		private bool gye;
+		private bool _isInGuildHall;
 		
 		public bool isInGuildHall {
 			[MethodImplAttribute(MethodImplOptions.NoInlining)]
 			get {
-				return gye;
+				return _isInGuildHall;
 			}
 			
 			[MethodImplAttribute(MethodImplOptions.NoInlining)]
 			private set {
-				gye = value;
+				_isInGuildHall = value;
 			}
 		}
 		
@@ -204,59 +204,59 @@ namespace Rs2 {
 			isInGuildHall = isGuildHall;
 		}
 		
-		private uint gyf;
+		private uint _guildCoin;
 		
 		public uint guildCoin {
 			[MethodImplAttribute(MethodImplOptions.NoInlining)]
 			get {
-				return gyf;
+				return _guildCoin;
 			}
 			
 			[MethodImplAttribute(MethodImplOptions.NoInlining)]
 			private set {
-				gyf = value;
+				_guildCoin = value;
 			}
 		}
 		
-		private DateTime gyg;
+		private DateTime _guildTotalWarCompeteRewardDate;
 		
 		public DateTime guildTotalWarCompeteRewardDate {
 			[MethodImplAttribute(MethodImplOptions.NoInlining)]
 			get {
-				return gyg;
+				return _guildTotalWarCompeteRewardDate;
 			}
 			
 			[MethodImplAttribute(MethodImplOptions.NoInlining)]
 			private set {
-				gyg = value;
+				_guildTotalWarCompeteRewardDate = value;
 			}
 		}
 		
-		private Guild gyh;
+		private Guild _guild;
 		
 		public Guild guild {
 			[MethodImplAttribute(MethodImplOptions.NoInlining)]
 			get {
-				return gyh;
+				return _guild;
 			}
 			
 			[MethodImplAttribute(MethodImplOptions.NoInlining)]
 			private set {
-				gyh = value;
+				_guild = value;
 			}
 		}
 		
-		private DateTime gyi;
+		private DateTime _guildUpdateTime;
 		
 		public DateTime guildUpdateTime {
 			[MethodImplAttribute(MethodImplOptions.NoInlining)]
 			get {
-				return gyi;
+				return _guildUpdateTime;
 			}
 			
 			[MethodImplAttribute(MethodImplOptions.NoInlining)]
 			private set {
-				gyi = value;
+				_guildUpdateTime = value;
 			}
 		}
 		
@@ -278,31 +278,31 @@ namespace Rs2 {
 			return false;
 		}
 		
-		private List<GuildSimpleInfo> gyj;
+		private List<GuildSimpleInfo> _joinRequestedGuildList;
 		
 		public List<GuildSimpleInfo> joinRequestedGuildList {
 			[MethodImplAttribute(MethodImplOptions.NoInlining)]
 			get {
-				return gyj;
+				return _joinRequestedGuildList;
 			}
 			
 			[MethodImplAttribute(MethodImplOptions.NoInlining)]
 			private set {
-				gyj = value;
+				_joinRequestedGuildList = value;
 			}
 		}
 		
-		private List<GuildMemberInfo> gyk;
+		private List<GuildMemberInfo> _joinRequestUserList;
 		
 		public List<GuildMemberInfo> joinRequestUserList {
 			[MethodImplAttribute(MethodImplOptions.NoInlining)]
 			get {
-				return gyk;
+				return _joinRequestUserList;
 			}
 			
 			[MethodImplAttribute(MethodImplOptions.NoInlining)]
 			private set {
-				gyk = value;
+				_joinRequestUserList = value;
 			}
 		}
 		
@@ -362,7 +362,7 @@ namespace Rs2 {
 			guild = null;
 		}
 		
-		private static Action gzb;
+		private static Action _guildExistCallback;
 		
 		[MethodImplAttribute(MethodImplOptions.NoInlining)]
 		public void setMyGuildInfo(MyGuildInfoResult result) {
@@ -378,7 +378,7 @@ namespace Rs2 {
 			// checked instead.
 			if (result.guildId == 0) {
 				ContentHelper.Guild.setGuildAttendance(DateTime.MinValue);
-				isGuildExist(gzb);
+				isGuildExist(_guildExistCallback);
 
 				return;
 			}

@@ -108,13 +108,13 @@ namespace Rs2
 			return prefixInventory.isFull();
 		}
 
-		private PvPMyInfo gyn;
+		private PvPMyInfo _pvpRankInfo;
 
 		// Pvp순위 정보
 		public PvPMyInfo pvpRankInfo
 		{
-			get { return gyn; }
-			set { gyn = value; }
+			get { return _pvpRankInfo; }
+			set { _pvpRankInfo = value; }
 		}
 
 		// 보상 수령 가능 여부

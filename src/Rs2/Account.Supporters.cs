@@ -247,11 +247,11 @@ namespace Rs2 {
 			}
 		}
 
-		private DataCode.Value gyb;
+		private DataCode.Value _representativeSupporterCode;
 
 		public DataCode.Value representativeSupporterCode {
-			[MethodImpl(MethodImplOptions.NoInlining)] get { return gyb; }
-			[MethodImpl(MethodImplOptions.NoInlining)] private set { gyb = value; }
+			[MethodImpl(MethodImplOptions.NoInlining)] get { return _representativeSupporterCode; }
+			[MethodImpl(MethodImplOptions.NoInlining)] private set { _representativeSupporterCode = value; }
 		}
 
 		private int _representativeSupporterBattlePower {
@@ -379,12 +379,12 @@ namespace Rs2 {
 			get { return _friendSupporterData; }
 		}
 
-		private Supporter gyc;
+		private Supporter _friendSupporter;
 
 		public Supporter friendSupporter {
-			[MethodImpl(MethodImplOptions.NoInlining)] get { return gyc; }
+			[MethodImpl(MethodImplOptions.NoInlining)] get { return _friendSupporter; }
 
-			[MethodImpl(MethodImplOptions.NoInlining)] private set { gyc = value; }
+			[MethodImpl(MethodImplOptions.NoInlining)] private set { _friendSupporter = value; }
 		}
 	}
 } // namespace Rs2
