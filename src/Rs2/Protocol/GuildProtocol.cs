@@ -51,7 +51,7 @@ namespace Rs2.Protocol
         /// </summary>
         public int totalPlayTime;
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private GuildCampfireInfo cuc;
+        private GuildCampfireInfo _campfireInfo;
         public Dictionary<GuildHallItemType, GuildObjectInfo> guildObjectInfo;
 
         public GuildCampfireInfo campfireInfo
@@ -59,12 +59,12 @@ namespace Rs2.Protocol
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return this.cuc;
+                return this._campfireInfo;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
-                this.cuc = value;
+                this._campfireInfo = value;
             }
         }
 
