@@ -36,9 +36,9 @@ namespace Rs2
             GUIDepthObject guiCurrent = this.gameObject.GetComponent<GUIDepthObject>();
             if (null != guiCurrent)
             {
-                // The close event is routed through dre, so closing it this way runs the same
-                // cleanup as gevCloseDialog.
-                guiCurrent.closeEvent = dre;
+                // The close event is routed through onCloseEvent, so closing it this way runs the
+                // same cleanup as gevCloseDialog.
+                guiCurrent.closeEvent = onCloseEvent;
             }
 
             guiLinker.textExpPotionPurchase.text = L10n.getText("txt_ui_potion_purchase");
@@ -469,7 +469,7 @@ namespace Rs2
             }
         }
         #region RightTopButton
-        private void dre()
+        private void onCloseEvent()
         {
             gevCloseDialog();
         }

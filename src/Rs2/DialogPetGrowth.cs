@@ -812,8 +812,8 @@ namespace Rs2
 
             guiLink.petSkill.setBasePet(_basePet, isEquiped(_basePet));
 
-            // This uses the id saved in emf, because _materialPet was already cleared when the
-            // server answered.
+            // This uses the id saved in onSkillLevelUpResult, because _materialPet was already
+            // cleared when the server answered.
             Singleton<Account>.instance.petInventory.removePet(_shouldRemovePetId);
 
             guiLink.petSkill.resetMaterialPet();
@@ -903,7 +903,7 @@ namespace Rs2
         {
             Account account = Singleton<Account>.instance;
 
-            MonoSingleton<SessionManager>.instance.evolution(account.id, _basePet.petId, _basePet.grade, emd);
+            MonoSingleton<SessionManager>.instance.evolution(account.id, _basePet.petId, _basePet.grade, onEvolutionResult);
         }
 
         public void reqMixing()
@@ -940,14 +940,14 @@ namespace Rs2
                 }
             }
 
-            MonoSingleton<SessionManager>.instance.combineSkillPet(account.id, _basePet.petId, _materialPet.petId, (uint)zeroLockOpt1, (uint)zeroLockOpt2, _basePet.grade, eme);
+            MonoSingleton<SessionManager>.instance.combineSkillPet(account.id, _basePet.petId, _materialPet.petId, (uint)zeroLockOpt1, (uint)zeroLockOpt2, _basePet.grade, onCombineSkillResult);
         }
 
         public void reqSkillLevelUp()
         {
             Account account = Singleton<Account>.instance;
 
-            MonoSingleton<SessionManager>.instance.levelUpSkillPet(account.id, _basePet.petId, _materialPet.petId, _basePet.skillLevel, _materialPet.grade, emf);
+            MonoSingleton<SessionManager>.instance.levelUpSkillPet(account.id, _basePet.petId, _materialPet.petId, _basePet.skillLevel, _materialPet.grade, onSkillLevelUpResult);
         }
 
         public void gevTabEvolution()
@@ -987,7 +987,7 @@ namespace Rs2
             updatePetScrollList(true);
         }
 
-        private void emd(RequestResultCode requestResultCode, EvolutionPetResult value, Action retryCallback)
+        private void onEvolutionResult(RequestResultCode requestResultCode, EvolutionPetResult value, Action retryCallback)
         {
             // On failure nothing local changes, and the error handler may retry through
             // retryCallback.
@@ -1006,7 +1006,7 @@ namespace Rs2
             guiLink.petEvolution.playEffect();
         }
 
-        private void eme(RequestResultCode requestResultCode, CombineSkillPetResult value, Action retryCallback)
+        private void onCombineSkillResult(RequestResultCode requestResultCode, CombineSkillPetResult value, Action retryCallback)
         {
             if (false == SessionManager.isOK(requestResultCode))
             {                
@@ -1021,7 +1021,7 @@ namespace Rs2
             guiLink.petMixing.playEffect();
         }
 
-        private void emf(RequestResultCode requestResultCode, PublicResult value, Action retryCallback)
+        private void onSkillLevelUpResult(RequestResultCode requestResultCode, PublicResult value, Action retryCallback)
         {
             if(false == SessionManager.isOK(requestResultCode))
             {
