@@ -8,15 +8,15 @@ namespace Rs2
 {
     public partial class ItemTooltip : MonoBehaviour
     {
-        private sealed partial class wr
+        private sealed partial class ThirdCombatPowerAlertScope
         {
             internal int currentBattlePower;
 
-            internal ItemTooltip glj;
+            internal ItemTooltip owner;
 
             internal void showCombatPowerChange()
             {
-                AlertMessage.showCombatPower(currentBattlePower - glj._beforeBattlePower);
+                AlertMessage.showCombatPower(currentBattlePower - owner._beforeBattlePower);
             }
         }
 
