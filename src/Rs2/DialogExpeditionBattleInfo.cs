@@ -16,7 +16,7 @@ namespace Rs2 {
 
         [SerializeField] private DialogRaidParty dialogRaidParty;
 
-        [SerializeField] private GHIExpeditionBattleInfo guiLinker;
+        [SerializeField] private GUIExpeditionBattleInfo guiLinker;
 
         [SerializeField] private PartySelectPopupList partySelectPopup;
 

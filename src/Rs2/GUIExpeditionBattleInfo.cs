@@ -4,7 +4,7 @@ namespace Rs2
 	/// Serializable so Unity can show and assign these fields in the inspector.
 	/// </summary>
 	[System.Serializable]
-	public struct GHIExpeditionBattleInfo
+	public struct GUIExpeditionBattleInfo
 	{
 		public UILabel title;
 
