@@ -530,12 +530,12 @@ namespace Rs2
             // substitution lengthens the auto-play wait.
             _textLength = talk.Length;
 
-            UILabel ttt = guiLinkers.dialogText;
+            UILabel dialogText = guiLinkers.dialogText;
 
-            ttt.text = talk;
+            dialogText.text = talk;
             // Toggling the label forces NGUI to rebuild it with the new text.
-            ttt.enabled = false;
-            ttt.enabled = true;
+            dialogText.enabled = false;
+            dialogText.enabled = true;
         }
 
         private void updateVoice()

@@ -135,10 +135,10 @@ namespace Rs2 {
             var autoSkillCost = PropertyTable.autoSkillCost;
             guiLinker.autoSkillCost.text = autoSkillCost.ToString();
             var autoSkillInfo = getAutoSkillInfo(_battleType);
-            var flag = isUseAutoSkill(autoSkillInfo);
+            var savedAutoSkill = isUseAutoSkill(autoSkillInfo);
             // The toggle starts on only when the saved setting is on and current gold covers the
             // cost. The setting itself is not changed here.
-            var useAutoSkill = flag && enoughGold(autoSkillCost);
+            var useAutoSkill = savedAutoSkill && enoughGold(autoSkillCost);
             guiLinker.autoSkillToggle.Set(useAutoSkill);
             var sceneTemplate = BaseDataTable<SceneTable, SceneTemplate, DataCode.Value>.instance
                 .getTemplate(_selectedStageCode);
@@ -274,18 +274,18 @@ namespace Rs2 {
 
         private void updatePetCautionAPFlag()
         {
-            var flag = false;
+            var showCaution = false;
             if (Singleton<Account>.instance.mainPet != null)
             {
                 // The caution is shown when either pet has an active point of 3 or less. A missing
                 // pet does not count.
-                flag |= (Singleton<Account>.instance.mainPet.activePoint <= 3);
+                showCaution |= (Singleton<Account>.instance.mainPet.activePoint <= 3);
             }
             if (Singleton<Account>.instance.subPet != null)
             {
-                flag |= (Singleton<Account>.instance.subPet.activePoint <= 3);
+                showCaution |= (Singleton<Account>.instance.subPet.activePoint <= 3);
             }
-            petCautionAP.SetActive(flag);
+            petCautionAP.SetActive(showCaution);
         }
 
         private AutoValueType getAutoSkillInfo(ExpeditionBattleType type)

@@ -187,16 +187,16 @@ namespace Rs2.Protocol
         public void setGuildObjectInfo(List<GuildObjectInfo> list)
         {
             this.guildObjectInfo = new Dictionary<GuildHallItemType, GuildObjectInfo>(new GuildHallItemTypeComparer());
-            int num3 = 0;
+            int index = 0;
             int count = list.Count;
-            while (num3 < count)
+            while (index < count)
             {
-                GuildObjectInfo item = list[num3];
+                GuildObjectInfo item = list[index];
                 if (!this.guildObjectInfo.ContainsKey(item.itemType))
                 {
                     this.guildObjectInfo.Add(item.itemType, item);
                 }
-                num3++;
+                index++;
             }
         }
 
