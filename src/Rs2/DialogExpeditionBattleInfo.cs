@@ -150,7 +150,7 @@ namespace Rs2 {
                 case ExpeditionBattleType.ExpeditionBattle:
                 {
                     guiLinker.title.text = L10n.getDataCodeName(_selectedStageCode);
-                    ((Component) guiLinker.enterFatigueIcon).gameObject.SetActive(false);
+                    guiLinker.enterFatigueIcon.gameObject.SetActive(false);
                     break;
                 }
                 case ExpeditionBattleType.HiddenStageBattle:
@@ -158,14 +158,14 @@ namespace Rs2 {
                     var hiddenStageTemplate = BaseDataTable<HiddenStageTable, HiddenStageTemplate, DataCode.Value>
                         .instance.getTemplateBySceneCode(_selectedStageCode);
                     guiLinker.title.text = L10n.getDataCodeName(hiddenStageTemplate.hiddenStageCode);
-                    ((Component) guiLinker.enterFatigueIcon).gameObject.SetActive(true);
+                    guiLinker.enterFatigueIcon.gameObject.SetActive(true);
                     guiLinker.enterFatigueCostLabel.text = sceneTemplate.enterFatigueCost.ToString();
                     break;
                 }
                 case ExpeditionBattleType.EventStageBattle:
                 {
                     guiLinker.title.text = L10n.getDataCodeName(_selectedStageCode);
-                    ((Component) guiLinker.enterFatigueIcon).gameObject.SetActive(true);
+                    guiLinker.enterFatigueIcon.gameObject.SetActive(true);
                     guiLinker.enterFatigueCostLabel.text = sceneTemplate.enterFatigueCost.ToString();
                     break;
                 }

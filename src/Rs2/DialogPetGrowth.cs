@@ -193,8 +193,8 @@ namespace Rs2
             Account account = Singleton<Account>.instance;
 
             // Use 0 when no main or sub pet is equipped, so isEquiped treats the slot as empty.
-            mainPetId = (ulong)(null != account.mainPet ? account.mainPet.petId : 0);
-            subPetId = (ulong)(null != account.subPet ? account.subPet.petId : 0);
+            mainPetId = null != account.mainPet ? account.mainPet.petId : 0;
+            subPetId = null != account.subPet ? account.subPet.petId : 0;
         }
 
         private void updateContents()
