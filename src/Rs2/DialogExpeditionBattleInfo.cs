@@ -279,11 +279,11 @@ namespace Rs2 {
             {
                 // The caution is shown when either pet has an active point of 3 or less. A missing
                 // pet does not count.
-                showCaution |= (Singleton<Account>.instance.mainPet.activePoint <= 3);
+                showCaution |= (Singleton<Account>.instance.mainPet.activePoint <= Common.petCautionAP);
             }
             if (Singleton<Account>.instance.subPet != null)
             {
-                showCaution |= (Singleton<Account>.instance.subPet.activePoint <= 3);
+                showCaution |= (Singleton<Account>.instance.subPet.activePoint <= Common.petCautionAP);
             }
             petCautionAP.SetActive(showCaution);
         }
