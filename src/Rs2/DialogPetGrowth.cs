@@ -749,7 +749,7 @@ namespace Rs2
         {
             // Build a copy of the base pet's state from before mixing. The result panel needs the
             // old passives next to the new ones, and _basePet is changed in place below.
-            DataCode.Value skillCode = _basePet.getDataCode();
+            DataCode.Value petDataCode = _basePet.getDataCode();
 
             PetInfo petInformation = new PetInfo();
 
@@ -758,8 +758,8 @@ namespace Rs2
             petInformation.activeSkill = _basePet.activeSkill;
             petInformation.skillLevel = _basePet.skillLevel;
             petInformation.petId = _basePet.petId;
-            petInformation.petDataCode = skillCode;
-            petInformation.petGroupCode = (DataCode.Value)PetCode.getPetGroupCode(skillCode);
+            petInformation.petDataCode = petDataCode;
+            petInformation.petGroupCode = (DataCode.Value)PetCode.getPetGroupCode(petDataCode);
 
             PetData displayMixingResult = new PetData(petInformation);
 
