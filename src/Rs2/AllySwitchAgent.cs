@@ -105,18 +105,18 @@ namespace Rs2
                 }
             }
 
-            if (13 == baseEntity.gameObject.layer)
+            if (Layers.monsterLayer == baseEntity.gameObject.layer)
             {
                 return;
             }
 
             if (enable)
             {
-                baseEntity.gameObject.layer = 9;
+                baseEntity.gameObject.layer = Layers.allyLayer;
             }
             else
             {
-                baseEntity.gameObject.layer = 10;
+                baseEntity.gameObject.layer = Layers.enemyLayer;
             }
         }
     }

@@ -18,7 +18,7 @@ namespace Rs2
         }
         public AreaShape areaKind = AreaShape.Rectangular;
 
-        public LayerMask layersToObserve = Layers.allyMask | (1 << 13);
+        public LayerMask layersToObserve = Layers.allyMask | Layers.monsterMask;
 
         public event EventDelegate eventPlayerEnter;
         public event EventDelegate eventPlayerLeave;
@@ -35,16 +35,16 @@ namespace Rs2
 
         protected virtual void Start()
         {
-            // The trigger object itself is put on layer 26, which decides which colliders the
+            // The trigger object itself is put on the trigger layer, which decides which colliders the
             // physics layer matrix lets it touch.
-            gameObject.layer = 26;
+            gameObject.layer = Layers.triggerLayer;
 
             if (areaKind == AreaShape.Circular)
             {
                 var c = gameObject.AddComponent<SphereCollider>();
                 c.radius = 1f;
 
-                c.gameObject.layer = 26;
+                c.gameObject.layer = Layers.triggerLayer;
 
                 c.isTrigger = true;
 
@@ -57,15 +57,15 @@ namespace Rs2
                 // scale of 4 gives a 4-unit box or a sphere 8 units across.
                 c.size = Vector.one3;
 
-                c.gameObject.layer = 26;
+                c.gameObject.layer = Layers.triggerLayer;
 
                 c.isTrigger = true;
 
                 _collider = c;
             }
             // Overwrites whatever mask was set in the inspector or field initializer, so only
-            // layer 9 is filtered on stay and leave once Start has run.
-            layersToObserve = 1 << 9;
+            // the ally layer is filtered on stay and leave once Start has run.
+            layersToObserve = Layers.allyMask;
         }
 
         /// <summary>

@@ -78,8 +78,8 @@ namespace Rs2
 
         IEnumerator doWaitEvade()
         {
-            // Layer 19 is kept for the whole evade and reset to the stored layer in onExit.
-            owner.gameObject.layer = 19;
+            // The evade layer is kept for the whole evade and reset to the stored layer in onExit.
+            owner.gameObject.layer = Layers.evadeLayer;
 
             //애니메이션을 입력 했는지 확인, 다음 프레임에 애니메이션을
             //시작하는 경우가 있어서 먼저 기다린다.

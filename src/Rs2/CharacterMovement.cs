@@ -504,7 +504,7 @@ namespace Rs2
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void escapeFromOtherCharacters(Vector3 direction)
         {
-            int layerMask = _character.isPlayer ? 34092032 : 13824;
+            int layerMask = _character.isPlayer ? Layers.playerHittableMask : Layers.entityMask;
             float radius = _characterController.radius;
             Collider[] colliders = null;
             // Only the first other character found is escaped from. The character's own collider

@@ -117,10 +117,10 @@ namespace Rs2
             if (_currentSkillTemplate == null || _currentStepTemplate == null) {
                 return;
             }
-            // Weapon contact with objects on layer 11 never counts as a skill hit. Hits are
+            // Weapon contact with objects on the world layer never counts as a skill hit. Hits are
             // resolved only on the instance that controls this character, so other clients do not
             // apply the same damage twice.
-            if (go.layer != 11 && _character.shouldControl()) {
+            if (go.layer != Layers.worldLayer && _character.shouldControl()) {
                 skillHitted(go, _currentSkillTemplate, _currentStepTemplate);
             }
         }

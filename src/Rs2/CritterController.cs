@@ -420,9 +420,9 @@ namespace Rs2
             {
                 if (entity == null || entity.isCharacter == false) continue;
 
-                // Unless runAwayFromEnemies is set, only characters on layer 9 are considered.
+                // Unless runAwayFromEnemies is set, only characters on the ally layer are considered.
                 if (runAwayFromEnemies == false && 
-                    entity.gameObject.layer != 9) 
+                    entity.gameObject.layer != Layers.allyLayer) 
                     continue;
 
                 float targetDistance = getDistance(entity.cachedTransform);

@@ -368,7 +368,7 @@ public class InputManager : MonoSingleton<InputManager> {
 				int layer = hit.transform.gameObject.layer;
 				// A start on one of these layers moves at once and returns without setting
 				// isTouching, so that touch raises no hold moves and no dodge.
-				if ( Layers.hasLayer ( 34092032, layer ) ) {
+				if ( Layers.hasLayer ( Layers.playerHittableMask, layer ) ) {
 					_moveByTouch ( hit.transform, hit.point );
 					return;
 				}

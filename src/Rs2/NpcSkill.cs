@@ -34,7 +34,7 @@ namespace Rs2 {
 			if (_character.isMonster) {
 				// A fixed layer mask is used for monsters. Other NPCs take the summoner's mask.
 				// With neither, the mask stays as base.Start left it.
-				this.aoeLayerMask = 34080256;
+				this.aoeLayerMask = Layers.aoeMonsterHittableMask;
 
 			} else if (_character.summoner != null) {
 				this.aoeLayerMask = _character.summoner.getAoeLayerMask();

@@ -83,9 +83,9 @@ namespace Rs2
         {
             if ( shouldPlaceToGround )
             {
-                // The ray tests layer 11 only (mask 2048). Lifting the result by 0.02 keeps the
+                // The ray tests the floor mask only. Lifting the result by 0.02 keeps the
                 // effect from z-fighting with the ground surface.
-                Vector3 position = Position.raycastToGround( cachedTransform.position, (1 << 11), 2.0f, 100.0f );
+                Vector3 position = Position.raycastToGround( cachedTransform.position, Layers.floorMask, 2.0f, 100.0f );
                 position.y += 0.02f;
                 cachedTransform.position = position;
             }

@@ -392,17 +392,17 @@ namespace Rs2 {
             }
             this._entities.Add(entityId, entity);
 
-            // Layer 9 puts the entity in the ally list, while layers 10 and 13 put it in the enemy
-            // list; any other layer is in neither, so getAllyEntities never returns it.
+            // The ally layer puts the entity in the ally list, while the enemy and monster layers put
+            // it in the enemy list; any other layer is in neither, so getAllyEntities never returns it.
             int layer = entity.gameObject.layer;
-            if (layer == 9)
+            if (layer == Layers.allyLayer)
             {
                 if (!this._allyEntities.Contains(entity))
                 {
                     this._allyEntities.Add(entity);
                 }
             }
-            else if (layer == 10 || layer == 13)
+            else if (layer == Layers.enemyLayer || layer == Layers.monsterLayer)
             {
                 if (!this._enemyEntities.Contains(entity))
                 {

@@ -702,7 +702,7 @@ namespace Rs2
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public override LayerMask getAoeLayerMask() => isDummy ? (LayerMask)34092544 : base.getAoeLayerMask();
+        public override LayerMask getAoeLayerMask() => isDummy ? (LayerMask)Layers.aoePlayerHittableMask : base.getAoeLayerMask();
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void supporterSpawned(BaseEntity supporter)

@@ -46,11 +46,11 @@ namespace Rs2
         }
         private void Start()
         {
-            if (gameObject.layer == 9)
+            if (gameObject.layer == Layers.allyLayer)
             {
-                _targetLayerMask = 34092032;
+                _targetLayerMask = Layers.allyTargetingMask;
             }
-            else _targetLayerMask = 34091520;
+            else _targetLayerMask = Layers.enemyTargetingMask;
 
             float grabMaxDashDistance = _player.playerTemplate.grabMaxDashDistance;
             // Stored squared so isGrabbable compares against squared XZ distance without a square

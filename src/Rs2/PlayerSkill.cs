@@ -34,7 +34,7 @@ namespace Rs2
 			base.Start();
 
 			// This mask is used for the AOE overlap in getAoeTargets.
-			aoeLayerMask = 34092544;
+			aoeLayerMask = Layers.aoePlayerHittableMask;
 
 			if (!MonoSingleton<PlayManager>.hasInstance())
 			{

@@ -527,7 +527,7 @@ namespace Rs2
 			{
 				Camera cam = cams[i];
 
-				if (cam.gameObject.layer != 30)
+				if (cam.gameObject.layer != Layers.guiLayer)
 				{
 					cam.enabled = false;
 					continue;

@@ -120,9 +120,9 @@ namespace Rs2
 				if (null != component)
 				{
 					GameObject gameObject = new GameObject(component.name + "_Copy");
-					// The copy lives on layer 18 and its culling mask 262144 is 1 << 18, so it
-					// draws only objects on that same layer.
-					gameObject.layer = 18;
+					// The copy lives on the force camera ratio layer and its culling mask 262144 is
+					// 1 << that layer, so it draws only objects on that same layer.
+					gameObject.layer = Layers.forceCameraRatioLayer;
 					gameObject.AddComponent<skipForceCameraRatio>();
 					cameraForForceCameraRatio = gameObject.AddComponent<UnityEngine.Camera>();
 					// Clearing nothing lets the copy draw over what the original camera already
