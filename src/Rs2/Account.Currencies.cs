@@ -219,7 +219,7 @@ namespace Rs2
                     continue;
                 }
                 
-                if(_fishList[i].value >= 99999)
+                if(_fishList[i].value >= Common.fishMaxCount)
                 {
                     return false;
                 }

@@ -370,7 +370,7 @@ namespace Rs2
             {
                 // Five is the claim limit per period; once reached, no more cash point can be
                 // taken until cashPointUsedCount is reset elsewhere.
-                if (cashPointUsedCount >= 5)
+                if (cashPointUsedCount >= Common.MAX_CASH_POINT_USE_COUNT)
                     return false;
 
                 // Each elapsed server hour adds 2 points on top of cashPoint, counting hour 0 as

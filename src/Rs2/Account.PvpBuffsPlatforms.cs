@@ -142,7 +142,7 @@ namespace Rs2
 		{
 			// A ticket refill is due 30 minutes after the last server refill time; a negative
 			// result means a refill is already due.
-			var end = pvpRankInfo.ticketUpdateTimeUTC.AddMinutes( 30 );
+			var end = pvpRankInfo.ticketUpdateTimeUTC.AddMinutes( Common.PVP_TICKET_UPDATE_TERM );
 			var result = end - TimeManager.serverTimeUTC;
 			return result;
 		}

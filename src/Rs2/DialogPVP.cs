@@ -279,9 +279,9 @@ public class DialogPVP : DialogBase
 
         // A full ticket count has no countdown, so the coroutine ends right away and clears its
         // own handle.
-        if (totalCount == 5)
+        if (totalCount == Common.MAX_PVP_TICKET_COUNT)
         {
-            participationCountLabel.text = string.Format("{0}/{1}", totalCount, 5);
+            participationCountLabel.text = string.Format("{0}/{1}", totalCount, Common.MAX_PVP_TICKET_COUNT);
             _ticketCoroutine = null;
             yield break;
         }
@@ -303,15 +303,15 @@ public class DialogPVP : DialogBase
                 totalCount = myInfo.ticket;
 
                 // Five tickets is the cap. The loop ends there and the label drops its countdown.
-                if (totalCount >= 5)
+                if (totalCount >= Common.MAX_PVP_TICKET_COUNT)
                 {
-                    participationCountLabel.text = string.Format("{0}/{1}", totalCount, 5);
+                    participationCountLabel.text = string.Format("{0}/{1}", totalCount, Common.MAX_PVP_TICKET_COUNT);
                     break;
                 }
             }
 
             // With 3 tickets and 4 min 7 s left, this shows "3/5 (04:07)".
-            participationCountLabel.text = string.Format("{0}/{1} ({2:D2}:{3:D2})", totalCount, 5, timeCount.Minutes, timeCount.Seconds);
+            participationCountLabel.text = string.Format("{0}/{1} ({2:D2}:{3:D2})", totalCount, Common.MAX_PVP_TICKET_COUNT, timeCount.Minutes, timeCount.Seconds);
 
             yield return wait;
         }

@@ -452,7 +452,7 @@ namespace Rs2
             avatar.increaseFatigue(1u);
             if (avatar.fatigue < maxFatigue) {
                 avatar.setFatigueUpdateTime(serverTime);
-                _remainTime = new DateTime().AddMinutes(10);
+                _remainTime = new DateTime().AddMinutes(Common.FATIGUE_UPDATE_TERM);
             } else {
                 resetFatigueRefreshRemainTime();
                 avatar.setFatigueUpdateTime(DateTime.MinValue);
@@ -472,7 +472,7 @@ namespace Rs2
             }
 
             if (System.DateTime.MinValue == _remainTime) {
-                _remainTime = new DateTime().AddMinutes(10);
+                _remainTime = new DateTime().AddMinutes(Common.FATIGUE_UPDATE_TERM);
                 avatar.setFatigueUpdateTime(TimeManager.serverTimeUTC.ToLocalTime());
             }
         }

@@ -67,7 +67,7 @@ namespace Rs2 {
             // Scale factor relative to a 16:9 landscape screen (720/1280). At 1280x720 it is 1.0;
             // on a taller 4:3 screen (1024x768) it is 0.75*1.777 ≈ 1.33, so the effect root moves
             // and grows by that factor.
-            float prt = (float)Screen.height / (float)Screen.width * 1280 / 720;
+            float prt = (float)Screen.height / (float)Screen.width * Common.uiWidth / Common.uiHeight;
             guiLinker.animGachaParent.localPosition *= prt;
             guiLinker.animGachaParent.localScale *= prt;
 

@@ -116,7 +116,7 @@ namespace Rs2
             // The scale factor is 1 at a 16:9 screen, that is 720 over 1280. A taller 2:1 screen,
             // such as 1440 by 720, gives 720 / 1440 = 0.5 and shrinks the particles, so they fit
             // the narrower width.
-            float baseScale = 720.0f / ((float)Screen.height / Screen.width * 1280.0f);
+            float baseScale = Common.uiHeight / ((float)Screen.height / Screen.width * Common.uiWidth);
             for (int i = 0; i < titleParticles.Length; i++)
             {
                 titleParticles[i].transform.localScale = baseScale * Vector.one3;
