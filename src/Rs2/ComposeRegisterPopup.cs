@@ -298,7 +298,7 @@ namespace Rs2
 
         void reqInitializeSupporterGrade()
         {
-            MonoSingleton<SessionManager>.instance.initializeSupporterGrade(Singleton<Account>.instance.id, (uint)(int)_currentSupporter.dataCode, ackInitializeSupporterGrade);
+            MonoSingleton<SessionManager>.instance.initializeSupporterGrade(Singleton<Account>.instance.id, (uint)_currentSupporter.dataCode, ackInitializeSupporterGrade);
         }
 
         void ackInitializeSupporterGrade(RequestResultCode result, SupporterGradeInitializationdResult value, System.Action retryCallback)

@@ -111,7 +111,7 @@ namespace Rs2
 
         private void updateIcon(JobStepType.Value step)
         {
-            GUIJobIcon gUIJobIcon = this.guiLinker.job[(int)(byte)step];
+            GUIJobIcon gUIJobIcon = this.guiLinker.job[(int)step];
             DataCode.Value playerCode = this.makeDataCode(step);
             PlayerTemplate playerTemplate = BaseDataTable<PlayerTable, PlayerTemplate, DataCode.Value>.instance.getTemplate(playerCode);
             if (playerTemplate != null)
@@ -445,7 +445,7 @@ namespace Rs2
 
         private void playSuccessFx(JobStepType.Value step)
         {
-            GUIJobIcon gUIJobIcon = this.guiLinker.job[(int)(byte)step];
+            GUIJobIcon gUIJobIcon = this.guiLinker.job[(int)step];
             if (gUIJobIcon.particle != null)
             {
                 gUIJobIcon.particle.Play();

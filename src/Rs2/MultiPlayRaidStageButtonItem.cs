@@ -27,9 +27,9 @@ namespace Rs2
         {
             this._raidTemplate = template;
 
-            // Widened to long before comparing with the avatar level, so a large unsigned
+            // The int avatar level and the unsigned level_min are compared as long, so a large
             // level_min keeps its full value. A level equal to level_min counts as unlocked.
-            bool flag = Singleton<Account>.instance.activeAvatar.currentLevel >= (long)(ulong)this._raidTemplate.level_min;
+            bool flag = Singleton<Account>.instance.activeAvatar.currentLevel >= this._raidTemplate.level_min;
             Value raidCode = this._raidTemplate.raidCode;
 
             this.guiLinker.raidName.text = string.Format("{0} (Lv{1})", L10n.getDataCodeName(raidCode), this._raidTemplate.level_min);
@@ -56,7 +56,7 @@ namespace Rs2
         {
             // Re-checked on click rather than trusting the toggle state, so a locked stage never
             // raises raidButtonSelected.
-            bool flag = Singleton<Account>.instance.activeAvatar.currentLevel >= (long)(ulong)this._raidTemplate.level_min;
+            bool flag = Singleton<Account>.instance.activeAvatar.currentLevel >= this._raidTemplate.level_min;
             if (flag)
             {
                 // Syncs the selected image with whatever value the toggle now holds.

@@ -31,9 +31,9 @@ namespace Rs2
 			this.guiLinker.selectedImage.enabled = selected;
 			// The lock icon and the toggle's enabled state use the same level check, so a locked
 			// button cannot be toggled.
-			this.guiLinker.locked.SetActive(Singleton<Account>.instance.activeAvatar.currentLevel < (long)(ulong)this._raidTemplate.level_min);
+			this.guiLinker.locked.SetActive(Singleton<Account>.instance.activeAvatar.currentLevel < this._raidTemplate.level_min);
 			this.guiLinker.limitLevel.text = string.Format("Lv{0}", this._raidTemplate.level_min);
-			this.guiLinker.toggle.enabled = (Singleton<Account>.instance.activeAvatar.currentLevel >= (long)(ulong)this._raidTemplate.level_min);
+			this.guiLinker.toggle.enabled = (Singleton<Account>.instance.activeAvatar.currentLevel >= this._raidTemplate.level_min);
 		}
 
 		public void setToggle(bool value)
@@ -46,7 +46,7 @@ namespace Rs2
 		{
 			// The level is checked again on select, so nothing is reported while the avatar is
 			// below level_min.
-			if (Singleton<Account>.instance.activeAvatar.currentLevel < (long)(ulong)this._raidTemplate.level_min)
+			if (Singleton<Account>.instance.activeAvatar.currentLevel < this._raidTemplate.level_min)
 			{
 				return;
 			}

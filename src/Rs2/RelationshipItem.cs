@@ -212,7 +212,7 @@ namespace Rs2
 
 			// Only the npc code is filled in; the rest of the supporter info keeps its defaults,
 			// and the level label is hidden below.
-			supportInfo.npcCode = (uint)(int)supporterCode;
+			supportInfo.npcCode = (uint)supporterCode;
 
 			Supporter	supporter = new Supporter(supportInfo);
 

@@ -545,9 +545,9 @@ namespace Rs2 {
         public void attachPrefixCostume(ulong accountId, ulong uid, DataCode.Value costumeCode, PrefixSlot slot, System.Action<RequestResultCode, PrefixAttachCostumeResult, Action> callback)
         {
             _formFields.Clear();
-            // The double cast passes the code through int then uint, so a negative code value is
-            // sent as its unsigned 32-bit form rather than with a minus sign.
-            _formFields.Add(new KeyValue("costume_code", ((uint)(int)costumeCode).ToString()));
+            // The cast to uint sends a negative code value as its unsigned 32-bit form rather than
+            // with a minus sign.
+            _formFields.Add(new KeyValue("costume_code", ((uint)costumeCode).ToString()));
             _formFields.Add(new KeyValue("slot", ((sbyte)slot).ToString()));
 
             string url = string.Format("{0}/game/accounts/{1}/prefixes/{2}/attach_costume", Url.getGameServerUrl(), accountId, uid);

@@ -86,9 +86,9 @@ namespace Rs2
             }
 
             SupporterInfo   supporterInfo   = new SupporterInfo();
-            // The double cast keeps the bit pattern of entityCode, so a negative code becomes a
-            // large unsigned value.
-            supporterInfo.npcCode           = (uint)(int)entityCode; 
+            // The cast keeps the bit pattern of entityCode, so a negative code becomes a large
+            // unsigned value.
+            supporterInfo.npcCode           = (uint)entityCode; 
 
             // The equipment list is created only if a weapon exists, so a supporter without
             // weapons leaves equipments unassigned.
@@ -126,7 +126,7 @@ namespace Rs2
             // The avatar id is always zero because this avatar is built locally for the cutscene.
             avatarInfo.avatarId     = 0x00;
             avatarInfo.name         = L10n.getDataCodeName(entityCode);
-            avatarInfo.playerCode   = (uint)(int)entityCode;
+            avatarInfo.playerCode   = (uint)entityCode;
             // The level is cast to ushort, so a negative entityLevel wraps, for example -1 becomes
             // 65535.
             avatarInfo.level        = (ushort)entityLevel;

@@ -1031,7 +1031,7 @@ public class SquareManager : MonoSingleton<SquareManager>, IEntitySpawnerEvents,
 		if (avatarInfo.asAvatarId == 0)
 		{
 			avatarInfo.avatarId = p.aid;
-			avatarInfo.playerCode = (uint)(int)_localAvatar.dataCode;
+			avatarInfo.playerCode = (uint)_localAvatar.dataCode;
 			avatarInfo.level = (ushort)UnityEngine.Random.Range(1, 100);
 			avatarInfo.name = p.username;
 		}

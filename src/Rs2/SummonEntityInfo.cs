@@ -111,13 +111,13 @@ namespace Rs2
 			else
 			{
 				OutputStream outputStream = stream as OutputStream;
-				outputStream.write((uint)(int)this.entityCode);
+				outputStream.write((uint)this.entityCode);
 				outputStream.write(this.level);
 				outputStream.write(this.duration);
 				outputStream.write(this.maxEntityCount);
 				outputStream.write(this.formationAngle);
 				outputStream.write(this.keepDistance);
-				outputStream.write((byte)(int)this.entityPart);
+				outputStream.write((byte)this.entityPart);
 			}
 		}
 

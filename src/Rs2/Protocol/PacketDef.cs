@@ -313,7 +313,7 @@ namespace Rs2.Protocol
                 var ostream = stream as OutputStream;
                 ostream.write(petId);
                 ostream.write(slot);
-                ostream.write((uint)(int)skillCode);
+                ostream.write((uint)skillCode);
             }
         }
     };
