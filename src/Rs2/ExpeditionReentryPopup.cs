@@ -18,13 +18,12 @@ namespace Rs2 {
 
 		private void Awake() {
 			GUIDepthObject component = base.gameObject.GetComponent<GUIDepthObject>();
-			GUIDepthObject gUIDepthObject = component;
 			// The close handler is cached in a static field so every popup instance shares one
 			// delegate instead of allocating a new one per Awake.
 			if (_emptyCloseEvent == null) {
 				_emptyCloseEvent = onCloseEvent;
 			}
-			gUIDepthObject.closeEvent = _emptyCloseEvent;
+			component.closeEvent = _emptyCloseEvent;
 		}
 
 		public void setInfo(AvatarBase avatarBase, DataCode.Value expeditionCode) {

@@ -56,8 +56,7 @@ namespace Rs2
         {
             // Re-checked on click rather than trusting the toggle state, so a locked stage never
             // raises raidButtonSelected.
-            bool flag = Singleton<Account>.instance.activeAvatar.currentLevel >= this._raidTemplate.level_min;
-            if (flag)
+            if (Singleton<Account>.instance.activeAvatar.currentLevel >= this._raidTemplate.level_min)
             {
                 // Syncs the selected image with whatever value the toggle now holds.
                 this.setToggle(this.guiLinker.toggle.value);
