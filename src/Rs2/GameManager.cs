@@ -1338,7 +1338,7 @@ namespace Rs2
         }
 
         public static void queryAndQuitApplication(DialogMessageBox messageBox = null) {
-            var uiRootCamera = NGUITools.FindCameraForLayer(30);
+            var uiRootCamera = NGUITools.FindCameraForLayer(Layers.guiLayer);
             if (uiRootCamera != null) {
                 var uiRoot = uiRootCamera.GetComponentInParent<UIRoot>();
 

@@ -98,7 +98,7 @@ namespace Rs2
 		{
 			// The ratio is the screen's aspect divided by 1280:720, so a 720x1280 portrait screen
 			// gives 1 and the full offsetX is applied; a wider aspect shrinks the shift.
-			float num = (float)Screen.height / (float)Screen.width * 1280f / 720f;
+			float num = (float)Screen.height / (float)Screen.width * Common.uiWidth / Common.uiHeight;
 			setVanishingPoint(GetComponent<UnityEngine.Camera>(), new Vector2(offsetX / num, 0f));
 		}
 		
@@ -120,15 +120,15 @@ namespace Rs2
 				if (null != component)
 				{
 					GameObject gameObject = new GameObject(component.name + "_Copy");
-					// The copy lives on the force camera ratio layer and its culling mask 262144 is
-					// 1 << that layer, so it draws only objects on that same layer.
+					// The copy lives on the force camera ratio layer and its culling mask is that
+					// layer's bit, so it draws only objects on that same layer.
 					gameObject.layer = Layers.forceCameraRatioLayer;
 					gameObject.AddComponent<skipForceCameraRatio>();
 					cameraForForceCameraRatio = gameObject.AddComponent<UnityEngine.Camera>();
 					// Clearing nothing lets the copy draw over what the original camera already
 					// rendered.
 					cameraForForceCameraRatio.clearFlags = CameraClearFlags.Nothing;
-					cameraForForceCameraRatio.cullingMask = 262144;
+					cameraForForceCameraRatio.cullingMask = 1 << Layers.forceCameraRatioLayer;
 					cameraForForceCameraRatio.fieldOfView = fieldOfView;
 					cameraForForceCameraRatio.depth = copyCameraDepth;
 					float screenWidth = (float)Screen.width;

@@ -99,9 +99,9 @@ namespace Rs2 {
 
             if(MonoSingleton<GameManager>.instance.needForceCameraRatio) {
                 guiLinker.entityCamera.clearFlags = CameraClearFlags.Nothing;
-                // With a forced camera ratio this camera stops clearing and draws only layer 18,
-                // so it overlays the pet on what was already rendered.
-                guiLinker.entityCamera.cullingMask = 1 << 18;
+                // With a forced camera ratio this camera stops clearing and draws only the force
+                // camera ratio layer, so it overlays the pet on what was already rendered.
+                guiLinker.entityCamera.cullingMask = 1 << Layers.forceCameraRatioLayer;
             }
         }
 
