@@ -111,27 +111,27 @@ namespace Rs2
 
         private void updateIcon(JobStepType.Value step)
         {
-            GUIJobIcon gUIJobIcon = this.guiLinker.job[(int)step];
+            GUIJobIcon jobIcon = this.guiLinker.job[(int)step];
             DataCode.Value playerCode = this.makeDataCode(step);
             PlayerTemplate playerTemplate = BaseDataTable<PlayerTable, PlayerTemplate, DataCode.Value>.instance.getTemplate(playerCode);
             if (playerTemplate != null)
             {
-                gUIJobIcon.icon.spriteName = playerTemplate.entry.emblem_name;
+                jobIcon.icon.spriteName = playerTemplate.entry.emblem_name;
             }
-            gUIJobIcon.name.text = L10n.getDataCodeName(playerCode);
-            if (gUIJobIcon.lockSimbol == null)
+            jobIcon.name.text = L10n.getDataCodeName(playerCode);
+            if (jobIcon.lockSimbol == null)
             {
                 return;
             }
             // An icon counts as changeable only when both the step order and the quest state allow
             // it. The level is not part of this check.
-            bool flag = this.canStep(step) && this.completeQuest(step);
+            bool changeable = this.canStep(step) && this.completeQuest(step);
             bool valid = this.validStep(step);
             // The lock shows only when the step is neither already held nor changeable. The dark
             // tint follows the same rule.
-            gUIJobIcon.lockSimbol.enabled = !(valid || flag);
-            gUIJobIcon.icon.color = !valid && !flag ? Colors.dialogFxDark : Colors.normalColor;
-            this.playChangeableFx(gUIJobIcon, flag);
+            jobIcon.lockSimbol.enabled = !(valid || changeable);
+            jobIcon.icon.color = !valid && !changeable ? Colors.dialogFxDark : Colors.normalColor;
+            this.playChangeableFx(jobIcon, changeable);
         }
 
         /// <summary>
@@ -341,11 +341,11 @@ namespace Rs2
             // Line breaks in the sub description may arrive as "<br>", as a literal backslash-n,
             // or as a real newline. All three become " : ", so "Atk<br>Def" shows as "Atk : Def"
             // on one line.
-            string text = L10n.getDataCodeSubDesc(playerCode);
-            text = text.Replace("<br>", "\n");
-            text = text.Replace("\\n", "\n");
-            text = text.Replace("\n", " : ");
-            this.guiLinker.info.abilityDesc.text = text;
+            string subDesc = L10n.getDataCodeSubDesc(playerCode);
+            subDesc = subDesc.Replace("<br>", "\n");
+            subDesc = subDesc.Replace("\\n", "\n");
+            subDesc = subDesc.Replace("\n", " : ");
+            this.guiLinker.info.abilityDesc.text = subDesc;
             PlayerTemplate playerTemplate = BaseDataTable<PlayerTable, PlayerTemplate, DataCode.Value>.instance.getTemplate(playerCode);
             if (playerTemplate == null)
             {
@@ -393,10 +393,10 @@ namespace Rs2
                 return;
             }
             this._curSkillGroupCode[guiIndex] = skillGroupCode;
-            GUIJobSkill gUIJobSkill = this.guiLinker.info.skills[guiIndex];
+            GUIJobSkill jobSkill = this.guiLinker.info.skills[guiIndex];
             // An invalid code hides the icon and blanks the name, which leaves an empty slot.
-            gUIJobSkill.icon.gameObject.SetActive(DataCode.isValid(skillGroupCode));
-            gUIJobSkill.name.text = string.Empty;
+            jobSkill.icon.gameObject.SetActive(DataCode.isValid(skillGroupCode));
+            jobSkill.name.text = string.Empty;
             if (!DataCode.isValid(skillGroupCode))
             {
                 return;
@@ -407,8 +407,8 @@ namespace Rs2
                 return;
             }
             KeyValue iconInfo = skillGroupTemplate.getSkillIconInfo();
-            Gui.setSprite(gUIJobSkill.icon, iconInfo);
-            gUIJobSkill.name.text = L10n.getDataCodeName(skillGroupCode);
+            Gui.setSprite(jobSkill.icon, iconInfo);
+            jobSkill.name.text = L10n.getDataCodeName(skillGroupCode);
         }
 
         private DataCode.Value makeDataCode(JobStepType.Value step)
@@ -433,22 +433,22 @@ namespace Rs2
             avatar.setName(step.ToString());
             this.displayAvatar.loadPlayer(avatar, true, AllowEventType.AllRotation, false, -1000f);
             // Preview is disabled on the basic step.
-            bool flag = this._focusStep != JobStepType.Value.None;
-            this.guiLinker.previewButton.isEnabled = flag;
-            UISprite uISprite = this.guiLinker.previewButton.GetComponent<UISprite>();
-            if (uISprite != null)
+            bool canPreview = this._focusStep != JobStepType.Value.None;
+            this.guiLinker.previewButton.isEnabled = canPreview;
+            UISprite previewSprite = this.guiLinker.previewButton.GetComponent<UISprite>();
+            if (previewSprite != null)
             {
-                uISprite.color = !flag ? new Color(0.5f, 0.5f, 0.5f, 0.5f) : Color.white;
+                previewSprite.color = !canPreview ? new Color(0.5f, 0.5f, 0.5f, 0.5f) : Color.white;
             }
             this.skillToolTip.close();
         }
 
         private void playSuccessFx(JobStepType.Value step)
         {
-            GUIJobIcon gUIJobIcon = this.guiLinker.job[(int)step];
-            if (gUIJobIcon.particle != null)
+            GUIJobIcon jobIcon = this.guiLinker.job[(int)step];
+            if (jobIcon.particle != null)
             {
-                gUIJobIcon.particle.Play();
+                jobIcon.particle.Play();
             }
         }
 
@@ -599,33 +599,33 @@ namespace Rs2
             // Started only when a voice actually plays, so the 30 second window runs from the last
             // played line, not from the last tap.
             this._waitAndResetCooltimeCoroutine = base.StartCoroutine(this.waitAndResetCooltime());
-            string text = string.Empty;
+            string voiceName = string.Empty;
             MonoSingleton<AudioManager>.instance.stopVoices();
             switch (step)
             {
                 case JobStepType.Value.None:
-                    text = "Voice_BasicJob";
+                    voiceName = "Voice_BasicJob";
                     break;
                 case JobStepType.Value.FirstA:
-                    text = "Voice_FirstJobA";
+                    voiceName = "Voice_FirstJobA";
                     break;
                 case JobStepType.Value.FirstB:
-                    text = "Voice_FirstJobB";
+                    voiceName = "Voice_FirstJobB";
                     break;
                 case JobStepType.Value.SecondA:
-                    text = "Voice_SecondJobA";
+                    voiceName = "Voice_SecondJobA";
                     break;
                 case JobStepType.Value.SecondB:
-                    text = "Voice_SecondJobB";
+                    voiceName = "Voice_SecondJobB";
                     break;
                 case JobStepType.Value.ThirdA:
-                    text = "Voice_ThirdJobA";
+                    voiceName = "Voice_ThirdJobA";
                     break;
                 case JobStepType.Value.ThirdB:
-                    text = "Voice_ThirdJobB";
+                    voiceName = "Voice_ThirdJobB";
                     break;
             }
-            MonoSingleton<AudioManager>.instance.playEffectSound(text);
+            MonoSingleton<AudioManager>.instance.playEffectSound(voiceName);
             this._voiceFocusStep = step;
         }
 

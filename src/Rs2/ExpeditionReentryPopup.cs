@@ -17,13 +17,13 @@ namespace Rs2 {
 		private static System.Action _emptyCloseEvent;
 
 		private void Awake() {
-			GUIDepthObject component = base.gameObject.GetComponent<GUIDepthObject>();
+			GUIDepthObject depthObject = base.gameObject.GetComponent<GUIDepthObject>();
 			// The close handler is cached in a static field so every popup instance shares one
 			// delegate instead of allocating a new one per Awake.
 			if (_emptyCloseEvent == null) {
 				_emptyCloseEvent = onCloseEvent;
 			}
-			component.closeEvent = _emptyCloseEvent;
+			depthObject.closeEvent = _emptyCloseEvent;
 		}
 
 		public void setInfo(AvatarBase avatarBase, DataCode.Value expeditionCode) {
@@ -46,7 +46,7 @@ namespace Rs2 {
 			guiSelectInfo.regionName.text = L10n.getDataCodeName(_curSelectRegion.expeditionCode);
 			System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
 			Schemas.expedition_t entry = _curSelectRegion.entry;
-			string empty = string.Empty;
+			string infoText = string.Empty;
 			long time = entry.time;
 			// Duration is shortened by the skill rate; for example 7200 seconds at rate 0.25 drops
 			// 1800, giving 5400.
@@ -55,42 +55,42 @@ namespace Rs2 {
 			}
 			// Hours are truncated and minutes rounded, so 5400 seconds shows 1 hour 30 minutes,
 			// and 3599 seconds shows 0 hours 60 minutes.
-			uint num3 = (uint)time / 3600u;
-			uint num4 = (uint)UnityEngine.Mathf.RoundToInt(((float)(time % 3600) / 60f));
-			empty = string.Format(L10n.getText("txt_ui_time_type_01"), num3, num4);
-			stringBuilder.Append(getBonusRate(L10n.getText("txt_ui_expedition_expedition_time"), empty, expeditionEffectStats.timeDownRate, true));
+			uint hours = (uint)time / 3600u;
+			uint minutes = (uint)UnityEngine.Mathf.RoundToInt(((float)(time % 3600) / 60f));
+			infoText = string.Format(L10n.getText("txt_ui_time_type_01"), hours, minutes);
+			stringBuilder.Append(getBonusRate(L10n.getText("txt_ui_expedition_expedition_time"), infoText, expeditionEffectStats.timeDownRate, true));
 			stringBuilder.AppendLine();
-			float num5 = getExpeditionSuccessRate(avatarBase.currentLevel, expeditionEffectStats.successRate);
-			empty = string.Format("{0:F2}%", num5);
-			stringBuilder.Append(getBonusRate(L10n.getText("txt_ui_expedition_success_rate"), empty, expeditionEffectStats.successRate, false));
+			float successRate = getExpeditionSuccessRate(avatarBase.currentLevel, expeditionEffectStats.successRate);
+			infoText = string.Format("{0:F2}%", successRate);
+			stringBuilder.Append(getBonusRate(L10n.getText("txt_ui_expedition_success_rate"), infoText, expeditionEffectStats.successRate, false));
 			stringBuilder.AppendLine();
-			float num6 = getExpeditionEventSuccessRate(avatarBase.currentLevel, expeditionEffectStats.eventRate);
-			empty = string.Format("{0:F2}%", num6);
-			stringBuilder.Append(getBonusRate(L10n.getText("txt_ui_expedition_event_rate"), empty, expeditionEffectStats.eventRate, false));
+			float eventRate = getExpeditionEventSuccessRate(avatarBase.currentLevel, expeditionEffectStats.eventRate);
+			infoText = string.Format("{0:F2}%", eventRate);
+			stringBuilder.Append(getBonusRate(L10n.getText("txt_ui_expedition_event_rate"), infoText, expeditionEffectStats.eventRate, false));
 			stringBuilder.AppendLine();
-			long num = entry.clear_exp;
+			long exp = entry.clear_exp;
 			// Only positive bonuses raise experience and gold, while the marker line below still
 			// shows a negative rate.
 			if (0f < expeditionEffectStats.completeExpRate) {
-				num += Stats.toInteger(num * expeditionEffectStats.completeExpRate);
+				exp += Stats.toInteger(exp * expeditionEffectStats.completeExpRate);
 			}
-			empty = string.Format("{0:N0}", L10n.toIntString(num));
-			stringBuilder.Append(getBonusRate(L10n.getText("txt_ui_exp_gain"), empty, expeditionEffectStats.completeExpRate, false));
+			infoText = string.Format("{0:N0}", L10n.toIntString(exp));
+			stringBuilder.Append(getBonusRate(L10n.getText("txt_ui_exp_gain"), infoText, expeditionEffectStats.completeExpRate, false));
 			stringBuilder.AppendLine();
-			uint num2 = entry.clear_gold;
+			uint gold = entry.clear_gold;
 			if (0f < expeditionEffectStats.getGoldRate) {
-				num2 += (uint)Stats.toInteger(num2 * expeditionEffectStats.getGoldRate);
+				gold += (uint)Stats.toInteger(gold * expeditionEffectStats.getGoldRate);
 			}
-			empty = string.Format("{0:N0}", L10n.toIntString(num2));
-			stringBuilder.Append(getBonusRate(L10n.getText("txt_ui_gold_gain"), empty, expeditionEffectStats.getGoldRate, false));
+			infoText = string.Format("{0:N0}", L10n.toIntString(gold));
+			stringBuilder.Append(getBonusRate(L10n.getText("txt_ui_gold_gain"), infoText, expeditionEffectStats.getGoldRate, false));
 			guiSelectInfo.characterBonusInfo.text = stringBuilder.ToString();
 		}
 
 		private ExpeditionEffectStats analyzeExpeditionEffectStats(AvatarBase avatarBase) {
 			ExpeditionEffectStats expeditionEffectStats = new ExpeditionEffectStats();
-			Skill[] array = avatarBase.passiveSkills;
-			for (int i = 0; i < array.Length; i++) {
-				Skill skill = array[i];
+			Skill[] passiveSkills = avatarBase.passiveSkills;
+			for (int i = 0; i < passiveSkills.Length; i++) {
+				Skill skill = passiveSkills[i];
 				// Only passive slots 10 through 14 count toward expedition bonuses; other slots
 				// and empty ones are skipped.
 				if (i < 10 || 15 <= i || skill == null) {
@@ -109,14 +109,14 @@ namespace Rs2 {
 		/// and no bonus gives 85.
 		/// </summary>
 		private float getExpeditionSuccessRate(int avatarLevel, float extraOffset) {
-			float num = (1f - (float)(_curSelectRegion.entry.level - avatarLevel) * 0.03f + extraOffset) * 100f;
-			if (num < 5f) {
-				num = 5f;
+			float rate = (1f - (float)(_curSelectRegion.entry.level - avatarLevel) * 0.03f + extraOffset) * 100f;
+			if (rate < 5f) {
+				rate = 5f;
 			}
-			if (100f < num) {
-				num = 100f;
+			if (100f < rate) {
+				rate = 100f;
 			}
-			return num;
+			return rate;
 		}
 
 		/// <summary>
@@ -124,14 +124,14 @@ namespace Rs2 {
 		/// passed in.
 		/// </summary>
 		private float getExpeditionEventSuccessRate(int avatarLevel, float extraOffset) {
-			float num = (1f - (float)(_curSelectRegion.entry.level - avatarLevel) * 0.03f + extraOffset) * 100f;
-			if (num < 5f) {
-				num = 5f;
+			float rate = (1f - (float)(_curSelectRegion.entry.level - avatarLevel) * 0.03f + extraOffset) * 100f;
+			if (rate < 5f) {
+				rate = 5f;
 			}
-			if (100f < num) {
-				num = 100f;
+			if (100f < rate) {
+				rate = 100f;
 			}
-			return num;
+			return rate;
 		}
 
 		/// <summary>
@@ -143,26 +143,26 @@ namespace Rs2 {
 			if (rate == 0f) {
 				return string.Format("{0} : {1}", infoTitle, infoText);
 			}
-			float num = rate * 100f;
-			bool flag = 0f < num;
-			if (!flag) {
-				num = 0f - num;
+			float percent = rate * 100f;
+			bool isPositive = 0f < percent;
+			if (!isPositive) {
+				percent = 0f - percent;
 			}
-			string color;
-			if (flag) {
-				string text = "▲";
+			string marker;
+			if (isPositive) {
+				string arrow = "▲";
 				if (decreaseIsBetter) {
-					text = "▼";
+					arrow = "▼";
 				}
-				color = text;
-				infoText = Colors.makeColorNGUIText(string.Format("{0} {1}{2}%", infoText, color, num), Colors.itemUpper);
+				marker = arrow;
+				infoText = Colors.makeColorNGUIText(string.Format("{0} {1}{2}%", infoText, marker, percent), Colors.itemUpper);
 			} else {
-				string text2 = "▼";
+				string arrow = "▼";
 				if (decreaseIsBetter) {
-					text2 = "▲";
+					arrow = "▲";
 				}
-				color = text2;
-				infoText = Colors.makeColorNGUIText(string.Format("{0} {1}{2}%", infoText, color, num), Colors.itemLower);
+				marker = arrow;
+				infoText = Colors.makeColorNGUIText(string.Format("{0} {1}{2}%", infoText, marker, percent), Colors.itemLower);
 			}
 			return string.Format("{0} : {1}", infoTitle, infoText);
 		}

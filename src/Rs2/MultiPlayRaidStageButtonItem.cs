@@ -29,15 +29,15 @@ namespace Rs2
 
             // The int avatar level and the unsigned level_min are compared as long, so a large
             // level_min keeps its full value. A level equal to level_min counts as unlocked.
-            bool flag = Singleton<Account>.instance.activeAvatar.currentLevel >= this._raidTemplate.level_min;
+            bool unlocked = Singleton<Account>.instance.activeAvatar.currentLevel >= this._raidTemplate.level_min;
             Value raidCode = this._raidTemplate.raidCode;
 
             this.guiLinker.raidName.text = string.Format("{0} (Lv{1})", L10n.getDataCodeName(raidCode), this._raidTemplate.level_min);
             this.guiLinker.raidSprite.spriteName = this._raidTemplate.button_sprite;
             this.guiLinker.toggle.value = selected;
             this.guiLinker.selectedImage.gameObject.SetActive(selected);
-            this.guiLinker.locked.SetActive(!flag);
-            this.guiLinker.toggle.enabled = flag;
+            this.guiLinker.locked.SetActive(!unlocked);
+            this.guiLinker.toggle.enabled = unlocked;
             this.guiLinker.raidEvent.SetActive(this.isEventButtonItem(index));
         }
 
