@@ -157,24 +157,24 @@ namespace Rs2
             BaseEntity hitEntity = hittee.GetComponent<BaseEntity>();
             // The hittee may not be an entity; in that case effects and area detection are centred
             // on the projectile's own transform instead.
-            Transform transform = hitEntity != null ?
+            Transform hitTransform = hitEntity != null ?
                 hitEntity.cachedTransform : projectile.cachedTransform;
             if (projectile.skillStepTemplate.isAoeSkill()) {
-                _fx.playAoeEffect(projectile.skillStepTemplate, transform.position);
+                _fx.playAoeEffect(projectile.skillStepTemplate, hitTransform.position);
             }
             // Damage-over-time takes priority over area damage, so a step flagged as both starts a
             // dot and never runs area detection. The area effect above still plays for such a
             // step.
             if (projectile.skillStepTemplate.isDotSkill()) {
-                _dotController.startSkillDot(projectile.skillTemplate, projectile.skillStepTemplate, transform, transform.position);
+                _dotController.startSkillDot(projectile.skillTemplate, projectile.skillStepTemplate, hitTransform, hitTransform.position);
             }
             else if (projectile.skillStepTemplate.isAoeSkill()) {
-                aoeHitDetect(transform.position, projectile.skillTemplate, projectile.skillStepTemplate, 0f);
+                aoeHitDetect(hitTransform.position, projectile.skillTemplate, projectile.skillStepTemplate, 0f);
             }
             else if (!hitDetect(hittee, projectile.skillTemplate, projectile.skillStepTemplate, true)) {
                 return false;
             }
-            _character.cachedCharacterFx.playCasterHitEffect(projectile.skillStepTemplate, transform);
+            _character.cachedCharacterFx.playCasterHitEffect(projectile.skillStepTemplate, hitTransform);
             return true;
         }
 

@@ -311,10 +311,10 @@ namespace Rs2
                                                                    (code, startStageResult, retryCallback) =>
                     {
                         if (SessionManager.isOK(code)) {
-                            var dailyDungeonTemplate2 = BaseDataTable<DailyDungeonTable, DailyDungeonTemplate, DataCode.Value>.instance.getTemplate(dailyDungeonCode);
-                            var sceneTemplated = BaseDataTable<SceneTable, SceneTemplate, DataCode.Value>.instance.getTemplate(dailyDungeonTemplate2.sceneCode);
+                            var dailyDungeonTemplate = BaseDataTable<DailyDungeonTable, DailyDungeonTemplate, DataCode.Value>.instance.getTemplate(dailyDungeonCode);
+                            var sceneTemplate = BaseDataTable<SceneTable, SceneTemplate, DataCode.Value>.instance.getTemplate(dailyDungeonTemplate.sceneCode);
 
-                            useFatigue(sceneTemplated.enterFatigueCost);
+                            useFatigue(sceneTemplate.enterFatigueCost);
                             if (isContinuousBattle)
                             {
                                 MonoSingleton<ContinuousBattleManager>.instance.increaseContinuousBattleCount(1);
@@ -323,22 +323,22 @@ namespace Rs2
                             }
 
                             account.setInGamePet(startStageResult.pet);
-                            playGameWithFriendSupporter(sceneTemplated.sceneCode, autoSkill, startStageResult.lastUseTimeUTC);
+                            playGameWithFriendSupporter(sceneTemplate.sceneCode, autoSkill, startStageResult.lastUseTimeUTC);
                         } else {
                             MonoSingleton<SessionManager>.instance.requestErrorAction(code, retryCallback, null);
                         }
                     });
                 } else {
-                    var dailyDungeonTemplate2 = BaseDataTable<DailyDungeonTable, DailyDungeonTemplate, DataCode.Value>.instance.getTemplate(dailyDungeonCode);
-                    var sceneTemplated = BaseDataTable<SceneTable, SceneTemplate, DataCode.Value>.instance.getTemplate(dailyDungeonTemplate2.sceneCode);
+                    var dailyDungeonTemplate = BaseDataTable<DailyDungeonTable, DailyDungeonTemplate, DataCode.Value>.instance.getTemplate(dailyDungeonCode);
+                    var sceneTemplate = BaseDataTable<SceneTable, SceneTemplate, DataCode.Value>.instance.getTemplate(dailyDungeonTemplate.sceneCode);
                     
-                    useFatigue(sceneTemplated.enterFatigueCost);
+                    useFatigue(sceneTemplate.enterFatigueCost);
                     if (isContinuousBattle)
                     {
                         MonoSingleton<ContinuousBattleManager>.instance.increaseContinuousBattleCount(1);
                     }
 
-                    playGame(sceneTemplated.sceneCode, autoSkill, TeamType.none);
+                    playGame(sceneTemplate.sceneCode, autoSkill, TeamType.none);
                 }
             });
         }

@@ -166,9 +166,9 @@ namespace Rs2 {
         private Player spawnPlayer(Avatar avatar, TeamType teamType, string accountNick = "")
         {
             SpawnPoint point = this.getPlayerSpawnPoint(teamType);
-            Vector3 vector = point.getSpawnPosition();
+            Vector3 spawnPosition = point.getSpawnPosition();
             Quaternion rotation = point.getSpawnRotation();
-            return this.spawnPlayer(avatar, teamType, vector, rotation, accountNick);
+            return this.spawnPlayer(avatar, teamType, spawnPosition, rotation, accountNick);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -207,10 +207,10 @@ namespace Rs2 {
         private void activatePlayerPassiveSkillsToPlayers(Player caster, bool byRevive)
         {
             List<BaseEntity> allyEntities = this.getAllyEntities(caster);
-            int num2 = allyEntities.Count;
-            for (int num = 0; num < num2; num++)
+            int count = allyEntities.Count;
+            for (int i = 0; i < count; i++)
             {
-                BaseEntity entity = allyEntities[num];
+                BaseEntity entity = allyEntities[i];
                 // A player never applies its passives to itself, and non-players in the same list
                 // are skipped.
                 if (!entity.isPlayer || entity == caster)
@@ -293,12 +293,12 @@ namespace Rs2 {
         [MethodImpl(MethodImplOptions.NoInlining)]
         private GamePlayer addGamePlayer(Player player, TeamType teamType)
         {
-            GamePlayer player2 = new GamePlayer(player, teamType);
+            GamePlayer gamePlayer = new GamePlayer(player, teamType);
             // Dictionary.Add throws if a player with the same name is already registered, so names
             // must be unique among the players in the match.
-            this._gamePlayerMap.Add(player.name, player2);
-            this.assignTeam(player2, teamType);
-            return player2;
+            this._gamePlayerMap.Add(player.name, gamePlayer);
+            this.assignTeam(gamePlayer, teamType);
+            return gamePlayer;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

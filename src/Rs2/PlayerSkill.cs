@@ -686,8 +686,8 @@ namespace Rs2
 				return;
 			}
 
-			var skillTemplate1 = getGrabSkill();
-			var effectiveDistance = skillTemplate1.entry.effective_distance;
+			var grabSkill = getGrabSkill();
+			var effectiveDistance = grabSkill.entry.effective_distance;
 
 			// If the target is out of grab range the player dashes first, and the grab starts
 			// after the dash.

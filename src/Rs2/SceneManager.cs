@@ -354,9 +354,9 @@ namespace Rs2
 				MonoSingleton<GameManager>.instance.clearShowWindowAvatar();
 			}
 
-			string text = type.ToString();
-			string bundleName = SceneTable.makeBundleName(type, text, null);
-			StartCoroutine(loadSceneAsync(type, bundleName, text, null, delegate
+			string sceneName = type.ToString();
+			string bundleName = SceneTable.makeBundleName(type, sceneName, null);
+			StartCoroutine(loadSceneAsync(type, bundleName, sceneName, null, delegate
 			{
 				sceneLoadingFinished(type);
 				if (callback != null)

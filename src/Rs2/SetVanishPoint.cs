@@ -98,8 +98,8 @@ namespace Rs2
 		{
 			// The ratio is the screen's aspect divided by 1280:720, so a 720x1280 portrait screen
 			// gives 1 and the full offsetX is applied; a wider aspect shrinks the shift.
-			float num = (float)Screen.height / (float)Screen.width * Common.uiWidth / Common.uiHeight;
-			setVanishingPoint(GetComponent<UnityEngine.Camera>(), new Vector2(offsetX / num, 0f));
+			float ratio = (float)Screen.height / (float)Screen.width * Common.uiWidth / Common.uiHeight;
+			setVanishingPoint(GetComponent<UnityEngine.Camera>(), new Vector2(offsetX / ratio, 0f));
 		}
 		
 		 [MethodImpl(MethodImplOptions.NoInlining)] private void checkForceCameraRatio()
@@ -116,15 +116,15 @@ namespace Rs2
 			}
 			if (null == cameraForForceCameraRatio)
 			{
-				UnityEngine.Camera component = GetComponent<UnityEngine.Camera>();
-				if (null != component)
+				UnityEngine.Camera originCamera = GetComponent<UnityEngine.Camera>();
+				if (null != originCamera)
 				{
-					GameObject gameObject = new GameObject(component.name + "_Copy");
+					GameObject copyObject = new GameObject(originCamera.name + "_Copy");
 					// The copy lives on the force camera ratio layer and its culling mask is that
 					// layer's bit, so it draws only objects on that same layer.
-					gameObject.layer = Layers.forceCameraRatioLayer;
-					gameObject.AddComponent<skipForceCameraRatio>();
-					cameraForForceCameraRatio = gameObject.AddComponent<UnityEngine.Camera>();
+					copyObject.layer = Layers.forceCameraRatioLayer;
+					copyObject.AddComponent<skipForceCameraRatio>();
+					cameraForForceCameraRatio = copyObject.AddComponent<UnityEngine.Camera>();
 					// Clearing nothing lets the copy draw over what the original camera already
 					// rendered.
 					cameraForForceCameraRatio.clearFlags = CameraClearFlags.Nothing;
@@ -143,30 +143,30 @@ namespace Rs2
 					{
 						cameraForForceCameraRatio.rect = galaxyS8Rect;
 					}
-					Transform transform = gameObject.transform;
-					Transform transform2 = component.transform;
-					transform.parent = transform2.parent;
-					transform.localPosition = transform2.localPosition;
-					transform.localRotation = transform2.localRotation;
-					transform.localScale = new Vector3(1f, 1f, 1f);
+					Transform copyTransform = copyObject.transform;
+					Transform originTransform = originCamera.transform;
+					copyTransform.parent = originTransform.parent;
+					copyTransform.localPosition = originTransform.localPosition;
+					copyTransform.localRotation = originTransform.localRotation;
+					copyTransform.localScale = new Vector3(1f, 1f, 1f);
 					// Depth -1 makes the original render before the copy.
-					component.depth = -1f;
+					originCamera.depth = -1f;
 					if (originCamExcludeLayers != null && originCamExcludeLayers.Length > 0)
 					{
 						// Starting from all layers, each listed layer is removed, so layer 18
 						// should be listed to keep it from being drawn twice.
-						component.cullingMask = -1;
+						originCamera.cullingMask = -1;
 						for (int i = 0; i < originCamExcludeLayers.Length; i++)
 						{
-							component.cullingMask &= ~(1 << originCamExcludeLayers[i]);
+							originCamera.cullingMask &= ~(1 << originCamExcludeLayers[i]);
 						}
 					}
-					CameraPitchZoom cameraPitchZoom = component.GetComponent<CameraPitchZoom>();
+					CameraPitchZoom cameraPitchZoom = originCamera.GetComponent<CameraPitchZoom>();
 					if (cameraPitchZoom != null)
 					{
 						cameraPitchZoom.setAllowEvent(AllowEventType.JustVerticalRotation);
 					}
-					MonoSingleton<ForceCameraRatioManager>.instance.CalculateAndSetCameraRatios(component);
+					MonoSingleton<ForceCameraRatioManager>.instance.CalculateAndSetCameraRatios(originCamera);
 				}
 			}
 			else if (!cameraForForceCameraRatio.gameObject.activeSelf)
@@ -211,13 +211,13 @@ namespace Rs2
 			{
 				return;
 			}
-			UnityEngine.Camera component = GetComponent<UnityEngine.Camera>();
-			if (null != component)
+			UnityEngine.Camera originCamera = GetComponent<UnityEngine.Camera>();
+			if (null != originCamera)
 			{
-				Transform transform = cameraForForceCameraRatio.transform;
-				Transform transform2 = component.transform;
-				transform.localPosition = transform2.localPosition;
-				transform.localRotation = transform2.localRotation;
+				Transform copyTransform = cameraForForceCameraRatio.transform;
+				Transform originTransform = originCamera.transform;
+				copyTransform.localPosition = originTransform.localPosition;
+				copyTransform.localRotation = originTransform.localRotation;
 			}
 		}
 		
