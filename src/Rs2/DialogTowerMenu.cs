@@ -101,8 +101,8 @@ namespace Rs2
 			guiLinker.autoCost.text = autoSkillCost.ToString();
 			// Auto skill starts switched on only when it was saved as on for towers and the
 			// account can still pay its gold cost.
-			bool value = isUseAutoSkill(AutoValueType.Tower) && enoughGold(autoSkillCost);
-			guiLinker.toggleAutoSkill.Set(value, true);
+			bool useAutoSkill = isUseAutoSkill(AutoValueType.Tower) && enoughGold(autoSkillCost);
+			guiLinker.toggleAutoSkill.Set(useAutoSkill, true);
 			autoScroll = true;
 			if (!Singleton<Account>.instance.isPlayedTutorial(TutorialCategory.tower))
 			{
@@ -269,8 +269,8 @@ namespace Rs2
 		private void updateContents()
 		{
 			base.uiUpdate();
-			GameObject gameObject = selectedMark.gameObject;
-			gameObject.SetActive(false);
+			GameObject markObject = selectedMark.gameObject;
+			markObject.SetActive(false);
 			// selectedFloor is 1-based and must lie in 1..floorTemplateList.Count here;
 			// selectFloor enforces this for taps, and setTowerByTowerIndex clamps it to maxFloor
 			// before calling in.
@@ -281,11 +281,11 @@ namespace Rs2
 			}
 			if (selectedFloor <= floorItems.Count)
 			{
-				Transform transform = selectedMark.transform;
-				transform.parent = floorItems[selectedFloor - 1].transform;
-				transform.localPosition = Vector.zero3;
-				transform.localScale = Vector.one3;
-				gameObject.SetActive(true);
+				Transform markTransform = selectedMark.transform;
+				markTransform.parent = floorItems[selectedFloor - 1].transform;
+				markTransform.localPosition = Vector.zero3;
+				markTransform.localScale = Vector.one3;
+				markObject.SetActive(true);
 				selectedMark.enabled = true;
 			}
 			DataCode.Value towerCode = TowerCode.makeTowerCode((ushort)TowerCode.getTowerId(selectedFloorTemplate.towerCode), 1);
@@ -306,36 +306,36 @@ namespace Rs2
 				guiLinker.monsters[i].gameObject.SetActive(false);
 			}
 			List<TowerMonsterInfo> monsterInfos = selectedFloorTemplate.getMonsterInfos();
-			for (int val = 0; val < 3; val++)
+			for (int i = 0; i < 3; i++)
 			{
-				setMonsterInfo(val, (monsterInfos.Count <= val) ? null : monsterInfos[val]);
+				setMonsterInfo(i, (monsterInfos.Count <= i) ? null : monsterInfos[i]);
 			}
 			Account account = Singleton<Account>.instance;
 			// A cleared floor shows the cleared panel in place of the floor art and cannot be
 			// entered again.
-			bool flag = account.clearedTowersManager.isClearedFloor(selectedFloorTemplate);
-			guiLinker.floorTexture.enabled = !flag;
-			guiLinker.clearedInfo.SetActive(flag);
-			if (flag)
+			bool isCleared = account.clearedTowersManager.isClearedFloor(selectedFloorTemplate);
+			guiLinker.floorTexture.enabled = !isCleared;
+			guiLinker.clearedInfo.SetActive(isCleared);
+			if (isCleared)
 			{
 				guiLinker.clearedLabel.text = string.Format(L10n.getText("txt_msg_tower_cleared"), ContentHelper.Etc.toOrderString(selectedFloor));
 			}
 			DataCode.Value reward_code = selectedFloorTemplate.reward_code;
-			int num2 = (int)selectedFloorTemplate.reward_amount_min;
+			int reward_amount_min = (int)selectedFloorTemplate.reward_amount_min;
 			int reward_amount_max = (int)selectedFloorTemplate.reward_amount_max;
 			guiLinker.rewardSprite.atlas = ContentHelper.Item.getAtlas(reward_code);
 			guiLinker.rewardSprite.spriteName = ContentHelper.Item.getIconName(reward_code);
 			guiLinker.rewardGrade.spriteName = ContentHelper.Item.getGradeSpriteName(reward_code);
 			// A fixed reward shows one amount, and a variable one shows a min~max range.
-			if (num2 != reward_amount_max)
+			if (reward_amount_min != reward_amount_max)
 			{
-				guiLinker.rewardAmount.text = string.Format("{0}x{1:N0}~{2:N0}", ContentHelper.Item.getItemName(reward_code), num2, reward_amount_max);
+				guiLinker.rewardAmount.text = string.Format("{0}x{1:N0}~{2:N0}", ContentHelper.Item.getItemName(reward_code), reward_amount_min, reward_amount_max);
 			}
 			else
 			{
-				guiLinker.rewardAmount.text = string.Format("{0}x{1:N0}", ContentHelper.Item.getItemName(reward_code), num2);
+				guiLinker.rewardAmount.text = string.Format("{0}x{1:N0}", ContentHelper.Item.getItemName(reward_code), reward_amount_min);
 			}
-			guiLinker.enterButton.isEnabled = !flag;
+			guiLinker.enterButton.isEnabled = !isCleared;
 			guiLinker.tryButton.text = L10n.getText("txt_ui_challenge");
 			guiLinker.fatigueCost.text = selectedFloorTemplate.entry.fatigue_cost.ToString();
 			adjustScrollView();
@@ -383,14 +383,14 @@ namespace Rs2
 			// one 120-unit row. Floor 5, for example, gives an offset of 240.
 			float scrollOffset = (float)(selectedFloor - 3) * 120f;
 			float tableOffset = bottomHeight + middleHeight * (float)floorTemplateList.Count + topHeight + 360f / screenRatio;
-			Transform transform = guiLinker.scrollView.transform;
+			Transform scrollTransform = guiLinker.scrollView.transform;
 			Vector3 localPosition = guiLinker.scrollView.transform.localPosition;
 			float x = localPosition.x;
 			// The panel moves down by the same amount its clip offset moves up, which keeps the
 			// visible window over the selected floor.
-			float num4 = -scrollOffset;
+			float panelY = -scrollOffset;
 			Vector3 localPosition2 = guiLinker.scrollView.transform.localPosition;
-			transform.localPosition = new Vector3(x, num4, localPosition2.z);
+			scrollTransform.localPosition = new Vector3(x, panelY, localPosition2.z);
 			guiLinker.scrollView.transform.GetComponent<UIPanel>().clipOffset = new Vector2(0f, scrollOffset);
 			guiLinker.table.transform.localPosition = new Vector3(0f, 0f - tableOffset, 0f);
 		}
@@ -400,12 +400,12 @@ namespace Rs2
 		{
 			if (guiLinker.table.prefabObjects.Length > (int)floorType)
 			{
-				UIWidget component = guiLinker.table.prefabObjects[(int)floorType].GetComponent<UIWidget>();
-				if (null == component)
+				UIWidget widget = guiLinker.table.prefabObjects[(int)floorType].GetComponent<UIWidget>();
+				if (null == widget)
 				{
 					return 0f;
 				}
-				return component.height;
+				return widget.height;
 			}
 			return 0f;
 		}
@@ -520,8 +520,8 @@ namespace Rs2
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void showBuyTowerKeyPopup()
 		{
-			DataCode.Value val = ConsumableItemCode.getDataCode(8, 2);
-			ConsumableItemTemplate template = BaseDataTable<ConsumableItemTable, ConsumableItemTemplate, DataCode.Value>.instance.getTemplate(val);
+			DataCode.Value keyItemCode = ConsumableItemCode.getDataCode(8, 2);
+			ConsumableItemTemplate template = BaseDataTable<ConsumableItemTable, ConsumableItemTemplate, DataCode.Value>.instance.getTemplate(keyItemCode);
 			// Buying is offered only while the charged key count is below the item's stack limit.
 			// The popup refreshes the charged-key label when it closes.
 			if (template.entry.max_stack_count > Singleton<Account>.instance.towerChargedKeyCount)
@@ -568,9 +568,9 @@ namespace Rs2
 		{
 			if (MonoSingleton<GameManager>.hasInstance() && MonoSingleton<GameManager>.instance.isOnline)
 			{
-				bool flag = guiLinker.toggleAutoSkill.value;
-				setAutoSkill(AutoValueType.Tower, flag);
-				MonoSingleton<GameManager>.instance.reqTowerGameStart(selectedFloorTemplate.towerCode, flag);
+				bool useAutoSkill = guiLinker.toggleAutoSkill.value;
+				setAutoSkill(AutoValueType.Tower, useAutoSkill);
+				MonoSingleton<GameManager>.instance.reqTowerGameStart(selectedFloorTemplate.towerCode, useAutoSkill);
 				return;
 			}
 			MonoSingleton<GameManager>.instance.currentTowerCode = selectedFloorTemplate.towerCode;
@@ -646,8 +646,8 @@ namespace Rs2
 			// online.
 			if (MonoSingleton<GameManager>.instance.isOnline)
 			{
-				int num2 = account.clearedTowersManager.getMaxClearedFloor(selectedFloorTemplate);
-				if (selectedFloorTemplate.floor > num2 + 1)
+				int maxClearedFloor = account.clearedTowersManager.getMaxClearedFloor(selectedFloorTemplate);
+				if (selectedFloorTemplate.floor > maxClearedFloor + 1)
 				{
 					MonoSingleton<CommonMessageBox>.instance.showOk(L10n.getText("txt_msg_tower_clear_previous_floor"));
 					return;

@@ -76,13 +76,13 @@ namespace Rs2 {
       item.isNew = isNew;
       // Consumables match by itemCode, so a second stack of the same code is not added; other
       // items match by itemId. Returns without adding when a match exists.
-      int num = _items.FindIndex(delegate (InventoryItem entry) {
+      int index = _items.FindIndex(delegate (InventoryItem entry) {
         CodeType.Value codeType = DataCode.getCodeType(item.itemCode);
         if (codeType == CodeType.Value.ConsumableItem) return entry.itemCode == item.itemCode;
         return entry.itemId == item.itemId;
       });
 
-      if (num < 0) _items.Add(item);
+      if (index < 0) _items.Add(item);
     }
 
     [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -114,29 +114,29 @@ namespace Rs2 {
 
     [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public void removeItem(ulong itemId) {
-      int num = _items.FindIndex((InventoryItem entry) => entry.itemId == itemId);
-      if (num >= 0) {
-        _items.RemoveAt(num);
+      int index = _items.FindIndex((InventoryItem entry) => entry.itemId == itemId);
+      if (index >= 0) {
+        _items.RemoveAt(index);
         removeNewItemKey(itemId);
       }
     }
 
     [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public void removeEquipmentsByGrade(System.Collections.Generic.List<ItemGrade.Value> targetList) {
-      System.Collections.Generic.List<InventoryItem> list = new System.Collections.Generic.List<InventoryItem>();
-      int num = _items.Count;
-      for (int i = 0; i < num;) {
+      System.Collections.Generic.List<InventoryItem> keptItems = new System.Collections.Generic.List<InventoryItem>();
+      int count = _items.Count;
+      for (int i = 0; i < count;) {
         if (DataCode.getCodeType(_items[i].itemCode) == CodeType.Value.Equipment) {
           // The cast assumes every Equipment-coded item is stored as an EquipmentItem.
           EquipmentItem equipmentItem = (EquipmentItem)_items[i];
-          if (!targetList.Contains(equipmentItem.grade)) list.Add(_items[i]);
-        } else list.Add(_items[i]);
+          if (!targetList.Contains(equipmentItem.grade)) keptItems.Add(_items[i]);
+        } else keptItems.Add(_items[i]);
 
         i++;
       }
 
       _items.Clear();
-      _items = list;
+      _items = keptItems;
     }
 
     [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -166,8 +166,8 @@ namespace Rs2 {
 
     [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public InventoryItem getItem(DataCode.Value itemCode) {
-      int num = _items.Count;
-      for (int i = 0; i < num;) {
+      int count = _items.Count;
+      for (int i = 0; i < count;) {
         InventoryItem inventoryItem = _items[i];
         if (inventoryItem.itemCode == itemCode) return inventoryItem;
         i++;
@@ -185,28 +185,28 @@ namespace Rs2 {
 
     [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public int getConsumeItemAmount(DataCode.Value itemCode) {
-      int num = 0;
-      int num2;
-      for (num2 = 0; num2 < _items.Count;) {
-        InventoryItem inventoryItem = _items[num2];
-        if (inventoryItem.itemCode == itemCode) num += inventoryItem.amount;
-        num2++;
+      int amount = 0;
+      int i;
+      for (i = 0; i < _items.Count;) {
+        InventoryItem inventoryItem = _items[i];
+        if (inventoryItem.itemCode == itemCode) amount += inventoryItem.amount;
+        i++;
       }
 
-      return num;
+      return amount;
     }
 
     [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public int getEquipmentsAmount() {
-      int num = 0;
-      int num2 = 0;
-      for (; num2 < _items.Count;) {
-        InventoryItem item = _items[num2];
-        if (item is EquipmentItem) num++;
-        num2++;
+      int count = 0;
+      int i = 0;
+      for (; i < _items.Count;) {
+        InventoryItem item = _items[i];
+        if (item is EquipmentItem) count++;
+        i++;
       }
 
-      return num;
+      return count;
     }
 
     [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -230,10 +230,10 @@ namespace Rs2 {
 
     [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public InventoryItem getItemByCode(DataCode.Value code) {
-      int num;
-      for (num = 0; num < _items.Count;) {
-        if (_items[num].itemCode == code) return _items[num];
-        num++;
+      int i;
+      for (i = 0; i < _items.Count;) {
+        if (_items[i].itemCode == code) return _items[i];
+        i++;
       }
 
       return null;
@@ -246,26 +246,26 @@ namespace Rs2 {
 
     [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public int getItemCount() {
-      int num = 0;
-      int num2 = 0;
-      for (; num2 < _items.Count;) {
-        if (DataCode.getCodeType(_items[num2].itemCode) != CodeType.Value.ConsumableItem) num++;
-        num2++;
+      int count = 0;
+      int i = 0;
+      for (; i < _items.Count;) {
+        if (DataCode.getCodeType(_items[i].itemCode) != CodeType.Value.ConsumableItem) count++;
+        i++;
       }
 
-      return num;
+      return count;
     }
 
     [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public InventoryItem[] findAll(ItemGrade.Value grade) {
-      System.Collections.Generic.List<InventoryItem> list = new System.Collections.Generic.List<InventoryItem>();
+      System.Collections.Generic.List<InventoryItem> found = new System.Collections.Generic.List<InventoryItem>();
       int i;
       for (i = 0; i < _items.Count;) {
-        if (_items[i] is EquipmentItem && (_items[i] as EquipmentItem).grade == grade) list.Add(_items[i]);
+        if (_items[i] is EquipmentItem && (_items[i] as EquipmentItem).grade == grade) found.Add(_items[i]);
         i++;
       }
 
-      return list.ToArray();
+      return found.ToArray();
     }
 
     [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -298,13 +298,13 @@ namespace Rs2 {
 
     [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public void setAmount(Rs2.Protocol.ItemInfo itemInfo) {
-      int num = 0;
-      int num2 = _items.Count;
-      for (; num < num2;) {
-        InventoryItem inventoryItem = _items[num];
+      int i = 0;
+      int count = _items.Count;
+      for (; i < count;) {
+        InventoryItem inventoryItem = _items[i];
         // Updates only the first item with a matching code and leaves the rest.
         if (inventoryItem.itemCode != itemInfo.itemDataCode) {
-          num++;
+          i++;
           continue;
         }
 
@@ -315,72 +315,72 @@ namespace Rs2 {
 
     [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public uint getSellGoldAmount(int level, ItemGrade.Value grade) {
-      float num;
+      float gradeRate;
       switch (grade) {
         case ItemGrade.Value.Normal:
-          num = 1f;
+          gradeRate = 1f;
           break;
         case ItemGrade.Value.Masterpiece:
-          num = 1.2f;
+          gradeRate = 1.2f;
           break;
         case ItemGrade.Value.Artifact:
-          num = 1.5f;
+          gradeRate = 1.5f;
           break;
         case ItemGrade.Value.Legend:
-          num = 3f;
+          gradeRate = 3f;
           break;
         case ItemGrade.Value.Mythic:
-          num = 6f;
+          gradeRate = 6f;
           break;
         default:
-          num = 0f;
+          gradeRate = 0f;
           break;
       }
 
-      return (uint)Stats.toInteger(10f * (float)level * num);
+      return (uint)Stats.toInteger(10f * (float)level * gradeRate);
     }
 
     [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public uint getDisassembleAmount(int level, ItemGrade.Value grade) {
-      float num;
+      float gradeRate;
       switch (grade) {
         case ItemGrade.Value.Normal:
-          num = 0.1f;
+          gradeRate = 0.1f;
           break;
         case ItemGrade.Value.Masterpiece:
-          num = 0.5f;
+          gradeRate = 0.5f;
           break;
         case ItemGrade.Value.Artifact:
-          num = 1f;
+          gradeRate = 1f;
           break;
         case ItemGrade.Value.Legend:
-          num = 5f;
+          gradeRate = 5f;
           break;
         case ItemGrade.Value.Mythic:
-          num = 10f;
+          gradeRate = 10f;
           break;
         default:
-          num = 0f;
+          gradeRate = 0f;
           break;
       }
 
-      return (uint)Stats.toInteger((float)level * num);
+      return (uint)Stats.toInteger((float)level * gradeRate);
     }
 
     [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void removeNewItemKey(ulong id) {
-      int num = -1;
-      int num2;
-      for (num2 = 0; num2 < _newItemKeys.Count;) {
-        if (_newItemKeys[num2] == id) {
-          num = num2;
+      int index = -1;
+      int i;
+      for (i = 0; i < _newItemKeys.Count;) {
+        if (_newItemKeys[i] == id) {
+          index = i;
           break;
         }
 
-        num2++;
+        i++;
       }
 
-      if (num != -1) _newItemKeys.RemoveAt(num);
+      if (index != -1) _newItemKeys.RemoveAt(index);
     }
 
     [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -393,11 +393,11 @@ namespace Rs2 {
       // on.
       if (14 <= (byte)type && 32 > (byte)type) return;
       ConsumableItemTemplate template = BaseDataTable<ConsumableItemTable, ConsumableItemTemplate, DataCode.Value>.instance.getTemplate(itemDataCode);
-      InventoryItem item2 = getItem(itemDataCode);
+      InventoryItem storedItem = getItem(itemDataCode);
       // Stacks onto the stored item whenever the code already exists, whatever its id; only a code
       // not yet held falls to the branch below.
-      if (item2 != null) {
-        item2.increaseAmount(itemCount);
+      if (storedItem != null) {
+        storedItem.increaseAmount(itemCount);
       } else if (type == ConsumableItemType.Value.CP || type == ConsumableItemType.Value.EXP || type == ConsumableItemType.Value.HP || type == ConsumableItemType.Value.ManaShard || type == ConsumableItemType.Value.Shoes || type == ConsumableItemType.Value.ElementEssence) {
         // Caps a new stack at PropertyTable.maxConsumableAmount; increaseAmount above applies no
         // cap here.
