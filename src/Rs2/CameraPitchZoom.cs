@@ -318,27 +318,27 @@ namespace Rs2
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void setEmoteAnimation(Gesture gesture)
     {
-      GameObject gameObject = gesture.GetCurrentPickedObject(false);
-      if (null == gameObject)
+      GameObject pickedObject = gesture.GetCurrentPickedObject(false);
+      if (null == pickedObject)
         return;
-      GameObject gameObject2 = (_target).gameObject;
+      GameObject targetObject = (_target).gameObject;
       // Only a tap on the target object itself counts, not on other picked objects.
-      if (gameObject.GetInstanceID() != gameObject2.GetInstanceID())
+      if (pickedObject.GetInstanceID() != targetObject.GetInstanceID())
         return;
-      Player player = gameObject2.GetComponent<Player>();
+      Player player = targetObject.GetComponent<Player>();
       if (null == player)
         return;
       BodyTouchType bodyTouchType = getBodyTouchType(gesture);
       // Random.Range with ints excludes the upper bound: emotes 1 to 4 overall, 1 and 2 for the
       // upper body, 3 and 4 for the lower body.
-      int num = UnityEngine.Random.Range(1, 5);
+      int emoteIndex = UnityEngine.Random.Range(1, 5);
       if (bodyTouchType == BodyTouchType.Upper)
-        num = UnityEngine.Random.Range(1, 3);
+        emoteIndex = UnityEngine.Random.Range(1, 3);
       else if (bodyTouchType == BodyTouchType.Lower)
-        num = UnityEngine.Random.Range(3, 5);
+        emoteIndex = UnityEngine.Random.Range(3, 5);
       if (!_equipMode)
       {
-        player.cachedCharacterAnimation.emote(num);
+        player.cachedCharacterAnimation.emote(emoteIndex);
         return;
       }
       // Only one extra combo request is queued at a time; further taps are dropped until the
@@ -399,26 +399,26 @@ namespace Rs2
           angleX = dragAmountLimit * -1f;
       }
       Vector3 localEulerAngles = _transform.localEulerAngles;
-      float num = localEulerAngles.x;
+      float currCamAngleX = localEulerAngles.x;
       // localEulerAngles.x is in 0 to 360; values of 180 and above are changed to negatives, so
       // 350 becomes -10, to compare against the signed limits.
-      if (180.0 <= (double) num)
-        num = Mathf.Abs(360f - num) * -1f;
+      if (180.0 <= (double) currCamAngleX)
+        currCamAngleX = Mathf.Abs(360f - currCamAngleX) * -1f;
       if (0.0 < (double) angleX)
       {
         // Positive angleX pitches down toward maxCamAngleX. The step is cut so it lands exactly on
         // the limit; for example at 25 with a limit of 30, a step of 8 becomes 5.
-        if (maxCamAngleX <= num)
+        if (maxCamAngleX <= currCamAngleX)
           angleX = 0.0f;
-        else if (maxCamAngleX < angleX + num)
-          angleX = maxCamAngleX - num;
+        else if (maxCamAngleX < angleX + currCamAngleX)
+          angleX = maxCamAngleX - currCamAngleX;
       }
       else
       {
-        if (minCamAngleX >= num)
+        if (minCamAngleX >= currCamAngleX)
           angleX = 0.0f;
-        else if (minCamAngleX > angleX + num)
-          angleX = minCamAngleX - num;
+        else if (minCamAngleX > angleX + currCamAngleX)
+          angleX = minCamAngleX - currCamAngleX;
       }
       if ((double) angleX == 0.0)
         return;
@@ -426,7 +426,7 @@ namespace Rs2
       if (allowEvent != AllowEventType.TotallyEnable)
         return;
       // The pitch passed here is the one before this rotation.
-      checkAndRunAutoZooms(0.0f < (double) angleX, num);
+      checkAndRunAutoZooms(0.0f < (double) angleX, currCamAngleX);
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -585,19 +585,19 @@ namespace Rs2
       float currentCameraDistance = cameraDistance;
       if (!enableZoom(currentCameraDistance, isZoomIn))
         return 0.0f;
-      Vector3 vector3 = rotateAxisX - _transform.position;
-      Vector3 normalized1 = vector3.normalized;
+      Vector3 toAxis = rotateAxisX - _transform.position;
+      Vector3 zoomDirection = toAxis.normalized;
       if (!isZoomIn)
-        normalized1 *= -1f;
+        zoomDirection *= -1f;
       deltaPinch *= _offsetRatio;
       deltaPinch *= 0.0125f;
-      Vector3 vector2 = normalized1 * deltaPinch * zoomSpeed;
-      Vector3 vector3_1 = rotateAxisX - (_transform.position + vector2);
-      float afterDist = vector3_1.magnitude;
-      Vector3 normalized2 = vector3_1.normalized;
+      Vector3 zoomStep = zoomDirection * deltaPinch * zoomSpeed;
+      Vector3 afterToAxis = rotateAxisX - (_transform.position + zoomStep);
+      float afterDist = afterToAxis.magnitude;
+      Vector3 afterDirection = afterToAxis.normalized;
       // Rejects a step that would carry the camera through or past the axis, which flips the
       // direction to the axis.
-      if (normalized2.x < 0.0)
+      if (afterDirection.x < 0.0)
         return 0.0f;
       float zoomAmount;
       if (isZoomIn)
@@ -610,7 +610,7 @@ namespace Rs2
             zoomAmount = minZoomDistance - currentCameraDistance;
           else
             zoomAmount = currentCameraDistance - minZoomDistance;
-          vector2 = normalized1 * zoomAmount;
+          zoomStep = zoomDirection * zoomAmount;
         }
       }
       else if (maxZoomDistance < (double) afterDist)
@@ -619,41 +619,41 @@ namespace Rs2
           zoomAmount = maxZoomDistance - currentCameraDistance;
         else
           zoomAmount = currentCameraDistance - maxZoomDistance;
-        vector2 = normalized1 * zoomAmount;
+        zoomStep = zoomDirection * zoomAmount;
       }
-      afterDist = (rotateAxisX - (_transform.position + vector2)).magnitude;
-      _transform.position += vector2;
+      afterDist = (rotateAxisX - (_transform.position + zoomStep)).magnitude;
+      _transform.position += zoomStep;
       return afterDist;
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void assignTangentTheta(string headBipName)
     {
-      Transform transform = null;
+      Transform headTransform = null;
       if (_target != null)
       {
-        Transform[] componentsInChildren = _target.GetComponentsInChildren<Transform>();
-        for (int index = 0; index < componentsInChildren.Length; ++index)
+        Transform[] childTransforms = _target.GetComponentsInChildren<Transform>();
+        for (int index = 0; index < childTransforms.Length; ++index)
         {
-          if ((componentsInChildren[index]).name.CompareTo(headBipName) == 0)
+          if ((childTransforms[index]).name.CompareTo(headBipName) == 0)
           {
-            transform = componentsInChildren[index];
+            headTransform = childTransforms[index];
             break;
           }
         }
-        if (transform==null)
+        if (headTransform==null)
         {
-          DynamicBone component = _target.GetComponent<DynamicBone>();
-          if (null != component)
+          DynamicBone dynamicBone = _target.GetComponent<DynamicBone>();
+          if (null != dynamicBone)
           {
-            DynamicBoneCollider[] colliders = component.GetComponentsInChildren<DynamicBoneCollider>();
+            DynamicBoneCollider[] colliders = dynamicBone.GetComponentsInChildren<DynamicBoneCollider>();
             if (colliders != null && 0 < colliders.Length)
             {
               for (int index = 0; index < colliders.Length; ++index)
               {
                 if ((colliders[index]).name.CompareTo(headBipName) == 0)
                 {
-                  transform = (colliders[index]).transform;
+                  headTransform = (colliders[index]).transform;
                   break;
                 }
               }
@@ -661,13 +661,13 @@ namespace Rs2
           }
         }
       }
-      if (null == transform)
+      if (null == headTransform)
         return;
-      defaultHeadPos = transform.position.y;
-      Vector3 position = rotateAxisX;
-      position.y = transform.position.y;
-      Vector3 vector3 = rotateAxisX - position;
-      prevRotateAxisOffsetToHead = vector3.magnitude;
+      defaultHeadPos = headTransform.position.y;
+      Vector3 axisAtHeadHeight = rotateAxisX;
+      axisAtHeadHeight.y = headTransform.position.y;
+      Vector3 offsetToHead = rotateAxisX - axisAtHeadHeight;
+      prevRotateAxisOffsetToHead = offsetToHead.magnitude;
       // Rise of the axis per unit of zoom: the full height gap to the head spread over the range
       // from default to minimum distance. With a gap of 0.4 and a range of 2, the axis rises 0.2
       // per unit.
@@ -691,34 +691,34 @@ namespace Rs2
         return;
       if (!enableElevation(isZoomIn))
         return;
-      Vector3 vector3_1 = _transform.position;
+      Vector3 cameraPosition = _transform.position;
       // Target axis offset for the new distance minus the offset still left; a positive value
       // raises the axis toward the head on zoom-in, and a negative one lowers it on zoom-out.
-      float num = prevRotateAxisOffsetToHead - tangentTheta * (afterDist - minZoomDistance);
+      float elevation = prevRotateAxisOffsetToHead - tangentTheta * (afterDist - minZoomDistance);
       if (isZoomIn)
       {
-        if (0.0 >= (double) num)
+        if (0.0 >= (double) elevation)
           return;
         // Clamps so the axis never goes above the head height on zoom-in or below its starting
         // height on zoom-out.
-        if (defaultHeadPos < rotateAxisX.y + (double) num)
-          num = defaultHeadPos - rotateAxisX.y;
+        if (defaultHeadPos < rotateAxisX.y + (double) elevation)
+          elevation = defaultHeadPos - rotateAxisX.y;
       }
       else
       {
-        if (0.0 <= (double) num)
+        if (0.0 <= (double) elevation)
           return;
-        if (defaultRotateAxisPosY > rotateAxisX.y + (double) num)
-          num = defaultRotateAxisPosY - rotateAxisX.y;
+        if (defaultRotateAxisPosY > rotateAxisX.y + (double) elevation)
+          elevation = defaultRotateAxisPosY - rotateAxisX.y;
       }
-      rotateAxisX.y += num;
+      rotateAxisX.y += elevation;
       // Moves camera and axis by the same amount so pitch and distance stay the same while the
       // view rises or falls.
-      vector3_1.y += num;
-      _transform.position = vector3_1;
+      cameraPosition.y += elevation;
+      _transform.position = cameraPosition;
       // Keeps the remaining offset in step with the axis, so repeated zooms add up to the full gap
       // and do not overshoot.
-      prevRotateAxisOffsetToHead -= num;
+      prevRotateAxisOffsetToHead -= elevation;
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -729,15 +729,15 @@ namespace Rs2
         Ray ray = (gesture).pickedCamera.ScreenPointToRay((gesture).position);
         // Ray length of twice the maximum zoom distance covers the character from any allowed
         // camera position; the first hit named as a body region decides.
-        RaycastHit[] raycastHitArray = Physics.RaycastAll(ray, maxZoomDistance * 2f);
-        if (raycastHitArray != null)
+        RaycastHit[] hits = Physics.RaycastAll(ray, maxZoomDistance * 2f);
+        if (hits != null)
         {
-          for (int index = 0; index < raycastHitArray.Length; ++index)
+          for (int index = 0; index < hits.Length; ++index)
           {
-            RaycastHit raycastHit = raycastHitArray[index];
-            if (!(null == (raycastHit).collider))
+            RaycastHit hit = hits[index];
+            if (!(null == (hit).collider))
             {
-              string name = (raycastHit).collider.name;
+              string name = (hit).collider.name;
               if (string.Compare(UpperBodyName, name) == 0)
                 return BodyTouchType.Upper;
               if (string.Compare(LowerBodyName, name) == 0)

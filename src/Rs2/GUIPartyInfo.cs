@@ -22,8 +22,8 @@ namespace Rs2 {
       GameObject mixedLights = GameObject.Find("Mixed lights");
       if ((UnityEngine.Object) mixedLights != (UnityEngine.Object) null)
       {
-        Light componentInChildren = mixedLights.GetComponentInChildren<Light>();
-        componentInChildren.enabled = false;
+        Light mixedLight = mixedLights.GetComponentInChildren<Light>();
+        mixedLight.enabled = false;
       }
       playerLoader.loadPlayer(avatar, true, AllowEventType.JustVerticalRotation, true, 1000f);
       // The level sits in NGUI color markup, e.g. "[FFED00]Lv12[-] Name".
@@ -83,26 +83,26 @@ namespace Rs2 {
     [MethodImpl(MethodImplOptions.NoInlining)]
     private string getComparedBattlePower(int aBP, int rBP)
     {
-      string empty = string.Empty;
-      int num1 = aBP - rBP;
-      if (0 < num1)
+      string comparedText = string.Empty;
+      int difference = aBP - rBP;
+      if (0 < difference)
       {
-        float num3 = (float) num1 / (float) rBP * 100f;
-        empty = Colors.makeColorNGUIText(string.Format("▲{0}%", (object) L10n.toFloatString(num3)), Color.green);
+        float percent = (float) difference / (float) rBP * 100f;
+        comparedText = Colors.makeColorNGUIText(string.Format("▲{0}%", (object) L10n.toFloatString(percent)), Color.green);
       }
-      else if (0 > num1)
+      else if (0 > difference)
       {
         // The difference is negated so the shown percent stays positive and the arrow gives the
         // direction.
-        float num3 = num1 * -1f / rBP * 100f;
-        empty = Colors.makeColorNGUIText(string.Format("▼{0}%", (object) L10n.toFloatString(num3)), Color.red);
+        float percent = difference * -1f / rBP * 100f;
+        comparedText = Colors.makeColorNGUIText(string.Format("▼{0}%", (object) L10n.toFloatString(percent)), Color.red);
       }
       else
       {
         // An exact match counts as meeting the target, so it shows green "▲0%".
-        empty = Colors.makeColorNGUIText("▲0%", Color.green);
+        comparedText = Colors.makeColorNGUIText("▲0%", Color.green);
       }
-      return empty;
+      return comparedText;
     }
   }
 }
