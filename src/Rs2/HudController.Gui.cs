@@ -29,14 +29,14 @@ namespace Rs2
 
 		public void gevContinuousBattleButtonClicked()
 		{
-			bool value = false;
+			bool isContinuousBattle = false;
 			if (MonoSingleton<ContinuousBattleManager>.hasInstance())
 			{
-				value = MonoSingleton<ContinuousBattleManager>.instance.isContinuousBattle();
+				isContinuousBattle = MonoSingleton<ContinuousBattleManager>.instance.isContinuousBattle();
 			}
 			// Asking to stop only makes sense while a continuous battle runs; play is paused
 			// before the prompt so combat does not go on behind it.
-			if (value)
+			if (isContinuousBattle)
 			{
 				updatePauseState(true);
 				MonoSingleton<CommonMessageBox>.instance.showYesNo(L10n.getText("txt_msg_stop_continuous_battle"), onStopContinuousBattleResult);
@@ -45,8 +45,8 @@ namespace Rs2
 
 		public void gevOptionButtonClicked()
 		{
-			GameObject obj = null;
-			settingsController = GUIObject.activate<SettingsController>(ref obj, "settings", pauseMenu.transform.parent);
+			GameObject settingsObject = null;
+			settingsController = GUIObject.activate<SettingsController>(ref settingsObject, "settings", pauseMenu.transform.parent);
 		}
 
 		public void gevAutoSkillSetting()
@@ -94,10 +94,10 @@ namespace Rs2
 
 		public static void load()
 		{
-			GameObject gameObject = MonoSingleton<ResourceManager>.instance.loadGui("hud");
-			if (gameObject != null)
+			GameObject hudObject = MonoSingleton<ResourceManager>.instance.loadGui("hud");
+			if (hudObject != null)
 			{
-				gameObject.name = "HUD";
+				hudObject.name = "HUD";
 			}
 		}
 
@@ -234,14 +234,14 @@ namespace Rs2
 			PlayerPortrait playerPortrait = getPlayerPortrait(player);
 			// setValue returns the filled fraction; at 0.3 or below the bar counts as emergency,
 			// e.g. 29 of 100 hp gives 0.29 and turns it on.
-			float num = playerPortrait.hpBar.setValue((int)avatarStats.currentHp, (int)avatarStats.maxHp);
-			bool on = num <= 0.3f;
+			float hpRatio = playerPortrait.hpBar.setValue((int)avatarStats.currentHp, (int)avatarStats.maxHp);
+			bool isEmergency = hpRatio <= 0.3f;
 			// Emergency effects, survival state and potion buttons follow only the local player;
 			// other players just get their bar updated.
 			if (player.isLocalPlayer())
 			{
-				setEmergency(on);
-				playerPortrait.updateSurvival(on);
+				setEmergency(isEmergency);
+				playerPortrait.updateSurvival(isEmergency);
 				updatePotionStates();
 			}
 		}
@@ -307,7 +307,7 @@ namespace Rs2
 
 		public void updateMoveButtonName()
 		{
-			bool flag = false;
+			bool isAutoOn = false;
 			// When continuous battle is possible and running, its own auto-skill setting decides
 			// the label; otherwise the auto-move state does.
 			if (StageType.canPlayContinuousBattle(currentStageType))
@@ -316,21 +316,21 @@ namespace Rs2
 				{
 					if (MonoSingleton<ContinuousBattleManager>.instance.isUseAutoSkill())
 					{
-						flag = true;
+						isAutoOn = true;
 					}
 				}
 				else if (MonoSingleton<PlayManager>.instance.isAutoMoving)
 				{
-					flag = true;
+					isAutoOn = true;
 				}
 			}
 			else if (MonoSingleton<PlayManager>.instance.isAutoMoving)
 			{
-				flag = true;
+				isAutoOn = true;
 			}
 			// The label reads auto skill only when auto is on and the mode is fully automatic;
 			// every other case shows auto move.
-			if (flag && MonoSingleton<PlayManager>.instance.autoMode == AutoMode.Fully)
+			if (isAutoOn && MonoSingleton<PlayManager>.instance.autoMode == AutoMode.Fully)
 			{
 				autoButtonName.text = L10n.getText("txt_ui_auto_skill");
 			}
@@ -365,9 +365,9 @@ namespace Rs2
 
 		public void autoMoveChanged()
 		{
-			bool value = MonoSingleton<PlayManager>.instance.isAutoMoving;
-			autoToggle.value = value;
-			setAutoMoveFx(value);
+			bool isAutoMoving = MonoSingleton<PlayManager>.instance.isAutoMoving;
+			autoToggle.value = isAutoMoving;
+			setAutoMoveFx(isAutoMoving);
 		}
 	}
 }

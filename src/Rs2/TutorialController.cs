@@ -183,10 +183,10 @@ namespace Rs2
 
             if (this._currCategory == TutorialCategory.Basic)
             {
-                InputManager instance = MonoSingleton<InputManager>.instance;
-                instance.eventTouch += new InputManager.TouchDelegate(this.onTouchDelegate);
-                instance.eventEvade += new InputManager.EvadeDelegate(this.onEvadeDelegate);
-                instance.eventMoveByTouch += new InputManager.MoveByTouchDelegate(this.onMoveByTouchDelegate);
+                InputManager inputManager = MonoSingleton<InputManager>.instance;
+                inputManager.eventTouch += new InputManager.TouchDelegate(this.onTouchDelegate);
+                inputManager.eventEvade += new InputManager.EvadeDelegate(this.onEvadeDelegate);
+                inputManager.eventMoveByTouch += new InputManager.MoveByTouchDelegate(this.onMoveByTouchDelegate);
             }
 
             if (proceedNextStep)
@@ -253,10 +253,10 @@ namespace Rs2
             // InputManager, none is made here just to unhook from it.
             if (this._currCategory == TutorialCategory.Basic && MonoSingleton<InputManager>.hasInstance())
             {
-                InputManager instance = MonoSingleton<InputManager>.instance;
-                instance.eventTouch -= new InputManager.TouchDelegate(this.onTouchDelegate);
-                instance.eventEvade -= new InputManager.EvadeDelegate(this.onEvadeDelegate);
-                instance.eventMoveByTouch -= new InputManager.MoveByTouchDelegate(this.onMoveByTouchDelegate);
+                InputManager inputManager = MonoSingleton<InputManager>.instance;
+                inputManager.eventTouch -= new InputManager.TouchDelegate(this.onTouchDelegate);
+                inputManager.eventEvade -= new InputManager.EvadeDelegate(this.onEvadeDelegate);
+                inputManager.eventMoveByTouch -= new InputManager.MoveByTouchDelegate(this.onMoveByTouchDelegate);
             }
 
             if (null != this.dim)
@@ -463,10 +463,10 @@ namespace Rs2
         {
             GameObject targetPrefab = ResourceManager.instance.loadTutorialPrefab(prefabName);
 
-            GameObject obj = NGUITools.AddChild(this.getAddRoot(), targetPrefab);
+            GameObject createdObject = NGUITools.AddChild(this.getAddRoot(), targetPrefab);
             // The component is looked up by its type name, so each prefab must carry a component
             // of exactly that name.
-            return obj.GetComponent(componentName);
+            return createdObject.GetComponent(componentName);
         }
 
         /// <summary>
@@ -788,10 +788,10 @@ namespace Rs2
             if (String.IsNullOrEmpty(referenceData.function))
                 return;
 
-            GameObject obj = referenceData.callTarget;
+            GameObject callTarget = referenceData.callTarget;
             string function = referenceData.function;
             this.clearSendMessageData();
-            obj.SendMessage(function);
+            callTarget.SendMessage(function);
         }
 
         /// <summary>
@@ -1102,25 +1102,25 @@ namespace Rs2
 
         public static UIWidget getTargetWidget(string targetPath)
         {
-            GameObject obj = null;
-            while (null == obj)
+            GameObject targetObject = null;
+            while (null == targetObject)
             {
                 if (String.IsNullOrEmpty(targetPath))
                     break;
 
                 targetPath = checkExExtentions(targetPath);
-                obj = TutorialController.getTargetObject(targetPath);
+                targetObject = TutorialController.getTargetObject(targetPath);
 
-                if (null == obj)
+                if (null == targetObject)
                 {
                     break;
                 }
             }
 
-            if (null == obj)
+            if (null == targetObject)
                 return null;
 
-            return obj.GetComponent<UIWidget>();
+            return targetObject.GetComponent<UIWidget>();
         }
 
         private static string checkExExtentions(object targetPath)
