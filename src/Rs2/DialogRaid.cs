@@ -67,13 +67,13 @@ namespace Rs2
             this.raidButtons.Clear();
             for (int index = 0; index < this.raidTemplateList.Count; ++index)
             {
-                GameObject gameObject = this.guiLinker.stageBtnGridCtrl.addItem(false);
-                RaidStageButtonItem component = gameObject.GetComponent<RaidStageButtonItem>();
+                GameObject buttonObject = this.guiLinker.stageBtnGridCtrl.addItem(false);
+                RaidStageButtonItem raidButton = buttonObject.GetComponent<RaidStageButtonItem>();
                 // Each button is created in table order, so raidButtons[i] matches
                 // raidTemplateList[i], which gevSelectRaidButton relies on.
-                component.update(index, this.raidTemplateList[index], index == this.selectedIndex);
-                component.raidButtonSelected += new Action<DataCode.Value>(this.gevSelectRaidButton);
-                this.raidButtons.Add(component);
+                raidButton.update(index, this.raidTemplateList[index], index == this.selectedIndex);
+                raidButton.raidButtonSelected += new Action<DataCode.Value>(this.gevSelectRaidButton);
+                this.raidButtons.Add(raidButton);
             }
             this.guiLinker.stageBtnGridCtrl.reposition();
         }
@@ -108,8 +108,8 @@ namespace Rs2
             raidTemplate = BaseDataTable<RaidTable, RaidTemplate, DataCode.Value>.instance.getTemplate(code);
             // The first scene code is read before raidTemplate is null-checked, so a missing
             // template throws here before the check below can return.
-            DataCode.Value key = raidTemplate.sceneCodeList[0];
-            sceneTemplate = BaseDataTable<SceneTable, SceneTemplate, DataCode.Value>.instance.getTemplate(key);
+            DataCode.Value firstSceneCode = raidTemplate.sceneCodeList[0];
+            sceneTemplate = BaseDataTable<SceneTable, SceneTemplate, DataCode.Value>.instance.getTemplate(firstSceneCode);
             if (raidTemplate == null)
                 return;
             if (sceneTemplate == null)
@@ -138,17 +138,17 @@ namespace Rs2
 
         private void updateAutoSkill()
         {
-            uint num;
-            bool flag;
-            num = PropertyTable.autoSkillCost;
-            this.guiLinker.autoSkillCost.text = num.ToString();
+            uint autoSkillCost;
+            bool useAutoSkill;
+            autoSkillCost = PropertyTable.autoSkillCost;
+            this.guiLinker.autoSkillCost.text = autoSkillCost.ToString();
             // The toggle starts checked only when auto skill is enabled for raids and current gold
             // covers autoSkillCost; otherwise it starts unchecked.
             if (this.isUseAutoSkill(AutoValueType.Raid))
-                flag = this.enoughGold(num);
+                useAutoSkill = this.enoughGold(autoSkillCost);
             else
-                flag = false;
-            bool isChecked = flag;
+                useAutoSkill = false;
+            bool isChecked = useAutoSkill;
             this.guiLinker.autoSkillToggle.Set(isChecked, true);
         }
 
@@ -255,28 +255,28 @@ namespace Rs2
         /// </summary>
         public void gevSelectRaidButton(DataCode.Value raidCode)
         {
-            int num;
+            int clickedIndex;
             if (this.raidTemplateList == null)
                 return;
             if (this.raidTemplateList.Count <= 0)
                 return;
-            num = -1;
+            clickedIndex = -1;
             for (int index = 0; index < this.raidTemplateList.Count; ++index)
             {
                 if (this.raidTemplateList[index].raidCode == raidCode)
                 {
                     this.raidButtons[index].setToggle(true);
-                    num = index;
+                    clickedIndex = index;
                 }
                 else
                     this.raidButtons[index].setToggle(false);
             }
             // An unknown code leaves the selection and board unchanged.
-            if (num == -1)
+            if (clickedIndex == -1)
                 return;
-            if (num == this.selectedIndex)
+            if (clickedIndex == this.selectedIndex)
                 return;
-            this.selectedIndex = num;
+            this.selectedIndex = clickedIndex;
             this.updateBoard();
         }
 

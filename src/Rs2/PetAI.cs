@@ -73,10 +73,10 @@ namespace Rs2
                     interval = 0.5f;
                     continue;
                 }
-                BaseEntity baseEntity = findEnemy();
-                if (baseEntity != null)
+                BaseEntity enemy = findEnemy();
+                if (enemy != null)
                 {
-                    _currentTarget = baseEntity;
+                    _currentTarget = enemy;
                     interval = 0.5f;
                 }
             }
@@ -234,10 +234,10 @@ namespace Rs2
         private int getAvailableSkillNumber()
         {
             // Only the first skill slot (index 0) is checked for cooldown.
-            int num = 0;
-            if (skill.isSkillCooldownTimeOver(num))
+            int skillIndex = 0;
+            if (skill.isSkillCooldownTimeOver(skillIndex))
             {
-                return num + 1;
+                return skillIndex + 1;
             }
             return 0;
         }
@@ -276,15 +276,15 @@ namespace Rs2
                 }
                 return;
             }
-            int num = getAvailableActiveSkillIndex();
-            if (num == 0)
+            int skillNumber = getAvailableActiveSkillIndex();
+            if (skillNumber == 0)
             {
                 return;
             }
             (npc as PetEntity).lookAtTarget();
             // After a cast, the stored index and the reservation are both cleared so the same
             // skill does not fire again on the next update.
-            skill.castActiveSkill(num, false, false);
+            skill.castActiveSkill(skillNumber, false, false);
             _petAI.setSkillIndex(0);
             resetReservedSkill();
         }

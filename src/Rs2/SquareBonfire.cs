@@ -92,18 +92,18 @@ namespace Rs2
 		{
             DateTime serverTimeUTC = TimeManager.serverTimeUTC;
             TimeSpan timeSpan = info.endTimeUTC.Subtract(serverTimeUTC);
-            float num = (float)timeSpan.TotalSeconds;
+            float lifeTime = (float)timeSpan.TotalSeconds;
             // A fire whose server end time is already past (or equal to now, e.g. end 12:00:00
             // with server time 12:00:05 gives -5 s) is shown as unlit instead of starting a
             // zero-length timer.
-            if (num <= 0f)
+            if (lifeTime <= 0f)
 			{
                 this.extinguishFire(false);
                 return;
 			}
             // The handle is kept so extinguishFire, OnDisable and OnDestroy can stop a pending
             // timer before it fires against a relit or torn-down bonfire.
-            this._extinguishLifeTimeisOverCoroutine = base.StartCoroutine(this.extinguishLifeTimeisOver(num));
+            this._extinguishLifeTimeisOverCoroutine = base.StartCoroutine(this.extinguishLifeTimeisOver(lifeTime));
             // Lit fires use a trigger four units wide so players can gather around; unlit fires
             // use two, and a disconnected bonfire is scaled to zero so nothing can enter.
             this._areaTrigger.transform.localScale = Vector.one3 * 4f;
@@ -154,8 +154,8 @@ namespace Rs2
 		
 		private void addHeadMessage(GameObject headMsgPrefab)
 		{
-            GameObject gameObject = NGUITools.AddChild(MonoSingleton<SquareManager>.instance.hudRoot, headMsgPrefab);
-            this.headMessage = gameObject.GetComponent<SquareBonfireHeadMessageHelper>();
+            GameObject headMessageObject = NGUITools.AddChild(MonoSingleton<SquareManager>.instance.hudRoot, headMsgPrefab);
+            this.headMessage = headMessageObject.GetComponent<SquareBonfireHeadMessageHelper>();
             this.headMessage.setBonfire(this);
             this.headMessage.setTarget(this._transform);
 		}
@@ -183,11 +183,11 @@ namespace Rs2
 
         private void updateCampfireQuests(bool isBigFire)
         {
-            Account instance = Singleton<Account>.instance;
-            instance.questMgr.addCount(QuestTargetType.CampfireCount, 1u);
+            Account account = Singleton<Account>.instance;
+            account.questMgr.addCount(QuestTargetType.CampfireCount, 1u);
             if (isBigFire)
             {
-                instance.questMgr.addCount(QuestTargetType.CampfireBigCount, 1u);
+                account.questMgr.addCount(QuestTargetType.CampfireBigCount, 1u);
             }
         }
 
