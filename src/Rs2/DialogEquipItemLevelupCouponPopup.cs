@@ -82,8 +82,8 @@ namespace Rs2 {
 		/// <summary> 그리드에 쿠폰 추가 </summary>
 		void addCoupon( DataCode.Value CouponCode ) {
 
-			var obj 	= gridCtrlr.addItem( false );
-			var item 	= obj.GetComponent<LevelUpCouponItem>();
+			var couponObject 	= gridCtrlr.addItem( false );
+			var item 	= couponObject.GetComponent<LevelUpCouponItem>();
 
 			item.setItem( CouponCode );
 			// Each grid entry reports its pick back through selectedCoupon.
@@ -138,12 +138,12 @@ namespace Rs2 {
 			if( null == helpPage ) {
 
 				var parentObject 	= guiHelpPage.addRoot;
-				var childObj		= MonoSingleton<ResourceManager>.instance.loadTutorialPrefab( guiHelpPage.prefabName );
-				var obj 			= NGUITools.AddChild( parentObject , childObj );
+				var helpPagePrefab		= MonoSingleton<ResourceManager>.instance.loadTutorialPrefab( guiHelpPage.prefabName );
+				var helpPageObject 			= NGUITools.AddChild( parentObject , helpPagePrefab );
 
-				if( null != obj ) {
+				if( null != helpPageObject ) {
 
-					helpPage = obj.GetComponent<HelpPage>();
+					helpPage = helpPageObject.GetComponent<HelpPage>();
 					helpPage.initialize( TutorialCategory.mythItem , 0 );
 				}
 			} else {

@@ -375,16 +375,16 @@ namespace Rs2
         /// </summary>
         public void updatePrefixUI(ItemPrefixSlot itemPrefixSlot)
         {
-            bool flag1 = itemPrefixSlot.isPrefixSlotIsFilled(0);
-            bool flag2 = itemPrefixSlot.isPrefixSlotIsFilled(1);
+            bool isPrefix1Filled = itemPrefixSlot.isPrefixSlotIsFilled(0);
+            bool isPrefix2Filled = itemPrefixSlot.isPrefixSlotIsFilled(1);
 
-            if (flag1)
+            if (isPrefix1Filled)
                 _guiLinker.prefix1.spriteName = PrefixCode.getGradeBeadIcon((DataCode.Value)(int)itemPrefixSlot.prefix[0].prefixCode);
-            if (flag2)
+            if (isPrefix2Filled)
                 _guiLinker.prefix2.spriteName = PrefixCode.getGradeBeadIcon((DataCode.Value)(int)itemPrefixSlot.prefix[1].prefixCode);
 
-            ((Component)_guiLinker.prefix1).gameObject.SetActive(flag1);
-            ((Component)_guiLinker.prefix2).gameObject.SetActive(flag2);
+            ((Component)_guiLinker.prefix1).gameObject.SetActive(isPrefix1Filled);
+            ((Component)_guiLinker.prefix2).gameObject.SetActive(isPrefix2Filled);
         }
 
         /// <summary>

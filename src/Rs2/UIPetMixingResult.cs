@@ -57,8 +57,8 @@ namespace Rs2 {
 			}
 			// Five passive option slots; every per-slot array in guiLink must hold at least five
 			// entries.
-			int num = 5;
-			for (int l = 0; l < num; l++) {
+			int slotCount = 5;
+			for (int l = 0; l < slotCount; l++) {
 				// A pet of grade g shows slots 0 through g, so grade 2 shows three slots and
 				// clears the other two.
 				if (l > baseData.grade) {
@@ -81,31 +81,31 @@ namespace Rs2 {
 					this.guiLink.rMaterial.descs[l].text = this.getPassiveSkillDesc(materialData, l);
 				}
 			}
-			DataCode.Value[] passiveSkill = baseData.passiveSkill;
-			DataCode.Value[] passiveSkill3 = resultData.passiveSkill;
+			DataCode.Value[] basePassiveSkill = baseData.passiveSkill;
+			DataCode.Value[] resultPassiveSkill = resultData.passiveSkill;
 			// A result option is new when no base slot holds the same code; an empty code (0) is
 			// never marked new, whatever the grade loop set earlier.
 			for (int m = 0; m < 5; m++) {
-				DataCode.Value value = passiveSkill3[m];
-				if ((int)value == 0) {
+				DataCode.Value resultValue = resultPassiveSkill[m];
+				if ((int)resultValue == 0) {
 					this.guiLink.rResult.optionNew[m].SetActive(false);
 					continue;
 				}
 				bool isExisting = false;
 				for (int o = 0; o < 5; o++) {
-					if (value == passiveSkill[o]) {
+					if (resultValue == basePassiveSkill[o]) {
 						isExisting = true;
 						break;
 					}
 				}
 				this.guiLink.rResult.optionNew[m].SetActive(!isExisting);
 			}
-			DataCode.Value[] passiveSkill2 = materialData.passiveSkill;
+			DataCode.Value[] materialPassiveSkill = materialData.passiveSkill;
 			// Greys out a base or material option that did not carry into the result; a slot empty
 			// on both sides stays greyed.
 			for (int n = 0; n < 5; n++) {
-				DataCode.Value baseValue = passiveSkill[n];
-				DataCode.Value materialValue = passiveSkill2[n];
+				DataCode.Value baseValue = basePassiveSkill[n];
+				DataCode.Value materialValue = materialPassiveSkill[n];
 				if ((int)baseValue == 0 && (int)materialValue == 0) {
 					this.guiLink.rBase.unSelectedBG[n].SetActive(true);
 					this.guiLink.rMaterial.unSelectedBG[n].SetActive(true);
@@ -114,7 +114,7 @@ namespace Rs2 {
 				bool baseSelected = false;
 				bool materialSelected = false;
 				for (int j = 0; j < 5; j++) {
-					DataCode.Value resultValue = passiveSkill3[j];
+					DataCode.Value resultValue = resultPassiveSkill[j];
 					// A zero code is skipped so an empty base slot never counts as matching an
 					// empty result slot.
 					if (!baseSelected && (int)baseValue != 0 && baseValue == resultValue) {
