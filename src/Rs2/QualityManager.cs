@@ -161,15 +161,15 @@ namespace Rs2
 		[MethodImpl (MethodImplOptions.NoInlining)]
 		private void initQuality()
 		{
-			Quality detectedQualityLevel;
-			int num = Settings.getQuality();
+			Quality qualityLevel;
+			int savedQuality = Settings.getQuality();
 			// -1 means no saved choice, so the level is picked from device memory.
-			if (num == -1) {
-				detectedQualityLevel = getDetectedQualityLevel();
+			if (savedQuality == -1) {
+				qualityLevel = getDetectedQualityLevel();
 			} else {
-				detectedQualityLevel = (Quality)num;
+				qualityLevel = (Quality)savedQuality;
 			}
-			setQuality(detectedQualityLevel);
+			setQuality(qualityLevel);
 		}
 	}
 }

@@ -308,8 +308,8 @@ namespace Rs2 {
 			if (breakable == null)
 				return null;
 
-			GameObject instance = instantiate(breakable, shouldConnectPrefab);
-			BreakableEntity breakableEntity = instance.GetComponent<BreakableEntity>();
+			GameObject breakableObject = instantiate(breakable, shouldConnectPrefab);
+			BreakableEntity breakableEntity = breakableObject.GetComponent<BreakableEntity>();
 			breakableEntity.setBreakableEntityCode(template.breakableEntityCode);
 
 			return breakableEntity;
@@ -334,8 +334,8 @@ namespace Rs2 {
 			if (equipTemplate.hasTexture()) {
 				this.loadTexture(equipTemplate.entry.texture_name, equipTemplate.equipCode);
 			}
-			GameObject instance = instantiate(prefab);
-			EquipItem equipItem = instance.GetComponent<EquipItem>();
+			GameObject equipObject = instantiate(prefab);
+			EquipItem equipItem = equipObject.GetComponent<EquipItem>();
 			equipItem.initialize(equipTemplate, hitDetector, true);
 
 			return equipItem;
@@ -930,14 +930,14 @@ namespace Rs2 {
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		Sprite loadSprite(string assetName, string subFolder, string bundleName) {
-			Sprite texture;
-			if (!_dialogSprites.TryGetValue(assetName, out texture)) {
-				texture = loadAssetAsSprite(("textures/" + subFolder), assetName, bundleName);
-				if (texture != null)
-					_dialogSprites.Add(assetName, texture);
+			Sprite sprite;
+			if (!_dialogSprites.TryGetValue(assetName, out sprite)) {
+				sprite = loadAssetAsSprite(("textures/" + subFolder), assetName, bundleName);
+				if (sprite != null)
+					_dialogSprites.Add(assetName, sprite);
 			}
 
-			return texture;
+			return sprite;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -1063,11 +1063,11 @@ namespace Rs2 {
 			if (index != 1)
 				return string.Empty;
 
-			string flag = name.Substring(0, index).ToLower();
+			string namePrefix = name.Substring(0, index).ToLower();
 
-			if (flag == "b") {
+			if (namePrefix == "b") {
 				return bossNpcFolder;
-			} else if (flag == "t") {
+			} else if (namePrefix == "t") {
 				return petFolder;
 			}
 

@@ -155,24 +155,24 @@ namespace Rs2
             if (arrow.targetEntity == null)
                 return;
 
-            var pos = _mainCamera.WorldToScreenPoint(arrow.targetEntity.cachedTransform.position);
+            var targetScreenPos = _mainCamera.WorldToScreenPoint(arrow.targetEntity.cachedTransform.position);
             // A point behind the camera projects mirrored through the screen centre, so both axes
             // are flipped to keep the arrow on the side the target really lies.
-            if (pos.z < 0)
+            if (targetScreenPos.z < 0)
             {
-                pos.x = -pos.x;
-                pos.y = -pos.y;
+                targetScreenPos.x = -targetScreenPos.x;
+                targetScreenPos.y = -targetScreenPos.y;
             }
 
             var rect = _guiCamera.pixelRect;
-            var wid = _guiCamera.pixelWidth;
-            var hei = _guiCamera.pixelHeight;
+            var screenWidth = _guiCamera.pixelWidth;
+            var screenHeight = _guiCamera.pixelHeight;
 
             // Targets within screenOffset pixels of the visible rect count as on screen and get no
             // arrow, so an arrow does not flicker at the border while the target's body is still
             // partly visible.
-            if (pos.x >= rect.x - screenOffset && pos.x <= rect.x + wid + screenOffset
-                && pos.y >= rect.y - screenOffset && pos.y <= rect.y + hei + screenOffset)
+            if (targetScreenPos.x >= rect.x - screenOffset && targetScreenPos.x <= rect.x + screenWidth + screenOffset
+                && targetScreenPos.y >= rect.y - screenOffset && targetScreenPos.y <= rect.y + screenHeight + screenOffset)
             {
                 arrow.sprite.enabled = false;
                 return;
@@ -183,76 +183,76 @@ namespace Rs2
             // Slope of the screen-space line from the player through the target; the edge hits
             // below are intersections of that line with the screen borders. A target straight
             // above or below the player gives a zero denominator and an infinite slope.
-            var slope = (playerScreenPos.y - pos.y) / (playerScreenPos.x - pos.x);
+            var slope = (playerScreenPos.y - targetScreenPos.y) / (playerScreenPos.x - targetScreenPos.x);
             var intercept = playerScreenPos.y - slope * playerScreenPos.x;
             var bottomX = (rect.y - intercept) / slope;
             var leftY = slope * rect.x + intercept;
-            var topX = (rect.y + hei - intercept) / slope;
-            var rightY = slope * (rect.x + wid) + intercept;
+            var topX = (rect.y + screenHeight - intercept) / slope;
+            var rightY = slope * (rect.x + screenWidth) + intercept;
 
-            var _pos = Vector.zero3;
+            var arrowPos = Vector.zero3;
             // Padding is 30% of the arrow size, e.g. a 40x40 arrow sits 12 pixels inside the edge.
             var padding = arrowSize * 0.3f;
 
             // The quadrant of the target relative to the player picks which two borders the line
             // can leave through; the horizontal border is tried first, then the side border.
-            if (pos.x < playerScreenPos.x && pos.y < playerScreenPos.y)
+            if (targetScreenPos.x < playerScreenPos.x && targetScreenPos.y < playerScreenPos.y)
             {
                 if (isInScreenWidth(bottomX))
                 {
-                    _pos.x = bottomX;
-                    _pos.y = _guiCamera.pixelRect.y + padding.y;
+                    arrowPos.x = bottomX;
+                    arrowPos.y = _guiCamera.pixelRect.y + padding.y;
                 }
                 else
                 {
-                    _pos.x = _guiCamera.pixelRect.x + padding.x;
-                    _pos.y = leftY;
+                    arrowPos.x = _guiCamera.pixelRect.x + padding.x;
+                    arrowPos.y = leftY;
                 }
             }
-            else if (pos.x < playerScreenPos.x && pos.y > playerScreenPos.y)
+            else if (targetScreenPos.x < playerScreenPos.x && targetScreenPos.y > playerScreenPos.y)
             {
                 if (isInScreenWidth(topX))
                 {
-                    _pos.x = topX;
-                    _pos.y = rect.y + hei - padding.y;
+                    arrowPos.x = topX;
+                    arrowPos.y = rect.y + screenHeight - padding.y;
                 }
                 else
                 {
-                    _pos.x = _guiCamera.pixelRect.x + padding.x;
-                    _pos.y = leftY;
+                    arrowPos.x = _guiCamera.pixelRect.x + padding.x;
+                    arrowPos.y = leftY;
                 }
             }
-            else if (pos.x > playerScreenPos.x && pos.y > playerScreenPos.y)
+            else if (targetScreenPos.x > playerScreenPos.x && targetScreenPos.y > playerScreenPos.y)
             {
                 if (isInScreenWidth(topX))
                 {
-                    _pos.x = topX;
-                    _pos.y = rect.y + hei - padding.y;
+                    arrowPos.x = topX;
+                    arrowPos.y = rect.y + screenHeight - padding.y;
                 }
                 else
                 {
-                    _pos.x = wid - padding.x;
-                    _pos.y = rightY;
+                    arrowPos.x = screenWidth - padding.x;
+                    arrowPos.y = rightY;
                 }
             }
             else
             {
                 if (isInScreenWidth(bottomX))
                 {
-                    _pos.x = bottomX;
-                    _pos.y = _guiCamera.pixelRect.y + padding.y;
+                    arrowPos.x = bottomX;
+                    arrowPos.y = _guiCamera.pixelRect.y + padding.y;
                 }
                 else
                 {
-                    _pos.x = rect.x + wid - padding.x;
-                    _pos.y = rightY;
+                    arrowPos.x = rect.x + screenWidth - padding.x;
+                    arrowPos.y = rightY;
                 }
             }
             // The screen point is converted through the GUI camera so the arrow lands in NGUI
             // world space.
-            arrow.cachedTransform.position = _guiCamera.ScreenToWorldPoint(_pos);
+            arrow.cachedTransform.position = _guiCamera.ScreenToWorldPoint(arrowPos);
 
-            var movement = playerScreenPos - pos;
+            var movement = playerScreenPos - targetScreenPos;
             movement.z = 0;
             // Vector3.Angle only returns 0 to 180, so a leftward direction is mapped to 180 to 360
             // for a full clockwise angle from up.
@@ -278,7 +278,7 @@ namespace Rs2
         [MethodImpl(MethodImplOptions.NoInlining)]
         UITargetArrow getOrCreateArrow(BaseEntity target, TargetType targetType)
         {
-            Transform trans;
+            Transform arrowTransform;
             UITargetArrow arrow;
             UISprite sprite;
             var arrowInfo = getArrowInfo(targetType);
@@ -291,25 +291,25 @@ namespace Rs2
             }
             else
             {
-                var obj = NGUITools.AddChild(gameObject);
-                obj.name = "Arrow" + _arrowCount;
-                trans = obj.transform;
-                trans.localPosition = Vector.zero3;
-                trans.localScale = Vector.one3;
+                var arrowObject = NGUITools.AddChild(gameObject);
+                arrowObject.name = "Arrow" + _arrowCount;
+                arrowTransform = arrowObject.transform;
+                arrowTransform.localPosition = Vector.zero3;
+                arrowTransform.localScale = Vector.one3;
 
-                sprite = NGUITools.AddWidget<UISprite>(obj, int.MaxValue);
+                sprite = NGUITools.AddWidget<UISprite>(arrowObject, int.MaxValue);
                 sprite.depth = widgetDepth;
                 sprite.atlas = _atlas;
                 sprite.spriteName = arrowInfo.spriteName;
                 sprite.width = (int)arrowSize.x;
                 sprite.height = (int)arrowSize.y;
 
-                arrow = obj.AddComponent<UITargetArrow>();
+                arrow = arrowObject.AddComponent<UITargetArrow>();
                 // The sprite name is left out here because the sprite is set up above and attached
                 // on the next line.
                 arrow.setTarget(target);
                 arrow.setSprite(sprite);
-                obj.SetActive(false);
+                arrowObject.SetActive(false);
 
                 _arrowCount++;
             }
