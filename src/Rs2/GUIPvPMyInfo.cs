@@ -28,9 +28,9 @@ namespace Rs2
                 return;
             }
 
-            int num = (int)data.league;
-            sprGrade.spriteName = ContentHelper.PvP.getGradeSpriteName(num);
-            lblGrade.text = ContentHelper.PvP.getGradeName(num);
+            int league = (int)data.league;
+            sprGrade.spriteName = ContentHelper.PvP.getGradeSpriteName(league);
+            lblGrade.text = ContentHelper.PvP.getGradeName(league);
             battlePoint.text = L10n.toIntString(data.score);
             winCount.text = L10n.toIntString(data.win);
             loseCount.text = L10n.toIntString(data.lose);

@@ -54,24 +54,24 @@ namespace Rs2
 
         public void updateState(PetEntity pet, bool defaultUsable = true)
         {
-            bool flag = defaultUsable;
+            bool isUsable = defaultUsable;
 
             // The button is usable only if the caller allows it, it is off cooldown and a pet
             // exists. Passing false always disables it.
-            if (flag)
+            if (isUsable)
             {
                 if (isCoolingDown)
                 {
-                    flag = false;
+                    isUsable = false;
                 }
 
                 if (pet == null)
                 {
-                    flag = false;
+                    isUsable = false;
                 }
             }
 
-            base.updateState(flag);
+            base.updateState(isUsable);
         }
 
         public void hideSkillBalloon()
@@ -88,9 +88,9 @@ namespace Rs2
         }
         private IEnumerator showSkillName(string name)
         {
-            int width;
+            int prevLabelWidth;
 
-            width = this.skillName.width;
+            prevLabelWidth = this.skillName.width;
             this.skillName.text = name;
 
             // Sizing runs once, so the balloon width set for the first name is kept for all later
@@ -99,7 +99,7 @@ namespace Rs2
             {
                 // The balloon keeps its original margin around the label. For example, label 100
                 // and balloon 140, then a new label of 160, gives a balloon of 200.
-                this.skillBalloonSpr.width = this.skillName.width + (this.skillBalloonSpr.width - width);
+                this.skillBalloonSpr.width = this.skillName.width + (this.skillBalloonSpr.width - prevLabelWidth);
                 this.adjustedNameFlag = true;
             }
 

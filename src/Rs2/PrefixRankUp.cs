@@ -154,7 +154,7 @@ namespace Rs2
 
             _scrollList.Clear();
 
-            PrefixInventory _inventory = Singleton<Account>.instance.prefixInventory;
+            PrefixInventory inventory = Singleton<Account>.instance.prefixInventory;
             PrefixData[] prefixes = null;
 
             if ( isPlayingTutorial )
@@ -165,7 +165,7 @@ namespace Rs2
             }
             else
             {
-                prefixes = _inventory.getScrollsData();
+                prefixes = inventory.getScrollsData();
             }
 
             int count = prefixes.Length;
@@ -185,14 +185,14 @@ namespace Rs2
 
                 // isNew is set on every scroll, including ones the grade filter hides, because
                 // sortScrolls reads it through compareIsNew.
-                data.isNew = _inventory.isNewItemKey(data.itemId);
+                data.isNew = inventory.isNewItemKey(data.itemId);
             }
 
             _scrollList.Sort( sortScrolls );
 
             this.scrollViewDragger.scrollView = this.scrollView;
 
-            int possibleAmount = _inventory.getPossiblePrefixAmount();
+            int possibleAmount = inventory.getPossiblePrefixAmount();
 
             // The count shows every scroll the player owns, not just those passing the filter, out
             // of the slot capacity.
@@ -245,13 +245,13 @@ namespace Rs2
 
             for ( int i = 0; i < count; ++i )
             {
-                GameObject obj = gridController.addItem(false);
-                obj.name = string.Format("{0}_{1}", obj.name, i);
-                _scrollList[i].prefixItemSlot = obj.GetComponent<PrefixItemSlot>();
+                GameObject slotObject = gridController.addItem(false);
+                slotObject.name = string.Format("{0}_{1}", slotObject.name, i);
+                _scrollList[i].prefixItemSlot = slotObject.GetComponent<PrefixItemSlot>();
                 _scrollList[i].prefixItemSlot.updateData(_scrollList[i].prefixData);
                 _scrollList[i].prefixItemSlot.eventAttach += attachScroll;
 
-                GridItemClick gridClick = obj.GetComponent<GridItemClick>();
+                GridItemClick gridClick = slotObject.GetComponent<GridItemClick>();
                 gridClick.eventClicked += eventItemClick;
             }
 
@@ -603,7 +603,7 @@ namespace Rs2
 
             var codes = MonoSingleton<ContentManager>.instance.getInputDataCodes( TutorialCategory.prefixComposite );
 
-            for(int i = 0, Count = codes.Length; i < Count;++i )
+            for(int i = 0, count = codes.Length; i < count;++i )
             {
                 // Tutorial scrolls use their list position as the item id, so they never match
                 // real inventory items.
