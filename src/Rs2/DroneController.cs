@@ -94,12 +94,12 @@ namespace Rs2 {
                 }
             }
 
-            int dc = 0;
-            int rc = _removeList.Count;
+            int index = 0;
+            int removeListCount = _removeList.Count;
 
-            while (dc < rc) {
-                _removeList[dc].stopLifeTimeCoroutine();
-                dc++;
+            while (index < removeListCount) {
+                _removeList[index].stopLifeTimeCoroutine();
+                index++;
             }
         }
 
@@ -130,8 +130,8 @@ namespace Rs2 {
                 _drones[i].stoodBy(on);
             }
 
-            for (int dsc = 0; dsc < droneStandCount; ++dsc) {
-                _droneStands[dsc].stoodBy(on);
+            for (int i = 0; i < droneStandCount; ++i) {
+                _droneStands[i].stoodBy(on);
             }
         }
 
@@ -156,11 +156,11 @@ namespace Rs2 {
 
         private DroneStand createDroneStand(BaseEntity summoner, DroneTemplate droneTemplate, int index, bool dirOrder) {
             var pool = ObjectPoolManager.getEmptyObjectPool("DroneStand");
-            var obj = pool.acquire<Transform>();
-            DroneStand droneStand = obj.gameObject.GetComponent<DroneStand>();
+            var standTransform = pool.acquire<Transform>();
+            DroneStand droneStand = standTransform.gameObject.GetComponent<DroneStand>();
 
             if (null == droneStand) {
-                droneStand = obj.gameObject.AddComponent<DroneStand>();
+                droneStand = standTransform.gameObject.AddComponent<DroneStand>();
             }
 
             droneStand.cachedTransform.position = summoner.getDroneSpawnPoint(summoner, droneTemplate);

@@ -101,8 +101,8 @@ namespace Rs2 {
 
 		private void addHeadMessage(GameObject headMsgPrefab) {
 			// The hint is parented under the HUD root and follows the spot through setTarget.
-			GameObject obj = NGUITools.AddChild(MonoSingleton<SquareManager>.instance.hudRoot, headMsgPrefab);
-			headMessage = obj.GetComponent<FishingAreaHeadMessageHelper>();
+			GameObject headMessageObject = NGUITools.AddChild(MonoSingleton<SquareManager>.instance.hudRoot, headMsgPrefab);
+			headMessage = headMessageObject.GetComponent<FishingAreaHeadMessageHelper>();
 			headMessage.setFishingArea(this);
 			headMessage.setTarget(_transform);
 		}

@@ -40,11 +40,11 @@ namespace Rs2
 			{
 				for (int i = 0; i < this.skillButtons.Length; i++)
 				{
-					SkillButton skillButton2 = this.skillButtons[i];
+					SkillButton button = this.skillButtons[i];
 
-					if (skillButton2.skillNumber == skillNumber)
+					if (button.skillNumber == skillNumber)
 					{
-						skillButton = skillButton2;
+						skillButton = button;
 						break;
 					}
 				}
@@ -53,9 +53,9 @@ namespace Rs2
 			{
 				// A positive fixed cooldown overrides the stat-derived one. For example, 5 gives a
 				// 5-second cooldown, while 0 or a negative value falls back to avatarStats.
-				bool flag = fixedCooldownTime > 0;
+				bool hasFixedCooldown = fixedCooldownTime > 0;
 				float cooldownTime;
-				if (flag)
+				if (hasFixedCooldown)
 				{
 					cooldownTime = (float)fixedCooldownTime;
 				}
@@ -63,7 +63,7 @@ namespace Rs2
 				{
 					cooldownTime = (this._localPlayer.avatarStats.getCooldownTime(skillTemplate));
 				}
-				skillButton.pressed(cooldownTime, flag);
+				skillButton.pressed(cooldownTime, hasFixedCooldown);
 			}
 		}
 		#endregion
@@ -364,21 +364,21 @@ namespace Rs2
 				playerPortrait.updatePortrait(player);
 				playerPortrait.changeName(accountNick);
 
-				StageType.Value value = MonoSingleton<SceneManager>.instance.currentStageType;
+				StageType.Value stageType = MonoSingleton<SceneManager>.instance.currentStageType;
 
 				if (player.isLocalPlayer())
 				{
 					// Drag attack is wired only for these stage types, and all other stages leave
 					// it unset.
-					if (value == StageType.Value.Mission
-						|| value == StageType.Value.DailyDungeon
-						|| value == StageType.Value.Dual
-						|| value == StageType.Value.Tower
-						|| value == StageType.Value.GuildTotalWar
-						|| value == StageType.Value.ExpeditionBattle
-						|| value == StageType.Value.EventDungeon
-						|| StageType.isMultiPlayRaid(value)
-						|| StageType.isMultiPlayDual(value))
+					if (stageType == StageType.Value.Mission
+						|| stageType == StageType.Value.DailyDungeon
+						|| stageType == StageType.Value.Dual
+						|| stageType == StageType.Value.Tower
+						|| stageType == StageType.Value.GuildTotalWar
+						|| stageType == StageType.Value.ExpeditionBattle
+						|| stageType == StageType.Value.EventDungeon
+						|| StageType.isMultiPlayRaid(stageType)
+						|| StageType.isMultiPlayDual(stageType))
 					{
 						this.setDragAttackControllerForPlayer(player, teamType, playerPortrait);
 					}
