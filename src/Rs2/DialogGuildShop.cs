@@ -40,9 +40,9 @@ namespace Rs2
 
 		    // The next reset is the coming midnight of the server date, not 24 hours from when the
 		    // popup opened.
-		    var common = TimeManager.serverTime;
-		    DateTime date = new DateTime(common.Year, common.Month, common.Day);
-	        _shopRefreshTime = date.AddDays(1);
+		    var now = TimeManager.serverTime;
+		    DateTime serverDate = new DateTime(now.Year, now.Month, now.Day);
+	        _shopRefreshTime = serverDate.AddDays(1);
             _refreshcount = account.guildShopRefreshCount;
             guiLinker.coin.text = L10n.toIntString(account.guildCoin);
 
@@ -117,27 +117,27 @@ namespace Rs2
 		
 		IEnumerator updateRefreshTimer()
 		{
-			var Ont1Sec = new WaitForSeconds(1);
+			var oneSecond = new WaitForSeconds(1);
 
 			while (true)
 			{
-				yield return Ont1Sec;
+				yield return oneSecond;
 
-				DateTime common = TimeManager.serverTime;
-				TimeSpan timer;
+				DateTime now = TimeManager.serverTime;
+				TimeSpan restTime;
 
 				// Once server time passes the next midnight, the buy history is fetched again and
 				// the whole popup rebuilds, which starts a fresh timer. The loop ends here so this
 				// request is sent only once.
-				if(common > _shopRefreshTime) 
+				if(now > _shopRefreshTime) 
 				{
 					reqShopBuyInfos();
 					break;
 				}
 				else 
 				{
-					timer = _shopRefreshTime - common;
-					guiLinker.timer.text = string.Format("{0:00}:{1:00}:{2:00}", timer.Hours, timer.Minutes, timer.Seconds);
+					restTime = _shopRefreshTime - now;
+					guiLinker.timer.text = string.Format("{0:00}:{1:00}:{2:00}", restTime.Hours, restTime.Minutes, restTime.Seconds);
 				}
 			}
 
@@ -216,10 +216,10 @@ namespace Rs2
             if (helpPage == null)
             {
                 var prefab = MonoSingleton<ResourceManager>.instance.loadTutorialPrefab(guiHelpPage.prefabName);
-                var ob = NGUITools.AddChild(guiHelpPage.addRoot, prefab);
-                if (ob != null)
+                var helpPageObject = NGUITools.AddChild(guiHelpPage.addRoot, prefab);
+                if (helpPageObject != null)
                 {
-                    helpPage = ob.GetComponent<HelpPage>();
+                    helpPage = helpPageObject.GetComponent<HelpPage>();
                     helpPage.initialize(Rs2.Protocol.TutorialCategory.guildShop, 0);
                 }
             }

@@ -80,9 +80,9 @@ namespace Rs2
             {
                 // The town marker shows when a quest is new or ready to clear. A reward-ready
                 // quest uses the N_EVO sprite, and a new-only quest uses C_N.
-                bool flag = questMgr.hasClearQuest(QuestType.TownQuest);
-                guiButtonList.townNewFlag.SetActive(questMgr.hasNewTownQuest ? true : flag);
-                guiButtonList.townNewFlag.GetComponent<UISprite>().spriteName = !flag ? "C_N" : "N_EVO";
+                bool isCleared = questMgr.hasClearQuest(QuestType.TownQuest);
+                guiButtonList.townNewFlag.SetActive(questMgr.hasNewTownQuest ? true : isCleared);
+                guiButtonList.townNewFlag.GetComponent<UISprite>().spriteName = !isCleared ? "C_N" : "N_EVO";
             }
 
             if (null != guiButtonList.jobChangeNewFlag)
@@ -481,15 +481,15 @@ namespace Rs2
         private IEnumerator updateTimeAndRefresh()
         {
             WaitForSeconds wait;
-            TimeSpan ts;
+            TimeSpan restTime;
 
             wait = new WaitForSeconds(0.25f);
 
             while (true)
             {
-                ts = Singleton<Account>.instance.questMgr.nextUpdateTime - TimeManager.serverTime;
+                restTime = Singleton<Account>.instance.questMgr.nextUpdateTime - TimeManager.serverTime;
 
-                if (false == updateTimeDisplay(ts))
+                if (false == updateTimeDisplay(restTime))
                 {
                     break;
                 }
