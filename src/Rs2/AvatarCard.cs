@@ -199,7 +199,7 @@ namespace Rs2
 		{
 			// Declared but only assigned in the player branch; the supporter branch never reads
 			// it.
-			string text;
+			string avatarName;
 			if (avatarBase.isSupporter)
 			{
 				Supporter supporter = avatarBase as Supporter;
@@ -209,9 +209,9 @@ namespace Rs2
 			else
 			{
 				Avatar avatar = avatarBase as Avatar;
-				text = avatar.name;
+				avatarName = avatar.name;
 				PlayerTemplate playerTemplate = avatar.playerTemplate;
-				updatePlayerContents(playerTemplate, text, isLongCard, avatarBase.currentLevel);
+				updatePlayerContents(playerTemplate, avatarName, isLongCard, avatarBase.currentLevel);
 			}
 			// These resets run after the per-kind update, so a reused card never keeps a status
 			// label, evolution mark or new mark from a previous character. The status setters
@@ -292,38 +292,38 @@ namespace Rs2
 				guiLinker.statusLabel.gameObject.SetActive(true);
 				// Builds a key such as txt_ui_totalwar_team_second. A party type not matched below
 				// leaves the bare prefix as the key.
-				string text = "txt_ui_totalwar_team_";
+				string textKey = "txt_ui_totalwar_team_";
 				if (totalWarPartyType == PartyType.TotalWarParty1)
 				{
-					text += "first";
+					textKey += "first";
 				}
 				else if (totalWarPartyType == PartyType.TotalWarParty2)
 				{
-					text += "second";
+					textKey += "second";
 				}
 				else if (totalWarPartyType == PartyType.TotalWarParty3)
 				{
-					text += "third";
+					textKey += "third";
 				}
-				guiLinker.statusLabel.text = L10n.getText(text);
+				guiLinker.statusLabel.text = L10n.getText(textKey);
 			}
 			else
 			{
 				guiLinker.statusLabel.gameObject.SetActive(true);
-				string text = "txt_ui_totalwar_team_";
+				string textKey = "txt_ui_totalwar_team_";
 				if (partyType == PartyType.TotalWarParty1)
 				{
-					text += "first";
+					textKey += "first";
 				}
 				else if (partyType == PartyType.TotalWarParty2)
 				{
-					text += "second";
+					textKey += "second";
 				}
 				else if (partyType == PartyType.TotalWarParty3)
 				{
-					text += "third";
+					textKey += "third";
 				}
-				guiLinker.statusLabel.text = L10n.getText(text);
+				guiLinker.statusLabel.text = L10n.getText(textKey);
 			}
 		}
 
@@ -336,20 +336,20 @@ namespace Rs2
 				guiLinker.statusLabel.gameObject.SetActive(true);
 				// Guild parties reuse the same team text keys as ordinary total war parties, so
 				// team one of either kind reads the same.
-				string text = "txt_ui_totalwar_team_";
+				string textKey = "txt_ui_totalwar_team_";
 				if (guildTotalWarPartyType == PartyType.GuildTotalWarParty1)
 				{
-					text += "first";
+					textKey += "first";
 				}
 				else if (guildTotalWarPartyType == PartyType.GuildTotalWarParty2)
 				{
-					text += "second";
+					textKey += "second";
 				}
 				else if (guildTotalWarPartyType == PartyType.GuildTotalWarParty3)
 				{
-					text += "third";
+					textKey += "third";
 				}
-				guiLinker.statusLabel.text = L10n.getText(text);
+				guiLinker.statusLabel.text = L10n.getText(textKey);
 			}
 		}
 
@@ -360,12 +360,12 @@ namespace Rs2
 			// entirely.
 			if (!((UnityEngine.Object)null == (UnityEngine.Object)guiLinker.representativeSupporterIcon))
 			{
-				bool flag = false;
+				bool isRepresentative = false;
 				if (avatarBase != null && avatarBase.isSupporter && isMine)
 				{
-					flag = Singleton<Account>.instance.isRepresentativeSupporter(avatarBase as Supporter);
+					isRepresentative = Singleton<Account>.instance.isRepresentativeSupporter(avatarBase as Supporter);
 				}
-				guiLinker.representativeSupporterIcon.SetActive(flag);
+				guiLinker.representativeSupporterIcon.SetActive(isRepresentative);
 			}
 		}
 	}

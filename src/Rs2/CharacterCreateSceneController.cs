@@ -20,9 +20,9 @@ namespace Rs2
         {
             // The prefab name is set in the inspector; the instance is parented under uiRoot.
             GameObject prefab = MonoSingleton<ResourceManager>.instance.loadGuiPrefab(prefabName);
-            GameObject obj = NGUITools.AddChild(uiRoot, prefab);
+            GameObject uiObject = NGUITools.AddChild(uiRoot, prefab);
 
-            characterCreateUI = obj.GetComponent<UICharacterCreate>();
+            characterCreateUI = uiObject.GetComponent<UICharacterCreate>();
             // The UI gets its camera, info dialog and window position here, before it is used.
             characterCreateUI.setObjects(entityCamera, gameInfoUI, showWindowPosition);
 

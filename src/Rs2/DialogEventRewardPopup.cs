@@ -40,8 +40,8 @@ namespace Rs2 {
 
 		//---------------------------------------------------
 		void addReward( DataCode.Value itemCode,int itemCount ) {
-			GameObject obj = guiGrid.addItem( true );
-			DialogPostRewardItem post = obj.GetComponent<DialogPostRewardItem>();
+			GameObject itemObject = guiGrid.addItem( true );
+			DialogPostRewardItem post = itemObject.GetComponent<DialogPostRewardItem>();
 			post.setData( itemCode,itemCount,false );
 		}
 		//---------------------------------------------------
