@@ -29,10 +29,10 @@ namespace Rs2
         {
             if (avatarBase != null)
             {
-                _avatarCard = GUIObject.activate<AvatarCard>(ref _avatarCardObject, "AvatarCardMini", (Transform)_avatarIcon);
+                _avatarCard = GUIObject.activate<AvatarCard>(ref _avatarCardObject, "AvatarCardMini", _avatarIcon);
                 _avatarCard.setAvatarCard(avatarBase, false, PartyType.None, true);
             }
-            else if ((UnityEngine.Object)null != (UnityEngine.Object)_avatarCardObject)
+            else if (null != _avatarCardObject)
             {
                 if (_avatarCardObject.activeInHierarchy)
                     _avatarCardObject.SetActive(false);
@@ -55,7 +55,7 @@ namespace Rs2
                 case CodeType.Value.Pet:
                 case CodeType.Value.Fish:
                 case CodeType.Value.SeasonBundle:
-                    setItemIcon(itemDataCode, (EquipmentItem)null, true);
+                    setItemIcon(itemDataCode, null, true);
                     break;
                 case CodeType.Value.Npc:
                     Supporter supporter = Singleton<Account>.instance.findSupporterOfSameNpcGroup(itemDataCode);
@@ -66,7 +66,7 @@ namespace Rs2
                     // The item image and grade frame are hidden so the avatar card drawn into
                     // _avatarIcon is the only visible content.
                     hideItemIcon();
-                    openAvatarCard((AvatarBase)supporter);
+                    openAvatarCard(supporter);
                     break;
             }
 
@@ -74,16 +74,16 @@ namespace Rs2
             _guiLinker.mythEffect.SetActive(false);
             _guiLinker.prefix1.gameObject.SetActive(false);
             _guiLinker.prefix2.gameObject.SetActive(false);
-            ((Behaviour)_guiLinker.itemCount).enabled = false;
-            ((Behaviour)_guiLinker.itemLevel).enabled = false;
+            _guiLinker.itemCount.enabled = false;
+            _guiLinker.itemLevel.enabled = false;
             // The "empty" sprite name is how the restrict overlay is cleared throughout this
             // class.
             _guiLinker.restirct.spriteName = "empty";
-            ((Behaviour)_guiLinker.blessScroll).enabled = false;
+            _guiLinker.blessScroll.enabled = false;
             setItemEquipState(ItemState.Equipable);
-            setItemLockState((byte)0);
-            ((Behaviour)_guiLinker.arrow).enabled = false;
-            ((Component)_guiLinker.newSimbol).gameObject.SetActive(false);
+            setItemLockState(0);
+            _guiLinker.arrow.enabled = false;
+            _guiLinker.newSimbol.gameObject.SetActive(false);
         }
 
         public void setItemInfo(InventoryItem item, bool showNumInfo = true)
@@ -109,39 +109,39 @@ namespace Rs2
 
         public void setConsumableItemInfo(ConsumableItem consumableItem, bool showNumInfo)
         {
-            setItemIcon(consumableItem.itemCode, (EquipmentItem)null, true);
-            ((Component)_guiLinker.prefix1).gameObject.SetActive(false);
-            ((Component)_guiLinker.prefix2).gameObject.SetActive(false);
-            ((Behaviour)_guiLinker.blessScroll).enabled = false;
-            ((Behaviour)_guiLinker.itemCount).enabled = false;
-            ((Behaviour)_guiLinker.itemLevel).enabled = false;
-            ((Behaviour)_guiLinker.arrow).enabled = false;
-            ((Component)_guiLinker.newSimbol).gameObject.SetActive(consumableItem.isNew);
+            setItemIcon(consumableItem.itemCode, null, true);
+            _guiLinker.prefix1.gameObject.SetActive(false);
+            _guiLinker.prefix2.gameObject.SetActive(false);
+            _guiLinker.blessScroll.enabled = false;
+            _guiLinker.itemCount.enabled = false;
+            _guiLinker.itemLevel.enabled = false;
+            _guiLinker.arrow.enabled = false;
+            _guiLinker.newSimbol.gameObject.SetActive(consumableItem.isNew);
             _guiLinker.restirct.spriteName = "empty";
             _guiLinker.mythEffect.SetActive(false);
             _guiLinker.enchantLabel.text = L10n.getDataCodeSubDesc(consumableItem.itemCode);
             if (showNumInfo)
             {
                 _guiLinker.itemCount.text = L10n.toIntString<int>(consumableItem.amount);
-                ((Behaviour)_guiLinker.itemCount).enabled = true;
+                _guiLinker.itemCount.enabled = true;
             }
             setItemEquipState(ItemState.Equipable);
-            setItemLockState((byte)0);
+            setItemLockState(0);
         }
 
         public void setCostumeInfo(CostumeItem costume)
         {
-            setItemIcon(costume.itemCode, (EquipmentItem)null, true);
+            setItemIcon(costume.itemCode, null, true);
             updatePrefixUI(costume.prefixSlot);
-            ((Behaviour)_guiLinker.itemLevel).enabled = false;
-            ((Behaviour)_guiLinker.blessScroll).enabled = false;
-            ((Behaviour)_guiLinker.itemCount).enabled = false;
-            ((Behaviour)_guiLinker.arrow).enabled = false;
+            _guiLinker.itemLevel.enabled = false;
+            _guiLinker.blessScroll.enabled = false;
+            _guiLinker.itemCount.enabled = false;
+            _guiLinker.arrow.enabled = false;
             _guiLinker.enchantLabel.text = string.Empty;
             _guiLinker.restirct.spriteName = "empty";
-            ((Component)_guiLinker.newSimbol).gameObject.SetActive(costume.isNew);
+            _guiLinker.newSimbol.gameObject.SetActive(costume.isNew);
             setItemEquipState(ItemState.Equipable);
-            setItemLockState((byte)0);
+            setItemLockState(0);
             _guiLinker.mythEffect.SetActive(false);
         }
 
@@ -149,12 +149,12 @@ namespace Rs2
         {
             setItemIcon(equip.itemCode, equip, true);
             updatePrefixUI(equip.prefixSlot);
-            ((Behaviour)_guiLinker.blessScroll).enabled = false;
-            ((Behaviour)_guiLinker.itemCount).enabled = false;
+            _guiLinker.blessScroll.enabled = false;
+            _guiLinker.itemCount.enabled = false;
             _guiLinker.restirct.spriteName = "empty";
-            ((Behaviour)_guiLinker.arrow).enabled = false;
+            _guiLinker.arrow.enabled = false;
             _guiLinker.enchantLabel.text = ContentHelper.Item.getEnchantLevel(equip);
-            ((Component)_guiLinker.newSimbol).gameObject.SetActive(equip.isNew);
+            _guiLinker.newSimbol.gameObject.SetActive(equip.isNew);
             ItemGrade.Value grade = equip.grade;
             setItemEquipState(ItemState.Equipable);
             setItemLockState(equip.lockState);
@@ -165,32 +165,32 @@ namespace Rs2
 
             if (!showNumInfo)
             {
-                ((Behaviour)_guiLinker.itemLevel).enabled = false;
+                _guiLinker.itemLevel.enabled = false;
             }
             else
             {
-                ((Behaviour)_guiLinker.itemLevel).enabled = true;
+                _guiLinker.itemLevel.enabled = true;
                 _guiLinker.itemLevel.text = "Lv" + L10n.toIntString<int>(equip.level);
             }
         }
 
         public void setPrefixInfo(PrefixData prefixData)
         {
-            setItemIcon(prefixData.prefixCode, (EquipmentItem)null, true);
-            ((Behaviour)_guiLinker.blessScroll).enabled = true;
-            ((Component)_guiLinker.prefix1).gameObject.SetActive(false);
-            ((Component)_guiLinker.prefix2).gameObject.SetActive(false);
-            ((Behaviour)_guiLinker.itemLevel).enabled = false;
-            ((Behaviour)_guiLinker.itemCount).enabled = false;
-            ((Behaviour)_guiLinker.arrow).enabled = false;
+            setItemIcon(prefixData.prefixCode, null, true);
+            _guiLinker.blessScroll.enabled = true;
+            _guiLinker.prefix1.gameObject.SetActive(false);
+            _guiLinker.prefix2.gameObject.SetActive(false);
+            _guiLinker.itemLevel.enabled = false;
+            _guiLinker.itemCount.enabled = false;
+            _guiLinker.arrow.enabled = false;
             _guiLinker.restirct.spriteName = "empty";
             _guiLinker.enchantLabel.text = string.Empty;
-            ((Component)_guiLinker.newSimbol).gameObject.SetActive(prefixData.isNew);
+            _guiLinker.newSimbol.gameObject.SetActive(prefixData.isNew);
             setItemEquipState(ItemState.Equipable);
-            setItemLockState((byte)0);
+            setItemLockState(0);
 
             if (prefixData.blessedType == 0)
-                ((Behaviour)_guiLinker.blessScroll).enabled = false;
+                _guiLinker.blessScroll.enabled = false;
             else
                 _guiLinker.blessScroll.color = PrefixCode.getBlessedScrollColor(prefixData.prefixCode);
         }
@@ -209,14 +209,14 @@ namespace Rs2
                 _guiLinker.itemCount.text = string.Empty;
                 _guiLinker.itemLevel.text = string.Empty;
                 _guiLinker.restirct.spriteName = "empty";
-                ((Behaviour)_guiLinker.blessScroll).enabled = false;
+                _guiLinker.blessScroll.enabled = false;
                 setItemEquipState(ItemState.Equipable);
-                setItemLockState((byte)0);
+                setItemLockState(0);
                 _guiLinker.itemImage.spriteName = string.Empty;
                 _guiLinker.itemGrade.spriteName = string.Empty;
                 _guiLinker.petCautionAP.SetActive(false);
-                ((Behaviour)_guiLinker.arrow).enabled = false;
-                ((Component)_guiLinker.newSimbol).gameObject.SetActive(false);
+                _guiLinker.arrow.enabled = false;
+                _guiLinker.newSimbol.gameObject.SetActive(false);
             }
             else
             {
@@ -225,16 +225,16 @@ namespace Rs2
                 ItemGrade.Value grade = (ItemGrade.Value)petData.grade;
                 _guiLinker.mythEffect.SetActive((int)grade >= 5);
 
-                ((Behaviour)_guiLinker.itemCount).enabled = showAP;
+                _guiLinker.itemCount.enabled = showAP;
                 // The active point text is always written, even when showAP keeps the label
                 // disabled, so enabling it later shows current values.
-                _guiLinker.itemCount.text = string.Format("{0}/{1}", (object)petData.activePoint, (object)petData.maxActivePoint);
-                ((Behaviour)_guiLinker.itemLevel).enabled = false;
+                _guiLinker.itemCount.text = string.Format("{0}/{1}", petData.activePoint, petData.maxActivePoint);
+                _guiLinker.itemLevel.enabled = false;
                 _guiLinker.restirct.spriteName = "empty";
-                ((Behaviour)_guiLinker.blessScroll).enabled = false;
+                _guiLinker.blessScroll.enabled = false;
                 setItemEquipState(ItemState.Equipable);
                 setItemLockState(petData.lockState);
-                setItemIcon(petData.getDataCode(), (EquipmentItem)null, true);
+                setItemIcon(petData.getDataCode(), null, true);
                 _guiLinker.itemGrade.spriteName = ContentHelper.Pet.getPetGradeSpriteName(petData);
 
                 // The caution marker only changes when showCautionAP is true. Otherwise it keeps
@@ -244,11 +244,11 @@ namespace Rs2
 
                 // The equip marker is optional in the prefab, so it is only touched when it is
                 // assigned.
-                if ((UnityEngine.Object)_guiLinker.isEquip != (UnityEngine.Object)null)
+                if (_guiLinker.isEquip != null)
                     _guiLinker.isEquip.SetActive(petData.isEquip);
 
-                ((Behaviour)_guiLinker.arrow).enabled = false;
-                ((Component)_guiLinker.newSimbol).gameObject.SetActive(petData.isNew);
+                _guiLinker.arrow.enabled = false;
+                _guiLinker.newSimbol.gameObject.SetActive(petData.isNew);
             }
         }
 
@@ -260,12 +260,12 @@ namespace Rs2
             updatePrefixUI(equip.prefixSlot);
 
             _guiLinker.itemLevel.text = "Lv" + L10n.toIntString<int>(equip.level);
-            ((Behaviour)_guiLinker.blessScroll).enabled = false;
-            ((Behaviour)_guiLinker.itemLevel).enabled = true;
-            ((Behaviour)_guiLinker.itemCount).enabled = false;
+            _guiLinker.blessScroll.enabled = false;
+            _guiLinker.itemLevel.enabled = true;
+            _guiLinker.itemCount.enabled = false;
             _guiLinker.restirct.spriteName = "empty";
-            ((Behaviour)_guiLinker.arrow).enabled = false;
-            ((Component)_guiLinker.newSimbol).gameObject.SetActive(equip.isNew);
+            _guiLinker.arrow.enabled = false;
+            _guiLinker.newSimbol.gameObject.SetActive(equip.isNew);
             _guiLinker.enchantLabel.text = ContentHelper.Item.getEnchantLevel(equip);
 
             ItemGrade.Value grade = equip.grade;
@@ -287,18 +287,18 @@ namespace Rs2
         public void setEmptyIconInfo()
         {
             setEmptyIcon();
-            ((Behaviour)_guiLinker.itemCount).enabled = false;
-            ((Component)_guiLinker.prefix1).gameObject.SetActive(false);
-            ((Behaviour)_guiLinker.arrow).enabled = false;
-            ((Behaviour)_guiLinker.itemLevel).enabled = false;
-            ((Behaviour)_guiLinker.blessScroll).enabled = false;
+            _guiLinker.itemCount.enabled = false;
+            _guiLinker.prefix1.gameObject.SetActive(false);
+            _guiLinker.arrow.enabled = false;
+            _guiLinker.itemLevel.enabled = false;
+            _guiLinker.blessScroll.enabled = false;
             _guiLinker.restirct.spriteName = "empty";
-            ((Component)_guiLinker.newSimbol).gameObject.SetActive(false);
-            ((Component)_guiLinker.prefix2).gameObject.SetActive(false);
+            _guiLinker.newSimbol.gameObject.SetActive(false);
+            _guiLinker.prefix2.gameObject.SetActive(false);
             _guiLinker.mythEffect.SetActive(false);
             _guiLinker.enchantLabel.text = string.Empty;
             setItemEquipState(ItemState.Equipable);
-            setItemLockState((byte)0);
+            setItemLockState(0);
         }
 
         /// <summary>
@@ -309,25 +309,25 @@ namespace Rs2
         public void setCatalogEquipmentnfo(EquipTemplate template, bool owned = true)
         {
             _guiLinker.mythEffect.SetActive((int)template.itemGrade >= 5);
-            ((Behaviour)_guiLinker.itemLevel).enabled = false;
-            ((Behaviour)_guiLinker.blessScroll).enabled = false;
-            ((Component)_guiLinker.newSimbol).gameObject.SetActive(false);
+            _guiLinker.itemLevel.enabled = false;
+            _guiLinker.blessScroll.enabled = false;
+            _guiLinker.newSimbol.gameObject.SetActive(false);
 
-            if ((UnityEngine.Object)_guiLinker.enchantLabel != (UnityEngine.Object)null)
+            if (_guiLinker.enchantLabel != null)
                 _guiLinker.enchantLabel.text = string.Empty;
-            if ((UnityEngine.Object)_guiLinker.prefix2 != (UnityEngine.Object)null)
+            if (_guiLinker.prefix2 != null)
                 _guiLinker.prefix2.gameObject.SetActive(false);
-            if ((UnityEngine.Object)_guiLinker.prefix1 != (UnityEngine.Object)null)
+            if (_guiLinker.prefix1 != null)
                 _guiLinker.prefix1.gameObject.SetActive(false);
 
             DataCode.Value equipCode = template.equipCode;
 
-            setItemIcon(equipCode, (EquipmentItem)null, owned);
-            ((Behaviour)_guiLinker.itemCount).enabled = false;
+            setItemIcon(equipCode, null, owned);
+            _guiLinker.itemCount.enabled = false;
 
             _guiLinker.restirct.spriteName = "empty";
-            ((Behaviour)_guiLinker.arrow).enabled = false;
-            setItemLockState((byte)0);
+            _guiLinker.arrow.enabled = false;
+            setItemLockState(0);
         }
 
         /// <summary>
@@ -342,7 +342,7 @@ namespace Rs2
             if (!equipmentItem.canEquip(currentAvatar))
             {
                 _guiLinker.restirct.spriteName = "C_Base7";
-                ((Behaviour)_guiLinker.arrow).enabled = false;
+                _guiLinker.arrow.enabled = false;
                 setItemEquipState(ItemState.Unequipable);
                 // An item the avatar cannot equip gets no upgrade arrow or level comparison.
                 return;
@@ -354,11 +354,11 @@ namespace Rs2
             // A left ring is compared against both ring slots, so the arrow appears if it beats
             // either current ring.
             if (equipSlot != EquipSlot.Value.LeftRing)
-                ((Behaviour)_guiLinker.arrow).enabled = currentAvatar.compareEquipmentBattlePower(character, equipmentItem, equipSlot) > 0;
+                _guiLinker.arrow.enabled = currentAvatar.compareEquipmentBattlePower(character, equipmentItem, equipSlot) > 0;
             else
-                ((Behaviour)_guiLinker.arrow).enabled = currentAvatar.compareEquipmentBattlePower(character, equipmentItem, EquipSlot.Value.LeftRing) > 0 || currentAvatar.compareEquipmentBattlePower(character, equipmentItem, EquipSlot.Value.RightRing) > 0;
+                _guiLinker.arrow.enabled = currentAvatar.compareEquipmentBattlePower(character, equipmentItem, EquipSlot.Value.LeftRing) > 0 || currentAvatar.compareEquipmentBattlePower(character, equipmentItem, EquipSlot.Value.RightRing) > 0;
 
-            ((Behaviour)_guiLinker.itemLevel).enabled = true;
+            _guiLinker.itemLevel.enabled = true;
             _guiLinker.itemLevel.text = equipmentItem.getComparedLevelText(currentAvatar.currentLevel);
 
             // The level check decides between the normal and low-level marker, while the level
@@ -383,8 +383,8 @@ namespace Rs2
             if (isPrefix2Filled)
                 _guiLinker.prefix2.spriteName = PrefixCode.getGradeBeadIcon((DataCode.Value)(int)itemPrefixSlot.prefix[1].prefixCode);
 
-            ((Component)_guiLinker.prefix1).gameObject.SetActive(isPrefix1Filled);
-            ((Component)_guiLinker.prefix2).gameObject.SetActive(isPrefix2Filled);
+            _guiLinker.prefix1.gameObject.SetActive(isPrefix1Filled);
+            _guiLinker.prefix2.gameObject.SetActive(isPrefix2Filled);
         }
 
         /// <summary>
@@ -396,14 +396,14 @@ namespace Rs2
             switch (itemState)
             {
                 case ItemState.Equipable:
-                    ((Component)_guiLinker.itemStateIcon).gameObject.SetActive(false);
+                    _guiLinker.itemStateIcon.gameObject.SetActive(false);
                     break;
                 case ItemState.Unequipable:
-                    ((Component)_guiLinker.itemStateIcon).gameObject.SetActive(true);
+                    _guiLinker.itemStateIcon.gameObject.SetActive(true);
                     _guiLinker.itemStateIcon.spriteName = "Unserviceability";
                     break;
                 case ItemState.LowLevel:
-                    ((Component)_guiLinker.itemStateIcon).gameObject.SetActive(true);
+                    _guiLinker.itemStateIcon.gameObject.SetActive(true);
                     _guiLinker.itemStateIcon.spriteName = "Lock_R";
                     break;
             }
@@ -415,16 +415,16 @@ namespace Rs2
         /// </summary>
         public void setItemLockState(byte itemLockState = 0)
         {
-            if ((UnityEngine.Object)null == (UnityEngine.Object)_guiLinker.itemLockIcon)
+            if (null == _guiLinker.itemLockIcon)
                 return;
 
             switch (itemLockState)
             {
                 default:
-                    ((Component)_guiLinker.itemLockIcon).gameObject.SetActive(false);
+                    _guiLinker.itemLockIcon.gameObject.SetActive(false);
                     break;
                 case 1:
-                    ((Component)_guiLinker.itemLockIcon).gameObject.SetActive(true);
+                    _guiLinker.itemLockIcon.gameObject.SetActive(true);
                     break;
             }
         }
@@ -439,14 +439,14 @@ namespace Rs2
             _guiLinker.itemImage.atlas = ContentHelper.Item.getAtlas(itemDataCode);
             _guiLinker.itemImage.spriteName = ContentHelper.Item.getIconName(itemDataCode);
 
-            if ((UnityEngine.Object)null != (UnityEngine.Object)_guiLinker.itemBlind)
+            if (null != _guiLinker.itemBlind)
                 _guiLinker.itemBlind.SetActive(!owned);
 
             // Costume icons use a taller 90x110 frame, and all others use 92x92.
             _guiLinker.itemImage.width = DataCode.getCodeType(itemDataCode) != CodeType.Value.Costume ? 92 : 90;
             _guiLinker.itemImage.height = DataCode.getCodeType(itemDataCode) != CodeType.Value.Costume ? 92 : 110;
-            ((Behaviour)_guiLinker.itemImage).enabled = true;
-            ((Behaviour)_guiLinker.itemGrade).enabled = true;
+            _guiLinker.itemImage.enabled = true;
+            _guiLinker.itemGrade.enabled = true;
 
             // With an equipment instance, the frame reflects that item's own grade. Otherwise the
             // grade comes from the data code.
@@ -455,7 +455,7 @@ namespace Rs2
             else
                 _guiLinker.itemGrade.spriteName = ContentHelper.Item.getEquipmentGradeSpriteName(equip);
 
-            if ((UnityEngine.Object)null == (UnityEngine.Object)_avatarCardObject || !_avatarCardObject.activeInHierarchy)
+            if (null == _avatarCardObject || !_avatarCardObject.activeInHierarchy)
                 return;
             _avatarCardObject.SetActive(false);
         }
@@ -471,18 +471,18 @@ namespace Rs2
             _guiLinker.itemImage.width = 92;
             _guiLinker.itemImage.height = 92;
             _guiLinker.itemGrade.spriteName = "C_ItemGrade01";
-            ((Behaviour)_guiLinker.itemGrade).enabled = true;
-            ((Behaviour)_guiLinker.itemImage).enabled = true;
+            _guiLinker.itemGrade.enabled = true;
+            _guiLinker.itemImage.enabled = true;
 
-            if ((UnityEngine.Object)null == (UnityEngine.Object)_avatarCardObject || !_avatarCardObject.activeInHierarchy)
+            if (null == _avatarCardObject || !_avatarCardObject.activeInHierarchy)
                 return;
             _avatarCardObject.SetActive(false);
         }
 
         private void hideItemIcon()
         {
-            ((Behaviour)_guiLinker.itemImage).enabled = false;
-            ((Behaviour)_guiLinker.itemGrade).enabled = false;
+            _guiLinker.itemImage.enabled = false;
+            _guiLinker.itemGrade.enabled = false;
         }
     }
 }
