@@ -108,7 +108,7 @@ namespace Rs2
 			guiLinker.elementSprite.spriteName = Elements.getIconNameAvatarCard(ElementType.neutral);
 			// Hero avatars have no grade, so stars left over from a supporter previously shown on
 			// this card are hidden.
-			if ((UnityEngine.Object)_gradeStarObject != (UnityEngine.Object)null)
+			if (_gradeStarObject != null)
 			{
 				_gradeStarObject.SetActive(false);
 			}
@@ -358,7 +358,7 @@ namespace Rs2
 		{
 			// The representative icon is optional on the card prefab; cards without it skip this
 			// entirely.
-			if (!((UnityEngine.Object)null == (UnityEngine.Object)guiLinker.representativeSupporterIcon))
+			if (!(null == guiLinker.representativeSupporterIcon))
 			{
 				bool isRepresentative = false;
 				if (avatarBase != null && avatarBase.isSupporter && isMine)

@@ -387,13 +387,13 @@ namespace Rs2
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void rotateCamera(float angleX, bool applyDragLimit)
     {
-      if ((double) angleX == 0.0)
+      if (angleX == 0.0)
         return;
       // Clamps one drag step to plus or minus dragAmountLimit degrees so a fast swipe cannot jump
       // the pitch.
-      if (applyDragLimit && dragAmountLimit < (double) Mathf.Abs(angleX))
+      if (applyDragLimit && dragAmountLimit < Mathf.Abs(angleX))
       {
-        if (0.0 < (double) angleX)
+        if (0.0 < angleX)
           angleX = dragAmountLimit;
         else
           angleX = dragAmountLimit * -1f;
@@ -402,9 +402,9 @@ namespace Rs2
       float currCamAngleX = localEulerAngles.x;
       // localEulerAngles.x is in 0 to 360; values of 180 and above are changed to negatives, so
       // 350 becomes -10, to compare against the signed limits.
-      if (180.0 <= (double) currCamAngleX)
+      if (180.0 <= currCamAngleX)
         currCamAngleX = Mathf.Abs(360f - currCamAngleX) * -1f;
-      if (0.0 < (double) angleX)
+      if (0.0 < angleX)
       {
         // Positive angleX pitches down toward maxCamAngleX. The step is cut so it lands exactly on
         // the limit; for example at 25 with a limit of 30, a step of 8 becomes 5.
@@ -420,13 +420,13 @@ namespace Rs2
         else if (minCamAngleX > angleX + currCamAngleX)
           angleX = minCamAngleX - currCamAngleX;
       }
-      if ((double) angleX == 0.0)
+      if (angleX == 0.0)
         return;
       _transform.RotateAround(rotateAxisX, _transform.right, angleX);
       if (allowEvent != AllowEventType.TotallyEnable)
         return;
       // The pitch passed here is the one before this rotation.
-      checkAndRunAutoZooms(0.0f < (double) angleX, currCamAngleX);
+      checkAndRunAutoZooms(0.0f < angleX, currCamAngleX);
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -438,12 +438,12 @@ namespace Rs2
         // is back above the floor height or at minimum distance.
         zoomCamera(800f * TimeManager.gameDeltaTime, true);
         Vector3 position = _transform.position;
-        if (position.y >= (double) camMinPosY)
+        if (position.y >= camMinPosY)
         {
           stopAutoZoomInCoroutine();
           yield break;
         }
-        if (minZoomDistance >= (double) cameraDistance)
+        if (minZoomDistance >= cameraDistance)
         {
           // At the zoom-in limit this stops the zoom-out handle, not autoZoomInCoroutine, so
           // autoZoomInCoroutine still refers to this ended coroutine and blocks later auto
@@ -460,11 +460,11 @@ namespace Rs2
     {
       // Restores the distance saved when auto zoom-in started, stopping early if the camera drops
       // to the floor height.
-      while (storedMaxDistance > (double) cameraDistance)
+      while (storedMaxDistance > cameraDistance)
       {
         zoomCamera(800f * TimeManager.gameDeltaTime, false);
         Vector3 position = _transform.position;
-        if (position.y <= (double) camMinPosY)
+        if (position.y <= camMinPosY)
         {
           stopAutoZoomOutCoroutine();
           yield break;
@@ -484,10 +484,10 @@ namespace Rs2
           return;
         // Auto zoom-out only runs to restore the distance that an earlier auto zoom-in took;
         // storedMaxDistance is 0 when nothing is left to restore.
-        if (storedMaxDistance <= (double) cameraDistance)
+        if (storedMaxDistance <= cameraDistance)
           return;
         Vector3 position = _transform.position;
-        if (position.y > (double) camMinPosY)
+        if (position.y > camMinPosY)
         {
           stopAutoZoomInCoroutine();
           autoZoomOutCoroutine = StartCoroutine(zoomOutToUponMinPosY());
@@ -498,7 +498,7 @@ namespace Rs2
         if (autoZoomInCoroutine != null)
           return;
         Vector3 position = _transform.position;
-        if (position.y <= (double) camMinPosY)
+        if (position.y <= camMinPosY)
         {
           stopAutoZoomOutCoroutine();
           // Saves the default distance as the target that a later pitch-up zooms back out to.
@@ -544,7 +544,7 @@ namespace Rs2
       Vector3 position = _transform.position;
       // Zooming out can push the camera below the floor height; it is then rotated up by
       // rotateSpeed degrees per frame until it clears it.
-      if (position.y <= (double) camMinPosY)
+      if (position.y <= camMinPosY)
         autoRotateUpCoroutine = StartCoroutine(rotateUpToUponMinPosY());
     }
 
@@ -555,7 +555,7 @@ namespace Rs2
       {
         _transform.RotateAround(rotateAxisX, _transform.right, rotateSpeed);
         Vector3 position = _transform.position;
-        if (position.y >= (double) camMinPosY)
+        if (position.y >= camMinPosY)
         {
           autoRotateUpCoroutine = null;
           yield break;
@@ -569,10 +569,10 @@ namespace Rs2
     {
       if (isZoomIn)
       {
-        if (currCameraDistance <= (double) minZoomDistance)
+        if (currCameraDistance <= minZoomDistance)
           return false;
       }
-      else if (currCameraDistance >= (double) maxZoomDistance)
+      else if (currCameraDistance >= maxZoomDistance)
       {
         return false;
       }
@@ -602,20 +602,20 @@ namespace Rs2
       float zoomAmount;
       if (isZoomIn)
       {
-        if (minZoomDistance > (double) afterDist)
+        if (minZoomDistance > afterDist)
         {
           // When the step overshoots a limit, it is replaced by the remaining gap so the camera
           // stops on minZoomDistance or maxZoomDistance.
-          if (minZoomDistance > (double) currentCameraDistance)
+          if (minZoomDistance > currentCameraDistance)
             zoomAmount = minZoomDistance - currentCameraDistance;
           else
             zoomAmount = currentCameraDistance - minZoomDistance;
           zoomStep = zoomDirection * zoomAmount;
         }
       }
-      else if (maxZoomDistance < (double) afterDist)
+      else if (maxZoomDistance < afterDist)
       {
-        if (maxZoomDistance > (double) currentCameraDistance)
+        if (maxZoomDistance > currentCameraDistance)
           zoomAmount = maxZoomDistance - currentCameraDistance;
         else
           zoomAmount = currentCameraDistance - maxZoomDistance;
@@ -678,8 +678,8 @@ namespace Rs2
     private bool enableElevation(bool isZoomIn)
     {
       if (isZoomIn)
-        return defaultHeadPos > (double) rotateAxisX.y;
-      return defaultRotateAxisPosY < (double) rotateAxisX.y;
+        return defaultHeadPos > rotateAxisX.y;
+      return defaultRotateAxisPosY < rotateAxisX.y;
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -697,7 +697,7 @@ namespace Rs2
       float elevation = prevRotateAxisOffsetToHead - tangentTheta * (afterDist - minZoomDistance);
       if (isZoomIn)
       {
-        if (0.0 >= (double) elevation)
+        if (0.0 >= elevation)
           return;
         // Clamps so the axis never goes above the head height on zoom-in or below its starting
         // height on zoom-out.
@@ -706,7 +706,7 @@ namespace Rs2
       }
       else
       {
-        if (0.0 <= (double) elevation)
+        if (0.0 <= elevation)
           return;
         if (defaultRotateAxisPosY > rotateAxisX.y + (double) elevation)
           elevation = defaultRotateAxisPosY - rotateAxisX.y;

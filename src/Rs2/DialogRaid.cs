@@ -291,7 +291,7 @@ namespace Rs2
                 return;
             }
             this.shopConsumableItemsPopup = GUIObject.activate<ShopConsumableItemsPopup>(ref this.shopConsumableItemsPopupObject, this.guiLinker.prefabConsumableItemsPopup, this.transform);
-            ((Component)this.shopConsumableItemsPopup).gameObject.SetActive(true);
+            this.shopConsumableItemsPopup.gameObject.SetActive(true);
             // The popup gets updateRaidTicketCount as its callback, so the ticket count is
             // refreshed after a purchase.
             this.shopConsumableItemsPopup.update(ConsumableItemType.Value.RaidTicket, 1, new Action(this.updateRaidTicketCount));

@@ -297,7 +297,7 @@ namespace Rs2
 			// fields. For example, 5400 seconds shows as 1 hour 30 minutes. Only Hour and Minute
 			// are shown, so seconds are dropped, and a limit of 24 hours or more loses its whole
 			// days.
-			DateTime limitTime = dateTime.AddSeconds((double)selectedFloorTemplate.timeLimitSec);
+			DateTime limitTime = dateTime.AddSeconds(selectedFloorTemplate.timeLimitSec);
 			guiLinker.limitTime.text = string.Format(L10n.getText("txt_ui_time_type_01"), limitTime.Hour, limitTime.Minute);
 			// All monster slots are hidden first. Only the first three monster infos are shown,
 			// and any with no NPC template stay hidden.

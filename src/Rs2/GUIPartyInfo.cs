@@ -20,19 +20,19 @@ namespace Rs2 {
       // If a "Mixed lights" object exists, its first child Light is turned off before the player
       // model loads.
       GameObject mixedLights = GameObject.Find("Mixed lights");
-      if ((UnityEngine.Object) mixedLights != (UnityEngine.Object) null)
+      if (mixedLights != null)
       {
         Light mixedLight = mixedLights.GetComponentInChildren<Light>();
         mixedLight.enabled = false;
       }
       playerLoader.loadPlayer(avatar, true, AllowEventType.JustVerticalRotation, true, 1000f);
       // The level sits in NGUI color markup, e.g. "[FFED00]Lv12[-] Name".
-      playerInfo.levelAndName.text = string.Format("[FFED00]Lv{0}[-] {1}", (object) avatar.currentLevel, (object) avatar.name);
+      playerInfo.levelAndName.text = string.Format("[FFED00]Lv{0}[-] {1}", avatar.currentLevel, avatar.name);
       playerInfo.typeIcon.spriteName = ContentHelper.Supporter.getMarkByType(avatar.playerTemplate.roleType);
       // The player row always shows the neutral element icon, whatever the avatar's template says.
       playerInfo.elementalIcon.spriteName = Elements.getIconName(ElementType.neutral);
       int avatarBaseBattlePower = MonoSingleton<GameManager>.instance.getAvatarBaseBattlePower(avatar);
-      playerInfo.battlePower.text = string.Format("{0} {1:N0}", (object) L10n.getText("txt_ui_battlepower"), (object) avatarBaseBattlePower);
+      playerInfo.battlePower.text = string.Format("{0} {1:N0}", L10n.getText("txt_ui_battlepower"), avatarBaseBattlePower);
       playerInfo.compareBP.text = this.getComparedBattlePower(avatarBaseBattlePower, rCombatPower);
       setSupporter(main, mainLoader, mainSupporterInfo, rCombatPower);
       setSupporter(sub, subLoader, subSupporterInfo, rCombatPower);
@@ -71,11 +71,11 @@ namespace Rs2 {
         charInfo.elementalIcon.gameObject.SetActive(true);
         charInfo.battlePower.enabled = true;
         charInfo.compareBP.enabled = true;
-        charInfo.levelAndName.text = string.Format("[FFED00]Lv{0}[-] {1}", (object) supporter.currentLevel, (object) supporter.name);
+        charInfo.levelAndName.text = string.Format("[FFED00]Lv{0}[-] {1}", supporter.currentLevel, supporter.name);
         charInfo.typeIcon.spriteName = ContentHelper.Supporter.getMarkByType(npcTemplate.roleType);
         charInfo.elementalIcon.spriteName = Elements.getIconName(npcTemplate.elementType);
         int avatarBaseBattlePower = MonoSingleton<GameManager>.instance.getAvatarBaseBattlePower(supporter);
-        charInfo.battlePower.text = string.Format("{0} {1:N0}", (object) L10n.getText("txt_ui_battlepower"), (object) avatarBaseBattlePower);
+        charInfo.battlePower.text = string.Format("{0} {1:N0}", L10n.getText("txt_ui_battlepower"), avatarBaseBattlePower);
         charInfo.compareBP.text = this.getComparedBattlePower(avatarBaseBattlePower, rCombatPower);
       }
     }
@@ -88,14 +88,14 @@ namespace Rs2 {
       if (0 < difference)
       {
         float percent = (float) difference / (float) rBP * 100f;
-        comparedText = Colors.makeColorNGUIText(string.Format("▲{0}%", (object) L10n.toFloatString(percent)), Color.green);
+        comparedText = Colors.makeColorNGUIText(string.Format("▲{0}%", L10n.toFloatString(percent)), Color.green);
       }
       else if (0 > difference)
       {
         // The difference is negated so the shown percent stays positive and the arrow gives the
         // direction.
         float percent = difference * -1f / rBP * 100f;
-        comparedText = Colors.makeColorNGUIText(string.Format("▼{0}%", (object) L10n.toFloatString(percent)), Color.red);
+        comparedText = Colors.makeColorNGUIText(string.Format("▼{0}%", L10n.toFloatString(percent)), Color.red);
       }
       else
       {

@@ -57,7 +57,7 @@ namespace Rs2
 				float cooldownTime;
 				if (hasFixedCooldown)
 				{
-					cooldownTime = (float)fixedCooldownTime;
+					cooldownTime = fixedCooldownTime;
 				}
 				else
 				{

@@ -285,13 +285,13 @@ namespace Rs2
 				return;
 			}
 			_evadeMarkerPosition = position;
-			((Component)evadeMarker).gameObject.SetActive(true);
+			evadeMarker.gameObject.SetActive(true);
 			updateEvadeMarkerPosition();
 		}
 
 		public void hideEvadeMarker()
 		{
-			((Component)evadeMarker).gameObject.SetActive(false);
+			evadeMarker.gameObject.SetActive(false);
 		}
 
 		public void setAutoMoveFx(bool value)

@@ -337,7 +337,7 @@ namespace Rs2 {
           break;
       }
 
-      return (uint)Stats.toInteger(10f * (float)level * gradeRate);
+      return (uint)Stats.toInteger(10f * level * gradeRate);
     }
 
     [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -364,7 +364,7 @@ namespace Rs2 {
           break;
       }
 
-      return (uint)Stats.toInteger((float)level * gradeRate);
+      return (uint)Stats.toInteger(level * gradeRate);
     }
 
     [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
