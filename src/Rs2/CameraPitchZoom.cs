@@ -437,8 +437,7 @@ namespace Rs2
         // Zooms in at a fixed 800 units per second (scaled by the pinch factors) until the camera
         // is back above the floor height or at minimum distance.
         zoomCamera(800f * TimeManager.gameDeltaTime, true);
-        Vector3 position = _transform.position;
-        if (position.y >= camMinPosY)
+        if (_transform.position.y >= camMinPosY)
         {
           stopAutoZoomInCoroutine();
           yield break;
@@ -463,8 +462,7 @@ namespace Rs2
       while (storedMaxDistance > cameraDistance)
       {
         zoomCamera(800f * TimeManager.gameDeltaTime, false);
-        Vector3 position = _transform.position;
-        if (position.y <= camMinPosY)
+        if (_transform.position.y <= camMinPosY)
         {
           stopAutoZoomOutCoroutine();
           yield break;
@@ -486,8 +484,7 @@ namespace Rs2
         // storedMaxDistance is 0 when nothing is left to restore.
         if (storedMaxDistance <= cameraDistance)
           return;
-        Vector3 position = _transform.position;
-        if (position.y > camMinPosY)
+        if (_transform.position.y > camMinPosY)
         {
           stopAutoZoomInCoroutine();
           autoZoomOutCoroutine = StartCoroutine(zoomOutToUponMinPosY());
@@ -497,8 +494,7 @@ namespace Rs2
       {
         if (autoZoomInCoroutine != null)
           return;
-        Vector3 position = _transform.position;
-        if (position.y <= camMinPosY)
+        if (_transform.position.y <= camMinPosY)
         {
           stopAutoZoomOutCoroutine();
           // Saves the default distance as the target that a later pitch-up zooms back out to.
@@ -541,10 +537,9 @@ namespace Rs2
         return;
       if (isZoomIn)
         return;
-      Vector3 position = _transform.position;
       // Zooming out can push the camera below the floor height; it is then rotated up by
       // rotateSpeed degrees per frame until it clears it.
-      if (position.y <= camMinPosY)
+      if (_transform.position.y <= camMinPosY)
         autoRotateUpCoroutine = StartCoroutine(rotateUpToUponMinPosY());
     }
 
@@ -554,8 +549,7 @@ namespace Rs2
       while (true)
       {
         _transform.RotateAround(rotateAxisX, _transform.right, rotateSpeed);
-        Vector3 position = _transform.position;
-        if (position.y >= camMinPosY)
+        if (_transform.position.y >= camMinPosY)
         {
           autoRotateUpCoroutine = null;
           yield break;

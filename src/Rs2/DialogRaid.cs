@@ -148,8 +148,7 @@ namespace Rs2
                 useAutoSkill = this.enoughGold(autoSkillCost);
             else
                 useAutoSkill = false;
-            bool isChecked = useAutoSkill;
-            this.guiLinker.autoSkillToggle.Set(isChecked, true);
+            this.guiLinker.autoSkillToggle.Set(useAutoSkill, true);
         }
 
         private void tryRaidStart()

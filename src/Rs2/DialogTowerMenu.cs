@@ -384,13 +384,11 @@ namespace Rs2
 			float scrollOffset = (float)(selectedFloor - 3) * 120f;
 			float tableOffset = bottomHeight + middleHeight * (float)floorTemplateList.Count + topHeight + 360f / screenRatio;
 			Transform scrollTransform = guiLinker.scrollView.transform;
-			Vector3 localPosition = guiLinker.scrollView.transform.localPosition;
-			float x = localPosition.x;
+			float x = guiLinker.scrollView.transform.localPosition.x;
 			// The panel moves down by the same amount its clip offset moves up, which keeps the
 			// visible window over the selected floor.
 			float panelY = -scrollOffset;
-			Vector3 localPosition2 = guiLinker.scrollView.transform.localPosition;
-			scrollTransform.localPosition = new Vector3(x, panelY, localPosition2.z);
+			scrollTransform.localPosition = new Vector3(x, panelY, guiLinker.scrollView.transform.localPosition.z);
 			guiLinker.scrollView.transform.GetComponent<UIPanel>().clipOffset = new Vector2(0f, scrollOffset);
 			guiLinker.table.transform.localPosition = new Vector3(0f, 0f - tableOffset, 0f);
 		}

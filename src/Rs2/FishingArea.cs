@@ -44,8 +44,7 @@ namespace Rs2 {
 		/// </summary>
 		public Vector3 getTargetPos(Transform playerTS) {
 			float distance = 0;
-			var pos = playerTS.position;
-			distance = Vector2.Distance(new Vector2(pos.x, playerTS.position.z), new Vector2(_transform.position.x, _transform.position.z));
+			distance = Vector2.Distance(new Vector2(playerTS.position.x, playerTS.position.z), new Vector2(_transform.position.x, _transform.position.z));
 
 			if(_areaTrigger.areaKind == AreaTrigger.AreaShape.Circular) {
 				_targetPos = _transform.position - playerTS.position;
