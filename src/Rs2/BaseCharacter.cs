@@ -1197,8 +1197,8 @@ namespace Rs2
 
             // The push distance grows with damage: radius * (0.6 + damage/1000 * 0.1). A radius of
             // 0.5 and 2000 damage gives 0.5 * 0.8 = 0.4.
-            var value = cachedCharacterController.radius * (0.6f + damage / 1000f * 0.1f);
-            cachedCharacterMovement.pushBack(pushedDirection, value);
+            var pushDistance = cachedCharacterController.radius * (0.6f + damage / 1000f * 0.1f);
+            cachedCharacterMovement.pushBack(pushedDirection, pushDistance);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -1220,8 +1220,8 @@ namespace Rs2
             var forward = puller.cachedTransform.position - cachedTransform.position;
             // Gap left to close once both radii and the requested space are taken off; at 0.1 or
             // less the target is only hurt in place, not dragged.
-            var count = forward.magnitude - spacing;
-            if (count <= 0.1f)
+            var gap = forward.magnitude - spacing;
+            if (gap <= 0.1f)
             {
                 cachedCharacterMovement.hurt();
 
@@ -1229,7 +1229,7 @@ namespace Rs2
             }
 
             forward.Normalize();
-            var goal = cachedTransform.position + forward * count;
+            var goal = cachedTransform.position + forward * gap;
             cachedCharacterMovement.beDraggedTo(forward, goal, speed, space);
 
             return true;
@@ -1460,7 +1460,7 @@ namespace Rs2
         {
             // Layer 25 is used when only piercing should be avoided, 31 otherwise. The current
             // layer is saved in _lastLayer on disable and restored on enable.
-            var num = isPierceOnly ? 25 : 31;
+            var targetLayer = isPierceOnly ? 25 : 31;
 
             if (on)
             {
@@ -1475,7 +1475,7 @@ namespace Rs2
             {
                 // Already on the target layer, so returning here keeps _lastLayer from being
                 // overwritten with the temporary layer and losing the real one.
-                if (base.gameObject.layer == num)
+                if (base.gameObject.layer == targetLayer)
                 {
                     return;
                 }
@@ -1503,7 +1503,7 @@ namespace Rs2
             {
                 _lastLayer = base.gameObject.layer;
 
-                base.gameObject.layer = num;
+                base.gameObject.layer = targetLayer;
             }
         }
 
@@ -1529,13 +1529,13 @@ namespace Rs2
         public void refillPoints(float hpRate = 1f, bool shouldShowHeadMessage = false)
         {
             var maxHp = (int) avatarStats.maxHp;
-            var num = (int) avatarStats.maxCp;
+            var maxCp = (int) avatarStats.maxCp;
             // The amounts to refill are taken before refilling, so the head message can show how
             // much HP and CP were restored.
-            var num2 = (int) avatarStats.maxHp - (int) avatarStats.currentHp;
-            var num3 = (int) avatarStats.maxCp - (int) avatarStats.currentCp;
+            var hpToRefill = (int) avatarStats.maxHp - (int) avatarStats.currentHp;
+            var cpToRefill = (int) avatarStats.maxCp - (int) avatarStats.currentCp;
 
-            avatarStats.refillPoints(maxHp, num, hpRate);
+            avatarStats.refillPoints(maxHp, maxCp, hpRate);
             hpChanged();
             cpChanged();
 
@@ -1543,14 +1543,14 @@ namespace Rs2
             {
                 if (headMessage != null)
                 {
-                    if (num2 > 0)
+                    if (hpToRefill > 0)
                     {
-                        headMessage.hpChanged(num2, false, false, false, null);
+                        headMessage.hpChanged(hpToRefill, false, false, false, null);
                     }
 
-                    if (num3 > 0)
+                    if (cpToRefill > 0)
                     {
-                        headMessage.cpChanged(num3);
+                        headMessage.cpChanged(cpToRefill);
                     }
                 }
             }
@@ -1648,26 +1648,26 @@ namespace Rs2
 
             var minSqrDistance = 12.25f;
             var followPosition = cachedTransform.position;
-            var nbr_SUMMONEES = summonees.Count;
-            for (var i = 0; i < nbr_SUMMONEES; i++)
+            var summoneeCount = summonees.Count;
+            for (var i = 0; i < summoneeCount; i++)
             {
-                var me = summonees[i];
-                if (me == null)
+                var summonee = summonees[i];
+                if (summonee == null)
                 {
                     continue;
                 }
-                if (me.isDead())
+                if (summonee.isDead())
                 {
                     continue;
                 }
 
-                if (!me.hasMovement())
+                if (!summonee.hasMovement())
                 {
                     continue;
                 }
 
                 // Summonees within 3.5 units (12.25 squared) on the XZ plane stay where they are.
-                var sqrDistance = Vector.getSqrDistanceXZ(cachedTransform, me.cachedTransform);
+                var sqrDistance = Vector.getSqrDistanceXZ(cachedTransform, summonee.cachedTransform);
                 if (sqrDistance < minSqrDistance)
                 {
                     continue;
@@ -1675,19 +1675,19 @@ namespace Rs2
 
                 // Assumes any summonee with movement is an Npc. If one Npc is in combat, the whole
                 // loop ends, so later summonees are not moved either.
-                var npc = me as Npc;
+                var npc = summonee as Npc;
                 if (npc.cachedNpcAI.currentState.isCombating())
                 {
                     return;
                 }
 
-                var vector = followPosition;
-                var keepOffsetToSummoner = me.keepOffsetToSummoner;
+                var destination = followPosition;
+                var keepOffsetToSummoner = summonee.keepOffsetToSummoner;
                 // The summoner's offset is a 2D value; its y goes on the world z axis.
-                vector.x += keepOffsetToSummoner.x;
-                keepOffsetToSummoner = me.keepOffsetToSummoner;
-                vector.z += keepOffsetToSummoner.y;
-                npc.cachedNpcMovement.moveAgentTo(vector);
+                destination.x += keepOffsetToSummoner.x;
+                keepOffsetToSummoner = summonee.keepOffsetToSummoner;
+                destination.z += keepOffsetToSummoner.y;
+                npc.cachedNpcMovement.moveAgentTo(destination);
             }
         }
 
@@ -1741,14 +1741,14 @@ namespace Rs2
             // The heal amount is effectedHp plus magicAp scaled by hpRate, then scaled by (1 +
             // healRate) if positive. For example 100 + 50*0.2 = 110, and with healRate 0.5 that
             // becomes 165.
-            var num = effectedHp + Stats.toInteger((int) avatarStats.magicAp * (float) avatarStats.hpRate);
+            var hpDelta = effectedHp + Stats.toInteger((int) avatarStats.magicAp * (float) avatarStats.hpRate);
 
-            if (num > 0)
+            if (hpDelta > 0)
             {
                 if ((float) avatarStats.healRate != 0f)
                 {
-                    num = Stats.toInteger(num * (1f + (float) avatarStats.healRate));
-                    if (num < 0)
+                    hpDelta = Stats.toInteger(hpDelta * (1f + (float) avatarStats.healRate));
+                    if (hpDelta < 0)
                     {
                         return 0;
                     }
@@ -1756,17 +1756,17 @@ namespace Rs2
             }
 
             // Healing a target at full HP yields 0, and damage to an invincible target yields 0.
-            if (num > 0)
+            if (hpDelta > 0)
             {
                 if (target.isHpFull())
                 {
                     return 0;
                 }
 
-                return num;
+                return hpDelta;
             }
 
-            if (num < 0)
+            if (hpDelta < 0)
             {
                 if (target.isInvincible())
                 {
@@ -1774,7 +1774,7 @@ namespace Rs2
                 }
             }
 
-            return num;
+            return hpDelta;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -1947,23 +1947,23 @@ namespace Rs2
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void addGrabWeapon()
         {
-            var gameObject = new GameObject("E_GrabWeapon");
+            var grabWeaponObject = new GameObject("E_GrabWeapon");
 
-            var transform = gameObject.transform;
-            transform.parent = effectPosition;
-            transform.localPosition = Vector.zero3;
-            transform.localRotation = Rotation.identity;
+            var grabWeaponTransform = grabWeaponObject.transform;
+            grabWeaponTransform.parent = effectPosition;
+            grabWeaponTransform.localPosition = Vector.zero3;
+            grabWeaponTransform.localRotation = Rotation.identity;
 
-            var sphereCollider = gameObject.AddComponent<SphereCollider>();
+            var sphereCollider = grabWeaponObject.AddComponent<SphereCollider>();
             sphereCollider.radius = 1.2f;
             sphereCollider.isTrigger = true;
             sphereCollider.enabled = false;
 
-            var rigidbody = gameObject.AddComponent<Rigidbody>();
+            var rigidbody = grabWeaponObject.AddComponent<Rigidbody>();
             rigidbody.useGravity = false;
             rigidbody.isKinematic = true;
 
-            _grabWeaponItem = gameObject.AddComponent<WeaponItem>();
+            _grabWeaponItem = grabWeaponObject.AddComponent<WeaponItem>();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -41,13 +41,13 @@ namespace Rs2
 				if (!isByItem && target.isCharacter)
 				{
 					BaseCharacter character = target as BaseCharacter;
-					float num = (float)character.avatarStats.healRateToTarget;
-					if (num != 0f)
+					float healRate = (float)character.avatarStats.healRateToTarget;
+					if (healRate != 0f)
 					{
 						// Heal bonus is a fraction added to one, e.g. 100 HP with healRateToTarget
 						// 0.25 becomes 125; a rate below -1 turns the result negative, which the
 						// check after this skips.
-						hpDelta = Stats.toInteger((float)hpDelta * (1f + num));
+						hpDelta = Stats.toInteger((float)hpDelta * (1f + healRate));
 					}
 				}
 				// Re-checked because the rate above can shrink the heal to zero or below, and a
@@ -87,11 +87,11 @@ namespace Rs2
 		public SkillTemplate getFirstActiveSkill()
 		{
 			int count = this._activeSkills.Count;
-			for (int num = 0; num < count; num++)
+			for (int i = 0; i < count; i++)
 			{
-				if (this._activeSkills[num] != null)
+				if (this._activeSkills[i] != null)
 				{
-					return this._activeSkills[num];
+					return this._activeSkills[i];
 				}
 			}
 			return null;
@@ -241,22 +241,22 @@ namespace Rs2
 			{
 				// Weapon effect fields may list several particle names separated by '/'; each is
 				// pooled on its own.
-				string[] array = skillTemplate.entry.casting_weapon_effect.Split(new char[]
+				string[] castingWeaponEffects = skillTemplate.entry.casting_weapon_effect.Split(new char[]
 				{
 					'/'
 				});
-				int num = array.Length;
-				for (int i = 0; i < num; i++)
+				int count = castingWeaponEffects.Length;
+				for (int i = 0; i < count; i++)
 				{
-					ObjectPoolManager.getParticlePool(array[i]);
+					ObjectPoolManager.getParticlePool(castingWeaponEffects[i]);
 				}
 			}
-			ObjectPoolManager instance = MonoSingleton<ObjectPoolManager>.instance;
+			ObjectPoolManager poolManager = MonoSingleton<ObjectPoolManager>.instance;
 			// Step templates are numbered from 1, so step i is fetched as i + 1; missing steps are
 			// skipped.
-			for (int num2 = 0; num2 < skillTemplate.entry.skill_step_count; num2++)
+			for (int stepIndex = 0; stepIndex < skillTemplate.entry.skill_step_count; stepIndex++)
 			{
-				SkillStepTemplate stepTemplate = skillTemplate.getStepTemplate(num2 + 1);
+				SkillStepTemplate stepTemplate = skillTemplate.getStepTemplate(stepIndex + 1);
 				if (stepTemplate == null)
 				{
 					continue;
@@ -271,25 +271,25 @@ namespace Rs2
 					{
 						'/'
 					});
-					int num3 = weaponEffects.Length;
-					for (int j = 0; j < num3; j++)
+					int count = weaponEffects.Length;
+					for (int j = 0; j < count; j++)
 					{
 						ObjectPoolManager.getParticlePool(weaponEffects[j]);
 					}
 				}
 				if (!string.IsNullOrEmpty(stepTemplate.entry.castee_hit_effect))
 				{
-					string[] array2 = stepTemplate.entry.castee_hit_effect.Split(new char[]
+					string[] hitEffects = stepTemplate.entry.castee_hit_effect.Split(new char[]
 					{
 						'/'
 					});
-					int num4 = array2.Length;
-					for (int num5 = 0; num5 < num4; num5++)
+					int count = hitEffects.Length;
+					for (int k = 0; k < count; k++)
 					{
-						string text = array2[num5];
+						string hitEffect = hitEffects[k];
 						// Hit effects get a pool created with the arguments 2 and 2, unlike the
 						// other effects, which go through getParticlePool.
-						instance.getOrCreatePool(AssetType.Particle, text, 2, 2);
+						poolManager.getOrCreatePool(AssetType.Particle, hitEffect, 2, 2);
 					}
 				}
 			}
@@ -298,10 +298,10 @@ namespace Rs2
 		protected bool loadSummoneePrefabs(SkillTemplate skillTemplate)
 		{
 			bool result = false;
-			int num = 0;
-			while (num < skillTemplate.entry.skill_step_count)
+			int stepIndex = 0;
+			while (stepIndex < skillTemplate.entry.skill_step_count)
 			{
-				SkillStepTemplate stepTemplate = skillTemplate.getStepTemplate(num + 1);
+				SkillStepTemplate stepTemplate = skillTemplate.getStepTemplate(stepIndex + 1);
 				if (stepTemplate != null)
 				{
 					using (List<string>.Enumerator enumerator = stepTemplate.casterEffectScripts.GetEnumerator())
@@ -329,7 +329,7 @@ namespace Rs2
 						}
 					}
 				}
-				num++;
+				stepIndex++;
 			}
 			return result;
 		}
@@ -407,10 +407,10 @@ namespace Rs2
 		private void activateEquipBuffs()
 		{
 			List<EquipmentItem> equipments = this._character.getEquipments();
-			int num2 = equipments.Count;
-			for (int num = 0; num < num2; num++)
+			int count = equipments.Count;
+			for (int i = 0; i < count; i++)
 			{
-				EquipmentItem equipmentItem = equipments[num];
+				EquipmentItem equipmentItem = equipments[i];
 				// Each equipment item contributes both its prefix buffs and its option buffs.
 				this.applyPrefixBuffs(equipmentItem.prefixSlot);
 				this.applyEquipOptionBuffs(equipmentItem);

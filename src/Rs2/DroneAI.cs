@@ -27,11 +27,11 @@ namespace Rs2
 			}
 			// Compares squared distances to avoid a square root; a max_approach_distance of 10
 			// gives a limit of 100.
-			float num2 = (float)(this.npc.npcTemplate.entry.max_approach_distance * this.npc.npcTemplate.entry.max_approach_distance);
+			float maxSqrDistance = (float)(this.npc.npcTemplate.entry.max_approach_distance * this.npc.npcTemplate.entry.max_approach_distance);
 			Transform cachedTransform = this._currentTarget.cachedTransform;
-			Vector3 vector = cachedTransform.position - this._transform.position;
+			Vector3 toTarget = cachedTransform.position - this._transform.position;
 			// Written as a negated less-than so that a NaN distance also counts as out of reach.
-			if (!(vector.sqrMagnitude < num2))
+			if (!(toTarget.sqrMagnitude < maxSqrDistance))
 			{
 				return false;
 			}
@@ -108,10 +108,10 @@ namespace Rs2
 			// Keeps only living, aggro-capable entities that are hostile to the drone.
 			foreach (KeyValuePair<EntityId, BaseEntity> keyValuePair in MonoSingleton<PlayManager>.instance.entities)
 			{
-				BaseEntity baseEntity = keyValuePair.Value;
-				if (!baseEntity.isDead() && baseEntity.hasAggro() && this._drone.isHostileTo(baseEntity))
+				BaseEntity entity = keyValuePair.Value;
+				if (!entity.isDead() && entity.hasAggro() && this._drone.isHostileTo(entity))
 				{
-					this._enemies.Add(baseEntity);
+					this._enemies.Add(entity);
 				}
 			}
 			return this._enemies.Count > 0;

@@ -7,34 +7,34 @@ namespace Rs2
 		[MethodImpl(MethodImplOptions.NoInlining)]
         public static int getEncounterThreat(object target, object owner)
         {
-            int num = 0;
+            int threat = 0;
             int targetBasedThreatPoint = getTargetBasedThreatPoint(owner, target);
             // Supporters rank NPCs only, and give them one extra point so an NPC with equal
             // template threat outranks a player with none.
-            var member = ((BaseEntity)owner).isSupporter;
+            var isSupporter = ((BaseEntity)owner).isSupporter;
 
-            if (member)
+            if (isSupporter)
             {
                 if (((BaseEntity)target).isNpc)
                 {
                     // Example: encounter_threat 4 plus a target bonus of 2 gives 7 for a
                     // supporter.
-                    num = (target as Npc).npcTemplate.entry.encounter_threat + 1 + targetBasedThreatPoint;
+                    threat = (target as Npc).npcTemplate.entry.encounter_threat + 1 + targetBasedThreatPoint;
                 }
             }
             else
             {
                 if (((BaseEntity)target).isPlayer)
                 {
-                    num = (target as Player).playerTemplate.entry.encounter_threat + targetBasedThreatPoint;
+                    threat = (target as Player).playerTemplate.entry.encounter_threat + targetBasedThreatPoint;
                 }
                 if (((BaseEntity)target).isNpc)
                 {
-                    num = (target as Npc).npcTemplate.entry.encounter_threat + targetBasedThreatPoint;
+                    threat = (target as Npc).npcTemplate.entry.encounter_threat + targetBasedThreatPoint;
                 }
             }
 
-            return num;
+            return threat;
         }
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

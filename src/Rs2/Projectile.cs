@@ -184,20 +184,20 @@ namespace Rs2
 			// kept at the launch height.
 			if (this.target && !this.followTarget)
 			{
-				Vector3 position = this.target.cachedTransform.position;
+				Vector3 targetPosition = this.target.cachedTransform.position;
 				Vector3 position2 = this.startPosition;
-				position.y = position2.y;
-				this.endPosition = position;
+				targetPosition.y = position2.y;
+				this.endPosition = targetPosition;
 			}
-			Vector3 vector = this.endPosition;
+			Vector3 lookTarget = this.endPosition;
 			// Without free rotation, the projectile faces level toward the end point, with no
 			// pitch.
 			if (!this.shouldRotate)
 			{
 				Vector3 position3 = this.startPosition;
-				vector.y = position3.y;
+				lookTarget.y = position3.y;
 			}
-			this.cachedTransform.LookAt(vector);
+			this.cachedTransform.LookAt(lookTarget);
 			// A random roll of up to ±zAngle degrees is applied around the facing direction.
 			if (this.zAngle != 0f)
 			{
@@ -207,10 +207,10 @@ namespace Rs2
 			}
 			if (this._attachedParticle != null)
 			{
-				TrailRenderer componentInChildren = base.GetComponentInChildren<TrailRenderer>();
-				if (componentInChildren != null)
+				TrailRenderer trail = base.GetComponentInChildren<TrailRenderer>();
+				if (trail != null)
 				{
-					componentInChildren.enabled = false;
+					trail.enabled = false;
 				}
 			}
 			if (this._particles != null)
@@ -314,8 +314,8 @@ namespace Rs2
 			// The projectile is done once its XZ distance from the start exceeds the start-to-end
 			// distance. Squared distances are compared, so no square root is needed.
 			float sqrDistanceXZ = Vector.getSqrDistanceXZ(this.cachedTransform.position, this.startPosition);
-			float innerValuePtr = Vector.getSqrDistanceXZ(this.startPosition, this.endPosition);
-			if (sqrDistanceXZ <= innerValuePtr)
+			float rangeSqrDistance = Vector.getSqrDistanceXZ(this.startPosition, this.endPosition);
+			if (sqrDistanceXZ <= rangeSqrDistance)
 			{
 				return;
 			}
@@ -323,8 +323,8 @@ namespace Rs2
 			{
 				// The search radius for the next bounce target is three times the skill's
 				// effective distance.
-				float num = this.skillTemplate.entry.effective_distance * 3f;
-				this.target = this.callback.selectNextTarget(this, this._prevTarget, num);
+				float searchRadius = this.skillTemplate.entry.effective_distance * 3f;
+				this.target = this.callback.selectNextTarget(this, this._prevTarget, searchRadius);
 			}
 			else if (!this.isDot || this.timeToLast <= 0f)
 			{
@@ -350,15 +350,15 @@ namespace Rs2
 			// clamped so the height stays at zero after landing. Lerp also clamps, so the position
 			// stays at the end point.
 			this._lobTimeFactor += Time.deltaTime;
-			float num = this._lobTimeFactor * this.speed;
-			Vector3 position = Vector3.Lerp(this.startPosition, this.endPosition, num);
-			position.y += this.lobHeight * Mathf.Sin(Mathf.Clamp01(num) * 3.14159274f);
+			float progress = this._lobTimeFactor * this.speed;
+			Vector3 position = Vector3.Lerp(this.startPosition, this.endPosition, progress);
+			position.y += this.lobHeight * Mathf.Sin(Mathf.Clamp01(progress) * 3.14159274f);
 			if (this.shouldRotate)
 			{
 				if (position != this.cachedTransform.position)
 				{
-					Quaternion b = Quaternion.LookRotation(position - this.cachedTransform.position);
-					this.cachedTransform.rotation = Quaternion.Slerp(this.cachedTransform.rotation, b, Time.deltaTime * 6.0f);
+					Quaternion targetRotation = Quaternion.LookRotation(position - this.cachedTransform.position);
+					this.cachedTransform.rotation = Quaternion.Slerp(this.cachedTransform.rotation, targetRotation, Time.deltaTime * 6.0f);
 				}
 			}
 			this.cachedTransform.position = position;
@@ -406,15 +406,15 @@ namespace Rs2
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private bool canApplyDotDamage(GameObject hittee)
 		{
-			float num = 0f;
+			float lastHitTime = 0f;
 			if (this._dotDamageTimeMap.ContainsKey(hittee))
 			{
-				num = this._dotDamageTimeMap[hittee];
+				lastHitTime = this._dotDamageTimeMap[hittee];
 			}
 			// An object not yet in the map counts from time 0. It can be hit as soon as
 			// timeSinceLevelLoad >= dotTick, so in the first dotTick seconds after a level load
 			// even a first hit is held back.
-			return Time.timeSinceLevelLoad - num >= this.dotTick;
+			return Time.timeSinceLevelLoad - lastHitTime >= this.dotTick;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -428,14 +428,14 @@ namespace Rs2
 			{
 				return;
 			}
-			GameObject gameObject = collider.gameObject;
-			if (!Layers.hasLayer(this.collisionLayers, gameObject.layer))
+			GameObject hitObject = collider.gameObject;
+			if (!Layers.hasLayer(this.collisionLayers, hitObject.layer))
 			{
 				return;
 			}
 			// A damage-over-time projectile hits each object at most once per dotTick seconds. The
 			// last-hit time is kept per GameObject.
-			if (this.isDot && !this.canApplyDotDamage(gameObject))
+			if (this.isDot && !this.canApplyDotDamage(hitObject))
 			{
 				return;
 			}
@@ -447,7 +447,7 @@ namespace Rs2
 			{
 				// The callback's result decides whether this counts as a hit. A false return lets
 				// a non-piercing projectile keep flying and try other colliders.
-				this._isHitted = this.callback.projectileHit(this, gameObject);
+				this._isHitted = this.callback.projectileHit(this, hitObject);
 			}
 			if (!this._isHitted)
 			{
@@ -455,7 +455,7 @@ namespace Rs2
 			}
 			if (this.isDot)
 			{
-				this.updateDotDamageTime(gameObject);
+				this.updateDotDamageTime(hitObject);
 			}
 			// On a bounce, the flight restarts from the hit object at the projectile's height,
 			// heading the same way on the XZ plane. With no target, straight() picks the next one
@@ -465,7 +465,7 @@ namespace Rs2
 			{
 				this._prevTarget = this.target;
 				this.target = null;
-				Vector3 position = gameObject.transform.position;
+				Vector3 position = hitObject.transform.position;
 				position.y = this.cachedTransform.position.y;
 				this.startPosition = position;
 				Vector3 forward = this.cachedTransform.forward;
@@ -493,8 +493,8 @@ namespace Rs2
 			}
 			// A piercing projectile only ends when it touches the target it is following. It
 			// passes through everything else until the range or time runs out.
-			bool flag = this.target != null && this.target.gameObject == gameObject;
-			if (this.followTarget && flag)
+			bool isFollowedTarget = this.target != null && this.target.gameObject == hitObject;
+			if (this.followTarget && isFollowedTarget)
 			{
 				this.handleImpact();
 			}

@@ -52,8 +52,8 @@ namespace Rs2
 			float targetDistance = Vector.getDistanceXZ(position, npcTransform.position);
 			// A maxApproachDistance of zero or less means the boss never walks toward the target
 			// and only turns to face it.
-			bool flag = maxApproachDistance <= 0f || targetDistance <= maxApproachDistance;
-			if (flag)
+			bool shouldStandStill = maxApproachDistance <= 0f || targetDistance <= maxApproachDistance;
+			if (shouldStandStill)
 			{
 				npcMovement.stop();
 				npcMovement.lookAtNow(position);
@@ -107,18 +107,18 @@ namespace Rs2
 		/// </summary>
 		private int getAvailableSkillNumber(float targetDistanceSq)
 		{
-			int[] array;
+			int[] skillIndices;
 			if (ai.phase == 0)
 			{
-				array = phase0SkillIndice;
+				skillIndices = phase0SkillIndice;
 			}
 			else
 			{
-				array = phase1SkillIndice;
+				skillIndices = phase1SkillIndice;
 			}
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < skillIndices.Length; i++)
 			{
-				int skillIndex = array[i];
+				int skillIndex = skillIndices[i];
 				if (skill.isAvailableActiveSkill(targetDistanceSq, skillIndex))
 				{
 					// Converts the 0-based index to the 1-based number that castActiveSkill
