@@ -91,8 +91,8 @@ namespace Rs2
                 return;
             }
 
-            GameObject obj = gridController.addItem(true);
-            AvatarBattlePowerIcon icon = obj.GetComponent<AvatarBattlePowerIcon>();
+            GameObject iconObject = gridController.addItem(true);
+            AvatarBattlePowerIcon icon = iconObject.GetComponent<AvatarBattlePowerIcon>();
             icon.setItem(avatarBase, item);
 
             _avatarIcons.Add(icon);

@@ -53,9 +53,9 @@ namespace Rs2
                     return;
                 }
 
-                GameObject obj = Instantiate(prefab) as GameObject;
+                GameObject npcObject = Instantiate(prefab) as GameObject;
 
-                Npc npc = obj.GetComponent<Npc>();
+                Npc npc = npcObject.GetComponent<Npc>();
 
                 npc.initializeForGui(npcCode, _transform);
 
@@ -74,9 +74,9 @@ namespace Rs2
 
                 npc.cachedCharacterEquipment.syncEffectLayerCharacter();
 
-                Quaternion dest = npc.cachedTransform.localRotation;
+                Quaternion localRotation = npc.cachedTransform.localRotation;
 
-                float npcRotY = dest.eulerAngles.y;
+                float npcRotY = localRotation.eulerAngles.y;
                 
                 // Adds the template's stand angle to the yaw the NPC got from initializeForGui,
                 // keeping it upright.

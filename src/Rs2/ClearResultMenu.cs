@@ -114,10 +114,10 @@ namespace Rs2
             {
                 // The equip button comes back only if the reward can still be equipped and is
                 // still in the inventory after the tooltip closed.
-                var isRewardEquipped = _isEquipable && Singleton<Account>.instance.inventory.hasItem(_rewardItem.itemId);
-                rewardEquipItemButton.SetActive(isRewardEquipped);
+                var canEquipReward = _isEquipable && Singleton<Account>.instance.inventory.hasItem(_rewardItem.itemId);
+                rewardEquipItemButton.SetActive(canEquipReward);
 
-                if (isRewardEquipped)
+                if (canEquipReward)
                 {
                     _inventoryItemIcon.setItemInfo(_rewardItem, true);
                 }
@@ -392,9 +392,9 @@ namespace Rs2
             // The coin reward shown is the server total minus the local balance before it is
             // overwritten. Example: server 1500 and local 1200 show a gain of 300. The subtraction
             // must happen before setAdventureCoin, otherwise the gain would read 0.
-            var adventureCoin = result.coin - Singleton<Account>.instance.adventureCoin;
+            var adventureCoinGain = result.coin - Singleton<Account>.instance.adventureCoin;
 
-            _clearResultTotalWar.setResult(isWin, (int)adventureCoin);
+            _clearResultTotalWar.setResult(isWin, (int)adventureCoinGain);
 
             // The local coin balance is replaced with the server value, not incremented.
             Singleton<Account>.instance.setAdventureCoin((uint)result.coin);
@@ -592,41 +592,41 @@ namespace Rs2
                     }
                     else
                     {
-                        var temp = BaseDataTable<ConsumableItemTable, ConsumableItemTemplate, DataCode.Value>.instance.getTemplate(itemInfo.itemDataCode);
-                        _rewardItem = new ConsumableItem(itemInfo.itemId, temp, itemInfo.itemCount);
+                        var consumableTemplate = BaseDataTable<ConsumableItemTable, ConsumableItemTemplate, DataCode.Value>.instance.getTemplate(itemInfo.itemDataCode);
+                        _rewardItem = new ConsumableItem(itemInfo.itemId, consumableTemplate, itemInfo.itemCount);
                         Singleton<Account>.instance.inventory.addItem(_rewardItem, false);
                     }
                 }
             }
             else if (codeType == CodeType.Value.Equipment)
             {
-                var temp1 = BaseDataTable<EquipTable, EquipTemplate, DataCode.Value>.instance.getTemplate(itemInfo.itemDataCode);
+                var equipTemplate = BaseDataTable<EquipTable, EquipTemplate, DataCode.Value>.instance.getTemplate(itemInfo.itemDataCode);
 
                 // Equipment codes without a table template are skipped and leave _rewardItem
                 // unchanged.
-                if (temp1 != null)
+                if (equipTemplate != null)
                 {
-                    var temp2 = new EquipmentItem(itemInfo.itemId, temp1, itemInfo.level, itemInfo.lockState,
+                    var equipmentItem = new EquipmentItem(itemInfo.itemId, equipTemplate, itemInfo.level, itemInfo.lockState,
                         itemInfo.getRarity(), itemInfo.revisionPoint, false);
 
                     // A prefix or option code of 0 means that slot is empty, so nothing is
                     // attached.
                     if (itemInfo.prefixCode1 != 0u)
                     {
-                        temp2.prefixSlot.attachPrefix(0, new Prefix(itemInfo.prefixCode1, itemInfo.blessed1));
+                        equipmentItem.prefixSlot.attachPrefix(0, new Prefix(itemInfo.prefixCode1, itemInfo.blessed1));
                     }
 
                     if (itemInfo.prefixCode2 != 0u)
                     {
-                        temp2.prefixSlot.attachPrefix(1, new Prefix(itemInfo.prefixCode2, itemInfo.blessed2));
+                        equipmentItem.prefixSlot.attachPrefix(1, new Prefix(itemInfo.prefixCode2, itemInfo.blessed2));
                     }
 
                     if (itemInfo.optionCode1 != 0u)
                     {
-                        temp2.setOptions(itemInfo);
+                        equipmentItem.setOptions(itemInfo);
                     }
 
-                    _rewardItem = temp2;
+                    _rewardItem = equipmentItem;
 
                     // Equipment is only added to the inventory when it has a nonzero uid.
                     if (itemInfo.uid != 0ul)
@@ -1033,15 +1033,15 @@ namespace Rs2
             // reports levels 6, 7 and 8. No update is sent when the level did not rise.
             if (currLv > prevLv)
             {
-                int j = prevLv;
-                int num = currLv - prevLv;
+                int level = prevLv;
+                int levelsGained = currLv - prevLv;
                 int i = 0;
                 QuestManager questMgr = Singleton<Account>.instance.questMgr;
 
-                while (i < num)
+                while (i < levelsGained)
                 {
-                    j++;
-                    questMgr.updatedQuestInfo(new QuestUpdateInfo(QuestTargetType.CharacterReachLevel, false, (uint)j));
+                    level++;
+                    questMgr.updatedQuestInfo(new QuestUpdateInfo(QuestTargetType.CharacterReachLevel, false, (uint)level));
                     i++;
                 }
             }
@@ -1054,11 +1054,11 @@ namespace Rs2
 
             if (currLv > prevLv)
             {
-                int num = currLv - prevLv;
+                int levelsGained = currLv - prevLv;
 
                 // One unlock alert is shown for each level reached, in ascending order, using the
                 // same range as updateQuestInfos.
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < levelsGained; i++)
                 {
                     AlertMessage.showOpenedContentsByLevel(prevLv + i + 1);
                 }

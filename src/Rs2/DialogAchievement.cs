@@ -69,12 +69,12 @@ namespace Rs2
 				}
 				return 0;
 			});
-			int num = achieves.Count;
-			for (int i = 0; i < num; i++)
+			int count = achieves.Count;
+			for (int i = 0; i < count; i++)
 			{
 				AchievementInfo achievementInfo = achieves[i];
-				GameObject gameObject = this.guiLinker.gridCtrl.addItem(false);
-				AchievementItem achievementItem = gameObject.GetComponent<AchievementItem>();
+				GameObject itemObject = this.guiLinker.gridCtrl.addItem(false);
+				AchievementItem achievementItem = itemObject.GetComponent<AchievementItem>();
 				achievementItem.update(achievementInfo);
 				// Each row is a new grid item, so one handler is attached per rebuild; the old
 				// rows were removed above.

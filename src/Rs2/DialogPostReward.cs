@@ -49,8 +49,8 @@ namespace Rs2 {
 		
 		void addItem(DataCode.Value value , int count)
 		{
-			GameObject obj = gridControll.addItem();
-			DialogPostRewardItem rewardItem = obj.GetComponent<DialogPostRewardItem>();
+			GameObject itemObject = gridControll.addItem();
+			DialogPostRewardItem rewardItem = itemObject.GetComponent<DialogPostRewardItem>();
 			rewardItem.setData(value, count);
 		}
 		

@@ -73,8 +73,8 @@ namespace Rs2
                 return false;
             }
 
-            GameObject obj = gridController.addItem(true);
-            AvatarBattlePowerIcon icon = obj.GetComponent<AvatarBattlePowerIcon>();
+            GameObject iconObject = gridController.addItem(true);
+            AvatarBattlePowerIcon icon = iconObject.GetComponent<AvatarBattlePowerIcon>();
             bool isUpgrade = icon.setItem(avatarBase, item);
 
             _avatarIcons.Add(icon);

@@ -129,21 +129,21 @@ namespace Rs2
         public void removeItem(ulong itemId)
         {
             Predicate<ItemSlot> match = (ItemSlot item) => item.itemInfo.itemId == itemId;
-            ItemSlot item2 = null;
+            ItemSlot itemSlot = null;
             // Both the search and the removal go by itemId, so the slot is only found if the item
             // is listed in the tab last built; otherwise nothing is removed and no refresh runs.
             for (InventoryTabType inventoryTabType = InventoryTabType.MainWeapon; inventoryTabType <= InventoryTabType.Consumable; inventoryTabType++)
             {
-                item2 = _itemSlotList[inventoryTabType].Find(match);
-                if (item2 != null)
+                itemSlot = _itemSlotList[inventoryTabType].Find(match);
+                if (itemSlot != null)
                 {
                     break;
                 }
             }
 
-            if (item2 != null)
+            if (itemSlot != null)
             {
-                Singleton<Account>.instance.inventory.removeItem(item2.itemInfo);
+                Singleton<Account>.instance.inventory.removeItem(itemSlot.itemInfo);
                 updateInventory();
             }
         }
@@ -359,27 +359,27 @@ namespace Rs2
 
         private string showEmptyItemLabel(bool isFilter)
         {
-            string empty = string.Empty;
+            string emptyText = string.Empty;
             switch (_tabType)
             {
                 case InventoryTabType.MainWeapon:
-                    empty = ((!isFilter || !_isFilterType) ? string.Format(L10n.getText("txt_ui_inevntory_no_item"), L10n.getText("txt_ui_weapon")) : string.Format(L10n.getText("txt_ui_inventory_no_equipable_item"), L10n.getText("txt_ui_weapon")));
+                    emptyText = ((!isFilter || !_isFilterType) ? string.Format(L10n.getText("txt_ui_inevntory_no_item"), L10n.getText("txt_ui_weapon")) : string.Format(L10n.getText("txt_ui_inventory_no_equipable_item"), L10n.getText("txt_ui_weapon")));
                     break;
                 case InventoryTabType.SubWeapon:
-                    empty = ((!isFilter || !_isFilterType) ? string.Format(L10n.getText("txt_ui_inevntory_no_item"), L10n.getText("txt_ui_sub_weapon")) : string.Format(L10n.getText("txt_ui_inventory_no_equipable_item"), L10n.getText("txt_ui_sub_weapon")));
+                    emptyText = ((!isFilter || !_isFilterType) ? string.Format(L10n.getText("txt_ui_inevntory_no_item"), L10n.getText("txt_ui_sub_weapon")) : string.Format(L10n.getText("txt_ui_inventory_no_equipable_item"), L10n.getText("txt_ui_sub_weapon")));
                     break;
                 case InventoryTabType.DefenceGear:
-                    empty = ((!isFilter || !_isFilterType) ? string.Format(L10n.getText("txt_ui_inevntory_no_item"), L10n.getText("txt_ui_defense_gear")) : string.Format(L10n.getText("txt_ui_inventory_no_equipable_item"), L10n.getText("txt_ui_defense_gear")));
+                    emptyText = ((!isFilter || !_isFilterType) ? string.Format(L10n.getText("txt_ui_inevntory_no_item"), L10n.getText("txt_ui_defense_gear")) : string.Format(L10n.getText("txt_ui_inventory_no_equipable_item"), L10n.getText("txt_ui_defense_gear")));
                     break;
                 case InventoryTabType.Accessory:
-                    empty = ((!isFilter || !_isFilterType) ? string.Format(L10n.getText("txt_ui_inevntory_no_item"), L10n.getText("txt_ui_accessories")) : string.Format(L10n.getText("txt_ui_inventory_no_equipable_item"), L10n.getText("txt_ui_accessories")));
+                    emptyText = ((!isFilter || !_isFilterType) ? string.Format(L10n.getText("txt_ui_inevntory_no_item"), L10n.getText("txt_ui_accessories")) : string.Format(L10n.getText("txt_ui_inventory_no_equipable_item"), L10n.getText("txt_ui_accessories")));
                     break;
                 case InventoryTabType.Consumable:
-                    empty = L10n.getText("txt_ui_inventory_no_consumable_item");
+                    emptyText = L10n.getText("txt_ui_inventory_no_consumable_item");
                     break;
             }
 
-            return empty;
+            return emptyText;
         }
 
         /// <summary>
@@ -480,38 +480,38 @@ namespace Rs2
         {
             // rhs minus lhs makes higher values sort first. For example, levels 30 and 40 give 10,
             // so the level 40 item comes before the level 30 one.
-            int num = rhsItem.level - lhsItem.level;
-            if (num > 0)
+            int levelDiff = rhsItem.level - lhsItem.level;
+            if (levelDiff > 0)
             {
                 return 1;
             }
 
-            return (num < 0) ? (-1) : compareGrade(lhsItem, rhsItem);
+            return (levelDiff < 0) ? (-1) : compareGrade(lhsItem, rhsItem);
         }
 
         private int compareGrade(EquipmentItem lhsItem, EquipmentItem rhsItem)
         {
-            int num = rhsItem.grade - lhsItem.grade;
-            if (num > 0)
+            int gradeDiff = rhsItem.grade - lhsItem.grade;
+            if (gradeDiff > 0)
             {
                 return 1;
             }
 
-            return (num < 0) ? (-1) : comparePoint(lhsItem, rhsItem);
+            return (gradeDiff < 0) ? (-1) : comparePoint(lhsItem, rhsItem);
         }
 
         private int comparePoint(EquipmentItem lhsItem, EquipmentItem rhsItem)
         {
-            int num = 0;
+            int pointDiff = 0;
             // Weapon tabs compare attack points and every other tab compares defence points.
-            num = ((_tabType != InventoryTabType.MainWeapon && _tabType != InventoryTabType.SubWeapon) ? (rhsItem.itemTemplate.getDefensePoint(rhsItem.enchant, rhsItem.level, rhsItem.grade) - lhsItem.itemTemplate.getDefensePoint(lhsItem.enchant, lhsItem.level, lhsItem.grade)) : (rhsItem.itemTemplate.getAttackPoint(rhsItem.enchant, rhsItem.level, rhsItem.grade) - lhsItem.itemTemplate.getAttackPoint(lhsItem.enchant, lhsItem.level, lhsItem.grade)));
+            pointDiff = ((_tabType != InventoryTabType.MainWeapon && _tabType != InventoryTabType.SubWeapon) ? (rhsItem.itemTemplate.getDefensePoint(rhsItem.enchant, rhsItem.level, rhsItem.grade) - lhsItem.itemTemplate.getDefensePoint(lhsItem.enchant, lhsItem.level, lhsItem.grade)) : (rhsItem.itemTemplate.getAttackPoint(rhsItem.enchant, rhsItem.level, rhsItem.grade) - lhsItem.itemTemplate.getAttackPoint(lhsItem.enchant, lhsItem.level, lhsItem.grade)));
 
-            if (num > 0)
+            if (pointDiff > 0)
             {
                 return 1;
             }
 
-            return (num < 0) ? (-1) : 0;
+            return (pointDiff < 0) ? (-1) : 0;
         }
 
         private bool checkGrade(EquipmentItem item)
@@ -531,19 +531,19 @@ namespace Rs2
             InventoryItem[] items = inventory.getItems();
             // There are five flags, one per tab from MainWeapon to Consumable, indexed by the
             // tab's int value.
-            bool[] array = new bool[5];
+            bool[] tabHasNewItem = new bool[5];
             foreach (InventoryItem inventoryItem in items)
             {
                 if (inventory.isNewItemKey(inventoryItem.itemId))
                 {
-                    InventoryTabType itemCategorize = getItemCategorize(inventoryItem);
-                    array[(int)itemCategorize] = true;
+                    InventoryTabType tabType = getItemCategorize(inventoryItem);
+                    tabHasNewItem[(int)tabType] = true;
                 }
             }
 
             for (int i = 0; i < guiLinker.newSymbol.Length; i++)
             {
-                guiLinker.newSymbol[i].SetActive(array[i]);
+                guiLinker.newSymbol[i].SetActive(tabHasNewItem[i]);
             }
         }
 
@@ -585,43 +585,43 @@ namespace Rs2
 
         private GameObject addItem(InventoryItem item, int index, int gridItemCount)
         {
-            GameObject gameObject = null;
+            GameObject itemObject = null;
             // Reused grid objects already have the click handler attached; it is added only to new
             // ones so it never fires twice.
             if (index < gridItemCount)
             {
-                gameObject = _gridController.getItemObject(index);
+                itemObject = _gridController.getItemObject(index);
             }
             else
             {
-                gameObject = _gridController.addItem(false);
-                GridItemClick component = gameObject.GetComponent<GridItemClick>();
-                component.eventClicked += eventItemClick;
+                itemObject = _gridController.addItem(false);
+                GridItemClick gridItemClick = itemObject.GetComponent<GridItemClick>();
+                gridItemClick.eventClicked += eventItemClick;
             }
 
-            NormalItemSlot componentInChildren = gameObject.GetComponentInChildren<NormalItemSlot>();
-            componentInChildren.setItemIcon();
-            componentInChildren.inventoryItemIcon.setItemInfo(item, true);
-            componentInChildren.selectEffect.gameObject.SetActive(false);
+            NormalItemSlot itemSlot = itemObject.GetComponentInChildren<NormalItemSlot>();
+            itemSlot.setItemIcon();
+            itemSlot.inventoryItemIcon.setItemInfo(item, true);
+            itemSlot.selectEffect.gameObject.SetActive(false);
             if (DataCode.getCodeType(item.itemCode) == CodeType.Value.Equipment)
             {
                 AvatarBase currentAvatar = _currentAvatar;
                 BaseCharacter loadedCharacter = _characterSlot.showWindowAvatar.loadedCharacter;
-                componentInChildren.inventoryItemIcon.checkEquipInfo(item, currentAvatar, loadedCharacter);
+                itemSlot.inventoryItemIcon.checkEquipInfo(item, currentAvatar, loadedCharacter);
             }
 
-            return gameObject;
+            return itemObject;
         }
 
         private void setFocusSlot(int invenSlot)
         {
-            GameObject gameObject = _itemSlotList[_tabType][invenSlot].rootObject;
-            NormalItemSlot componentInChildren = gameObject.GetComponentInChildren<NormalItemSlot>();
-            GameObject gameObject2 = componentInChildren.selectEffect.gameObject;
-            if (gameObject2 != null)
+            GameObject slotObject = _itemSlotList[_tabType][invenSlot].rootObject;
+            NormalItemSlot itemSlot = slotObject.GetComponentInChildren<NormalItemSlot>();
+            GameObject selectEffect = itemSlot.selectEffect.gameObject;
+            if (selectEffect != null)
             {
-                UISprite component = gameObject2.GetComponent<UISprite>();
-                component.enabled = true;
+                UISprite selectSprite = selectEffect.GetComponent<UISprite>();
+                selectSprite.enabled = true;
             }
 
             InventoryItem item = _itemSlotList[_tabType][invenSlot].itemInfo;
@@ -639,48 +639,48 @@ namespace Rs2
             }
 
             EquipmentItem equipmentItem = item as EquipmentItem;
-            EquipSlot.Value value = equipmentItem.getEquipSlot();
-            if (!EquipSlot.isValid(value))
+            EquipSlot.Value equipSlot = equipmentItem.getEquipSlot();
+            if (!EquipSlot.isValid(equipSlot))
             {
                 return;
             }
 
             if (isPlayingTutorial)
             {
-                _tooltipControiller.displaySingle(value, item, TooltipSource.Inventory, loadedCharacter, _currentAvatar, true, true, false);
+                _tooltipControiller.displaySingle(equipSlot, item, TooltipSource.Inventory, loadedCharacter, _currentAvatar, true, true, false);
                 return;
             }
 
             // Every slot except LeftRing is compared against its own equipped item. A single
             // tooltip is shown when nothing is equipped there or the item cannot be equipped.
-            if (value != EquipSlot.Value.LeftRing)
+            if (equipSlot != EquipSlot.Value.LeftRing)
             {
-                EquipmentItem equippedItem = _currentAvatar.getEquippedItem(value);
+                EquipmentItem equippedItem = _currentAvatar.getEquippedItem(equipSlot);
                 if (equippedItem == null || !equipmentItem.canEquip(_currentAvatar))
                 {
-                    _tooltipControiller.displaySingle(value, item, TooltipSource.Inventory, loadedCharacter, _currentAvatar, true, true, false);
+                    _tooltipControiller.displaySingle(equipSlot, item, TooltipSource.Inventory, loadedCharacter, _currentAvatar, true, true, false);
                 }
                 else
                 {
-                    _tooltipControiller.displayCompare(value, equippedItem, item, loadedCharacter, _currentAvatar, true, false);
+                    _tooltipControiller.displayCompare(equipSlot, equippedItem, item, loadedCharacter, _currentAvatar, true, false);
                 }
 
                 return;
             }
 
-            EquipmentItem equippedItem3 = _currentAvatar.getEquippedItem(EquipSlot.Value.LeftRing);
-            EquipmentItem equippedItem2 = _currentAvatar.getEquippedItem(EquipSlot.Value.RightRing);
-            if (equippedItem3 == null && equippedItem2 == null)
+            EquipmentItem leftRing = _currentAvatar.getEquippedItem(EquipSlot.Value.LeftRing);
+            EquipmentItem rightRing = _currentAvatar.getEquippedItem(EquipSlot.Value.RightRing);
+            if (leftRing == null && rightRing == null)
             {
-                _tooltipControiller.displaySingle(value, item, TooltipSource.Inventory, loadedCharacter, _currentAvatar, true, true, false);
+                _tooltipControiller.displaySingle(equipSlot, item, TooltipSource.Inventory, loadedCharacter, _currentAvatar, true, true, false);
                 return;
             }
 
             // With only the left ring worn, the comparison targets the empty right slot.
-            if (equippedItem2 == null)
+            if (rightRing == null)
             {
-                value = EquipSlot.Value.RightRing;
-                _tooltipControiller.displayCompare(value, equippedItem2, item, loadedCharacter, _currentAvatar, true, false);
+                equipSlot = EquipSlot.Value.RightRing;
+                _tooltipControiller.displayCompare(equipSlot, rightRing, item, loadedCharacter, _currentAvatar, true, false);
                 return;
             }
 
@@ -688,11 +688,11 @@ namespace Rs2
             // compareRingsBattlePower is negative.
             if (_currentAvatar.compareRingsBattlePower(loadedCharacter, equipmentItem) < 0)
             {
-                _tooltipControiller.displayCompare(value, equippedItem3, item, loadedCharacter, _currentAvatar, true, true);
+                _tooltipControiller.displayCompare(equipSlot, leftRing, item, loadedCharacter, _currentAvatar, true, true);
             }
             else
             {
-                _tooltipControiller.displayCompare(value, equippedItem3, item, loadedCharacter, _currentAvatar, true, false);
+                _tooltipControiller.displayCompare(equipSlot, leftRing, item, loadedCharacter, _currentAvatar, true, false);
             }
         }
 
@@ -757,9 +757,9 @@ namespace Rs2
             // other side, the pair is swapped back so it stays where it was.
             if ((leftRing != null && recommandedSet[9] == leftRing) || (rightRing != null && recommandedSet[8] == rightRing))
             {
-                EquipmentItem equipmentItem = recommandedSet[8];
+                EquipmentItem leftSlotItem = recommandedSet[8];
                 recommandedSet[8] = recommandedSet[9];
-                recommandedSet[9] = equipmentItem;
+                recommandedSet[9] = leftSlotItem;
             }
         }
 
@@ -768,24 +768,24 @@ namespace Rs2
             AvatarBase currentAvatar = _currentAvatar;
             BaseCharacter loadedCharacter = _characterSlot.showWindowAvatar.loadedCharacter;
             EquipmentItem[] recommandedSet = new EquipmentItem[10];
-            for (EquipSlot.Value value = EquipSlot.Value.MainWeapon; (int)value < recommandedSet.Length; value++)
+            for (EquipSlot.Value slot = EquipSlot.Value.MainWeapon; (int)slot < recommandedSet.Length; slot++)
             {
-                recommandedSet[(int)value] = currentAvatar.getEquippedItem(value);
+                recommandedSet[(int)slot] = currentAvatar.getEquippedItem(slot);
             }
 
-            List<EquipmentItem> list = new List<EquipmentItem>();
+            List<EquipmentItem> ringCandidates = new List<EquipmentItem>();
             // Rings already worn join the candidate list so they can compete for the right ring
             // slot below.
             EquipmentItem leftRing = recommandedSet[8];
             if (leftRing != null)
             {
-                list.Add(leftRing);
+                ringCandidates.Add(leftRing);
             }
 
             EquipmentItem rightRing = recommandedSet[9];
             if (rightRing != null)
             {
-                list.Add(rightRing);
+                ringCandidates.Add(rightRing);
             }
 
             InventoryItem[] items = Singleton<Account>.instance.inventory.getItems();
@@ -812,40 +812,40 @@ namespace Rs2
                 // pass from this list.
                 if (equipSlot == EquipSlot.Value.LeftRing)
                 {
-                    list.Add(equipmentItem);
+                    ringCandidates.Add(equipmentItem);
                 }
 
-                EquipmentItem equipmentItem2 = recommandedSet[(int)equipSlot];
+                EquipmentItem chosenItem = recommandedSet[(int)equipSlot];
                 // With the slot-lock rule on, a locked item in the slot is never replaced.
-                if (_autoEquipRules[AutoEquipRules.LockEquipmentSlot] && equipmentItem2 != null && equipmentItem2.lockState == LockState.Lock)
+                if (_autoEquipRules[AutoEquipRules.LockEquipmentSlot] && chosenItem != null && chosenItem.lockState == LockState.Lock)
                 {
                     continue;
                 }
 
-                if (equipmentItem2 == null || currentAvatar.compareEquipmentBattlePower(loadedCharacter, equipmentItem, equipmentItem2, equipSlot) > 0)
+                if (chosenItem == null || currentAvatar.compareEquipmentBattlePower(loadedCharacter, equipmentItem, chosenItem, equipSlot) > 0)
                 {
                     recommandedSet[(int)equipSlot] = equipmentItem;
                 }
             }
 
-            foreach (EquipmentItem item in list)
+            foreach (EquipmentItem ring in ringCandidates)
             {
                 // The ring already chosen for the left slot is skipped so one ring cannot fill
                 // both slots.
-                if (item == recommandedSet[8])
+                if (ring == recommandedSet[8])
                 {
                     continue;
                 }
 
-                EquipmentItem equippedItem = recommandedSet[9];
-                if (_autoEquipRules[AutoEquipRules.LockEquipmentSlot] && equippedItem != null && equippedItem.lockState == LockState.Lock)
+                EquipmentItem chosenRightRing = recommandedSet[9];
+                if (_autoEquipRules[AutoEquipRules.LockEquipmentSlot] && chosenRightRing != null && chosenRightRing.lockState == LockState.Lock)
                 {
                     continue;
                 }
 
-                if (equippedItem == null || currentAvatar.compareEquipmentBattlePower(loadedCharacter, item, equippedItem, EquipSlot.Value.RightRing) > 0)
+                if (chosenRightRing == null || currentAvatar.compareEquipmentBattlePower(loadedCharacter, ring, chosenRightRing, EquipSlot.Value.RightRing) > 0)
                 {
-                    recommandedSet[9] = item;
+                    recommandedSet[9] = ring;
                 }
             }
 
@@ -855,12 +855,12 @@ namespace Rs2
             // lists changes.
             if (MonoSingleton<GameManager>.instance.isOnline)
             {
-                for (EquipSlot.Value value2 = EquipSlot.Value.MainWeapon; (int)value2 < recommandedSet.Length; value2++)
+                for (EquipSlot.Value slot = EquipSlot.Value.MainWeapon; (int)slot < recommandedSet.Length; slot++)
                 {
-                    EquipmentItem equippedItem2 = currentAvatar.getEquippedItem(value2);
-                    if (equippedItem2 != null && recommandedSet[(int)value2].itemId == equippedItem2.itemId)
+                    EquipmentItem equippedItem = currentAvatar.getEquippedItem(slot);
+                    if (equippedItem != null && recommandedSet[(int)slot].itemId == equippedItem.itemId)
                     {
-                        recommandedSet[(int)value2] = null;
+                        recommandedSet[(int)slot] = null;
                     }
                 }
             }
@@ -870,11 +870,11 @@ namespace Rs2
 
         private InventoryItem[] addItemForTutorial()
         {
-            DataCode.Value getFirstInputDataCode = MonoSingleton<ContentManager>.instance.getGetFirstInputDataCode(Rs2.Protocol.TutorialCategory.prefixAttach);
-            List<InventoryItem> list = new List<InventoryItem>();
-            EquipTemplate template = BaseDataTable<EquipTable, EquipTemplate, DataCode.Value>.instance.getTemplate(getFirstInputDataCode);
-            list.Add(new EquipmentItem(0uL, template, 1, 0, 1, 0, false));
-            return list.ToArray();
+            DataCode.Value itemCode = MonoSingleton<ContentManager>.instance.getGetFirstInputDataCode(Rs2.Protocol.TutorialCategory.prefixAttach);
+            List<InventoryItem> items = new List<InventoryItem>();
+            EquipTemplate template = BaseDataTable<EquipTable, EquipTemplate, DataCode.Value>.instance.getTemplate(itemCode);
+            items.Add(new EquipmentItem(0uL, template, 1, 0, 1, 0, false));
+            return items.ToArray();
         }
 
         public void gevCategoryWeapon()
@@ -996,11 +996,11 @@ namespace Rs2
                 return;
             }
 
-            for (EquipSlot.Value value = EquipSlot.Value.MainWeapon; (int)value < recommandedSetItems.Length; value++)
+            for (EquipSlot.Value slot = EquipSlot.Value.MainWeapon; (int)slot < recommandedSetItems.Length; slot++)
             {
-                if (recommandedSetItems[(int)value] != null)
+                if (recommandedSetItems[(int)slot] != null)
                 {
-                    currentAvatar.equip(recommandedSetItems[(int)value], value, Singleton<Account>.instance.inventory, true);
+                    currentAvatar.equip(recommandedSetItems[(int)slot], slot, Singleton<Account>.instance.inventory, true);
                 }
             }
 
