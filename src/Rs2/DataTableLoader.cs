@@ -165,12 +165,12 @@ namespace Rs2 {
         }
 
         private static T loadTable<T>(object bytes) where T : class {
-            var obj = loadXml(bytes, typeof(T));
-            if (obj == null) {
+            var table = loadXml(bytes, typeof(T));
+            if (table == null) {
                 return null;
             }
 
-            return obj as T;
+            return table as T;
         }
 
         private static l10n_table loadL10nTable(object filename) {
@@ -183,9 +183,9 @@ namespace Rs2 {
             var bytes = asset.bytes;
             Resources.UnloadAsset(asset);
 
-            var obj = loadXml(bytes, typeof(l10n_table));
-            if (obj != null) {
-                return obj as l10n_table;
+            var table = loadXml(bytes, typeof(l10n_table));
+            if (table != null) {
+                return table as l10n_table;
             }
 
             return null;
@@ -343,33 +343,33 @@ namespace Rs2 {
         }
 
         private void loadDataTables() {
-            DataTableType helper;
+            DataTableType tableInfo;
             byte[] tableData;
             string tableName = null;
 
             var count = dataTables.Length;
-            var num = 0;
-            while (num < count) {
-                helper = dataTables[num];
+            var tableIndex = 0;
+            while (tableIndex < count) {
+                tableInfo = dataTables[tableIndex];
 
-                tableName = helper.tableType.Name;
+                tableName = tableInfo.tableType.Name;
                 tableData = readTable(tableName);
 
                 if (tableData == null) {
                     throw new System.Exception(string.Format("Table({0}) is NOT found.", tableName));
                 }
 
-                var table = loadTable(tableData, helper.tableType);
+                var table = loadTable(tableData, tableInfo.tableType);
 
                 try {
-                    Activator.CreateInstance(helper.finalTableType, new[] {
+                    Activator.CreateInstance(tableInfo.finalTableType, new[] {
                         table
                     });
                 } catch (System.Exception e) {
                     throw e;
                 }
 
-                num++;
+                tableIndex++;
             }
         }
 
@@ -451,20 +451,20 @@ namespace Rs2 {
         // 파일을 다시 읽을땐 그냥 Assets에서 해당 파일을 다시 읽었음. Reload 함수보세요.
         private void unloadDataTables() {
             int count;
-            int num;
+            int tableIndex;
             Type type;
             System.Reflection.MethodInfo method;
 
             count = dataTables.Length;
-            num = 0;
-            while (num < count) {
-                type = dataTables[num].finalTableType;
+            tableIndex = 0;
+            while (tableIndex < count) {
+                type = dataTables[tableIndex].finalTableType;
                 method = type.GetMethod("reset",
                     BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy);
 
                 method.Invoke(null, null);
 
-                num++;
+                tableIndex++;
             }
         }
 

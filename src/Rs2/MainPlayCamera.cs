@@ -183,16 +183,16 @@ namespace Rs2
 		public void playFinish()
 		{
 			_cameraState = CameraState.Finished;
-			Vector3 forward = default(Vector3);
-			forward.x = 0f;
-			forward.y = 1f;
-			forward.z = 0f;
-			Vector3 vector = -_transform.forward;
-			vector.y = 0f;
+			Vector3 lookAtOffset = default(Vector3);
+			lookAtOffset.x = 0f;
+			lookAtOffset.y = 1f;
+			lookAtOffset.z = 0f;
+			Vector3 backward = -_transform.forward;
+			backward.y = 0f;
 			// The finish shot is placed 4 units back along the flattened view direction and 1.2
 			// units up along the target's up axis, offset from the target.
-			Vector3 position = vector * 4f + target.up * 1.2f;
-			lookAt(target, forward, position, finishFxDuration);
+			Vector3 destOffset = backward * 4f + target.up * 1.2f;
+			lookAt(target, lookAtOffset, destOffset, finishFxDuration);
 		}
 
 		/// <summary>
@@ -340,23 +340,23 @@ namespace Rs2
 			}
 			// The view turns toward the lock-on target only when it is off screen or nearer to the
 			// camera on XZ than the player is; otherwise the last angle is kept.
-			bool flag = !CameraUtil.isVisible(mainCamera, lockOnTarget, 0f);
-			if (!flag)
+			bool shouldTurn = !CameraUtil.isVisible(mainCamera, lockOnTarget, 0f);
+			if (!shouldTurn)
 			{
-				float num = Vector.getSqrDistanceXZ(target, _transform);
-				float sqrDistanceXZ = Vector.getSqrDistanceXZ(lockOnTarget, _transform);
-				flag = num > sqrDistanceXZ;
+				float targetSqrDistance = Vector.getSqrDistanceXZ(target, _transform);
+				float lockOnSqrDistance = Vector.getSqrDistanceXZ(lockOnTarget, _transform);
+				shouldTurn = targetSqrDistance > lockOnSqrDistance;
 			}
-			if (!flag)
+			if (!shouldTurn)
 			{
 				return _currentAngleY;
 			}
-			Vector3 vector = lockOnTarget.position - target.position;
-			vector.y = 0f;
-			vector.Normalize();
+			Vector3 toLockOn = lockOnTarget.position - target.position;
+			toLockOn.y = 0f;
+			toLockOn.Normalize();
 			// The angle is measured from world forward about world up, so the camera ends up
 			// behind the player, facing the lock-on target.
-			_targetAngleY = Vector.getSignedAngle(Vector.forward3, vector, Vector.up3);
+			_targetAngleY = Vector.getSignedAngle(Vector.forward3, toLockOn, Vector.up3);
 			_currentAngleY = Mathf.SmoothDampAngle(_currentAngleY, _targetAngleY, ref _yVelocity, smoothAngleY);
 			return _currentAngleY;
 		}
@@ -374,8 +374,8 @@ namespace Rs2
 			// The yaw is computed before the follow point moves, so lock-on visibility and
 			// distance checks use the camera pose from the previous frame.
 			float signedAngle = getRotationY();
-			Vector3 vector = _smoothFollowTarget.position;
-			Vector3 position = target.position;
+			Vector3 followPosition = _smoothFollowTarget.position;
+			Vector3 targetPosition = target.position;
 			// With both follow settings at zero the follow point snaps to the target each frame;
 			// otherwise it trails on X and Z only and keeps the target's height.
 			if (_followCameraSpeed == 0f && _followCameraThreshold == 0f)
@@ -384,22 +384,22 @@ namespace Rs2
 			}
 			else
 			{
-				Vector2 vector2 = new Vector2(position.x - vector.x, position.z - vector.z);
+				Vector2 drift = new Vector2(targetPosition.x - followPosition.x, targetPosition.z - followPosition.z);
 				// The threshold is compared with a squared XZ distance, so a threshold of 4 lets
 				// the target drift 2 units before the follow point moves.
-				if (vector2.sqrMagnitude > _followCameraThreshold)
+				if (drift.sqrMagnitude > _followCameraThreshold)
 				{
-					float x = Mathf.Lerp(vector.x, position.x, _followCameraSpeed * Time.deltaTime);
-					float z = Mathf.Lerp(vector.z, position.z, _followCameraSpeed * Time.deltaTime);
+					float x = Mathf.Lerp(followPosition.x, targetPosition.x, _followCameraSpeed * Time.deltaTime);
+					float z = Mathf.Lerp(followPosition.z, targetPosition.z, _followCameraSpeed * Time.deltaTime);
 					_smoothFollowTarget.position = new Vector3(x, target.position.y, z);
 				}
 			}
-			Vector3 vector3 = _smoothFollowTarget.position;
+			Vector3 cameraPosition = _smoothFollowTarget.position;
 			// The camera is placed on world axes, behind and above the follow point, and then
 			// rotated about it: pitch by rotationX first, then yaw by the lock-on angle.
-			vector3 -= Vector.forward3 * currentDistance;
-			vector3.y += offsetY;
-			_transform.position = vector3;
+			cameraPosition -= Vector.forward3 * currentDistance;
+			cameraPosition.y += offsetY;
+			_transform.position = cameraPosition;
 			_transform.LookAt(_smoothFollowTarget);
 			if (rotationX != 0f)
 			{
@@ -429,14 +429,14 @@ namespace Rs2
 
 		private void lookAt(Transform entityT, Vector3 lookAtOffset, Vector3 destOffset, float duration)
 		{
-			Vector3 a = entityT.position + lookAtOffset;
+			Vector3 lookAtPosition = entityT.position + lookAtOffset;
 			if (_fxDestination == null)
 			{
 				GameObject gameObject = new GameObject("CameraTweenDestination");
 				_fxDestination = gameObject.transform;
 			}
 			_fxDestination.position = entityT.position + destOffset;
-			_fxDestination.LookAt(a);
+			_fxDestination.LookAt(lookAtPosition);
 			playFxTween(_transform, _fxDestination, duration);
 		}
 

@@ -36,7 +36,7 @@ namespace Rs2
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void scheduleLocalNotification(NotificationType type, string prefsKey = null)
         {
-            int num;
+            int delaySeconds;
             // A switched-off type returns before anything is cancelled, so a reminder already
             // scheduled under this key stays.
             if (!this.setting[(int) type])
@@ -50,14 +50,14 @@ namespace Rs2
             // Any earlier reminder under the same key is cancelled first, so rescheduling replaces
             // it instead of stacking a second one.
             this.cancelLocalNotification(prefsKey);
-            num = this.getMsgTime(type);
+            delaySeconds = this.getMsgTime(type);
             // Zero covers three cases: no time source, already due, or arrival at night. Nothing
             // is scheduled, and the old reminder stays cancelled.
-            if (num <= 0)
+            if (delaySeconds <= 0)
             {
                 return;
             }
-            int id = SA_Singleton<UM_NotificationController>.Instance.ScheduleLocalNotification(this.getMsgTitle(type), this.getMsgBody(type), num);
+            int id = SA_Singleton<UM_NotificationController>.Instance.ScheduleLocalNotification(this.getMsgTitle(type), this.getMsgBody(type), delaySeconds);
             this.saveNotificationID(type, prefsKey, id);
         }
 
@@ -100,19 +100,19 @@ namespace Rs2
         public void setSettingNotification(NotificationType type, bool value)
         {
             this.setting[(int) type] = value;
-            string str = string.Empty;
+            string settingString = string.Empty;
             int index = 0;
             while (index < this.setting.Length)
             {
                 if (index != 0)
                 {
-                    str = str + "|";
+                    settingString = settingString + "|";
                 }
                 // Flags are joined by "|", for example "1|1|0|1|1".
-                str = str + (!this.setting[index] ? 0 : 1);
+                settingString = settingString + (!this.setting[index] ? 0 : 1);
                 index++;
             }
-            PlayerPrefs.SetString("setting", str);
+            PlayerPrefs.SetString("setting", settingString);
             // Switching a type off cancels its pending reminders. Switching it on schedules
             // nothing by itself.
             if (!value)
@@ -132,17 +132,17 @@ namespace Rs2
         {
             if (!PlayerPrefs.HasKey("setting"))
             {
-                NotificationType notice = NotificationType.Notice;
-                while (((int) notice) < 5)
+                NotificationType type = NotificationType.Notice;
+                while (((int) type) < 5)
                 {
-                    this.setting[(int) notice] = this.defaultSetting(notice) == 1;
-                    notice = (NotificationType) (((int) notice) + 1);
+                    this.setting[(int) type] = this.defaultSetting(type) == 1;
+                    type = (NotificationType) (((int) type) + 1);
                 }
             }
             else
             {
-                string str = PlayerPrefs.GetString("setting");
-                string[] strArray = str.Split(new string[] { "|" }, StringSplitOptions.None);
+                string settingString = PlayerPrefs.GetString("setting");
+                string[] flags = settingString.Split(new string[] { "|" }, StringSplitOptions.None);
                 int index = 0;
                 // Exactly five flags are read. A missing or non-numeric entry falls back to that
                 // index's default.
@@ -150,7 +150,7 @@ namespace Rs2
                 {
                     try
                     {
-                        this.setting[index] = int.Parse(strArray[index]) == 1;
+                        this.setting[index] = int.Parse(flags[index]) == 1;
                     }
                     catch (Exception)
                     {
@@ -168,22 +168,22 @@ namespace Rs2
             {
                 return;
             }
-            string str = PlayerPrefs.GetString("notification");
-            if (str == string.Empty)
+            string notificationString = PlayerPrefs.GetString("notification");
+            if (notificationString == string.Empty)
             {
                 return;
             }
             // Entries are split on a single "|". The "||" inside each entry is hidden by its
             // Base64 encoding.
-            string[] strArray = str.Split('|');
-            for (int num = 0; num < strArray.Length; num++)
+            string[] entries = notificationString.Split('|');
+            for (int i = 0; i < entries.Length; i++)
             {
                 // Base64 decoding sits outside the try, so only failures in building the entry are
                 // skipped here.
-                string input = Encoding.UTF8.GetString(Convert.FromBase64String(strArray[num]));
+                string entry = Encoding.UTF8.GetString(Convert.FromBase64String(entries[i]));
                 try
                 {
-                    NotificationInfo item = new NotificationInfo(input);
+                    NotificationInfo item = new NotificationInfo(entry);
                     this._notificationList.Add(item);
                 }
                 catch (Exception)
@@ -197,8 +197,8 @@ namespace Rs2
         {
             // Indexed by NotificationType value, so index 2 starts switched off and the rest start
             // on.
-            int[] numArray1 = new int[] { 1, 1, 0, 1, 1 };
-            return numArray1[(int) type];
+            int[] defaults = new int[] { 1, 1, 0, 1, 1 };
+            return defaults[(int) type];
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -209,18 +209,18 @@ namespace Rs2
             item.PrefsKey = key;
             item.NotificationID = id;
             this._notificationList.Add(item);
-            string str = string.Empty;
+            string notificationString = string.Empty;
             // The whole list is rewritten on each save, so the stored string matches the in-memory
             // list at this point.
             for (int index = 0; index < this._notificationList.Count; index++)
             {
                 if (index != 0)
                 {
-                    str = str + "|";
+                    notificationString = notificationString + "|";
                 }
-                str = str + this._notificationList[index].SerializedString;
+                notificationString = notificationString + this._notificationList[index].SerializedString;
             }
-            PlayerPrefs.SetString("notification", str);
+            PlayerPrefs.SetString("notification", notificationString);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -285,35 +285,35 @@ namespace Rs2
         [MethodImpl(MethodImplOptions.NoInlining)]
         private int getMsgTime(NotificationType type)
         {
-            int num;
+            int seconds;
             if (type == NotificationType.Fatigue)
             {
-                num = (int) this.getFatigueTime().TotalSeconds;
+                seconds = (int) this.getFatigueTime().TotalSeconds;
             }
             else if (type == NotificationType.PvPTicket)
             {
-                num = (int) this.getPvPTicketTime().TotalSeconds;
+                seconds = (int) this.getPvPTicketTime().TotalSeconds;
             }
             else if (type == NotificationType.Expansion)
             {
-                num = this.getExpansionTime();
+                seconds = this.getExpansionTime();
             }
             else if (type == NotificationType.FiveTowerKeyAlarm)
             {
-                num = (int) this.getFiveTowerKeyTime().TotalSeconds;
+                seconds = (int) this.getFiveTowerKeyTime().TotalSeconds;
             }
             else
             {
-                num = 0;
+                seconds = 0;
             }
             // Arrivals from 21:00 until 08:00 of server time are dropped by turning the delay into
             // 0.
-            if (this.checkTime(num))
+            if (this.checkTime(seconds))
             {
-                num = 0;
+                seconds = 0;
             }
             // A negative time, meaning the resource is already full, clamps to 0.
-            return Mathf.Max(0, num);
+            return Mathf.Max(0, seconds);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -356,11 +356,11 @@ namespace Rs2
         [MethodImpl(MethodImplOptions.NoInlining)]
         private TimeSpan getFiveTowerKeyTime()
         {
-            Account instance = Singleton<Account>.instance;
-            TimeSpan span = (TimeManager.serverTimeUTC - instance.towerFreeKeyUpdateTimeUTC);
+            Account account = Singleton<Account>.instance;
+            TimeSpan sinceLastKeyUpdate = (TimeManager.serverTimeUTC - account.towerFreeKeyUpdateTimeUTC);
             // rechargeTerm seconds per missing key. For example, a term of 600, max 5 and 3 held
             // gives 1200 s, minus the time since the last key update.
-            return (new TimeSpan(0, 0, ((int) MonoSingleton<TowerKeyManager>.instance.rechargeTerm) * (instance.towerMaxFreeKeyCount - instance.towerFreeKeyCount))) - span;
+            return (new TimeSpan(0, 0, ((int) MonoSingleton<TowerKeyManager>.instance.rechargeTerm) * (account.towerMaxFreeKeyCount - account.towerFreeKeyCount))) - sinceLastKeyUpdate;
         }
     }
 }

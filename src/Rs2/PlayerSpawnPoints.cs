@@ -46,9 +46,9 @@ namespace Rs2
 
         public SpawnPoint getRandomSpawnPoint()
         {
-            SpawnPoint[] componentsInChildren = base.GetComponentsInChildren<SpawnPoint>();
+            SpawnPoint[] spawnPoints = base.GetComponentsInChildren<SpawnPoint>();
             // Picks among every SpawnPoint on this object and its children, team points included.
-            return RandomUtil.selectRandomly<SpawnPoint>(componentsInChildren);
+            return RandomUtil.selectRandomly<SpawnPoint>(spawnPoints);
         }
 
 
@@ -122,16 +122,16 @@ namespace Rs2
             }
             // Searches only components on this object, not children; if several are Player points,
             // the last one wins.
-            SpawnPoint[] components = base.GetComponents<SpawnPoint>();
-            int num = 0;
-            while (num < components.Length)
+            SpawnPoint[] spawnPoints = base.GetComponents<SpawnPoint>();
+            int i = 0;
+            while (i < spawnPoints.Length)
             {
-                SpawnPoint spawnPoint = components[num];
+                SpawnPoint spawnPoint = spawnPoints[i];
                 if (spawnPoint.entityType == EntityType.Value.Player)
                 {
                     this.defaultSpawnPoint = spawnPoint;
                 }
-                num++;
+                i++;
             }
             yield break;
         }

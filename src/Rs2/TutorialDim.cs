@@ -80,17 +80,17 @@ namespace Rs2
             {
                 base.gameObject.SetActive(true);
                 normalDim.SetActive(false);
-                bool activeSelf;
+                bool showHighlightDim;
                 if (commonData.displayType == TutorialDisplayType.HighLightPopup)
                 {
-                    activeSelf = true;
+                    showHighlightDim = true;
                 }
                 else
                 {
                     // HighLightNotDim shows the frame without the surrounding dim.
-                    activeSelf = TutorialDisplayType.HighLightNotPopup == commonData.displayType;
+                    showHighlightDim = TutorialDisplayType.HighLightNotPopup == commonData.displayType;
                 }
-                highgLightDim.SetActive(activeSelf);
+                highgLightDim.SetActive(showHighlightDim);
                 updateTargetWidget(commonData, popupData);
             }
             else if (commonData.displayType == TutorialDisplayType.DimPopup || commonData.displayType == TutorialDisplayType.JustDim)
@@ -148,21 +148,21 @@ namespace Rs2
         private void updateHightLightDim(string objectName, string widgetName, Vector2 widgetSize)
         {
             UIWidget widget = null;
-            GameObject gameObject = GameObject.Find(objectName);
+            GameObject targetObject = GameObject.Find(objectName);
             // If the object or the named widget is not found, the whole overlay is hidden.
-            if (null == gameObject)
+            if (null == targetObject)
             {
                 base.gameObject.SetActive(false);
                 return;
             }
-            UIWidget[] componentsInChildren = gameObject.GetComponentsInChildren<UIWidget>();
-            for (int num = 0; num < componentsInChildren.Length; num++)
+            UIWidget[] widgets = targetObject.GetComponentsInChildren<UIWidget>();
+            for (int i = 0; i < widgets.Length; i++)
             {
                 // The first child widget with a matching name wins, in GetComponentsInChildren
                 // order.
-                if (componentsInChildren[num].name.CompareTo(widgetName) == 0)
+                if (widgets[i].name.CompareTo(widgetName) == 0)
                 {
-                    widget = componentsInChildren[num];
+                    widget = widgets[i];
                     break;
                 }
             }
@@ -198,7 +198,7 @@ namespace Rs2
             dimTweenScale.ResetToBeginning();
             // The hole is the widget size plus the margin on each axis. For example, 100x60 with a
             // margin of 20 gives 120x80. With a startScale of 2 it animates from 240x160.
-            Vector2 vector = new Vector2(widgetSize.x + hightLightMargin, widgetSize.y + hightLightMargin);
+            Vector2 holeSize = new Vector2(widgetSize.x + hightLightMargin, widgetSize.y + hightLightMargin);
             // Clears the previous step's animation state before a new target is set.
             updateSizeTarget = null;
             updateSizeFrom = Vector.zero3;
@@ -206,35 +206,35 @@ namespace Rs2
             vChangePerSec = Vector.zero3;
             toX = 0;
             toY = 0;
-            updateWidgetSize(highLightWidget, vector * startScale, vector);
+            updateWidgetSize(highLightWidget, holeSize * startScale, holeSize);
             // Placed with addTo relative to the widget first, then reparented under addRoot.
             base.transform.parent = addRoot.transform;
-            float num2 = vector.x * 0.5f;
-            float num3 = vector.y * 0.5f;
+            float halfWidth = holeSize.x * 0.5f;
+            float halfHeight = holeSize.y * 0.5f;
             // Hole pieces by index: 0 top, 1 bottom, 2 left, 3 right. Entries past index 3 are
             // ignored. dimHoleWidgetOffsets needs at least as many entries as dimHoleWidgets.
             for (int i = 0; i < dimHoleWidgets.Length; i++)
             {
-                UIWidget uIWidget = dimHoleWidgets[i];
+                UIWidget holeWidget = dimHoleWidgets[i];
                 if (0 == i)
                 {
-                    uIWidget.transform.localPosition = new Vector3(0f, num3 + dimHoleWidgetOffsets[i], 0f);
+                    holeWidget.transform.localPosition = new Vector3(0f, halfHeight + dimHoleWidgetOffsets[i], 0f);
                 }
                 else if (1 == i)
                 {
-                    uIWidget.transform.localPosition = new Vector3(0f, -num3 + dimHoleWidgetOffsets[i], 0f);
+                    holeWidget.transform.localPosition = new Vector3(0f, -halfHeight + dimHoleWidgetOffsets[i], 0f);
                 }
                 else if (2 == i)
                 {
-                    uIWidget.transform.localPosition = new Vector3(-num2 + dimHoleWidgetOffsets[i], 0f, 0f);
+                    holeWidget.transform.localPosition = new Vector3(-halfWidth + dimHoleWidgetOffsets[i], 0f, 0f);
                     // The side pieces take the hole height so they fill between the top and bottom
                     // pieces.
-                    uIWidget.height = Mathf.RoundToInt(vector.y);
+                    holeWidget.height = Mathf.RoundToInt(holeSize.y);
                 }
                 else if (3 == i)
                 {
-                    uIWidget.transform.localPosition = new Vector3(num2 + dimHoleWidgetOffsets[i], 0f, 0f);
-                    uIWidget.height = Mathf.RoundToInt(vector.y);
+                    holeWidget.transform.localPosition = new Vector3(halfWidth + dimHoleWidgetOffsets[i], 0f, 0f);
+                    holeWidget.height = Mathf.RoundToInt(holeSize.y);
                 }
             }
         }
