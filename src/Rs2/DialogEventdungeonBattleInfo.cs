@@ -113,13 +113,13 @@ namespace Rs2
       }
       this._currentParty = Singleton<SupporterManager>.instance.selectedRaidPartyType;
       this.dialogRaidParty.setGroup(this._currentParty, DataCode.Value.Invalid);
-      uint num = PropertyTable.autoSkillCost;
-      this.guiLinker.autoSkillCost.text = num.ToString();
+      uint autoSkillCost = PropertyTable.autoSkillCost;
+      this.guiLinker.autoSkillCost.text = autoSkillCost.ToString();
       AutoValueType autoSkillInfo = this.getAutoSkillInfo(this._battleType);
       // Auto skill starts on only when the stored preference for this battle kind is on and the
       // gold covers the cost. It never starts on when the player cannot pay.
-      bool flag = this.isUseAutoSkill(autoSkillInfo) && this.enoughGold(num);
-      this.guiLinker.autoSkillToggle.Set(flag, true);
+      bool useAutoSkill = this.isUseAutoSkill(autoSkillInfo) && this.enoughGold(autoSkillCost);
+      this.guiLinker.autoSkillToggle.Set(useAutoSkill, true);
       SceneTemplate sceneTemplate = BaseDataTable<SceneTable, SceneTemplate, DataCode.Value>.instance.getTemplate(this._selectedStageCode);
       this.guiLinker.monsterName.text = L10n.getDataCodeName(sceneTemplate.bossNpcCode);
       this.guiLinker.monsterImage.mainTexture = MonoSingleton<ResourceManager>.instance.loadRaidTexture(sceneTemplate.entry.admission_bg_texture);
@@ -167,10 +167,10 @@ namespace Rs2
       }
       if (this._battleType == ExpeditionBattleType.EventStageBattle)
       {
-        Account instance = Singleton<Account>.instance;
+        Account account = Singleton<Account>.instance;
         // The party byte sent to the server is the raid party enum value modulo 10, so only its
         // last decimal digit is sent; for example, an enum value of 12 is sent as 2.
-        MonoSingleton<SessionManager>.instance.startEventStage(instance.id, instance.selectedAvatarId, this._selectedStageCode, this.guiLinker.autoSkillToggle.value, (byte) ((int) Singleton<SupporterManager>.instance.selectedRaidPartyType % 10), this._eventGroupCode, new Action<RequestResultCode, Rs2.Protocol.RaidStartInfo, Action>(this.onEventStageStarted));
+        MonoSingleton<SessionManager>.instance.startEventStage(account.id, account.selectedAvatarId, this._selectedStageCode, this.guiLinker.autoSkillToggle.value, (byte) ((int) Singleton<SupporterManager>.instance.selectedRaidPartyType % 10), this._eventGroupCode, new Action<RequestResultCode, Rs2.Protocol.RaidStartInfo, Action>(this.onEventStageStarted));
         return;
       }
       // Hidden stage settings are stored on GameManager first because both the online request and
@@ -233,12 +233,12 @@ namespace Rs2
 
     private void updatePetCautionAPFlag()
     {
-      bool flag = false;
+      bool isPetActivePointLow = false;
       if (Singleton<Account>.instance.mainPet != null)
-        flag |= Singleton<Account>.instance.mainPet.activePoint <= 3;
+        isPetActivePointLow |= Singleton<Account>.instance.mainPet.activePoint <= 3;
       if (Singleton<Account>.instance.subPet != null)
-        flag |= Singleton<Account>.instance.subPet.activePoint <= 3;
-      this.petCautionAP.SetActive(flag);
+        isPetActivePointLow |= Singleton<Account>.instance.subPet.activePoint <= 3;
+      this.petCautionAP.SetActive(isPetActivePointLow);
     }
 
     private AutoValueType getAutoSkillInfo(ExpeditionBattleType type)

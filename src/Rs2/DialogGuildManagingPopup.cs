@@ -388,10 +388,10 @@ namespace Rs2    {
     {
       if (null == inputConfirmPopup)
       {
-        var popupObj = MonoSingleton<ResourceManager>.instance.loadGuiPrefab(inputConfirmPopupName);
-        var obj = NGUITools.AddChild(gameObject, popupObj);
+        var popupPrefab = MonoSingleton<ResourceManager>.instance.loadGuiPrefab(inputConfirmPopupName);
+        var popupObject = NGUITools.AddChild(gameObject, popupPrefab);
 
-        inputConfirmPopup = obj.GetComponent<ConfirmByInputNamePopup>();
+        inputConfirmPopup = popupObject.GetComponent<ConfirmByInputNamePopup>();
       }
 
       if (null != inputConfirmPopup)
@@ -411,10 +411,10 @@ namespace Rs2    {
     /// </summary>
     private void confirmDismissGuild(string value)
     {
-      var guild = Singleton<Account>.instance.guild.guildInfo;
+      var guildInfo = Singleton<Account>.instance.guild.guildInfo;
       // The guild name must match the input exactly, ordinally and case-sensitively, before
       // disbanding. A mismatch shows a message and then reopens the input popup.
-      if (0 == string.Compare(guild.guildName, value))
+      if (0 == string.Compare(guildInfo.guildName, value))
       {
         reqDismissGuild();
       }
@@ -601,14 +601,14 @@ namespace Rs2    {
     /// <param name="id">AccountId</param>
     public void reqDeportGuildMember(ulong id)
     {
-      var accountManager = Singleton<Account>.instance;
-      var guild = accountManager.guild;
+      var account = Singleton<Account>.instance;
+      var guild = account.guild;
 
-      MonoSingleton<SessionManager>.instance.banishGuild(accountManager.id, guild.guildId, id, (r, v, retryCallback) =>
+      MonoSingleton<SessionManager>.instance.banishGuild(account.id, guild.guildId, id, (r, v, retryCallback) =>
       {
         if (SessionManager.isOK(r))
         {
-          accountManager.removeFromGuildMember(id);
+          account.removeFromGuildMember(id);
           MonoSingleton<ChatManager>.instance.sendGuildGUIMessage(GuildHistory.HistoryType.Deport, guild.guildId, id.ToString());
           updateContents();
         }
@@ -1021,7 +1021,7 @@ namespace Rs2    {
       // 금지 단어 확인
       if (!editMode)
       {
-        Guild guildInfo = Singleton<Account>.instance.guild;
+        Guild guild = Singleton<Account>.instance.guild;
 
         switch (subTabType)
         {
@@ -1029,7 +1029,7 @@ namespace Rs2    {
             string noticeValue = guiGuildInfo.editInput.value;
 
             // An unchanged text sends nothing. CompareTo throws if the input value is null.
-            if (noticeValue.CompareTo(guildInfo.guildInfo.notice) != 0)
+            if (noticeValue.CompareTo(guild.guildInfo.notice) != 0)
             {
               // When validation fails, the typed text is already hidden because edit mode was
               // switched off above, and the user has to start over.
@@ -1052,16 +1052,16 @@ namespace Rs2    {
             break;
 
           case SubTabType.GuildIntroduction:
-            string valueStr = guiGuildInfo.editInput.value;
+            string introductionValue = guiGuildInfo.editInput.value;
 
-            if (valueStr.CompareTo(guildInfo.guildInfo.introduction) != 0)
+            if (introductionValue.CompareTo(guild.guildInfo.introduction) != 0)
             {
-              if (valueStr.Length > 24)
+              if (introductionValue.Length > 24)
               {
                 MonoSingleton<CommonMessageBox>.instance.showOk(L10n.getText("txt_ui_guild_introduction_guide"));
                 return;
               }
-              if (ProhibitedWordTable.isContainProhibitedWord(valueStr))
+              if (ProhibitedWordTable.isContainProhibitedWord(introductionValue))
               {
                 MonoSingleton<CommonMessageBox>.instance.showOk(L10n.getText("txt_msg_name_prohibited"));
                 return;
@@ -1083,8 +1083,8 @@ namespace Rs2    {
 
       delegationTarget = null;
 
-      var local = Singleton<Account>.instance;
-      if (!local.isGuildManager)
+      var account = Singleton<Account>.instance;
+      if (!account.isGuildManager)
       {
         MonoSingleton<CommonMessageBox>.instance.showOk(L10n.getText("txt_msg_guild_manager_only"));
         return;
@@ -1102,8 +1102,8 @@ namespace Rs2    {
 
       delegationTarget = null;
 
-      var local = Singleton<Account>.instance;
-      if (!local.isGuildManager)
+      var account = Singleton<Account>.instance;
+      if (!account.isGuildManager)
       {
         MonoSingleton<CommonMessageBox>.instance.showOk(L10n.getText("txt_msg_guild_manager_only"));
         return;
@@ -1120,8 +1120,8 @@ namespace Rs2    {
     {
       setDisableEditMode();
 
-      var local = Singleton<Account>.instance;
-      if (!local.isGuildManager)
+      var account = Singleton<Account>.instance;
+      if (!account.isGuildManager)
       {
         MonoSingleton<CommonMessageBox>.instance.showOk(L10n.getText("txt_msg_guild_manager_only"));
         return;
@@ -1144,8 +1144,8 @@ namespace Rs2    {
       var guildInfo = Singleton<Account>.instance.guild.guildInfo;
 
       // Flips applyType between 0 and 1. Any value other than 0 becomes 0.
-      var value = (byte)(0 == guildInfo.applyType ? 1 : 0);
-      reqToggleAutoAccept(value);
+      var applyType = (byte)(0 == guildInfo.applyType ? 1 : 0);
+      reqToggleAutoAccept(applyType);
     }
 
     /// <summary>

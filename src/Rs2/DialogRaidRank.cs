@@ -41,7 +41,7 @@ namespace Rs2
 
 		private void updateRank(bool myRankPostion = false)
 		{
-			int scroll = 0;
+			int rank = 0;
 			float scrollPosition = 0;
 			if (null != _curPageRankList)
 			{
@@ -52,35 +52,35 @@ namespace Rs2
 
 				System.DateTime time = System.DateTime.MinValue;
 
-				int scrollPlus = 0;
-				scroll = _curPageRankList.start_rank;
+				int tieCount = 0;
+				rank = _curPageRankList.start_rank;
 
 				// Tied entries share a place, and the next different entry skips ahead by the
 				// number tied. Entries tie only when score, battleCount and updateTime all match.
-				// With start_rank 1 and scores 100, 100, 90, the places are 1, 1 and 3. scrollPlus
+				// With start_rank 1 and scores 100, 100, 90, the places are 1, 1 and 3. tieCount
 				// starts at 0, so the first entry always gets start_rank.
 				for (int i = 0; i < _curPageRankList.list.Count; ++i)
 				{
-					RaidScoreData da = _curPageRankList.list[i];
+					RaidScoreData scoreData = _curPageRankList.list[i];
 
 					// 랭킹은 스코어 동점자귀 같은 순위가 나오고, 그다폼 순위가 +1이 아닌 +2부터 표시
-					if (score != da.score || battleCount != da.battleCount || time != da.updateTime)
+					if (score != scoreData.score || battleCount != scoreData.battleCount || time != scoreData.updateTime)
 					{
-						score = da.score;
-						battleCount = da.battleCount;
-						time = da.updateTime;
+						score = scoreData.score;
+						battleCount = scoreData.battleCount;
+						time = scoreData.updateTime;
 						// Moves past every entry in the previous tie group, not just by one.
-						scroll += scrollPlus;
-						scrollPlus = 1;
+						rank += tieCount;
+						tieCount = 1;
 					}
 					else
 					{
-						++scrollPlus;
+						++tieCount;
 					}
 
-					addRankItem(da,scroll);
+					addRankItem(scoreData,rank);
 
-					if (myRankPostion == true && da.nickname == Singleton<Account>.instance.accountNick)
+					if (myRankPostion == true && scoreData.nickname == Singleton<Account>.instance.accountNick)
 					{
 						// Offset of the player's row from the top of the page, for example index 4
 						// with cellHeight 80 gives 320.
@@ -121,9 +121,9 @@ namespace Rs2
 
 		private void addRankItem(RaidScoreData rankData, int rank)
 		{
-			var obj = gridController.addItem();
+			var itemObject = gridController.addItem();
 
-			RaidRankItem item = obj.GetComponent<RaidRankItem>();
+			RaidRankItem item = itemObject.GetComponent<RaidRankItem>();
 			item.setItem(rankData);
 
 			float percent;
@@ -159,9 +159,9 @@ namespace Rs2
 
 		private void addRewardItem(RaidRankRewardTemplate template)
 		{
-			var obj = rewardGridController.addItem();
+			var itemObject = rewardGridController.addItem();
 
-			RaidRankRewardItem item = obj.GetComponent<RaidRankRewardItem>();
+			RaidRankRewardItem item = itemObject.GetComponent<RaidRankRewardItem>();
 			item.setItem(template);
 		}
 
@@ -187,11 +187,11 @@ namespace Rs2
 		{
 			long rank = Singleton<Account>.instance.raidRankInfo.rank;
 			// The top three places show a sprite, and every other place shows a text label.
-			bool b = rank <=3;
+			bool isTopThree = rank <=3;
 
-			guiLinker.myInfo.rankSprite.gameObject.SetActive(b);
-			guiLinker.myInfo.rankLabel.gameObject.SetActive(!b);
-			if (b)
+			guiLinker.myInfo.rankSprite.gameObject.SetActive(isTopThree);
+			guiLinker.myInfo.rankLabel.gameObject.SetActive(!isTopThree);
+			if (isTopThree)
 			{
 				guiLinker.myInfo.rankSprite.spriteName = ContentHelper.Etc.getRaidRankSpriteName((int)rank);
 			}
@@ -214,13 +214,13 @@ namespace Rs2
 
 				for (int i = 0; i < 100; ++i)
 				{
-					RaidScoreData d = new RaidScoreData();
+					RaidScoreData scoreData = new RaidScoreData();
 
-					d.nickname = UnityEngine.Random.Range(1, 1000000).ToString();
-					d.score = 1000000 - (rank * 10 + 1) * (i + 1);
+					scoreData.nickname = UnityEngine.Random.Range(1, 1000000).ToString();
+					scoreData.score = 1000000 - (rank * 10 + 1) * (i + 1);
 
-					d.accountId = score * rank;
-					testData.list.Add(d);
+					scoreData.accountId = score * rank;
+					testData.list.Add(scoreData);
 				}
 			}
 			_curPageRankList = testData;

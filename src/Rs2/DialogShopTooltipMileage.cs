@@ -15,13 +15,13 @@ namespace Rs2 {
         /// </summary>
         public void update(DataCode.Value itemCode, bool isPremium) {
             this.guiLinker.itemLabel.text = L10n.getDataCodeName(itemCode);
-            int num = Singleton<Account>.instance.getMileagePoint(isPremium);
-            int num2 = Singleton<Account>.instance.getMileageMax(isPremium);
+            int mileagePoint = Singleton<Account>.instance.getMileagePoint(isPremium);
+            int mileageMax = Singleton<Account>.instance.getMileageMax(isPremium);
             // Float division keeps the fraction, so 30 points of 100 gives 0.3 for the bar instead
             // of integer 0.
-            float num3 = ((float) num) / ((float) num2);
-            this.guiLinker.progressBar.value = num3;
-            this.guiLinker.progressRaio.text = string.Format("{0}/{1}", num, num2);
+            float progress = ((float) mileagePoint) / ((float) mileageMax);
+            this.guiLinker.progressBar.value = progress;
+            this.guiLinker.progressRaio.text = string.Format("{0}/{1}", mileagePoint, mileageMax);
             // The normal and premium branches each set the atlas, sprite and help text together,
             // so the icon never mixes the two.
             if (!isPremium) {

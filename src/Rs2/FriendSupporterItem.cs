@@ -148,10 +148,10 @@ namespace Rs2
             {
                 // Truncates toward zero. For example, 2.9 s left shows as 2; anything under 1 s
                 // gives 0 and ends the loop after showing it.
-                int num = (int)supporterData.releaseTimeUTC.Subtract(TimeManager.serverTimeUTC).TotalSeconds;
-                _guiLinker.coolTimeLabel.text = GUITime.elapsedTimeToString(num);
+                int secondsLeft = (int)supporterData.releaseTimeUTC.Subtract(TimeManager.serverTimeUTC).TotalSeconds;
+                _guiLinker.coolTimeLabel.text = GUITime.elapsedTimeToString(secondsLeft);
 
-                if (num <= 0)
+                if (secondsLeft <= 0)
                 {
                     break;
                 }

@@ -9,10 +9,10 @@ namespace Rs2 {
         {
             // If the prefab or its popup component is missing, nothing is shown and the callback
             // is never called.
-            GameObject res = MonoSingleton<ResourceManager>.instance.loadGuiPrefab(tutorialRewardPopup);
-            if( null != res) {
-                GameObject obj = NGUITools.AddChild(tutorialGui.addRoot, res);
-                DialogEventRewardPopup popup =obj.GetComponent<DialogEventRewardPopup>();
+            GameObject popupPrefab = MonoSingleton<ResourceManager>.instance.loadGuiPrefab(tutorialRewardPopup);
+            if( null != popupPrefab) {
+                GameObject popupObject = NGUITools.AddChild(tutorialGui.addRoot, popupPrefab);
+                DialogEventRewardPopup popup =popupObject.GetComponent<DialogEventRewardPopup>();
                 if( null != popup) {
                     popup.setReward(L10n.getText("txt_ui_tutorial_reward"), result, callback);
                 }
@@ -93,11 +93,11 @@ namespace Rs2 {
         // Transformation 여부, HUD 스킬 번호 확인 하여 Quickslot 스킬을 HUD Skill에 표시 해줌.
         public void setSkillNumber (bool isTransform)
         {
-            SceneManager ds = MonoSingleton<SceneManager>.instance;
-            AutoSkillSettingController auto = MonoSingleton<AutoSkillSettingController>.instance;
+            SceneManager sceneManager = MonoSingleton<SceneManager>.instance;
+            AutoSkillSettingController autoSkillSettingController = MonoSingleton<AutoSkillSettingController>.instance;
             for(int i=0; i < skillNumber.Length;i++)
             {
-                AutoSkillinfo info = auto.getAutoSkillInfo(isTransform,i);
+                AutoSkillinfo info = autoSkillSettingController.getAutoSkillInfo(isTransform,i);
                 
                 // 프리셋 값이 없는 경우 HUD 스킬 번호 세팅 끝냄.
                 if(info == null)
@@ -113,11 +113,11 @@ namespace Rs2 {
                         skillNumberLock[i].SetActive(false);
                         skillNumberLabel[i].text = info.skillIndex.ToString();
 
-                        if(ds.isMultiPlay)
+                        if(sceneManager.isMultiPlay)
                         {
                             // Only dual multiplayer skips the rest of this slot; the number and
                             // lock objects set just above stay as they are.
-                            if(ds.isMultiPlayDual)      // QA 2016-01-06 Dual 일시 Hud Skill 번호를 보여주지 않게 함. (예상치 못한 2차 스킬 사용)
+                            if(sceneManager.isMultiPlayDual)      // QA 2016-01-06 Dual 일시 Hud Skill 번호를 보여주지 않게 함. (예상치 못한 2차 스킬 사용)
                                 continue;
                         }
                     }

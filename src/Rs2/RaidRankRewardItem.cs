@@ -31,10 +31,10 @@ namespace Rs2
 		{
 			// The top three end ranks show a rank sprite and hide the label; the label text is set
 			// only above 3.
-			bool flag = rank <= 3;
-			this.guiLinker.rankSprite.gameObject.SetActive(flag);
-			this.guiLinker.rankLabel.gameObject.SetActive(!flag);
-			if (flag)
+			bool isTopThree = rank <= 3;
+			this.guiLinker.rankSprite.gameObject.SetActive(isTopThree);
+			this.guiLinker.rankLabel.gameObject.SetActive(!isTopThree);
+			if (isTopThree)
 			{
 				this.guiLinker.rankSprite.spriteName = ContentHelper.Etc.getRaidRankSpriteName(rank);
 			}

@@ -230,12 +230,12 @@ namespace Rs2
             {
                 return;
             }
-            bool flag = false;
+            bool isPetActivePointLow = false;
             if (Singleton<Account>.instance.mainPet != null)
-                flag |= Singleton<Account>.instance.mainPet.activePoint <= 3;
+                isPetActivePointLow |= Singleton<Account>.instance.mainPet.activePoint <= 3;
             if (Singleton<Account>.instance.subPet != null)
-                flag |= Singleton<Account>.instance.subPet.activePoint <= 3;
-            guiLinker.petCautionAP.SetActive(flag);
+                isPetActivePointLow |= Singleton<Account>.instance.subPet.activePoint <= 3;
+            guiLinker.petCautionAP.SetActive(isPetActivePointLow);
         }
 
         private void selectDifficulty(StageDifficulty difficulty)
