@@ -1685,7 +1685,6 @@ namespace Rs2
                 var keepOffsetToSummoner = summonee.keepOffsetToSummoner;
                 // The summoner's offset is a 2D value; its y goes on the world z axis.
                 destination.x += keepOffsetToSummoner.x;
-                keepOffsetToSummoner = summonee.keepOffsetToSummoner;
                 destination.z += keepOffsetToSummoner.y;
                 npc.cachedNpcMovement.moveAgentTo(destination);
             }

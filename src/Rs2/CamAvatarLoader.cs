@@ -74,9 +74,7 @@ namespace Rs2
 
                 npc.cachedCharacterEquipment.syncEffectLayerCharacter();
 
-                Quaternion localRotation = npc.cachedTransform.localRotation;
-
-                float npcRotY = localRotation.eulerAngles.y;
+                float npcRotY = npc.cachedTransform.localRotation.eulerAngles.y;
                 
                 // Adds the template's stand angle to the yaw the NPC got from initializeForGui,
                 // keeping it upright.

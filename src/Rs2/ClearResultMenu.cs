@@ -780,9 +780,7 @@ namespace Rs2
             setMenu(result);
             showExpGainWindow(StageDifficulty.VeryHard, clearRank, clearTime);
 
-            var data = (int)MonoSingleton<SceneManager>.instance.currentSceneCode;
-
-            ContentHelper.Etc.setClearEventDungeon(data);
+            ContentHelper.Etc.setClearEventDungeon((int)MonoSingleton<SceneManager>.instance.currentSceneCode);
         }
 
         private void setMenu(BaseClearResult clearResult)
@@ -827,9 +825,7 @@ namespace Rs2
                 return;
             }
             
-            StageType.Value stageType = _resultType;
-
-            switch (stageType)
+            switch (_resultType)
             {
                 case StageType.Value.Mission:
                 {

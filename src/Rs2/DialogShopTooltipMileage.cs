@@ -19,8 +19,7 @@ namespace Rs2 {
             int mileageMax = Singleton<Account>.instance.getMileageMax(isPremium);
             // Float division keeps the fraction, so 30 points of 100 gives 0.3 for the bar instead
             // of integer 0.
-            float progress = ((float) mileagePoint) / ((float) mileageMax);
-            this.guiLinker.progressBar.value = progress;
+            this.guiLinker.progressBar.value = ((float) mileagePoint) / ((float) mileageMax);
             this.guiLinker.progressRaio.text = string.Format("{0}/{1}", mileagePoint, mileageMax);
             // The normal and premium branches each set the atlas, sprite and help text together,
             // so the icon never mixes the two.

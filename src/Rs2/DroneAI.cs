@@ -28,8 +28,7 @@ namespace Rs2
 			// Compares squared distances to avoid a square root; a max_approach_distance of 10
 			// gives a limit of 100.
 			float maxSqrDistance = (float)(this.npc.npcTemplate.entry.max_approach_distance * this.npc.npcTemplate.entry.max_approach_distance);
-			Transform cachedTransform = this._currentTarget.cachedTransform;
-			Vector3 toTarget = cachedTransform.position - this._transform.position;
+			Vector3 toTarget = this._currentTarget.cachedTransform.position - this._transform.position;
 			// Written as a negated less-than so that a NaN distance also counts as out of reach.
 			if (!(toTarget.sqrMagnitude < maxSqrDistance))
 			{

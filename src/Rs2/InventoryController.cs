@@ -605,9 +605,8 @@ namespace Rs2
             itemSlot.selectEffect.gameObject.SetActive(false);
             if (DataCode.getCodeType(item.itemCode) == CodeType.Value.Equipment)
             {
-                AvatarBase currentAvatar = _currentAvatar;
                 BaseCharacter loadedCharacter = _characterSlot.showWindowAvatar.loadedCharacter;
-                itemSlot.inventoryItemIcon.checkEquipInfo(item, currentAvatar, loadedCharacter);
+                itemSlot.inventoryItemIcon.checkEquipInfo(item, _currentAvatar, loadedCharacter);
             }
 
             return itemObject;

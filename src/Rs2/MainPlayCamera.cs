@@ -267,8 +267,7 @@ namespace Rs2
 		{
 			if (_fxDestination == null)
 			{
-				GameObject gameObject = new GameObject("CameraTweenDestination");
-				_fxDestination = gameObject.transform;
+				_fxDestination = new GameObject("CameraTweenDestination").transform;
 			}
 			else
 			{
@@ -432,8 +431,7 @@ namespace Rs2
 			Vector3 lookAtPosition = entityT.position + lookAtOffset;
 			if (_fxDestination == null)
 			{
-				GameObject gameObject = new GameObject("CameraTweenDestination");
-				_fxDestination = gameObject.transform;
+				_fxDestination = new GameObject("CameraTweenDestination").transform;
 			}
 			_fxDestination.position = entityT.position + destOffset;
 			_fxDestination.LookAt(lookAtPosition);

@@ -185,8 +185,7 @@ namespace Rs2
 			if (this.target && !this.followTarget)
 			{
 				Vector3 targetPosition = this.target.cachedTransform.position;
-				Vector3 position2 = this.startPosition;
-				targetPosition.y = position2.y;
+				targetPosition.y = this.startPosition.y;
 				this.endPosition = targetPosition;
 			}
 			Vector3 lookTarget = this.endPosition;
@@ -194,8 +193,7 @@ namespace Rs2
 			// pitch.
 			if (!this.shouldRotate)
 			{
-				Vector3 position3 = this.startPosition;
-				lookTarget.y = position3.y;
+				lookTarget.y = this.startPosition.y;
 			}
 			this.cachedTransform.LookAt(lookTarget);
 			// A random roll of up to ±zAngle degrees is applied around the facing direction.
@@ -340,8 +338,7 @@ namespace Rs2
 				if (this.target)
 				{
 					Vector3 endPosition = this.target.cachedTransform.position;
-					Vector3 startPosition = this.startPosition;
-					endPosition.y = startPosition.y;
+					endPosition.y = this.startPosition.y;
 					this.endPosition = endPosition;
 				}
 			}
