@@ -53,7 +53,7 @@ namespace Rs2
                     return;
                 }
 
-                GameObject npcObject = Instantiate(prefab) as GameObject;
+                GameObject npcObject = Instantiate(prefab);
 
                 Npc npc = npcObject.GetComponent<Npc>();
 

@@ -79,14 +79,14 @@ namespace Rs2
       switch (type)
       {
         case Rs2.Protocol.ExpeditionEventType.Battle2:
-          this._selectedStageCode = (DataCode.Value) (int) template.entry.stage_2;
+          this._selectedStageCode = (DataCode.Value) template.entry.stage_2;
           break;
         case Rs2.Protocol.ExpeditionEventType.Battle3:
-          this._selectedStageCode = (DataCode.Value) (int) template.entry.stage_3;
+          this._selectedStageCode = (DataCode.Value) template.entry.stage_3;
           break;
         case Rs2.Protocol.ExpeditionEventType.Battle1:
         default:
-          this._selectedStageCode = (DataCode.Value) (int) template.entry.stage_1;
+          this._selectedStageCode = (DataCode.Value) template.entry.stage_1;
           break;
       }
       this.updateContents();
@@ -126,7 +126,7 @@ namespace Rs2
       if (this._battleType == ExpeditionBattleType.ExpeditionBattle)
       {
         this.guiLinker.title.text = L10n.getDataCodeName(this._selectedStageCode);
-        ((Component) this.guiLinker.enterFatigueIcon).gameObject.SetActive(false);
+        this.guiLinker.enterFatigueIcon.gameObject.SetActive(false);
       }
       else if (this._battleType == ExpeditionBattleType.HiddenStageBattle)
       {
@@ -134,13 +134,13 @@ namespace Rs2
         // stage entry throws here.
         HiddenStageTemplate hiddenStageTemplate = BaseDataTable<HiddenStageTable, HiddenStageTemplate, DataCode.Value>.instance.getTemplateBySceneCode(this._selectedStageCode);
         this.guiLinker.title.text = L10n.getDataCodeName(hiddenStageTemplate.hiddenStageCode);
-        ((Component) this.guiLinker.enterFatigueIcon).gameObject.SetActive(true);
+        this.guiLinker.enterFatigueIcon.gameObject.SetActive(true);
         this.guiLinker.enterFatigueCostLabel.text = sceneTemplate.enterFatigueCost.ToString();
       }
       else if (this._battleType == ExpeditionBattleType.EventStageBattle)
       {
         this.guiLinker.title.text = L10n.getDataCodeName(this._selectedStageCode);
-        ((Component) this.guiLinker.enterFatigueIcon).gameObject.SetActive(true);
+        this.guiLinker.enterFatigueIcon.gameObject.SetActive(true);
         this.guiLinker.enterFatigueCostLabel.text = sceneTemplate.enterFatigueCost.ToString();
       }
       this.partySelectPopup.setPartyType(this._currentParty);
@@ -386,7 +386,7 @@ namespace Rs2
       /// Looks up the toggle on every access instead of caching it, so the auto skill button must
       /// carry a UIToggle.
       /// </summary>
-      public UIToggle autoSkillToggle => ((Component) this.autoSkillButton).GetComponent<UIToggle>();
+      public UIToggle autoSkillToggle => this.autoSkillButton.GetComponent<UIToggle>();
     }
 
     public delegate void dClickRaidParty(bool setRaidParty);

@@ -170,7 +170,7 @@ namespace Rs2
 			// The page label is set before the request is sent, so it shows the page number while
 			// the list is still loading.
 			guiLinker.page.text = string.Format("{0} / {1}", _curRankPage, _totalPage);
-			reqRankList((int)pageNumber);
+			reqRankList(pageNumber);
 		}
 
 		private void setMyRankInfo()

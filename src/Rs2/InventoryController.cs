@@ -249,7 +249,7 @@ namespace Rs2
             // reset again at the end.
             guiLinker.scrollView.Press(true);
             guiLinker.scrollView.ResetPosition();
-            ((Behaviour)guiLinker.scrollView).enabled = false;
+            guiLinker.scrollView.enabled = false;
 
             Inventory inventory = Singleton<Account>.instance.inventory;
             // During the equipment tutorial the list holds one built item in place of the real
@@ -329,7 +329,7 @@ namespace Rs2
                 _createItemsCoroutine = StartCoroutine(createItems());
             }
 
-            ((Behaviour)guiLinker.scrollView).enabled = true;
+            guiLinker.scrollView.enabled = true;
             guiLinker.scrollView.ResetPosition();
         }
 

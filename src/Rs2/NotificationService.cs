@@ -319,7 +319,7 @@ namespace Rs2
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool checkTime(int second)
         {
-            DateTime time = TimeManager.serverTime.AddSeconds((double) second);
+            DateTime time = TimeManager.serverTime.AddSeconds(second);
             return ((time.Hour >= 21) || (time.Hour < 8));
         }
 

@@ -294,7 +294,7 @@ namespace Rs2 {
 			for (int i = 0; i < size; i++) {
 				// Records whether this slot had no object before activation. Only a freshly
 				// created slot gets its scale, drag scroll view and background set.
-				isNewSlot = null == (UnityEngine.Object)_membersInfoObject[i];
+				isNewSlot = null == _membersInfoObject[i];
 				_membersInfo[i] = GUIObject.activate<TeamMemberInfo>(ref _membersInfoObject[i], "TeamMemberBase", membersTransform[i]);
 				// Returns at the first slot that already existed, so once the slots are built,
 				// later calls skip the setup for every remaining slot too.
