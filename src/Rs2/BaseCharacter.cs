@@ -1382,13 +1382,13 @@ namespace Rs2
                 new CharacterStateCodeComparer());
             foreach (var pair in fsm.stateRepresentations)
             {
-                CharacterState value = pair.Key as CharacterState;
-                if (_characterStates.ContainsKey(value.getCode()))
+                CharacterState state = pair.Key as CharacterState;
+                if (_characterStates.ContainsKey(state.getCode()))
                 {
                     continue;
                 }
 
-                _characterStates.Add(value.getCode(), value);
+                _characterStates.Add(state.getCode(), state);
             }
         }
 
