@@ -76,20 +76,20 @@ namespace Rs2
 			else
 			{
 				activeAvatarList = Singleton<Rs2.Account>.instance.avatars;
-				int num = 0;
+				int highestLevel = 0;
 				int count = activeAvatarList.Count;
-				for (int num2 = 0; num2 < count; num2++)
+				for (int i = 0; i < count; i++)
 				{
-					int currentLevel = activeAvatarList[num2].currentLevel;
+					int currentLevel = activeAvatarList[i].currentLevel;
 					// Keeps the highest level that is at least funcValue, or 0 if none qualifies.
 					// Example: levels 8, 15, 22 with funcValue 10 give 22; with funcValue 30 they
 					// give 0.
-					if (currentLevel >= funcValue && currentLevel > num)
+					if (currentLevel >= funcValue && currentLevel > highestLevel)
 					{
-						num = currentLevel;
+						highestLevel = currentLevel;
 					}
 				}
-				result = num;
+				result = highestLevel;
 			}
 			return result;
 		}
@@ -221,18 +221,18 @@ namespace Rs2
 				case AchievementTargetType.AvatarsLevelCount:
 				case AchievementTargetType.AvatarLevel_TowerFreeKey:
 					{
-						uint num = 0u;
+						uint qualifiedCount = 0u;
 						List<Avatar> avatars = Singleton<Rs2.Account>.instance.avatars;
 						int count = avatars.Count;
-						for (int num2 = 0; num2 < count; num2++)
+						for (int i = 0; i < count; i++)
 						{
-							Avatar avatar = avatars[num2];
+							Avatar avatar = avatars[i];
 							if (avatar.currentLevel >= info.target_value)
 							{
-								num += 1u;
+								qualifiedCount += 1u;
 							}
 						}
-						if (num >= info.target_count)
+						if (qualifiedCount >= info.target_count)
 						{
 							info.isCompleted = true;
 						}
@@ -262,8 +262,8 @@ namespace Rs2
 			while (enumerator.MoveNext())
 			{
 				KeyValuePair<Value, AchievementInfo> keyValuePair = enumerator.Current;
-				AchievementInfo value = keyValuePair.Value;
-				if (this.checkAchievementClearable(value))
+				AchievementInfo info = keyValuePair.Value;
+				if (this.checkAchievementClearable(info))
 				{
 					result = true;
 				}
@@ -280,8 +280,8 @@ namespace Rs2
 			{
 				foreach (KeyValuePair<Value, AchievementInfo> keyValuePair in this.achievementList)
 				{
-					AchievementInfo value = keyValuePair.Value;
-					if (value.isCompleted && !value.isRewarded)
+					AchievementInfo info = keyValuePair.Value;
+					if (info.isCompleted && !info.isRewarded)
 					{
 						return true;
 					}

@@ -34,8 +34,8 @@ namespace Rs2
                 _lastPositionCheckTime = Time.timeSinceLevelLoad;
                 return false;
             }
-            float num = Time.timeSinceLevelLoad - _lastPositionCheckTime;
-            if (num < checkInterval)
+            float elapsed = Time.timeSinceLevelLoad - _lastPositionCheckTime;
+            if (elapsed < checkInterval)
             {
                 return false;
             }

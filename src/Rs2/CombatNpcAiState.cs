@@ -68,9 +68,9 @@ namespace Rs2
 			Vector3 targetAttackablePosition = this.getTargetAttackablePosition(this.currentTarget);
 			// Distance is measured to the attackable point, not the target's centre, so it is
 			// already shortened by both radii.
-			float num = Vector.getDistanceXZ(targetAttackablePosition, this.npcTransform.position);
-			bool flag2 = false;
-			if (num <= this.owner.npc.maxDashDistance)
+			float targetDistance = Vector.getDistanceXZ(targetAttackablePosition, this.npcTransform.position);
+			bool shouldStop = false;
+			if (targetDistance <= this.owner.npc.maxDashDistance)
 			{
 				this.owner.dashToTarget();
 			}
@@ -78,14 +78,14 @@ namespace Rs2
 			{
 				// A max approach distance of zero or less means the NPC never chases and always
 				// stops where it is.
-				flag2 = (num <= this.maxApproachDistance);
+				shouldStop = (targetDistance <= this.maxApproachDistance);
 			}
 			else
 			{
-				flag2 = true;
+				shouldStop = true;
 			}
 			this.npcMovement.lookAtNow(targetAttackablePosition);
-			if (flag2)
+			if (shouldStop)
 			{
 				this.npcMovement.stop();
 			}
@@ -93,7 +93,7 @@ namespace Rs2
 			{
 				this.npcMovement.moveAgentTo(targetAttackablePosition);
 			}
-			this.attack(num);
+			this.attack(targetDistance);
 		}
 
 		protected bool transitToIdleStateIfNoTarget()
@@ -169,21 +169,21 @@ namespace Rs2
 
 		protected Vector3 getTargetAttackablePosition(BaseEntity target)
 		{
-			Vector3 a = Vector.getHeadingXZ(target.cachedTransform, this.npcTransform);
-			float num = a.magnitude;
+			Vector3 heading = Vector.getHeadingXZ(target.cachedTransform, this.npcTransform);
+			float distance = heading.magnitude;
 			float radius = target.getRadius();
-			if (num > radius)
+			if (distance > radius)
 			{
 				// Stops just inside the target's edge, e.g. distance 10 and target radius 2 leave
 				// 8.2, then NPC radius 1 leaves 7.7.
-				num -= radius * 0.9f;
+				distance -= radius * 0.9f;
 			}
-			float num2 = this.npc.getRadius();
-			if (num > num2)
+			float npcRadius = this.npc.getRadius();
+			if (distance > npcRadius)
 			{
-				num -= num2 * 0.5f;
+				distance -= npcRadius * 0.5f;
 			}
-			return this.npcTransform.position + a.normalized * num;
+			return this.npcTransform.position + heading.normalized * distance;
 		}
 
 		private bool attack(float targetDistance)
@@ -230,11 +230,11 @@ namespace Rs2
 			{
 				return false;
 			}
-			float num2 = Vector.getSqrDistanceXZ(this.currentTarget.cachedTransform, this.owner.npc.cachedTransform);
-			float num = this.owner.retreatInfo.detectDistance * this.owner.retreatInfo.detectDistance;
+			float targetDistanceSq = Vector.getSqrDistanceXZ(this.currentTarget.cachedTransform, this.owner.npc.cachedTransform);
+			float detectDistanceSq = this.owner.retreatInfo.detectDistance * this.owner.retreatInfo.detectDistance;
 			// Only a target within the detect distance reserves a retreat; one further away lets
 			// the attack go on.
-			if (num < num2)
+			if (detectDistanceSq < targetDistanceSq)
 			{
 				return false;
 			}

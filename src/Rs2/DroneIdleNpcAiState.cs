@@ -47,15 +47,15 @@ namespace Rs2
 		{
 			// Skill numbers are 1-based so 0 can mean "none": slots 5 down to 0 map to 6 down to
 			// 1, and the highest ready slot wins.
-			int num = 5;
+			int skillSlot = 5;
 			while (true)
 			{
-				if (skill.isSkillCooldownTimeOver(num))
+				if (skill.isSkillCooldownTimeOver(skillSlot))
 				{
-					return num + 1;
+					return skillSlot + 1;
 				}
-				num--;
-				if (num < 0)
+				skillSlot--;
+				if (skillSlot < 0)
 				{
 					break;
 				}

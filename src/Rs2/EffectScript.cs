@@ -113,14 +113,14 @@ public abstract class EffectScript
 	protected float getEffectValue(int valueIndex)
 	{
 		// scriptTemplate must be set beforehand, because apply never assigns it.
-		float num = scriptTemplate.getEffectValue(valueIndex);
-		float num2 = levelRate.getValue(valueIndex);
-		float num3 = num2 * (float)skillLevel;
+		float baseValue = scriptTemplate.getEffectValue(valueIndex);
+		float ratePerLevel = levelRate.getValue(valueIndex);
+		float levelBonus = ratePerLevel * (float)skillLevel;
 		// The per-level increase moves the value away from zero: a non-negative base adds it, a
 		// negative base subtracts it. Base 10, rate 2, level 3 gives 16; base -10 gives -16. A
 		// base of exactly 0 counts as positive.
-		float num4 = ((!(num >= 0f)) ? (num - num3) : (num + num3));
-		return num4;
+		float effectValue = ((!(baseValue >= 0f)) ? (baseValue - levelBonus) : (baseValue + levelBonus));
+		return effectValue;
 	}
 
 	protected abstract void apply(EffectStats effectStats);

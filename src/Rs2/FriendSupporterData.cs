@@ -59,8 +59,8 @@ namespace Rs2
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void updateUseTime(DateTime lastUseTimeUTC)
         {
-            Account instance = Singleton<Account>.instance;
-            FriendAccountInfo friendAccountInfo = instance.friends[this.info.accountId];
+            Account account = Singleton<Account>.instance;
+            FriendAccountInfo friendAccountInfo = account.friends[this.info.accountId];
             friendAccountInfo.lastUseTimeUTC = lastUseTimeUTC;
             // The cooldown lasts 24 hours from the last use. The friend must be in the friends
             // map, or the indexer throws.
@@ -72,13 +72,13 @@ namespace Rs2
         {
             // Seconds until each friend can be used again; positive means still on cooldown. The
             // cast to int truncates, so less than one second left counts as zero.
-            int num1 = (int) rhs.releaseTimeUTC.Subtract(TimeManager.serverTimeUTC).TotalSeconds;
-            int num2 = (int) lhs.releaseTimeUTC.Subtract(TimeManager.serverTimeUTC).TotalSeconds;
+            int rhsCooldownSeconds = (int) rhs.releaseTimeUTC.Subtract(TimeManager.serverTimeUTC).TotalSeconds;
+            int lhsCooldownSeconds = (int) lhs.releaseTimeUTC.Subtract(TimeManager.serverTimeUTC).TotalSeconds;
             // If either side is on cooldown, the one released sooner sorts first, e.g. release in
             // 10 s before 3600 s. Friends off cooldown are then ordered by level and battle power.
-            if (num1 > 0)
+            if (rhsCooldownSeconds > 0)
                 return -(int) rhs.releaseTimeUTC.Subtract(lhs.releaseTimeUTC).TotalSeconds;
-            return num2 <= 0 ? FriendSupporterData.compareLevel(lhs, rhs) : -(int) rhs.releaseTimeUTC.Subtract(lhs.releaseTimeUTC).TotalSeconds;
+            return lhsCooldownSeconds <= 0 ? FriendSupporterData.compareLevel(lhs, rhs) : -(int) rhs.releaseTimeUTC.Subtract(lhs.releaseTimeUTC).TotalSeconds;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -87,8 +87,8 @@ namespace Rs2
             ExpTemplate lhsTemplate = BaseDataTable<ExpTable, ExpTemplate, int>.instance.getTemplateByExp(((FriendSupporterData) lhs).info.representExperience);
             ExpTemplate rhsTemplate = BaseDataTable<ExpTable, ExpTemplate, int>.instance.getTemplateByExp(((FriendSupporterData) rhs).info.representExperience);
             // Higher level first: a positive result puts rhs ahead.
-            int num = rhsTemplate.level - lhsTemplate.level;
-            return num != 0 ? num : FriendSupporterData.compareBattlePower(lhs, rhs);
+            int levelDiff = rhsTemplate.level - lhsTemplate.level;
+            return levelDiff != 0 ? levelDiff : FriendSupporterData.compareBattlePower(lhs, rhs);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

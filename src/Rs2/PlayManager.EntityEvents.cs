@@ -21,19 +21,19 @@ namespace Rs2 {
             // A cancel shows only the message box and returns true. It does not call playFinished,
             // and the confirm handler takes over from there.
             if (playResult == PlayResult.cancel) {
-                string text = L10n.getText("txt_msg_pvp_cancel");
-                MonoSingleton<CommonMessageBox>.instance.showOk(text, new Action<MessageBoxAction>(onPvpCancelConfirmed));
+                string message = L10n.getText("txt_msg_pvp_cancel");
+                MonoSingleton<CommonMessageBox>.instance.showOk(message, new Action<MessageBoxAction>(onPvpCancelConfirmed));
                 return true;
             }
             bool result = false;
             if (MonoSingleton<HudController>.hasInstance()) {
-                HudController instance = MonoSingleton<HudController>.instance;
-                result = instance.updateMultiPvPClearReward(playResult, pvpReward);
+                HudController hud = MonoSingleton<HudController>.instance;
+                result = hud.updateMultiPvPClearReward(playResult, pvpReward);
                 // The HUD is swapped for the completion screen only while the round is waiting.
                 // The result is false when no HUD exists.
                 if (isWaiting) {
-                    instance.showGUI(false);
-                    instance.showCompletion(MonoSingleton<SceneManager>.instance.currentStageType);
+                    hud.showGUI(false);
+                    hud.showCompletion(MonoSingleton<SceneManager>.instance.currentStageType);
                 }
             }
             playFinished(playResult);
@@ -55,8 +55,8 @@ namespace Rs2 {
                 // On cancel the round leaves for the lobby matching menu before the message shows,
                 // and playFinished is not called.
                 quit(SceneType.Lobby, SceneSubType.RaidPartyMatchingMenu);
-                string text = L10n.getText("txt_msg_multi_cancel_cant_enterplayer");
-                MonoSingleton<CommonMessageBox>.instance.showOk(text, null);
+                string message = L10n.getText("txt_msg_multi_cancel_cant_enterplayer");
+                MonoSingleton<CommonMessageBox>.instance.showOk(message, null);
             }
         }
 
@@ -71,13 +71,13 @@ namespace Rs2 {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void hostMigrated() {
             isHost = true;
-            List<BaseEntity> list = new List<BaseEntity>(_entities.Count);
+            List<BaseEntity> entities = new List<BaseEntity>(_entities.Count);
             foreach (var entity in _entities) {
-                list.Add(entity.Value);
+                entities.Add(entity.Value);
             }
-            int count = list.Count;
+            int count = entities.Count;
             for (int i = 0; i < count; i++) {
-                BaseEntity baseEntity = list[i];
+                BaseEntity baseEntity = entities[i];
                 // Only AI-controlled entities change hands. Entities driven by a live player keep
                 // their own control.
                 if (!baseEntity.isAiControlling()) {
@@ -186,8 +186,8 @@ namespace Rs2 {
         public void characterJustDied(BaseCharacter character) {
             // A true result means the game mode decided this death ends the round. The outcome is
             // left as unknown for playFinished to resolve.
-            bool flag = currentGameMode.characterDied(character);
-            if (flag) {
+            bool endsRound = currentGameMode.characterDied(character);
+            if (endsRound) {
                 playFinished(PlayResult.unknown);
             }
         }
@@ -412,8 +412,8 @@ namespace Rs2 {
                         // A null error result counts as success. Only a result that reports a
                         // failure shows the error and passes false.
                         if (apiResult != null && !apiResult.isOk) {
-                            HudController instance = MonoSingleton<HudController>.instance;
-                            instance.showApiErr(apiResult);
+                            HudController hud = MonoSingleton<HudController>.instance;
+                            hud.showApiErr(apiResult);
                             if (callbackFunction != null) {
                                 callbackFunction(false);
                             }
