@@ -39,20 +39,20 @@ namespace Rs2 {
 
 		public GameObject addItem( bool shouldReposit = true ) {
 			_transform = transform;
-			GameObject obj = Unity.instantiate( item, _transform );
+			GameObject itemObject = Unity.instantiate( item, _transform );
 			if ( shouldReposit ) {
 				reposition();
 			}
 
-			return obj;
+			return itemObject;
 		}
 
 		public GameObject getChildObjectInItem( GameObject source, string strName ) {
-			var trans = source.GetComponentsInChildren<Transform>();
-			for ( int i = 0, count = trans.Length; i < count; i++ ) {
-				var objOrder = trans[i];
-				if ( objOrder.name == strName ) {
-					return objOrder.gameObject;
+			var transforms = source.GetComponentsInChildren<Transform>();
+			for ( int i = 0, count = transforms.Length; i < count; i++ ) {
+				var childTransform = transforms[i];
+				if ( childTransform.name == strName ) {
+					return childTransform.gameObject;
 				}
 			}
 

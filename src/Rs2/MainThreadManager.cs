@@ -62,43 +62,43 @@ namespace Rs2
 					Create();
 				}
 			}
-			object obj = mutex;
-			Monitor.Enter(obj);
+			object lockObject = mutex;
+			Monitor.Enter(lockObject);
 			try
 			{
 				mainThreadActions.Add(action);
 			}
 			finally
 			{
-				Monitor.Exit(obj);
+				Monitor.Exit(lockObject);
 			}
 		}
 
 		public static void Reset()
 		{
-			object obj = mutex;
-			Monitor.Enter(obj);
+			object lockObject = mutex;
+			Monitor.Enter(lockObject);
 			try
 			{
 				mainThreadActions.Clear();
 			}
 			finally
 			{
-				Monitor.Exit(obj);
+				Monitor.Exit(lockObject);
 			}
 		}
 
 		private void HandleActions()
 		{
-			object obj;
-			int num;
-			int num2;
+			object lockObject;
+			int index;
+			int count;
 			Action action;
 			// Actions are copied out under the lock and run after it is released, so an action can
 			// call Run without blocking, and anything it enqueues runs next frame.
 			_copiedActions.Clear();
-			obj = mutex;
-			Monitor.Enter(obj);
+			lockObject = mutex;
+			Monitor.Enter(lockObject);
 			try
 			{
 				if (0 < mainThreadActions.Count)
@@ -109,21 +109,21 @@ namespace Rs2
 			}
 			finally
 			{
-				Monitor.Exit(obj);
+				Monitor.Exit(lockObject);
 			}
 			if (_copiedActions.Count <= 0)
 			{
 				return;
 			}
-			num = 0;
-			num2 = _copiedActions.Count;
-			while (num < num2)
+			index = 0;
+			count = _copiedActions.Count;
+			while (index < count)
 			{
-				action = _copiedActions[num];
+				action = _copiedActions[index];
 				// An exception here stops the rest of this batch, and those actions are not
 				// retried because the queue was already cleared.
 				action();
-				num++;
+				index++;
 			}
 		}
 

@@ -54,7 +54,7 @@ namespace Rs2
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public T acquire<T>() where T : Component
 		{
-			GameObject gameObject = null;
+			GameObject item = null;
 			if (stockCount <= 0)
 			{
 				// Grows by _chunkSize only when stock is empty; a chunk size of 0 makes acquire
@@ -65,17 +65,17 @@ namespace Rs2
 			{
 				return null;
 			}
-			gameObject = _stock[0];
+			item = _stock[0];
 			_stock.RemoveAt(0);
-			_acquired.Add(gameObject);
-			gameObject.SetActive(true);
-			Transform transform = _prefab.transform;
-			Transform transform2 = gameObject.transform;
+			_acquired.Add(item);
+			item.SetActive(true);
+			Transform prefabTransform = _prefab.transform;
+			Transform itemTransform = item.transform;
 			// Resets position and rotation to the prefab's, so reused items do not keep their last
 			// placement.
-			transform2.position = transform.position;
-			transform2.rotation = transform.rotation;
-			return gameObject.GetComponent<T>();
+			itemTransform.position = prefabTransform.position;
+			itemTransform.rotation = prefabTransform.rotation;
+			return item.GetComponent<T>();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -85,20 +85,20 @@ namespace Rs2
 			{
 				return;
 			}
-			int num = _acquired.IndexOf(item);
-			if (num >= 0)
+			int acquiredIndex = _acquired.IndexOf(item);
+			if (acquiredIndex >= 0)
 			{
 				// Only active items go back to stock; an acquired item already inactive in the
 				// hierarchy is destroyed instead.
 				if (item.activeInHierarchy)
 				{
 					item.SetActive(false);
-					_acquired.RemoveAt(num);
+					_acquired.RemoveAt(acquiredIndex);
 					_stock.Add(item);
 				}
 				else
 				{
-					_acquired.RemoveAt(num);
+					_acquired.RemoveAt(acquiredIndex);
 					Object.Destroy(item);
 				}
 			}
@@ -134,8 +134,8 @@ namespace Rs2
 				Object.Destroy(gameObject);
 			}
 			_acquired.Clear();
-			int count2 = _stock.Count;
-			for (int j = 0; j < count2; j++)
+			int stockedCount = _stock.Count;
+			for (int j = 0; j < stockedCount; j++)
 			{
 				GameObject gameObject2 = _stock[j];
 				Object.Destroy(gameObject2);

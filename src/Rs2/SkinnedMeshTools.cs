@@ -10,15 +10,15 @@ namespace Rs2
         /// </summary>
         public static GameObject addSkinnedMeshTo(GameObject obj, Transform parent, Transform root, bool shouldDestroyObj = true)
         {
-            GameObject from = null;
+            GameObject meshObject = null;
             SkinnedMeshRenderer[] renderers = obj.GetComponentsInChildren<SkinnedMeshRenderer>();
             SkinnedMeshRenderer renderer = renderers[0];
-            from = processBonedObject(renderer, parent, root);
+            meshObject = processBonedObject(renderer, parent, root);
             if (shouldDestroyObj)
             {
                 Object.Destroy(obj);
             }
-            return from;
+            return meshObject;
         }
 
         /// <summary>
@@ -31,36 +31,36 @@ namespace Rs2
             gameObject.transform.parent = parent;
             gameObject.transform.localPosition = Vector.zero3;
             gameObject.transform.localRotation = Rotation.identity;
-            SkinnedMeshRenderer[] componentsInChildren = obj.GetComponentsInChildren<SkinnedMeshRenderer>();
-            SkinnedMeshRenderer renderer = componentsInChildren[0];
-            Transform[] transformArray = new Transform[renderer.bones.Length];
+            SkinnedMeshRenderer[] renderers = obj.GetComponentsInChildren<SkinnedMeshRenderer>();
+            SkinnedMeshRenderer renderer = renderers[0];
+            Transform[] bones = new Transform[renderer.bones.Length];
             for (int i = 0; i < renderer.bones.Length; i++)
             {
-                transformArray[i] = findChildByName(renderer.bones[i].name, root);
+                bones[i] = findChildByName(renderer.bones[i].name, root);
             }
-            renderer.bones = transformArray;
+            renderer.bones = bones;
             return renderer;
         }
 
         private static GameObject processBonedObject(object smr, object parent, object root)
         {
-            GameObject obj2 = new GameObject(((SkinnedMeshRenderer)smr).gameObject.name);
-            Transform transform = obj2.transform;
-            transform.parent = (Transform)parent;
-            transform.localPosition = Vector.zero3;
-            transform.localRotation = Rotation.identity;
-            Transform[] transformArray = new Transform[((SkinnedMeshRenderer)smr).bones.Length];
+            GameObject meshObject = new GameObject(((SkinnedMeshRenderer)smr).gameObject.name);
+            Transform meshTransform = meshObject.transform;
+            meshTransform.parent = (Transform)parent;
+            meshTransform.localPosition = Vector.zero3;
+            meshTransform.localRotation = Rotation.identity;
+            Transform[] bones = new Transform[((SkinnedMeshRenderer)smr).bones.Length];
             for (int i = 0; i < ((SkinnedMeshRenderer)smr).bones.Length; i++)
             {
-                transformArray[i] = findChildByName(((SkinnedMeshRenderer)smr).bones[i].name, (Transform)root);
+                bones[i] = findChildByName(((SkinnedMeshRenderer)smr).bones[i].name, (Transform)root);
             }
-            SkinnedMeshRenderer renderer = obj2.AddComponent<SkinnedMeshRenderer>();
+            SkinnedMeshRenderer renderer = meshObject.AddComponent<SkinnedMeshRenderer>();
             // Reading materials, not sharedMaterials, gives the new renderer instance copies.
             renderer.materials = ((SkinnedMeshRenderer)smr).materials;
             renderer.rootBone = ((SkinnedMeshRenderer)smr).rootBone;
-            renderer.bones = transformArray;
+            renderer.bones = bones;
             renderer.sharedMesh = ((SkinnedMeshRenderer)smr).sharedMesh;
-            return obj2;
+            return meshObject;
         }
 
         /// <summary>
@@ -75,10 +75,10 @@ namespace Rs2
             for (int i = 0; i < transform.childCount; i++)
             {
                 Transform child = transform.GetChild(i);
-                Transform transform3 = findChildByName(name, child);
-                if (transform3 != null)
+                Transform match = findChildByName(name, child);
+                if (match != null)
                 {
-                    return transform3;
+                    return match;
                 }
             }
             return null;
