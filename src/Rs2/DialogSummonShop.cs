@@ -326,8 +326,8 @@ namespace Rs2
 
         private void addEquipItem(ServerResponse.ShopItemInfo shopItemInfo)
         {
-            GameObject gameObject = equipGridController.addItem(false);
-            EquipShopItemIcon equipShopItemIcon = gameObject.GetComponent<EquipShopItemIcon>();
+            GameObject iconObject = equipGridController.addItem(false);
+            EquipShopItemIcon equipShopItemIcon = iconObject.GetComponent<EquipShopItemIcon>();
 
             // A new icon takes the current slider level and category, so it matches icons already
             // synced through setEquipmentLevel.
@@ -341,16 +341,16 @@ namespace Rs2
         /// The slot is a fixed holder. The icon itself is spawned as its child and tracked in
         /// _curShopObjectList so the next open() can destroy it.
         /// </summary>
-        private void addSupporterItem(GameObject gameobject, ServerResponse.ShopItemInfo shopItemInfo)
+        private void addSupporterItem(GameObject slotObject, ServerResponse.ShopItemInfo shopItemInfo)
         {
-            gameobject.SetActive(true);
+            slotObject.SetActive(true);
 
             // One server time is used for both the icon's first state and its first time check, so
             // the two agree.
             DateTime serverTimeUTC = TimeManager.serverTimeUTC;
-            Transform transform = gameobject.transform;
-            GameObject gameObject = Unity.instantiate(supporterPrefab, transform);
-            ShopItemIcon shopItemIcon = gameObject.GetComponent<ShopItemIcon>();
+            Transform slotTransform = slotObject.transform;
+            GameObject iconObject = Unity.instantiate(supporterPrefab, slotTransform);
+            ShopItemIcon shopItemIcon = iconObject.GetComponent<ShopItemIcon>();
 
             shopItemIcon.updateShopItem(shopItemInfo, serverTimeUTC);
             shopItemIcon.eventPurchasePopup += purchaseItemPopup;
@@ -371,23 +371,23 @@ namespace Rs2
                 _freeItems.Add(shopItemIcon);
             }
 
-            _curShopObjectList.Add(gameObject);
+            _curShopObjectList.Add(iconObject);
         }
 
-        private void addPetItem(GameObject gameObject, ServerResponse.ShopItemInfo shopItemInfo)
+        private void addPetItem(GameObject slotObject, ServerResponse.ShopItemInfo shopItemInfo)
         {
-            gameObject.SetActive(true);
+            slotObject.SetActive(true);
 
             DateTime serverTimeUTC = TimeManager.serverTimeUTC;
-            Transform transform = gameObject.transform;
-            GameObject gameObject2 = Unity.instantiate(petItemPrefab, transform);
-            ShopPetItem shopPetItem = gameObject2.GetComponent<ShopPetItem>();
+            Transform slotTransform = slotObject.transform;
+            GameObject petItemObject = Unity.instantiate(petItemPrefab, slotTransform);
+            ShopPetItem shopPetItem = petItemObject.GetComponent<ShopPetItem>();
 
             shopPetItem.updateShopItem(shopItemInfo, serverTimeUTC);
 
             shopPetItem.eventPurchasePopup += purchaseItemPopup;
 
-            _curShopObjectList.Add(gameObject2);
+            _curShopObjectList.Add(petItemObject);
         }
 
 
