@@ -34,10 +34,10 @@ namespace Rs2
 			_endTime = endTime;
 			DateTime dateTime = _endTime.ToUniversalTime();
 			TimeSpan timeSpan = dateTime.Subtract(TimeManager.serverTimeUTC);
-			long num = timeSpan.Ticks;
+			long remainTime = timeSpan.Ticks;
 			// Ticks are 100 ns, so 36000000000 ticks is one hour; a buff with an hour or more left
 			// starts on the slow 29-second refresh.
-			if (num / 36000000000L >= 1)
+			if (remainTime / 36000000000L >= 1)
 			{
 				_updateRemainTime = StartCoroutine(updateRemainTime());
 			}

@@ -193,31 +193,31 @@ namespace Rs2
 		{
 			// Slots 0 and 1 are assumed to be the main and sub weapon slots; their background
 			// sprite shows the weapon type the character can use.
-			GuiEquipSlot guiEquipSlot = avatarInfo.slots[0];
-			GuiEquipSlot guiEquipSlot2 = avatarInfo.slots[1];
-			EquipType.Value value = EquipType.Value.Invalid;
-			EquipType.Value value2 = EquipType.Value.Invalid;
+			GuiEquipSlot mainWeaponSlot = avatarInfo.slots[0];
+			GuiEquipSlot subWeaponSlot = avatarInfo.slots[1];
+			EquipType.Value mainWeaponType = EquipType.Value.Invalid;
+			EquipType.Value subWeaponType = EquipType.Value.Invalid;
 			NpcTemplate npcTemplate = null;
 			PlayerTemplate playerTemplate = null;
 			if (isPlayer)
 			{
 				playerTemplate = BaseDataTable<PlayerTable, PlayerTemplate, DataCode.Value>.instance.getTemplate(_avatarBase.dataCode);
-				value = playerTemplate.mainWeaponEquipType;
-				value2 = playerTemplate.subWeaponEquipType;
+				mainWeaponType = playerTemplate.mainWeaponEquipType;
+				subWeaponType = playerTemplate.subWeaponEquipType;
 			}
 			else
 			{
 				npcTemplate = BaseDataTable<NpcTable, NpcTemplate, DataCode.Value>.instance.getTemplate(_avatarBase.dataCode);
-				value = npcTemplate.mainWeaponUseType;
-				value2 = npcTemplate.subWeaponUseType;
+				mainWeaponType = npcTemplate.mainWeaponUseType;
+				subWeaponType = npcTemplate.subWeaponUseType;
 			}
-			if (guiEquipSlot.weaponType != null)
+			if (mainWeaponSlot.weaponType != null)
 			{
-				guiEquipSlot.weaponType.spriteName = EquipType.mainWeaponBaseIcon(value);
+				mainWeaponSlot.weaponType.spriteName = EquipType.mainWeaponBaseIcon(mainWeaponType);
 			}
-			if (guiEquipSlot2.weaponType != null)
+			if (subWeaponSlot.weaponType != null)
 			{
-				guiEquipSlot2.weaponType.spriteName = EquipType.subWeaponBaseIcon(value2);
+				subWeaponSlot.weaponType.spriteName = EquipType.subWeaponBaseIcon(subWeaponType);
 			}
 		}
 
@@ -227,8 +227,8 @@ namespace Rs2
 			// avatarInfo.slots[0..9], so slots must hold at least ten entries.
 			bool[] usingSlot = new bool[10];
 			InventoryItem[] items = Singleton<Account>.instance.inventory.getItems();
-			int num = items.Length;
-			for (int i = 0; i < num; i++)
+			int itemCount = items.Length;
+			for (int i = 0; i < itemCount; i++)
 			{
 				EquipmentItem equipmentItem = items[i] as EquipmentItem;
 				if (equipmentItem == null)
@@ -252,8 +252,8 @@ namespace Rs2
 					usingSlot[9] = true;
 				}
 			}
-			int num2 = usingSlot.Length;
-			for (int j = 0; j < num2; j++)
+			int slotCount = usingSlot.Length;
+			for (int j = 0; j < slotCount; j++)
 			{
 				GuiEquipSlot guiEquipSlot = avatarInfo.slots[j];
 				// A slot that already shows an item icon never shows the equipable marker, even if

@@ -30,25 +30,25 @@ namespace Rs2
 				callback();
 				return;
 			}
-			bool flag = false;
+			bool talkStarted = false;
 			if (type == DialogEventType.StageBegin)
 			{
 				// The loading screen is hidden first so the opening dialog is visible.
 				LoadingSceneController.hide(null);
-				flag = MonoSingleton<DialogEventManager>.instance.runTalk(currentSceneTemplate.entry.begin_dialog_id, type, callback, 0, 0f);
+				talkStarted = MonoSingleton<DialogEventManager>.instance.runTalk(currentSceneTemplate.entry.begin_dialog_id, type, callback, 0, 0f);
 			}
 			else if (type == DialogEventType.StageEnd)
 			{
-				flag = MonoSingleton<DialogEventManager>.instance.runTalk(currentSceneTemplate.entry.end_dialog_id, type, callback, currentSceneTemplate.entry.dialog_reward_group, 0f);
+				talkStarted = MonoSingleton<DialogEventManager>.instance.runTalk(currentSceneTemplate.entry.end_dialog_id, type, callback, currentSceneTemplate.entry.dialog_reward_group, 0f);
 			}
 			else if (type == DialogEventType.Trigger)
 			{
 				// Triggers reuse the begin dialog id.
-				flag = MonoSingleton<DialogEventManager>.instance.runTalk(currentSceneTemplate.entry.begin_dialog_id, type, callback, 0, 0f);
+				talkStarted = MonoSingleton<DialogEventManager>.instance.runTalk(currentSceneTemplate.entry.begin_dialog_id, type, callback, 0, 0f);
 			}
 			// If no dialog started, the callback runs right away. Otherwise the controller gets
 			// the callback and is expected to call it.
-			if (!flag)
+			if (!talkStarted)
 			{
 				callback();
 			}
@@ -69,8 +69,8 @@ namespace Rs2
 				return false;
 			}
 			// Without a SquareManager the normal talk prefab is used; with one, the lobby prefab.
-			bool flag = !MonoSingleton<SquareManager>.hasInstance();
-			GameObject gameObjectForDialogEvent = this.getGameObjectForDialogEvent(flag);
+			bool useDefaultNpcTalk = !MonoSingleton<SquareManager>.hasInstance();
+			GameObject gameObjectForDialogEvent = this.getGameObjectForDialogEvent(useDefaultNpcTalk);
 			gameObjectForDialogEvent.SetActive(true);
 			this.eventController = gameObjectForDialogEvent.GetComponent<DialogEventController>();
 			this.eventController.startDialog(groupId, type, rewardGroupId, duration, callback);

@@ -41,16 +41,16 @@ namespace Rs2 {
 				guiAvatarInfo.expPercent.text = "MAX";
 				return;
 			}
-			float num = 0f;
+			float expPercent = 0f;
 			// Ratios at or above 0.9999 are shown as 99.99% so N2 rounding never displays 100.00%
 			// before the level actually changes.
 			if (activeAvatar.currentExpRatio >= 0.9999f) {
-				num = 99.99f;
+				expPercent = 99.99f;
 			}
 			else {
-				num = activeAvatar.currentExpRatio * 100f;
+				expPercent = activeAvatar.currentExpRatio * 100f;
 			}
-			guiAvatarInfo.expPercent.text = string.Format("{0:N2}%", num);
+			guiAvatarInfo.expPercent.text = string.Format("{0:N2}%", expPercent);
 		}
 		public void isLobbyMenu(bool isLobby) {
 			dialogGameInfoUI.isLobbyMenu(isLobby);
@@ -59,18 +59,18 @@ namespace Rs2 {
 			dialogGameInfoUI.setChatLobbyMessage(msg);
 		}
 		public void updateContent() {
-			Account instance = Singleton<Account>.instance;
-			guiLinker.cashText.text = L10n.toIntString(instance.cash);
-			guiLinker.subCashText.text = L10n.toIntString(instance.subCash);
+			Account account = Singleton<Account>.instance;
+			guiLinker.cashText.text = L10n.toIntString(account.cash);
+			guiLinker.subCashText.text = L10n.toIntString(account.subCash);
 			// A running gold count would overwrite the label on its next frame, so it is stopped
 			// before the final value is written.
 			if (_goldCountingCoroutine == null) {
-				guiLinker.goldText.text = L10n.toIntString(instance.gold);
+				guiLinker.goldText.text = L10n.toIntString(account.gold);
 			}
 			else {
 				StopCoroutine(_goldCountingCoroutine);
 				_goldCountingCoroutine = null;
-				guiLinker.goldText.text = L10n.toIntString(instance.gold);
+				guiLinker.goldText.text = L10n.toIntString(account.gold);
 			}
 			updateFatigueText();
 		}
@@ -242,11 +242,11 @@ namespace Rs2 {
 			// Adds two points per elapsed server hour, counting the current hour: at 13:xx the
 			// bonus is (13 + 1) * 2 = 28. The total is clamped to the maximum before being turned
 			// into a 0 to 1 bar ratio.
-			float num = (float)Singleton<Account>.instance.cashPoint + (float)((TimeManager.serverTime.Hour + 1) * 2);
-			if (num > (float)PropertyTable.countMaxCashPoint) {
-				num = (float)PropertyTable.countMaxCashPoint;
+			float cashPoint = (float)Singleton<Account>.instance.cashPoint + (float)((TimeManager.serverTime.Hour + 1) * 2);
+			if (cashPoint > (float)PropertyTable.countMaxCashPoint) {
+				cashPoint = (float)PropertyTable.countMaxCashPoint;
 			}
-			guiLinker.subCashProgressBar.value = num / (float)PropertyTable.countMaxCashPoint;
+			guiLinker.subCashProgressBar.value = cashPoint / (float)PropertyTable.countMaxCashPoint;
 		}
 		private IEnumerator updateSubCashTime() {
 			WaitForSeconds wait = new WaitForSeconds(1f);
@@ -308,9 +308,9 @@ namespace Rs2 {
 		public void gevCandy() {
 			// Opens the popup when it is hidden and closes it when it is shown; the count is
 			// refreshed only on open.
-			bool flag = !guiLinker.candyPopup.activeSelf;
-			guiLinker.candyPopup.SetActive(flag);
-			if (flag) {
+			bool isOpening = !guiLinker.candyPopup.activeSelf;
+			guiLinker.candyPopup.SetActive(isOpening);
+			if (isOpening) {
 				updateCandyCount();
 			}
 		}

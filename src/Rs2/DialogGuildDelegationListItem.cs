@@ -75,36 +75,36 @@ namespace Rs2
         private void updateContent()
         {
             DataCode.Value playerCode = _memberInfo.playerCode;
-            string text = _memberInfo.nickname;
+            string nickname = _memberInfo.nickname;
             PlayerTemplate template = BaseDataTable<PlayerTable, PlayerTemplate, DataCode.Value>.instance.getTemplate(playerCode);
             guiLinker.portrait.mainTexture = MonoSingleton<ResourceManager>.instance.loadCardIconTexture(template.portraitName);
             guiLinker.jobName.text = L10n.getDataCodeName(template.playerCode);
-            guiLinker.accountName.text = text;
+            guiLinker.accountName.text = nickname;
             if (null != guiLinker.levelAndAvatarName)
             {
                 guiLinker.levelAndAvatarName.text = string.Format("Lv{0} {1}", _memberInfo.level, _memberInfo.nickname);
             }
             if (null != guiLinker.managerIcon)
             {
-                string empty = string.Empty;
+                string iconSpriteName = string.Empty;
                 // Leader is checked first, so if both ids match this member the leader badge wins.
                 // Deputy uses the base name plus "_Sub", e.g. "Crown" becomes "Crown_Sub".
                 if (_masterId == _memberInfo.accountId)
                 {
-                    empty = managerIconName;
+                    iconSpriteName = managerIconName;
                 }
                 else if (_subMasterId == _memberInfo.accountId)
                 {
-                    empty = string.Format("{0}_Sub", managerIconName);
+                    iconSpriteName = string.Format("{0}_Sub", managerIconName);
                 }
-                guiLinker.managerIcon.spriteName = empty;
+                guiLinker.managerIcon.spriteName = iconSpriteName;
             }
             if (_defaultSelected)
             {
                 // Set(true, true) also fires the toggle's notifications, so a default-selected row
                 // can reach gevSelectItem and announce itself.
-                UIToggle component = GetComponent<UIToggle>();
-                component.Set(true, true);
+                UIToggle rowToggle = GetComponent<UIToggle>();
+                rowToggle.Set(true, true);
             }
         }
 

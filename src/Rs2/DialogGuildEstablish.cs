@@ -172,84 +172,84 @@ namespace Rs2
 		private void updateSubscriptionRequestList()
 		{
 			int i = 0;
-			DialogGuildListItem component = null;
-			int num = 0;
+			DialogGuildListItem guildItem = null;
+			int requestIndex = 0;
 			// Detaches this dialog from the old items before the grid is cleared, so removed items
 			// no longer call back into it.
 			for (i = 0; i < this.joinRequestedGuildItemList.Count; i++)
 			{
-				component = this.joinRequestedGuildItemList[i];
-				if (null != component)
+				guildItem = this.joinRequestedGuildItemList[i];
+				if (null != guildItem)
 				{
-					component.eventShowInfo -= new Action<Protocol.GuildSimpleInfo>(this.reqShowGuildInfo);
-					component.eventJoinGuild -= new Action<Protocol.GuildSimpleInfo>(this.reqJoinGuild);
-					component.eventCancelJoin -= new Action<Protocol.GuildSimpleInfo>(this.reqCancelJoin);
+					guildItem.eventShowInfo -= new Action<Protocol.GuildSimpleInfo>(this.reqShowGuildInfo);
+					guildItem.eventJoinGuild -= new Action<Protocol.GuildSimpleInfo>(this.reqJoinGuild);
+					guildItem.eventCancelJoin -= new Action<Protocol.GuildSimpleInfo>(this.reqCancelJoin);
 				}
 			}
 			this.joinRequestedGuildItemList.Clear();
 			GridController subscriptionGridCtrl = this.guiLinkerRecommend.subscriptionGridCtrl;
 			subscriptionGridCtrl.removeAllItem();
-			List<Protocol.GuildSimpleInfo> list = Account.instance.joinRequestedGuildList;
-			if (list != null)
+			List<Protocol.GuildSimpleInfo> requestedGuildList = Account.instance.joinRequestedGuildList;
+			if (requestedGuildList != null)
 			{
-				for (num = 0; num < list.Count; num++)
+				for (requestIndex = 0; requestIndex < requestedGuildList.Count; requestIndex++)
 				{
-					component = this.setItemToList(subscriptionGridCtrl, list[num], DialogGuildListItem.ShowType.Requested);
-					this.joinRequestedGuildItemList.Add(component);
+					guildItem = this.setItemToList(subscriptionGridCtrl, requestedGuildList[requestIndex], DialogGuildListItem.ShowType.Requested);
+					this.joinRequestedGuildItemList.Add(guildItem);
 				}
 			}
 			subscriptionGridCtrl.reposition();
 			this.guiLinkerRecommend.subscriptionScrollView.ResetPosition();
 			// Shows pending requests against the configured maximum, for example "3 / 5".
-			this.guiLinkerRecommend.subscriptionCount.text = string.Format("{0} / {1}", list.Count, PropertyTable.getUint32("count.guild.max.subscription"));
+			this.guiLinkerRecommend.subscriptionCount.text = string.Format("{0} / {1}", requestedGuildList.Count, PropertyTable.getUint32("count.guild.max.subscription"));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void updateRecommendList()
 		{
 			int i = 0;
-			DialogGuildListItem component = null;
+			DialogGuildListItem guildItem = null;
 			while (i < this.recommendedGuildItemList.Count)
 			{
-				component = this.recommendedGuildItemList[i];
-				if (null != component)
+				guildItem = this.recommendedGuildItemList[i];
+				if (null != guildItem)
 				{
-					component.eventShowInfo -= new Action<Protocol.GuildSimpleInfo>(this.reqShowGuildInfo);
-					component.eventJoinGuild -= new Action<Protocol.GuildSimpleInfo>(this.reqJoinGuild);
-					component.eventCancelJoin -= new Action<Protocol.GuildSimpleInfo>(this.reqCancelJoin);
+					guildItem.eventShowInfo -= new Action<Protocol.GuildSimpleInfo>(this.reqShowGuildInfo);
+					guildItem.eventJoinGuild -= new Action<Protocol.GuildSimpleInfo>(this.reqJoinGuild);
+					guildItem.eventCancelJoin -= new Action<Protocol.GuildSimpleInfo>(this.reqCancelJoin);
 				}
 				i++;
 			}
 			this.recommendedGuildItemList.Clear();
 			GridController recommendedGridCtrl = this.guiLinkerRecommend.recommendedGridCtrl;
 			recommendedGridCtrl.removeAllItem();
-			List<Protocol.GuildSimpleInfo> list = Account.instance.joinRequestedGuildList;
-			int num = 0;
+			List<Protocol.GuildSimpleInfo> requestedGuildList = Account.instance.joinRequestedGuildList;
+			int recommendIndex = 0;
 			// Adds only the recommended guilds that are not already in the join-request list. The
 			// match is by guildId, checking each recommendation against every request.
-			while (num < this._recommendGuildList.Count)
+			while (recommendIndex < this._recommendGuildList.Count)
 			{
-				Protocol.GuildSimpleInfo guildSimpleInfo = this._recommendGuildList[num];
-				bool flag = false;
-				if (list != null)
+				Protocol.GuildSimpleInfo guildSimpleInfo = this._recommendGuildList[recommendIndex];
+				bool alreadyRequested = false;
+				if (requestedGuildList != null)
 				{
-					int num2 = 0;
-					while (num2 < list.Count)
+					int requestIndex = 0;
+					while (requestIndex < requestedGuildList.Count)
 					{
-						if (list[num2].guildId == guildSimpleInfo.guildId)
+						if (requestedGuildList[requestIndex].guildId == guildSimpleInfo.guildId)
 						{
-							flag = true;
+							alreadyRequested = true;
 							break;
 						}
-						num2++;
+						requestIndex++;
 					}
 				}
-				if (!flag)
+				if (!alreadyRequested)
 				{
 					DialogGuildListItem dialogGuildListItem = this.setItemToList(recommendedGridCtrl, guildSimpleInfo, DialogGuildListItem.ShowType.ReCmdOrSearch);
 					this.recommendedGuildItemList.Add(dialogGuildListItem);
 				}
-				num++;
+				recommendIndex++;
 			}
 			recommendedGridCtrl.reposition();
 			this.guiLinkerRecommend.recommendedScrollView.ResetPosition();
@@ -260,13 +260,13 @@ namespace Rs2
 		{
 			// Each row subscribes to the show-info, join and cancel events. The update methods
 			// remove these same three handlers before rebuilding.
-			GameObject gameObject = gridCtrl.addItem(false);
-			DialogGuildListItem component = gameObject.GetComponent<DialogGuildListItem>();
-			component.eventShowInfo += new Action<Protocol.GuildSimpleInfo>(this.reqShowGuildInfo);
-			component.eventJoinGuild += new Action<Protocol.GuildSimpleInfo>(this.reqJoinGuild);
-			component.eventCancelJoin += new Action<Protocol.GuildSimpleInfo>(this.reqCancelJoin);
-			component.setGuildInfo(guildInfo, showType);
-			return component;
+			GameObject itemObject = gridCtrl.addItem(false);
+			DialogGuildListItem guildItem = itemObject.GetComponent<DialogGuildListItem>();
+			guildItem.eventShowInfo += new Action<Protocol.GuildSimpleInfo>(this.reqShowGuildInfo);
+			guildItem.eventJoinGuild += new Action<Protocol.GuildSimpleInfo>(this.reqJoinGuild);
+			guildItem.eventCancelJoin += new Action<Protocol.GuildSimpleInfo>(this.reqCancelJoin);
+			guildItem.setGuildInfo(guildInfo, showType);
+			return guildItem;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -345,9 +345,9 @@ namespace Rs2
 					// afterwards.
 					if (null == this.guildInfoPopup)
 					{
-						GameObject gameObject = MonoSingleton<ResourceManager>.instance.loadGuiPrefab(this.guildInfoPopupName);
-						GameObject gameObject2 = NGUITools.AddChild(base.gameObject, gameObject);
-						this.guildInfoPopup = gameObject2.GetComponent<DialogGuildInfoPopup>();
+						GameObject popupPrefab = MonoSingleton<ResourceManager>.instance.loadGuiPrefab(this.guildInfoPopupName);
+						GameObject popupObject = NGUITools.AddChild(base.gameObject, popupPrefab);
+						this.guildInfoPopup = popupObject.GetComponent<DialogGuildInfoPopup>();
 					}
 					this.guildInfoPopup.gameObject.SetActive(true);
 					this.guildInfoPopup.setGuildInfo(GUIGuildMembersBase.ShowType.Watch, value);
@@ -501,20 +501,20 @@ namespace Rs2
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void gevCheckDuplication()
 		{
-			string text = this.guiLinkerEstablish.inputGuildName.value;
-			if (string.IsNullOrEmpty(text))
+			string guildName = this.guiLinkerEstablish.inputGuildName.value;
+			if (string.IsNullOrEmpty(guildName))
 			{
 				MonoSingleton<CommonMessageBox>.instance.showOk(L10n.getText("txt_ui_guild_name_guide"), null);
 				return;
 			}
 			// Names are limited to 8 characters. The same limit is enforced again at establish
 			// time.
-			if (text.Length > 8)
+			if (guildName.Length > 8)
 			{
 				MonoSingleton<CommonMessageBox>.instance.showOk(L10n.getText("txt_ui_guild_name_guide"), null);
 				return;
 			}
-			if (ProhibitedWordTable.isContainProhibitedWord(text))
+			if (ProhibitedWordTable.isContainProhibitedWord(guildName))
 			{
 				MonoSingleton<CommonMessageBox>.instance.showOk(L10n.getText("txt_msg_name_prohibited"), null);
 				// A name with a prohibited word is cleared from the input so it cannot be
@@ -524,12 +524,12 @@ namespace Rs2
 			}
 			// If the name already passed the check, the success message is shown again without a
 			// server call.
-			if (!string.IsNullOrEmpty(text) && string.Compare(text, this.passedDuplicatedName) == 0)
+			if (!string.IsNullOrEmpty(guildName) && string.Compare(guildName, this.passedDuplicatedName) == 0)
 			{
 				MonoSingleton<CommonMessageBox>.instance.showOk(string.Format(L10n.getText("txt_msg_guild_enable_guild_name"), this.passedDuplicatedName), null);
 				return;
 			}
-			this.reqCheckDuplication(text);
+			this.reqCheckDuplication(guildName);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

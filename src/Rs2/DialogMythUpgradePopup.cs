@@ -188,8 +188,8 @@ namespace Rs2
             guiLinker.materialSprite2.spriteName = ContentHelper.Item.getIconName((DataCode.Value)(int)template.additionMaterial2);
 
             // The owned amounts come from the account's mana shard count for each material code.
-            int ownaMana1 = getManaShard((DataCode.Value)(int)_curOptionTemplate.additionMaterial1);
-            int ownaMana2 = getManaShard((DataCode.Value)(int)_curOptionTemplate.additionMaterial2);
+            int ownedAmount1 = getManaShard((DataCode.Value)(int)_curOptionTemplate.additionMaterial1);
+            int ownedAmount2 = getManaShard((DataCode.Value)(int)_curOptionTemplate.additionMaterial2);
 
             Color amountColor1 = isShortageMaterial1() ? Color.red : Color.white;
             Color amountColor2 = isShortageMaterial2() ? Color.red : Color.white;
@@ -200,9 +200,9 @@ namespace Rs2
 
             // The text reads owned/required, such as "3/10", and is shown in red when the material
             // is short.
-            guiLinker.materialAmount1.text = ContentHelper.Etc.changeNormalColor(string.Format("{0}/{1}", ownaMana1, expTemplate.mythMaterialAmount1.ToString()), amountColor1);
+            guiLinker.materialAmount1.text = ContentHelper.Etc.changeNormalColor(string.Format("{0}/{1}", ownedAmount1, expTemplate.mythMaterialAmount1.ToString()), amountColor1);
 
-            guiLinker.materialAmount2.text = ContentHelper.Etc.changeNormalColor(string.Format("{0}/{1}", ownaMana2, expTemplate.mythMaterialAmount2.ToString()), amountColor2);
+            guiLinker.materialAmount2.text = ContentHelper.Etc.changeNormalColor(string.Format("{0}/{1}", ownedAmount2, expTemplate.mythMaterialAmount2.ToString()), amountColor2);
 
             // The cost turns red under the same rule checkGold uses: the account holds less gold
             // than mythGoldCost.
@@ -252,12 +252,12 @@ namespace Rs2
 
         bool isShortageMaterial1()
         {
-            int ownaMana1 = getManaShard((DataCode.Value)(int)_curOptionTemplate.additionMaterial1);
+            int ownedAmount1 = getManaShard((DataCode.Value)(int)_curOptionTemplate.additionMaterial1);
             ExpTemplate expTemplate = BaseDataTable<ExpTable, ExpTemplate, int>.instance.getTemplateByLevel(_displayItem.level);
 
             // The check is strict: owning exactly the required amount counts as enough. With 10
             // required, owning 10 is not a shortage, but owning 9 is.
-            if (expTemplate.mythMaterialAmount1 > ownaMana1)
+            if (expTemplate.mythMaterialAmount1 > ownedAmount1)
                 return true;
 
             return false;
@@ -265,10 +265,10 @@ namespace Rs2
 
         bool isShortageMaterial2()
         {
-            int ownaMana1 = getManaShard((DataCode.Value)(int)_curOptionTemplate.additionMaterial2);
+            int ownedAmount2 = getManaShard((DataCode.Value)(int)_curOptionTemplate.additionMaterial2);
             ExpTemplate expTemplate = BaseDataTable<ExpTable, ExpTemplate, int>.instance.getTemplateByLevel(_displayItem.level);
 
-            if (expTemplate.mythMaterialAmount2 > ownaMana1)
+            if (expTemplate.mythMaterialAmount2 > ownedAmount2)
                 return true;
 
             return false;
@@ -395,9 +395,9 @@ namespace Rs2
             }
             else
             {
-                GameObject obj = MonoSingleton<ResourceManager>.instance.loadTutorialPrefab(guiHelpPage.prefabName);
+                GameObject helpPagePrefab = MonoSingleton<ResourceManager>.instance.loadTutorialPrefab(guiHelpPage.prefabName);
 
-                GameObject helpPageObj = NGUITools.AddChild(guiHelpPage.addRoot, obj);
+                GameObject helpPageObj = NGUITools.AddChild(guiHelpPage.addRoot, helpPagePrefab);
 
                 if (null != helpPageObj)
                 {

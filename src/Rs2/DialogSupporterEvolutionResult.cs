@@ -19,20 +19,20 @@ namespace Rs2
 
         private void Awake()
         {
-            GUIDepthObject gUIDepthObject = gameObject.GetComponent<GUIDepthObject>();
+            GUIDepthObject depthObject = gameObject.GetComponent<GUIDepthObject>();
             // The depth object's close event goes through the same path as gevClose, so both
             // reload the view before hiding.
-            gUIDepthObject.closeEvent = new System.Action(OnCloseClicked);
+            depthObject.closeEvent = new System.Action(OnCloseClicked);
         }
 
         private void OnEnable()
         {
             // Clear, Rewind and ResetToBeginning run on every enable, so each reopen replays the
             // effects from the start and not from where the last showing left them.
-            UnityEngine.ParticleSystem[] array = fxParticles;
-            for (int i = 0; i < array.Length; i++)
+            UnityEngine.ParticleSystem[] particles = fxParticles;
+            for (int i = 0; i < particles.Length; i++)
             {
-                UnityEngine.ParticleSystem particle = array[i];
+                UnityEngine.ParticleSystem particle = particles[i];
                 particle.Clear();
                 particle.Play();
             }
@@ -81,13 +81,13 @@ namespace Rs2
             {
                 // A remainder of 0 is the last stage of a group of five, so groupIndex 10 shows 5,
                 // not 0.
-                int num = 5;
+                int evolutionStage = 5;
                 if (supporter.groupIndex % 5 != 0)
                 {
-                    num = supporter.groupIndex % 5;
+                    evolutionStage = supporter.groupIndex % 5;
                 }
                 menuTitle.text = L10n.getText("txt_ui_succeed_evolute");
-                resultMessage.text = string.Format(L10n.getText("txt_msg_succeed_evolute"), num);
+                resultMessage.text = string.Format(L10n.getText("txt_msg_succeed_evolute"), evolutionStage);
             }
         }
 

@@ -36,11 +36,11 @@ namespace Rs2
         {
             if ( _unitforumPopup == null )
             {
-                GameObject obj = MonoSingleton<ResourceManager>.instance.loadGui( "dormenia_unitforum" );
+                GameObject popupObject = MonoSingleton<ResourceManager>.instance.loadGui( "dormenia_unitforum" );
                 // Parenting under the singleton keeps the popup alive and placed at its origin.
-                obj.transform.parent    = gameObject.transform;
-                obj.transform.localPosition = Vector.zero3;
-                _unitforumPopup = obj.GetComponentInChildren<Four33UnitForumPopup>();
+                popupObject.transform.parent    = gameObject.transform;
+                popupObject.transform.localPosition = Vector.zero3;
+                _unitforumPopup = popupObject.GetComponentInChildren<Four33UnitForumPopup>();
             }
         }
 

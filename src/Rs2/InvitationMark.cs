@@ -73,11 +73,11 @@ namespace Rs2
 			{
 				showMark();
 			}
-			string str2 = L10n.getDataCodeName(invitationInfo.asRaidCode);
-			string str = string.Format(Colors.accountNameColor, invitationInfo.fromNickname);
-			string text = string.Format(L10n.getText("txt_msg_raid_invitation"), str, str2);
-			AlertMessage.showBottomMessage(text, Color.white, 1f);
-			MonoSingleton<ChatManager>.instance.addUserMessage(text, true);
+			string raidName = L10n.getDataCodeName(invitationInfo.asRaidCode);
+			string fromNickname = string.Format(Colors.accountNameColor, invitationInfo.fromNickname);
+			string message = string.Format(L10n.getText("txt_msg_raid_invitation"), fromNickname, raidName);
+			AlertMessage.showBottomMessage(message, Color.white, 1f);
+			MonoSingleton<ChatManager>.instance.addUserMessage(message, true);
 		}
 
 		public static void inviteCancelled(string fromNickname)
@@ -123,9 +123,9 @@ namespace Rs2
 				showMark();
 			}
 			string fromNickname = string.Format(Colors.accountNameColor, invitationInfo.fromNickname);
-			string text = string.Format(L10n.getText("txt_msg_friendlydual_invitation_1"), fromNickname);
-			AlertMessage.showBottomMessage(text, Color.white, 1f);
-			MonoSingleton<ChatManager>.instance.addUserMessage(text, true);
+			string message = string.Format(L10n.getText("txt_msg_friendlydual_invitation_1"), fromNickname);
+			AlertMessage.showBottomMessage(message, Color.white, 1f);
+			MonoSingleton<ChatManager>.instance.addUserMessage(message, true);
 		}
 
 		public static void dualInviteCancelled(string fromNickname)
@@ -312,14 +312,14 @@ namespace Rs2
 		private void acceptFriendlyDual()
 		{
 			MonoSingleton<ChatManager>.instance.sendFriendyDualAcceptMessage(invitationInfo.asFromAccountId);
-			UIRoot uIRoot = NGUITools.FindInParents<UIRoot>(base.gameObject);
-			FriendlyDualMatcher.show(uIRoot, invitationInfo.asFromAccountId, invitationInfo.fromNickname, invitationInfo.asFromAvatarId);
+			UIRoot uiRoot = NGUITools.FindInParents<UIRoot>(base.gameObject);
+			FriendlyDualMatcher.show(uiRoot, invitationInfo.asFromAccountId, invitationInfo.fromNickname, invitationInfo.asFromAvatarId);
 		}
 
 		private void queryIfAccept(Action yesCallback, Action rejectCallback)
 		{
-			string str = string.Format(Colors.accountNameColor, invitationInfo.fromNickname);
-			string text = null;
+			string fromNickname = string.Format(Colors.accountNameColor, invitationInfo.fromNickname);
+			string message = null;
 			if (invitationInfo.isForRaid)
 			{
 				// The level is checked again when clicked, since the avatar may have changed after
@@ -331,7 +331,7 @@ namespace Rs2
 					return;
 				}
 				string dataCodeName = L10n.getDataCodeName(invitationInfo.asRaidCode);
-				text = string.Format(L10n.getText("txt_msg_raid_invitation"), str, dataCodeName);
+				message = string.Format(L10n.getText("txt_msg_raid_invitation"), fromNickname, dataCodeName);
 			}
 			else
 			{
@@ -339,13 +339,13 @@ namespace Rs2
 				{
 					return;
 				}
-				text = string.Format(L10n.getText("txt_query_friendlydual_invitation_1"), str);
+				message = string.Format(L10n.getText("txt_query_friendlydual_invitation_1"), fromNickname);
 			}
-			string text2 = L10n.getText("txt_ui_accept");
-			string text3 = L10n.getText("txt_ui_reject");
+			string acceptLabel = L10n.getText("txt_ui_accept");
+			string rejectLabel = L10n.getText("txt_ui_reject");
 			// Yes accepts and Another rejects. No only closes the box and leaves the invitation
 			// pending until it expires.
-			MonoSingleton<CommonMessageBox>.instance.showYesNoAnother(MessageBoxType.Small, text, text2, L10n.getText("txt_ui_no"), text3, delegate(MessageBoxAction action)
+			MonoSingleton<CommonMessageBox>.instance.showYesNoAnother(MessageBoxType.Small, message, acceptLabel, L10n.getText("txt_ui_no"), rejectLabel, delegate(MessageBoxAction action)
 			{
 				if (action == MessageBoxAction.Yes)
 				{

@@ -63,8 +63,8 @@ namespace Rs2
                 var goPermission = requiredPermissions[i];
                 // Shows each permission row whose object name is a substring of any requested
                 // permission, so the names must match the tail of the permission strings.
-                var flag = _permissions.FindIndex(p => p.Contains(goPermission.name)) >= 0;
-                goPermission.SetActive(flag);
+                var isRequested = _permissions.FindIndex(p => p.Contains(goPermission.name)) >= 0;
+                goPermission.SetActive(isRequested);
             }
 
             androidPermissions.SetActive(true);

@@ -20,10 +20,10 @@ namespace Rs2
 		{
 			resultSlot.rerollLabel.text = L10n.getText("txt_prefix_reroll");
 
-			GUIDepthObject component = base.gameObject.GetComponent<GUIDepthObject>();
+			GUIDepthObject depthObject = base.gameObject.GetComponent<GUIDepthObject>();
 			// Closing through the depth system takes the same path as the close button, so the
 			// owner's close delegate is called in both cases.
-			component.closeEvent = () => this.gevClosePrefixResult();
+			depthObject.closeEvent = () => this.gevClosePrefixResult();
 		}
 
 		private void popupEffect()
@@ -69,8 +69,8 @@ namespace Rs2
 			this.resultSlot.confirmBtn_center.SetActive(false);
 			// The reroll price is looked up by grade. For example, grade 2 reads
 			// "cost.prefix_reroll_2".
-			uint num = PropertyTable.getUint32("cost.prefix_reroll_" + this.prefixData.grade);
-			this.resultSlot.rerollPriceLabel.text = num.ToString();
+			uint rerollPrice = PropertyTable.getUint32("cost.prefix_reroll_" + this.prefixData.grade);
+			this.resultSlot.rerollPriceLabel.text = rerollPrice.ToString();
 			this.resultSlot.rerollBtn.SetActive(true);
 		}
 

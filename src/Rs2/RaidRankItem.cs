@@ -35,10 +35,10 @@ namespace Rs2
 		/// </summary>
 		public void setRank(int rank)
 		{
-			bool flag = rank <= 3;
-			this.guiLinker.rankSprite.gameObject.SetActive(flag);
-			this.guiLinker.rankLabel.gameObject.SetActive(!flag);
-			if (flag)
+			bool isTopRank = rank <= 3;
+			this.guiLinker.rankSprite.gameObject.SetActive(isTopRank);
+			this.guiLinker.rankLabel.gameObject.SetActive(!isTopRank);
+			if (isTopRank)
 			{
 				this.guiLinker.rankSprite.spriteName = ContentHelper.Etc.getRaidRankSpriteName(rank);
 			}

@@ -42,13 +42,13 @@ namespace Rs2
                 go.name = info.generatePos.name;
                 go.transform.localScale = info.scale;
 
-                var obj = go.GetComponent<SquareMenuObject>();
+                var menuObject = go.GetComponent<SquareMenuObject>();
                 // An instance without a SquareMenuObject is left in the scene but never tracked,
                 // so the show and hide helpers skip it.
-                if (null != obj)
+                if (null != menuObject)
                 {
-                    obj.initialize(info.areaTrigger, menuHeadMessagePrefab, info.state, info.hideHeadMessage);
-                    _squareMenuObjects.Add(obj);
+                    menuObject.initialize(info.areaTrigger, menuHeadMessagePrefab, info.state, info.hideHeadMessage);
+                    _squareMenuObjects.Add(menuObject);
                 }
             }
         }
