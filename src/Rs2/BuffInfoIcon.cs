@@ -49,9 +49,7 @@ namespace Rs2
 
 		private void updateTimeLabel(long remainTime)
 		{
-			string text = string.Empty;
-			text = GUITime.tickToTimeStringForShop(remainTime);
-			guiLinker.remainTime.text = text;
+			guiLinker.remainTime.text = GUITime.tickToTimeStringForShop(remainTime);
 		}
 
 		private IEnumerator updateRemainTime()

@@ -119,8 +119,7 @@ public abstract class EffectScript
 		// The per-level increase moves the value away from zero: a non-negative base adds it, a
 		// negative base subtracts it. Base 10, rate 2, level 3 gives 16; base -10 gives -16. A
 		// base of exactly 0 counts as positive.
-		float effectValue = ((!(baseValue >= 0f)) ? (baseValue - levelBonus) : (baseValue + levelBonus));
-		return effectValue;
+		return ((!(baseValue >= 0f)) ? (baseValue - levelBonus) : (baseValue + levelBonus));
 	}
 
 	protected abstract void apply(EffectStats effectStats);

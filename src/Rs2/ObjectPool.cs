@@ -130,15 +130,13 @@ namespace Rs2
 			int count = _acquired.Count;
 			for (int i = 0; i < count; i++)
 			{
-				GameObject gameObject = _acquired[i];
-				Object.Destroy(gameObject);
+				Object.Destroy(_acquired[i]);
 			}
 			_acquired.Clear();
 			int stockedCount = _stock.Count;
 			for (int j = 0; j < stockedCount; j++)
 			{
-				GameObject gameObject2 = _stock[j];
-				Object.Destroy(gameObject2);
+				Object.Destroy(_stock[j]);
 			}
 			_stock.Clear();
 		}
@@ -150,8 +148,7 @@ namespace Rs2
 			int count = _stock.Count;
 			for (int i = 0; i < count; i++)
 			{
-				GameObject gameObject = _stock[i];
-				Object.Destroy(gameObject);
+				Object.Destroy(_stock[i]);
 			}
 			_stock.Clear();
 		}

@@ -63,8 +63,7 @@ namespace Rs2 {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void setLoopback(bool on) {
             foreach (var entity in _entities) {
-                var baseEntity = entity.Value;
-                baseEntity.setLoopback(on);
+                entity.Value.setLoopback(on);
             }
         }
 
@@ -242,8 +241,7 @@ namespace Rs2 {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void standByAll(bool on) {
             foreach (var entity in _entities) {
-                var baseEntity = entity.Value;
-                baseEntity.stoodBy(on);
+                entity.Value.stoodBy(on);
             }
         }
 
@@ -412,8 +410,7 @@ namespace Rs2 {
                         // A null error result counts as success. Only a result that reports a
                         // failure shows the error and passes false.
                         if (apiResult != null && !apiResult.isOk) {
-                            HudController hud = MonoSingleton<HudController>.instance;
-                            hud.showApiErr(apiResult);
+                            MonoSingleton<HudController>.instance.showApiErr(apiResult);
                             if (callbackFunction != null) {
                                 callbackFunction(false);
                             }

@@ -27,10 +27,9 @@ namespace Rs2
         /// </summary>
         public static SkinnedMeshRenderer replaceSkinnedMesh(GameObject obj, Transform parent, Transform root)
         {
-            GameObject gameObject = obj;
-            gameObject.transform.parent = parent;
-            gameObject.transform.localPosition = Vector.zero3;
-            gameObject.transform.localRotation = Rotation.identity;
+            obj.transform.parent = parent;
+            obj.transform.localPosition = Vector.zero3;
+            obj.transform.localRotation = Rotation.identity;
             SkinnedMeshRenderer[] renderers = obj.GetComponentsInChildren<SkinnedMeshRenderer>();
             SkinnedMeshRenderer renderer = renderers[0];
             Transform[] bones = new Transform[renderer.bones.Length];
