@@ -52,9 +52,9 @@ namespace Rs2 {
 
 			//Device 비율에 따른 정사각형 표출 대응
 			Transform transform = cubeAnimTransform;
-			// Scales the cube by the screen's height/width ratio relative to 1280x720 portrait. On
-			// a 1080x1920 screen the ratio is 1.0 and nothing changes. On a 1080x2400 screen it is
-			// about 1.11, so position and scale grow by about 11%.
+			// Scales the cube by the screen's height/width ratio relative to 1280x720 landscape. On
+			// a 1920x1080 screen the ratio is 1.0 and nothing changes. On a 2400x1080 screen it is
+			// 0.8, so position and scale shrink by 20%.
 			float devidedValue = ((float)Screen.height / (float)Screen.width) * (1280f / 720f);
 			transform.localPosition *= devidedValue;
 			transform.localScale *= devidedValue;

@@ -189,8 +189,8 @@ namespace Rs2
 			for (int ix = 0, count = playerPortraits.Length; ix < count; ++ix)
 			{
 				var portrait = playerPortraits[ix];
-				// Slots are matched here on player.avatar.id, while updatePortrait stores
-				// player.avatar.avatarId.
+				// Slots are matched here on player.avatar.id, which returns the avatarId that
+				// updatePortrait stores.
 				if (portrait.avatarId == player.avatar.id)
 					return portrait;
 			}

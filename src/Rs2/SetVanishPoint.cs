@@ -96,8 +96,9 @@ namespace Rs2
 		
 		 [MethodImpl(MethodImplOptions.NoInlining)] public void adjustCamera()
 		{
-			// The ratio is the screen's aspect divided by 1280:720, so a 720x1280 portrait screen
-			// gives 1 and the full offsetX is applied; a wider aspect shrinks the shift.
+			// The ratio is the screen's height/width against 720/1280, so a 1280x720 landscape
+			// screen gives 1 and the full offsetX is applied; a wider screen gives less than 1 and
+			// a larger shift.
 			float ratio = (float)Screen.height / (float)Screen.width * Common.uiWidth / Common.uiHeight;
 			setVanishingPoint(GetComponent<UnityEngine.Camera>(), new Vector2(offsetX / ratio, 0f));
 		}
