@@ -89,16 +89,8 @@ public class GuildTotalWarRankInfo : MonoBehaviour
             }
             else
             {
-                // The request callback starts the coroutine later, only if the window is still
-                // shown on this tab, and it stops any list build still running first.
-                reqGetGuildTotalWarCoopInfo(() =>
-                    {
-                        if (!gameObject.activeInHierarchy || _currentState != state)
-                            return;
-                        if (_updateRankListCoroutine != null)
-                            StopCoroutine(_updateRankListCoroutine);
-                        _updateRankListCoroutine = StartCoroutine(updateCoopRankList(_coopInfoList));
-                    });
+                // The request callback starts the list build later, through startRankListOnReply.
+                reqGetGuildTotalWarCoopInfo(() => startRankListOnReply(state, () => updateCoopRankList(_coopInfoList)));
             }
         }
         else if (state == GuildTotalWarRankState.WeeklyRanking)
@@ -111,14 +103,7 @@ public class GuildTotalWarRankInfo : MonoBehaviour
             }
             else
             {
-                reqGetGuildTotalWarWeeklyRanking(() =>
-                    {
-                        if (!gameObject.activeInHierarchy || _currentState != state)
-                            return;
-                        if (_updateRankListCoroutine != null)
-                            StopCoroutine(_updateRankListCoroutine);
-                        _updateRankListCoroutine = StartCoroutine(updateCompeteRankList(_weeklyRankingList));
-                    });
+                reqGetGuildTotalWarWeeklyRanking(() => startRankListOnReply(state, () => updateCompeteRankList(_weeklyRankingList)));
             }
         }
         else if (state == GuildTotalWarRankState.PrevWeeklyRanking)
@@ -131,14 +116,7 @@ public class GuildTotalWarRankInfo : MonoBehaviour
             }
             else
             {
-                reqGetGuildTotalWarPrevWeeklyRanking(() =>
-                    {
-                        if (!gameObject.activeInHierarchy || _currentState != state)
-                            return;
-                        if (_updateRankListCoroutine != null)
-                            StopCoroutine(_updateRankListCoroutine);
-                        _updateRankListCoroutine = StartCoroutine(updateCompeteRankList(_prevWeeklyRankingList));
-                    });
+                reqGetGuildTotalWarPrevWeeklyRanking(() => startRankListOnReply(state, () => updateCompeteRankList(_prevWeeklyRankingList)));
             }
         }
 
@@ -167,6 +145,17 @@ public class GuildTotalWarRankInfo : MonoBehaviour
             // enum moves the selection.
             _weeklyRankingToggle[(int)_currentState - 1].Set(true, true);
         }
+    }
+
+    // A list's reply builds it only while the window is still shown on the tab that asked for it,
+    // after any list build still running stops.
+    void startRankListOnReply(GuildTotalWarRankState state, System.Func<IEnumerator> buildList)
+    {
+        if (!gameObject.activeInHierarchy || _currentState != state)
+            return;
+        if (_updateRankListCoroutine != null)
+            StopCoroutine(_updateRankListCoroutine);
+        _updateRankListCoroutine = StartCoroutine(buildList());
     }
 
     IEnumerator updateCoopRankList(List<GuildTotalWarDamageInfo> infoList)
