@@ -95,11 +95,8 @@ namespace Rs2
             int idx = 0;
             for (; idx < aoes.Count; idx++)
             {
-                if (idx == 0)
-                {
-                    particle = _fx.playAoeEffect(skillStepTemplate, aoes[idx]);
-                    continue;
-                }
+                particle = _fx.playAoeEffect(skillStepTemplate, aoes[idx]);
+                skillParticle = particle as SkillParticle;
 
                 if (skillParticle != null)
                 {
@@ -111,9 +108,6 @@ namespace Rs2
                 // Same even spacing as the begin effects.
                 float gap = skillStepTemplate.entry.delayed_duration / aoes.Count;
                 yield return new WaitForSeconds(gap);
-
-                particle = _fx.playAoeEffect(skillStepTemplate, aoes[idx]);
-                skillParticle = particle as SkillParticle;
             }
 
             _fx.stopAoeTargetEffect();

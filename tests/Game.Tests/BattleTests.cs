@@ -353,6 +353,48 @@ namespace Game.Tests
             }
         }
 
+        // What a cast leaves on the caster's CharacterSkill for its step's animation events: the
+        // skill, its step and the area positions picked for it.
+        static void SetCast(CharacterSkill skill, SkillTemplate template, SkillStepTemplate step, params Vector3[] aoePositions)
+        {
+            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            typeof(CharacterSkill).GetField("_currentSkillTemplate", flags).SetValue(skill, template);
+            typeof(CharacterSkill).GetField("_currentStepTemplate", flags).SetValue(skill, step);
+            var positions = (System.Collections.Generic.List<Vector3>)typeof(CharacterSkill).GetField("_aoePositions", flags).GetValue(skill);
+            positions.Clear();
+            positions.AddRange(aoePositions);
+        }
+
+        // A delayed area step (skill 50397953's area step, its hits spread over a second) cast at
+        // a monster of stage 1-1 and at a spot far off: at the step's spell end the monster at the
+        // first position is hit at once, before the gap to the second position.
+        [Fact]
+        public void DelayedAreaStepHitsItsFirstPositionAtOnce()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                StartStage(game, 1);
+                if (PlayManager.instance.isAutoMoving) game.Do("tap HudController gevAutoClicked");
+                game.RunUntil(() => PlayManager.instance.monsterCount > 0);
+                var monsters = PlayManager.instance.monsters;
+                monsters.MoveNext();
+                Npc monster = monsters.Current.Value;
+                int hp = monster.avatarStats.currentHp;
+                Rs2.Player player = PlayManager.instance.localPlayer;
+
+                SkillTemplate skill = SkillTable.instance.getTemplate((DataCode.Value)50397953);
+                SkillStepTemplate step = skill.getStepTemplate(1);
+                Assert.True(step.isAoeSkill());
+                step.entry.effect_apply_type = (byte)EffectApplyType.Value.Delayed;
+                step.entry.delayed_duration = 1f;
+                SetCast((CharacterSkill)player.cachedSkill, skill, step, monster.cachedTransform.position, monster.cachedTransform.position + new Vector3(50f, 0f, 0f));
+                player.gameObject.SendMessage("mevSpellEndCallback");
+
+                Assert.True(monster.avatarStats.currentHp < hp);
+            }
+        }
+
         // The server's clear of a stage (the game's clearStage request): refused for a stage not
         // started; for the started one it records the clear with the rank of the play time and
         // grants the scene's clear experience (a level up by the exp table), gold in the scene's
