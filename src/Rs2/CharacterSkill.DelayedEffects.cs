@@ -127,11 +127,8 @@ namespace Rs2
                 _fx.playCastEffect(skillTemplate, skillStepTemplate, _transform);
             }
 
-            // Fires only after a second wait of the same total as the loop. With 2 scrolls at a
-            // rate of 0.3 the projectile leaves after 1.2 seconds. With no scrolls it fires at
-            // once.
-            yield return new WaitForSeconds(_usedScrollCount * skillTemplate.scrollSkillEffectRate);
-
+            // Fires right after the last scroll's cast effect. With 2 scrolls at a rate of 0.3 the
+            // projectile leaves after 0.6 seconds. With no scrolls it fires at once.
             fireProjectile(skillTemplate, skillStepTemplate, firePosition, targetPosition);
         }
     }

@@ -395,6 +395,34 @@ namespace Game.Tests
             }
         }
 
+        // The extra shot of a scroll skill (the archer's shot 50659841 with a scroll rate of 0.3),
+        // cast with two scrolls used: after the two scrolls' cast effects, 0.3 s apart, the shot
+        // leaves at 0.6 s.
+        [Fact]
+        public void ScrollShotLeavesAfterItsScrollEffects()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                StartStage(game, 1);
+                if (PlayManager.instance.isAutoMoving) game.Do("tap HudController gevAutoClicked");
+                Rs2.Player player = PlayManager.instance.localPlayer;
+                CharacterSkill skill = (CharacterSkill)player.cachedSkill;
+
+                SkillTemplate shot = SkillTable.instance.getTemplate((DataCode.Value)50659841);
+                shot.entry.scroll_effect_rate = 0.3f;
+                var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+                typeof(CharacterSkill).GetField("_usedScrollCount", flags).SetValue(skill, 2);
+                Vector3 from = player.cachedTransform.position;
+                float start = Time.time;
+                skill.StartCoroutine((System.Collections.IEnumerator)typeof(CharacterSkill).GetMethod("delayFireProjectile", flags)
+                    .Invoke(skill, new object[] { shot, shot.getStepTemplate(1), from, from + new Vector3(0f, 0f, 10f) }));
+
+                game.RunUntil(() => Object.FindObjectsOfType<Projectile>().Any(p => p.skillTemplate == shot && p.gameObject.activeInHierarchy));
+                Assert.InRange(Time.time - start, 0.6f, 0.7f);
+            }
+        }
+
         // The server's clear of a stage (the game's clearStage request): refused for a stage not
         // started; for the started one it records the clear with the rank of the play time and
         // grants the scene's clear experience (a level up by the exp table), gold in the scene's
