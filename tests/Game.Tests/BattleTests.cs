@@ -423,6 +423,29 @@ namespace Game.Tests
             }
         }
 
+        // The stage result bonuses as the effect script table builds them: a stage experience
+        // script (type 3101) of 0.1 raises the result's experience rate by 0.1 and leaves its gold
+        // rate; a stage gold script (3102) raises the gold rate.
+        [Fact]
+        public void StageBonusScriptsRaiseTheirOwnRate()
+        {
+            var create = typeof(EffectScript).Assembly.GetType("Rs2.Detail.EffectScriptFactory").GetMethod("create");
+            System.Func<EffectType.Value, StageResultEffectStats> applied = type =>
+            {
+                var template = new EffectScriptTemplate(new Schemas.effect_script_t { effect_script_code = "stage_bonus", effect_type = (ushort)type, effect_value_1 = 0.1f });
+                var stats = new StageResultEffectStats();
+                ((EffectScript)create.Invoke(null, new object[] { template })).apply(stats, new EffectLevelRate(), 1, null, null, false);
+                return stats;
+            };
+
+            StageResultEffectStats exp = applied(EffectType.Value.Stage_Exp_Percent);
+            Assert.Equal(0.1f, exp.completeExpRate);
+            Assert.Equal(0f, exp.getGoldRate);
+            StageResultEffectStats gold = applied(EffectType.Value.Stage_Gold_Percent);
+            Assert.Equal(0.1f, gold.getGoldRate);
+            Assert.Equal(0f, gold.completeExpRate);
+        }
+
         // The server's clear of a stage (the game's clearStage request): refused for a stage not
         // started; for the started one it records the clear with the rank of the play time and
         // grants the scene's clear experience (a level up by the exp table), gold in the scene's

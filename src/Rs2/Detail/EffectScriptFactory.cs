@@ -176,11 +176,8 @@ namespace Rs2.Detail
 			case EffectType.Value.Heal_Rate_UpDown_By_Percent:
 				effectScript = new HealRateUpDownByPercentScript();
 				break;
-			// Stage_Exp_Percent builds StageGoldPercentScript, the same class as
-			// Stage_Gold_Percent below, so both types run identical code and differ only in the
-			// template attached.
 			case EffectType.Value.Stage_Exp_Percent:
-				effectScript = new StageGoldPercentScript();
+				effectScript = new StageExpPercentScript();
 				break;
 			case EffectType.Value.Stage_Gold_Percent:
 				effectScript = new StageGoldPercentScript();
