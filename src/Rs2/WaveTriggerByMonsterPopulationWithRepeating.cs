@@ -41,8 +41,10 @@ namespace Rs2
         /// runs, so no wave launches after the observed wave is done.
         /// </summary>
         protected override void observedWaveFinished(){
-            if ( null != _coroutine ) {
+            if ( null != waveToRepeat ) {
                 waveToRepeat.eventWaveLaunched -= repeatedWaveLaunched;
+            }
+            if ( null != _coroutine ) {
                 StopCoroutine( _coroutine );
                 _coroutine = null;
             }

@@ -199,6 +199,53 @@ namespace Game.Tests
             }
         }
 
+        // Stage 1-5 with a repeating trigger on its first wave: once that wave is in, a wave of
+        // reinforcements (which comes in 5 s after its launch) is launched again each time it has
+        // no monster left. When the first wave's monsters all die while reinforcements are on
+        // their way, the repeating ends there: that launch comes in, no other follows (the
+        // trigger's own launch, 30 s later, would end it too late).
+        [Fact]
+        public void RepeatedWaveEndsWithTheObservedWave()
+        {
+            using (var game = new GameHost())
+            {
+                LobbyWithStagesCleared(game, 5);
+                StartStage(game, 5);
+                if (PlayManager.instance.isAutoMoving) game.Do("tap HudController gevAutoClicked");
+                Wave first = Object.FindObjectsOfType<Wave>().Single(w => w.name == "Wave1");
+                Wave reinforcements = new GameObject("Reinforcements").AddComponent<Wave>();
+                reinforcements.spawnPoints = new System.Collections.Generic.List<SpawnPoint>();
+                reinforcements.spawnInfos = new System.Collections.Generic.List<SpawnInfo>();
+                reinforcements.dependantWaves = new Wave[0];
+                reinforcements.isOneTime = false;
+                reinforcements.launchDelay = 5f;
+                WaveTriggerByMonsterPopulationWithRepeating trigger = new GameObject("RepeatTrigger").AddComponent<WaveTriggerByMonsterPopulationWithRepeating>();
+                trigger.waveToObserve = first;
+                trigger.monsterCount = 0;
+                trigger.launchDelay = 30f;
+                trigger.waveToRepeat = reinforcements;
+                trigger.monsterCountToRepeat = 0;
+                int arrivals = 0;
+                reinforcements.eventWaveLaunched += () => arrivals++;
+
+                // A second into the wait for the second reinforcements, the first wave dies.
+                game.RunUntil(() => arrivals == 1);
+                float arrived = Time.time;
+                game.RunUntil(() => Time.time > arrived + 1f);
+                Rs2.Player player = PlayManager.instance.localPlayer;
+                var monsters = new System.Collections.Generic.List<Npc>();
+                var all = PlayManager.instance.monsters;
+                while (all.MoveNext()) monsters.Add(all.Current.Value);
+                foreach (Npc monster in monsters) player.kill(monster, true);
+                game.RunUntil(() => first.spawnedEntityCount == 0);
+                Assert.Equal(1, arrivals);
+
+                float end = Time.time;
+                game.RunUntil(() => Time.time > end + 12f);
+                Assert.Equal(2, arrivals);
+            }
+        }
+
         // The player dies in stage 1-1 (a monster's blow): the death popup offers a revive, paid in
         // gems (the server takes cost.revive.cash_1, and refuses one paid in the other currency the
         // account lacks); revived at full health, the player dies again and at the end of the
