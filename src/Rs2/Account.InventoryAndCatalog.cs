@@ -213,6 +213,8 @@ namespace Rs2
                     return;
                 }
 
+                costumeInventory.initCostumeInventory(costumes.list);
+
                 if (null != callback)
                 {
                     callback();

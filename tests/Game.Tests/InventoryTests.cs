@@ -654,6 +654,14 @@ namespace Game.Tests
                 uint cash = stored.Cash;
                 game.RunUntil(() => SquareManager.instance.localPlayer != null);
 
+                // With no costume held on this side, the lobby's costume request keeps the server's
+                // list.
+                Account.instance.costumeInventory.initCostumeInventory(new System.Collections.Generic.List<Rs2.Protocol.ItemInfo>());
+                bool loaded = false;
+                Account.instance.reqCostumeInfo(() => loaded = true);
+                game.RunUntil(() => loaded);
+                Assert.Equal((DataCode.Value)ArcherCostume, Account.instance.costumeInventory.getCostumes().Single().itemCode);
+
                 // The costumes show the account's archer costume; wear it.
                 game.Do("tap DialogLobby gevCostume");
                 Assert.Equal("Archer Festival Outfit", game.Label("DialogCostume", "costumeName"));
