@@ -60,11 +60,9 @@ namespace Rs2
             {
                 if (SessionManager.isOK(requestResultCode) == true)
                 {
-                    // The catalog is stored only when a callback is given; a null callback leaves
-                    // the catalog unchanged on success.
+                    updateCatalogData(value.list);
                     if (callback != null)
                     {
-                        updateCatalogData(value.list);
                         callback();
                     }
                 }
