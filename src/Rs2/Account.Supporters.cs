@@ -254,10 +254,8 @@ namespace Rs2 {
 			[MethodImpl(MethodImplOptions.NoInlining)] private set { _representativeSupporterCode = value; }
 		}
 
-		private int _representativeSupporterBattlePower {
-			[MethodImpl(MethodImplOptions.NoInlining)]
-			get { return GameManager.instance.getAvatarBaseBattlePower(representativeSupporter); }
-		}
+		// The battle power last sent to the server with the showcase companion.
+		private int _representativeSupporterBattlePower;
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public bool isRepresentativeSupporter(Supporter supporter) {
@@ -318,8 +316,8 @@ namespace Rs2 {
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public bool needUpdateRepresentativeSupporter(Supporter supporter) {
-			// A resend is needed when the code differs or the stored companion's battle power no
-			// longer matches this one, such as after levelling.
+			// A resend is needed when the code differs or the battle power last sent no longer
+			// matches this one's, such as after levelling.
 			bool updateNeeded = (this.representativeSupporterCode != supporter.dataCode) || (_representativeSupporterBattlePower != GameManager.instance.getAvatarBaseBattlePower(supporter));
 			return updateNeeded;
 		}
@@ -347,6 +345,7 @@ namespace Rs2 {
 			MonoSingleton<SessionManager>.instance.setRepresentSupporter(this.id, npcCode, battlePower, (requestResultCode, response, cb) => {
 				// Local state and party avatars change only once the server responds.
 				setRepresentativeSupporter(npcCode, (ulong)supporter.currentExperience);
+				_representativeSupporterBattlePower = battlePower;
 				foreach (AvatarBase avatar in Singleton<AvatarManager>.instance.getAvatarList(AvatarList.Party)) {
 					avatar.checkRepresentativesSupporter();
 				}

@@ -131,6 +131,7 @@ namespace Game.Tests
                 game.Do("tap SupporterEvolView gevSetRepresentative");
                 game.RunUntil(() => Account.instance.representativeSupporterCode == Lyra);
                 Assert.Equal((uint)Lyra, Stored(game).RepresentSupporter);
+                int representPower = Stored(game).RepresentBattlePower;
                 // As the account info popup reads it (getRepresentSupporter).
                 Rs2.Protocol.RepresentSupporterInfo represent = null;
                 SessionManager.instance.getRepresentSupporter(Account.instance.id, Account.instance.id, (code, info, retry) => represent = info);
@@ -156,6 +157,9 @@ namespace Game.Tests
                     "tap DialogExpPotion gevUsePotion");
                 game.RunUntil(() => game.Label("DialogMenuManager", "levelName") == "[FFED00]Lv5[-] Lyra");
                 Assert.Equal(1000ul, stored.experience);
+                // As the representative, its new battle power goes to the server.
+                game.RunUntil(() => Stored(game).RepresentBattlePower == GameManager.instance.getAvatarBaseBattlePower(Account.instance.getSupporter(Lyra)));
+                Assert.NotEqual(representPower, Stored(game).RepresentBattlePower);
 
                 // The bag's auto equip dresses it: the cap of its level and the bow of its weapon type;
                 // another user sees what it wears.
