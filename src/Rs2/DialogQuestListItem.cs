@@ -321,6 +321,7 @@ namespace Rs2
 		/// <param name="info">Info.</param>
 		public bool setItem(Rs2.Protocol.SeasonBundleInfo info)
 		{
+			questInfo = null;
 			seasonBundleInfo = info;
 
 			if( !updateBundleContents())
