@@ -117,10 +117,10 @@ namespace Rs2
                     break;
             }
 
-			// The stored battle power is reassigned after the representative supporter check, but
-			// nothing reads currentBattlePower afterwards, so this method has no visible output.
+			// The change from the power stored before the equip is shown after the representative
+			// supporter check.
 			Singleton<Account>.instance.checkUpdateRepresentativeSupporter (_avatarBase, () => {
-				currentBattlePower = GameManager.instance.getAvatarBaseBattlePower(_avatarBase);
+				AlertMessage.showCombatPower(currentBattlePower - _beforeBattlePower);
 			});
         }
 

@@ -96,11 +96,19 @@ namespace Game.Tests
                 OpenInventory(game);
                 string power = game.Label("DialogMenuManager", "battlePower");
 
-                // Equip the bow (compared with the worn one): the avatar wears it and is stronger.
+                // Equip the bow (compared with the worn one): the avatar wears it and is stronger, and
+                // the gain shows at the bottom of the screen (its label, which the alert's prefab
+                // would hold, given here).
+                UILabel alert = new GameObject("Text").AddComponent<UILabel>();
+                typeof(AlertMessage).GetField("_bottomLabel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(AlertMessage.instance, alert);
+                int before = GameManager.instance.getAvatarBaseBattlePower(Account.instance.activeAvatar);
                 TouchItem(game, bow);
                 Tap(Tooltip(bow), "gevEquip");
                 game.RunUntil(() => Account.instance.activeAvatar.getEquippedItem(EquipSlot.Value.MainWeapon).itemId == bow);
                 Assert.NotEqual(power, game.Label("DialogMenuManager", "battlePower"));
+                int gain = GameManager.instance.getAvatarBaseBattlePower(Account.instance.activeAvatar) - before;
+                Assert.True(gain > 0);
+                game.RunUntil(() => alert.text == "Power +" + gain);
                 Assert.Equal(Bow2, avatar.List("equipments").OfType<GameServer.ItemRecord>().Single(i => i.slot == 0).itemCode);
                 Assert.Contains(stored.Bag, i => i.itemCode == TrainingBow);
 
