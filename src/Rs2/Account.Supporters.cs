@@ -325,6 +325,11 @@ namespace Rs2 {
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void getRepresentative(Action callback) {
 			MonoSingleton<SessionManager>.instance.getRepresentSupporter(this.id, this.id, (requestResultCode, represntSupporterInfo, cb) => {
+				if (!SessionManager.isOK(requestResultCode)) {
+					MonoSingleton<SessionManager>.instance.requestErrorAction(requestResultCode, cb);
+					return;
+				}
+
 				setRepresentativeSupporter(represntSupporterInfo.supporterNpcCode, represntSupporterInfo.experience);
 				if (callback != null) {
 					callback();
@@ -343,7 +348,12 @@ namespace Rs2 {
 			}
 
 			MonoSingleton<SessionManager>.instance.setRepresentSupporter(this.id, npcCode, battlePower, (requestResultCode, response, cb) => {
-				// Local state and party avatars change only once the server responds.
+				if (!SessionManager.isOK(requestResultCode)) {
+					MonoSingleton<SessionManager>.instance.requestErrorAction(requestResultCode, cb);
+					return;
+				}
+
+				// Local state and party avatars change only once the server accepts.
 				setRepresentativeSupporter(npcCode, (ulong)supporter.currentExperience);
 				_representativeSupporterBattlePower = battlePower;
 				foreach (AvatarBase avatar in Singleton<AvatarManager>.instance.getAvatarList(AvatarList.Party)) {
