@@ -11,7 +11,7 @@ namespace Rs2
     {
         /// <summary>
         /// Holds platform achievement codes already unlocked in this session, so the same code is
-        /// never sent twice; nothing in this class assigns it before use.
+        /// never sent twice.
         /// </summary>
         private HashSet<string> _completedAchievements = new HashSet<string>();
         
