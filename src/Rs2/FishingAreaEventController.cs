@@ -41,8 +41,6 @@ namespace Rs2
 				{
 					fishingArea.initialize(fishingAreaGenInfo.areaTrigger, fishingAreaHeadMessagePrefab, fishingAreaGenInfo.hideHeadMessage);
 				
-					// The list must be created before this call, since the field has no
-					// initializer.
 					_fishingAreas.Add(fishingArea);
 				}
 			}
