@@ -14,6 +14,7 @@ namespace Rs2
 		private List<Npc> _supporters = new List<Npc>();
 		private float[] _currentSupportersFormAngle;
 		private Dictionary<NormalPartySlot, DataCode.Value> _spawnedSupporters = new Dictionary<NormalPartySlot, DataCode.Value>();
+		private List<Coroutine> _checkSupporterCoroutines = new List<Coroutine>();
 
 		public SupporterFormation(Player leader)
 		{
@@ -66,6 +67,11 @@ namespace Rs2
 			}
 
 			_supporters.Clear();
+
+			// The follow checks of the dismissed supporters end with them.
+			for (int i = 0, max = _checkSupporterCoroutines.Count; i < max; i++)
+				_owner.StopCoroutine(_checkSupporterCoroutines[i]);
+			_checkSupporterCoroutines.Clear();
 
 			// friendSupporterNpc is not cleared here, and _spawnedSupporters keeps its slots.
 			mainSupporterNpc = null;
@@ -440,7 +446,7 @@ namespace Rs2
 
 			// The follow-and-teleport check only runs on the side that controls the owner.
 			if (_owner.shouldControl())
-				_owner.StartCoroutine(doCheckSupporter(supporterNpc, formationAngle));
+				_checkSupporterCoroutines.Add(_owner.StartCoroutine(doCheckSupporter(supporterNpc, formationAngle)));
 
 			if (!MonoSingleton<HudController>.hasInstance())
 				return;

@@ -50,8 +50,11 @@ namespace Game.Tests
                 Assert.Contains(slot.GetComponentsInChildren<UILabel>(), l => l.name == "npcNameLabel" && l.text == "Lyra");
 
                 // Closing the screen saves the party; the server's parties (getPartyAll) hold it.
+                // In the square it follows the avatar: one follow check runs for it.
                 game.Do("tap DialogGameInfoUI#1 gevClose");
                 game.RunUntil(() => Stored(game).Parties.ContainsKey(1));
+                game.RunUntil(() => SquareManager.instance.localPlayer.supporterFormation.mainSupporterNpc != null);
+                Assert.Equal(1, FollowChecks(SquareManager.instance.localPlayer));
                 Assert.Equal(new[] { NpcCode.getNpcGroupCode(Lyra), 0 }, Stored(game).Parties[1]);
                 SupporterManager.instance.getNormalParty(PartyType.NormalParty1).clearParty();
                 SupporterManager.instance.reqGetPartyAll();
@@ -63,6 +66,13 @@ namespace Game.Tests
                 game.Do("drag TeamMemberDragDropItem#2", "tap DialogGameInfoUI#1 gevClose");
                 game.RunUntil(() => Stored(game).Parties[1][0] == 0);
                 Assert.Equal(DataCode.Value.Invalid, SupporterManager.instance.getNormalParty(PartyType.NormalParty1).getMemberCode(0));
+                // Dismissed from the square, it is no longer followed; taken back, it has one check again.
+                game.Do("wait 2");
+                Assert.Null(SquareManager.instance.localPlayer.supporterFormation.mainSupporterNpc);
+                Assert.Equal(0, FollowChecks(SquareManager.instance.localPlayer));
+                game.Do("tap DialogLobby gevSupporter", "drag SupporterDragDropItem TeamMemberInfo#2", "tap DialogGameInfoUI#1 gevClose");
+                game.RunUntil(() => SquareManager.instance.localPlayer.supporterFormation.mainSupporterNpc != null);
+                Assert.Equal(1, FollowChecks(SquareManager.instance.localPlayer));
 
                 // The raid tab's first party (five supporters) takes it too; closing saves the five.
                 game.Do("tap DialogLobby gevSupporter", "tap DialogPartyManagement gevCategoryRaidParty");
@@ -71,6 +81,14 @@ namespace Game.Tests
                 game.RunUntil(() => Stored(game).Parties.ContainsKey(11));
                 Assert.Equal(new[] { NpcCode.getNpcGroupCode(Lyra), 0, 0, 0, 0 }, Stored(game).Parties[11]);
             }
+        }
+
+        // The supporters' follow checks (SupporterFormation.doCheckSupporter) that the engine runs on the avatar.
+        static int FollowChecks(Rs2.Player avatar)
+        {
+            var running = (System.Collections.IList)typeof(Coroutine).GetField("s_Running", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+            return running.Cast<object>().Count(co => Player.GetMember(co, "m_Owner") == (object)avatar && !(bool)Player.GetMember(co, "m_Done")
+                && Player.GetMember(co, "m_Routine").GetType().Name.Contains("doCheckSupporter"));
         }
 
         // The supporter's info from the party screen (a touch on its card).
