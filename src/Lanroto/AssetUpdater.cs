@@ -240,7 +240,9 @@ namespace Lanroto
 		public void unloadAssetBundle(string bundleName, bool force = false)
 		{
 			unloadAssetBundleInternal(bundleName, force);
-			unloadDependencies(bundleName, force);
+			// Its dependencies are released with the bundle itself, once its last reference goes.
+			if (!_cachedAssetBundles.ContainsKey(getRawBundleName(bundleName)))
+				unloadDependencies(bundleName, force);
 		}
 		
 		public bool hasAssetBundle(string bundleName)

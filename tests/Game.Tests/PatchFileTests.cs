@@ -88,6 +88,44 @@ namespace Game.Tests
             }
         }
 
+        // Bundles of the version file, as the updater loads them for the game: a bundle holds its
+        // dependencies (the version file's deps) loaded for as long as it is loaded itself.
+        [Fact]
+        public void BundleKeepsItsDependenciesWhileLoaded()
+        {
+            using (var game = new GameHost())
+            {
+                game.RunUntil(() => Lanroto.AssetUpdater.canUseAssetBundle);
+                Lanroto.AssetUpdater updater = Lanroto.AssetUpdater.instance;
+                var bundles = (System.Collections.Generic.Dictionary<string, Lanroto.BundleInfo>)Player.GetMember(updater, "_bundleMap");
+                bundles.Add("test_parent", new Lanroto.BundleInfo { name = "test_parent", deps = new[] { "test_dep" } });
+                bundles.Add("test_dep", new Lanroto.BundleInfo { name = "test_dep", deps = new string[0] });
+                string root = ((Lanroto.VersionConfig)Player.GetMember(updater, "_localVersionConfig")).getBundleRootPath();
+                var loaded = (System.Collections.IDictionary)Player.GetMember(updater, "_cachedAssetBundles");
+                try
+                {
+                    File.WriteAllBytes(root + "/test_parent.bytes", sample());
+                    File.WriteAllBytes(root + "/test_dep.bytes", sample());
+
+                    // Loaded twice and unloaded once, the bundle and its dependency stay; the second
+                    // unload releases both.
+                    Assert.NotNull(updater.loadAssetBundle("test_parent"));
+                    Assert.NotNull(updater.loadAssetBundle("test_parent"));
+                    updater.unloadAssetBundle("test_parent");
+                    Assert.True(loaded.Contains("test_parent"));
+                    Assert.True(loaded.Contains("test_dep"));
+                    updater.unloadAssetBundle("test_parent");
+                    Assert.False(loaded.Contains("test_parent"));
+                    Assert.False(loaded.Contains("test_dep"));
+                }
+                finally
+                {
+                    File.Delete(root + "/test_parent.bytes");
+                    File.Delete(root + "/test_dep.bytes");
+                }
+            }
+        }
+
         [Fact]
         public void CompressedStringReadsBack()
         {
