@@ -110,11 +110,12 @@ public static partial class Player
                 // The square's players spawn at the points of PlayerSpawnPoints; the play camera follows
                 // the local one. The lobby's screen is in the scene (only the guild hall loads it), and
                 // the dialogs opened from it go through DialogMenuManager. Objects that others refer to
-                // come first. A move's destination shows the scene's DestinationMarker.
-                return new[] { "Rs2.MainPlayCamera", "Rs2.PlayerSpawnPoints", "Rs2.SquareManager", "Rs2.LobbySceneController",
+                // come first. A move's destination shows the scene's DestinationMarker. The square's
+                // InputManager is the scene's, so the local player's moves listen to it from its spawn.
+                return new[] { "Rs2.MainPlayCamera", "Rs2.InputManager", "Rs2.PlayerSpawnPoints", "Rs2.SquareManager", "Rs2.LobbySceneController",
                     "Rs2.DialogLobby", "Rs2.DialogMenuManager", "Rs2.ChatDialogManager", "Rs2.DestinationMarker" };
             case "GuildHall":
-                return new[] { "Rs2.MainPlayCamera", "Rs2.PlayerSpawnPoints", "Rs2.SquareManager", "Rs2.LobbySceneController",
+                return new[] { "Rs2.MainPlayCamera", "Rs2.InputManager", "Rs2.PlayerSpawnPoints", "Rs2.SquareManager", "Rs2.LobbySceneController",
                     "Rs2.ChatDialogManager", "Rs2.DestinationMarker" };
             case "ScenarioStage":
             case "Tutorial":

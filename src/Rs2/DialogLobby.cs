@@ -57,7 +57,7 @@ namespace Rs2
         Coroutine _showLobbyUICoroutine;
         Coroutine _newflag;
 
-        float _hideUITimerTime;
+        float _hideUITimerTime = 10f;
         float elapsedTime;
 
         Coroutine _showSquareHUDIconsCoroutine;

@@ -60,6 +60,24 @@ namespace Game.Tests
             }
         }
 
+        // The lobby's screen with no finger on it: it stays for a while, then fades so the square
+        // shows.
+        [Fact]
+        public void LobbyScreenFadesWhenIdle()
+        {
+            using (var game = new GameHost())
+            {
+                game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
+                game.RunUntil(() => SquareManager.instance.localPlayer != null && SquareManager.instance.localPlayer.GetComponent<HomeRotate>() != null);
+                UIPanel lobby = DialogLobby.instance.GetComponent<UIPanel>();
+
+                game.Do("wait 60");
+                Assert.Equal(1f, lobby.alpha);
+                game.Do("wait 360");
+                Assert.Equal(0f, lobby.alpha, 3);
+            }
+        }
+
         [Fact]
         public void NicknameIsRefusedWhenTooShortOrTaken()
         {
