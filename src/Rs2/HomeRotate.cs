@@ -11,7 +11,7 @@ namespace Rs2
         const int MAX_TOUCH_NUM = 2;
 
         Transform _transform;
-        float rotateSpeed;
+        float rotateSpeed = 1f;
         Transform camTS;
         bool beDragging = false;
         bool _usingEasyTouch = false;

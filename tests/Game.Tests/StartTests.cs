@@ -61,9 +61,9 @@ namespace Game.Tests
         }
 
         // The lobby's screen with no finger on it: it stays for a while, then fades so the square
-        // shows.
+        // shows. A drag across the player's avatar turns it.
         [Fact]
-        public void LobbyScreenFadesWhenIdle()
+        public void LobbyFadesWhenIdleAndTurnsTheAvatarOnDrag()
         {
             using (var game = new GameHost())
             {
@@ -75,6 +75,11 @@ namespace Game.Tests
                 Assert.Equal(1f, lobby.alpha);
                 game.Do("wait 360");
                 Assert.Equal(0f, lobby.alpha, 3);
+
+                UnityEngine.Transform avatar = SquareManager.instance.localPlayer.transform;
+                UnityEngine.Quaternion before = avatar.localRotation;
+                UICamera.Notify(avatar.gameObject, "OnDrag", new UnityEngine.Vector2(-40f, 0f));
+                Assert.Equal(20f, UnityEngine.Quaternion.Angle(before, avatar.localRotation), 2);
             }
         }
 
