@@ -407,7 +407,7 @@ namespace Game.Tests
             var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
             typeof(CharacterSkill).GetField("_currentSkillTemplate", flags).SetValue(skill, template);
             typeof(CharacterSkill).GetField("_currentStepTemplate", flags).SetValue(skill, step);
-            var positions = (System.Collections.Generic.List<Vector3>)typeof(CharacterSkill).GetField("_aoePositions", flags).GetValue(skill);
+            var positions = (System.Collections.Generic.List<Vector3>)Player.GetMember(skill, "_aoePositions");
             positions.Clear();
             positions.AddRange(aoePositions);
         }
