@@ -931,7 +931,7 @@ namespace Lanroto
 
 		private void removeOldFiles(string zipFilename)
 		{
-			var path = zipFilename.Substring(0, zipFilename.IndexOf('.'));
+			var path = zipFilename.Substring(0, zipFilename.LastIndexOf('.'));
 			if (Directory.Exists(path))
 			{
 				Directory.Delete(path, true);
