@@ -195,13 +195,12 @@ namespace Rs2
 
 		private void addAliveSupporter( NormalPartySlot slot, AvatarStats stats )
 		{
-			// Add throws if the slot is already recorded, so each slot may be added once per
-			// enable.
-			aliveNormalSupporters.Add(slot, new VitalPoints(stats));
+			// A slot still recorded from an enable whose disable was refused takes the new vitals.
+			aliveNormalSupporters[slot] = new VitalPoints(stats);
 		}
 		private void addAliveSupporter( DataCode.Value dataCode, AvatarStats stats )
 		{
-			aliveRaidSupporters.Add(dataCode, new VitalPoints(stats));
+			aliveRaidSupporters[dataCode] = new VitalPoints(stats);
 		}
 		
 		private void applySuppoterVital(NormalPartySlot  slot, Npc npcSupporter, VitalPoints  points)
