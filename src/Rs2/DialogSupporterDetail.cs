@@ -39,6 +39,12 @@ namespace Rs2
 
 		List<NpcTemplate> _supporters = new List<NpcTemplate>();
 
+		/// <summary>
+		/// Runs when gevClose hides the view, so a dialog that shows it over its own contents can
+		/// restore them.
+		/// </summary>
+		public event Action closeEvent;
+
 		public Supporter supporter { get { return _focusSupporter; } }
 		/// <summary>
 		/// Uses the same slider-to-level mapping as gevSetLevel, giving levels 1..maxAvatarLevel.
@@ -433,7 +439,11 @@ namespace Rs2
 		#region Events
 
 		public void gevClose()
-		{ gameObject.SetActive(false); }
+		{
+			gameObject.SetActive(false);
+			if (closeEvent != null)
+				closeEvent();
+		}
 		
 		public void gevOpenDescription()
 		{

@@ -7,7 +7,7 @@ namespace Rs2
 {
 	/// <summary>
 	/// Shows another player's avatar and up to three helper slots; opening a slot's detail view
-	/// hides the main contents until they are reverted.
+	/// hides the main contents until the view is closed.
 	/// </summary>
 	public class DialogViewInfo : DialogBase
 	{
@@ -131,6 +131,7 @@ namespace Rs2
 
 			GameObject spGo = Unity.instantiate( guiLinker.prefSupporterDetail, parent );
 			supporterDetail = spGo.GetComponent<DialogSupporterDetail>();
+			supporterDetail.closeEvent += revertConetents;
 			spGo.SetActive( false );
 		}
 
@@ -170,8 +171,8 @@ namespace Rs2
 			if( (int)dicSupporters[slot].dataCode == 0 ) return;
 
 			supporterDetail.open( dicSupporters[slot] );
-			// Main contents are hidden while the detail view is open; revertConetents restores and
-			// redraws them.
+			// Main contents are hidden while the detail view is open; closing it runs
+			// revertConetents, which restores and redraws them.
 			turnOffContents();
 		}
 	}
