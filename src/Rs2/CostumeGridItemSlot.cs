@@ -111,14 +111,14 @@ namespace Rs2
             {
                 guiLinker.itemState.gameObject.SetActive(false);
 
-                guiLinker.itemCost.gameObject.SetActive(true);
-                // This branch reads shopItemTemplate before the shopIteminfo null check below, so
-                // a null shop entry fails here for any unowned costume.
-                guiLinker.costSprite.spriteName = IconPayment.getPaymentIcon(shopItemTemplate.paymentMethod);
-                guiLinker.itemCost.text = L10n.toIntString(shopItemTemplate.itemCost);
+                // An unowned costume with no shop entry has no price, so its cost is hidden.
+                guiLinker.itemCost.gameObject.SetActive(shopIteminfo != null);
 
                 if (shopIteminfo != null)
                 {
+                    guiLinker.costSprite.spriteName = IconPayment.getPaymentIcon(shopItemTemplate.paymentMethod);
+                    guiLinker.itemCost.text = L10n.toIntString(shopItemTemplate.itemCost);
+
                     isSaleCostume();
 
                     isHotCoustume = isHotCostume();
