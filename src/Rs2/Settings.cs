@@ -656,9 +656,8 @@ public partial class Settings : MonoSingleton<Settings>
 	}
 
 	/// <summary>
-	/// Returns Invalid when no order is stored for this index. Text that does not parse becomes 0.
-	/// resetAllSalesPopupOrder stores Invalid's enum name, so this returns Invalid only when that
-	/// name parses as a number.
+	/// Returns Invalid when no order is stored for this index. The stored text is the code's enum
+	/// name or its number, as ToString gave it; text that does not parse becomes Invalid.
 	/// </summary>
 	public static DataCode.Value getSalesPopupOrder( int index )
 	{
@@ -671,10 +670,10 @@ public partial class Settings : MonoSingleton<Settings>
         
         string itemDataCodeString = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetString( salesPopupOrderKey );
         
-        UInt32 itemDataCode = 0;
-        UInt32.TryParse(itemDataCodeString, out itemDataCode);
+        DataCode.Value itemDataCode = DataCode.Value.Invalid;
+        Enum.TryParse(itemDataCodeString, out itemDataCode);
         
-        return (DataCode.Value)itemDataCode;
+        return itemDataCode;
 	}
 
 	/// <summary>

@@ -484,6 +484,13 @@ namespace Game.Tests
                 }
                 Assert.Equal(GameServer.World.BundleReceivedToday, code.errorCode);
                 Assert.Equal(1, Stored(game).Posts.Count(p => p.itemCode == 156237825 && p.itemCount == 20));
+
+                // The sales popups' kept order reads back the item it holds, also one whose code the
+                // game names (the ten supporter summons), and is cleared once that item sells out.
+                Settings.setSalesPopupOrder(0, DataCode.Value.SHOP_SUPPORTER_GACHACONSECUTIONION_SUMMONx10);
+                Assert.Equal(DataCode.Value.SHOP_SUPPORTER_GACHACONSECUTIONION_SUMMONx10, Settings.getSalesPopupOrder(0));
+                Settings.checkSoldOutSalesPopupAndReset(DataCode.Value.SHOP_SUPPORTER_GACHACONSECUTIONION_SUMMONx10);
+                Assert.Equal(DataCode.Value.Invalid, Settings.getSalesPopupOrder(0));
             }
         }
     }
