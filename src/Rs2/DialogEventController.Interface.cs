@@ -19,7 +19,8 @@ namespace Rs2
 
         /// <summary>
         /// Returns true when a reward is being shown and finishing must wait for the reward popup
-        /// to close. Only subscribed for rewarded dialogs; without a subscriber there is none.
+        /// to close. Only subscribed for rewarded dialogs, and removed again in finishDialog;
+        /// without a subscriber there is none.
         /// </summary>
         public event System.Func<bool> rewardEvent;
 
@@ -39,6 +40,7 @@ namespace Rs2
         public void startDialog(int groupId, DialogEventType eventType, int rewardGroup, float duration, System.Action callback)
         {
             _isStarted = false;
+            _isDialogFinished = false;
 
             MainThreadManager.Run(() => {
                 HudController.blackOut(false);
@@ -58,9 +60,7 @@ namespace Rs2
                 if (rewardGroup != 0 && (eventType == DialogEventType.StageEnd || eventType == DialogEventType.Tutorial))
                 {
                     this.dialogRewardGroup = rewardGroup;
-                    // Added without removing a previous subscription, so each rewarded start adds
-                    // another handler; with several handlers the event returns the last one's
-                    // result.
+                    // finishDialog removes it again, so each rewarded dialog runs the reward once.
                     this.rewardEvent += doTalkReward;
                 }
                 this.finishEvent += callback; //마지막 대사에서 finish를 보내줌
@@ -246,6 +246,7 @@ namespace Rs2
                 finishEvent();
 
             finishEvent = null;
+            rewardEvent -= doTalkReward;
 
             initGUI();
 

@@ -43,7 +43,7 @@ namespace Rs2
         private DialogGroupTemplate _currentEvent;
         /// <summary>
         /// Set once the reward step has run, so further page requests after the last line do
-        /// nothing.
+        /// nothing; cleared when the next dialog starts.
         /// </summary>
         private bool _isDialogFinished;
         private bool _isPlaying;

@@ -332,7 +332,8 @@ namespace Game.Tests
 
         // Stage 1-2 (1-1 cleared on the server) has dialogs: its opening talk holds the play until
         // its lines are paged through; its end talk's last line brings the dialog's reward, which
-        // the server grants once (the scene's dialog reward group).
+        // the server grants once (the scene's dialog reward group); a later talk on the same dialog
+        // asks for no reward and closes on its last line.
         [Fact]
         public void StageDialogsAndTheirReward()
         {
@@ -360,6 +361,14 @@ namespace Game.Tests
                 Assert.Equal("Health Potion x 3", game.Label("DialogEventRewardPopup", "itemName"));
                 game.Do("tap DialogEventRewardPopup gevClose", "tap DialogEventController gevRewardClose");
                 game.RunUntil(() => game.IsActive("ClearResultMenu"));
+
+                // A later talk on the same dialog (as the hidden stage's, after the clear) asks no
+                // reward: its last line closes it.
+                DialogEventManager.instance.runTalk(1, DialogEventType.GetHiddenStage);
+                game.RunUntil(() => game.IsActive("DialogEventController") && game.Label("DialogEventController", "dialogText") != "");
+                game.Do("tap DialogEventController gevNext", "tap DialogEventController gevNext", "wait 5");
+                Assert.False(game.IsActive("DialogEventController"));
+                Assert.False(DialogEventManager.instance.isPlaying);
 
                 RequestResultCode? code = null;
                 SessionManager.instance.dialogEventReward(Account.instance.id, Account.instance.activeAvatar.id, (DataCode.Value)838926610, (c, r, retry) => code = c);
