@@ -208,11 +208,11 @@ namespace Rs2
           }
           else
           {
-            // A null or empty object list returns early without calling callback, so waiting
-            // callers are not resumed.
+            // A null reply or object list returns early without calling callback, so waiting
+            // callers are not resumed; an empty list is stored as a guild with no objects.
             if (result == null)
               return;
-            if (result.list.Count == 0)
+            if (result.list == null)
               return;
             this.guild.guildInfo.setGuildObjectInfo(result.list);
             if (callback == null)

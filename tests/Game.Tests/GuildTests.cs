@@ -220,13 +220,21 @@ namespace Game.Tests
         {
             using (var game = new GameHost())
             {
-                // The guild was made on another day: the player attends today when it comes in.
+                // The guild was made on another day: the player attends today when it comes in. Its
+                // hall has no objects then: the start goes on all the same, with none kept.
                 GameServer.World world = game.Server.World;
                 GameServer.GuildRecord lions = world.MakeGuild(world.Login("2:tester1"), "Lions", "Guildmark01", "Brave ones");
                 lions.Attendance.Clear();
+                var objects = lions.Objects.ToDictionary(o => o.Key, o => o.Value);
+                lions.Objects.Clear();
                 game.EnterLobby("tester1", "tester1", "gevArcher", "Robin");
                 GameServer.Account me = Me(game);
                 game.RunUntil(() => lions.Attendance.ContainsKey(me.Id));
+                Assert.Empty(Account.instance.guild.guildInfo.guildObjectInfo);
+
+                // The objects back, the guild's dialog asks for them again (as it does a minute on).
+                foreach (var o in objects) lions.Objects[o.Key] = o.Value;
+                Account.instance.resetGuildUpdateTime();
 
                 // The day's reward: guild coins for the member, guild points for the guild, both
                 // raised by the flag's buff (5%, rounded up).
