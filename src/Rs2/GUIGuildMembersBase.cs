@@ -122,10 +122,9 @@ namespace Rs2
 			float ratio = 0;
 
 			// The ratio is attendance entries over listed members, e.g. 3 entries for 12 members
-			// gives 0.25 and shows 25. This dereferences _attendanceList even though the loop
-			// above allows it to be null. Entries with no matching member still count, so the
-			// value can pass 1.
-			if (0 < memberCountValue)
+			// gives 0.25 and shows 25. A null attendance list, as in the loop above, counts as no
+			// attendance. Entries with no matching member still count, so the value can pass 1.
+			if (0 < memberCountValue && _attendanceList != null)
 				ratio = (float)_attendanceList.Count / (float)memberCountValue;
 			
 			attendanceBar.value = ratio;
