@@ -76,8 +76,7 @@ namespace Rs2.Detail
         {
             // Health is compared only while the result is still unknown, so a result already set
             // by a wipe-out in characterDied is kept and not counted twice.
-            if( isNextRoundRemained() &&
-                _roundPlayResult == PlayResult.unknown )
+            if( _roundPlayResult == PlayResult.unknown )
             {
                 // Strict comparison, so equal remaining health counts as a lost round.
                 _roundPlayResult = ( getAllyRemainedHpRate() > getEnemyRemainedHpRate() ? PlayResult.win : PlayResult.lose );
